@@ -1,0 +1,48 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Syrobex;
+using DISPLAYNAME = System.ComponentModel.DisplayNameAttribute;
+
+public class CharaFriendshipListView : PrefabBehaviour
+{
+	[SerializeField]
+	[DISPLAYNAME("相手キャラ名")]
+	private Text txtName;
+
+	[SerializeField]
+	[DISPLAYNAME("友好度表示位置")]
+	private Transform parentFriendship;
+
+	private FriendshipView friendshipView;
+
+	public void InitDataListView(UserCharaFriendship own, UserCharaFriendship partner)
+	{
+		if(own != null)
+		{
+			var chara = Cache.mst.GetCharaData(own.partnerCharaId);
+			txtName.SetLabel(chara.charaName);
+
+			if (null == friendshipView)
+			{
+				// The load callback may run later, so the first call can skip SetData below; the
+				// partner's name is still set.
+				PrefabBehaviour.Load<FriendshipView>("Prefabs/Common/Parts/FriendshipView", parentFriendship, (_view) =>
+					{
+						friendshipView = _view;
+					});
+			}
+			// When the view already exists, it is reused and refreshed with the new pair of
+			// friendship records.
+			if (null != friendshipView)
+			{
+				friendshipView.SetData(own, partner, isLeft: false, isBigType: true);
+				friendshipView.ViewWillApper();
+			}
+		}
+	}
+
+	public void SetThemeColor(Color col)
+	{
+		txtName.color = col;
+	}
+}

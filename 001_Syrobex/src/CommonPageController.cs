@@ -1,0 +1,10 @@
+using UnityEngine;
+using Syrobex;
+
+/// <summary>
+/// コンテンツ内ページクラス
+/// </summary>
+public class CommonPageController : PageController
+{
+
+}

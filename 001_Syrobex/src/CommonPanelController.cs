@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// コンテンツ内パネルクラス
+/// </summary>
+public class CommonPanelController : PanelController
+{
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DebugTestCheckScore : MonoBehaviour {
+
+	public DebugTestCheckScore () {
+	
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+using Syrobex;
+
+
+/// <summary>
+/// 何もしないシーンのコントローラー
+/// </summary>
+public class EmptySceneController : MonoBehaviour {
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// サイズ拡張用
+/// </summary>
+public class ExtendSizePanelComponent : ContentsBehaviour
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// ドラマTOP画面
+/// </summary>
+public class FCDramaTopPanelController : PanelController {
+
+}

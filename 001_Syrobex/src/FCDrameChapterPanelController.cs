@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// ドラマ章画面
+/// </summary>
+public class FCDrameChapterPanelController : PanelController {
+
+}

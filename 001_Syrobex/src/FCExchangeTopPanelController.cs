@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// ファンクラブ交換所TOP画面
+/// </summary>
+public class FCExchangeTopPanelController : PanelController {
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// ファンクラブショップTOP画面
+/// </summary>
+public class FCShopTopPanelController : PanelController {
+
+}

@@ -1,0 +1,10 @@
+using Syrobex;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Adds nothing to the base page controller.
+/// </summary>
+public class FanClubPageController : PageController {
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// ファンクラブTOP画面
+/// </summary>
+public class FanClubTopPanelController : PanelController {
+
+}

@@ -1,0 +1,45 @@
+using SimpleJSON;
+
+/// <summary>
+/// Read-only view over one history entry; each property reads its key from the wrapped data on
+/// every access.
+/// </summary>
+public class GashaExchangeHistoryData
+{
+	public AppData appData { get; private set; }
+	
+	public GashaExchangeHistoryData (AppData appData)
+	{
+		this.appData = appData;
+	}
+
+	public int gashaExchangeId
+	{
+		get{return appData["gacha_exchange_id"];}
+	}
+
+	public int gachaPointId
+	{
+		get{return appData["gacha_point_id"];}
+	}
+
+	public int gachaPoint
+	{
+		get{return appData["gacha_point"];}
+	}
+
+	public int itemId
+	{
+		get{return appData["item_id"];}
+	}
+
+	public int num
+	{
+		get{return appData["num"];}
+	}
+
+	public string datetime
+	{
+		get{return appData["datetime"];}
+	}
+}

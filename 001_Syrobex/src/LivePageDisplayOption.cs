@@ -1,0 +1,13 @@
+public class LivePageDisplayOption : PageDisplayOption
+{
+
+	public LivePageDisplayOption()
+		: base()
+	{
+	}
+
+	public LivePageDisplayOption(AppData appData)
+		: base()
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using Syrobex;
+
+/// <summary>
+/// 初期シーンマネージャクラス
+/// </summary>
+public class MainSceneMonoManager : AppScene
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using Syrobex;
+
+/// <summary>
+/// ミニゲームシーンマネージャクラス
+/// </summary>
+public class MiniGameSceneMonoManager : AppScene
+{
+}

@@ -1,0 +1,16 @@
+/// <summary>
+/// Point reward: id and value are remapped to the point-reward keys of this row.
+/// </summary>
+public class MstEventPtReward : MstEventRewardData {
+    // 各PT報酬の状態(クライアント側のみで使用)
+    public AppDefine.EVENT_REWARD_STATUS state = AppDefine.EVENT_REWARD_STATUS.NOT_RELEACE;
+
+	public MstEventPtReward(AppData data) : base(data){}
+
+	public override int 	id		{ get { return (int)appData["point_reward_id"]; } }	// 報酬ID
+	public override int     value	{ get { return (int)appData["event_point"]; } }		// 報酬を得るために必要なポイント
+	/// <summary>
+	/// Same number as value, kept under a point-specific name.
+	/// </summary>
+	public int 				eventPt	{ get { return value; } }								// 報酬を得るために必要なポイント
+}

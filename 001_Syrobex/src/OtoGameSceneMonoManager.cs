@@ -1,0 +1,9 @@
+using UnityEngine;
+using Syrobex;
+
+/// <summary>
+/// 音ゲーシーンマネージャクラス
+/// </summary>
+public class OtoGameSceneMonoManager : SceneBase
+{
+}

@@ -1,0 +1,185 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Attack note judged only on its tail; success and failure play an effect and hide the object
+/// after one second.
+/// </summary>
+public class RungameAttackObject : ObstacleObjectBase
+{
+    [SerializeField]
+    private bool isHideImmidiate = false;
+    [SerializeField]
+    private Animator animator;
+
+    public override void InitObject(Vector3 _startPos, Vector3 _endPos, int _onlineDuration, OtoNoteEvent _note, int objType)
+    {
+        base.InitObject(_startPos, _endPos, _onlineDuration, _note, objType);
+        OnNoteStart();
+    }
+
+    public override void SetColor(Color col)
+    {
+        if (headNoteRenderer != null)
+            headNoteRenderer.color = col;
+    }
+
+    protected override void UpdateInitializedState(int now)
+    {
+        UpdatePosition(now);
+    }
+
+    protected override void UpdatePerformingState(int now)
+    {
+        // performingはなし
+    }
+
+    /// <summary>
+    /// Stays on screen after a hit until it passes the fail distance, so a held press cannot judge
+    /// it again.
+    /// </summary>
+    protected override void UpdateSuccessedState(int now)
+    {
+        //間違ったタイミングで押しっぱなし防止
+        if (TailDistance(now) < failDistance)
+        {
+            state = STATE.DONE;
+        }
+    }
+
+    /// <summary>
+    /// Keeps moving after a miss and finishes once past the fail distance.
+    /// </summary>
+    protected override void UpdateFailedState(int now)
+    {
+        UpdatePosition(now);
+        if (TailDistance(now) < failDistance)
+        {
+            state = STATE.DONE;
+        }
+    }
+
+    public override void OnHeadStruck(OtoJudge.QUALITY quality, bool isSkillSupport = false, bool isFinalMarker = false)
+    {
+        // OnTailStruckしか見ない
+    }
+
+    public override void OnTailStruck(OtoJudge.QUALITY quality, bool isSkillSupport = false, bool isFinalMarker = false)
+    {
+        switch (quality)
+        {
+            case OtoJudge.QUALITY.JUST_PERFECT:
+            case OtoJudge.QUALITY.PERFECT:
+            case OtoJudge.QUALITY.GREAT:
+                OnPerfect();
+                state = STATE.SUCCESSED;
+                // With isHideImmidiate the object hides at once while the one-second hide
+                // coroutine is still started.
+                if (isHideImmidiate)
+                {
+                    this.SetActive(false);
+                }
+                break;
+            case OtoJudge.QUALITY.GOOD:
+                OnSuccess();
+                state = STATE.SUCCESSED;
+                if (isHideImmidiate)
+                {
+                    this.SetActive(false);
+                }
+                break;
+            case OtoJudge.QUALITY.BAD:
+                OnFaild();
+                state = STATE.FAILED;
+                if (isHideImmidiate)
+                {
+                    this.SetActive(false);
+                }
+                break;
+            // OUT_OF_RANGE and MISS only mark failure, with no sound or animation.
+            case OtoJudge.QUALITY.OUT_OF_RANGE:
+            case OtoJudge.QUALITY.MISS:
+                OnMissed();
+                break;
+        }
+    }
+
+    public override void OnMissed()
+    {
+        state = STATE.FAILED;
+    }
+
+    public override OtoJudge.QUALITY OnInputJudge(RungameInputController.TYPE type, int now, bool forceTap = false)
+    {
+        // A forced tap gives GREAT once the note's start time is reached, regardless of distance.
+        if (forceTap)
+        {
+            if (now >= this.note.Spans.From)
+                return OtoJudge.QUALITY.GREAT;
+            else
+                return OtoJudge.QUALITY.OUT_OF_RANGE;
+        }
+
+        float dist = TailDistance(now);
+        // Past the fail distance the note counts as missed even without input.
+        if (dist < failDistance)
+            return OtoJudge.QUALITY.MISS;
+
+        OtoJudge.QUALITY ret = OtoJudge.QUALITY.OUT_OF_RANGE;
+        // Only a fresh press is judged; holding gives OUT_OF_RANGE so a kept press does not hit.
+        if(type == RungameInputController.TYPE.PRESS)
+        {
+            float abs = Mathf.Abs(dist);
+            if (abs <= perfectDistance)
+            {
+                ret = OtoJudge.QUALITY.GREAT;
+            }
+            else if (abs <= goodDistance)
+            {
+                ret = OtoJudge.QUALITY.GOOD;
+            }
+            else if (abs <= badDistance)
+            {
+                ret = OtoJudge.QUALITY.BAD;
+            }
+            else
+            {
+                ret = OtoJudge.QUALITY.OUT_OF_RANGE;
+            }
+        }
+        return ret;
+    }
+
+    protected override void OnNoteStart()
+    {
+        animator.SetTrigger("OnStart");
+    }
+
+    private void OnPerfect()
+    {
+        RunGame.instance.PlaySe(OtoGameSe.SE_TYPE.ENEMY_ATTACK_PERFECT);
+        animator.SetTrigger("OnPerfect");
+        // The string name must match the coroutine method below or nothing is hidden.
+        base.StartCoroutine("WaitForSecondAndActiveFalse", 1.0f);
+    }
+
+    protected override void OnSuccess()
+    {
+        RunGame.instance.PlaySe(OtoGameSe.SE_TYPE.ENEMY_ATTACK_GOOD);
+        animator.SetTrigger("OnSuccess");
+        base.StartCoroutine("WaitForSecondAndActiveFalse", 1.0f);
+    }
+
+    protected override void OnFaild()
+    {
+        RunGame.instance.PlaySe(OtoGameSe.SE_TYPE.ENEMY_ATTACK_BAD);
+        animator.SetTrigger("OnBad");
+        base.StartCoroutine("WaitForSecondAndActiveFalse", 1.0f);
+    }
+
+    private IEnumerator WaitForSecondAndActiveFalse(float waitTime)
+    {
+        yield return new WaitForSeconds(waitTime);
+        SetActive(false);
+    }
+}
