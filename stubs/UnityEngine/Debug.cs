@@ -1,0 +1,35 @@
+// Stand-in for the Unity engine: Debug writes to the console with its level.
+using System;
+
+namespace UnityEngine
+{
+	public enum LogType { Error, Assert, Warning, Log, Exception }
+
+	public static class Debug
+	{
+		/// <summary>Set by the host to hear every line (tests read the log through it).</summary>
+		public static Action<LogType, string> LogWritten;
+
+		public static bool isDebugBuild => true;
+
+		static void Write(LogType type, object message)
+		{
+			var text = message?.ToString() ?? "Null";
+			LogWritten?.Invoke(type, text);
+			var writer = type == LogType.Log ? Console.Out : Console.Error;
+			writer.WriteLine("[" + type + "] " + text);
+		}
+
+		public static void Log(object message) { Write(LogType.Log, message); }
+		public static void Log(object message, Object context) { Write(LogType.Log, message); }
+		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
+		public static void LogWarning(object message) { Write(LogType.Warning, message); }
+		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
+		public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
+		public static void LogError(object message) { Write(LogType.Error, message); }
+		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
+		public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
+		public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
+		public static void LogException(Exception exception, Object context) { Write(LogType.Exception, exception); }
+	}
+}

@@ -1,0 +1,176 @@
+// Stand-in for the Unity engine: Resources reads the project's Resources/ folder (Unity's
+// Assets/Resources). A TextAsset comes from a text/bytes file, a ScriptableObject from <path>.json
+// holding its serialized fields. Prefabs are engine assets that are not written: a prefab that is
+// asked for gets a blank placeholder (see Placeholder), and art a blank asset of its type.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		static readonly Dictionary<(string, Type), Object> s_Loaded = new Dictionary<(string, Type), Object>();
+		static string s_Root;
+
+		static readonly string[] TextExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml", ".html", ".htm", ".yaml", ".fnt" };
+
+		/// <summary>The Resources folder: $UNITY_RESOURCES, else the nearest "Resources" folder above the program.</summary>
+		public static string RootFolder
+		{
+			get
+			{
+				if (s_Root != null) return s_Root;
+				var env = Environment.GetEnvironmentVariable("UNITY_RESOURCES");
+				if (!string.IsNullOrEmpty(env)) return s_Root = env;
+				foreach (var start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+				{
+					for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+					{
+						var candidate = Path.Combine(dir.FullName, "Resources");
+						if (Directory.Exists(candidate) && File.Exists(Path.Combine(dir.FullName, "Directory.Build.props"))) return s_Root = candidate;
+					}
+				}
+				return s_Root = Path.Combine(Directory.GetCurrentDirectory(), "Resources");
+			}
+			set { s_Root = value; s_Loaded.Clear(); }
+		}
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			var key = (path, systemTypeInstance);
+			if (s_Loaded.TryGetValue(key, out var cached) && cached != null) return cached;
+			var loaded = LoadFromDisk(path, systemTypeInstance);
+			s_Loaded[key] = loaded;
+			return loaded;
+		}
+
+		static string FindFile(string path, IEnumerable<string> extensions)
+		{
+			foreach (var ext in extensions)
+			{
+				var file = Path.Combine(RootFolder, path + ext);
+				if (File.Exists(file)) return file;
+			}
+			return null;
+		}
+
+		static Object LoadFromDisk(string path, Type type)
+		{
+			if (typeof(ScriptableObject).IsAssignableFrom(type))
+			{
+				var file = FindFile(path, new[] { ".json" });
+				if (file == null) return null;
+				var so = ScriptableObject.CreateInstance(type);
+				so.name = Path.GetFileName(path);
+				SerializedJson.Overwrite(File.ReadAllText(file), so);
+				return so;
+			}
+			if (type == typeof(TextAsset) || type == typeof(Object))
+			{
+				var file = FindFile(path, TextExtensions);
+				if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+				if (type == typeof(TextAsset)) return null;
+			}
+			var name = Path.GetFileName(path);
+			if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
+			{
+				var prefab = Placeholder.Prefab(name, typeof(Component).IsAssignableFrom(type) ? type : null);
+				return typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : prefab;
+			}
+			if (type.IsAbstract) return null;
+			var asset = (Object)Activator.CreateInstance(type, true);
+			asset.name = name;
+			return asset;
+		}
+
+		public static T[] LoadAll<T>(string path) where T : Object { var one = Load<T>(path); return one != null ? new[] { one } : new T[0]; }
+
+		public static Object[] FindObjectsOfTypeAll(Type type) { return Object.FindObjectsOfType(type); }
+
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
+
+		public static void UnloadAsset(Object assetToUnload) { }
+
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			var op = new AsyncOperation();
+			op.Complete();
+			return op;
+		}
+	}
+
+	/// <summary>
+	/// The blank prefab that stands in for one that is not on disk: a GameObject named after the
+	/// path's last part, carrying the game's component of that name when one exists, its serialized
+	/// Component/GameObject fields filled with blank children a few levels deep. It draws nothing.
+	/// </summary>
+	public static class Placeholder
+	{
+		const int Depth = 3;
+		static Dictionary<string, Type> s_ComponentTypes;
+
+		static Type FindComponentType(string name)
+		{
+			if (s_ComponentTypes == null)
+			{
+				s_ComponentTypes = new Dictionary<string, Type>();
+				foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+				{
+					Type[] types;
+					try { types = asm.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+					foreach (var t in types)
+					{
+						if (!t.IsAbstract && !t.IsGenericTypeDefinition && typeof(Component).IsAssignableFrom(t) && !s_ComponentTypes.ContainsKey(t.Name)) s_ComponentTypes[t.Name] = t;
+					}
+				}
+			}
+			return s_ComponentTypes.TryGetValue(name, out var type) ? type : null;
+		}
+
+		/// <summary>A prefab (outside the scene) for a name; the component type asked for wins over the name.</summary>
+		public static GameObject Prefab(string name, Type componentType)
+		{
+			var go = new GameObject(name, false);
+			go.UseRectTransform();
+			var type = componentType != null && !componentType.IsAbstract ? componentType : FindComponentType(name);
+			if (type != null) Fill(go.AddComponent(type), 0);
+			return go;
+		}
+
+		static void Fill(Component component, int depth)
+		{
+			foreach (var f in ObjectCloner.SerializedFields(component.GetType()))
+			{
+				var ft = f.FieldType;
+				if (ft.IsArray && f.GetValue(component) == null) { f.SetValue(component, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+				if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(component) == null) { f.SetValue(component, Activator.CreateInstance(ft)); continue; }
+				if (depth >= Depth || f.GetValue(component) is Object existing && existing != null) continue;
+				if (ft == typeof(GameObject))
+				{
+					f.SetValue(component, Child(component, f.Name).gameObject);
+				}
+				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.IsGenericTypeDefinition)
+				{
+					var child = Child(component, f.Name);
+					var c = child.gameObject.AddComponent(ft);
+					if (ft.Assembly != typeof(Object).Assembly) Fill(c, depth + 1);
+					f.SetValue(component, c);
+				}
+			}
+		}
+
+		static Transform Child(Component parent, string name)
+		{
+			var go = new GameObject(name, false);
+			go.UseRectTransform();
+			go.transform.SetParentRaw(parent.transform);
+			return go.transform;
+		}
+	}
+}

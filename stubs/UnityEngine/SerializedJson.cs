@@ -1,0 +1,58 @@
+// Stand-in for the Unity engine's serializer: fills an object's serialized fields (public or
+// [SerializeField], not [NonSerialized]) from JSON, as an asset file would. Plain values, enums
+// (number or name), strings, arrays, lists and nested [Serializable] classes and structs.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	static class SerializedJson
+	{
+		public static void Overwrite(string json, object target)
+		{
+			using (var doc = JsonDocument.Parse(json, new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip }))
+			{
+				Fill(doc.RootElement, target);
+			}
+		}
+
+		static void Fill(JsonElement obj, object target)
+		{
+			if (obj.ValueKind != JsonValueKind.Object) return;
+			var fields = ObjectCloner.SerializedFields(target.GetType()).GroupBy(f => f.Name).ToDictionary(g => g.Key, g => g.First());
+			foreach (var prop in obj.EnumerateObject())
+			{
+				if (fields.TryGetValue(prop.Name, out var f)) f.SetValue(target, Read(prop.Value, f.FieldType, f.GetValue(target)));
+			}
+		}
+
+		static object Read(JsonElement e, Type type, object existing)
+		{
+			if (e.ValueKind == JsonValueKind.Null) return null;
+			if (type == typeof(string)) return e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText();
+			if (type == typeof(bool)) return e.ValueKind == JsonValueKind.True || (e.ValueKind == JsonValueKind.Number && e.GetDouble() != 0);
+			if (type.IsEnum) return e.ValueKind == JsonValueKind.String ? Enum.Parse(type, e.GetString()) : Enum.ToObject(type, e.GetInt64());
+			if (type.IsPrimitive || type == typeof(decimal)) return Convert.ChangeType(e.GetDouble(), type);
+			if (type.IsArray)
+			{
+				var items = e.EnumerateArray().Select(x => Read(x, type.GetElementType(), null)).ToArray();
+				var array = Array.CreateInstance(type.GetElementType(), items.Length);
+				for (int i = 0; i < items.Length; i++) array.SetValue(items[i], i);
+				return array;
+			}
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				var list = (IList)Activator.CreateInstance(type);
+				foreach (var x in e.EnumerateArray()) list.Add(Read(x, type.GetGenericArguments()[0], null));
+				return list;
+			}
+			if (typeof(Object).IsAssignableFrom(type)) return existing;
+			var value = existing ?? Activator.CreateInstance(type, true);
+			Fill(e, value);
+			return value;
+		}
+	}
+}
