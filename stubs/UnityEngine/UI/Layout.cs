@@ -1,12 +1,13 @@
 // Stand-in for the Unity engine (UnityEngine.UI): scrolling, layout, scaling, raycasting and masking
-// components. They keep the values set on them; no layout is computed, nothing scrolls by itself
-// (StopMovement clears the velocity) and nothing is raycast or masked.
+// components. They keep the values set on them; no layout is computed and nothing is raycast or
+// masked. A ScrollRect's content follows a drag that the host sends (one pointer unit a unit, along
+// the enabled axes); it has no inertia (StopMovement clears the velocity).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
 	[RequireComponent(typeof(RectTransform))]
-	public class ScrollRect : UIBehaviour
+	public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 	{
 		public enum MovementType { Unrestricted, Elastic, Clamped }
 
@@ -16,6 +17,7 @@ namespace UnityEngine.UI
 		[SerializeField] bool m_Vertical = true;
 		[SerializeField] MovementType m_MovementType = MovementType.Elastic;
 		Vector2 m_NormalizedPosition;
+		Vector2 m_PointerStart, m_ContentStart;
 
 		public RectTransform content { get => m_Content; set => m_Content = value; }
 		public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
@@ -28,6 +30,21 @@ namespace UnityEngine.UI
 		public float verticalNormalizedPosition { get => m_NormalizedPosition.y; set => m_NormalizedPosition.y = value; }
 
 		public virtual void StopMovement() { velocity = Vector2.zero; }
+
+		public virtual void OnBeginDrag(PointerEventData eventData)
+		{
+			m_PointerStart = eventData.position;
+			if (m_Content != null) m_ContentStart = m_Content.anchoredPosition;
+		}
+
+		public virtual void OnDrag(PointerEventData eventData)
+		{
+			if (m_Content == null) return;
+			var delta = eventData.position - m_PointerStart;
+			m_Content.anchoredPosition = m_ContentStart + new Vector2(m_Horizontal ? delta.x : 0f, m_Vertical ? delta.y : 0f);
+		}
+
+		public virtual void OnEndDrag(PointerEventData eventData) { }
 	}
 
 	[RequireComponent(typeof(RectTransform))]
