@@ -4,9 +4,7 @@ using Lanrorix.Extensions;
 using System;
 using System.Collections.Generic;
 using Syrobex.UI;
-using DG.Tweening;
 using UnityEngine.UI;
-using CriWare;
 
 /// <summary>
 /// アパート衣装着せ替えパネルコントローラー.

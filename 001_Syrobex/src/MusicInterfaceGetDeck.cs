@@ -1,4 +1,3 @@
-using CriWare;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-using CriWare;
 using System;
 using UnityEngine;
 

@@ -7,7 +7,6 @@ using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 using GameSetting;
 using UTEngine;
-using CodeStage.AntiCheat.Storage;
 
 
 public class OtoGame

@@ -7,7 +7,6 @@ using Syrobex;
 using Syrobex.UI;
 using Syrobex.Http;
 using Syrobex.Framework;
-using DarkTonic.MasterAudio;
 
 /// <summary>
 /// Sort and filter dialog. Groups and characters are stored as exclusion lists: an id in group or
