@@ -87,12 +87,12 @@ public class RunGameTestTitle : AppScene {
         // Polls every frame while the analysis runs. On completion, the latency in milliseconds is
         // stored in seconds, e.g. 120 becomes 0.12. On any other status, criLatency keeps its
         // previous value.
-        while(CriAtomExLatencyEstimator.GetCurrentInfo().status == CriAtomExLatencyEstimator.Status.ANALYZING)
+        while(CriAtomExLatencyEstimator.GetCurrentInfo().status == CriAtomExLatencyEstimator.Status.Processing)
         {
             yield return null;
         }
 
-        if (CriAtomExLatencyEstimator.GetCurrentInfo().status == CriAtomExLatencyEstimator.Status.COMPLETE)
+        if (CriAtomExLatencyEstimator.GetCurrentInfo().status == CriAtomExLatencyEstimator.Status.Done)
         {
             MusicOptionData.criLatency = (float)CriAtomExLatencyEstimator.GetCurrentInfo().estimated_latency / 1000f;
             AppDebug.Log("getCriLatency:" + MusicOptionData.criLatency + "(" + CriAtomExLatencyEstimator.GetCurrentInfo().estimated_latency + ")");
