@@ -1,0 +1,23 @@
+// Stand-in for the Unity wiki's (Improved)FileBrowser, an IMGUI file dialog. It draws nothing and
+// nobody picks a file here, so it keeps its settings and never calls back.
+using UnityEngine;
+
+public class FileBrowser
+{
+	public delegate void FinishedCallback(string path);
+
+	public Rect screenRect { get; }
+	public string name { get; }
+	public string SelectionPattern { get; set; }
+
+	readonly FinishedCallback callback;
+
+	public FileBrowser(Rect screenRect, string name, FinishedCallback callback)
+	{
+		this.screenRect = screenRect;
+		this.name = name;
+		this.callback = callback;
+	}
+
+	public void OnGUI() { }
+}

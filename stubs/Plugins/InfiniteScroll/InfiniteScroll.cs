@@ -1,0 +1,67 @@
+// Stand-in for uGUI InfiniteScroll (tsubaki): a scroll content that makes instantateItemCount copies
+// of itemBase and reuses them as items numbered without end. On Start it makes the items, numbered
+// from 0, has each IInfiniteScrollSetup on its object fill them (OnUpdateItem) and then calls their
+// OnPostSetupItems. Nothing is dragged here, so items change number only through CenterOn, which
+// numbers them so that the given one is in the middle; ReLoadItem has onUpdateItem fill them again.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public interface IInfiniteScrollSetup
+{
+	void OnPostSetupItems();
+	void OnUpdateItem(int itemCount, GameObject obj);
+}
+
+public class InfiniteScroll : MonoBehaviour
+{
+	/// <summary>The item listeners (a UnityEvent&lt;int, GameObject&gt; in the original).</summary>
+	public class OnItemChangeEvent
+	{
+		readonly List<Action<int, GameObject>> listeners = new List<Action<int, GameObject>>();
+
+		public void AddListener(Action<int, GameObject> call) { listeners.Add(call); }
+
+		public void Invoke(int itemCount, GameObject obj)
+		{
+			foreach (var call in listeners.ToArray()) call(itemCount, obj);
+		}
+	}
+
+	public RectTransform itemBase;
+	public int instantateItemCount = 9;
+	public OnItemChangeEvent onUpdateItem = new OnItemChangeEvent();
+
+	readonly List<RectTransform> itemList = new List<RectTransform>();
+	int currentItemNo;
+
+	void Start()
+	{
+		var controllers = GetComponents<MonoBehaviour>().OfType<IInfiniteScrollSetup>().ToList();
+		if (itemBase != null)
+		{
+			itemBase.gameObject.SetActive(false);
+			for (int i = 0; i < instantateItemCount; i++)
+			{
+				var item = Instantiate(itemBase, transform, false);
+				item.name = i.ToString();
+				item.gameObject.SetActive(true);
+				itemList.Add(item);
+				foreach (var controller in controllers) controller.OnUpdateItem(i, item.gameObject);
+			}
+		}
+		foreach (var controller in controllers) controller.OnPostSetupItems();
+	}
+
+	public void ReLoadItem()
+	{
+		for (int i = 0; i < itemList.Count; i++) onUpdateItem.Invoke(currentItemNo + i, itemList[i].gameObject);
+	}
+
+	public void CenterOn(int index)
+	{
+		currentItemNo = index - itemList.Count / 2;
+		ReLoadItem();
+	}
+}
