@@ -34,8 +34,6 @@ public class CriFsRequest
 {
 	public string error { get; protected set; }
 
-	public bool isDone => true;
-
 	public YieldInstruction WaitForDone(MonoBehaviour mb) { return mb.StartCoroutine(Done()); }
 
 	static IEnumerator Done() { yield break; }

@@ -6,10 +6,10 @@ public class FileBrowser
 {
 	public delegate void FinishedCallback(string path);
 
-	public Rect screenRect { get; }
-	public string name { get; }
 	public string SelectionPattern { get; set; }
 
+	readonly Rect screenRect;
+	readonly string name;
 	readonly FinishedCallback callback;
 
 	public FileBrowser(Rect screenRect, string name, FinishedCallback callback)
