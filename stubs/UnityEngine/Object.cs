@@ -78,6 +78,7 @@ namespace UnityEngine
 			{
 				var copy = (Object)Activator.CreateInstance(original.GetType(), true);
 				ObjectCloner.CopySerializedFields(original, copy, null);
+				SerializedJson.AfterDeserialize(copy);
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}
@@ -186,6 +187,7 @@ namespace UnityEngine
 					if (t is RectTransform rt && ct is RectTransform crt) crt.CopyRect(rt);
 				}
 				CopySerializedFields(pair.Key, pair.Value, map);
+				SerializedJson.AfterDeserialize(pair.Value);
 				if (pair.Key is Behaviour b) ((Behaviour)pair.Value).SetEnabledSilently(b.enabled);
 			}
 		}

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's serializer: fills an object's serialized fields (public or
 // [SerializeField], not [NonSerialized]) from JSON, as an asset file would. Plain values, enums
-// (number or name), strings, arrays, lists and nested [Serializable] classes and structs.
+// (number or name), strings, arrays, lists and nested [Serializable] classes and structs. An object
+// that implements ISerializationCallbackReceiver hears OnAfterDeserialize once its fields are filled.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,6 +10,12 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
+	public interface ISerializationCallbackReceiver
+	{
+		void OnBeforeSerialize();
+		void OnAfterDeserialize();
+	}
+
 	static class SerializedJson
 	{
 		public static void Overwrite(string json, object target)
@@ -17,6 +24,15 @@ namespace UnityEngine
 			{
 				Fill(doc.RootElement, target);
 			}
+			AfterDeserialize(target);
+		}
+
+		/// <summary>Tells an object that implements ISerializationCallbackReceiver that its fields were filled, as Unity does after a load or a clone.</summary>
+		internal static void AfterDeserialize(object target)
+		{
+			if (!(target is ISerializationCallbackReceiver receiver)) return;
+			try { receiver.OnAfterDeserialize(); }
+			catch (Exception e) { PlayerLoop.Report(e); }
 		}
 
 		static void Fill(JsonElement obj, object target)
