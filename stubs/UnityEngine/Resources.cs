@@ -77,16 +77,7 @@ namespace UnityEngine
 				if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
 				if (type == typeof(TextAsset)) return null;
 			}
-			var name = Path.GetFileName(path);
-			if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
-			{
-				var prefab = Placeholder.Prefab(name, typeof(Component).IsAssignableFrom(type) ? type : null);
-				return typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : prefab;
-			}
-			if (type.IsAbstract) return null;
-			var asset = (Object)Activator.CreateInstance(type, true);
-			asset.name = name;
-			return asset;
+			return Placeholder.Asset(Path.GetFileName(path), type);
 		}
 
 		public static T[] LoadAll<T>(string path) where T : Object { var one = Load<T>(path); return one != null ? new[] { one } : new T[0]; }
@@ -133,6 +124,20 @@ namespace UnityEngine
 			return s_ComponentTypes.TryGetValue(name, out var type) ? type : null;
 		}
 
+		/// <summary>An asset that is not on disk: the blank prefab (or its component) for a GameObject or component, else a blank asset of the type.</summary>
+		public static Object Asset(string name, Type type)
+		{
+			if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
+			{
+				var prefab = Prefab(name, typeof(Component).IsAssignableFrom(type) ? type : null);
+				return typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : prefab;
+			}
+			if (type.IsAbstract) return null;
+			var asset = (Object)Activator.CreateInstance(type, true);
+			asset.name = name;
+			return asset;
+		}
+
 		/// <summary>A prefab (outside the scene) for a name; the component type asked for wins over the name.</summary>
 		public static GameObject Prefab(string name, Type componentType)
 		{
@@ -140,6 +145,7 @@ namespace UnityEngine
 			go.UseRectTransform();
 			var type = componentType != null && !componentType.IsAbstract ? componentType : FindComponentType(name);
 			if (type != null) Fill(go.AddComponent(type), 0);
+			foreach (var c in go.GetComponentsInChildren<ISerializationCallbackReceiver>(true)) SerializedJson.AfterDeserialize(c);
 			return go;
 		}
 
