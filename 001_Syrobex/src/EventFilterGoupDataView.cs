@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 
 public class EventFilterGoupDataView : PrefabBehaviour {
 	[SerializeField]

@@ -1,7 +1,6 @@
 using Syrobex;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 
 public class EventLiveResultLiveItemView : PrefabBehaviour

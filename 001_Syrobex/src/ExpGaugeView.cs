@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnityEngine.Assertions;
 using System;
 using UnityEngine.UI;
 

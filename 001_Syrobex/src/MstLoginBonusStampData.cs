@@ -1,4 +1,3 @@
-using UnityEngine.SocialPlatforms;
 using System.Collections.Generic;
 
 /// <summary>
