@@ -7,6 +7,8 @@ public class FileBrowser
 	public delegate void FinishedCallback(string path);
 
 	public string SelectionPattern { get; set; }
+	public Texture2D DirectoryImage { get; set; }
+	public Texture2D FileImage { get; set; }
 
 	readonly Rect screenRect;
 	readonly string name;

@@ -7,6 +7,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 public interface IInfiniteScrollSetup
 {
@@ -14,20 +16,10 @@ public interface IInfiniteScrollSetup
 	void OnUpdateItem(int itemCount, GameObject obj);
 }
 
-public class InfiniteScroll : MonoBehaviour
+public class InfiniteScroll : UIBehaviour
 {
-	/// <summary>The item listeners (a UnityEvent&lt;int, GameObject&gt; in the original).</summary>
-	public class OnItemChangeEvent
-	{
-		readonly List<Action<int, GameObject>> listeners = new List<Action<int, GameObject>>();
-
-		public void AddListener(Action<int, GameObject> call) { listeners.Add(call); }
-
-		public void Invoke(int itemCount, GameObject obj)
-		{
-			foreach (var call in listeners.ToArray()) call(itemCount, obj);
-		}
-	}
+	[Serializable]
+	public class OnItemChangeEvent : UnityEvent<int, GameObject> { }
 
 	public RectTransform itemBase;
 	public int instantateItemCount = 9;
@@ -36,7 +28,7 @@ public class InfiniteScroll : MonoBehaviour
 	readonly List<RectTransform> itemList = new List<RectTransform>();
 	int currentItemNo;
 
-	void Start()
+	protected override void Start()
 	{
 		var controllers = GetComponents<MonoBehaviour>().OfType<IInfiniteScrollSetup>().ToList();
 		if (itemBase != null)

@@ -18,6 +18,7 @@ public abstract class UITweener : MonoBehaviour
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 	public GameObject eventReceiver;
 	public string callWhenFinished;
+	public AnimationCurve animationCurve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 1f), new Keyframe(1f, 1f, 1f, 0f));
 
 	float factor;
 	float direction = 1f;
@@ -45,7 +46,7 @@ public abstract class UITweener : MonoBehaviour
 	void Sample(float f)
 	{
 		if (method == Method.EaseInOut) f -= Mathf.Sin(f * Mathf.PI * 2f) / (Mathf.PI * 2f);
-		OnUpdate(f);
+		OnUpdate(animationCurve != null ? animationCurve.Evaluate(f) : f);
 	}
 
 	public void SetOnFinished(EventDelegate.Callback del)
