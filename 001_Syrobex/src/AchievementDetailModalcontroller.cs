@@ -1,4 +1,3 @@
-using UnitChan;
 using UnityEngine;
 using UnityEngine.UI;
 using Syrobex;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Syrobex;
 using UnityEngine.UI;
 
-using DEFINE_ADVENTURE = AdvDefine.ADVENTURE;
 
 
 /// <summary>

@@ -1,9 +1,7 @@
 using UnityEngine;
 using Syrobex;
-using Lanrorix.Extensions;
 using System;
 using System.Collections.Generic;
-using Syrobex.UI;
 using DG.Tweening;
 using UnityEngine.UI;
 using CriWare;

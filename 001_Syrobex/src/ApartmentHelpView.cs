@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityExtensions;
 
 /// <summary>
 /// アパートヘルプView.左下の>アイコンとその表示している領域.

@@ -1,7 +1,5 @@
 using UnityEngine;
-using Syrobex.UI;
 using UnityEngine.UI;
-using Lanrorix.Extensions;
 using System.Collections;
 
 /// <summary>

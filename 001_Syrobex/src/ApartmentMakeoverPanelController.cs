@@ -2,9 +2,7 @@ using DG.Tweening;
 using UnityEngine;
 using Syrobex;
 using UnityEngine.UI;
-using Lanrorix.Extensions;
 using System.Collections.Generic;
-using Lanrorix;
 
 /// <summary>
 /// アパート部屋模様替えパネルコントローラー.

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Syrobex.Serialize;
 
 public class ApartmentSettingRoomPanelController : PanelController
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Message;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;

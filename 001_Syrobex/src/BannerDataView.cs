@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using LinqTools;
 
 /// <summary>
 /// バナー表示Prefab

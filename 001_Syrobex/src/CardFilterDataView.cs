@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Extensions;
 
 /// <summary>
 /// カード一括選択プレファブに設定するコンポーネント

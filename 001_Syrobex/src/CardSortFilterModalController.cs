@@ -1,4 +1,3 @@
-using Alp.StringDatabase;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityExtensions;
 
 /// <summary>
 /// キャラプロフィールの内、秘密プロフィールのリストView.

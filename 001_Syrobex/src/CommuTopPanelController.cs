@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using AppData = SyrobexLibrary.AppData;
 using System.Collections.Generic;
 using Syrobex;
 using System.Linq;

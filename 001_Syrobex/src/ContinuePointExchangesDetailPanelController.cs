@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Quest;
-using TreeDataExtensions;
 using Syrobex;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using System;
-using ModalExtensions;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityExtensions;
 
 public class CostumeListView : SelectListItemView
 {

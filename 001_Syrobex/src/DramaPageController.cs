@@ -1,6 +1,5 @@
 using Syrobex;
 using UnityEngine;
-using Syrobex.SpMode;
 using System.Collections.Generic;
 
 public class DramaPageController : PageController

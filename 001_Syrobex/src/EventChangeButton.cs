@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using DorreTo.Utility;
 using Syrobex;
 
 /// <summary>

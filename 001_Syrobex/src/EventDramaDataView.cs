@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using UnityEngine.UI;
-using DorreTo.Utility;
 using Syrobex;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using Syrobex;
-using Conf;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

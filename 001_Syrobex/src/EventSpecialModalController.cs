@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Syrobex;
-using Syrobex.UI;
-using Syrobex.Http;
-using Syrobex.Framework;
 
 /// <summary>
 /// 特攻カード一覧モーダルダイアログ.

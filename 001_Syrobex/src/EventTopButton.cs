@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Deploy;
 
 // メニュー左側のイベントTOPボタンのPrefab用
 public class EventTopButton : PrefabBehaviour {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using GameDevUtils;
 
 /// <summary>
 /// Assigns the Canvas a camera when none is set, picking from all cameras in the scene.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Syrobex;
-using Syrobex.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,10 +3,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-using ModelView;
 using Syrobex;
-using AppMasterData;
-using AssetData;
 using AppDefine;
 
 /// <summary>

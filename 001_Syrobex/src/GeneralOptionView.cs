@@ -3,9 +3,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Cute;
-using dcs;
-using dcs.Scenes.Option;
 
 public class GeneralOptionView : PrefabBehaviour
 {

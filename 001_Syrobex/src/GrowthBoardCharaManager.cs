@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Entity.Engine.app.cache;
 
 /// <summary>
 /// 育成パネルのキャラクターを管理するクラス

@@ -1,5 +1,3 @@
-using Entity.Engine.app.cache;
-using PettanUI;
 using System.Collections.Generic;
 using System.Linq;
 

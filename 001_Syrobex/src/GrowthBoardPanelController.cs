@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using Syrobex;
-using Syrobex.Network.HTTP;
 
 /// <summary>
 /// Growth board panel controller.

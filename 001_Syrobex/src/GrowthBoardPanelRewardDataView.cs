@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Entity.Engine.app.cache;
 
 /// <summary>
 /// Fills the detail view for one growth-board panel, showing exactly one of five layouts depending

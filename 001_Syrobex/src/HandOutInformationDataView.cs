@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Runtime.Remoting;
-using DeviceKit.DataStorage;
 
 /// <summary>
 /// Shows the player's contribution points and animates the gauge toward a new value as the

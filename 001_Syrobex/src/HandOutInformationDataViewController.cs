@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Syrobex;
-using Syrobex.Http;
-using Syrobex.UI;
 
 /// <summary>
 /// お知らせデータView.

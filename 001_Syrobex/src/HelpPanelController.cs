@@ -5,10 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using ModelView;
 using Syrobex;
-using AppMasterData;
-using AssetData;
 using AppDefine;
 
 /// <summary>

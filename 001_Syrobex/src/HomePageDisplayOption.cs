@@ -1,5 +1,4 @@
 using UnityEngine;
-using LinqTools;
 
 /// <summary>
 /// Both constructors are empty, so the AppData argument is ignored.

@@ -1,4 +1,3 @@
-using OtoLogic;
 
 /// <summary>
 /// Takes OtoLogic period and note events; implementations decide how markers appear.

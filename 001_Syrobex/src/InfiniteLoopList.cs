@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using System;
-using Game;
 
 [RequireComponent(typeof(InfiniteScroll))]
 public class InfiniteLoopList : UIBehaviour, IInfiniteScrollSetup {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MasterData;
 
 /// <summary>
 /// 期間限定ミッション報酬受け取りモーダル.

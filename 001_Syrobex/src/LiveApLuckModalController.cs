@@ -1,5 +1,4 @@
 using UnityEngine;
-using MasterData;
 
 /// <summary>
 /// 幸運モーダルコントローラー

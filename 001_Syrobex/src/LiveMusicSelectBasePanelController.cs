@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UIExtensions;
 using UnityEngine;
 
 public abstract class LiveMusicSelectBasePanelController : PanelController

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DataType;
 using UnityEngine;
 using UnityEngine.UI;
 

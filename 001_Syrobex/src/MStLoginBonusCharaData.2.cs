@@ -1,7 +1,5 @@
 using System;
 using Syrobex;
-using Syrobex.Http;
-using Syrobex.Framework;
 
 /// <summary>
 /// チャット出力ログインボーナスキャラデータ.

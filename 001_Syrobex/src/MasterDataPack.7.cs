@@ -1,5 +1,4 @@
 using System.Collections.Generic;    //List
-using SimpleJSONMst;                //JSONClass
 using System.IO;                    //DirectoryInfo
 using System.Text;                  //Encoding
 using System;                       //Enum

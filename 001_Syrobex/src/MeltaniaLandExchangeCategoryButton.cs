@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UI.Extensions;
 /// <summary>
 /// A category tab for the exchange page. Left, right and center tabs use different sprites.
 /// </summary>

@@ -1,4 +1,3 @@
-using Mst;
 using AppDefine;
 /// <summary>
 /// ショップ楽曲詳細情報データ

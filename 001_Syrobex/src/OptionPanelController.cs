@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ModelView;
 using Syrobex;
 using AppDefine;
 

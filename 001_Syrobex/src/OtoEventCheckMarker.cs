@@ -1,5 +1,4 @@
 using UnityEngine;
-using Mx.Sequence;
 
 public class OtoEventCheckMarker : OtoBehavior {
 

@@ -2,11 +2,8 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using AppDefine;
-using LoveCaString;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
-using GameSetting;
-using UTEngine;
 using CodeStage.AntiCheat.Storage;
 
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.SNUI;
 using UnityEngine.UI;
 
 public class OutingView : PrefabBehaviour {

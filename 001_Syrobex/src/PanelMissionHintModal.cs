@@ -1,5 +1,4 @@
 using System;
-using UnitChan;
 using UnityEngine;
 using UnityEngine.UI;
 

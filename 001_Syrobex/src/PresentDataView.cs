@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SNUI;
 
 public class PresentDataView : PrefabBehaviour {
     //アイテムデータ

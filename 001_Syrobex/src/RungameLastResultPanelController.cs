@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameUtility;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameUtility;
 
 /// <summary>
 /// Song jacket button in the song picker; passes its index to the selection callback.

@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Syrobex;
-using Syrobex.UI;
-using Syrobex.Http;
-using Syrobex.Framework;
 using DarkTonic.MasterAudio;
 
 /// <summary>

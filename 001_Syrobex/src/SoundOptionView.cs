@@ -1,10 +1,7 @@
 using UnityEngine;
 using Syrobex;
-using ModelView;
 using AppDefine;
-using AppMasterData;
 using UnityEngine.UI;
-using AssetData;
 
 /// <summary>
 /// Sound tab: three sliders for BGM, SE and voice volume, each stored in Cache.kvsOption as a

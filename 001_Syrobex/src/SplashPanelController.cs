@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Syrobex;
-using Relive.API.Response;
 
 public class SplashPanelController : PanelController
 {

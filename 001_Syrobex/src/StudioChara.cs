@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using Syrobex;
 using Studio;
-using GekiSpla;
-using UnitySDBehaviour;
 
 public class StudioChara: StudioObject
 {

@@ -1,4 +1,3 @@
-using HttpProtocol;
 using System;
 using System.Collections.Generic;
 using Syrobex;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Dalretec.Util;
 
 public class StudioEditModeRoom : StudioEditMode
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Studio;
-using UnitySDBehaviour;
 
 public class StudioSubTutorialView : ContentsBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MasterData;
 
 /// <summary>
 /// 交流日チケットもっほい、チケカン　モーダルコントローラー.

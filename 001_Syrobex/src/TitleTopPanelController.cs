@@ -4,7 +4,6 @@ using UnityEngine;
 using Syrobex;
 using DG.Tweening;
 using UnityEngine.UI;
-using UI.Extensions;
 
 //タイトル
 public class TitleTopPanelController : PanelController

@@ -7,11 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Syrobex;
-using Syrobex.Unity;
-using Syrobex.Unity.UI;
-using Syrobex.Utilities;
-using Syrobex.Serialization.tAML;
-using Syrobex.Report.UnityDebug;
 
 public class TutorialManager : ContentsBehaviour<TutorialManager>
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine; 
-using LoveliveSimulator;
 /// <summary>
 /// A studio furniture set: background item, placed furniture and display name.
 /// </summary>

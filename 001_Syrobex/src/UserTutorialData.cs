@@ -1,4 +1,3 @@
-using Syrobex.Serialization.tAML;
 
 /// <summary>
 /// Tutorial progress is not stored here. UpdateData ignores its input, and appData is always a
