@@ -2,7 +2,6 @@ using UnityEngine;
 using Syrobex;
 using System;
 using System.Collections.Generic;
-using DG.Tweening;
 using UnityEngine.UI;
 using CriWare;
 

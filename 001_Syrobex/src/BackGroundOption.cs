@@ -1,4 +1,3 @@
-using DG.Tweening;
 
 #pragma warning disable 0414
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Syrobex;
-using DarkTonic.MasterAudio;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 

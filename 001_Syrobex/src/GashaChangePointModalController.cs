@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using SimpleJSON;
 
 /// <summary>
 /// Shows a point conversion: the lost amount of the old point item, the same amount as the new

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SimpleJSON;
 
 /// <summary>
 /// Asks to confirm a paid draw and shows the holding before and after paying.

@@ -1,4 +1,3 @@
-using SimpleJSON;
 
 /// <summary>
 /// Read-only view over one history entry; each property reads its key from the wrapped data on

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Syrobex;
-using DarkTonic.MasterAudio;
 
 /// <summary>
 /// Sort and filter dialog. Groups and characters are stored as exclusion lists: an id in group or

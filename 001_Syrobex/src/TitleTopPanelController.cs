@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Syrobex;
-using DG.Tweening;
 using UnityEngine.UI;
 
 //タイトル
