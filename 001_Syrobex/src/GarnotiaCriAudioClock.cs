@@ -3,9 +3,9 @@ using UnityEngine;
 using ZalroNix;
 
 
-public class GarnotiaCriAudioClock : GarnotiaClock
+public class GarnotiaCriAudioClock : OtoClock
 {
-    protected GarnotiaCriAudoSource _audioSource;
+    protected OtoCriAudoSource _audioSource;
     protected CriAtomExPlayback _context;
     protected long _offset;	
     private const float msec = 1000f;
@@ -36,7 +36,7 @@ public class GarnotiaCriAudioClock : GarnotiaClock
     double pausedFirstAdjust;
 
 
-    public GarnotiaCriAudioClock( GarnotiaCriAudoSource atomSource, int offset, int samplesPerFrame )
+    public GarnotiaCriAudioClock( OtoCriAudoSource atomSource, int offset, int samplesPerFrame )
     {
         _isRunning = true;
         _frequency = 48000;

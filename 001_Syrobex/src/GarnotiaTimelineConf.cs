@@ -11,7 +11,7 @@ public class GarnotiaTimelineConf : ScriptableObject {
   /// </summary>
   public float             MarkerSpeed = 1;
   
-  public GarnotiaJsonContainer  Shape;
+  public OtoJsonContainer  Shape;
   
   /// <summary>
   /// Unity skips this field when saving the asset, so it holds its default until assigned.

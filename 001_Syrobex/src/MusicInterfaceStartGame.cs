@@ -42,7 +42,7 @@ public class MusicInterfaceStartGame
                 num = current.lineNum;
             }
         }
-        foreach (OtoTimelineConf current2 in playConf.TimeLineSub)
+        foreach (GarnotiaTimelineConf current2 in playConf.TimeLineSub)
         {
             // Only timelines with no curves get expanded, so shapes already expanded are kept.
             if (current2.ExpandedShape.curves == null)

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using AppDefine;
+using static AppDefine;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 using CodeStage.AntiCheat.Storage;
@@ -259,7 +259,7 @@ public class OtoGame
         }
     }
 
-	protected OtoTimeline _createTimeline(OtoTimelineConf _lineConf,  float width, Transform anchor)
+	protected OtoTimeline _createTimeline(GarnotiaTimelineConf _lineConf,  float width, Transform anchor)
 	{
 		OtoTimeline newLine = new OtoTimeline();
         if (_lineConf.ExpandedShape.curves == null)

@@ -45,13 +45,13 @@ public sealed class OtoGameLauncher
 		OtoEventData.Validators.Register();
 		
 		
-		if (!OtoValidator.IsValid(conf.ExpandedMusicalScore)) {
+		if (!GarnotiaValidator.IsValid(conf.ExpandedMusicalScore)) {
 			return ERROR.INVALID_MUSICAL_SCORE;
 		}
 		
 		OtoVectorPathData.Validators.Register();
 		
-		if (!OtoValidator.IsValid(conf.Timeline.ExpandedShape)) {
+		if (!GarnotiaValidator.IsValid(conf.Timeline.ExpandedShape)) {
 			return ERROR.INVALID_TIMELINE_SHAPE;
 		}
 		

@@ -106,13 +106,13 @@ public class OtoStageConf : ScriptableObject
     public EventSequence ExpandedTimingScore = null;
 
     /// <summary> ジェムが流れてくるコースや, スピードごとのタイムライン設定</summary>
-    public OtoTimelineConf[] LoadTimeLine = null;
+    public GarnotiaTimelineConf[] LoadTimeLine = null;
 
     /// <summary>
     /// This stays null until first read or until SetMarkerSpeed runs, and it is rebuilt lazily from
     /// LoadTimeLine.
     /// </summary>
-    private OtoTimelineConf[] _timelineSub = null;
+    private GarnotiaTimelineConf[] _timelineSub = null;
 
 
     /// <summary>タイムラインの色</summary>
@@ -417,7 +417,7 @@ public class OtoStageConf : ScriptableObject
     }
 
     // タイムラインもコピーするため
-    public OtoTimelineConf[] TimeLineSub
+    public GarnotiaTimelineConf[] TimeLineSub
     {
         get
         {
@@ -436,10 +436,10 @@ public class OtoStageConf : ScriptableObject
     private void ReMakeTimeLineSub()
     {
         AppDebug.Log("Make:" + LoadTimeLine.Length, "Develop");
-        // Only the array is new. Its elements are the same OtoTimelineConf objects held in
+        // Only the array is new. Its elements are the same GarnotiaTimelineConf objects held in
         // LoadTimeLine, so writing MarkerSpeed through TimeLineSub also changes LoadTimeLine.
         // LoadTimeLine must be non-null here.
-        this._timelineSub = new OtoTimelineConf[LoadTimeLine.Length];
+        this._timelineSub = new GarnotiaTimelineConf[LoadTimeLine.Length];
 
         for (int i = 0; i < LoadTimeLine.Length; ++i)
         {
@@ -485,7 +485,7 @@ public class OtoStageConf : ScriptableObject
     /// <summary>
     /// タイムラインの情報をアンカーごとにあるコースと, 速度の情報
     /// </summary>
-    public OtoTimelineConf Timeline
+    public GarnotiaTimelineConf Timeline
     {
         get
         {
@@ -493,7 +493,7 @@ public class OtoStageConf : ScriptableObject
             // empty. Either way LoadTimeLine needs at least one element, or index 0 throws.
             if(_timelineSub == null)
             {
-                OtoTimelineConf[] aArray = TimeLineSub;
+                GarnotiaTimelineConf[] aArray = TimeLineSub;
                 return aArray[0];
             }
             else
@@ -762,7 +762,7 @@ public class OtoStageConf : ScriptableObject
     }
 
 
-    public static OtoTimelineConf[] MakeTuningTimeLine(OtoTimelineConf[] timelineSub)
+    public static GarnotiaTimelineConf[] MakeTuningTimeLine(GarnotiaTimelineConf[] timelineSub)
     {
         // The tuning layout has a single lane at the origin, so the curve's first point is (0,
         // 1000).
@@ -778,7 +778,7 @@ public class OtoStageConf : ScriptableObject
     /// </summary>
     /// <param name="timelineSub">The timeline sub.</param>
     /// <returns></returns>
-    public static OtoTimelineConf[] MakeTimeLine(OtoTimelineConf[] timelineSub)
+    public static GarnotiaTimelineConf[] MakeTimeLine(GarnotiaTimelineConf[] timelineSub)
     {
         //Jsonのデータ作成
         //CenterYは隊長クラスの数値を渡す
@@ -836,7 +836,7 @@ public class OtoStageConf : ScriptableObject
     /// <param name="timelineSub">The timeline sub.</param>
     /// <param name="timelinePositions">The timeline positions.</param>
     /// <param name="height">The height.</param>
-    public static OtoTimelineConf[] MakeTimeLine(OtoTimelineConf[] timelineSub, Vector2[] timelinePositions, float height)
+    public static GarnotiaTimelineConf[] MakeTimeLine(GarnotiaTimelineConf[] timelineSub, Vector2[] timelinePositions, float height)
         {
 
             //タイムラインのJson データ
@@ -846,7 +846,7 @@ public class OtoStageConf : ScriptableObject
             // The doubled braces are escapes for string.Format, so each point comes out as
             // {"x":..,"y":..} wrapped in tabs.
             const string FORMAT_COORD = "\t\t{{\"x\":{0},\"y\":{1}}}";
-            var shape = new OtoTimelineConf[timelineSub.Length];
+            var shape = new GarnotiaTimelineConf[timelineSub.Length];
 
             // The loop length comes from timelineSub, and timelinePositions is indexed with the
             // same j, so timelinePositions needs at least as many entries as timelineSub. The
@@ -872,7 +872,7 @@ public class OtoStageConf : ScriptableObject
                 // always comes from the positions passed in.
                 var jsonGain = ScriptableObject.CreateInstance<OtoJsonContainer>();
                 jsonGain.Json = jsonString;
-                var tl = ScriptableObject.CreateInstance<OtoTimelineConf>();
+                var tl = ScriptableObject.CreateInstance<GarnotiaTimelineConf>();
                 tl.Shape = jsonGain;
                 tl.IsReversed = timelineSub[j].IsReversed;
                 tl.MarkerSpeed = timelineSub[j].MarkerSpeed;

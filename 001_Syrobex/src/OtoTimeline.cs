@@ -40,7 +40,7 @@ public class OtoTimeline
 	 * @param timelineConf タイムラインの基本パラメータ
 	 * @param width タイムラインを描画する際の線の太さ
 	 */
-	public void CreateInitial(Transform anchor, OtoTimelineConf timelineConf, float width)
+	public void CreateInitial(Transform anchor, GarnotiaTimelineConf timelineConf, float width)
 	{
 		var main = SBR_Main.Instance;
 		

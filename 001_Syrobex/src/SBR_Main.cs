@@ -15,7 +15,7 @@ public class SBR_Main : MonoBehaviour
 	//
 	public LineRenderer TimelineRenderer;
 	public LineRenderer TimelineRenderer3D;
-	public OtoTimelineConf TimelineConf;
+	public GarnotiaTimelineConf TimelineConf;
 	public OtoJsonContainer TimelineData;
 	/** モーフ元のタイムライン箇所 */
 	public OtoJsonContainer MorphingTimelineData0;

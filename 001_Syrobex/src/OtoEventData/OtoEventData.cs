@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace OtoEventData
 {
-	public class TimeSpanValidator : OtoTypedValidator<TimeSpan>
+	public class TimeSpanValidator : GarnotiaTypedValidator<TimeSpan>
 	{
 		public static bool IsValidTickValue (int val)
 		{
@@ -25,11 +25,11 @@ namespace OtoEventData
 		}
 	}
 	
-	public class EventValidator : OtoTypedValidator<Event>
+	public class EventValidator : GarnotiaTypedValidator<Event>
 	{
 		protected override bool _isValid (Event ev)
 		{
-			if (!OtoValidator.IsValid(ev.spans)) {
+			if (!GarnotiaValidator.IsValid(ev.spans)) {
 				Debug.LogError("spansError");
 				return false;
 			}
@@ -69,7 +69,7 @@ namespace OtoEventData
 		}
 	}
 
-	public class SetTempoEventValidator : OtoTypedValidator<SetTempoEvent>
+	public class SetTempoEventValidator : GarnotiaTypedValidator<SetTempoEvent>
 	{	
 		protected override bool _isValid (SetTempoEvent ev)
 		{
@@ -78,7 +78,7 @@ namespace OtoEventData
 				return false;
 			}
 			
-			if (!OtoValidator.IsValid(ev.spans)) 
+			if (!GarnotiaValidator.IsValid(ev.spans)) 
 			{
 				return false;
 			}
@@ -113,7 +113,7 @@ namespace OtoEventData
 		}
 	}
 	
-	public class EventSequenceValidator : OtoTypedValidator<EventSequence>
+	public class EventSequenceValidator : GarnotiaTypedValidator<EventSequence>
 	{
 		protected override bool _isValid (EventSequence seq)
 		{
@@ -125,7 +125,7 @@ namespace OtoEventData
 			for (int t = 0; t < seq.tempoMap.Length; ++t)
 			{
 				SetTempoEvent ev = seq.tempoMap[t];
-				if (!OtoValidator.IsValid(ev)) {
+				if (!GarnotiaValidator.IsValid(ev)) {
 					return false;
 				}
 				
@@ -157,7 +157,7 @@ namespace OtoEventData
 			{
 
 				Event ev = seq.events[t];
-				if (!OtoValidator.IsValid(ev))
+				if (!GarnotiaValidator.IsValid(ev))
 				{
 					return false;
 				}
@@ -183,14 +183,14 @@ namespace OtoEventData
 	public static class Validators
 	{
 		/// <summary>
-		/// Must run before OtoValidator.IsValid is used on these types.
+		/// Must run before GarnotiaValidator.IsValid is used on these types.
 		/// </summary>
 		public static void Register ()
 		{
-			OtoValidatorRegistry.Register(new TimeSpanValidator());
-			OtoValidatorRegistry.Register(new EventValidator());
-			OtoValidatorRegistry.Register(new SetTempoEventValidator());
-			OtoValidatorRegistry.Register(new EventSequenceValidator());
+			GarnotiaValidatorRegistry.Register(new TimeSpanValidator());
+			GarnotiaValidatorRegistry.Register(new EventValidator());
+			GarnotiaValidatorRegistry.Register(new SetTempoEventValidator());
+			GarnotiaValidatorRegistry.Register(new EventSequenceValidator());
 		}
 	}
 }
