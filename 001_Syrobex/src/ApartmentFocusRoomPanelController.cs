@@ -354,7 +354,7 @@ public class ApartmentFocusRoomPanelController : PanelController, ITutorial, IAn
 		RequestApiAccess("tutorial/step/done", jsonDictionary, TutorialResponseSuccessWishGrant);
 	}
 
-	private void TutorialResponseSuccessWishGrant(ServerAccess access, Syrobex.AppData appData)
+	private void TutorialResponseSuccessWishGrant(ServerAccess access, AppData appData)
 	{
 		ResponseSuccessWishGrant(access, appData);
 
@@ -1663,7 +1663,7 @@ public class ApartmentFocusRoomPanelController : PanelController, ITutorial, IAn
 		MstItemData wishItem = uCharaData.wishItemData;
 		MstCharaData charaData = Cache.mst.GetCharaData(uCharaData.charaId);
 
-		AppData PayParam = Syrobex.TreeData.Map;
+		AppData PayParam = TreeData.Map;
 		PayParam["title"] = (TreeData)string.Format("{0}からのおねがい", charaData.charaNameFirst);
 		// The message shows the name of item 1, the stone cost taken from the wish master data,
 		// and the wished item.
@@ -2467,7 +2467,7 @@ public class ApartmentFocusRoomPanelController : PanelController, ITutorial, IAn
 		RequestApiAccess("chara/physicalcontact", jsonDictionary, ResponseSuccessCharaPhysicalContact);
 	}
 
-	void ResponseSuccessCharaPhysicalContact(ServerAccess access = null, Syrobex.AppData data = null)
+	void ResponseSuccessCharaPhysicalContact(ServerAccess access = null, AppData data = null)
 	{
 		// This handler expects a non-null data argument. The default null is never checked here.
 		if (data.ContainsKey("action"))
@@ -2499,7 +2499,7 @@ public class ApartmentFocusRoomPanelController : PanelController, ITutorial, IAn
 		};
 		RequestApiAccess("wish/grant", jsonDictionary, ResponseSuccessWishGrant);
 	}
-	private void ResponseSuccessWishGrant(ServerAccess access = null, Syrobex.AppData data = null)
+	private void ResponseSuccessWishGrant(ServerAccess access = null, AppData data = null)
 	{
 		GetItemListApiData getItemData = null;
 		List<GetItemListApiData> rewardList = new List<GetItemListApiData>();

@@ -436,7 +436,7 @@ public class ApartmentManager : ContentsBehaviour<ApartmentManager> {
 			this.selRoomView.RecoveryGlitter(() => {
 				//アイテム獲得が正常であれば、モーダルで報告
 				if (0 < getItemData.items.Count) {
-					var option = new ModalMonoManager.DisplayOption("Prefabs/Modal/Apartment/GetGlitterModal");
+					var option = new DisplayOption("Prefabs/Modal/Apartment/GetGlitterModal");
 					ModalMonoManager.Open(option, true, delegate(ModalController modal) {
 						GetGlitterModalController get = modal as GetGlitterModalController;
 						if (null != get) {
@@ -2719,7 +2719,7 @@ public class ApartmentManager : ContentsBehaviour<ApartmentManager> {
 
 	public static void LoadArrangement(int no) {
 		var data = AppKvsManager.user.GetApartmentArrangement(no);
-		ModalMonoManager.Open(new ModalMonoManager.DisplayOption("Prefabs/Modal/Apartment/RoomSimpleMapModal"), true, delegate(ModalController modal) {
+		ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Apartment/RoomSimpleMapModal"), true, delegate(ModalController modal) {
 			var map = modal as RoomSimpleMapModalController;
 			if (null != map) {
 				map.SetData(data, RoomSimpleMapModalController.ModalMode.Assign, delegate() {

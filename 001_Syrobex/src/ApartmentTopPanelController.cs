@@ -494,7 +494,7 @@ public class ApartmentTopPanelController : PanelController, ITutorial {
 		if (Cache.user.IsOuting()) {
 			// The modal reopens this handler as its own callback, so it re-checks whether the
 			// outing is still running.
-			ModalMonoManager.Open(new ModalMonoManager.DisplayOption("Prefabs/Modal/Apartment/OutingMonitorModal"), true, (ctrl) => {
+			ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Apartment/OutingMonitorModal"), true, (ctrl) => {
 				var outingModal = ctrl as OutingMonitorModalController;
 				if (null != outingModal) {
 					outingModal.SetData(OnOutingDialogShortcutDecide ,OnOutingDialogCompleteDecide, OnOutingButton, isShowCompleteOuting);

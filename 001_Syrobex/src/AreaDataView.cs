@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Network;
 
 public class AreaDataView : PrefabBehaviour {
 

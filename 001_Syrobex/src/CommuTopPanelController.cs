@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Syrobex;
 using System.Linq;
 using UnityEngine.UI;
-using AppDefine;
+using static AppDefine;
 
 public class CommuTopPanelController : PanelController {
 
@@ -267,7 +267,7 @@ public class CommuTopPanelController : PanelController {
 
     //おねだり最大チェック
     private void HandoutCheckModal(){
-        ModalMonoManager.Open( new ModalMonoManager.DisplayOption( "Prefabs/Modal/Commu/HandoutCheckModal" ), modal => {
+        ModalMonoManager.Open( new DisplayOption( "Prefabs/Modal/Commu/HandoutCheckModal" ), modal => {
             HandoutCheckModalController contoroller = modal as HandoutCheckModalController;
 
             if( null != contoroller ){
@@ -292,8 +292,8 @@ public class CommuTopPanelController : PanelController {
         Action gopopModal = () => 
         {
             ModalMonoManager.OpenMessageModal(string.Empty, AppTextData.GetText(AppTextData.FILENAME.FRIEND, 1008),
-            BTN_TYPE.BOTH, new ModalMonoManager.BtnOption("はい", 1, () => { HandoutRequest(sharingNum); }),
-            new ModalMonoManager.BtnOption("いいえ", 2, null));
+            BTN_TYPE.BOTH, new BtnOption("はい", 1, () => { HandoutRequest(sharingNum); }),
+            new BtnOption("いいえ", 2, null));
         };
 
         // Ask for confirmation when this share would pass today's ceiling. Also ask when the total
@@ -324,7 +324,7 @@ public class CommuTopPanelController : PanelController {
 
     private void ContributionGetItemModalCallBack( ){
         if(getItemList.Count > 0){
-            ModalMonoManager.Open( new ModalMonoManager.DisplayOption( "Prefabs/Modal/Commu/ContributionGetItemModal" ), modal => {
+            ModalMonoManager.Open( new DisplayOption( "Prefabs/Modal/Commu/ContributionGetItemModal" ), modal => {
                 ContributionGetItemModalController contoroller = modal as ContributionGetItemModalController;
 
                 if( null != contoroller ){
@@ -425,7 +425,7 @@ public class CommuTopPanelController : PanelController {
     private void OnScroungeButton(){
         switch( scroungeState ){
             case AppDefine.SCROUNGE_STATE.NOT_SCROUNGE:
-                ModalMonoManager.Open( new ModalMonoManager.DisplayOption( "Prefabs/Modal/Commu/ScroungeItemListModal" ), modal => {
+                ModalMonoManager.Open( new DisplayOption( "Prefabs/Modal/Commu/ScroungeItemListModal" ), modal => {
                     ScroungeItemListModalController contoroller = modal as ScroungeItemListModalController;
 
                     if( null != contoroller ){
@@ -435,7 +435,7 @@ public class CommuTopPanelController : PanelController {
                 break;
 
             case AppDefine.SCROUNGE_STATE.SCROUNGE:
-                ModalMonoManager.Open( new ModalMonoManager.DisplayOption( "Prefabs/Modal/Commu/ScroungeSituationModal" ), modal => {
+                ModalMonoManager.Open( new DisplayOption( "Prefabs/Modal/Commu/ScroungeSituationModal" ), modal => {
                 });
                 break;
         }
@@ -474,7 +474,7 @@ public class CommuTopPanelController : PanelController {
 
     //貢献度ボタン
     private void OnContribution(){
-        ModalMonoManager.Open( new ModalMonoManager.DisplayOption( "Prefabs/Modal/Commu/ContributionGaugeHelpModal" ), modal => {
+        ModalMonoManager.Open( new DisplayOption( "Prefabs/Modal/Commu/ContributionGaugeHelpModal" ), modal => {
         });
     }
 
@@ -483,7 +483,7 @@ public class CommuTopPanelController : PanelController {
     /// </summary>
     private void OnClickSelectBirthdayJewel()
     {
-        ModalMonoManager.Open(new ModalMonoManager.DisplayOption("Prefabs/Modal/Commu/ChangeCategoryModal"), ctrl =>
+        ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Commu/ChangeCategoryModal"), ctrl =>
         {
             ChangeCategoryModalController contoroller = ctrl as ChangeCategoryModalController;
             // The cast result is used without a null check, unlike the other modal callbacks.
@@ -519,7 +519,7 @@ public class CommuTopPanelController : PanelController {
     /// </summary>
     /// <param name="mGrowthItem">成長アイテムのマスターデータ</param>
     private void SelectItemCallBack( MstGrowthItemData mGrowthItem ){
-        ModalMonoManager.Open( new ModalMonoManager.DisplayOption( "Prefabs/Modal/Commu/ScroungeItemCheckModal" ), modal => {
+        ModalMonoManager.Open( new DisplayOption( "Prefabs/Modal/Commu/ScroungeItemCheckModal" ), modal => {
             ScroungeItemCheckModalController contoroller = modal as ScroungeItemCheckModalController;
 
             if( null != contoroller ){
@@ -702,9 +702,9 @@ public class CommuTopPanelController : PanelController {
             // and the items they gave are displayed.
             if( !(bool)actionData["is_receive"] ){
                 ModalMonoManager.OpenMessageModal(string.Empty, AppTextData.GetText(AppTextData.FILENAME.FRIEND, 1014),
-                BTN_TYPE.CLOSE, null, new ModalMonoManager.BtnOption("閉じる", 1, () => { }) );
+                BTN_TYPE.CLOSE, null, new BtnOption("閉じる", 1, () => { }) );
             }else{
-                ModalMonoManager.Open( new ModalMonoManager.DisplayOption( "Prefabs/Modal/Commu/ScroungeItemGetModal" ), modal => {
+                ModalMonoManager.Open( new DisplayOption( "Prefabs/Modal/Commu/ScroungeItemGetModal" ), modal => {
                     ScroungeItemGetModalController contoroller = modal as ScroungeItemGetModalController;
                 
                     if( null != contoroller ){
@@ -778,7 +778,7 @@ public class CommuTopPanelController : PanelController {
     //おねだり送信
     private void ResponseSuccessScroungeSend( ServerAccess access, AppData data ){
         ModalMonoManager.OpenMessageModal(string.Empty, AppTextData.GetText(AppTextData.FILENAME.FRIEND, 1012),
-        BTN_TYPE.CLOSE, null, new ModalMonoManager.BtnOption("閉じる", 1, () => { Syrobex.PageManager.Open( "COMMU_TOP", true ); }) );
+        BTN_TYPE.CLOSE, null, new BtnOption("閉じる", 1, () => { Syrobex.PageManager.Open( "COMMU_TOP", true ); }) );
     }
 
     //おすそ分けしてから取得
@@ -788,14 +788,14 @@ public class CommuTopPanelController : PanelController {
         ResponseSuccessScroungeTop( access, data );
 
         if(getItemList.Count > 0){
-            ModalMonoManager.Open( new ModalMonoManager.DisplayOption( "Prefabs/Modal/Commu/HandoutAfterModal" ), modal => {
+            ModalMonoManager.Open( new DisplayOption( "Prefabs/Modal/Commu/HandoutAfterModal" ), modal => {
                 HandoutAfterModalController modalController = modal as HandoutAfterModalController;
                 if( null != modalController ){
                     modalController.SetData(selectUserScrounge, sharingNum, ContributionGetItemModalCallBack);
                 }
             });
         }else{
-            ModalMonoManager.Open( new ModalMonoManager.DisplayOption( "Prefabs/Modal/Commu/HandoutAfterModal" ), modal => {
+            ModalMonoManager.Open( new DisplayOption( "Prefabs/Modal/Commu/HandoutAfterModal" ), modal => {
                     HandoutAfterModalController modalController = modal as HandoutAfterModalController;
                     if( null != modalController ){
                         modalController.SetData(selectUserScrounge, sharingNum, null);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using AppDefine;
+using static AppDefine;
 
 /// <summary>
 /// ファイルパス関連の定数用スクリプト

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Access;
+using static Access;
 
 /// <summary>
 /// This is a central table of resource paths. What gets loaded is the string text, not the

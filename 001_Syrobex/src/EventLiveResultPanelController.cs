@@ -1,5 +1,4 @@
 using UnityEngine;
-using Network;
 using System;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Network;
 
 /// <summary>
 /// 親密度表示用寒物

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Syrobex;
-using AppDefine;
+using static AppDefine;
 
 /// <summary>
 /// One tappable topic row inside a help list; it keeps the detail text for whoever handles the tap.

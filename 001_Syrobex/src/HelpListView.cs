@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Syrobex;
-using AppDefine;
+using static AppDefine;
 
 /// <summary>
 /// One help entry: a title plus key/value pairs of topic name to content. Duplicate keys throw when

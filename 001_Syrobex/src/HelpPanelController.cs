@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Syrobex;
-using AppDefine;
+using static AppDefine;
 
 /// <summary>
 /// Help panel with a features tab and a frequently-asked-questions tab, built from the help master

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Network;
 
 /// <summary>
 /// AP boost toggle whose background, icon and text can be greyed out.

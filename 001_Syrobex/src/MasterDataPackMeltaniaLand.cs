@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using AppDefine;
+using static AppDefine;
 
 /// <summary>
 /// マスタデータパック.

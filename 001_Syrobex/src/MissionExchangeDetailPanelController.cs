@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
-using Network;
 
 public class MissionExchangeDetailPanelController : PanelController {
 
@@ -253,7 +252,7 @@ public class MissionExchangeDetailPanelController : PanelController {
 	/// </summary>
 	/// <param name="access"></param>
 	/// <param name="data"></param>
-	private void ResponseSuccessExchange(Network.ServerAccess access, Network.AppData data)
+	private void ResponseSuccessExchange(ServerAccess access, AppData data)
 	{
 		var action = data["action"];
 		var resutlItems = new List<GetGashaItem>();
@@ -311,7 +310,7 @@ public class MissionExchangeDetailPanelController : PanelController {
 	/// </summary>
 	/// <param name="access"></param>
 	/// <param name="data"></param>
-	private void ResponseErrorExchange(Network.ServerAccess access, Network.AppData data)
+	private void ResponseErrorExchange(ServerAccess access, AppData data)
 	{
 		// The request is cancelled before the message is shown. The button then opens ACHIEVEMENTS
 		// directly instead of returning to this panel.

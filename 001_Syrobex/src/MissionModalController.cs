@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using AppDefine;
+using static AppDefine;
 
 /// <summary>
 /// Modal listing a song's missions for one difficulty; either shows a fixed result with stamp

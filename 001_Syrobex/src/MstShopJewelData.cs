@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using AppDefine;
+using static AppDefine;
 
 /// <summary>
 /// ジュエルショップのCSVの情報

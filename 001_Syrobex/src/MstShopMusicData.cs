@@ -1,4 +1,4 @@
-using AppDefine;
+using static AppDefine;
 /// <summary>
 /// ショップ楽曲詳細情報データ
 /// </summary>

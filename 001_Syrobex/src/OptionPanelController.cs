@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Syrobex;
-using AppDefine;
+using static AppDefine;
 
 
 /// <summary>

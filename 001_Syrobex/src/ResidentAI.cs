@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Syrobex;
+using static AppDefine;
 
 /// <summary>
 /// Picks the AI subclass from the master personality of the character; unknown personality or null

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Syrobex;
-using Syrobex.MotionSetting;
+using static Syrobex.MotionSetting;
 
 public class SDCharaView : PrefabBehaviour
 {

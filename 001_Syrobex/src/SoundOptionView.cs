@@ -1,6 +1,6 @@
 using UnityEngine;
 using Syrobex;
-using AppDefine;
+using static AppDefine;
 using UnityEngine.UI;
 
 /// <summary>

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 
-using Network;
 
 /// <summary>
 /// Cycles through the summed bonus card effects, showing each for MAX_DISP_TIME seconds with a fade

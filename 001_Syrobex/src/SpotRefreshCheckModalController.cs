@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Syrobex;
 using System;
-using AppDefine;
+using static AppDefine;
 
 /// <summary>
 /// Confirms spending one held item, or premium currency at the shop price, to refresh a map spot.

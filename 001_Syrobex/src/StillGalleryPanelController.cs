@@ -121,7 +121,7 @@ public class StillGalleryPanelController : PanelController {
 		MstMainStoryWorkData work = null;
 		MstMainStoryChapterData chapter = null;
 
-		foreach (var stills in Syrobex.Cache.mst.stillData.Values)
+		foreach (var stills in Cache.mst.stillData.Values)
 		{
 			foreach(var stillData in stills)
 			{

@@ -20,7 +20,7 @@ public class StudioChara: StudioObject
 	[SerializeField]
 	GameObject gmoShadow = null;
 	[SerializeField]
-	GraphicRayCast graphickRayCast = null;
+	GraphicRaycaster graphickRayCast = null;
 
 	#endregion // SerializeFields
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AppDefine;
+using static AppDefine;
 
 public class SystemDataPack : DataPack
 {
