@@ -604,10 +604,6 @@ public partial class MasterDataPack
     IDictionary<int, MstVoiceFriendshipData> _friendshipVoiceData;
 
     /// <summary>
-    /// -1 means the value has not been read yet; real counts are zero or more.
-    /// </summary>
-    private int _WishCountMax = -1;
-    /// <summary>
     /// Master tables are read as DB_JSON unless this field is changed before the first load. Tables
     /// already cached keep the format they were loaded with.
     /// </summary>
