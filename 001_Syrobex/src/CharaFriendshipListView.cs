@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Syrobex;
-using DISPLAYNAME = System.ComponentModel.DisplayNameAttribute;
+using DISPLAYNAME = DisplayNameAttribute;
 
 public class CharaFriendshipListView : PrefabBehaviour
 {

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Syrobex;
-using DISPLAYNAME = System.ComponentModel.DisplayNameAttribute;
-using NAME = System.ComponentModel.DisplayNameAttribute;
+using DISPLAYNAME = DisplayNameAttribute;
+using NAME = DisplayNameAttribute;
 
 public class CharaProfileDataView : CharaProfileContentView
 {

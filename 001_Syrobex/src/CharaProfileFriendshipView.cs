@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Syrobex;
-using DISPLAYNAME = System.ComponentModel.DisplayNameAttribute;
+using DISPLAYNAME = DisplayNameAttribute;
 
 public class CharaProfileFriendshipView : CharaProfileContentView
 {

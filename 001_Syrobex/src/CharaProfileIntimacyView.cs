@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using DISPLAYNAME = System.ComponentModel.DisplayNameAttribute;	// プロパティに表示名を付けるAttribute
+using DISPLAYNAME = DisplayNameAttribute;	// プロパティに表示名を付けるAttribute
 
 public class CharaProfileIntimacyView : IntimacyView
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Syrobex;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using DISPLAYNAME = System.ComponentModel.DisplayNameAttribute;
+using DISPLAYNAME = DisplayNameAttribute;
 
 /// <summary>
 /// 寮の衣装変更

@@ -3,7 +3,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using DisplayNameAttribute=PropertyAttribute;
 
 public class ItemExchangeModalController : ModalController
 {

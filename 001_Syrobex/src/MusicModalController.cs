@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DisplayNameAttribute=PropertyAttribute;
 
 public class MusicModalController : ModalController 
 {

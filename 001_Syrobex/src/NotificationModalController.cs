@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using DisplayNameAttribute=PropertyAttribute;
 using System.Text;
 using System.Globalization;
 using HTML;

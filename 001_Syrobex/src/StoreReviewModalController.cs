@@ -1,5 +1,4 @@
 using UnityEngine;
-using DisplayNameAttribute=PropertyAttribute;
 
 /// <summary>
 /// On open, places one character with a voice next to the review prompt.

@@ -3,7 +3,6 @@
 using UnityEngine;
 using System;
 using UnityEngine.UI;
-using DisplayNameAttribute=PropertyAttribute;
 
 /// <summary>
 /// テキスト入力モーダル
