@@ -4,6 +4,30 @@ using Syrobex;
 public static class AppTextData {
     public const string AssetPathFormat = "TextData/{0}TextData";
 
+    #region AssetName
+    /// <summary>
+    /// GetText / SetText のテキストアセット名（AssetPathFormat の {0}）。
+    /// 呼び出し側は FLAG / Flag / Type / FILE_TYPE / FILENAME / GROUP_NAME / PAGE_NAME / FLAGMENT_ID と書くが同じ一覧。
+    /// </summary>
+    public class FLAG {
+        public const string Common = "Common", COMMON = Common, Home = "Home", Live = "Live", GASHA = "Gasha", ERROR = "Error", DRAMA = "Drama";
+        public const string Apartment = "Apartment", APARTMENT = Apartment, Friend = "Friend", FRIEND = Friend, Event = "Event", EVENT = Event;
+        public const string Tutorial = "Tutorial", TUTORIAL = Tutorial, OtherPage = "OtherPage", OTHER_PAGE = OtherPage, Meltanialand = "Meltanialand", MELTANIALAND = Meltanialand;
+    }
+    public class Flag : FLAG { }
+    public class Type : FLAG { }
+    public class FILE_TYPE : FLAG { }
+    public class FILENAME : FLAG { }
+    public class GROUP_NAME : FLAG { }
+    public class PAGE_NAME : FLAG { }
+    public class FLAGMENT_ID : FLAG { }
+
+    /// <summary>
+    /// "Friend" のテキスト番号。NO_IDENTITY: 検索したユーザーがいない（StudioPanelController の ID 検索と同じ文言）
+    /// </summary>
+    public enum FRIEND { NO_IDENTITY = 1053 }
+    #endregion
+
     #region Getter
     public static string GetText(string assetName, int no, params object[] args)
     {

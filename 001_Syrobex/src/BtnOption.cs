@@ -9,6 +9,22 @@ public class BtnOption
 	public System.Action action { get; set; }
 	public object data { get; private set; }
 	public System.Action<object> objAction { get; set; }
+
+	/// <summary>
+	/// Button kinds as the callers name them, given as the seId of the button: the decide cue for a
+	/// positive button, the cancel cue for one that closes or goes back, as GetDone/GetClose use.
+	/// TYPE, ButtonType, BUTTON_TYPE and STYLE are this same list under the callers' names.
+	/// </summary>
+	public class BTNTAG
+	{
+		public const int POSITIVE = (int)CRIWAREAudioManager.ADX2_CUE_ID.SE_UI_DECESION, OK = POSITIVE, DECIDE = POSITIVE, CENTER = POSITIVE, MIDDLE = POSITIVE, RED = POSITIVE;
+		public const int NEGATIVE = (int)CRIWAREAudioManager.ADX2_CUE_ID.SE_UI_CANCEL, CANCEL = NEGATIVE, CLOSE = NEGATIVE, BACK = NEGATIVE, PAGE_BACK = NEGATIVE, YELLOW = NEGATIVE, WHITE = NEGATIVE;
+	}
+	public class TYPE : BTNTAG { }
+	public class ButtonType : BTNTAG { }
+	public class BUTTON_TYPE : BTNTAG { }
+	public class STYLE : BTNTAG { }
+
 	public BtnOption(string name, int seId, System.Action action)
 	{
 		this.name = name;

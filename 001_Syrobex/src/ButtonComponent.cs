@@ -600,6 +600,11 @@ public class ButtonComponent : ContentsBehaviour
 
 public static class ButtonComponentExtension
 {
+	/// <summary>
+	/// SE of a button by kind (BtnOption.BTNTAG)
+	/// </summary>
+	public class SEKind : BtnOption.BTNTAG { }
+
     //Active時
 	public static void SetBtnInit(this ButtonComponent self, BtnOption btnOpt, bool isActive = true)
     {

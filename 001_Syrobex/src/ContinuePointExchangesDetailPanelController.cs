@@ -228,7 +228,7 @@ public class ContinuePointExchangesDetailPanelController : PanelController
     {
         access.AccessCancel(false);
         ModalMonoManager.OpenMessageModal(string.Empty, access.GetErrorMessage(), BTN_TYPE.CLOSE, null
-            , new BtnOption("イベント継続pt交換所へ", BTN_TYPE.MIDDLE, delegate
+            , new BtnOption("イベント継続pt交換所へ", BtnOption.BTNTAG.MIDDLE, delegate
           {
             // The error dialog offers a jump back to the event point exchange page.
             Syrobex.PageManager.NewOpen("CONTINUE_POINT", true);

@@ -88,6 +88,7 @@ public enum BTN_TYPE
     /// Shares value 1 with CLOSE, so both compare equal and ToString may print either name.
     /// </summary>
     CANCEL = CLOSE,
+    ONLY_CLOSE = CLOSE,
 
 }
 

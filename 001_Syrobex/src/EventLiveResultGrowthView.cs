@@ -348,7 +348,7 @@ public class EventLiveResultGrowthView : PrefabBehaviour
                         {
                             ctrl.title = "MISSION報酬を獲得しました！";
                             ctrl.SetData(getItem, true);
-                            ctrl.SetCancelButton(new BtnOption("閉じる", BTN_TYPE.POSITIVE, () =>
+                            ctrl.SetCancelButton(new BtnOption("閉じる", BtnOption.BTNTAG.POSITIVE, () =>
                             {
                                 ctrl.HideModal();
                                 modalClose = true;
@@ -400,7 +400,7 @@ public class EventLiveResultGrowthView : PrefabBehaviour
                             {
                                 ctrl.title = "ストーリーを解放しました！";
                                 ctrl.SetData(mstEventData.eventId, story);
-                                ctrl.SetCancelButton(new BtnOption("閉じる", BTN_TYPE.POSITIVE, () =>
+                                ctrl.SetCancelButton(new BtnOption("閉じる", BtnOption.BTNTAG.POSITIVE, () =>
                                 {
                                     ctrl.HideModal();
                                     modalClose = true;

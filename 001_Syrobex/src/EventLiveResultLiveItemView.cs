@@ -279,7 +279,7 @@ public class EventLiveResultLiveItemView : PrefabBehaviour
             if (null != ctrl)
             {
                 ctrl.SetData(reward);
-                ctrl.SetCancelButton(new BtnOption("閉じる", BTN_TYPE.NEGATIVE, () =>
+                ctrl.SetCancelButton(new BtnOption("閉じる", BtnOption.BTNTAG.NEGATIVE, () =>
                 {
                     isCalcScore = true;
                     ctrl.HideModal();
@@ -319,7 +319,7 @@ public class EventLiveResultLiveItemView : PrefabBehaviour
                 AppTextData.GetText("Event", 1010, story.orderNo),
                 BTN_TYPE.CLOSE,
                 null,
-                new BtnOption("閉じる", BTN_TYPE.POSITIVE, () =>
+                new BtnOption("閉じる", BtnOption.BTNTAG.POSITIVE, () =>
                 {
                     CheckReleaseStory();
                 })
@@ -475,7 +475,7 @@ public class EventLiveResultLiveItemView : PrefabBehaviour
                     BTN_TYPE.CLOSE,
                     null,
                     new BtnOption("閉じる",
-                        BTN_TYPE.POSITIVE, () => { PageManager.NewOpen("HOME_TOP"); })
+                        BtnOption.BTNTAG.POSITIVE, () => { PageManager.NewOpen("HOME_TOP"); })
                 );
             }
             else if (userEventData.mstEvent.isEventLiveActive)
@@ -573,7 +573,7 @@ public class EventLiveResultLiveItemView : PrefabBehaviour
                 {
                     ctrl.title = "獲得報酬一覧";
                     ctrl.SetData(rewards);
-                    ctrl.SetCancelButton(new BtnOption("閉じる", BTN_TYPE.POSITIVE, () =>
+                    ctrl.SetCancelButton(new BtnOption("閉じる", BtnOption.BTNTAG.POSITIVE, () =>
                     {
                         if (closeAction != null)
                         {
@@ -588,7 +588,7 @@ public class EventLiveResultLiveItemView : PrefabBehaviour
         else
         {
             var btnOption = new BtnOption(
-                "閉じる", BTN_TYPE.POSITIVE,
+                "閉じる", BtnOption.BTNTAG.POSITIVE,
                 closeAction);
 
             ModalMonoManager.OpenMessageModal(

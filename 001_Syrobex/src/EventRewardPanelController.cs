@@ -541,7 +541,7 @@ public class EventRewardPanelController : PanelController
     {
         // The error is handled here by cancelling the access and showing the failure message.
         access.AccessCancel(false);
-        ModalMonoManager.OpenMessageModal(string.Empty, AppTextData.GetText("OtherPage", 3031), BTN_TYPE.DONE, new BtnOption("閉じる", AppDefine.BTN_TYPE.OK, null), null, TextAnchor.MiddleCenter);
+        ModalMonoManager.OpenMessageModal(string.Empty, AppTextData.GetText("OtherPage", 3031), BTN_TYPE.DONE, new BtnOption("閉じる", BtnOption.ButtonType.OK, null), null, TextAnchor.MiddleCenter);
     }
 
     #region モーダル表示
@@ -557,7 +557,7 @@ public class EventRewardPanelController : PanelController
                 ctrl.DisplaySetting(displaySetting);
                 MstCardData mstCardData = Cache.mst.GetCardData(getItem.targetId);
                 ctrl.message = AppTextData.GetText("Event", 1011, mstCardData.cardName, getItem.afterNum);
-                ctrl.SetCancelButton(new BtnOption("閉じる", AppDefine.BTN_TYPE.CLOSE, () =>
+                ctrl.SetCancelButton(new BtnOption("閉じる", BtnOption.ButtonType.CLOSE, () =>
                 {
                     if (null != CloseAction)
                     {
@@ -667,7 +667,7 @@ public class EventRewardPanelController : PanelController
                 {
                     GetItemData getItem = getExchangeItemList[dispId];
                     ctrl.SetData(getItem, getExchangeItemNum[getItem.originalItemId]);
-                    ctrl.SetCancelButton(new BtnOption("閉じる", AppDefine.BTN_TYPE.CLOSE, () =>
+                    ctrl.SetCancelButton(new BtnOption("閉じる", BtnOption.ButtonType.CLOSE, () =>
                     {
                         // Each close opens the next exchange modal. After the last one the chain
                         // goes on to the receive modal, so modals are shown one at a time in list
@@ -720,7 +720,7 @@ public class EventRewardPanelController : PanelController
                 {
                     ctrl.title = "イベントpt報酬";
                     ctrl.SetData(getItemList, 0);
-                    ctrl.SetCancelButton(new BtnOption("閉じる", AppDefine.BTN_TYPE.CLOSE, () =>
+                    ctrl.SetCancelButton(new BtnOption("閉じる", BtnOption.ButtonType.CLOSE, () =>
                     {
                         // Luck-up modals follow only if the batch had CARD_LUCK items.
                         if (0 < getItemLuckList.Count)

@@ -93,7 +93,7 @@ public class FriendSerchModalController: ModalController {
 
 		// 自分のユーザーコードから検索した場合
 		if( this.txtUserCodeInput.text.ToString() == this.myCode) {
-			ModalMonoManager.OpenMessageModal(string.Empty, AppTextData.GetText(AppTextData.FILE_TYPE.FRIEND, 1051), AppDefine.BTN_TYPE.CLOSE,null, new BtnOption("閉じる", () => {
+			ModalMonoManager.OpenMessageModal(string.Empty, AppTextData.GetText(AppTextData.FILE_TYPE.FRIEND, 1051), BTN_TYPE.CLOSE,null, new BtnOption("閉じる", () => {
 				this.cancelAction();
 			})
 			);
@@ -114,7 +114,7 @@ public class FriendSerchModalController: ModalController {
 		// with the same data and this one is hidden.
 		ViewWillDisappear();
 
-		ModalMonoManager.OpenMessageModal(string.Empty, AppTextData.GetText(AppTextData.FILE_TYPE.FRIEND, 1052, Cache.user.param.nickName), AppDefine.BTN_TYPE.CLOSE, null, new BtnOption("閉じる", () => {
+		ModalMonoManager.OpenMessageModal(string.Empty, AppTextData.GetText(AppTextData.FILE_TYPE.FRIEND, 1052, Cache.user.param.nickName), BTN_TYPE.CLOSE, null, new BtnOption("閉じる", () => {
 
 			ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Friend/FriendSearchModal"), false, (ModalController modal) =>{
 				var view = modal as FriendSerchModalController;

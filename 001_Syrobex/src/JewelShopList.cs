@@ -171,7 +171,7 @@ public class JewelShopList : ContentsBehaviour
             userJewel.mstJewel.paymentItemNum,
             Cache.mst.GetItemData(userJewel.mstJewel.paymentItemId),
             0,
-            new BtnOption("決定", BTN_TYPE.CENTER, this.OnDecideBuy),
+            new BtnOption("決定", BtnOption.BTNTAG.CENTER, this.OnDecideBuy),
             new BtnOption("キャンセル", BTN_TYPE.CLOSE, this.OnCancelBuy),
             param);
     }

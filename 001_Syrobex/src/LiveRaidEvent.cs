@@ -370,7 +370,7 @@ public class LiveRaidEvent : LiveItemEventBase
 				AppTextData.GetText("Event", 1006),
 				BTN_TYPE.CLOSE,
 				null,
-				new BtnOption("閉じる", BTN_TYPE.SEVERITY.ETC, pCtrl.OnBack),
+				new BtnOption("閉じる", BtnOption.STYLE.WHITE, pCtrl.OnBack),
 				TextAnchor.MiddleCenter);
 			return;
 		}
@@ -634,7 +634,7 @@ public class LiveRaidEvent : LiveItemEventBase
 				{
 					ctrl.title = "獲得報酬一覧";
 					ctrl.SetData(newRecievedTotalPtReward, null);
-					ctrl.SetCancelButton(new BtnOption("閉じる", BTN_TYPE.SEVERITY.ETC, delegate
+					ctrl.SetCancelButton(new BtnOption("閉じる", BtnOption.STYLE.WHITE, delegate
 					{
 						if (closeAction != null)
 						{

@@ -384,7 +384,7 @@ public class SugorokuPanelController : PanelController
                             
                             
                             eventTutrial.SetData(this.userSugorokuData.eventId, MstEventDescription.DISPLAY_TYPE.TOP, false);
-                            eventTutrial.SetCancelButton(new BtnOption("閉じる",BTN_TYPE.BACK,delegate() {
+                            eventTutrial.SetCancelButton(new BtnOption("閉じる",BtnOption.BTNTAG.BACK,delegate() {
                                                         
                                 modal.HideModal();
                                 userSugorokuData.isInitialized = true;
@@ -469,7 +469,7 @@ public class SugorokuPanelController : PanelController
                 AppTextData.GetText("Event", 1006),
                 BTN_TYPE.CLOSE,
                 null,
-                new BtnOption("閉じる", BTN_TYPE.BACK, OnBack)
+                new BtnOption("閉じる", BtnOption.BTNTAG.BACK, OnBack)
             );
         }
     }
@@ -877,7 +877,7 @@ public class SugorokuPanelController : PanelController
               AppTextData.GetText("Event", 1006),
               BTN_TYPE.CLOSE,
               null,
-              new BtnOption("閉じる", BTN_TYPE.BACK, OnBack)
+              new BtnOption("閉じる", BtnOption.BTNTAG.BACK, OnBack)
           );
         }
         else
@@ -898,7 +898,7 @@ public class SugorokuPanelController : PanelController
                 AppTextData.GetText("Event", 1006),
                 BTN_TYPE.CLOSE,
                 null,
-                new BtnOption("閉じる", BTN_TYPE.BACK, OnBack)
+                new BtnOption("閉じる", BtnOption.BTNTAG.BACK, OnBack)
             );
         }
         else
@@ -966,7 +966,7 @@ public class SugorokuPanelController : PanelController
                 AppTextData.GetText("Event", 1006),
                 BTN_TYPE.CLOSE,
                 null,
-                new BtnOption("閉じる", BTN_TYPE.BACK, OnBack)
+                new BtnOption("閉じる", BtnOption.BTNTAG.BACK, OnBack)
             );
             return;
         }
@@ -980,7 +980,7 @@ public class SugorokuPanelController : PanelController
                 AppTextData.GetText("Event", 1006),
                 BTN_TYPE.CLOSE,
                 null,
-                new BtnOption("閉じる", BTN_TYPE.BACK, NewOpen)
+                new BtnOption("閉じる", BtnOption.BTNTAG.BACK, NewOpen)
             );
             return;
         }
