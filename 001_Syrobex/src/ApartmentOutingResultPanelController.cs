@@ -253,7 +253,7 @@ public class ApartmentOutingResultPanelController : PanelController
         if (step >= CHECK_STEP.FINISH && !isClosedAll)
         {
             isClosedAll = true;
-            PageManager.NewOpen(AppDefine.PAGE_NEW_ID.APARTMENT_TOP);
+            PageManager.NewOpen(PageNames.APARTMENT_TOP);
         }
     }
 
@@ -389,7 +389,7 @@ public class ApartmentOutingResultPanelController : PanelController
             {
                 var btn = new BtnOption("閉じる", (int)BtnOption.STYLE.YELLOW, () =>
                 {
-                    PageManager.NewOpen(AppDefine.PAGE_NEW_ID.HOME_TOP);
+                    PageManager.NewOpen(PageNames.HOME_TOP);
                 });
                 string text = AppTextData.GetText(DataDefine.TEXT_KEY.Map, 6);
                 ModalMonoManager.OpenMessageModal(string.Empty, text, BTN_TYPE.CLOSE, null, btn);
@@ -449,7 +449,7 @@ public class ApartmentOutingResultPanelController : PanelController
     /// </summary>
     private void Finish()
     {
-        PageManager.NewOpen(AppDefine.PAGE_NEW_ID.APARTMENT_TOP);
+        PageManager.NewOpen(PageNames.APARTMENT_TOP);
     }
 
     #region Load

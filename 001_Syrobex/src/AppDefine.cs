@@ -138,6 +138,17 @@ public class AppDefine {
 		public const int STEP_COMPLETE    = 99; // complete
 	}
 
+	/// <summary>
+	/// チュートリアルステップID（TUTORIAL_STEP の値）
+	/// </summary>
+	public enum TUTORIAL_STEP_ID {
+		UNIT_EDIT_START   = TUTORIAL_STEP.UNIT_EDIT,			// ユニット編集
+		UNIT_EDIT_END     = TUTORIAL_STEP.UNIT_POSITION,		// ユニット編集確認
+		LIVE_PLAY         = TUTORIAL_STEP.LIVE_MUSIC,			// 楽曲選択へ
+		TALENT_GROWTH_DO  = TUTORIAL_STEP.START_GROWTH_BOARD,	// 成長ボード
+		TALENT_GROWTH_END = TUTORIAL_STEP.EXEC_GROWTH_BOARD,
+	}
+
 
 	/// <summary>
 	/// The public fields are what Unity serializes.
@@ -354,6 +365,44 @@ public class AppDefine {
 		ITEM_ID,           //ID順
 		GROUP_CHARA,       //グループキャラ順
 			
+	}
+
+	/// <summary>
+	/// ユニット（カード）ソートID: カード一覧は CARD_SORT の値を sortId にするので同じ値
+	/// （赤・黄・青のパラメータ順が LOVE・POWER・COOL）。GROWTH と PARAM_LUCK は CARD_SORT にない並び
+	/// </summary>
+	public enum UNIT_SORT_TYPE {
+		GET_DATA        = (int)CARD_SORT.GET_NO,
+		RARITY          = (int)CARD_SORT.RARITY,
+		LEVEL           = (int)CARD_SORT.LEVEL,
+		PARAM_CUTE      = (int)CARD_SORT.LOVE,
+		PARAM_COOL      = (int)CARD_SORT.POWER,
+		PARAM_SEXY      = (int)CARD_SORT.COOL,
+		PARAM_TOTAL     = (int)CARD_SORT.ALL_STATE,
+		INTIMACY_LEVEL  = (int)CARD_SORT.INTIMACY,
+		CHARACTER_ORDER = (int)CARD_SORT.ORDER_NO,
+		GROWTH          = (int)CARD_SORT.GROUP_CHARA + 1,	//成長値順
+		PARAM_LUCK,										//運気順
+	}
+
+	/// <summary>
+	/// 一覧ソート種別（KVS 初期値）
+	/// </summary>
+	public enum SORT_TYPE {
+		NONE = 0,
+		ID,
+		NEW,
+		NUM,
+		LEVEL,
+		RARE_ORDER,
+	}
+
+	/// <summary>
+	/// 並び順（KVS からは GetBool で昇順か読むので ASC が 1）
+	/// </summary>
+	public enum SORT_ORDER {
+		DESC = 0,
+		ASC  = 1,
 	}
 
 	/// <summary>
@@ -1128,6 +1177,14 @@ public class AppDefine {
 	}
 
 	/// <summary>
+	/// ストーリー解放ミッションの対象（missionType の一の位）
+	/// </summary>
+	public enum STORY_RELEASE_TYPE {
+		LIVE_TRAPE = 1,	// ライブ指定
+		LIVE_MUSIC = 2,	// 楽曲指定
+	}
+
+	/// <summary>
 	/// 楽曲ソートID
 	/// </summary>
 	public enum MUSIC_SORT {
@@ -1356,6 +1413,7 @@ public class AppDefine {
 	public enum UNIT_TYPE {
 		LIVE = 1,
 		MELTANIALAND,
+		TALENT = LIVE,	//タレント画面で編成するライブ用ユニット
 	}
 
 	public static readonly int CONSUME_STONE_AP_RECOVER = 5; //AP回復時の消費ルビ
@@ -1890,6 +1948,20 @@ public class AppDefine {
 	}
 
 	/// <summary>
+	/// アイテム効果（MstItemEffectData.effectType の値）
+	/// </summary>
+	public static class ItemEffect {
+		public const int GlitterCall = (int)ITEM_EFFECT_TYPE.SUMMON_SHARE_ROOM;	//シェアルームへ呼ぶ
+	}
+
+	/// <summary>
+	/// 消費アイテムID
+	/// </summary>
+	public enum CONSUME_ITEM {
+		RECYCLE_POINT = RECYCLE_POINT_ITEM_ID,
+	}
+
+	/// <summary>
 	/// アイテムタイプ(data_item_typeの値で定義してます)
 	/// </summary>
 	public enum ITEM_TYPE
@@ -2055,6 +2127,71 @@ public class AppDefine {
 		Level0 = 0,
 		Level1 = 1,
 		Level2 = 2
+	}
+
+	/// <summary>
+	/// AppDebug のログタグ
+	/// </summary>
+	public static class LOG {
+		public const string DEVELOP = "Develop";
+	}
+	public const string TAG_DEVELOP = LOG.DEVELOP;
+
+	/// <summary>
+	/// AppDataDump のラベル
+	/// </summary>
+	public static class DUP_TYPE {
+		public const string GET_ITEM = "GET_ITEM";
+	}
+
+	/// <summary>
+	/// テキストアセット名（AppTextData.FLAG と同じ一覧）
+	/// </summary>
+	public class TEXT_KEY : AppTextData.FLAG { }
+	public class TextLabel : AppTextData.FLAG { }
+
+	/// <summary>
+	/// ボタンの種類ごとの SE（BtnOption.BTNTAG と同じ一覧）
+	/// </summary>
+	public class BUTTON_USED : BtnOption.BTNTAG { }
+
+	/// <summary>
+	/// SE ID
+	/// </summary>
+	public static class SE_LIST {
+		public const int PositiveButton = BtnOption.BTNTAG.POSITIVE;	//決定
+	}
+	public static class SE_ID {
+		public const int GET_ITEM = 8;	//アイテム獲得（獲得アイテム表示の PlaySE(8) と同じ）
+	}
+
+	/// <summary>
+	/// ButtonStandardModal の button_type（BTN_TYPE の値）
+	/// </summary>
+	public static class BTN_TYPE_STANDARD {
+		public const int YES_NO = (int)BTN_TYPE.BOTH;
+	}
+
+	/// <summary>
+	/// KVS のフラグ値（SetBool と同じく ON は 1）
+	/// </summary>
+	public enum ENABLED_FLAG {
+		ON = 1,
+	}
+
+	/// <summary>
+	/// すごろくの状態（"sugoroku_status"。不明な値は 0）
+	/// </summary>
+	public enum SUGOROKU_STATUS {
+		DICE = 1,
+		DIFFICULTY_SELECT,
+	}
+
+	/// <summary>
+	/// ヘッダーメニューのボタン番号（AppHeaderController.Menu の並び）
+	/// </summary>
+	public enum TAB_BTN_INDEX {
+		TAB_GACHA = 1,
 	}
 
 }

@@ -185,9 +185,9 @@ public sealed class AppKvsUser : AppKvsBase
         data[KEY.MUSIC_SHOP_LIST_SORT_ORDER] = (int)AppDefine.SORT_ORDER.ASC;
         data[KEY.MUSIC_LIST_SORT_ORDER] = (int)AppDefine.SORT_ORDER.ASC;
 
-        data[KEY.TALENT_LIST_FILTER_ATTRI_RARE_BIT] = AppDefine.ATTRI_RARE_BIT_ALL;
-        data[KEY.FAVORITE_SELECT_LIST_FILTER_ATTRI_RARE_BIT] = AppDefine.ATTRI_RARE_BIT_ALL;
-        data[KEY.GALLERY_SELECT_LIST_FILTER_ATTRI_RARE_BIT] = AppDefine.ATTRI_RARE_BIT_ALL;
+        data[KEY.TALENT_LIST_FILTER_ATTRI_RARE_BIT] = AppDefine.AttriRareAllFilterBit;
+        data[KEY.FAVORITE_SELECT_LIST_FILTER_ATTRI_RARE_BIT] = AppDefine.AttriRareAllFilterBit;
+        data[KEY.GALLERY_SELECT_LIST_FILTER_ATTRI_RARE_BIT] = AppDefine.AttriRareAllFilterBit;
 
         TreeData groupList = TreeData.Array;
         data[KEY.TALENT_LIST_FILTER_GROUP_LIST] = groupList;
@@ -213,14 +213,14 @@ public sealed class AppKvsUser : AppKvsBase
 
         data[KEY.UNIT_PROFILE_NEW_QUELL] = (int)AppDefine.ENABLED_FLAG.ON;
 
-        data[KEY.GALLERY_ALL_CARD_DISP] = (int)AppDefine.GALLERY_ALL_CARD_DISP.ON;
+        data[KEY.GALLERY_ALL_CARD_DISP] = (int)AppDefine.ENABLED_FLAG.ON;
 
         // アバターアイテム一覧絞込情報
         data[KEY.AVATAR_ACCE_FILTER_BIT] = AppDefine.ACCE_BIT_ALL;
 
-        data[KEY.MUSIC_SHOP_LIST_FILTER_GROUP_COMPOS_BIT] = (int)(AppDefine.MUSIC_LIST_GROUP_COMPOSITION_BIT.BASIC | AppDefine.MUSIC_LIST_GROUP_COMPOSITION_BIT.UNIT | AppDefine.MUSIC_LIST_GROUP_COMPOSITION_BIT.COLLABO); // デフォルトビット値
+        data[KEY.MUSIC_SHOP_LIST_FILTER_GROUP_COMPOS_BIT] = AppDefine.GroupCompositionFilterBit; // デフォルトビット値
 
-        data[KEY.MUSIC_LIST_FILTER_GROUP_COMPOS_BIT] = (int)(AppDefine.MUSIC_LIST_GROUP_COMPOSITION_BIT.BASIC | AppDefine.MUSIC_LIST_GROUP_COMPOSITION_BIT.UNIT | AppDefine.MUSIC_LIST_GROUP_COMPOSITION_BIT.COLLABO); // デフォルトビット値
+        data[KEY.MUSIC_LIST_FILTER_GROUP_COMPOS_BIT] = AppDefine.GroupCompositionFilterBit; // デフォルトビット値
 
         TreeData missionClear = TreeData.Map;
         data[KEY.MUSIC_LIST_FILTER_ONLY_COMBO_UNCLEAR] = missionClear;
@@ -235,7 +235,7 @@ public sealed class AppKvsUser : AppKvsBase
         // ウィッシュ
         data[KEY.WISH] = TreeData.Map;
 
-        data[KEY.WELCOME_LEFT_CHARA_FRONT] = (int)AppDefine.WELCOME_LEFT_CHARA_FRONT.ON;
+        data[KEY.WELCOME_LEFT_CHARA_FRONT] = (int)AppDefine.ENABLED_FLAG.ON;
 
         // ライブ
         data[KEY.LIVE_PREPARE_REQUEST] = TreeData.Map;
@@ -1168,7 +1168,7 @@ public sealed class AppKvsUser : AppKvsBase
             int bit = GetInt(KEY.PANEL_MISSION_SELECT_LIST_FILTER_ATTRI_RARE_BIT, 0);
             // A stored 0 is read as "all bits", so a filter with no bits set cannot be kept. It
             // comes back as ATTRI_RARE_BIT_ALL.
-            return bit != default(int) ? bit : AppDefine.ATTRI_RARE_BIT_ALL;
+            return bit != default(int) ? bit : AppDefine.AttriRareAllFilterBit;
         }
         set { SetInt(KEY.PANEL_MISSION_SELECT_LIST_FILTER_ATTRI_RARE_BIT, value); }
     }

@@ -234,7 +234,7 @@ public class ContinuePointPanelController : PanelController
             case CONTINUE_ITEM_STATUS.CARD:
                 // Cards open their own exchange page; other items use a modal that asks for a
                 // count.
-                Syrobex.PageManager.AddOpen(AppDefine.PageTag.CARD_EXCHANGE, true, userContinuePointData);
+                Syrobex.PageManager.AddOpen(PageNames.CARD_EXCHANGE, true, userContinuePointData);
                 break;
 
             case CONTINUE_ITEM_STATUS.ITEM:
@@ -396,7 +396,7 @@ public class ContinuePointPanelController : PanelController
         {
             // A bool argument means the page was opened from the event top, so Back returns to the
             // shop top with that flag.
-            Syrobex.PageManager.Back(AppDefine.PageTag.SHOP_TOP, true, (bool)GetArgument(typeof(bool).Name));
+            Syrobex.PageManager.Back(PageNames.SHOP_TOP, true, (bool)GetArgument(typeof(bool).Name));
         }
         else if(GetArgument<MstEventData>() != null)
         {

@@ -126,7 +126,7 @@ public class GashaExchangeView : ContentsBehaviour
 	{
         if (false == pointData.isLimit)
         {
-            Syrobex.PageManager.Open(AppDefine.PageTag.GASHA_EXCHANGE_TOP, true, pointData);
+            Syrobex.PageManager.Open(PageNames.GASHA_EXCHANGE_TOP, true, pointData);
         }
         else
         {
@@ -135,7 +135,7 @@ public class GashaExchangeView : ContentsBehaviour
             data.isShopTransform = true;
             data.pointData = pointData;
 
-            Syrobex.PageManager.Open(AppDefine.PageTag.GASHA_EXCHANGE_LIST, true, data);
+            Syrobex.PageManager.Open(PageNames.GASHA_EXCHANGE_LIST, true, data);
         }
 	}
 

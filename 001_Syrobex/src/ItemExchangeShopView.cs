@@ -34,22 +34,22 @@ public class ItemExchangeShopView : ContentsBehaviour
     {
         // Every destination is opened with the argument true, the same bool that
         // ContinuePointPanelController.OnBack checks to return to the shop top.
-        Syrobex.PageManager.Open(AppDefine.PageTag.TSUKI_TUNES, true, true);
+        Syrobex.PageManager.Open(PageNames.TSUKI_TUNES, true, true);
     }
 
     private void OnRecycleShopButton()
     {
-        Syrobex.PageManager.Open(AppDefine.PageTag.RECYCLE_SHOP, true, true);
+        Syrobex.PageManager.Open(PageNames.RECYCLE_SHOP, true, true);
     }
 
     private void OnEventContinuationButton()
     {
-        Syrobex.PageManager.Open(AppDefine.PageTag.CONTINUE_POINT, true, true);
+        Syrobex.PageManager.Open(PageNames.CONTINUE_POINT, true, true);
     }
 
     private void OnMeltaniaLandPtButton()
     {
-        Syrobex.PageManager.Open(AppDefine.PageTag.LAND_SHOP_TOP, true, true);
+        Syrobex.PageManager.Open(PageNames.LAND_SHOP_TOP, true, true);
     }
 
     #endregion

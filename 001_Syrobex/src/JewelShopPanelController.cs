@@ -30,7 +30,7 @@ public class JewelShopPanelController : PanelController
         // them from the panel cache.
         MstCharaData chara = Cache.mst.GetCharaData(managerId);
         downloader.AddUnityAsset(chara.defaultCharaPrefabPath, true, Cache.CACHE_TYPE.PANEL);
-        downloader.AddVoiceListByVoiceType(chara.charaId, AppDefine.VoiceTypeId.talk_content032, true);
+        downloader.AddVoiceListByVoiceType(chara.charaId, AppDefine.VOICE_TYPE.JEWEL_SHOP, true);
     }
 
     protected override void ViewActionInstantiate()
@@ -50,7 +50,7 @@ public class JewelShopPanelController : PanelController
                         charaVoiceView = null;
                     }
                     charaVoiceView = _view;
-                    charaVoiceView.InitCharaWithVoiceType(chara, AppDefine.VoiceTypeId.talk_content032, true);
+                    charaVoiceView.InitCharaWithVoiceType(chara, AppDefine.VOICE_TYPE.JEWEL_SHOP, true);
                     charaVoiceView.ViewWillApper();
                 }
             }, Cache.CACHE_TYPE.PANEL);

@@ -460,7 +460,7 @@ public List<MstShopSalesScheduleData> GetShopSaleScheduleList()
 {
 	List<MstShopSalesScheduleData> scheduleList = new List<MstShopSalesScheduleData>();
 	foreach( KeyValuePair<int, MstShopSalesScheduleData> item in shopSchedule ) {
-		if(item.Value.isInSchedule && !AppUtility.IsIndefinitePeriod(item.Value.validTo) && item.Value.salesType != (int)AppDefine.SHOP_SALES_TYPE.SHOP_SALES_TYPE_NORMAL) {
+		if(item.Value.isInSchedule && !AppUtility.IsIndefinitePeriod(item.Value.validTo) && item.Value.salesType != AppDefine.SALE_TYPE.NORMAL) {
 			scheduleList.Add(item.Value);
 		}
 	}

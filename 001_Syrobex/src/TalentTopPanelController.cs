@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using static AppDefine;
 
 public class TalentTopPanelController : PanelController
 	,ITutorial

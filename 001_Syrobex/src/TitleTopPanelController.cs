@@ -119,7 +119,7 @@ public class TitleTopPanelController : PanelController
             speakChara = SystemUtility.GetRandomValueFromArray(activeCharas);
         }
         if(speakChara != null){
-            titleCallVoiceList = Cache.mst.GetVoiceListByTypeAll(speakChara.charaId, (int)MstVoiceData.VoiceType.TOP_CALL);
+            titleCallVoiceList = Cache.mst.GetVoiceListByTypeAll(speakChara.charaId, (int)AppDefine.VOICE_TYPE.TITLE_CALL);
         }
     }
 
@@ -552,7 +552,7 @@ public class TitleTopPanelController : PanelController
         // Lowers the BGM to a tenth of the user's volume over 1 s while the tap voice plays and
         // data loads.
         AppAudioManager.Instance.FadeOutBgm(1f, Cache.kvsOption.bgmVolume*0.1f);
-        AppAudioManager.PlayRandomVoiceByType(speakChara, MstVoiceData.VoiceType.TOP_TAP);
+        AppAudioManager.PlayRandomVoiceByType(speakChara, AppDefine.VOICE_TYPE.TITLE_CALL_TAP);
 
         IDictionary<object, object> param = new Dictionary<object, object>{
             {"costume", true },

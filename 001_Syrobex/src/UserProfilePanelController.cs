@@ -252,7 +252,7 @@ public class UserProfilePanelController : PanelController ,ITutorial{
 			var index = AppDefine.TAB_BTN_INDEX.TAB_GACHA;
 			scene.headerCtrl.ForceTargetButtonPush((int)index);
 		}else {
-			PageManager.Open (AppDefine.PANEL_NAME.GASHA_TOP);
+			PageManager.Open (PageNames.GASHA_TOP);
 		}
     }
     
@@ -578,7 +578,7 @@ public class UserProfilePanelController : PanelController ,ITutorial{
     /// </summary>
     private void OnFriendListButton () {
 
-        PageManager.Open( AppDefine.PANEL_NAME.FRIEND_TOP, true );
+        PageManager.Open( PageNames.FRIEND_TOP, true );
     }
     /// <summary>
     /// フレンド申請ボタン
@@ -685,17 +685,17 @@ public class UserProfilePanelController : PanelController ,ITutorial{
                 Cache.user.SetCardBadge(_data);
 
                 //お気に入り一覧へ
-                PageManager.Open(AppDefine.PANEL_NAME.FAVORITE_CARD_SELECT, true, AppDefine.CARD_PAGE_STATE.SEL_FAVORITE_CHARA);
+                PageManager.Open(PageNames.FAVORITE_CARD_SELECT, true, AppDefine.CARD_PAGE_STATE.SEL_FAVORITE_CHARA);
             });
 
 
         } else {
-            PageManager.Open (AppDefine.PANEL_NAME.AVATAR_COSCHANGE);
+            PageManager.Open (PageNames.AVATAR_COSCHANGE);
         }
     }
 
     private void OnDegreeClick() {
-        PageManager.Open(AppDefine.PANEL_NAME.DEGREE);
+        PageManager.Open(PageNames.DEGREE);
     }
     #endregion
 
