@@ -8,6 +8,12 @@ using UnityEngine;
 /// null, or a scalar read through the explicit casts.
 /// </summary>
 public abstract class AppData : CollectionBase {
+	///NOTE 保存データで共通に使うキー
+	public static class KEY {
+		public const string CHARA_ID = "chara_id";
+		public const string ITEM_ID = "item_id";
+		public const string FLAG = "flag";
+	}
 	///NOTE Array,Map以外ではnull
 	abstract public int? Count { get; }
 	///NOTE Mapかどうか

@@ -11,6 +11,11 @@ public class AppKvsLocal : AppKvsBase
 	{
 	}
 
+	/// <summary>
+	/// 読み込み済みか（kvsData があるか）
+	/// </summary>
+	public bool isReady { get { return kvsData != null; } }
+
 	public static class KEY
 	{
 		public const string SIGNUPED = "SIGNUPED";

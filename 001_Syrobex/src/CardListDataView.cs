@@ -632,7 +632,7 @@ public class CardListDataView : CardBaseDataView
 				// LOVE boosts show the percent value followed by "+" and the bonus. Other boosts
 				// join the value text directly to the bonus text.
 				var key = "{0}+{1}";
-				if(param.index == MstEventSpecificCardGroup.CARD_GROUP_BOOST.LOVE) {
+				if(param.index == MstEventSpecificCardGroup.ValueIndex.Value00) {
 					boost = string.Format("{0}%", param.value);
 				} else {
 					key = "{0}{1}";

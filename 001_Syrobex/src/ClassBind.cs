@@ -41,7 +41,7 @@ public class GetItemData
 	{
 		// Builds a local response map, so the getters below read the same keys as server data.
 		// Only positive target ids are stored.
-		this.appData = AppData.Map;
+		this.appData = TreeData.Map;
 		appData["item_type"] = type;
 		appData["item_id"] = id;
 		appData["num"] = num;
@@ -297,7 +297,7 @@ public class LiveBonusGroupApiData
 	{
 		this.bonusGroupIds = new List<int>();
 		this.bonusLuckPoint = 0;
-		this.saveData = AppData.Map;
+		this.saveData = TreeData.Map;
 	}
 	public LiveBonusGroupApiData(AppData appData)
 	{
@@ -350,7 +350,7 @@ public class LiveDropApiData
 	{
 		get
 		{
-			AppData ret = AppData.Map;
+			AppData ret = TreeData.Map;
 			ret["item_id"] = this.itemId;
 			ret["num"] = this.itemNum;
 			ret["rate"] = this.dropRate;
@@ -938,7 +938,7 @@ public class NotificationData
 	{
 		get
 		{
-			AppData ret = AppData.Map;
+			AppData ret = TreeData.Map;
 			// Always returns an empty map; no fields are written.
 			return ret;
 		}

@@ -130,7 +130,7 @@ public class DramaEventStoryReleaseModalController : ModalController
 		if(appData.ContainsKey("action")) {
 			AppData actionAppData = appData["action"];
 			if(actionAppData.ContainsKey("get_main_story_ids")) { 
-				AppData resultReleaseMainStoriesData = AppData.Array;
+				AppData resultReleaseMainStoriesData = TreeData.Array;
 				foreach(string mainStoryId in actionAppData["get_main_story_ids"].getArray) {
 					Dictionary<string, string> DicMainStoryInfo = new Dictionary<string, string>();
 					DicMainStoryInfo.Add("main_story_id", mainStoryId);

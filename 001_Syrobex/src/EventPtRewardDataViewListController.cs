@@ -40,7 +40,7 @@ public class EventPtRewardDataViewListController : RewardListBaseDataViewControl
 
         txtEventPt.SetLabel(ptReward.eventPt);
 
-        var mstRewardList = Cache.mst.GetRewardDetailList(ptReward.rewardDetailId);
+        var mstRewardList = Cache.mst.GetEventRewardDetail(ptReward.rewardDetailId);
         var type = ptReward.GetRewardDetailData().rewardType;
 
         btnRewardGetButton.gameObject.SafeActive(false);

@@ -112,7 +112,7 @@ public abstract class LiveMusicSelectBasePanelController : PanelController
 
 		// Every live is kept per song, but a song goes into the list only if at least one of its
 		// lives is not CLOSED.
-		if (userLive.status != UserLiveData.STATUS.CLOSED)
+		if (userLive.status != AppDefine.LIVE_PLAY_STATE.UNPLAYABLE)
 		{
 			MstLiveMusicData musicMst = Cache.mst.music[musicId];
 			if (!playableMusicList.Contains(musicMst))

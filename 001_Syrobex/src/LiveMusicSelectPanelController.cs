@@ -880,7 +880,7 @@ public class LiveMusicSelectPanelController : PanelController, ITutorial
 			foreach(UserLiveData userLive in userliveList)
 			{
 				//枠が一致し、ロックされていないもの
-				if(userLive.mstLive.isCarnivalMode == isCarnivalMode && userLive.status != UserLiveData.STATUS.LOCK)
+				if(userLive.mstLive.isCarnivalMode == isCarnivalMode && userLive.status != AppDefine.LIVE_PLAY_STATE.UNPLAYABLE)
 				{
 					MstLiveMusicData mst = userLive.mstLive.music;
 					if (mst != null && outputList.Contains(mst) == false)
@@ -1083,7 +1083,7 @@ public class LiveMusicSelectPanelController : PanelController, ITutorial
 					userLiveList.Add(userliveData);
 
 					// プレイヤーの所持しているライブデータ（=カードまたは恒常楽曲）から生成した再生可能な楽曲リストを作る
-					if(userliveData.status != UserLiveData.STATUS.LOCK)
+					if(userliveData.status != AppDefine.LIVE_PLAY_STATE.UNPLAYABLE)
 					{
 						if (userliveData.mstLive.isCarnivalMode)
 						{

@@ -13,4 +13,15 @@ public class MstEventPtReward : MstEventRewardData {
 	/// Same number as value, kept under a point-specific name.
 	/// </summary>
 	public int 				eventPt	{ get { return value; } }								// 報酬を得るために必要なポイント
+	public int 				ptRewardId	{ get { return id; } }								// pt報酬ID
+
+	/// <summary>
+	/// 報酬データ取得: 先頭の詳細報酬の targetId を T のマスタ（MstMainStoryData ならストーリー、ほかはアイテム）から引く
+	/// </summary>
+	public T GetRewardData<T>() where T : class {
+		var detail = GetRewardDetailData();
+		if (detail == null) return null;
+		if (typeof(T) == typeof(MstMainStoryData)) return Cache.mst.GetMainStoryData(detail.targetId) as T;
+		return Cache.mst.GetItemData(detail.targetId) as T;
+	}
 }

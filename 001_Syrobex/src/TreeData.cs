@@ -215,6 +215,13 @@ public class TreeData : AppData {
 
 
 	/// <summary>
+	/// Appends one value to an Array node, as this[-1] = value does.
+	/// </summary>
+	public void AddArray(System.Object value) {
+		this[-1] = new TreeData(value);
+	}
+
+	/// <summary>
 	/// Since readAppData turns leaves into strings, a copy stores numbers and bools as text; reads
 	/// still work because the getters parse strings.
 	/// </summary>

@@ -1,5 +1,13 @@
 public class UserApartmentRoomData : BaseUserData
 {
+	/// <summary>
+	/// 保存データのキー
+	/// </summary>
+	public static class KEY {
+		public const string ROOM_NO = "room_no";
+		public const string CHARA_ID = "chara_id";
+	}
+
 	public UserApartmentRoomData()
 	{
 		apartmentNo = 0;

@@ -6,6 +6,13 @@ using System;
 /// </summary>
 public class UserGlitterData : BaseUserData
 {
+	/// <summary>
+	/// 保存データのキー
+	/// </summary>
+	public static class KEY {
+		public const string GLITTER_NO = "glitter_no";
+	}
+
 	//=========================================================================
 	// constructor
 	//=========================================================================

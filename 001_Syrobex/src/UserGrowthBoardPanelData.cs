@@ -3,6 +3,14 @@ using System.Collections.Generic;
 // ユーザが所持しているグロース盤のパネル情報
 public class UserGrowthBoardPanelData
 {
+    /// <summary>
+    /// 保存データのキー
+    /// </summary>
+    public static class KEY {
+        public const string BOARD_ID = "board_id";
+        public const string GROWTH_BOARD_PANEL_ID = "panel_id";
+    }
+
     private List<int> clearedConditions;
     private List<MstGrowthBoardPanelConditionData> mstConditions;
     

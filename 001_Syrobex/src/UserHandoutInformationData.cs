@@ -3,6 +3,15 @@
 /// </summary>
 public class UserHandoutInformationData : BaseUserData
 {
+    /// <summary>
+    /// 保存データのキー
+    /// </summary>
+    public static class KEY {
+        public const string ID = "id";
+        public const string CONTRIBUTION_POINT = "contribution_point";
+        public const string CONTRIBUTION_COUNT = "contribution_count";
+    }
+
     //=========================================================================
     // constructor
     //=========================================================================

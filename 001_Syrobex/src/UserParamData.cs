@@ -7,6 +7,14 @@ using UnityEngine;
 /// </summary>
 public class UserParamData : BaseUserData
 {
+    /// <summary>
+    /// 保存データのキー
+    /// </summary>
+    public static class KEY {
+        public const string USER_ID = "user_id";
+        public const string MAIN_UNIT_ID = "main_unit_id";
+    }
+
     // view権限
     public bool isDisplayAvatar;
     // 現在のアクションポイント

@@ -5,6 +5,13 @@ using UnityEngine;
 public class UserUnitData : BaseUserData
 {
     /// <summary>
+    /// 保存データのキー
+    /// </summary>
+    public static class KEY {
+        public const string UNIT_ID = "unit_id";
+    }
+
+    /// <summary>
     /// 編成済みのカードの座標番号とデータ
     /// </summary>
     public IDictionary<int, UserUnitPositionData> positionData;

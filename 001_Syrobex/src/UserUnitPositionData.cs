@@ -8,6 +8,14 @@ using UnityEngine;
 public class UserUnitPositionData : BaseUserData
 {
 	/// <summary>
+	/// 保存データのキー
+	/// </summary>
+	public static class KEY {
+		public const string UNIT_ID = "unit_id";
+		public const string POSITION_NO = "position_no";
+	}
+
+	/// <summary>
 	/// A slot made with a zero card id counts as empty, as isEmpty only checks for 0.
 	/// </summary>
 	public UserUnitPositionData( int unitNo, int positionNo , int userCardId= 0)
