@@ -1,9 +1,7 @@
 using UnityEngine;
 using Syrobex;
 using UnityEngine.UI;
-using Lanrorix.Extensions;
 using System.Collections.Generic;
-using Lanrorix;
 
 /// <summary>
 /// アパート部屋模様替えパネルコントローラー.

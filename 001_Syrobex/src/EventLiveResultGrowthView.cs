@@ -1,5 +1,4 @@
 using Syrobex;
-using Conf;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -349,7 +348,7 @@ public class EventLiveResultGrowthView : PrefabBehaviour
                         {
                             ctrl.title = "MISSION報酬を獲得しました！";
                             ctrl.SetData(getItem, true);
-                            ctrl.SetCancelButton(new BtnOption("閉じる", BTN_TYPE.POSITIVE, () =>
+                            ctrl.SetCancelButton(new BtnOption("閉じる", BtnOption.BTNTAG.POSITIVE, () =>
                             {
                                 ctrl.HideModal();
                                 modalClose = true;
@@ -401,7 +400,7 @@ public class EventLiveResultGrowthView : PrefabBehaviour
                             {
                                 ctrl.title = "ストーリーを解放しました！";
                                 ctrl.SetData(mstEventData.eventId, story);
-                                ctrl.SetCancelButton(new BtnOption("閉じる", BTN_TYPE.POSITIVE, () =>
+                                ctrl.SetCancelButton(new BtnOption("閉じる", BtnOption.BTNTAG.POSITIVE, () =>
                                 {
                                     ctrl.HideModal();
                                     modalClose = true;

@@ -3,11 +3,8 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-using ModelView;
 using Syrobex;
-using AppMasterData;
-using AssetData;
-using AppDefine;
+using static AppDefine;
 
 /// <summary>
 /// One tappable topic row inside a help list; it keeps the detail text for whoever handles the tap.

@@ -5,11 +5,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using ModelView;
 using Syrobex;
-using AppMasterData;
-using AssetData;
-using AppDefine;
+using static AppDefine;
 
 /// <summary>
 /// One help entry: a title plus key/value pairs of topic name to content. Duplicate keys throw when

@@ -5,11 +5,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using ModelView;
 using Syrobex;
-using AppMasterData;
-using AssetData;
-using AppDefine;
+using static AppDefine;
 
 /// <summary>
 /// Help panel with a features tab and a frequently-asked-questions tab, built from the help master

@@ -1,5 +1,4 @@
-using Mst;
-using AppDefine;
+using static AppDefine;
 /// <summary>
 /// ショップ楽曲詳細情報データ
 /// </summary>

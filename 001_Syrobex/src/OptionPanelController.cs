@@ -1,8 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ModelView;
 using Syrobex;
-using AppDefine;
+using static AppDefine;
 
 
 /// <summary>

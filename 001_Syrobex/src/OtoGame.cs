@@ -1,12 +1,9 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using AppDefine;
-using LoveCaString;
+using static AppDefine;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
-using GameSetting;
-using UTEngine;
 
 
 public class OtoGame
@@ -261,7 +258,7 @@ public class OtoGame
         }
     }
 
-	protected OtoTimeline _createTimeline(OtoTimelineConf _lineConf,  float width, Transform anchor)
+	protected OtoTimeline _createTimeline(GarnotiaTimelineConf _lineConf,  float width, Transform anchor)
 	{
 		OtoTimeline newLine = new OtoTimeline();
         if (_lineConf.ExpandedShape.curves == null)
