@@ -1,0 +1,328 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// ローダーの種類ひとつ分の通信処理
+/// AccessMonoManager が LOADER_TYPE ごとに一つ持つ。渡された AccessKeeper(ResourceDownLoad)や
+/// 単体のアクセスを順番に実行し、その間ローダーを表示する。
+/// アクセスが失敗するとエラー処理(リトライダイアログ等)の結果を待ち、
+/// Retry されれば送り直し、キャンセルされれば次へ進む。
+/// </summary>
+public class AccessComponent : MonoBehaviour
+{
+	/// <summary> 表示するローダーの種類 </summary>
+	public Access.LOADER_TYPE loaderType { get; private set; }
+
+	/// <summary> 失敗したアクセスをダイアログを出さずに自動で送り直す </summary>
+	public bool isAutoRetry;
+
+	public bool isProcess
+	{
+		get { return doingKeeper != null || keepers.Count > 0; }
+	}
+
+	private Transform parentLoader;
+	private readonly LinkedList<AccessKeeper> keepers = new LinkedList<AccessKeeper>();
+	private AccessKeeper doingKeeper;
+	private Access doingAccess;
+	private bool isCanceled;
+	private bool isAbortAccess;
+	private Coroutine running;
+	private GameObject loaderObject;
+
+	public void Init(Access.LOADER_TYPE loaderType, Transform parent)
+	{
+		this.loaderType = loaderType;
+		this.parentLoader = parent;
+	}
+
+	/// <summary>
+	/// ダウンロード要求を順番待ちに入れる
+	/// </summary>
+	public void AccessKeeperSet(ResourceDownLoad dl)
+	{
+		Enqueue(dl);
+	}
+
+	/// <summary>
+	/// 単体のアクセスを順番待ちに入れる
+	/// </summary>
+	public void AccessSet(Access access)
+	{
+		var keeper = new AccessKeeper();
+		keeper.AddAccess(access);
+		// 端末にあるダウンロードだけのファイルはその場で済むので、待ちに入らない
+		if (keeper.IsDoing())
+		{
+			Enqueue(keeper);
+		}
+	}
+
+	private void Enqueue(AccessKeeper keeper)
+	{
+		keepers.AddLast(keeper);
+		if (running == null)
+		{
+			running = StartCoroutine(Run());
+		}
+	}
+
+	/// <summary>
+	/// 実行中の要求をキャンセルする(実行中のアクセスは終わらせ、残りは捨てる)
+	/// </summary>
+	public void Cancel()
+	{
+		if (doingKeeper == null)
+		{
+			return;
+		}
+		isCanceled = true;
+		doingKeeper.Cancel();
+	}
+
+	/// <summary>
+	/// 順番待ちも含めて全部キャンセルする
+	/// </summary>
+	public void CancelAll()
+	{
+		var waiting = new List<AccessKeeper>(keepers);
+		keepers.Clear();
+		foreach (AccessKeeper keeper in waiting)
+		{
+			keeper.Cancel();
+		}
+		Cancel();
+	}
+
+	/// <summary>
+	/// アクセス一つを取り除く。実行中ならその場で打ち切る
+	/// </summary>
+	public void AccessCancel(Access access)
+	{
+		foreach (AccessKeeper keeper in keepers)
+		{
+			keeper.RemoveAccess(access);
+		}
+		if (doingKeeper != null)
+		{
+			doingKeeper.RemoveAccess(access);
+		}
+		if (access == doingAccess)
+		{
+			isAbortAccess = true;
+			access.Dispose();
+		}
+	}
+
+	public void ShowLoader()
+	{
+		if (loaderObject != null || !DEFINE_PREFAB.LOADER.ContainsKey(loaderType))
+		{
+			return;
+		}
+		var prefab = Resources.Load<GameObject>(DEFINE_PREFAB.LOADER[loaderType]);
+		if (prefab == null)
+		{
+			return;
+		}
+		loaderObject = Object.Instantiate(prefab);
+		if (parentLoader != null)
+		{
+			loaderObject.transform.SetParent(parentLoader, false);
+		}
+		var view = loaderObject.GetComponent<LoaderView>();
+		if (view != null && doingKeeper != null)
+		{
+			view.Init(doingKeeper);
+		}
+	}
+
+	public void HideLoader()
+	{
+		if (loaderObject != null)
+		{
+			Object.Destroy(loaderObject);
+			loaderObject = null;
+		}
+	}
+
+	/// <summary>
+	/// 表示中のローダーを別の種類に切り替える(処理はそのまま続く)
+	/// </summary>
+	public void ChangeLoader(Access.LOADER_TYPE after)
+	{
+		bool isShown = loaderObject != null;
+		HideLoader();
+		loaderType = after;
+		if (doingKeeper != null)
+		{
+			doingKeeper.SetLoaderType(after);
+		}
+		if (isShown)
+		{
+			ShowLoader();
+		}
+	}
+
+	private IEnumerator Run()
+	{
+		while (keepers.Count > 0)
+		{
+			doingKeeper = keepers.First.Value;
+			keepers.RemoveFirst();
+			isCanceled = false;
+
+			var dl = doingKeeper as ResourceDownLoad;
+			if (dl != null)
+			{
+				dl.SetupAccess();
+				yield return ConfirmDownload(dl);
+				if (!isCanceled)
+				{
+					dl.OnDownloadStart();
+				}
+			}
+			doingKeeper.SetLoaderType(loaderType);
+			if (!isCanceled && doingKeeper.IsDoing())
+			{
+				ShowLoader();
+			}
+
+			while (!IsKeeperCanceled() && doingKeeper.IsDoing())
+			{
+				Access access = doingKeeper.GetNextAccess();
+				if (access == null)
+				{
+					break;
+				}
+				yield return RunAccess(access);
+			}
+
+			HideLoader();
+			AccessKeeper finished = doingKeeper;
+			doingKeeper = null;
+			if (!IsKeeperCanceled(finished))
+			{
+				finished.Finish();
+			}
+		}
+		running = null;
+	}
+
+	private bool IsKeeperCanceled()
+	{
+		return IsKeeperCanceled(doingKeeper);
+	}
+
+	private bool IsKeeperCanceled(AccessKeeper keeper)
+	{
+		var dl = keeper as ResourceDownLoad;
+		return isCanceled || (dl != null && dl.isCanceled);
+	}
+
+	/// <summary>
+	/// 取得するサイズが大きい・初回のダウンロードなら確認ダイアログを出して答えを待つ。
+	/// チュートリアル中は SetThroughTutorial(true) の時だけ確認する。
+	/// </summary>
+	private IEnumerator ConfirmDownload(ResourceDownLoad dl)
+	{
+		bool isAsk = !dl.isAllLocalResource && dl.IsConfirmDialog() && (!TutorialManager.isTutorial || dl.isThroughTutorial);
+		dl.isFirstRequest = false;
+		if (!isAsk)
+		{
+			yield break;
+		}
+		bool isAnswered = false;
+		var decide = new BtnOption("ダウンロード", 1, () => { isAnswered = true; });
+		if (dl.isCantCancel)
+		{
+			ModalMonoManager.OpenDownloadCheckModal(dl.downloadMessage, dl.totalDownloadFileSize, BTN_TYPE.DONE, decide);
+		}
+		else
+		{
+			var cancel = new BtnOption("キャンセル", 2, () => {
+				isAnswered = true;
+				dl.GiveUp();
+			});
+			ModalMonoManager.OpenDownloadCheckModal(dl.downloadMessage, dl.totalDownloadFileSize, BTN_TYPE.BOTH, decide, cancel);
+		}
+		while (!isAnswered)
+		{
+			yield return null;
+		}
+	}
+
+	/// <summary>
+	/// アクセス一つを実行する。失敗したらエラー処理の結果(Retry / キャンセル)を待つ
+	/// </summary>
+	private IEnumerator RunAccess(Access access)
+	{
+		doingAccess = access;
+		isAbortAccess = false;
+		access.isAutoRetry = isAutoRetry;
+		bool isSent = access.Sending();
+		while (true)
+		{
+			if (isSent)
+			{
+				IEnumerator requesting = access.Requesting();
+				while (!isAbortAccess && requesting.MoveNext())
+				{
+					yield return requesting.Current;
+				}
+			}
+			else
+			{
+				// 端末のファイルを読んだ場合は、復号が終わるのを待って完了扱いにする
+				while (access.isReadFileBackgroundDoing && !(access.isOnlyDownLoad && !access.isMemoryCash))
+				{
+					yield return null;
+				}
+				access.AccessEnd();
+			}
+			if (isAbortAccess)
+			{
+				break;
+			}
+			if (access.status == Access.Status.Success)
+			{
+				if (access.isPostProcess)
+				{
+					yield return access.PostProcessing();
+				}
+				break;
+			}
+			// 失敗: エラー処理が Retry するかキャンセルするまで待つ
+			while (IsError(access.status) && !isAbortAccess && !IsKeeperCanceled())
+			{
+				yield return null;
+			}
+			if (access.status == Access.Status.Doing && !isAbortAccess)
+			{
+				isSent = access.www != null;
+				continue;
+			}
+			if (access.status == Access.Status.Success && !isAbortAccess)
+			{
+				isSent = false;
+				continue;
+			}
+			break;
+		}
+		doingAccess = null;
+	}
+
+	private static bool IsError(Access.Status status)
+	{
+		switch (status)
+		{
+		case Access.Status.ErrorSystem:
+		case Access.Status.ErrorTimeOut:
+		case Access.Status.ErrorWww:
+		case Access.Status.ErrorResult:
+			return true;
+		}
+		return false;
+	}
+}
