@@ -727,6 +727,7 @@ public abstract class Access
 	}
 	public enum SERVER_STATUS
 	{
+		INIT = 0,
 		SUCCESS = 200,
 		MAINTENANCE = 210,
 		FORCE_UPDATE = 211,
@@ -734,6 +735,10 @@ public abstract class Access
 		BAN = 230,
 		NG = 400,
 		ERROR = 500,
+		// Names that ServerAccess reads: the banned account, a rejected request, the API server's own failure.
+		NON_USER = BAN,
+		PARAMETER_ERROR = NG,
+		API_SERVER_ERROR = 501,
 	}
 	public enum SERVER_CODE
 	{

@@ -145,7 +145,7 @@ public class DramaChapterPanelController :  DramaCommonPanelController {
 	}
 
 
-	protected override void AddPreloadResource (ref DataManager.ResourceDownLoad downloader)
+	protected override void AddPreloadResource (ref ResourceDownLoad downloader)
 	{
 		if(workData != null)
 		{

@@ -128,7 +128,7 @@ public class DramaEpisodePanelController :  DramaCommonPanelController {
 		base.ViewActionPrep();
 	}
 
-	protected override void AddPreloadResource (ref DataManager.ResourceDownLoad downloader)
+	protected override void AddPreloadResource (ref ResourceDownLoad downloader)
 	{
 		// Preloads icons only for released episodes of the current chapter; chapterData must be
 		// set here.

@@ -356,7 +356,7 @@ public class GashaTopPanelController : PanelController, ITutorial
 		downloader.AddGashaResource(topApiData);
 		foreach ( var gashaData in topApiData.gashaDataList )
 		{
-			downloader.AddImage(defaultBgImage, false, isExpire: false, cacheType: Cache.CACHE_TYPE.PANEL);
+			downloader.AddImage(defaultBgImage, false, isTempCache: false, cacheType: Cache.CACHE_TYPE.PANEL);
 			downloader.AddGashaImage(Cache.mst.GetGashaData(gashaData.gashaId));
 		}
 		downloader.AddAssetBundle(effectPanelPath, Cache.ASSETBUNDLE_CACHE_TYPE.OTHER, true, cacheType:Cache.CACHE_TYPE.PANEL);

@@ -184,8 +184,8 @@ public class LiveEventPanelController : PanelController
         if(this.mstEventData != null) {
             // The background is preloaded only when an event was chosen, closed events included.
             preDownloader.AddImage(String.Format(DEFINE_FILE.EVENT.EVENT_BG_FORMAT, this.mstEventData.eventId),
-                                   isPanel : false,
-                                   isAtlas : false,
+                                   ensureLoaded : false,
+                                   isTempCache : false,
                                    cacheType : Cache.CACHE_TYPE.PANEL);
         }
 

@@ -96,7 +96,7 @@ public class MeltaniaLandExchangesPanelController : PanelController
 
         if (actionData.ContainsKey("lineup"))
         {
-            AppData.DictData lineupData = actionData["lineup"];
+            AppData lineupData = actionData["lineup"];
             foreach (AppData listData in lineupData)
             {
                 UserContinuePointShopData innerShopData = new UserContinuePointShopData(listData);

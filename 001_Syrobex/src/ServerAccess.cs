@@ -469,7 +469,7 @@ public class ServerAccess : Access {
 				string[] fileNameStatic = fileName.Split('/');
 				string moduleName = fileNameStatic[0];
 				
-				foreach(var item in serverResult.maintenance.getArray) {
+				foreach(AppData item in serverResult.maintenance.getArray) {
 					string module = string.Empty;
 					item.GetData("module", (AppData val)=>{
 						module = (string)val;

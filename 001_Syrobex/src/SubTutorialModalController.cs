@@ -49,7 +49,7 @@ public class SubTutorialModalController : ModalController
 			});
 		foreach(var element in fileList)
 		{
-			keeper.AddImage(element, changeExtension:true, isTempCache:true);
+			keeper.AddImage(element, ensureLoaded:true, isTempCache:true);
 		}
 		AppMgrs.access.AccessKeeperSet(keeper, Access.LOADER_TYPE.DownloadProgress, Access.LOADER_TYPE.DownloadProgress);
 	}

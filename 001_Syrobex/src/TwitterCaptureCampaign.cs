@@ -106,7 +106,7 @@ public class TwitterCaptureCampaign : CaptureView
         {
             string format = DEFINE_FILE.FORMAT_IMAGE_NAMES[DEFINE_FILE.IMAGE_TYPE.TWITTER_CAMPAIGN_FRAME];
             string fileName = string.Format(format, Cache.user.param.twitterCampaignData.imageResource);
-            keeper.AddImage(fileName, changeExtension: false, isTempCache: false);
+            keeper.AddImage(fileName, ensureLoaded: false, isTempCache: false);
         }
         ContentsBehaviour<AccessMonoManager>.Instance.AccessKeeperSet(keeper, Access.LOADER_TYPE.Normal, Access.LOADER_TYPE.DownloadProgress);
     }
