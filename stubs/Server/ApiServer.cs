@@ -1,0 +1,271 @@
+// Stand-in for the game's server: the API server that ServerAccess talks to and the file server
+// that ResourceAccess downloads from. It listens on 127.0.0.1 only, on a free port, and answers
+// from its own small state (the users it creates, the master table names and versions a host
+// gives it) and from the files of one folder.
+//
+// API: POST {BaseUrl}/api/<name>[?t=...], the body is the encrypted JSON
+//   {"common":{...},"action":{"cmd":<name>,...}}; the answer is the encrypted JSON
+//   {"common":{"status":200,"server_time":"yyyy-MM-dd HH:mm:ss",...},"action":{...}}.
+//   Errors keep that shape with another status, a message, a code string, retry_type and
+//   error_type: 220 (NO_AUTH: no or unknown X-AuthKey, the client reboots) and 500 (ERROR: the
+//   client hands it to the caller's status callback, e.g. AUTH_UUID_INVALID makes LoginManager
+//   register anew). Codes are Access.SERVER_CODE values.
+// Files: GET {BaseUrl}/resource/[<version>/]<path> serves FileRoot/<path> (the client asks for
+//   hashed names; the folder holds the files under the names the client asks for), else 404.
+// Cipher: Encrypt/Decrypt are the protocol's transform of the body. They are plugged in by the
+//   host with the build's own transform (UtilSecurity.EncryptionBytes / DecryptionBytes); left
+//   null, bodies go as they are. NonceSignature likewise checks createUser's signature
+//   (UtilSecurity.GetNonceSecretValue); left null, any signature of an issued nonce is taken.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+
+namespace Server
+{
+	public class ApiServer
+	{
+		public const int STATUS_OK = 200;
+		public const int STATUS_NO_AUTH = 220;
+		public const int STATUS_ERROR = 500;
+
+		/// <summary>The body cipher: client-to-server bodies are decrypted, answers encrypted.</summary>
+		public Func<byte[], byte[]> Encrypt;
+		public Func<byte[], byte[]> Decrypt;
+		/// <summary>The signature that createUser must carry for a nonce.</summary>
+		public Func<string, string> NonceSignature;
+
+		/// <summary>The folder that the files are served from.</summary>
+		public string FileRoot { get; private set; }
+		/// <summary>The names that system/master/getTables answers.</summary>
+		public readonly List<string> MasterTables = new List<string>();
+		/// <summary>Sent as common.resource_version / master_version when not 0.</summary>
+		public int ResourceVersion;
+		public int MasterVersion;
+
+		/// <summary>http://127.0.0.1:port, set by Start.</summary>
+		public string BaseUrl { get; private set; }
+		/// <summary>The API names received, in order.</summary>
+		public readonly List<string> Received = new List<string>();
+
+		public class User
+		{
+			public string uuid;
+			public string userId;
+			public string userCode;
+			public string authKey;
+			public int tutorialStep;
+		}
+
+		readonly Dictionary<string, User> users = new Dictionary<string, User>();
+		readonly HashSet<string> nonces = new HashSet<string>();
+		readonly object gate = new object();
+		HttpListener listener;
+		Thread thread;
+		int nextUserId = 100001;
+
+		public ApiServer(string fileRoot)
+		{
+			FileRoot = fileRoot;
+			Directory.CreateDirectory(fileRoot);
+		}
+
+		public void Start()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			BaseUrl = "http://127.0.0.1:" + port;
+			listener = new HttpListener();
+			listener.Prefixes.Add(BaseUrl + "/");
+			listener.Start();
+			thread = new Thread(Loop) { IsBackground = true, Name = "ApiServer" };
+			thread.Start();
+		}
+
+		public void Stop()
+		{
+			if (listener == null) return;
+			listener.Close();
+			listener = null;
+			thread.Join(2000);
+		}
+
+		/// <summary>The users created so far, by uuid.</summary>
+		public User FindUser(string uuid)
+		{
+			lock (gate) { User user; return users.TryGetValue(uuid, out user) ? user : null; }
+		}
+
+		void Loop()
+		{
+			while (true)
+			{
+				HttpListenerContext context;
+				try { context = listener.GetContext(); }
+				catch (Exception) { return; }
+				try { Handle(context); }
+				catch (Exception e)
+				{
+					Console.Error.WriteLine("[ApiServer] " + e);
+					context.Response.StatusCode = 500;
+				}
+				context.Response.Close();
+			}
+		}
+
+		void Handle(HttpListenerContext context)
+		{
+			string path = context.Request.Url.AbsolutePath;
+			if (path.StartsWith("/api/"))
+			{
+				byte[] body;
+				using (var ms = new MemoryStream()) { context.Request.InputStream.CopyTo(ms); body = ms.ToArray(); }
+				string apiName = path.Substring("/api/".Length);
+				byte[] answer = Encoding.UTF8.GetBytes(Api(apiName, body, context.Request.Headers["X-AuthKey"]));
+				if (Encrypt != null) answer = Encrypt(answer);
+				context.Response.ContentType = "application/octet-stream";
+				context.Response.OutputStream.Write(answer, 0, answer.Length);
+				return;
+			}
+			if (path.StartsWith("/resource/"))
+			{
+				string file = ResolveFile(Uri.UnescapeDataString(path.Substring("/resource/".Length)));
+				if (file != null)
+				{
+					byte[] bytes = File.ReadAllBytes(file);
+					context.Response.ContentType = "application/octet-stream";
+					context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+					return;
+				}
+			}
+			context.Response.StatusCode = 404;
+		}
+
+		/// <summary>"3/a/b" is FileRoot/3/a/b, or FileRoot/a/b when 3 is a version with no folder.</summary>
+		string ResolveFile(string relative)
+		{
+			string root = Path.GetFullPath(FileRoot);
+			foreach (string candidate in new[] { relative, StripVersion(relative) })
+			{
+				if (candidate == null) continue;
+				string full = Path.GetFullPath(Path.Combine(root, candidate));
+				if (full.StartsWith(root) && File.Exists(full)) return full;
+			}
+			return null;
+		}
+
+		static string StripVersion(string relative)
+		{
+			int slash = relative.IndexOf('/');
+			int version;
+			return slash > 0 && int.TryParse(relative.Substring(0, slash), out version) ? relative.Substring(slash + 1) : null;
+		}
+
+		/// <summary>Answers one API call; the request is the decrypted JSON body.</summary>
+		string Api(string apiName, byte[] body, string authKey)
+		{
+			if (Decrypt != null) body = Decrypt(body);
+			JsonElement action = default(JsonElement);
+			using (JsonDocument doc = JsonDocument.Parse(body))
+			{
+				if (doc.RootElement.TryGetProperty("action", out JsonElement a)) action = a.Clone();
+			}
+			lock (gate)
+			{
+				Received.Add(apiName);
+				var result = new Dictionary<string, object>();
+				switch (apiName.TrimEnd('/'))
+				{
+				case "registration/nonce":
+					string nonce = Guid.NewGuid().ToString("N");
+					nonces.Add(nonce);
+					result["nonce"] = nonce;
+					return Answer(null, result);
+				case "registration/createUser":
+					string sent = Text(action, "nonce");
+					if (sent == null || !nonces.Remove(sent) || (NonceSignature != null && NonceSignature(sent) != Text(action, "signature")))
+						return Error(STATUS_ERROR, "AUTH_AUTHENTICATE_FAILURE", "100103");
+					var user = new User { uuid = Guid.NewGuid().ToString("N"), userId = (nextUserId++).ToString() };
+					user.userCode = (int.Parse(user.userId) * 7919 % 1000000000).ToString("D9");
+					users[user.uuid] = user;
+					result["uuid"] = user.uuid;
+					result["user_id"] = user.userId;
+					result["user_code"] = user.userCode;
+					return Answer(null, result);
+				case "auth/login":
+					User login;
+					if (!users.TryGetValue(Text(action, "uuid") ?? string.Empty, out login))
+						return Error(STATUS_ERROR, "AUTH_UUID_INVALID", "100101");
+					login.authKey = Guid.NewGuid().ToString("N");
+					result["auth_key"] = login.authKey;
+					result["user_id"] = login.userId;
+					return Answer(login, result);
+				}
+				User current = null;
+				foreach (User u in users.Values)
+				{
+					if (u.authKey != null && u.authKey == authKey) current = u;
+				}
+				if (current == null)
+					return Error(STATUS_NO_AUTH, "AUTH_KEY_INVALID", "100103");
+				switch (apiName.TrimEnd('/'))
+				{
+				case "tutorial/step/get":
+					result["tutorial_step_no"] = current.tutorialStep;
+					return Answer(current, result);
+				case "tutorial/step/done":
+					if (action.ValueKind == JsonValueKind.Object && action.TryGetProperty("step_no", out JsonElement step) && step.ValueKind == JsonValueKind.Number)
+						current.tutorialStep = step.GetInt32();
+					return Answer(current, result);
+				case "system/master/getTables":
+					return Answer(current, new List<object>(MasterTables));
+				case "home/data/get":
+				case "home/login":
+				case "log/front/registration":
+					return Answer(current, result);
+				}
+				return Error(STATUS_ERROR, "API_NOT_FOUND", "1");
+			}
+		}
+
+		static string Text(JsonElement action, string key)
+		{
+			return action.ValueKind == JsonValueKind.Object && action.TryGetProperty(key, out JsonElement v) && v.ValueKind == JsonValueKind.String
+				? v.GetString() : null;
+		}
+
+		Dictionary<string, object> Common(int status, User user)
+		{
+			var common = new Dictionary<string, object>
+			{
+				{ "status", status },
+				{ "server_time", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") },
+			};
+			if (user != null) common["tutorial_step_no"] = user.tutorialStep;
+			if (ResourceVersion != 0) common["resource_version"] = ResourceVersion;
+			if (MasterVersion != 0) common["master_version"] = MasterVersion;
+			return common;
+		}
+
+		string Answer(User user, object action)
+		{
+			return JsonSerializer.Serialize(new Dictionary<string, object> { { "common", Common(STATUS_OK, user) }, { "action", action } });
+		}
+
+		string Error(int status, string message, string code)
+		{
+			var common = Common(status, null);
+			common["message"] = message;
+			common["code"] = code;
+			common["retry_type"] = 0;
+			common["error_type"] = 0;
+			return JsonSerializer.Serialize(new Dictionary<string, object> { { "common", common }, { "action", new Dictionary<string, object>() } });
+		}
+	}
+}
