@@ -456,7 +456,7 @@ public class PresentPanelController : PanelController
         };
 
         ApiAccess netAccess = new ApiAccess ("mail/list", parameters);
-        RequestApiAccess (netAccess, ResponseSuccessMailList, errored: ResponseErroredMail);
+        RequestApiAccess (netAccess, ResponseSuccessMailList, statusError: ResponseErroredMail);
     }
     /// <summary>
     /// メールリスト取得成功時
@@ -532,7 +532,7 @@ public class PresentPanelController : PanelController
         };
 
         ApiAccess netAccess = new ApiAccess ("mail/read", parameters);
-        RequestApiAccess (netAccess, ResponseSuccessMailRead, errored: ResponseErroredMail);
+        RequestApiAccess (netAccess, ResponseSuccessMailRead, statusError: ResponseErroredMail);
 
     }
 
@@ -554,7 +554,7 @@ public class PresentPanelController : PanelController
         };
 
         ApiAccess netAccess = new ApiAccess ("mail/read", parameters);
-        RequestApiAccess (netAccess, ResponseSuccessMailRead, errored: ResponseErroredMail);
+        RequestApiAccess (netAccess, ResponseSuccessMailRead, statusError: ResponseErroredMail);
     }
 
     /// <summary>

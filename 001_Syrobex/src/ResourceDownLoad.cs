@@ -324,9 +324,17 @@ public class ResourceDownLoad : AccessKeeper
 	}
 
 	/// <summary>
+	/// リソース一覧で必須とされるファイル全部(端末に保存するだけ)
+	/// </summary>
+	public void AddMustFiles()
+	{
+		AddMustFilesWhere(data => true);
+	}
+
+	/// <summary>
 	/// リソース一覧で必須とされるファイルのうち、条件に合うもの
 	/// </summary>
-	private void AddMustFiles(Predicate<ResourceFileData> match, bool ensureLoaded = false)
+	private void AddMustFilesWhere(Predicate<ResourceFileData> match, bool ensureLoaded = false)
 	{
 		foreach (ResourceFileData data in ResourceDataPack.instance.fileMustList)
 		{
@@ -361,13 +369,13 @@ public class ResourceDownLoad : AccessKeeper
 	/// <summary> リソース一覧にある BGM 全部 </summary>
 	public void AddAllBgm()
 	{
-		AddMustFiles(data => data.fileName.StartsWith(DEFINE_FILE.FORMAT.CRI_ACB_ROOT + "bgm/"));
+		AddMustFilesWhere(data => data.fileName.StartsWith(DEFINE_FILE.FORMAT.CRI_ACB_ROOT + "bgm/"));
 	}
 
 	/// <summary> リソース一覧にある SE 全部 </summary>
 	public void AddAllSe()
 	{
-		AddMustFiles(data => data.fileName.StartsWith(DEFINE_FILE.FORMAT.CRI_ACB_ROOT + "se/"));
+		AddMustFilesWhere(data => data.fileName.StartsWith(DEFINE_FILE.FORMAT.CRI_ACB_ROOT + "se/"));
 	}
 
 	/// <summary>
@@ -599,19 +607,19 @@ public class ResourceDownLoad : AccessKeeper
 	public void AddDramaResource()
 	{
 		string dramaImage = DEFINE_FILE.RESOURCE_DIRS[DEFINE_FILE.RESOURCE_TYPE.IMAGE] + "drama/";
-		AddMustFiles(data => data.resourceType == DEFINE_FILE.RESOURCE_TYPE.SCENARIO || data.fileName.StartsWith(dramaImage));
+		AddMustFilesWhere(data => data.resourceType == DEFINE_FILE.RESOURCE_TYPE.SCENARIO || data.fileName.StartsWith(dramaImage));
 	}
 
 	/// <summary> テキストファイル </summary>
 	public void AddTextFiles()
 	{
-		AddMustFiles(data => data.resourceType == DEFINE_FILE.RESOURCE_TYPE.TEXT_FILE, true);
+		AddMustFilesWhere(data => data.resourceType == DEFINE_FILE.RESOURCE_TYPE.TEXT_FILE, true);
 	}
 
 	/// <summary> 設定のアセットバンドル </summary>
 	public void AddSettingFiles()
 	{
-		AddMustFiles(data => data.resourceType == DEFINE_FILE.RESOURCE_TYPE.UNITY_ASSET
+		AddMustFilesWhere(data => data.resourceType == DEFINE_FILE.RESOURCE_TYPE.UNITY_ASSET
 			&& Path.GetFileName(data.fileName).ToLowerInvariant().Contains("setting"), true);
 	}
 
