@@ -110,10 +110,13 @@ public abstract class Access
 
 	private void GetBytes( byte[] bytes, Action<byte[]> callback, bool isUseThread = false )
 	{
-		// Download-only accesses without memory caching skip decoding. The callback is not invoked
-		// and result is left as it is.
+		// Download-only accesses without memory caching skip decoding: the callback gets null, so
+		// result stays empty and the callers waiting for it go on.
 		if( isOnlyDownLoad && !isMemoryCash )
+		{
+			callback.Invoke( null );
 			return;
+		}
 
 		switch( codeType )
 		{

@@ -275,7 +275,7 @@ public class AccessComponent : MonoBehaviour
 			else
 			{
 				// 端末のファイルを読んだ場合は、復号が終わるのを待って完了扱いにする
-				while (access.isReadFileBackgroundDoing && !(access.isOnlyDownLoad && !access.isMemoryCash))
+				while (access.isReadFileBackgroundDoing)
 				{
 					yield return null;
 				}

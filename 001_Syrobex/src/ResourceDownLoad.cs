@@ -229,7 +229,12 @@ public class ResourceDownLoad : AccessKeeper
 		{
 			return;
 		}
-		AddResource(new CriAcbAccess(fileName, null, null, bindType), ensureLoaded || bindType != AppCriAtom.BIND_TYPE.NONE);
+		// 読み込む(バインドする)のは ensureLoaded かバインド先の指定がある時。ACB はファイルからバインドするのでメモリには置かない
+		var access = AddResource(new CriAcbAccess(fileName, null, null, bindType), ensureLoaded || bindType != AppCriAtom.BIND_TYPE.NONE);
+		if (access != null)
+		{
+			access.isMemoryCash = false;
+		}
 	}
 
 	/// <summary>
@@ -318,8 +323,9 @@ public class ResourceDownLoad : AccessKeeper
 		var access = new ResourceMasterAccess(mstName, null);
 		if (AddResource(access, true) != null)
 		{
-			// 一覧は取得後に必ず読み込むので、ダウンロードだけにはしない
+			// 一覧は取得後に必ず読み込む(PostProcessing)が、メモリのキャッシュには置かない
 			access.isOnlyDownLoad = false;
+			access.isMemoryCash = false;
 		}
 	}
 
