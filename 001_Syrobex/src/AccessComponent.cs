@@ -177,14 +177,17 @@ public class AccessComponent : MonoBehaviour
 			if (dl != null)
 			{
 				dl.SetupAccess();
+			}
+			doingKeeper.SetLoaderType(loaderType);
+			if (dl != null)
+			{
 				yield return ConfirmDownload(dl);
-				if (!isCanceled)
+				if (!IsKeeperCanceled())
 				{
 					dl.OnDownloadStart();
 				}
 			}
-			doingKeeper.SetLoaderType(loaderType);
-			if (!isCanceled && doingKeeper.IsDoing())
+			if (!IsKeeperCanceled() && doingKeeper.IsDoing())
 			{
 				ShowLoader();
 			}

@@ -72,10 +72,12 @@ public class ResourceDownLoad : AccessKeeper
 	#region 実行(AccessComponent から)
 
 	/// <summary>
-	/// 積んだアクセスを待ち行列に移し、端末に無いファイルの件数とサイズ(MB)を数える
+	/// 積んだアクセスを待ち行列に移し、端末に無いファイルの件数とサイズ(MB)を数える。
+	/// 積んだ一覧は空になるので、同じ要求に次のファイルを積み直して使える
 	/// </summary>
 	internal void SetupAccess()
 	{
+		isCanceled = false;
 		int count = 0;
 		float size = 0;
 		foreach (ResourceAccess access in accessList.Values)
@@ -87,6 +89,7 @@ public class ResourceDownLoad : AccessKeeper
 			}
 			AddAccess(access);
 		}
+		accessList.Clear();
 		totalDownloadCount = count;
 		totalDownloadFileSize = size / (1024f * 1024f);
 		isAllLocalResource = count == 0;
