@@ -263,15 +263,20 @@ public class AccessComponent : MonoBehaviour
 	{
 		doingAccess = access;
 		isAbortAccess = false;
-		access.isAutoRetry = isAutoRetry;
 		bool isSent = access.Sending();
 		while (true)
 		{
 			if (isSent)
 			{
 				IEnumerator requesting = access.Requesting();
-				while (!isAbortAccess && requesting.MoveNext())
+				// isAutoRetry は要求を渡した後に設定されることがあるので、失敗を処理する前に毎回写す
+				while (!isAbortAccess)
 				{
+					access.isAutoRetry = isAutoRetry;
+					if (!requesting.MoveNext())
+					{
+						break;
+					}
 					yield return requesting.Current;
 				}
 			}
@@ -297,16 +302,23 @@ public class AccessComponent : MonoBehaviour
 				break;
 			}
 			// 失敗: エラー処理が Retry するかキャンセルするまで待つ
+			bool wasError = IsError(access.status);
 			while (IsError(access.status) && !isAbortAccess && !IsKeeperCanceled())
 			{
 				yield return null;
 			}
-			if (access.status == Access.Status.Doing && !isAbortAccess)
+			if (isAbortAccess)
 			{
-				isSent = access.www != null;
+				break;
+			}
+			// Retry で送り直した
+			if (access.status == Access.Status.Doing && access.www != null)
+			{
+				isSent = true;
 				continue;
 			}
-			if (access.status == Access.Status.Success && !isAbortAccess)
+			// Retry で端末のファイルを読んだ
+			if (access.status == Access.Status.Success && wasError)
 			{
 				isSent = false;
 				continue;
