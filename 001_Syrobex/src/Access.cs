@@ -110,10 +110,13 @@ public abstract class Access
 
 	private void GetBytes( byte[] bytes, Action<byte[]> callback, bool isUseThread = false )
 	{
-		// Download-only accesses without memory caching skip decoding. The callback is not invoked
-		// and result is left as it is.
+		// Download-only accesses without memory caching skip decoding: the callback gets null, so
+		// result stays empty and the callers waiting for it go on.
 		if( isOnlyDownLoad && !isMemoryCash )
+		{
+			callback.Invoke( null );
 			return;
+		}
 
 		switch( codeType )
 		{
@@ -727,6 +730,7 @@ public abstract class Access
 	}
 	public enum SERVER_STATUS
 	{
+		INIT = 0,
 		SUCCESS = 200,
 		MAINTENANCE = 210,
 		FORCE_UPDATE = 211,
@@ -734,6 +738,10 @@ public abstract class Access
 		BAN = 230,
 		NG = 400,
 		ERROR = 500,
+		// Names that ServerAccess reads: the banned account, a rejected request, the API server's own failure.
+		NON_USER = BAN,
+		PARAMETER_ERROR = NG,
+		API_SERVER_ERROR = 501,
 	}
 	public enum SERVER_CODE
 	{
