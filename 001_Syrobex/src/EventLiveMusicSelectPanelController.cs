@@ -124,7 +124,7 @@ public class EventLiveMusicSelectPanelController : LiveMusicSelectBasePanelContr
 			{
 				// The final confirmation opens only after saveSpot succeeds, and it takes the spot
 				// chosen in InitSpot, not the id just saved.
-				PageManager.AddOpen(Constants.Scene.LIVE_FINAL_CONFIRMATION, false, userLiveData.mstLive, userLiveData, spotData, eventData);
+				PageManager.AddOpen(PageNames.LIVE_FINAL_CONFIRMATION, false, userLiveData.mstLive, userLiveData, spotData, eventData);
 			});
 	}
 

@@ -353,7 +353,7 @@ public class RungameMusicSelectPanelController : PanelController
 		ModalMonoManager.Open( "Prefabs/Modal/MeltaniaLand/MeltaniaLandSpecificListModal", true, ( ModalController modal ) =>
 		{
 			var modalBuff = modal as MeltaniaLandSpecifiListcModalController;
-			modalBuff.SetData((int)SceneData.MELTANIA_LAND_TYPE.RUNGAME);
+			modalBuff.SetData((int)AppDefine.MELTANIALAND_ATRACTION_ID.RUNGAME);
 		} );
 	}
 	

@@ -13,7 +13,7 @@ public class ScaleAnimation : PrefabBehaviour {
 	void Start() {
 		// Runs the appear tween from Start when nothing has moved the view to the appear state
 		// yet.
-		if( baseStatus < STATUS.VIEW_WILL_APEER ) {
+		if( baseStatus < BASE_STATUS.VIEW_WILL_APEER ) {
 			ViewActionWillApper();
 		}
 	}

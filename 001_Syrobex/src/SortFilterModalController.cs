@@ -133,8 +133,8 @@ public class SortFilterModalController : ModalController
 
 
 	bool isAllSelectFilter = true;
-	AppDefine.SortFilterStruct sortFilterStruct = new AppDefine.SortFilterStruct ();
-	Action<AppDefine.SortFilterStruct> sortAction = null;
+	AppDefine.SortFilter.Card sortFilterStruct = new AppDefine.SortFilter.Card ();
+	Action<AppDefine.SortFilter.Card> sortAction = null;
 
 	// ボタン連結処理
 	public void ButtonSetting(AppDefine.CARD_SORT[] sorts, CardFilterGroup.Element[] filters)
@@ -166,7 +166,7 @@ public class SortFilterModalController : ModalController
 	/// SetData must run before ViewActionInstantiate, because the character list only includes
 	/// characters whose main group was added to groupFilter here.
 	/// </summary>
-	public void SetData(AppDefine.SortFilterStruct workFilterStruct , Action<AppDefine.SortFilterStruct> action)
+	public void SetData(AppDefine.SortFilter.Card workFilterStruct , Action<AppDefine.SortFilter.Card> action)
 	{
 		sortFilterStruct.sortId          = workFilterStruct.sortId;
 		sortFilterStruct.attrRare         = workFilterStruct.attrRare;
