@@ -39,6 +39,15 @@ public class PrefabBehaviour : ContentsBehaviour
 	/// <summary>一度でも表示し終えたか.</summary>
 	public bool displayed { get; protected set; }
 
+	/// <summary>表示中か（表示を始めてから非表示を始めるまで）.</summary>
+	public bool isShow
+	{
+		get { return BASE_STATUS.VIEW_WILL_APEER == baseStatus || BASE_STATUS.DID_APPER == baseStatus; }
+	}
+
+	/// <summary>派生クラスが使う、表示の用意ができたかの印.</summary>
+	public bool isReady { get; set; }
+
 	/// <summary>読み込みや表示に失敗した. 段階を待っている側はここで待つのをやめる.</summary>
 	public bool isError { get; set; }
 
@@ -209,6 +218,13 @@ public class PrefabBehaviour : ContentsBehaviour
 	/// 表示内容の更新.
 	/// </summary>
 	public virtual void ViewUpdate()
+	{
+	}
+
+	/// <summary>
+	/// プールに戻されたときに呼ばれる.
+	/// </summary>
+	public virtual void OnPool()
 	{
 	}
 
