@@ -92,12 +92,15 @@ public static class AppDebug
 	/// </summary>
 	public static string GetLogText(LogLevel level, string tag)
 	{
-		List<KeyValuePair<LogLevel, string>> lines;
-		if (!logText.TryGetValue(tag, out lines))
+		lock (logText)
 		{
-			return string.Empty;
+			List<KeyValuePair<LogLevel, string>> lines;
+			if (!logText.TryGetValue(tag, out lines))
+			{
+				return string.Empty;
+			}
+			return string.Join("\n", lines.Where(l => l.Key >= level).Select(l => l.Value));
 		}
-		return string.Join("\n", lines.Where(l => l.Key >= level).Select(l => l.Value));
 	}
 
 	/// <summary>
@@ -105,7 +108,10 @@ public static class AppDebug
 	/// </summary>
 	public static void ResetLogText(string tag)
 	{
-		logText.Remove(tag);
+		lock (logText)
+		{
+			logText.Remove(tag);
+		}
 	}
 
 	static void Write(LogLevel level, object message, string tag)
@@ -131,18 +137,24 @@ public static class AppDebug
 		}
 	}
 
+	/// <summary>
+	/// ログはスレッドからも出るので、保持は排他する.
+	/// </summary>
 	static void Keep(LogLevel level, string tag, string text)
 	{
-		List<KeyValuePair<LogLevel, string>> lines;
-		if (!logText.TryGetValue(tag, out lines))
+		lock (logText)
 		{
-			lines = new List<KeyValuePair<LogLevel, string>>();
-			logText.Add(tag, lines);
+			List<KeyValuePair<LogLevel, string>> lines;
+			if (!logText.TryGetValue(tag, out lines))
+			{
+				lines = new List<KeyValuePair<LogLevel, string>>();
+				logText.Add(tag, lines);
+			}
+			if (lines.Count >= KEEP_LINES)
+			{
+				lines.RemoveAt(0);
+			}
+			lines.Add(new KeyValuePair<LogLevel, string>(level, text));
 		}
-		if (lines.Count >= KEEP_LINES)
-		{
-			lines.RemoveAt(0);
-		}
-		lines.Add(new KeyValuePair<LogLevel, string>(level, text));
 	}
 }

@@ -98,12 +98,15 @@ public static class TransformExtension
 	/// </summary>
 	public static void DestroyChildren(this Transform self)
 	{
-		UtilComponent.DestroyChildren(self);
+		for (int i = self.childCount - 1; i >= 0; i--)
+		{
+			Object.Destroy(self.GetChild(i).gameObject);
+		}
 	}
 
 	public static void DestroyChildObject(this Transform self)
 	{
-		UtilComponent.DestroyChildren(self);
+		self.DestroyChildren();
 	}
 
 	/// <summary>
@@ -122,7 +125,7 @@ public static class TransformExtension
 	/// </summary>
 	public static T FindInChild<T>(this Transform self) where T : Component
 	{
-		return UtilComponent.FindInChild<T>(self);
+		return self.GetComponentInChildren<T>(true);
 	}
 
 	/// <summary>

@@ -32,13 +32,9 @@ public class UtilComponent : Syrobex.SyrobexBehaviour
 	/// </summary>
 	public static void DestroyChildren(Transform parent)
 	{
-		if (null == parent)
+		if (null != parent)
 		{
-			return;
-		}
-		for (int i = parent.childCount - 1; i >= 0; i--)
-		{
-			Object.Destroy(parent.GetChild(i).gameObject);
+			parent.DestroyChildren();
 		}
 	}
 
