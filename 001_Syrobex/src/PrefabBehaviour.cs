@@ -249,27 +249,35 @@ public class PrefabBehaviour : ContentsBehaviour
 		EndStep(BASE_STATUS.VIEW_WILL_INSTANTIATE, BASE_STATUS.DID_INSTANTIATED);
 	}
 
+	/// <summary>
+	/// 表示し終えた. ViewActionDidApper の後に段階のコールバックを呼ぶ.
+	/// </summary>
 	public void ViewDidApper()
 	{
-		if (baseStatus != BASE_STATUS.VIEW_WILL_APEER)
+		if (BASE_STATUS.VIEW_WILL_APEER != baseStatus)
 		{
 			return;
 		}
+		var callback = TakeCallback(BASE_STATUS.DID_APPER);
 		displayed = true;
-		EndStep(BASE_STATUS.VIEW_WILL_APEER, BASE_STATUS.DID_APPER);
 		ViewActionDidApper();
+		if (null != callback)
+		{
+			callback(this);
+		}
 	}
 
 	/// <summary>
-	/// 非表示し終えた. isDestory ならオブジェクトを破棄し、isAutoInActive なら非アクティブにする.
+	/// 非表示し終えた. isDestory ならオブジェクトを破棄し（フレームの終わりに消える）、
+	/// isAutoInActive なら非アクティブにしてから、段階のコールバックを呼ぶ.
 	/// </summary>
 	public virtual void ViewDidDisappear()
 	{
-		if (baseStatus != BASE_STATUS.VIEW_WILL_DISAPPEAR)
+		if (BASE_STATUS.VIEW_WILL_DISAPPEAR != baseStatus)
 		{
 			return;
 		}
-		EndStep(BASE_STATUS.VIEW_WILL_DISAPPEAR, BASE_STATUS.DID_DISAPPEARED);
+		var callback = TakeCallback(BASE_STATUS.DID_DISAPPEARED);
 		if (isDestory)
 		{
 			Destroy(gameObject);
@@ -277,6 +285,10 @@ public class PrefabBehaviour : ContentsBehaviour
 		else if (isAutoInActive)
 		{
 			gameObject.SafeActive(false);
+		}
+		if (null != callback)
+		{
+			callback(this);
 		}
 	}
 
@@ -288,17 +300,23 @@ public class PrefabBehaviour : ContentsBehaviour
 
 	private void EndStep(BASE_STATUS current, BASE_STATUS next)
 	{
-		if (baseStatus != current)
+		if (current != baseStatus)
 		{
 			return;
 		}
-		baseStatus = next;
-		var callback = stepCallback;
-		stepCallback = null;
+		var callback = TakeCallback(next);
 		if (null != callback)
 		{
 			callback(this);
 		}
+	}
+
+	private Action<PrefabBehaviour> TakeCallback(BASE_STATUS next)
+	{
+		baseStatus = next;
+		var callback = stepCallback;
+		stepCallback = null;
+		return callback;
 	}
 	#endregion
 
