@@ -46,13 +46,13 @@ public class PrefabBehaviour : ContentsBehaviour
 	}
 
 	/// <summary>派生クラスが使う、表示の用意ができたかの印.</summary>
-	public bool isReady { get; set; }
+	public bool isReady { get; protected set; }
 
 	/// <summary>読み込みや表示に失敗した. 段階を待っている側はここで待つのをやめる.</summary>
-	public bool isError { get; set; }
+	public bool isError { get; protected set; }
 
 	/// <summary>非表示し終えたらオブジェクトを非アクティブにする.</summary>
-	public bool isAutoInActive { get; set; } = true;
+	public bool isAutoInActive { get; protected set; } = true;
 
 	/// <summary>非表示し終えたらオブジェクトを破棄する.</summary>
 	public bool isDestory { get; set; }
