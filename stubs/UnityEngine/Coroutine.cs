@@ -48,7 +48,9 @@ namespace UnityEngine
 			while (stack.Count > 0)
 			{
 				var top = stack.Peek();
-				if (!top.MoveNext())
+				bool more = top.MoveNext();
+				if (done) return; // the coroutine stopped itself (its object was deactivated or destroyed)
+				if (!more)
 				{
 					stack.Pop();
 					continue;
