@@ -61,7 +61,7 @@ public class DebugLiveNoteJson {
         {
             switch (ope.eventType)
             {
-                case OtoPeriodEvent.EVENT_TYPE.FeverTime:
+                case OtoPeriodEvent.EVENT_TYPE.FEVER:
                     feverStart = ope.Spans.From;
                     feverEnd = ope.Spans.To;
                     break;

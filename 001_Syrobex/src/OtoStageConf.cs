@@ -99,11 +99,11 @@ public class OtoStageConf : ScriptableObject
 
     /// <summary>全楽譜を展開したデータ</summary>
     [NonSerialized]
-    public EventSequence ExpandedMusicalScore = null;
+    public EventSequence ExpandedMusicalScore;
 
     /// <summary>ゲームのタイミング用楽譜を展開したデータ</summary>
     [NonSerialized]
-    public EventSequence ExpandedTimingScore = null;
+    public EventSequence ExpandedTimingScore;
 
     /// <summary> ジェムが流れてくるコースや, スピードごとのタイムライン設定</summary>
     public OtoTimelineConf[] LoadTimeLine = null;
@@ -406,8 +406,7 @@ public class OtoStageConf : ScriptableObject
 
     public bool CheckMusicalExpandedScore(EventSequence sequence)
     {
-        // An empty event list counts the same as a missing one. The sequence itself must be
-        // non-null.
+        // An empty event list counts the same as a missing one.
         if(sequence.events == null || sequence.events.Length == 0)
         {
             return false;
