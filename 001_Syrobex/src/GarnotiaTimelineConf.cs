@@ -17,7 +17,7 @@ public class GarnotiaTimelineConf : ScriptableObject {
   /// Unity skips this field when saving the asset, so it holds its default until assigned.
   /// </summary>
   [NonSerialized]
-  public GarnotiaVectorPathData.Path ExpandedShape;
+  public OtoVectorPathData.Path ExpandedShape;
   
   public bool IsReversed;
   

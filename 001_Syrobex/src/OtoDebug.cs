@@ -1,0 +1,10 @@
+/// <summary>
+/// リズムゲームのデバッグ出力
+/// </summary>
+public static class OtoDebug
+{
+	public static void Log(string message)
+	{
+		AppDebug.Log(message);
+	}
+}

@@ -1,0 +1,1 @@
+public class OtoStage : OtoBehavior { public static OtoStage Instance; }
