@@ -1,1 +1,6 @@
-public abstract class OtoLongMarker : OtoSpanningNoteMarker { }
+/// <summary>
+/// ロングノーツのマーカー（プレハブに付ける）
+/// </summary>
+public class OtoLongMarker : OtoSpanningNoteMarker
+{
+}
