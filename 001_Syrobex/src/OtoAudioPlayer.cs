@@ -44,7 +44,7 @@ public class OtoAudioPlayer
 		DeleteBgm();
 		_tempo = tempo;
 		_bgm = OtoCriAudoSource.CreateCriAudioSource(cueSheetName, cueSheetName, _volume);
-		_bgm.pitch = _pitch;
+		_bgm.ChangePitch(_pitch);
 		_clock = new GarnotiaCriAudioClock(_bgm, 0, samplesPerFrame);
 		beatClock = new OtoBeatClock(_clock, tempo);
 		_wasPlaying = false;
@@ -174,7 +174,7 @@ public class OtoAudioPlayer
 		_pitch = pitch;
 		if (_bgm != null)
 		{
-			_bgm.pitch = pitch;
+			_bgm.ChangePitch(pitch);
 		}
 	}
 
