@@ -219,7 +219,7 @@ public class OtoCriAudoSource : OtoAudioSource {
                 // crosses the start time.
                 if (this.isWaitingStartTime)
                 {
-                    this.nowPlayingTime += (long)(Time.deltaTime * msec);
+                    this.nowPlayingTime += (long)(UnityEngine.Time.deltaTime * msec);
 
                     if (!this.isWaitingStartTime)
                     {
@@ -233,7 +233,7 @@ public class OtoCriAudoSource : OtoAudioSource {
                     // Once started, the position follows the atom source clock instead of frame
                     // time.
                     this.nowPlayingTime = this._atomSource.time;
-                    this.nowPlayingB += (long)(Time.deltaTime * msec);
+                    this.nowPlayingB += (long)(UnityEngine.Time.deltaTime * msec);
                 }
                 break;
 

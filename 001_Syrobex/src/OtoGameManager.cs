@@ -91,7 +91,7 @@ public abstract class ObstacleManagerBase : MonoBehaviour , IMarkerManager
 
 		// Pools are filled once per object type found in the event list, so the first notes of
 		// each type need not be created during play.
-		foreach(var ev in eventList.getTimingEvents)
+		foreach(var ev in eventList.getEvents)
 		{
 			if(ev is OtoNoteEvent)
 			{

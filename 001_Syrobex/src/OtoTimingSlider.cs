@@ -9,14 +9,20 @@ public class OtoTimingSlider : OtoBehavior
 	public Slider slider;
 	public Text valueText;
 
+	private bool _listening;
+	private bool _showing;
+
 	/// <summary>
 	/// 保存されている値をスライダーに出し、変更を受け取るようにする
 	/// </summary>
 	public void InitValue()
 	{
-		slider.onValueChanged.RemoveListener(OnValueChanged);
+		if (!_listening)
+		{
+			slider.onValueChanged.AddListener(OnValueChanged);
+			_listening = true;
+		}
 		_show(MusicOptionData.markerTiming);
-		slider.onValueChanged.AddListener(OnValueChanged);
 	}
 
 	/// <summary>
@@ -30,13 +36,20 @@ public class OtoTimingSlider : OtoBehavior
 
 	private void OnValueChanged(float value)
 	{
+		// 表示を合わせているときの通知は保存しない
+		if (_showing)
+		{
+			return;
+		}
 		MusicOptionData.markerTiming = value;
 		_show(value);
 	}
 
 	private void _show(float value)
 	{
-		slider.SetValueWithoutNotify(value);
+		_showing = true;
+		slider.value = value;
+		_showing = false;
 		if (valueText != null)
 		{
 			valueText.text = value.ToString("+0.000;-0.000;0.000");

@@ -299,7 +299,7 @@ public class RunGame : MonoBehaviour
 				// In auto play there is no real touch, so the input array is rewritten from the
 				// judged notes so the character animates as if tapped: a note still PERFORMING
 				// counts as a hold, anything else as a tap down.
-				InputTouchArray[lane] = (processedArray[lane].state != ObstacleObjectBase.STATE.PERFORMING) ? RungameInputController.TYPE.TYPE_TAP_DOWN : RungameInputController.TYPE.TYPE_HOLD;
+				InputTouchArray[lane] = (processedArray[lane].state != ObstacleObjectBase.STATE.PERFORMING) ? RungameInputController.TYPE.PRESS : RungameInputController.TYPE.HOLDING;
 			}
 
 			RunComboCount(processedArray[lane].judgeQuality);

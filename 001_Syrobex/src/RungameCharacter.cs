@@ -133,11 +133,11 @@ public class RungameCharacter : MonoBehaviour
     private bool IsTap(RungameInputController.TYPE[] type, bool isLeft)
     {
         // The array holds at least six entries: indices 0 to 2 are the left side and 3 to 5 the
-        // right side. Any entry other than NONE counts as a tap.
+        // right side. Any entry other than IDLE counts as a tap.
         int offset = (isLeft) ? 0 : 3;
-        if (type[offset + 0] != RungameInputController.TYPE.NONE ||
-            type[offset + 1] != RungameInputController.TYPE.NONE ||
-            type[offset + 2] != RungameInputController.TYPE.NONE)
+        if (type[offset + 0] != RungameInputController.TYPE.IDLE ||
+            type[offset + 1] != RungameInputController.TYPE.IDLE ||
+            type[offset + 2] != RungameInputController.TYPE.IDLE)
         {
             return true;
         }
@@ -153,9 +153,9 @@ public class RungameCharacter : MonoBehaviour
      */
     public void CallCharacterAnimation(int objType, OtoJudge.QUALITY judge, bool isDoubleTap, bool isRelease = false)
     {
-        // NG produces no motion at all. BAD and MISS take priority over double tap, and double tap
+        // No judgement (OUT_OF_RANGE) produces no motion at all. BAD and MISS take priority over double tap, and double tap
         // takes priority over the object type.
-        if (judge == OtoJudge.QUALITY.NG)
+        if (judge == OtoJudge.QUALITY.OUT_OF_RANGE)
             return;
 
         // ミス判定ステートに遷移して終了

@@ -14,12 +14,12 @@ public class RungameMarkerTapEffect : MonoBehaviour
 	private CanvasGroup mainImageGroup;
 
 	/// <summary>
-	/// Order matters: NONE shows nothing, BAD or MISS take the miss path before the double-tap
+	/// Order matters: no judgement (OUT_OF_RANGE) shows nothing, BAD or MISS take the miss path before the double-tap
 	/// check, and only then does objType pick the effect.
 	/// </summary>
 	public void EmitTapEffect(int objType, OtoJudge.QUALITY judge, bool isDoubleTap, bool isRelease)
 	{
-		if (judge == OtoJudge.QUALITY.NONE)
+		if (judge == OtoJudge.QUALITY.OUT_OF_RANGE)
 		{
 			return;
 		}
