@@ -379,7 +379,7 @@ public class OtoGameSeCRI : OtoGameSe
 		}
 		else if (voiceList.Count > 1)
 		{
-			set = voiceList.GetRandomValueFromArray();
+			set = SystemUtility.GetRandomValueFromArray(voiceList);
 		}
 		else
 		{

@@ -131,7 +131,7 @@ public class RunGameTestTitle : AppScene {
                 AppManager.ResetRebootData();
                 if (string.IsNullOrEmpty(pageName) == false) PageManager.Open(pageName, false, pageName);
             }
-            , undo: false
+            , isErrorThrough: false
         );
     }
 
