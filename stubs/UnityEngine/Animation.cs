@@ -66,6 +66,8 @@ namespace UnityEngine
 		public void SetTrigger(string name) { Set(name, true); }
 		public void SetBool(string name, bool value) { Set(name, value); }
 		public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
+		public void SetBool(int id, bool value) { m_Params[id] = value; }
+		public bool GetBool(int id) { return Get<bool>(id); }
 		public void SetInteger(string name, int value) { Set(name, value); }
 		public int GetInteger(string name) { return Get<int>(StringToHash(name)); }
 

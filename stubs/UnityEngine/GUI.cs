@@ -79,6 +79,12 @@ namespace UnityEngine
 		internal GUILayoutOption() { }
 	}
 
+	public static class GUIUtility
+	{
+		/// <summary>The device clipboard: what was copied is kept here.</summary>
+		public static string systemCopyBuffer { get; set; } = "";
+	}
+
 	public static class GUI
 	{
 		static GUISkin s_Skin;

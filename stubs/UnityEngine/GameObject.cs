@@ -120,6 +120,7 @@ namespace UnityEngine
 				}
 			}
 			var c = (Component)Activator.CreateInstance(componentType, true);
+			ObjectCloner.EmptyCollections(c);
 			AttachComponent(c);
 			if (activeInHierarchy)
 			{

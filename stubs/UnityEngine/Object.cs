@@ -204,6 +204,18 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Serialized arrays and lists that are null become empty, as Unity's serializer leaves them.</summary>
+		internal static void EmptyCollections(object target)
+		{
+			foreach (var f in SerializedFields(target.GetType()))
+			{
+				if (f.GetValue(target) != null) continue;
+				var ft = f.FieldType;
+				if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+			}
+		}
+
 		internal static void CopySerializedFields(object from, object to, Dictionary<Object, Object> map)
 		{
 			foreach (var f in SerializedFields(from.GetType()))

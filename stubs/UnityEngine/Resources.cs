@@ -154,8 +154,6 @@ namespace UnityEngine
 			foreach (var f in ObjectCloner.SerializedFields(component.GetType()))
 			{
 				var ft = f.FieldType;
-				if (ft.IsArray && f.GetValue(component) == null) { f.SetValue(component, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
-				if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(component) == null) { f.SetValue(component, Activator.CreateInstance(ft)); continue; }
 				if (depth >= Depth || f.GetValue(component) is Object existing && existing != null) continue;
 				if (ft == typeof(GameObject))
 				{

@@ -1,0 +1,6 @@
+/// <summary>
+/// ロングノーツのマーカー（プレハブに付ける）
+/// </summary>
+public class OtoLongMarker : OtoSpanningNoteMarker
+{
+}

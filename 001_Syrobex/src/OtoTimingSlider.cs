@@ -1,0 +1,58 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// ノーツのタイミング調整（秒）のスライダー。値を動かすとそのまま MusicOptionData.markerTiming に保存する。
+/// </summary>
+public class OtoTimingSlider : OtoBehavior
+{
+	public Slider slider;
+	public Text valueText;
+
+	private bool _listening;
+	private bool _showing;
+
+	/// <summary>
+	/// 保存されている値をスライダーに出し、変更を受け取るようにする
+	/// </summary>
+	public void InitValue()
+	{
+		if (!_listening)
+		{
+			slider.onValueChanged.AddListener(OnValueChanged);
+			_listening = true;
+		}
+		_show(MusicOptionData.markerTiming);
+	}
+
+	/// <summary>
+	/// 調整を 0 に戻す
+	/// </summary>
+	public void ResetValue()
+	{
+		MusicOptionData.markerTiming = 0f;
+		_show(0f);
+	}
+
+	private void OnValueChanged(float value)
+	{
+		// 表示を合わせているときの通知は保存しない
+		if (_showing)
+		{
+			return;
+		}
+		MusicOptionData.markerTiming = value;
+		_show(value);
+	}
+
+	private void _show(float value)
+	{
+		_showing = true;
+		slider.value = value;
+		_showing = false;
+		if (valueText != null)
+		{
+			valueText.text = value.ToString("+0.000;-0.000;0.000");
+		}
+	}
+}
