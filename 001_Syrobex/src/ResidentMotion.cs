@@ -25,7 +25,7 @@ public abstract class ResidentMotion
 public class ResidentMoveMotoin : ResidentMotion
 {
 	Transform targetTransform = null;
-	Range moveRange = new Range (0, 0);
+	Syrobex.Range moveRange = new Syrobex.Range (0, 0);
 	float speed = 1.0f;
 
 	public ResidentMoveMotoin (SDCharaView view, int room_no, float _speed = 1.0f): base(view)

@@ -37,7 +37,7 @@ public class SDRoomView : PrefabBehaviour
 
 		private	Image			signboardImage			= null;
 		private	Image			curtainImage			= null;
-		public	Range			moveRange				= new Range(-290.0f, 290.0f);
+		public	Syrobex.Range	moveRange				= new Syrobex.Range(-290.0f, 290.0f);
 
 	#endregion // Attribute
 		

@@ -84,6 +84,8 @@ namespace UnityEngine
 				case "getCacheDir": return Dir("internal/cache", false);
 				case "getExternalFilesDir": return Dir("external/files", true);
 				case "getExternalCacheDir": return Dir("external/cache", true);
+				case "DIRECTORY_PICTURES": return "Pictures";
+				case "getExternalStoragePublicDirectory": return Dir("external/public/" + args[0], true);
 				case "getAbsolutePath": return value;
 				case "getExternalStorageState": return ExternalStorageState;
 				case "isExternalStorageEmulated": return ExternalStorageEmulated;

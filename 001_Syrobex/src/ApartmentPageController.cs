@@ -1,0 +1,76 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The apartment's page. Over its panels it holds the wait screen that locks the screen while a
+/// skit or a request runs (with a message, and with the face of the character who acts), the scale
+/// button that zooms the apartment (ApartmentManager.OnScaleButton) and the speed button that plays
+/// a running skit fast; the panel that shows the speed button puts the time scale back after the
+/// skit.
+/// </summary>
+public class ApartmentPageController : PageController
+{
+	[SerializeField, DisplayName("待機画面")]
+	private GameObject gmoWaitScreen = null;
+	[SerializeField, DisplayName("待機メッセージ")]
+	private Text txtWaitMessage = null;
+	[SerializeField, DisplayName("待機キャラ")]
+	private GameImageView imgWaitChara = null;
+	[SerializeField, DisplayName("拡大ボタン")]
+	private ButtonComponent btnScale = null;
+	[SerializeField, DisplayName("早送りボタン")]
+	private ButtonComponent btnSpeed = null;
+	[SerializeField, DisplayName("早送りの速さ")]
+	private float fastTimeScale = 3f;
+
+	public bool isActiveWaitScreen
+	{
+		get { return gmoWaitScreen != null && gmoWaitScreen.activeSelf; }
+	}
+
+	public override void Initialize()
+	{
+		base.Initialize();
+		btnScale.SetBtnInit(ApartmentManager.OnScaleButton);
+		btnSpeed.SetBtnInit(OnSpeedButton);
+	}
+
+	public void ActiveWaitScreen(bool isActive, string message = "")
+	{
+		ActiveWaitScreenWithChara(isActive, message, -1);
+	}
+
+	/// <summary>
+	/// charaId 0 or below shows no face.
+	/// </summary>
+	public void ActiveWaitScreenWithChara(bool isActive, string message, int charaId)
+	{
+		gmoWaitScreen.SafeActive(isActive);
+		if (txtWaitMessage != null)
+		{
+			txtWaitMessage.SetLabel(message);
+			txtWaitMessage.SafeActive(!string.IsNullOrEmpty(message));
+		}
+		MstCharaData chara = (isActive && 0 < charaId) ? Cache.mst.GetCharaData(charaId) : null;
+		imgWaitChara.SafeActive(chara != null);
+		if (chara != null)
+		{
+			imgWaitChara.LoadImageName(chara.GetFaceIconPath(false));
+		}
+	}
+
+	public void ActiveScaleButton(bool isActive)
+	{
+		btnScale.SafeActive(isActive);
+	}
+
+	public void ActiveSpeedButton(bool isActive)
+	{
+		btnSpeed.SafeActive(isActive);
+	}
+
+	private void OnSpeedButton()
+	{
+		Time.timeScale = fastTimeScale;
+	}
+}
