@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
+using Syrobex;
 
 public class ApartmentManager : ContentsBehaviour<ApartmentManager> {
 	/// <summary>
