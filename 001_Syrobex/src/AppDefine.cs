@@ -155,13 +155,6 @@ public class AppDefine {
 	/// </summary>
 	[Serializable]
 	public class VersionInfo {
-		/// <summary>保存するときのキー.</summary>
-		public static class KEY {
-			public const string MAJOR = "major";
-			public const string MINOR = "minor";
-			public const string PATCH = "patch";
-		}
-
 		public int majior;
 		public int minor;
 		public int patch;
