@@ -25,12 +25,16 @@ public class BtnOption
 	public class BUTTON_TYPE : BTNTAG { }
 	public class STYLE : BTNTAG { }
 
-	public BtnOption(string name, int seId, System.Action action)
+	/// <summary>
+	/// Without a cue given, seId is 1, the tap sound that TapSEComponent plays by default.
+	/// </summary>
+	public BtnOption(string name, int seId = 1, System.Action action = null)
 	{
 		this.name = name;
 		this.seId = seId;
 		this.action = action;
 	}
+	public BtnOption(string name, System.Action action) : this(name, 1, action) { }
 	public BtnOption(string name, int seId, object dat, System.Action<object> action)
 	{
 		this.name = name;
