@@ -557,7 +557,7 @@ public class AchievementsPanelController : PanelController
         achievementsAPIList.Clear();
         if (actionData.ContainsKey("achievements"))
         {
-            foreach (var data in actionData["achievements"])
+            foreach (AppData data in actionData["achievements"])
             {
                 var APIdata = new AchievementApiData(data);
                 achievementsAPIList.Add(APIdata);
@@ -565,7 +565,7 @@ public class AchievementsPanelController : PanelController
         }
         if (actionData.ContainsKey("achievements_limited"))
         {
-            foreach (var data in actionData["achievements_limited"])
+            foreach (AppData data in actionData["achievements_limited"])
             {
                 var APIdata = new AchievementLimitedApiData(data);
                 achievementsAPIList.Add(APIdata);

@@ -86,7 +86,7 @@ public class AdvFileManager : ContentsBehaviour
 
         if (scenarioList.isArray)
         {
-            foreach (var l in scenarioList.getArray)
+            foreach (AppData l in scenarioList.getArray)
             {
                 var sequenceData = new MstAdvSequenceData(l);
                 // A duplicate sequence number keeps the first row; later ones are only logged.

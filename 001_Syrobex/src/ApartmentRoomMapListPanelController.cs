@@ -83,7 +83,7 @@ public class ApartmentRoomMapListPanelController : PanelController
 		if (data != null && data.ContainsKey("action"))
 		{
 			var AppDataDeckList = data["action"]["deck_list"];
-			foreach(var deck in AppDataDeckList.getArray)
+			foreach(AppData deck in AppDataDeckList.getArray)
 			{
 				var apiData = new ApartmentRoomMapListApiData(deck);
 				// Add throws on a repeated deckNo, so this relies on the list being loaded into an

@@ -358,7 +358,7 @@ public class AppKvsLocalUserData : AppKvsBase
 		else
 		{
 			var okflg = false;
-			foreach (var item in data)
+			foreach (AppData item in data)
 			{
 				// A stored room without a room number would fail this cast; every entry is
 				// expected to carry one.

@@ -444,7 +444,7 @@ public class LiveResultApiData
 		if (appData.ContainsKey("get_items") && appData["get_items"].ContainsKey("closeness"))
 		{
 			var gets = appData["get_items"]["closeness"];
-			foreach (var get in gets)
+			foreach (AppData get in gets)
 			{
 				if (get.ContainsKey("num"))
 				{
@@ -500,7 +500,7 @@ public class LiveResultApiData
 			if (eventData.ContainsKey("stage_array"))
 			{
 				// The last stage in "stage_array" wins, so it overrides "stage_no".
-				foreach (var stage in eventData["stage_array"])
+				foreach (AppData stage in eventData["stage_array"])
 				{
 					this.playedGrowthStageNo = (int)stage["stage_no"];
 				}
@@ -528,7 +528,7 @@ public class LiveResultApiData
 
 		if (appData.ContainsKey("drop_item_bonus"))
 		{
-			foreach (var data in appData["drop_item_bonus"])
+			foreach (AppData data in appData["drop_item_bonus"])
 			{
 				var itemData = new GetItemData(data);
 				// Only entries with a positive boost bonus are kept; the rest are dropped.
@@ -549,7 +549,7 @@ public class LiveResultApiData
 				// These lists stay null when the response does not include the reward type, so
 				// callers must check for null.
 				this.userRankUpRewards = new List<GetItemListApiData>();
-				foreach (var it in data.getArray)
+				foreach (AppData it in data.getArray)
 					this.userRankUpRewards.Add(new GetItemListApiData(it, this.userRankUpRewards));
 			}
 
@@ -557,7 +557,7 @@ public class LiveResultApiData
 			{
 				var data = reward["dormitory_rank_up"];
 				this.apartmentRankUpRewards = new List<GetItemListApiData>();
-				foreach (var it in data.getArray)
+				foreach (AppData it in data.getArray)
 					this.apartmentRankUpRewards.Add(new GetItemListApiData(it, this.apartmentRankUpRewards));
 			}
 			//----------- イベントランクアップに伴うアイテムリスト ---------------
@@ -565,7 +565,7 @@ public class LiveResultApiData
 			{
 				this.eventMissionRewardList = new List<GetItemListApiData>();
 				var data = reward["event_growth_mission"];
-				foreach (var it in data.getArray)
+				foreach (AppData it in data.getArray)
 				{
 					this.eventMissionRewardList.Add(new GetItemListApiData(it));
 				}
@@ -602,7 +602,7 @@ public class LiveResultApiData
 		this.releasedLiveIds = new List<int>();
 		if (appData.ContainsKey("reward") && appData["reward"].ContainsKey("live_mission"))
 		{
-			foreach (var it in appData["reward"]["live_mission"])
+			foreach (AppData it in appData["reward"]["live_mission"])
 			{
 				if (it.ContainsKey("live"))
 				{
@@ -641,7 +641,7 @@ public class LiveResultApiData
 		this.releasedSpDramaMissionList = new List<SpDramaReleaseMissionData>();
 		if (appData.ContainsKey("main_story_release_mission"))
 		{
-			foreach (var it in appData["main_story_release_mission"])
+			foreach (AppData it in appData["main_story_release_mission"])
 			{
 				// サーバーは既に解放済みの物も含めてレスポンスしてきちゃうので、足し込むことでブロックしない
 				var data = new SpDramaReleaseMissionData(it);
@@ -658,7 +658,7 @@ public class LiveResultApiData
 		this.itemRewardDataList = new List<GetItemData>();
 		if (appData.ContainsKey("item_reward"))
 		{
-			foreach (var it in appData["item_reward"].getArray)
+			foreach (AppData it in appData["item_reward"].getArray)
 			{
 				GetItemData data = new GetItemData(it);
 				this.itemRewardDataList.Add(data);
@@ -841,7 +841,7 @@ public class LoginBonusApiData
 		bool playEffect = true;
 
 		getStampList = new List<Data>();
-		foreach (var it in loginData.getArray)
+		foreach (AppData it in loginData.getArray)
 		{
 			var loginBonusId = (int)it["login_bonus_id"];
 			var stampNo = (int)it["stamp_no"];
@@ -956,7 +956,7 @@ public class PanelMissionApiData
 
 		if (appData.ContainsKey("panel_mission_data"))
 		{
-			foreach (var data in appData["panel_mission_data"].getArray)
+			foreach (AppData data in appData["panel_mission_data"].getArray)
 				missionDatas.Add(new PanelMissionData(data));
 			// Reordered by the master's orderNo, not by the order in the response.
 			missionDatas = missionDatas.OrderBy(d => d.missionData.orderNo).ToList();
@@ -967,7 +967,7 @@ public class PanelMissionApiData
 			// 報酬受け取りアイテム情報
 			if (reward.ContainsKey("panel_mission_clear"))
 			{
-				foreach (var data in reward["panel_mission_clear"].getArray)
+				foreach (AppData data in reward["panel_mission_clear"].getArray)
 				{
 					foreach (var item in data["item"].getArray)
 					{
@@ -982,7 +982,7 @@ public class PanelMissionApiData
 			// 報酬パネルコンプリート
 			if (reward.ContainsKey("panel_mission_level_complete"))
 			{
-				foreach (var data in reward["panel_mission_level_complete"].getArray)
+				foreach (AppData data in reward["panel_mission_level_complete"].getArray)
 				{
 					foreach (var item in data["item"].getArray)
 					{

@@ -134,7 +134,7 @@ public class EventRankingPanelController : PanelController
         if (action.ContainsKey("ranking_list"))
         {
             var rangingDatas = action["ranking_list"];
-            foreach (var rd in rangingDatas.getArray)
+            foreach (AppData rd in rangingDatas.getArray)
             {
                 rankingList.Add(new EventRanking(rd));
             }

@@ -579,7 +579,7 @@ public class ExchangesPanelController : PanelController
                 dicExchangeData = new Dictionary<int/*exchange_id*/, UserExchangeData>();
             }
 
-            foreach(var obj in action["exchange_list"].getArray)
+            foreach(AppData obj in action["exchange_list"].getArray)
             {
                 var exchange = new UserExchangeData(obj);
                 
@@ -630,7 +630,7 @@ public class ExchangesPanelController : PanelController
                 dicExchangeData = new Dictionary<int/*exchange_id*/, UserExchangeData>();
             }
 
-            foreach(var obj in action["exchange_list"].getArray)
+            foreach(AppData obj in action["exchange_list"].getArray)
             {
                 var exchange = new UserExchangeData(obj);
                 

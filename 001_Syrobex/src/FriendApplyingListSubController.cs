@@ -20,7 +20,7 @@ public class FriendApplyingListSubController : FriendSystemSubController
 			this.friendSystemList.Clear();
 		}
 
-		foreach (var friendInfo in data.getArray)
+		foreach (AppData friendInfo in data.getArray)
 		{
 			this.friendSystemList.Add(new FriendParamData(friendInfo, AppDefine.USER_PRAM_STATE.FRIEND_PENDING));
 		}

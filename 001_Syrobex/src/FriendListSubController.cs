@@ -21,7 +21,7 @@ public class FriendListSubController : FriendSystemSubController
 			this.friendSystemList.Clear();
 		}
 
-		foreach (var friendInfo in data.getArray)
+		foreach (AppData friendInfo in data.getArray)
 		{
 			this.friendSystemList.Add(new FriendParamData(friendInfo, AppDefine.USER_PRAM_STATE.FRIEND));
 		}

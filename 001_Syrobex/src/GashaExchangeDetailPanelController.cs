@@ -322,7 +322,7 @@ public class GashaExchangeDetailPanelController : PanelController
         // entries that did not exist, so other screens see the new totals.
         if (actionData.ContainsKey("gacha_points"))
         {
-            foreach (var point in actionData["gacha_points"])
+            foreach (AppData point in actionData["gacha_points"])
             {
                 int gachaPointId = point["gacha_point_id"];
                 UserGashaPointData userGashaPoint = Cache.user.GetGashaPointData(gachaPointId);
@@ -345,7 +345,7 @@ public class GashaExchangeDetailPanelController : PanelController
             if (items.ContainsKey("item"))
             {
                 var gachaItems = items["item"];
-                foreach (var item in gachaItems.getArray)
+                foreach (AppData item in gachaItems.getArray)
                 {
                     getItems.Add(new GetGashaItem(item));
                 }
@@ -356,7 +356,7 @@ public class GashaExchangeDetailPanelController : PanelController
         var serialCodes = new List<GetGashaSerialCodeData>();
         if (actionData.ContainsKey("charamide_serial"))
         {
-            foreach (var serialCode in actionData["charamide_serial"])
+            foreach (AppData serialCode in actionData["charamide_serial"])
             {
                 var data2 = new GetGashaSerialCodeData(serialCode);
                 serialCodes.Add(data2);
@@ -369,7 +369,7 @@ public class GashaExchangeDetailPanelController : PanelController
         // entries of 3 and 2 become one of 5.
         if (actionData.ContainsKey("item_reward"))
         {
-            foreach (var item in actionData["item_reward"].getArray)
+            foreach (AppData item in actionData["item_reward"].getArray)
             {
                 var items = new GetItemData(item);
                 if (itemReward.ContainsKey(items.itemId))

@@ -385,14 +385,14 @@ public class GashaResultPanelController : PanelController, ITutorial
         this.targetGashaData.ClearRollInformation(-1);
         if (action.ContainsKey("gacha_roll_info"))
         {
-            foreach (var rollInfo in action["gacha_roll_info"].getArray)
+            foreach (AppData rollInfo in action["gacha_roll_info"].getArray)
             {
                 this.targetGashaData.AddRollInformation(rollInfo["roll_count"], rollInfo["payment_id"], -1);
             }
         }
 
         var itemList = new List<GetGashaItem>();
-        foreach(var item in action["get_items"]["item"].getArray)
+        foreach(AppData item in action["get_items"]["item"].getArray)
         {
             var getGashaItem = new GetGashaItem(item);
             itemList.Add(getGashaItem);
@@ -401,7 +401,7 @@ public class GashaResultPanelController : PanelController, ITutorial
         var getGashaPointDictionary = new List<UserGashaPointData>();
         if (action.ContainsKey("gacha_points"))
         {
-            foreach (var gashaPointData in action["gacha_points"])
+            foreach (AppData gashaPointData in action["gacha_points"])
             {
                 int gashaPointId = gashaPointData["gacha_point_id"];
                 var oldGashaPointData = Cache.user.GetGashaPointData(gashaPointId);
@@ -422,7 +422,7 @@ public class GashaResultPanelController : PanelController, ITutorial
         var charamideSerialList = new List<GetGashaSerialCodeData>();
         if (action.ContainsKey("charamide_serial"))
         {
-            foreach (var charamideSerialData in action["charamide_serial"])
+            foreach (AppData charamideSerialData in action["charamide_serial"])
             {
                 var codeData = new GetGashaSerialCodeData(charamideSerialData);
                 charamideSerialList.Add(codeData);
@@ -433,7 +433,7 @@ public class GashaResultPanelController : PanelController, ITutorial
         var itemDictionary = new Dictionary<int, GetItemData>();
         if (action.ContainsKey("item_reward"))
         {
-            foreach (var item in action["item_reward"].getArray)
+            foreach (AppData item in action["item_reward"].getArray)
             {
                 var itemData = new GetItemData(item);
 

@@ -233,7 +233,7 @@ public class GashaTopPanelController : PanelController, ITutorial
 		if (appData["action"].ContainsKey("get_items")) {
 			var items_ = appData["action"]["get_items"];
 			if (items_.ContainsKey("item")) {
-				foreach (var item in items_["item"].getArray) {
+				foreach (AppData item in items_["item"].getArray) {
 					gashaItems.Add(new GetGashaItem(item));
 				}
 			}
@@ -944,7 +944,7 @@ public class GashaTopPanelController : PanelController, ITutorial
 		//連回数初期化
 		targetGashaData.ClearRollInformation(stepIndex);
 		if ( action.ContainsKey("gacha_roll_info") ) {
-			foreach (var roll in action["gacha_roll_info"].getArray) {
+			foreach (AppData roll in action["gacha_roll_info"].getArray) {
 				var cnt = (int)roll["roll_count"];
 				var pid = (int)roll["payment_id"];
 				targetGashaData.AddRollInformation(cnt, pid, stepIndex);
@@ -976,7 +976,7 @@ public class GashaTopPanelController : PanelController, ITutorial
 		//ガシャポインをここで突っ込む。現在の分も足す
 		List<UserGashaPointData> resultGashaPoints = new List<UserGashaPointData>();
 		if (action.ContainsKey("gacha_points")) {
-			foreach ( var param in action["gacha_points"] ) {
+			foreach ( AppData param in action["gacha_points"] ) {
 				var pointId = (int)param["gacha_point_id"];
 				var data2 = Cache.user.GetGashaPointData(pointId);
 				// The user cache is updated in place. A point id that is not in the cache yet is
@@ -994,7 +994,7 @@ public class GashaTopPanelController : PanelController, ITutorial
 		//シリアルコード取得
 		List<GetGashaSerialCodeData> getSerialDatas = new List<GetGashaSerialCodeData>();
 		if ( action.ContainsKey("charamide_serial") ) {
-			foreach ( var getSerial in action["charamide_serial"] ) {
+			foreach ( AppData getSerial in action["charamide_serial"] ) {
 				var getGashaSerial = new GetGashaSerialCodeData(getSerial);
 				getSerialDatas.Add(getGashaSerial);
 			}
@@ -1003,7 +1003,7 @@ public class GashaTopPanelController : PanelController, ITutorial
 		//アイテムリワード取得
 		Dictionary<int, GetItemData> getItemDatas = new Dictionary<int,GetItemData>();
 		if (action.ContainsKey ("item_reward")) {
-			foreach (var item_reward in action["item_reward"].getArray) {
+			foreach (AppData item_reward in action["item_reward"].getArray) {
 				var getItem = new GetItemData (item_reward);
 				// Rewards that share an itemId are merged by adding their counts. For example, two
 				// entries of 5 and 3 for the same item give one entry of 8.

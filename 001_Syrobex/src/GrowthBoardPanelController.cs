@@ -500,7 +500,7 @@ public class GrowthBoardPanelController : PanelController, ITutorial
         var releaseDict = new Dictionary<int, List<int>>();
         if (growthBoardPanelData.isArray)
         {
-            foreach (var subAppData in growthBoardPanelData)
+            foreach (AppData subAppData in growthBoardPanelData)
             {
                 var growth_board_id = (int)subAppData["growth_board_id"];
 
@@ -1101,7 +1101,7 @@ public class GrowthBoardPanelController : PanelController, ITutorial
                         isEvolutioned = true;
                         // With several evolution entries, each old card is removed and
                         // ChangedCardData ends as the last new card.
-                        foreach (var data in growthBoardCompComp["evolution"])
+                        foreach (AppData data in growthBoardCompComp["evolution"])
                         {
                             var oldId = (int)data["old_item_id"];
                             var newId = (int)data["new_item_id"];

@@ -491,7 +491,7 @@ public partial class MasterDataPack {
 
                 AppData appData = GetListAll("m_event_specific_effect_boost", true);
 
-                foreach ( var data in appData.getArray ) {
+                foreach ( AppData data in appData.getArray ) {
                     var boostData = new MstEventSpecificEffectBoost( data );
 
                     if ( _eventSpecificEffectBoostData.ContainsKey( (int)boostData.eventType ) == false ) {
@@ -556,7 +556,7 @@ public partial class MasterDataPack {
 
                 AppData appData = GetListAll("m_event_ranking_reward", true);
 
-                foreach ( var data in appData.getArray ) {
+                foreach ( AppData data in appData.getArray ) {
                     var mstData = new MstEventRankingReward( data );
 
                     if ( false == _eventRankingRewardData.ContainsKey( mstData.eventId ) ) {
@@ -640,7 +640,7 @@ public partial class MasterDataPack {
 
                 AppData appData = GetListAll("m_event_point_reward", true);
 
-                foreach ( var data in appData.getArray ) {
+                foreach ( AppData data in appData.getArray ) {
                     var mstData = new MstEventPtReward( data );
 
                     if ( false == _eventPtRewardData.ContainsKey( mstData.eventId ) ) {
@@ -693,7 +693,7 @@ public partial class MasterDataPack {
 
                 AppData appData = GetListAll("m_event_total_point_reward", true);
 
-                foreach ( var data in appData.getArray ) {
+                foreach ( AppData data in appData.getArray ) {
                     var mstData = new MstEventTotalPtReward( data );
 
                     if ( _eventTotalPtRewardData.ContainsKey( mstData.eventId ) == false ) {
@@ -806,7 +806,7 @@ public partial class MasterDataPack {
 
                 AppData appData = GetListAll("m_event_story", true);
 
-                foreach ( var data in appData.getArray ) {
+                foreach ( AppData data in appData.getArray ) {
                     var mstData = new MstEventStory( data );
 
                     if ( false == _eventStoryData.ContainsKey( mstData.eventId ) ) {
@@ -861,7 +861,7 @@ public partial class MasterDataPack {
 
                 AppData appData = GetListAll("m_event_reward_detail", true);
 
-                foreach ( var data in appData.getArray ) {
+                foreach ( AppData data in appData.getArray ) {
                     if ( null == _eventRewardDetailData ) {
                         _eventRewardDetailData = new Dictionary<int, List<MstEventRewardDetail>>();
                     }

@@ -73,7 +73,7 @@ public partial class MasterDataPack
             );
 
             // マスタから取得
-            foreach (var value in appData.getArray)
+            foreach (AppData value in appData.getArray)
             {
                 var data = new MstExchangeData(value);
 

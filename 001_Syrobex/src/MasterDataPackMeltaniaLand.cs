@@ -90,7 +90,7 @@ public partial class MasterDataPack
                 var appData = GetListAll("m_park_specific_effect_group", true);
 
                 // マスタから取得
-                foreach (var value in appData.getArray)
+                foreach (AppData value in appData.getArray)
                 {
                     MstParkSpecificEffectGroupData data =
                         new MstParkSpecificEffectGroupData(value);
@@ -122,7 +122,7 @@ public partial class MasterDataPack
                 var appData = GetListAll("m_park_specific_chara_group", true);
 
                 // マスタから取得
-                foreach (var value in appData.getArray)
+                foreach (AppData value in appData.getArray)
                 {
                     MstParkSpecificCharaGroupData data =
                         new MstParkSpecificCharaGroupData(value);
@@ -153,7 +153,7 @@ public partial class MasterDataPack
                 var appData = GetListAll("m_park_specific_card_group", true);
 
                 // マスタから取得
-                foreach (var value in appData.getArray)
+                foreach (AppData value in appData.getArray)
                 {
                     MstParkSpecificCardGroupData data =
                         new MstParkSpecificCardGroupData(value);
@@ -224,7 +224,7 @@ public partial class MasterDataPack
                 var appData = GetListAll("m_park_specific_effect_boost", true);
 
                 // マスタから取得
-                foreach (var value in appData.getArray)
+                foreach (AppData value in appData.getArray)
                 {
                     MstParkSpecificEffectBoostData data =
                         new MstParkSpecificEffectBoostData(value);
@@ -378,7 +378,7 @@ public partial class MasterDataPack
                 var appData = GetListAll("m_park_side_story", true);
 
                 // マスタから取得
-                foreach (var value in appData.getArray)
+                foreach (AppData value in appData.getArray)
                 {
                     MstParkSideStoryData data =
                         new MstParkSideStoryData(value);

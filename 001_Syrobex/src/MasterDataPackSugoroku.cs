@@ -221,7 +221,7 @@ public partial class MasterDataPack
             var appData = GetListAll("m_event_sugoroku_live_mission", true);
 
             // マスタから取得
-            foreach (var value in appData.getArray)
+            foreach (AppData value in appData.getArray)
             {
                 var data = new MstEventSugorokuLiveMissionData(value);
 

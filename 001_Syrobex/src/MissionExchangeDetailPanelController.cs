@@ -273,7 +273,7 @@ public class MissionExchangeDetailPanelController : PanelController {
 			{
 				var sData = get_items["item"];
 
-				foreach (var itemData in sData.getArray)
+				foreach (AppData itemData in sData.getArray)
 				{
 					var item = new GetGashaItem(itemData);
 

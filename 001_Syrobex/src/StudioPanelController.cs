@@ -1498,7 +1498,7 @@ public class StudioPanelController : PanelController
 		int friendCnt = friendAry["friend"].Count.Value;
 		friendCnt += friendAry["wait"].Count.Value;
 		List<FriendParamData> friendList = new List<FriendParamData>();
-		foreach (var friend in friendAry["friend"].getArray)
+		foreach (AppData friend in friendAry["friend"].getArray)
 		{
 			friendList.Add(new FriendParamData(friend, AppDefine.USER_PRAM_STATE.FRIEND));
 		}

@@ -675,7 +675,7 @@ public class TalentCardDetailPanelController : PanelController
                 // Rewards are read from action.get_items.item. Each entry becomes one GetItemData.
                 var getItems = action;
                 if (getItems.ContainsKey("get_items") && getItems["get_items"].ContainsKey("item")) {
-                    foreach (var item in getItems["get_items"]["item"].getArray) {
+                    foreach (AppData item in getItems["get_items"]["item"].getArray) {
                         getItemList.Add( new GetItemData(item) );
                     }
                 }

@@ -118,7 +118,7 @@ public class UserEventData : BaseUserData
         this.releasedStoryList = new List<ReleaseStory>();
         if (appData.ContainsKey("released_story"))
         {
-            foreach (var wk in appData["released_story"].getArray)
+            foreach (AppData wk in appData["released_story"].getArray)
             {
                 var newStory = new ReleaseStory(wk);
                 this.releasedStoryList.Add(newStory);

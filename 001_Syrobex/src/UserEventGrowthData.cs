@@ -51,7 +51,7 @@ public class UserEventGrowthData : BaseUserData
         this.dicMission.Clear();
         if (appData.ContainsKey("stage_array"))
         {
-            foreach (var data in appData["stage_array"].getArray)
+            foreach (AppData data in appData["stage_array"].getArray)
             {
                 // Shadows the stageNo field; this is the stage of the current array entry.
                 int stageNo = (int)data["stage_no"];

@@ -112,7 +112,7 @@ public class UserGashaBoxData : BaseUserData
 		// server values.
 		if (0 < lineupCount)
 		{
-			foreach (var data in appData["drawn_array"])
+			foreach (AppData data in appData["drawn_array"])
 			{
 				int lineupNo = (int)(data["lineup_no"]);
 				int drawCount = (int)(data["draw_count"]);

@@ -23,7 +23,7 @@ public class UserStudioCharaSet
 		this.assingCharaList.Clear ();
 		this.assingChraIdList.Clear ();
 		if (appData.ContainsKey ("assign")) {
-			foreach (var wk in appData["assign"]) {
+			foreach (AppData wk in appData["assign"]) {
 				var newData = new CharaSet (wk);
 				this.assingCharaList.Add (newData);
 				this.assingChraIdList.Add (newData.charaId);

@@ -58,7 +58,7 @@ public class UserStudioFurniture
 		this.layoutData.Clear();
 
 		if (appData.ContainsKey ("layout")) {
-			foreach (var wk in appData["layout"]) {
+			foreach (AppData wk in appData["layout"]) {
 				var newLd = new LayoutData (wk);
 				this.layoutData.Add (newLd);
 			}
