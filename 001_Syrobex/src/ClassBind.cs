@@ -606,7 +606,7 @@ public class LiveResultApiData
 			{
 				if (it.ContainsKey("live"))
 				{
-					foreach (var it2 in it["live"])
+					foreach (AppData it2 in it["live"])
 					{
 						this.releasedLiveIds.Add((int)it2["live_id"]);
 					}
@@ -969,7 +969,7 @@ public class PanelMissionApiData
 			{
 				foreach (AppData data in reward["panel_mission_clear"].getArray)
 				{
-					foreach (var item in data["item"].getArray)
+					foreach (AppData item in data["item"].getArray)
 					{
 						// Keyed by mission id, so Add throws if a mission has more than one item
 						// or shows up twice; the same holds for levels below.
@@ -984,7 +984,7 @@ public class PanelMissionApiData
 			{
 				foreach (AppData data in reward["panel_mission_level_complete"].getArray)
 				{
-					foreach (var item in data["item"].getArray)
+					foreach (AppData item in data["item"].getArray)
 					{
 						completeItemDatas.Add(
 							(int)data["panel_mission_group_level"],

@@ -71,7 +71,7 @@ public class UserEventGrowthData : BaseUserData
                 {
                     UserEventGrowthMissionData[] array = new UserEventGrowthMissionData[len];
                     int i = 0;
-                    foreach (var dataInner in data["mission_array"].getArray)
+                    foreach (AppData dataInner in data["mission_array"].getArray)
                     {
                         array[i] = new UserEventGrowthMissionData(eventId, dataInner);
                         ++i;
