@@ -535,7 +535,7 @@ public class ApartmentManager : ContentsBehaviour<ApartmentManager> {
 	public void AddOpenSideStory(AppData data) {
 		List<int> list = new List<int>();
 		foreach (AppData d in data) {
-			list.Add(d);
+			list.Add((int)d);
 		}
 		this.MakeOpenSideStory(list.ToArray());
 	}

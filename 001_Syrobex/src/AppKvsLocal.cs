@@ -560,7 +560,7 @@ public class AppKvsLocal : AppKvsBase
 	/// </summary>
 	public void SetSavedZipData(string fileName)
 	{
-		AppData appData = GetAppData(KEY.SAVED_ZIP_DATA);
+		TreeData appData = GetAppData(KEY.SAVED_ZIP_DATA);
 		// Only the key's presence matters; the value 1 is never read.
 		appData[fileName] = (TreeData)1;
 		SetTreeData(KEY.SAVED_ZIP_DATA, appData, true);

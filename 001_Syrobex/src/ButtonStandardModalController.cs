@@ -80,7 +80,7 @@ public class ButtonStandardModalController : ModalController {
         {
             // Values are unboxed with direct casts, so a value of another type throws
             // InvalidCastException. For example, "width" must be a boxed float, not an int.
-            this.buttonType = ( BTN_TYPE )data["button_type"];
+            this.buttonType = ( BTN_TYPE )(int)data["button_type"];
         }
 
         if( data.ContainsKey( "auto_hidden" ) )
@@ -90,7 +90,7 @@ public class ButtonStandardModalController : ModalController {
 
         if( data.ContainsKey( "title_alignment" ) )
         {
-            this.txtTitle.alignment = ( TextAnchor )data["title_alignment"];
+            this.txtTitle.alignment = ( TextAnchor )(int)data["title_alignment"];
         }
 
         if( data.ContainsKey( "title_fontSize" ) )

@@ -445,7 +445,7 @@ public class EventGashaPanelController : PanelController
 			{
 				// The event id from the server replaces the panel's id, which also changes the id
 				// used for the term label.
-				eventId = action["event_user_data"]["event_id"];
+				eventId = (int)action["event_user_data"]["event_id"];
 			}
 
 			if (action.ContainsKey("payment_item_ids"))

@@ -324,7 +324,7 @@ public class GashaExchangeDetailPanelController : PanelController
         {
             foreach (AppData point in actionData["gacha_points"])
             {
-                int gachaPointId = point["gacha_point_id"];
+                int gachaPointId = (int)point["gacha_point_id"];
                 UserGashaPointData userGashaPoint = Cache.user.GetGashaPointData(gachaPointId);
                 if (userGashaPoint == null)
                 {

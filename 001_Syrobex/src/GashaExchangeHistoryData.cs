@@ -14,31 +14,31 @@ public class GashaExchangeHistoryData
 
 	public int gashaExchangeId
 	{
-		get{return appData["gacha_exchange_id"];}
+		get{return (int)appData["gacha_exchange_id"];}
 	}
 
 	public int gachaPointId
 	{
-		get{return appData["gacha_point_id"];}
+		get{return (int)appData["gacha_point_id"];}
 	}
 
 	public int gachaPoint
 	{
-		get{return appData["gacha_point"];}
+		get{return (int)appData["gacha_point"];}
 	}
 
 	public int itemId
 	{
-		get{return appData["item_id"];}
+		get{return (int)appData["item_id"];}
 	}
 
 	public int num
 	{
-		get{return appData["num"];}
+		get{return (int)appData["num"];}
 	}
 
 	public string datetime
 	{
-		get{return appData["datetime"];}
+		get{return (string)appData["datetime"];}
 	}
 }

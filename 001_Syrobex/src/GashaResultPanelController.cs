@@ -380,14 +380,14 @@ public class GashaResultPanelController : PanelController, ITutorial
     private void SuccessedGashaResultApi(ServerAccess access, AppData data)
     {
         var action = data["action"];
-        this.targetGashaData.UpdateGashaId(action["gacha_id"]);
+        this.targetGashaData.UpdateGashaId((int)action["gacha_id"]);
 
         this.targetGashaData.ClearRollInformation(-1);
         if (action.ContainsKey("gacha_roll_info"))
         {
             foreach (AppData rollInfo in action["gacha_roll_info"].getArray)
             {
-                this.targetGashaData.AddRollInformation(rollInfo["roll_count"], rollInfo["payment_id"], -1);
+                this.targetGashaData.AddRollInformation((int)rollInfo["roll_count"], (int)rollInfo["payment_id"], -1);
             }
         }
 
@@ -403,7 +403,7 @@ public class GashaResultPanelController : PanelController, ITutorial
         {
             foreach (AppData gashaPointData in action["gacha_points"])
             {
-                int gashaPointId = gashaPointData["gacha_point_id"];
+                int gashaPointId = (int)gashaPointData["gacha_point_id"];
                 var oldGashaPointData = Cache.user.GetGashaPointData(gashaPointId);
                 if (null == oldGashaPointData)
                 {

@@ -2550,7 +2550,7 @@ public class HomeTopPanelController : PanelController, ITutorial
         {
             if (action["mail_manage"].ContainsKey("unread_num"))
             {
-                int unread = action["mail_manage"]["unread_num"];
+                int unread = (int)action["mail_manage"]["unread_num"];
                 Cache.user.unReadPresentCount = unread;
                 if (null != presentBadge)
                 {
@@ -2561,7 +2561,7 @@ public class HomeTopPanelController : PanelController, ITutorial
             }
             if (action["mail_manage"].ContainsKey("read_num"))
             {
-                int readed = action["mail_manage"]["read_num"];
+                int readed = (int)action["mail_manage"]["read_num"];
                 Cache.user.readPresentCount = readed;
             }
         }

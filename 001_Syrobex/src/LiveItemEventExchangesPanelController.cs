@@ -118,7 +118,7 @@ public class LiveItemEventExchangesPanelController : PanelController
         {
             // The server's event id replaces the local one, so the later bundle and prefab paths
             // follow what the server returned.
-            eventId = action["event_user_data"]["event_id"];
+            eventId = (int)action["event_user_data"]["event_id"];
         }
 
         if (action.ContainsKey("event_item"))
@@ -259,7 +259,7 @@ public class LiveItemEventExchangesPanelController : PanelController
 
         if (action.ContainsKey("event_user_data"))
         {
-            eventId = action["event_user_data"]["event_id"];
+            eventId = (int)action["event_user_data"]["event_id"];
         }
 
         if (action.ContainsKey("exchange_list"))

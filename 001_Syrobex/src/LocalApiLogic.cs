@@ -120,7 +120,7 @@ public class LocalApiLogic
 	//
 	private TreeData UpDataAvatarData(IDictionary<string, object> requestParams)
 	{
-		TreeData res = (AppData)TreeData.Map;
+		TreeData res = TreeData.Map;
 		return res;
 	}
 

@@ -18,7 +18,7 @@ public class PanelDisplayOption : DisplayOption
 	/// Initializes a new instance of the <see cref="PanelDisplayOption"/> class.
 	/// </summary>
 	/// <param name="param">Parameter.</param>
-	public PanelDisplayOption(AppData param) : base(param)
+	public PanelDisplayOption(AppData param) : base(string.Empty, param)
 	{
 		InitPreLoadBase();
 		this.preDownload.AddMustFiles();
