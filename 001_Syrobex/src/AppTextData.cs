@@ -29,7 +29,7 @@ public static class AppTextData {
     #endregion
 
     #region Getter
-    public static string GetText(string assetName, int no, params object[] args)
+    public static string GetText(this string assetName, int no, params object[] args)
     {
         return Cache.mst.GetText(assetName, no, args);
     }
