@@ -161,7 +161,7 @@ public class AchievementsConstantView : PrefabBehaviour
 		this.deleteNewBadge = deleteNewBadge;
 		this.changeCharaView = changeCharaView;
 
-		this.btnRecieveAll.SetBtnInit(onBtnRecieveAll, enable: true);
+		this.btnRecieveAll.SetBtnInit(onBtnRecieveAll, isActive: true);
 
 		this.CreateDataList();
 	}

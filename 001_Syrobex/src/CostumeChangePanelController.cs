@@ -127,7 +127,7 @@ public class CostumeChangePanelController : PanelController
 		// The selection highlight is reapplied on appear because the rows were built during prep.
 		if (null != this.selItemView)
 		{
-			this.selItemView.Selected(isSelect: true);
+			this.selItemView.Selected(flag: true);
 		}
 		base.ViewActionWillApper();
 	}
@@ -161,7 +161,7 @@ public class CostumeChangePanelController : PanelController
 		{
 			if (null != this.selItemView)
 			{
-				this.selItemView.Selected(isSelect: false);
+				this.selItemView.Selected(flag: false);
 			}
 
 			view.Selected(true);

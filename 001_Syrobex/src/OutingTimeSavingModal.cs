@@ -84,7 +84,7 @@ public class OutingTimeSavingModal : ModalController
         this.cancelAction = cancelAction;
         this.timeUpAction = timeUpAction;
 
-        this.decideButton.SetBtnInit(new BtnOption("短縮する", MIN_USE_COUNT, OnDecideButton), isInteractable:true);
+        this.decideButton.SetBtnInit(new BtnOption("短縮する", MIN_USE_COUNT, OnDecideButton), isActive:true);
         this.outingData = outingData;
         // The text starts at the minimum use; UpdateDisplay rewrites it when the slider moves.
         txtDescription.SetLabel(string.Format("APを{0}消費しておでかけを短縮しますか？", MIN_USE_COUNT));
@@ -103,7 +103,7 @@ public class OutingTimeSavingModal : ModalController
             txtLifeNotEnough.gameObject.SetActive(true);
             txtAfterApPoint.SetLabel(GetActionPoint(nowAP));
 
-            this.decideButton.SetBtnInit(new BtnOption("APを回復", MIN_USE_COUNT, OnLifeCureButton), isInteractable:true);
+            this.decideButton.SetBtnInit(new BtnOption("APを回復", MIN_USE_COUNT, OnLifeCureButton), isActive:true);
 
         }
         else
@@ -219,7 +219,7 @@ public class OutingTimeSavingModal : ModalController
     {
         // The label stays the same, but pressing the button now shows the arrival message instead
         // of spending AP.
-        this.decideButton.SetBtnInit(new BtnOption("短縮する", MIN_USE_COUNT, OnDecideButtonTimeUp), isInteractable: true);
+        this.decideButton.SetBtnInit(new BtnOption("短縮する", MIN_USE_COUNT, OnDecideButtonTimeUp), isActive: true);
     }
 
     /// <summary>

@@ -565,7 +565,7 @@ public class TalentCardDetailPanelController : PanelController
     private void OnCosChangeButton(int targetCostumeId, int costumeNo) {
        
         // 拡大中の場合、API処理中
-        if(isExpansion == true || IsProcess(connecting:true, scene:true,modal:true)) {
+        if(isExpansion == true || IsProcess(checkAccess:true, checkScene:true,checkModal:true)) {
             // Ignored while the card is enlarged, or while a connection, scene change or modal is
             // in progress. This keeps costume change requests from overlapping.
             return;
