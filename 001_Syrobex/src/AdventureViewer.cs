@@ -256,8 +256,8 @@ public class AdventureViewer : PrefabBehaviour
 	public void Play(int sceneId,
 		Action endDlCb,
 		Action<AdventureViewer> endAdvCb,
-		Action<AdventureViewer> errorCb,
-		Action cancelCb,
+		Action<AdventureViewer> errorCb = null,
+		Action cancelCb = null,
 		string defaultBgPrefabName = "")
 	{
 		var list = new List<int>();
@@ -386,7 +386,7 @@ public class AdventureViewer : PrefabBehaviour
 						});
 				},
 				Cache.CACHE_TYPE.PANEL,
-				prefabName : null);
+				name : null);
 		}
 
 		this.adventureUi.SetDefaultBackGround();

@@ -474,7 +474,7 @@ public class ApartmentRoomView : PrefabBehaviour
 	/// <summary>
 	/// 部屋にいる所の外出する所を表示をさせたり
 	/// </summary>
-	public void Outing(int no)
+	public void Outing(int no = 0)
 	{
 		if (null != this.resident)
 		{

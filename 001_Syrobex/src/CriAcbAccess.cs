@@ -11,7 +11,7 @@ public class CriAcbAccess : ResourceAccess
 	{
 	}
 
-	public CriAcbAccess(string fileName, Action<ResourceAccess, byte[]> accessSuccess, Action<Access> giveupCallback, AppCriAtom.BIND_TYPE bindType = AppCriAtom.BIND_TYPE.NONE)
+	public CriAcbAccess(string fileName, Action<ResourceAccess, byte[]> accessSuccess, Action<Access> giveupCallback = null, AppCriAtom.BIND_TYPE bindType = AppCriAtom.BIND_TYPE.NONE)
 	{
 		SetPath(DEFINE_FILE.RESOURCE_TYPE.CRI_ACB, fileName);
 		resourceAccessSuccess = accessSuccess;

@@ -25,7 +25,7 @@ public class EventStageMissionModalController : ModalController {
 	}
 
 	// ミッション情報設定
-	public void SetData( int stageNo, UserEventGrowthData data, Action callback )
+	public void SetData( int stageNo, UserEventGrowthData data, Action callback = null )
 	{
 		if (data == null)
 			return;

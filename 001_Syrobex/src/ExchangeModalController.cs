@@ -69,7 +69,7 @@ public class ExchangeModalController : ModalController{
 		base.ViewActionWillApper();
 	}
 
-	public void SetData(int eventId, UserExchangeData data, Action<UserExchangeData, int> decide, Action cancel ){
+	public void SetData(int eventId, UserExchangeData data, Action<UserExchangeData, int> decide, Action cancel = null ){
 		if( data == null )	return;
 
 		this.decideAction = decide;

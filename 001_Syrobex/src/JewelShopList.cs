@@ -56,7 +56,7 @@ public class JewelShopList : ContentsBehaviour
 	#endregion
 
 
-	public void Init(Action endInit)
+	public void Init(Action endInit = null)
 	{
         // Holds the same list the user store hands back, so Add below changes this list in place
         // before it is written back.

@@ -184,7 +184,7 @@ public class LivePageController : PageController
         }
     }
 
-    public void DispChangeLiveInfo(bool isDisp)
+    public void DispChangeLiveInfo(bool isDisp = true)
     {
         if (liveDataView != null)
         {

@@ -208,7 +208,7 @@ public class MstCharaData
 		}
 	}
 
-	public string GetFaceIconPath(bool rev)
+	public string GetFaceIconPath(bool rev = false)
 	{
 		if (rev)
 		{

@@ -1106,7 +1106,7 @@ public class Resident
 	/// <summary>
 	/// おでかけする
 	/// </summary>
-	public void Outing(int no)
+	public void Outing(int no = 0)
 	{
 		if (null != myData)
 		{
@@ -1425,7 +1425,7 @@ public class Resident
 	/// <summary>
 	/// セリフデータを設定
 	/// </summary>
-	public void SetSpeakData(MstVoiceData voice, float time)
+	public void SetSpeakData(MstVoiceData voice, float time = 0.0f)
 	{
 		if (null == voice)
 			return;

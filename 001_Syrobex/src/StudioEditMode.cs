@@ -168,7 +168,7 @@ public abstract class StudioEditMode : ContentsBehaviour
     /// each call. SetParent with false keeps local values, so the helpers share their root's local
     /// space.
     /// </summary>
-    public virtual void InitEditMode(Transform trnFloorRoot, Transform trnWallRoot, Transform trnCellingRoot, Action selectAction)
+    public virtual void InitEditMode(Transform trnFloorRoot, Transform trnWallRoot, Transform trnCellingRoot, Action selectAction = null)
     {
         endAction = selectAction;
 

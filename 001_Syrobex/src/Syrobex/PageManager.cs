@@ -153,7 +153,7 @@ namespace Syrobex
         /// <summary>
         /// フェードデータ生成
         /// </summary>
-        public static FadeData CreateFadeData(int id, int param)
+        public static FadeData CreateFadeData(int id = 0, int param = 0)
         {
             FadeData fade;
             fade.id = id;
@@ -1568,7 +1568,7 @@ namespace Syrobex
                 ContentsBehaviour<PageManager>.Instance.OpenPage(name, fade, true, args);
             }
         }
-        public static void AddOpen(string name, bool isTransition, params object[] args)
+        public static void AddOpen(string name, bool isTransition = true, params object[] args)
         {
             if (ContentsBehaviour<PageManager>.Instance)
             {
