@@ -844,7 +844,7 @@ public class ApartmentRoomAssignPanelController : DragListItemPanelController, I
 				itemDataViewList.scrollRect.content.anchoredPosition = preContentPosition;
 
                 if(null != dragEffectPrefab) {
-                    effectData = ApartmentManager.CreateEffect(dragEffectPrefab, dragObject.transform);
+                    effectData = ApartmentManager.CreateEffect(dragEffectPrefab, dragObject.transform, Vector3.zero, Quaternion.identity);
                 }
             }
         }

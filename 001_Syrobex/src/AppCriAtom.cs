@@ -62,7 +62,7 @@ public class AppCriAtom : ContentsBehaviour<AppCriAtom>
         // "a01"; two files with the same base name share one sheet name.
         string cueSheetName = GetCueSheetName(fileName);
 
-        string saveFilePath = Path.Combine(DEFINE_FILE.TEMP_PATH, FileManager.HashFilename(fileName));
+        string saveFilePath = Path.Combine(DEFINE_FILE.TEMP_PATH, FileManager.HashFilename(fileName, false));
         if (File.Exists(saveFilePath))
         {
             CriAtom.AddCueSheet(cueSheetName, saveFilePath, string.Empty, null);

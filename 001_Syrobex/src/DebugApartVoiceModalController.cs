@@ -59,7 +59,7 @@ public class DebugApartVoiceModalController : ModalController
 
 
 			isPlayingVoice = true;
-			var voiceList = Cache.mst.GetMutterVoiceList(chara.charaId);
+			var voiceList = Cache.mst.GetMutterVoiceList(chara.charaId, 0, 0, 0, 0);
 
 			var dl = new ResourceDownLoad( (AccessKeeper _kp)=>
 			{

@@ -574,7 +574,7 @@ public class LiveUnitSelectPanelController : PanelController, ITutorial
         }
         else
         {
-            MusicInterface.Instance.SetLiveStageInfo(string.Empty,userliveData, liveData, spotData, sendUnitData);
+            MusicInterface.Instance.SetLiveStageInfo(string.Empty,userliveData, liveData, spotData, sendUnitData, null, null);
         }
         
         // モーダル起動
