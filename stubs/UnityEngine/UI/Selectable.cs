@@ -45,6 +45,9 @@ namespace UnityEngine.UI
 			}
 			return true;
 		}
+
+		/// <summary>Gives the control the keyboard focus; no event system of the stand-in reads it.</summary>
+		public virtual void Select() { }
 	}
 
 	public class Button : Selectable, IPointerClickHandler
