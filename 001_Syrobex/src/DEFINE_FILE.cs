@@ -298,7 +298,7 @@ public class DEFINE_FILE
 		return path;
 	}
 
-	public static string GetFilePathDb(string dbName, bool isHash, bool isJson = false)
+	public static string GetFilePathDb(string dbName, bool isHash = false, bool isJson = false)
 	{
 		if (isJson)
 		{
