@@ -1868,7 +1868,7 @@ public class ApartmentManager : ContentsBehaviour<ApartmentManager> {
 		}
 
 		int residentCount = residentList.Count;
-		residentList.ShuffleFast();
+		Syrobex.ListExtension.ShuffleFast(residentList);
 
 		// 10% chance per game hour, since SHARE_ROOM_MOVE_RATE is 10 on a 0..100 roll. Up to three
 		// shuffled residents move to the share room, but only if none of those three is waiting to

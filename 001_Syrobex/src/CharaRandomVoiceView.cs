@@ -96,7 +96,7 @@ public class CharaRandomVoiceView : PrefabBehaviour {
 
 		if (currentChara != null)
 		{
-			var voice = Cache.mst.GetVoiceListByTypeAll(currentChara.charaId, voiceType).GetRandomValueFromArray();
+			var voice = SystemUtility.GetRandomValueFromArray(Cache.mst.GetVoiceListByTypeAll(currentChara.charaId, voiceType));
 			if (voice == null)
 			{
 				return;

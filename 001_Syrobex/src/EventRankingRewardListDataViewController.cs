@@ -85,7 +85,7 @@ public class EventRankingRewardListDataViewController : PrefabBehaviour
         btnRewardGet.SetBtnInit(OnRewardGetButton);
         // The upper text is the previous band's bound followed by "〜", and the lower text is this
         // band's rankFrom.
-        txtRankTop.SetLabel(Cache.mst.GetRankingRewardBeforeRank(mstRankingReward.rankingRewardId) + "〜");
+        txtRankTop.SetLabel(Cache.mst.GetRankingRewardBeforeRank(mstRankingReward.eventId, mstRankingReward.rankingRewardId) + "〜");
         txtRankButtom.SetLabel(mstRankingReward.rankFrom);
         // Old reward items are cleared so a reused row does not keep them.
         tranRewardParent.DestroyChildObject();

@@ -28,6 +28,14 @@ namespace Syrobex
 			}
 		}
 
+		/// <summary>
+		/// nullか空か
+		/// </summary>
+		public static bool IsNullOrEmpty<T>(this List<T> self)
+		{
+			return self == null || self.Count == 0;
+		}
+
 		private struct ShuffleData
 		{
 			public int		index;
