@@ -155,6 +155,15 @@ public class AppDefine {
 	/// </summary>
 	[Serializable]
 	public class VersionInfo {
+		/// <summary>
+		/// 保存データのキー
+		/// </summary>
+		public static class KEY {
+			public const string MAJOR = "major";
+			public const string MINOR = "minor";
+			public const string PATCH = "patch";
+		}
+
 		public int majior;
 		public int minor;
 		public int patch;
@@ -2192,6 +2201,7 @@ public class AppDefine {
 	/// </summary>
 	public enum TAB_BTN_INDEX {
 		TAB_GACHA = 1,
+		TAB_TALENT = 2,
 	}
 
 }

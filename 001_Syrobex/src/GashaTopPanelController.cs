@@ -147,7 +147,7 @@ public class GashaTopPanelController : PanelController, ITutorial
 		ContentsBehaviour<TutorialManager>.Instance.RequestStepDone(TutorialManager.TUTORIAL_STEP.OPEN_MENU, () => {
 			var appScene = AppSceneManager.CurrentScene<AppScene>();
 			if (appScene != null) {
-				var menuIndex = (int)AppScene.MenuPageKey.TALENT;
+				var menuIndex = (int)AppDefine.TAB_BTN_INDEX.TAB_TALENT;
 				appScene.headerCtrl.ForceTargetButtonPush(menuIndex);
 			}
 			else {
