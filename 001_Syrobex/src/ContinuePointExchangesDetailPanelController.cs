@@ -294,7 +294,7 @@ public class ContinuePointExchangesDetailPanelController : PanelController
         // to the land shop top.
         resultData.returnPageName = continuePointShopData.mstJewel.shopType == AppDefine.SHOP_TYPE.CONTINUATION ? "CONTINUE_POINT" : "LAND_SHOP_TOP";
         resultData.returnPageButtonText = continuePointShopData.mstJewel.shopType == AppDefine.SHOP_TYPE.CONTINUATION ? "イベントpt交換所へ" : "交換所へ";
-        resultData.resultDataType = continuePointShopData.mstJewel.shopType == AppDefine.SHOP_TYPE.CONTINUATION ? ResultGashaData.RESULT_DATA_TYPE.CONTINUE_POINT_EXCHANGE : ResultGashaData.RESULT_DATA_TYPE.LAND_POINT_EXCHANGE;
+        resultData.resultDataType = continuePointShopData.mstJewel.shopType == AppDefine.SHOP_TYPE.CONTINUATION ? ResultGashaData.RESULT_DATA_TYPE.CONTINUE_POINT : ResultGashaData.RESULT_DATA_TYPE.MELTANIA_POINT;
         resultData.backGroundName = "gasha/background/background_default.png";
 
         Syrobex.PageManager.NewOpen("GASHA_EFFECT", true, resultData);

@@ -121,7 +121,7 @@ public class GrowthBoardPanelRewardDataView : GrowthBoardPanelDataView
                 SetLabelSkill(userCardData.passiveSkill, userCardData.GetPassiveSkillNextLv());
                 break;
             case AppDefine.REWARD_TYPE.GET_ITEM:
-                if (panelStatus != DEFINE_GROWTH_BOARD.PANEL_STATUS.ACHIVE)
+                if (panelStatus != DEFINE_GROWTH_BOARD.PANEL_STATUS.RELEASED)
                 {
                     gmoPettern2.SetActive(true);
                     uGUITextExtension.SetLabel(txtPetuern2, AppTextData.GetText("Talent", 1601, Cache.mst.item[effectData.rewardId].itemName));
@@ -133,7 +133,7 @@ public class GrowthBoardPanelRewardDataView : GrowthBoardPanelDataView
                 }
                 break;
             case AppDefine.REWARD_TYPE.PROF_RELEACE:
-                if (panelStatus != DEFINE_GROWTH_BOARD.PANEL_STATUS.ACHIVE)
+                if (panelStatus != DEFINE_GROWTH_BOARD.PANEL_STATUS.RELEASED)
                 {
                     gmoPettern2.SetActive(true);
                     uGUITextExtension.SetLabel(txtPetuern2, AppTextData.GetText("Talent", 1602, Cache.mst.charaProfile[effectData.rewardId].title));
@@ -150,7 +150,7 @@ public class GrowthBoardPanelRewardDataView : GrowthBoardPanelDataView
                 SetLabelBeforeAfter(userCardData.GetMaxLv(), userCardData.GetNextMaxLv());
                 break;
             case AppDefine.REWARD_TYPE.BOARD:
-                if (panelStatus != DEFINE_GROWTH_BOARD.PANEL_STATUS.ACHIVE)
+                if (panelStatus != DEFINE_GROWTH_BOARD.PANEL_STATUS.RELEASED)
                 {
                     gmoPettern4.SetActive(true);
                     gmoBgPanel.SetActive(false);
@@ -189,7 +189,7 @@ public class GrowthBoardPanelRewardDataView : GrowthBoardPanelDataView
         }
 
         string text = AppTextData.GetText("Talent", 1603, itemName);
-        if (panelStatus != DEFINE_GROWTH_BOARD.PANEL_STATUS.ACHIVE)
+        if (panelStatus != DEFINE_GROWTH_BOARD.PANEL_STATUS.RELEASED)
         {
             gmoPettern4.SetActive(true);
             uGUITextExtension.SetLabel(txtPetuern4, text);
@@ -257,7 +257,7 @@ public class GrowthBoardPanelRewardDataView : GrowthBoardPanelDataView
                     break;
             }
 
-            if (panelStatus != DEFINE_GROWTH_BOARD.PANEL_STATUS.ACHIVE)
+            if (panelStatus != DEFINE_GROWTH_BOARD.PANEL_STATUS.RELEASED)
             {
                 uGUITextExtension.SetLabel(txtEffectComment, text);
             }
@@ -271,7 +271,7 @@ public class GrowthBoardPanelRewardDataView : GrowthBoardPanelDataView
 
     private void SetLabelBeforeAfter(int beforeParam, int afterParam)
     {
-        if (panelStatus != DEFINE_GROWTH_BOARD.PANEL_STATUS.ACHIVE)
+        if (panelStatus != DEFINE_GROWTH_BOARD.PANEL_STATUS.RELEASED)
         {
             gmoPettern1.SetActive(true);
             uGUITextExtension.SetLabel(txtBeforeParam, AppTextData.GetText("Talent", 1903, beforeParam));
@@ -309,7 +309,7 @@ public class GrowthBoardPanelRewardDataView : GrowthBoardPanelDataView
 
         // With no next level (null), the view falls back to the result layout, even when the panel
         // is not yet achieved.
-        if (panelStatus != DEFINE_GROWTH_BOARD.PANEL_STATUS.ACHIVE && mNextSkillData != null)
+        if (panelStatus != DEFINE_GROWTH_BOARD.PANEL_STATUS.RELEASED && mNextSkillData != null)
         {
             string skillPoint = string.Format(AppDefine.FORMAT_TEXT_COLOR, AppDefine.ITEM_RED_COLOR16, AppTextData.GetText("Talent", 2003, mNextSkillData.lv, mNextSkillData.comment));
             gmoPettern3.SetActive(true);

@@ -233,7 +233,7 @@ public class LiveDifficultyButton : PrefabBehaviour
         {
             liveEnable = true;
         }
-        else if (userLiveData == null && difficulty != AppDefine.LIVE_DIFFICULTY.NOT_SELECT)
+        else if (userLiveData == null && difficulty != AppDefine.LIVE_DIFFICULTY.NONE)
         {
             liveEnable = true;
         }

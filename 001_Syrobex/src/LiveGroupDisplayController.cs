@@ -65,7 +65,7 @@ public class LiveGroupDisplayController : PrefabBehaviour
     /// </summary>
     private void InitDifficultyButton(AppDefine.LIVE_DIFFICULTY firstDifficulty)
     {
-        if(firstDifficulty == AppDefine.LIVE_DIFFICULTY.NOT_SELECT)
+        if(firstDifficulty == AppDefine.LIVE_DIFFICULTY.NONE)
         {
             firstDifficulty = AppDefine.LIVE_DIFFICULTY.EASY;
         }

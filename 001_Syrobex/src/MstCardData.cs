@@ -281,7 +281,7 @@ public class MstCardData : MstItemGroupData
 	/// </summary>
 	public AppDefine.CARD_GROWTH_TYPE growthExpType {
 		get {
-			if (_growthExpType == AppDefine.CARD_GROWTH_TYPE.INVALID) {
+			if (_growthExpType == AppDefine.CARD_GROWTH_TYPE.NONE) {
 				_growthExpType = SystemUtility.ConvertEnumVaule<AppDefine.CARD_GROWTH_TYPE> ((int)this.appData ["level_growth_type"]);
 			}
 			return _growthExpType;

@@ -288,5 +288,5 @@ public class MstShopJewelRewardData : MstRewardBaseData
 	}
 	
 	/// 報酬タイプ
-	protected override int _rewardType{ get{ return (int)AppDefine.REWARD_TYPE.ITEM; } }
+	protected override int _rewardType{ get{ return (int)AppDefine.REWARD_TYPE.GET_ITEM; } }
 }

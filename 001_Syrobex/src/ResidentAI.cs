@@ -18,7 +18,7 @@ public static class ResidentAIFactory
 			MstCharaData mst_data = Cache.mst.GetCharaData (data.charaId);
 			switch( mst_data.personality )
 			{
-			case (int)CHARA_PERSONALITY.PASSIVE:
+			case (int)CHARA_PERSONALITY.NORMAL:
 				return new ResidentNormalAI (data);
 			case (int)CHARA_PERSONALITY.POSITIVE:
 				return new ResidentPositiveAI (data);

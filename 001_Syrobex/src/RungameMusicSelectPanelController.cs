@@ -224,7 +224,7 @@ public class RungameMusicSelectPanelController : PanelController
 			else
 			{
 				SetAnimState(RUNGAME_ANIM_PARAM.TOP);
-				rungamePageCtrl.SetAnimState((int)RungamePageController.ANIM_PARAM.TOP);
+				rungamePageCtrl.SetAnimState((int)RUNGAME_ANIM_PARAM.TOP);
 				CangeBGM();
 			}
 		}
@@ -249,7 +249,7 @@ public class RungameMusicSelectPanelController : PanelController
 	private void SetNewMusicAnimation()
 	{
 		musicSelectAnimator.SetTrigger( "newMusicState" );
-		rungamePageCtrl.SetAnimState((int)RungamePageController.ANIM_PARAM.NEW_MUSIC);
+		rungamePageCtrl.SetAnimState((int)RUNGAME_ANIM_PARAM.NEW_MUSIC);
 
 		SetHeaderAnimatorTrigger("Rungame_Hide");
 	}

@@ -56,15 +56,15 @@ public class SpecialCardDataViewController : PrefabBehaviour
         // リスト背景設定
         switch ((AppDefine.PARAM_ATTRIBUTE)card.mainAttribute)
         {
-            case AppDefine.PARAM_ATTRIBUTE.LOVE:
+            case AppDefine.PARAM_ATTRIBUTE.RED:
                 this.imgListBack.sprite = this.sprLove;
                 break;
 
-            case AppDefine.PARAM_ATTRIBUTE.POWER:
+            case AppDefine.PARAM_ATTRIBUTE.YELLOW:
                 this.imgListBack.sprite = this.sprPower;
                 break;
 
-            case AppDefine.PARAM_ATTRIBUTE.COOL:
+            case AppDefine.PARAM_ATTRIBUTE.BLUE:
                 this.imgListBack.sprite = this.sprCool;
                 break;
         }

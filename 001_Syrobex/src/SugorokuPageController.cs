@@ -235,17 +235,17 @@ public class SugorokuPageController : LivePageController
         AppDebug.Log("InitLiveGroupDisplay:" + firstDifficulty, "Develop");
         // When only normal charts exist, a special difficulty falls back to EXPERT; when only
         // special charts exist, a normal one falls back to C_HARD. This relies on every special
-        // difficulty ranking at or above C_EASY in the enum.
+        // difficulty ranking at or above C_HARD, the lowest of them in the enum.
         if (normalLive && !carnivalLive)
         {
-            if (firstDifficulty >= AppDefine.LIVE_DIFFICULTY.C_EASY)
+            if (firstDifficulty >= AppDefine.LIVE_DIFFICULTY.C_HARD)
             {
                 firstDifficulty = AppDefine.LIVE_DIFFICULTY.EXPERT;
             }
         }
         else if(!normalLive && carnivalLive)
         {
-            if (firstDifficulty < AppDefine.LIVE_DIFFICULTY.C_EASY)
+            if (firstDifficulty < AppDefine.LIVE_DIFFICULTY.C_HARD)
             {
                 firstDifficulty = AppDefine.LIVE_DIFFICULTY.C_HARD;
             }

@@ -765,9 +765,9 @@ public class TalentListDataView : PrefabBehaviour {
         // レアリティ非該当
         if( ( workSortFilterStruct.attrRare & rareFilter ) == 0 ) {
           // 進化なし
-          if( ( workSortFilterStruct.attrRare & (int)AppDefine.ATTRI_RARE_FILTER.EVOLVE ) == 0 ) {
+          if( ( workSortFilterStruct.attrRare & (int)AppDefine.ATTRI_RARE_FILTER.AROUSAL ) == 0 ) {
             // 特別進化なし
-            if( ( workSortFilterStruct.attrRare & (int)AppDefine.ATTRI_RARE_FILTER.EXTRA_EVOLVE ) == 0 ) {
+            if( ( workSortFilterStruct.attrRare & (int)AppDefine.ATTRI_RARE_FILTER.RARE4SR ) == 0 ) {
               return false;
             }
             // 特別進化が表示場合はあるかどうかを判定
@@ -778,7 +778,7 @@ public class TalentListDataView : PrefabBehaviour {
           // 未進化
           else if( uCard.awakingCount == 0 ) {
             // 特別進化なし
-            if( ( workSortFilterStruct.attrRare & (int)AppDefine.ATTRI_RARE_FILTER.EXTRA_EVOLVE ) == 0 ) {
+            if( ( workSortFilterStruct.attrRare & (int)AppDefine.ATTRI_RARE_FILTER.RARE4SR ) == 0 ) {
               return false;
             }
             // 特別進化が表示場合はあるかどうかを判定
@@ -788,9 +788,9 @@ public class TalentListDataView : PrefabBehaviour {
           }
         }
         // レアリティ該当で進化なし指定かつ進化済み
-        else if( ( workSortFilterStruct.attrRare & (int)AppDefine.ATTRI_RARE_FILTER.EVOLVE ) == 0 && uCard.awakingCount > 0 ) {
+        else if( ( workSortFilterStruct.attrRare & (int)AppDefine.ATTRI_RARE_FILTER.AROUSAL ) == 0 && uCard.awakingCount > 0 ) {
           // 特別進化なし
-          if( ( workSortFilterStruct.attrRare & (int)AppDefine.ATTRI_RARE_FILTER.EXTRA_EVOLVE ) == 0 ) {
+          if( ( workSortFilterStruct.attrRare & (int)AppDefine.ATTRI_RARE_FILTER.RARE4SR ) == 0 ) {
             return false;
           }
           // 特別進化が表示場合はあるかどうかを判定

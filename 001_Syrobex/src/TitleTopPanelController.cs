@@ -315,7 +315,7 @@ public class TitleTopPanelController : PanelController
                 // use it.
                 AppKvsManager.instance.CloseDB();
                 ResourceDataPack.Reset();
-                AppSceneManager.LoadLevel(AppSceneManager.SCENE.Main);
+                AppSceneManager.LoadLevel("Main");
             }),
             new BtnOption( "いいえ", (int)MODAL_RETURN_CODE.BUTTON02),
             TextAnchor.MiddleCenter
