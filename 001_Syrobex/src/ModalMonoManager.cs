@@ -260,6 +260,10 @@ public class ModalMonoManager : ContentsBehaviour<ModalMonoManager>
 		}
 		return null;
 	}
+	public static System.Collections.IEnumerator Open(DisplayOption option, System.Action<ModalController> callback)
+	{
+		return Open(option, true, callback);
+	}
 
 	public static void OpenMessageModal(string title, string message, BTN_TYPE btnType, BtnOption decide, BtnOption cancel, BtnOption center,TextAnchor alignment = TextAnchor.MiddleCenter)
 	{
@@ -284,7 +288,7 @@ public class ModalMonoManager : ContentsBehaviour<ModalMonoManager>
 		});
 	}
 
-	public static void OpenMessageModal(string title, string message, BTN_TYPE btnType, BtnOption decide = null, BtnOption cancel = null, TextAnchor alignment = TextAnchor.MiddleCenter)
+	public static void OpenMessageModal(string title, string message, BTN_TYPE btnType = BTN_TYPE.CLOSE, BtnOption decide = null, BtnOption cancel = null, TextAnchor alignment = TextAnchor.MiddleCenter)
 	{
 		// Same as the full overload, with no center button.
 		OpenMessageModal(title, message,btnType, decide, cancel, null, alignment);

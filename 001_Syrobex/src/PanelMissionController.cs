@@ -441,7 +441,7 @@ public class PanelMissionController : PrefabBehaviour
 	{
 		if (Cache.user.IsOuting())
 		{
-			ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Apartment/OutingMonitorModal"), callClearPage: true, delegate(ModalController ctrl)
+			ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Apartment/OutingMonitorModal"), isShadow: true, delegate(ModalController ctrl)
 			{
 				OutingMonitorModalController outingMonitorModalController = ctrl as OutingMonitorModalController;
 				if (null != outingMonitorModalController)
@@ -475,7 +475,7 @@ public class PanelMissionController : PrefabBehaviour
 
 	private void ShowHintModal(PanelMissionData data)
 	{
-		ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Other/PanelMissionHintModal"), callClearPage: true, delegate(ModalController ctrl)
+		ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Other/PanelMissionHintModal"), isShadow: true, delegate(ModalController ctrl)
 		{
 			PanelMissionHintModal panelMissionHintModal = ctrl as PanelMissionHintModal;
 			panelMissionHintModal.SetData(data, data.missionData.hint, data.missionData.GetPageTitle(), delegate
@@ -487,7 +487,7 @@ public class PanelMissionController : PrefabBehaviour
 
 	private void ShowRewardModal(KeyValuePair<int, GetItemData> reciveItemKvp)
 	{
-		ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Other/PanelMissionReciveModal"), callClearPage: true, delegate(ModalController ctrl)
+		ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Other/PanelMissionReciveModal"), isShadow: true, delegate(ModalController ctrl)
 		{
 			PanelMissionReciveModal panelMissionReciveModal = ctrl as PanelMissionReciveModal;
 			MstPanelMissionData panelMissionData = Cache.mst.GetPanelMissionData(reciveItemKvp.Key);
@@ -512,7 +512,7 @@ public class PanelMissionController : PrefabBehaviour
 
 	private void ShowCompleteRewardModal(PanelMissionApiData reward)
 	{
-		ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Other/PanelMissionReciveModal"), callClearPage: true, delegate(ModalController ctrl)
+		ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Other/PanelMissionReciveModal"), isShadow: true, delegate(ModalController ctrl)
 		{
 			PanelMissionReciveModal panelMissionReciveModal = ctrl as PanelMissionReciveModal;
 			// completeItemDatas is looked up by currentLevel; that tier's key must be in the
