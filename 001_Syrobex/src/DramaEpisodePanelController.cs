@@ -187,7 +187,7 @@ public class DramaEpisodePanelController :  DramaCommonPanelController {
 	/// </summary>
 	public List<ReleasedMainStoryData> GetEpisodeList( MstMainStoryChapterData data ) {
 
-		Dictionary<int, ReleasedMainStoryData> dic = dramaApiData.releasedDramaDic;
+		IDictionary<int, ReleasedMainStoryData> dic = dramaApiData.releasedDramaDic;
 
 		List<ReleasedMainStoryData> list = new List<ReleasedMainStoryData>();
 		//分割するリストを取得

@@ -18,7 +18,7 @@ public class EventSpecificModalController : ModalController {
 		// Groups the cards by card group id, in the order each group id is first met.
 		Dictionary<int, List<MstEventSpecificCard>> allMasterCardData = new Dictionary<int, List<MstEventSpecificCard>>();
 
-		Dictionary<int, List<MstEventSpecificCard>> masterSpecificCardData = Cache.mst.GetEventSpecificCardData(eventId);
+		IDictionary<int, List<MstEventSpecificCard>> masterSpecificCardData = Cache.mst.GetEventSpecificCardData(eventId);
 
 		foreach (var item in masterSpecificCardData) {
 

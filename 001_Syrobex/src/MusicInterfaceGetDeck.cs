@@ -53,7 +53,7 @@ public class MusicInterfaceGetDeck
         conf.stageSoul = 10;
         conf.charactorAnimators = new SDCharaView[AppDefine.maxCardNumInUnit];
         this.loadCardList = new UserCardData[AppDefine.maxCardNumInUnit];
-        using (Dictionary<int, UserUnitPositionData>.ValueCollection.Enumerator enumerator = unitData.positionData.Values.GetEnumerator())
+        using (IEnumerator<UserUnitPositionData> enumerator = unitData.positionData.Values.GetEnumerator())
         {
             while (enumerator.MoveNext())
             {
@@ -101,7 +101,7 @@ public class MusicInterfaceGetDeck
         {
             list.Add(unitCardSkill2);
         }
-        using (Dictionary<int, UserUnitPositionData>.ValueCollection.Enumerator enumerator = unitData.positionData.Values.GetEnumerator())
+        using (IEnumerator<UserUnitPositionData> enumerator = unitData.positionData.Values.GetEnumerator())
         {
             while (enumerator.MoveNext())
             {
