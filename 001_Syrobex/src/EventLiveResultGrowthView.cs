@@ -325,7 +325,7 @@ public class EventLiveResultGrowthView : PrefabBehaviour
                         var margedItem = margedRewardItemList[idx];
                         if (margedItem.itemId == reward.itemId && margedItem.itemType == reward.itemType)
                         {
-                            var newItem = new GetItemData(margedItem.itemType, margedItem.itemId, margedItem.getCount + reward.getCount, margedItem.targetId);
+                            var newItem = new GetItemData((int)margedItem.itemType, margedItem.itemId, margedItem.getCount + reward.getCount, margedItem.targetId);
                             margedRewardItemList[idx] = newItem;
                             isMerged = true;
                         }

@@ -51,8 +51,8 @@ public class ExchangeModalController : ModalController{
 
 		// Both buttons route to this class's handlers, so the decide and cancel callbacks from
 		// SetData are used.
-		this.decideButton.SetBtnInit(new BtnOption(AppTextData.GetText(AppTextData.FILE_TYPE.APARTMENT, 0), BTN_TYPE.CLOSE, this.OnDecideButton ), true );
-		this.cancelButton.SetBtnInit(new BtnOption(AppTextData.GetText(AppTextData.FILE_TYPE.APARTMENT, 0), BTN_TYPE.CLOSE, this.OnCancelButton ), true );
+		this.decideButton.SetBtnInit(new BtnOption(AppTextData.GetText(AppTextData.FILE_TYPE.APARTMENT, 0), BtnOption.BTNTAG.CLOSE, this.OnDecideButton ), true );
+		this.cancelButton.SetBtnInit(new BtnOption(AppTextData.GetText(AppTextData.FILE_TYPE.APARTMENT, 0), BtnOption.BTNTAG.CLOSE, this.OnCancelButton ), true );
 
 		this.minButton.button.SetBtnInit(this.OnMinButton,true);
 		this.maxButton.button.SetBtnInit(this.OnMaxButton,true);

@@ -172,7 +172,7 @@ public class JewelShopList : ContentsBehaviour
             Cache.mst.GetItemData(userJewel.mstJewel.paymentItemId),
             0,
             new BtnOption("決定", BtnOption.BTNTAG.CENTER, this.OnDecideBuy),
-            new BtnOption("キャンセル", BTN_TYPE.CLOSE, this.OnCancelBuy),
+            new BtnOption("キャンセル", BtnOption.BTNTAG.CLOSE, this.OnCancelBuy),
             param);
     }
 
