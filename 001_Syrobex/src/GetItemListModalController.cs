@@ -179,7 +179,7 @@ public class GetItemListModalController : ModalController
 		closeAction = callback;
 	}
 
-	public void SetData(List<MstEventPtReward> itemList, System.Action callback)
+	public void SetData(List<MstEventPtReward> itemList, System.Action callback = null)
 	{
 		targetModalItemType = MODAL_ITEM_TYPE.EVENT;
 		eventRewardList = itemList;

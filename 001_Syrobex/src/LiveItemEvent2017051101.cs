@@ -693,6 +693,6 @@ public class LiveItemEvent2017051101 : EventBaseTopView{
 	/// </summary>
 	/// <param name="seId">Se identifier.</param>
 	public void AnimPlaySE(int seId){
-		AppAudioManager.PlaySE(seId, null, Cache.CACHE_TYPE.PANEL);
+		AppAudioManager.PlaySE(seId, Cache.CACHE_TYPE.PANEL);
 	}
 }

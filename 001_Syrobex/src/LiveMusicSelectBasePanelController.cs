@@ -363,7 +363,7 @@ public abstract class LiveMusicSelectBasePanelController : PanelController
 			livePageCtrl.ChangeBgm(music);
 		}
 
-		ContentsBehaviour<AppAudioManager>.Instance.PlaySe(7, null, Cache.CACHE_TYPE.PANEL);
+		ContentsBehaviour<AppAudioManager>.Instance.PlaySe(7, Cache.CACHE_TYPE.PANEL);
 		liveGroupDisplayer.InitLiveGroupDataView(music, userLiveList, OnSelectLive, selectedDifficulty);
 	}
 	

@@ -684,7 +684,7 @@ public class TalentTopPanelController : PanelController
         // Event-aware sorting is used only when an event or an attraction is given.
         if (eventId == 0 && attractionId == 0)
         {
-            userCards = SortFilterActionData.SortAction(userCards, (int)sordId);
+            userCards = SortFilterActionData.SortAction(userCards, (int)sordId, false);
         }
         else
         {
