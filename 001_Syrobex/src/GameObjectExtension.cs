@@ -98,4 +98,15 @@ public static class GameObjectExtension
 			self.transform.DestroyChildren();
 		}
 	}
+
+	/// <summary>
+	/// コンポーネントを外す（破棄はフレームの終わり）.
+	/// </summary>
+	public static void RemoveComponent(this Component self)
+	{
+		if (null != self)
+		{
+			Object.Destroy(self);
+		}
+	}
 }

@@ -1275,7 +1275,7 @@ public class Resident
 				
 				// SDCHARACTER初期化
 				sdChara.InitSDChara(Resident.DEFAULT_SORTING_ORDER, sortingLayer);
-				sdChara.InitCharaInfo(data.costumeData);
+				sdChara.InitCharaInfo(data);
 
 				sdChara.ViewWillApper();
 				// おしゃれページとかアパートマネージャから呼ばれているときは一時的に表示しているだけなので
