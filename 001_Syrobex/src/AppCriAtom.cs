@@ -28,6 +28,19 @@ public class AppCriAtom : ContentsBehaviour<AppCriAtom>
     {
     }
 
+    /// <summary>
+    /// Registers the ACF at acfPath; one already set must be removed first (RemoveAcfFile).
+    /// </summary>
+    public void Initialize(string acfPath)
+    {
+        CriAtomEx.RegisterAcf(null, acfPath);
+    }
+
+    public void RemoveAcfFile()
+    {
+        CriAtomEx.UnregisterAcf();
+    }
+
     public void AddAcbFile(string[] fileNames, BIND_TYPE bindType = BIND_TYPE.TEMP)
     {
         foreach (var fileName in fileNames)

@@ -35,8 +35,12 @@ public class CriAtom : MonoBehaviour
 
 public static class CriAtomEx
 {
-	/// <summary>No ACF is held by the stand-in, so there is nothing to release.</summary>
-	public static void UnregisterAcf() { }
+	static string registeredAcf;
+
+	/// <summary>Keeps the ACF's path until UnregisterAcf; nothing is loaded from it.</summary>
+	public static void RegisterAcf(CriFsBinder binder, string acfPath) { registeredAcf = acfPath; }
+
+	public static void UnregisterAcf() { registeredAcf = null; }
 }
 
 /// <summary>One start of a cue: what was asked to play (CriAtomSource.Started lists them).</summary>
