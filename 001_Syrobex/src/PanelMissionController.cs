@@ -493,7 +493,7 @@ public class PanelMissionController : PrefabBehaviour
 			MstPanelMissionData panelMissionData = Cache.mst.GetPanelMissionData(reciveItemKvp.Key);
 			// isLast is read when the modal opens, once this entry is already dequeued, so it is
 			// true for the last queued reward.
-			panelMissionReciveModal.SetData(reward: reciveItemKvp.Value, title: "パネルミッションクリア報酬獲得", missionName: panelMissionData.title, isLast: reciveModalQueue.Count == 0, callback: delegate
+			panelMissionReciveModal.SetData(itemData: reciveItemKvp.Value, title: "パネルミッションクリア報酬獲得", msg: panelMissionData.title, isLast: reciveModalQueue.Count == 0, callback: delegate
 			{
 				// After the last reward, a completed tier plays the completion animation before
 				// the complete button appears.
