@@ -56,7 +56,7 @@ public class JewelShopList : ContentsBehaviour
 	#endregion
 
 
-	public void Init(Action endInit)
+	public void Init(Action endInit = null)
 	{
         // Holds the same list the user store hands back, so Add below changes this list in place
         // before it is written back.
@@ -172,7 +172,7 @@ public class JewelShopList : ContentsBehaviour
             Cache.mst.GetItemData(userJewel.mstJewel.paymentItemId),
             0,
             new BtnOption("決定", BtnOption.BTNTAG.CENTER, this.OnDecideBuy),
-            new BtnOption("キャンセル", BTN_TYPE.CLOSE, this.OnCancelBuy),
+            new BtnOption("キャンセル", BtnOption.BTNTAG.CLOSE, this.OnCancelBuy),
             param);
     }
 

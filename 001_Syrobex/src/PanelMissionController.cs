@@ -441,7 +441,7 @@ public class PanelMissionController : PrefabBehaviour
 	{
 		if (Cache.user.IsOuting())
 		{
-			ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Apartment/OutingMonitorModal"), callClearPage: true, delegate(ModalController ctrl)
+			ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Apartment/OutingMonitorModal"), isShadow: true, delegate(ModalController ctrl)
 			{
 				OutingMonitorModalController outingMonitorModalController = ctrl as OutingMonitorModalController;
 				if (null != outingMonitorModalController)
@@ -475,7 +475,7 @@ public class PanelMissionController : PrefabBehaviour
 
 	private void ShowHintModal(PanelMissionData data)
 	{
-		ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Other/PanelMissionHintModal"), callClearPage: true, delegate(ModalController ctrl)
+		ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Other/PanelMissionHintModal"), isShadow: true, delegate(ModalController ctrl)
 		{
 			PanelMissionHintModal panelMissionHintModal = ctrl as PanelMissionHintModal;
 			panelMissionHintModal.SetData(data, data.missionData.hint, data.missionData.GetPageTitle(), delegate
@@ -487,13 +487,13 @@ public class PanelMissionController : PrefabBehaviour
 
 	private void ShowRewardModal(KeyValuePair<int, GetItemData> reciveItemKvp)
 	{
-		ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Other/PanelMissionReciveModal"), callClearPage: true, delegate(ModalController ctrl)
+		ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Other/PanelMissionReciveModal"), isShadow: true, delegate(ModalController ctrl)
 		{
 			PanelMissionReciveModal panelMissionReciveModal = ctrl as PanelMissionReciveModal;
 			MstPanelMissionData panelMissionData = Cache.mst.GetPanelMissionData(reciveItemKvp.Key);
 			// isLast is read when the modal opens, once this entry is already dequeued, so it is
 			// true for the last queued reward.
-			panelMissionReciveModal.SetData(reward: reciveItemKvp.Value, title: "パネルミッションクリア報酬獲得", missionName: panelMissionData.title, isLast: reciveModalQueue.Count == 0, callback: delegate
+			panelMissionReciveModal.SetData(itemData: reciveItemKvp.Value, title: "パネルミッションクリア報酬獲得", msg: panelMissionData.title, isLast: reciveModalQueue.Count == 0, callback: delegate
 			{
 				// After the last reward, a completed tier plays the completion animation before
 				// the complete button appears.
@@ -512,7 +512,7 @@ public class PanelMissionController : PrefabBehaviour
 
 	private void ShowCompleteRewardModal(PanelMissionApiData reward)
 	{
-		ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Other/PanelMissionReciveModal"), callClearPage: true, delegate(ModalController ctrl)
+		ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Other/PanelMissionReciveModal"), isShadow: true, delegate(ModalController ctrl)
 		{
 			PanelMissionReciveModal panelMissionReciveModal = ctrl as PanelMissionReciveModal;
 			// completeItemDatas is looked up by currentLevel; that tier's key must be in the

@@ -565,7 +565,7 @@ public class TalentCardDetailPanelController : PanelController
     private void OnCosChangeButton(int targetCostumeId, int costumeNo) {
        
         // 拡大中の場合、API処理中
-        if(isExpansion == true || IsProcess(connecting:true, scene:true,modal:true)) {
+        if(isExpansion == true || IsProcess(checkAccess:true, checkScene:true,checkModal:true)) {
             // Ignored while the card is enlarged, or while a connection, scene change or modal is
             // in progress. This keeps costume change requests from overlapping.
             return;
@@ -675,7 +675,7 @@ public class TalentCardDetailPanelController : PanelController
                 // Rewards are read from action.get_items.item. Each entry becomes one GetItemData.
                 var getItems = action;
                 if (getItems.ContainsKey("get_items") && getItems["get_items"].ContainsKey("item")) {
-                    foreach (var item in getItems["get_items"]["item"].getArray) {
+                    foreach (AppData item in getItems["get_items"]["item"].getArray) {
                         getItemList.Add( new GetItemData(item) );
                     }
                 }

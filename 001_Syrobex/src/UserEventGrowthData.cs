@@ -51,7 +51,7 @@ public class UserEventGrowthData : BaseUserData
         this.dicMission.Clear();
         if (appData.ContainsKey("stage_array"))
         {
-            foreach (var data in appData["stage_array"].getArray)
+            foreach (AppData data in appData["stage_array"].getArray)
             {
                 // Shadows the stageNo field; this is the stage of the current array entry.
                 int stageNo = (int)data["stage_no"];
@@ -71,7 +71,7 @@ public class UserEventGrowthData : BaseUserData
                 {
                     UserEventGrowthMissionData[] array = new UserEventGrowthMissionData[len];
                     int i = 0;
-                    foreach (var dataInner in data["mission_array"].getArray)
+                    foreach (AppData dataInner in data["mission_array"].getArray)
                     {
                         array[i] = new UserEventGrowthMissionData(eventId, dataInner);
                         ++i;
