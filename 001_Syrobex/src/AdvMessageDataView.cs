@@ -33,7 +33,7 @@ public class AdvMessageDataView : PrefabBehaviour
     public bool isVoice = false;
     int charaId = 0;
 
-    public DEFINE_ADVENTURE.VOICE_STATE voiceState = DEFINE_ADVENTURE.VOICE_STATE.OFF;
+    public DEFINE_ADVENTURE.VOICE_STATE voiceState = DEFINE_ADVENTURE.VOICE_STATE.STOP;
 
     //private
     string nowColorText = string.Empty;

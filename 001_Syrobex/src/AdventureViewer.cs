@@ -256,8 +256,8 @@ public class AdventureViewer : PrefabBehaviour
 	public void Play(int sceneId,
 		Action endDlCb,
 		Action<AdventureViewer> endAdvCb,
-		Action<AdventureViewer> errorCb,
-		Action cancelCb,
+		Action<AdventureViewer> errorCb = null,
+		Action cancelCb = null,
 		string defaultBgPrefabName = "")
 	{
 		var list = new List<int>();

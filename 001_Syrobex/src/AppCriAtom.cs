@@ -28,6 +28,19 @@ public class AppCriAtom : ContentsBehaviour<AppCriAtom>
     {
     }
 
+    /// <summary>
+    /// ACF（全体の設定ファイル）を登録する。登録中は RemoveAcfFile で外すまで変えられない
+    /// </summary>
+    public void Initialize(string acfPath)
+    {
+        CriAtomEx.RegisterAcf(null, acfPath);
+    }
+
+    public void RemoveAcfFile()
+    {
+        CriAtomEx.UnregisterAcf();
+    }
+
     public void AddAcbFile(string[] fileNames, BIND_TYPE bindType = BIND_TYPE.TEMP)
     {
         foreach (var fileName in fileNames)
@@ -62,7 +75,7 @@ public class AppCriAtom : ContentsBehaviour<AppCriAtom>
         // "a01"; two files with the same base name share one sheet name.
         string cueSheetName = GetCueSheetName(fileName);
 
-        string saveFilePath = Path.Combine(DEFINE_FILE.TEMP_PATH, FileManager.HashFilename(fileName));
+        string saveFilePath = Path.Combine(DEFINE_FILE.TEMP_PATH, FileManager.HashFilename(fileName, false));
         if (File.Exists(saveFilePath))
         {
             CriAtom.AddCueSheet(cueSheetName, saveFilePath, string.Empty, null);
