@@ -28,19 +28,6 @@ public class AppCriAtom : ContentsBehaviour<AppCriAtom>
     {
     }
 
-    /// <summary>
-    /// ACF（全体の設定ファイル）を登録する。登録中は RemoveAcfFile で外すまで変えられない
-    /// </summary>
-    public void Initialize(string acfPath)
-    {
-        CriAtomEx.RegisterAcf(null, acfPath);
-    }
-
-    public void RemoveAcfFile()
-    {
-        CriAtomEx.UnregisterAcf();
-    }
-
     public void AddAcbFile(string[] fileNames, BIND_TYPE bindType = BIND_TYPE.TEMP)
     {
         foreach (var fileName in fileNames)

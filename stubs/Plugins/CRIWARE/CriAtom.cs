@@ -1,7 +1,7 @@
-// Stand-in for CRIWARE ADX2 (CRI Atom): CriAtom's cue sheet list, CriAtomCueSheet, CriAtomEx (the
-// registered ACF), CriAtomExPlayback and CriAtomExLatencyEstimator. Nothing is loaded or played: a
-// cue sheet is its name and file names, the ACF its path. The estimator has no sound device to
-// measure, so it is done at once with a latency of 0 ms.
+// Stand-in for CRIWARE ADX2 (CRI Atom): CriAtom's cue sheet list, CriAtomCueSheet, CriAtomEx,
+// CriAtomExPlayback and CriAtomExLatencyEstimator. Nothing is loaded or played: a cue sheet is its
+// name and file names. The estimator has no sound device to measure, so it is done at once with a
+// latency of 0 ms.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -35,12 +35,8 @@ public class CriAtom : MonoBehaviour
 
 public static class CriAtomEx
 {
-	/// <summary>The ACF file registered (its path; nothing is read), null when none.</summary>
-	static string acfFile;
-
-	public static void RegisterAcf(CriFsBinder binder, string acfPath) { acfFile = acfPath; }
-
-	public static void UnregisterAcf() { acfFile = null; }
+	/// <summary>No ACF is held by the stand-in, so there is nothing to release.</summary>
+	public static void UnregisterAcf() { }
 }
 
 /// <summary>One start of a cue: what was asked to play (CriAtomSource.Started lists them).</summary>
