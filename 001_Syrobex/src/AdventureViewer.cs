@@ -386,7 +386,7 @@ public class AdventureViewer : PrefabBehaviour
 						});
 				},
 				Cache.CACHE_TYPE.PANEL,
-				prefabName : null);
+				name : null);
 		}
 
 		this.adventureUi.SetDefaultBackGround();

@@ -68,27 +68,27 @@ public class PrefabBehaviour : ContentsBehaviour
 	/// プレハブを読み込み、parent の下に生成して callback に渡す（失敗したときは null を渡す）.
 	/// プレハブはキャッシュ、アセットバンドル、Resources の順に探す（AppUtility.Load）ので、
 	/// アセットバンドルから読むときは callback が後のフレームで呼ばれる.
-	/// prefabName を指定すると生成したオブジェクトの名前にする.
+	/// name を指定すると生成したオブジェクトの名前にする.
 	/// </summary>
-	public static void Load<T>(string path, Transform parent, Action<T> callback, Cache.CACHE_TYPE cacheType = Cache.CACHE_TYPE.PANEL, string prefabName = null) where T : PrefabBehaviour
+	public static void Load<T>(string path, Transform parent, Action<T> callback, Cache.CACHE_TYPE cacheType = Cache.CACHE_TYPE.PANEL, string name = null) where T : PrefabBehaviour
 	{
-		LoadCore(path, null, parent, callback, cacheType, false, prefabName);
+		LoadCore(path, null, parent, callback, cacheType, false, name);
 	}
 
 	/// <summary>
 	/// worldPositionStays が true のときはワールド座標を保って parent の下に入れる.
 	/// </summary>
-	public static void Load<T>(string path, Transform parent, Action<T> callback, bool worldPositionStays, string prefabName = null) where T : PrefabBehaviour
+	public static void Load<T>(string path, Transform parent, Action<T> callback, bool worldPositionStays, string name = null) where T : PrefabBehaviour
 	{
-		LoadCore(path, null, parent, callback, Cache.CACHE_TYPE.PANEL, worldPositionStays, prefabName);
+		LoadCore(path, null, parent, callback, Cache.CACHE_TYPE.PANEL, worldPositionStays, name);
 	}
 
 	/// <summary>
 	/// 表示オプションのプレハブを読み込む. 生成したものは prefabDispOpt でオプションを持ち、オプションも生成したものを持つ.
 	/// </summary>
-	public static void Load<T>(DisplayOption option, Transform parent, Action<T> callback, Cache.CACHE_TYPE cacheType = Cache.CACHE_TYPE.PANEL, string prefabName = null) where T : PrefabBehaviour
+	public static void Load<T>(DisplayOption option, Transform parent, Action<T> callback, Cache.CACHE_TYPE cacheType = Cache.CACHE_TYPE.PANEL, string name = null) where T : PrefabBehaviour
 	{
-		LoadCore(option.prefabPath, option, parent, callback, cacheType, false, prefabName);
+		LoadCore(option.prefabPath, option, parent, callback, cacheType, false, name);
 	}
 
 	private static void LoadCore<T>(string path, DisplayOption option, Transform parent, Action<T> callback, Cache.CACHE_TYPE cacheType, bool worldPositionStays, string name) where T : PrefabBehaviour
