@@ -15,6 +15,14 @@ public class AppAudioManager : ContentsBehaviour<AppAudioManager>
         VOICE,
     }
 
+    /// <summary>
+    /// 名前で鳴らす SE の ID（DEFINE_SE）
+    /// </summary>
+    public static class SE_ID
+    {
+        public const int SNS_NOTICE = DEFINE_SE.SELECT;    // 通知音（楽曲の切り替え）
+    }
+
     [SerializeField, DisplayName("BGM")] AppAudioSourceBase sourceBgm;
     [SerializeField, DisplayName("SE")] AppAudioSourceBase sourceSe;
     [SerializeField, DisplayName("ループSE")] AppAudioSourceBase sourceLoopSe;
