@@ -203,7 +203,7 @@ public class DebugAdventureTestModalController : ModalController
 			{
 				var array = tree.getArray;
 				// The first select_choise command marks the scene as branched and ends the scan.
-				foreach( var data2 in array)
+				foreach( AppData data2 in array)
 				{
 					var sequence = new MstAdvSequenceData( data2);
 					if( sequence.commandName == "select_choise")
