@@ -1669,7 +1669,7 @@ public class ApartmentFocusRoomPanelController : PanelController, ITutorial, IAn
 		// and the wished item.
 		PayParam["message"] = (TreeData)string.Format("{0}を<color=#ff0000>{1}</color>個消費して\n<color=#ff5097ff>{2}</color>をあげますか？",useItem.itemName,data.stone, wishItem.itemName);
 
-		StoneConsumptionModalController.OpenModal(AppDefine.STONE_MODAL_PATTERN.WISH, data.stone, new BtnOption("はい", (int)BtnId.Yes, OnWishDialogPaymentDecideButton), new BtnOption("いいえ", (int)BtnId.No, OnWishDialogPaymentCancelButton), PayParam);
+		StoneConsumptionModalController.OpenModal(AppDefine.STONE_MODAL_PATTERN.WISH, data.stone, new BtnOption("はい", (int)BtnOption.BTNTAG.POSITIVE, OnWishDialogPaymentDecideButton), new BtnOption("いいえ", (int)BtnOption.BTNTAG.NEGATIVE, OnWishDialogPaymentCancelButton), PayParam);
 	}
 
 	/// <summary>
@@ -2428,7 +2428,7 @@ public class ApartmentFocusRoomPanelController : PanelController, ITutorial, IAn
 		MstCharaData chara = Cache.mst.chara.ContainsKey(resident.charaId) ? Cache.mst.chara[resident.charaId] : null;
 
 		//確認のダイアログを出す
-		ModalMonoManager.OpenMessageModal(AppTextData.GetText("Apartment", 1200), AppTextData.GetText("Apartment", 1201, chara != null ? chara.charaName : AppTextData.GetText("Apartment", 1202)), BTN_TYPE.BOTH, new BtnOption("はい", (int)BtnId.Yes, OnRemoveDialogDecideButton), new BtnOption("いいえ", (int)BtnId.No, OnRemoveDialogCancelButton));
+		ModalMonoManager.OpenMessageModal(AppTextData.GetText("Apartment", 1200), AppTextData.GetText("Apartment", 1201, chara != null ? chara.charaName : AppTextData.GetText("Apartment", 1202)), BTN_TYPE.BOTH, new BtnOption("はい", (int)BtnOption.BTNTAG.POSITIVE, OnRemoveDialogDecideButton), new BtnOption("いいえ", (int)BtnOption.BTNTAG.NEGATIVE, OnRemoveDialogCancelButton));
 	}
 
 	private void OnRemoveDialogDecideButton()

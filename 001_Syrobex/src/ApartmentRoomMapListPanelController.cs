@@ -224,15 +224,15 @@ public class ApartmentRoomMapListPanelController : PanelController
 			var appData = TreeData.Map;
 			appData["title"] = "     寮セット登録確認";
 			appData["message"] = "現在の寮の様子を登録します。\nよろしいですか？\n\n<color=#ED3867FF>※すでに登録されている寮セットに上書きされます</color>";
-			appData["button_type"] = (int)ModalWindow.ButtonType.OkCancel;
-			appData["alignment"] = (int)NGUIModalWindow.TextAlignment.Left;
-			appData["title_alignment"] = (int)NGUIModalWindow.TextAlignment.Center;
+			appData["button_type"] = (int)BTN_TYPE.BOTH;
+			appData["alignment"] = (int)TextAnchor.MiddleLeft;
+			appData["title_alignment"] = (int)TextAnchor.MiddleCenter;
 			appData["title_fontSize"] = 23;
 			appData["fontSize"] = 23;
 			appData["width"] = 560f;
 			ModalMonoManager.OpenMessageModal(appData,
-			new BtnOption("OK", NGUIModalWindow.ButtonType.Ok, SaveRoomSet),
-			new BtnOption("閉じる", NGUIModalWindow.ButtonType.Cancel));
+			new BtnOption("OK", BtnOption.ButtonType.OK, SaveRoomSet),
+			new BtnOption("閉じる", BtnOption.ButtonType.CANCEL));
 		}
 	}
 
@@ -275,12 +275,12 @@ public class ApartmentRoomMapListPanelController : PanelController
 		{
 			var appData = TreeData.Map;
 			appData["message"] = "\n登録が完了しました！\n";
-			appData["button_type"] = (int)ModalWindow.ButtonType.Cancel;
-			appData["alignment"] = (int)NGUIModalWindow.TextAlignment.Left;
+			appData["button_type"] = (int)BTN_TYPE.CLOSE;
+			appData["alignment"] = (int)TextAnchor.MiddleLeft;
 			appData["fontSize"] = 23;
 			appData["width"] = 520f;
 			ModalMonoManager.OpenMessageModal(appData, null,
-			new BtnOption("閉じる", NGUIModalWindow.ButtonType.Ok));
+			new BtnOption("閉じる", BtnOption.ButtonType.OK));
 		}
 	}
 
@@ -291,25 +291,25 @@ public class ApartmentRoomMapListPanelController : PanelController
 			var appData = TreeData.Map;
 			appData["title"] = "     寮セット呼び出し";
 			appData["message"] = string.Format("「<color=#ED3867FF>{0}</color>」\nの寮セットを呼び出します。\n\n<color=#ED3867FF>※現在の部屋の様子はなくなります</color>", centerDataView.listData.name);
-			appData["button_type"] = (int)ModalWindow.ButtonType.OkCancel;
-			appData["alignment"] = (int)NGUIModalWindow.TextAlignment.Left;
-			appData["title_alignment"] = (int)NGUIModalWindow.TextAlignment.Center;
+			appData["button_type"] = (int)BTN_TYPE.BOTH;
+			appData["alignment"] = (int)TextAnchor.MiddleLeft;
+			appData["title_alignment"] = (int)TextAnchor.MiddleCenter;
 			appData["title_fontSize"] = 23;
 			appData["fontSize"] = 23;
 			appData["width"] = 560f;
 			ModalMonoManager.OpenMessageModal(appData,
-			new BtnOption("OK", NGUIModalWindow.ButtonType.Ok, ApplyRoomSet),
-			new BtnOption("閉じる", NGUIModalWindow.ButtonType.Cancel));
+			new BtnOption("OK", BtnOption.ButtonType.OK, ApplyRoomSet),
+			new BtnOption("閉じる", BtnOption.ButtonType.CANCEL));
 		}
 		else
 		{
 			var appData = TreeData.Map;
 			appData["message"] = "\nおでかけ中のアイドルがいるため呼び出しできません\n";
-			appData["button_type"] = (int)ModalWindow.ButtonType.Cancel;
-			appData["alignment"] = (int)NGUIModalWindow.TextAlignment.Left;
+			appData["button_type"] = (int)BTN_TYPE.CLOSE;
+			appData["alignment"] = (int)TextAnchor.MiddleLeft;
 			appData["fontSize"] = 23;
 			ModalMonoManager.OpenMessageModal(appData, null,
-			new BtnOption("閉じる", NGUIModalWindow.ButtonType.Ok));
+			new BtnOption("閉じる", BtnOption.ButtonType.OK));
 		}
 	}
 

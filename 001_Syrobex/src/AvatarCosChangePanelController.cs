@@ -363,12 +363,12 @@ public class AvatarCosChangePanelController : PanelController, ITutorial
         // A data view is initialized only when its category has at least one owned part.
         if (bodyPartsList.Count > 0)
         {
-            this.dataViewBody.InitData(bodyPartsList, PREFAB_DEFINE.AvatarPartsDataView, DataViewSetting);
+            this.dataViewBody.InitData(bodyPartsList, DEFINE_PREFAB.PARTS.OTHER.OTHER_AVATAR_PARTS_VIEW, DataViewSetting);
         }
 
         if (clothesPartsList.Count > 0)
         {
-            this.dataViewClothes.InitData(clothesPartsList, PREFAB_DEFINE.AvatarPartsDataView, DataViewSetting);
+            this.dataViewClothes.InitData(clothesPartsList, DEFINE_PREFAB.PARTS.OTHER.OTHER_AVATAR_PARTS_VIEW, DataViewSetting);
         }
 
         if (accePartsList.Count > 0)
@@ -378,7 +378,7 @@ public class AvatarCosChangePanelController : PanelController, ITutorial
             // display.
             filterList = this.AccePartsFilter(accePartsList, AppKvsManager.user.AvatarSelectListFilterBit);
 
-            this.dataViewAcce.InitData(filterList, PREFAB_DEFINE.AvatarPartsDataView, DataViewSetting);
+            this.dataViewAcce.InitData(filterList, DEFINE_PREFAB.PARTS.OTHER.OTHER_AVATAR_PARTS_VIEW, DataViewSetting);
 
             // The empty message appears when the filter leaves no accessories, even though some
             // are owned.
@@ -387,7 +387,7 @@ public class AvatarCosChangePanelController : PanelController, ITutorial
 
         if (bgPartsList.Count > 0)
         {
-            this.dataViewBg.InitData(bgPartsList, PREFAB_DEFINE.AvatarPartsDataView, DataViewSetting);
+            this.dataViewBg.InitData(bgPartsList, DEFINE_PREFAB.PARTS.OTHER.OTHER_AVATAR_PARTS_VIEW, DataViewSetting);
         }
 
         // The page always opens on the body tab.
@@ -510,8 +510,8 @@ public class AvatarCosChangePanelController : PanelController, ITutorial
                  AppTextData.GetText(AppTextData.PAGE_NAME.OtherPage, 1501),
                   AppTextData.GetText(AppTextData.PAGE_NAME.OtherPage, 1502),
                   BTN_TYPE.BOTH,
-                  new BtnOption("はい", (int)BTN_NAME_TYPE.YES, () => { this.PageBackReturnCallBack(); }),
-                  new BtnOption("いいえ", (int)BTN_NAME_TYPE.NO),
+                  new BtnOption("はい", (int)BtnOption.BTNTAG.POSITIVE, () => { this.PageBackReturnCallBack(); }),
+                  new BtnOption("いいえ", (int)BtnOption.BTNTAG.NEGATIVE),
                   TextAnchor.MiddleCenter
             );
     }
@@ -642,7 +642,7 @@ public class AvatarCosChangePanelController : PanelController, ITutorial
                 "これ以上は身につけられません。\n何か脱いでください。",
                 BTN_TYPE.CLOSE,
                 null,
-                new BtnOption("閉じる", (int)BTN_NAME_TYPE.OK),
+                new BtnOption("閉じる", (int)BtnOption.BTNTAG.OK),
                 TextAnchor.MiddleCenter
             );
         }
@@ -667,7 +667,7 @@ public class AvatarCosChangePanelController : PanelController, ITutorial
         // Worn parts are shown grouped by category id.
         sortedWearPartsList.Sort((a, b) => a.categoryId - b.categoryId);
 
-        this.dataViewWear.InitData(sortedWearPartsList, PREFAB_DEFINE.AvatarPartsDataView, WearDataViewSetting);
+        this.dataViewWear.InitData(sortedWearPartsList, DEFINE_PREFAB.PARTS.OTHER.OTHER_AVATAR_PARTS_VIEW, WearDataViewSetting);
     }
 
     /// <summary>
@@ -908,7 +908,7 @@ public class AvatarCosChangePanelController : PanelController, ITutorial
         if (doAction != null)
             return;
 
-        ModalMonoManager.Open(new DisplayOption(PREFAB_DEFINE.AcceFilterModal), true, (modal =>
+        ModalMonoManager.Open(new DisplayOption(DEFINE_PREFAB.MODAL.OTHER.ACCE_FILTER_MODAL), true, (modal =>
         {
             AcceFilterModalController filterController = modal as AcceFilterModalController;
             if (null != filterController)
@@ -917,7 +917,7 @@ public class AvatarCosChangePanelController : PanelController, ITutorial
                 // one, so it can widen the selection again.
                 filterController.InitModal(this.accePartsList, (list) =>
                 {
-                    this.dataViewAcce.InitData(list, PREFAB_DEFINE.AvatarPartsDataView, DataViewSetting);
+                    this.dataViewAcce.InitData(list, DEFINE_PREFAB.PARTS.OTHER.OTHER_AVATAR_PARTS_VIEW, DataViewSetting);
                     // The empty message follows the filtered result.
                     this.gmoAccePartsNoData.SafeActive(0 == list.Count);
                 });
@@ -959,7 +959,7 @@ public class AvatarCosChangePanelController : PanelController, ITutorial
                     AppTextData.GetText(AppTextData.PAGE_NAME.OtherPage, 1500),
                     BTN_TYPE.CLOSE,
                     null,
-                    new BtnOption("閉じる", (int)BTN_NAME_TYPE.OK),
+                    new BtnOption("閉じる", (int)BtnOption.BTNTAG.OK),
                     TextAnchor.MiddleCenter);
 
         var action = data["action"];
@@ -1015,7 +1015,7 @@ public class AvatarCosChangePanelController : PanelController, ITutorial
     private void PartsButtonHoldCallBack(AvatarItemData avatarItem)
     {
 
-        ModalMonoManager.Open(new DisplayOption(PREFAB_DEFINE.AvatarPartsInformationModal), true, (modal =>
+        ModalMonoManager.Open(new DisplayOption(DEFINE_PREFAB.MODAL.OTHER.OTHER_AVATAR_PARTS_INFORMATION_MODAL), true, (modal =>
         {
             AvatarPartsInformationModalController informationModalController = modal as AvatarPartsInformationModalController;
             if (null != informationModalController)

@@ -364,7 +364,7 @@ public class BoxGashaEventBase : EventBaseTopView {
 	/// <summary> 前画面開き直し </summary>
 	private void ReOpenEventTop(string dialogText) {
 		ModalMonoManager.OpenMessageModal(string.Empty, dialogText,
-			BTN_TYPE.CLOSE, null,new BtnOption("閉じる", COLOR_TYPE.RED, () => {
+			BTN_TYPE.CLOSE, null,new BtnOption("閉じる", BtnOption.BTNTAG.RED, () => {
 				PageManager.NewOpen("EVENT_TOP", true, mstEventData);
 			}));
 	}
@@ -457,10 +457,10 @@ public class BoxGashaEventBase : EventBaseTopView {
 					ButtonStandardModalController ctrl = modal as ButtonStandardModalController;
 					if (null != ctrl) {
 						AppData setParameters = TreeData.Map;
-						setParameters["button_type"] = (TreeData)((int)BUTTON_CTRL_TYPE.TYPE1);
+						setParameters["button_type"] = (TreeData)((int)BTN_TYPE.CLOSE);
 						ctrl.DisplaySetting(setParameters);
 						ctrl.message = message;
-						ctrl.SetCancelButton(new BtnOption("閉じる", COLOR_TYPE.RED, () => {
+						ctrl.SetCancelButton(new BtnOption("閉じる", BtnOption.BTNTAG.RED, () => {
 							ctrl.HideModal();
 						}));
 					}
@@ -493,7 +493,7 @@ public class BoxGashaEventBase : EventBaseTopView {
 		// A null or finished event sends the player to home instead of the lottery.
 		if (mstEventData == null || !mstEventData.inSession ) {
 			ModalMonoManager.OpenMessageModal(string.Empty, AppTextData.GetText("Event", 1006) ,//他のページからの遷移はイベントトップに飛ばしてましたが、イベントが終了してるのか分からないのでホームへ誘導
-				BTN_TYPE.CLOSE, null,new BtnOption("閉じる", COLOR_TYPE.RED, () => {
+				BTN_TYPE.CLOSE, null,new BtnOption("閉じる", BtnOption.BTNTAG.RED, () => {
 					PageManager.NewOpen("HOME_TOP", true);
 				}));
 		} else {

@@ -182,10 +182,10 @@ public class GashaTopPanelController : PanelController, ITutorial
 		StoneConsumptionModalController.OpenModal(
 			AppDefine.STONE_MODAL_PATTERN.GASHA,
 			TUTORIAL_GASHA_NEED_STONE,
-			new BtnOption("OK", (int)BTN_KIND.OK, () => {
+			new BtnOption("OK", (int)BtnOption.BTNTAG.OK, () => {
 				this.ExexTutorialGasha();
 			}),
-			new BtnOption("キャンセル", (int)BTN_KIND.CANCEL, () => {
+			new BtnOption("キャンセル", (int)BtnOption.BTNTAG.CANCEL, () => {
 				gmoCover.SafeActive(false);
 			}),
 			data
@@ -383,7 +383,7 @@ public class GashaTopPanelController : PanelController, ITutorial
 			btnTalentInfo.SetBtnInit(OnTalentInfo, true);
 			btnGashaProb.SetBtnInit(OnProbButton, true);
 			if (btnASCT != null) {
-				btnASCT.BtnInit(new BtnOption(AppTextData.GetText(AppTextData.FLAG.GASHA, 1004), (int)BTN_KIND.OK, OnASCTButton));
+				btnASCT.BtnInit(new BtnOption(AppTextData.GetText(AppTextData.FLAG.GASHA, 1004), (int)BtnOption.BTNTAG.OK, OnASCTButton));
 			}
 			if (btnGashaHistory != null) {
 				btnGashaHistory.BtnInit(OnGashaHistory);
@@ -718,7 +718,7 @@ public class GashaTopPanelController : PanelController, ITutorial
 			ModalMonoManager.OpenMessageModal(string.Empty,
 				msg,
 				BTN_TYPE.DONE,
-				new BtnOption("閉じる", (int)BTN_KIND.OK, () => {
+				new BtnOption("閉じる", (int)BtnOption.BTNTAG.OK, () => {
 					isAutoInActive = true;
 					isDestory = true;
 					PageManager.NewOpen("GASHA_TOP");
@@ -752,10 +752,10 @@ public class GashaTopPanelController : PanelController, ITutorial
 			mstGashaPaymentData.num,
 			mstItem,
 			rollCount,
-			new BtnOption("ガシャを引く", (int)BTN_KIND.OK, () => {
+			new BtnOption("ガシャを引く", (int)BtnOption.BTNTAG.OK, () => {
 				ExecGasha(rollCount);
 			}),
-			new BtnOption("キャンセル", (int)BTN_KIND.CANCEL, () => {
+			new BtnOption("キャンセル", (int)BtnOption.BTNTAG.CANCEL, () => {
 				gmoCover.SafeActive(false);
 			}),
 			data
@@ -777,7 +777,7 @@ public class GashaTopPanelController : PanelController, ITutorial
 				url += "android/";
 				ctrl.SetData(url, "特定商取引法に基づく表示", "specific_quotient.html", false);
 				ctrl.SetCancelButton(
-					new BtnOption("閉じる", (int)BTN_KIND.OK, () => {
+					new BtnOption("閉じる", (int)BtnOption.BTNTAG.OK, () => {
 						ctrl.HideModal();
 					})
 				);
@@ -883,7 +883,7 @@ public class GashaTopPanelController : PanelController, ITutorial
 			if (null != ctrl) {
 				var title = string.Format("{0} 開催期間", gashaData.name);
 				ctrl.SetData("gasha/", title, string.Format("{0}.html", gashaGroupId), true);
-				ctrl.SetCancelButton(new BtnOption("閉じる", (int)BTN_KIND.OK, () => {
+				ctrl.SetCancelButton(new BtnOption("閉じる", (int)BtnOption.BTNTAG.OK, () => {
 					ctrl.HideModal();
 				}));
 			}

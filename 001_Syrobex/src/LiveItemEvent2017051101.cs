@@ -536,7 +536,7 @@ public class LiveItemEvent2017051101 : EventBaseTopView{
 	{
 		ModalMonoManager.OpenMessageModal(string.Empty, dialogText, BTN_TYPE.CLOSE, null, new BtnOption(
 			"閉じる",
-			BTN_GRAY.RED,
+			BtnOption.BTNTAG.RED,
 			() =>
 			{
 				// NewOpen rebuilds the event top, so the state shown afterwards is refetched.

@@ -106,7 +106,7 @@ public class LiveItemEventPanelController : PanelController {
 		if(isEventClosed) {
             ModalMonoManager.OpenMessageModal(string.Empty, AppTextData.GetText("Event", 1006), BTN_TYPE.CLOSE, null, new BtnOption(
 			    "閉じる",
-                BTN_GRAY.RED, 
+                BtnOption.BTNTAG.RED, 
 			    CloseModalAction
 		    ));
 		}

@@ -486,7 +486,7 @@ public abstract class LiveMusicSelectBasePanelController : PanelController
 		}
 		else
 		{
-			ModalMonoManager.OpenMessageModal(String.Empty, AppTextData.GetText("Event", 1006), ModalOptionBase.BTN_TYPE.CLOSE, null, new BtnOption("閉じる", ModalButton.BUTTON_TYPE.CORANGE, () => 
+			ModalMonoManager.OpenMessageModal(String.Empty, AppTextData.GetText("Event", 1006), BTN_TYPE.CLOSE, null, new BtnOption("閉じる", BtnOption.BUTTON_TYPE.CLOSE, () => 
 			{
 				// Closing the no-event message hides both event buttons.
 				this.eventTopButton.SafeActive(false);
@@ -520,7 +520,7 @@ public abstract class LiveMusicSelectBasePanelController : PanelController
 		}
 		else
 		{
-			ModalMonoManager.OpenMessageModal(String.Empty, AppTextData.GetText("Event", 1006), ModalOptionBase.BTN_TYPE.CLOSE, null, new BtnOption("閉じる", ModalButton.BUTTON_TYPE.CORANGE, () => 
+			ModalMonoManager.OpenMessageModal(String.Empty, AppTextData.GetText("Event", 1006), BTN_TYPE.CLOSE, null, new BtnOption("閉じる", BtnOption.BUTTON_TYPE.CLOSE, () => 
 			{
 				this.eventTopButton.SafeActive(false);
 				this.selectChangeButton.SafeActive(false);

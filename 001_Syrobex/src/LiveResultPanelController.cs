@@ -464,7 +464,7 @@ public class LiveResultPanelController : PanelController, ITutorial
 	private void TutorialExecMoveNext()
 	{
 		//チュートリアルを正常終了
-		PageManager.Open(eScene.HOME_TOP);
+		PageManager.Open(PageNames.HOME_TOP);
 	}
 
 	//初期化部はここで一旦切っておくと調整しやすい
@@ -1601,7 +1601,7 @@ public class LiveResultPanelController : PanelController, ITutorial
 			}
 
 			//楽曲選択画面に戻る
-			PageManager.NewOpen(eScene.LIVE_MUSIC_SELECT, fadeData, mstSpotData);
+			PageManager.NewOpen(PageNames.LIVE_MUSIC_SELECT, fadeData, mstSpotData);
 		}
         else
         {
@@ -1610,7 +1610,7 @@ public class LiveResultPanelController : PanelController, ITutorial
 			if (!data.inSession)
 			{
 				//イベントが終わる時はここで終了することはほぼ無い
-				PageManager.NewOpen(eScene.HOME_TOP, true);
+				PageManager.NewOpen(PageNames.HOME_TOP, true);
 			}
 			else
 			{
@@ -1625,7 +1625,7 @@ public class LiveResultPanelController : PanelController, ITutorial
 					//メインストーリー
 					case AppDefine.EVENT_TYPE.SUGOROKU_EVENT:
 						//リザルト->ミッション達成確認へ
-						PageManager.NewOpen(eScene.SUGOROKU_TOP, true, data);
+						PageManager.NewOpen(PageNames.SUGOROKU_TOP, true, data);
 						break;
 
 					//新規育成イベント
@@ -1635,14 +1635,14 @@ public class LiveResultPanelController : PanelController, ITutorial
 						if (userGrowthData == null || userGrowthData.CheckMissionComplete(resultApiData.playedGrowthStageNo))
 						{
 							//楽曲選択へ移行
-							PageManager.NewOpen(eScene.LIVE_MUSIC_SELECT, true, mstEventData, true);
+							PageManager.NewOpen(PageNames.LIVE_MUSIC_SELECT, true, mstEventData, true);
 						}
 						else
 						{
 
 							//戻る時専用画面へ
 							fadeData = PageManager.CreateFadeData(FadeBase.TYPE.FADE_INOUT_COLOR, 0);
-							PageManager.NewOpen(eScene.EVENT_LIVE_RESULT, fadeData, data, MusicInterface.Instance.unitData, resultApiData, mstSpotData, mstLiveData);
+							PageManager.NewOpen(PageNames.EVENT_LIVE_RESULT, fadeData, data, MusicInterface.Instance.unitData, resultApiData, mstSpotData, mstLiveData);
 						}
 						break;
 
@@ -1651,7 +1651,7 @@ public class LiveResultPanelController : PanelController, ITutorial
 						if (data.isEventLiveActive)
 						{
 							//楽曲選択画面へ
-							PageManager.NewOpen(eScene.LIVE_MUSIC_SELECT, true, data, true);
+							PageManager.NewOpen(PageNames.LIVE_MUSIC_SELECT, true, data, true);
 						}
 						else
 						{
@@ -1697,7 +1697,7 @@ public class LiveResultPanelController : PanelController, ITutorial
 		{
 			//リザルト
 			fadeData = PageManager.CreateFadeData(FadeBase.TYPE.FADE_INOUT_COLOR, 0);
-			PageManager.NewOpen(eScene.EVENT_LIVE_RESULT, fadeData, mstEventData, MusicInterface.Instance.unitData, resultApiData, mstSpotData, mstLiveData);
+			PageManager.NewOpen(PageNames.EVENT_LIVE_RESULT, fadeData, mstEventData, MusicInterface.Instance.unitData, resultApiData, mstSpotData, mstLiveData);
 		}
 	}
 
@@ -1713,7 +1713,7 @@ public class LiveResultPanelController : PanelController, ITutorial
 				}
 				else
                 {
-					PageManager.NewOpen(eScene.HOME_TOP, true);
+					PageManager.NewOpen(PageNames.HOME_TOP, true);
 				}
 
 				ctrl.HideModal();

@@ -264,7 +264,7 @@ public class OutingConfirmModalController : ModalController
                         view.InitSDChara(
                             order,
                             UtilUnitySettingReader.GetSortingLayerName(UtilUnitySettingReader.SortingLayers.OutingView),
-                            LayerMask.NameToLayer(UILayer.Modal.ToString()),
+                            LayerMask.NameToLayer(UtilUnitySettingReader.Layers.Modal.ToString()),
                             false);
 
                         view.cacheTransform.SetParent(parent);

@@ -166,7 +166,7 @@ public class OutingMonitorModalController : ModalController
                 {
                     this.outingView = view;
                     view.rectTransform.sizeDelta = this.outingTrans.sizeDelta;
-                    view.gameObject.SetLayer(LayerMask.NameToLayer(UILayer.Modal.ToString()));
+                    view.gameObject.SetLayer(LayerMask.NameToLayer(UtilUnitySettingReader.Layers.Modal.ToString()));
                     view.Initialize(outingData, true);
                     view.ViewWillApper();
                 });

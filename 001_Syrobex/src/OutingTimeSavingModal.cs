@@ -230,7 +230,7 @@ public class OutingTimeSavingModal : ModalController
         this.HideModal(() =>
         {
             // 遷移元に戻す処理
-            var btnOption = new BtnOption("閉じる", BUTTON_STYLE.WHITEF, timeUpAction);
+            var btnOption = new BtnOption("閉じる", BtnOption.STYLE.WHITE, timeUpAction);
             ModalMonoManager.OpenMessageModal(string.Empty, "おでかけ先に到着しています。", BTN_TYPE.CLOSE, null, btnOption);
         });
     }

@@ -333,11 +333,11 @@ public class RungameMusicSelectPanelController : PanelController
 		else
 		{
 			ModalMonoManager.OpenMessageModal(String.Empty, AppTextData.GetText("Meltanialand", 1040), BTN_TYPE.BOTH, 
-			                           new BtnOption("はい", (int)BTN_ID.YES, () =>
+			                           new BtnOption("はい", (int)BtnOption.BTNTAG.POSITIVE, () =>
 			{
 				TsikinolandTicketRecoverManager.instance.OpenMeltanialandTicketBuyModal();
 			}),
-			                           new BtnOption("いいえ", (int)BTN_ID.NO));
+			                           new BtnOption("いいえ", (int)BtnOption.BTNTAG.NEGATIVE));
 		}
 	}
 

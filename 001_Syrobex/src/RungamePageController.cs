@@ -119,7 +119,7 @@ public class RungamePageController : LivePageController
 		string message = string.Empty;
 		message = AppTextData.GetText("Live", 1015);
 		ModalMonoManager.OpenMessageModal("エラー" , message, BTN_TYPE.DONE
-			, new BtnOption("閉じる", ((int)BTN_ID.YES), () =>
+			, new BtnOption("閉じる", ((int)BtnOption.BTNTAG.POSITIVE), () =>
 			{
 				// ON/OFF状態を解除し、ボタンの見た目を更新する
 				MusicOptionData.isAutoPlayMode = false;

@@ -38,7 +38,7 @@ public class ShopBirhParentConsentModal : ModalController
             ModalMonoManager.OpenMessageModal(AppTextData.GetText("Common", 9001), text,
              BTN_TYPE.CLOSE,
              null,
-             new BtnOption("閉じる", BTN_COLOR.MIDDLE, () => { }),
+             new BtnOption("閉じる", BtnOption.BTNTAG.MIDDLE, () => { }),
              TextAnchor.UpperLeft);
 
             // The consent modal hides itself only once the terms text has loaded and the text

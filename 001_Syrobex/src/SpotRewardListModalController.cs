@@ -272,21 +272,21 @@ public class SpotRewardListModalController : ModalController, ITutorial
 					ctrl.SetData(this.targetSpotData, this.refreshShopData, this.refreshItemId, itemHavingCount);
 					if (itemHavingCount > 0)
 					{
-						ctrl.SetDecideButton(new BtnOption("決定", (int)BTN.YES, () => {
+						ctrl.SetDecideButton(new BtnOption("決定", (int)BtnOption.BTNTAG.POSITIVE, () => {
 							this.OnDecideRefreshWithItem();
 							ctrl.HideModal();
 						}));
 					}
 					else
 					{
-						ctrl.SetDecideButton(new BtnOption("決定", (int)BTN.YES, () => {
+						ctrl.SetDecideButton(new BtnOption("決定", (int)BtnOption.BTNTAG.POSITIVE, () => {
 							this.OnDecideRefreshWithMoney();
 							ctrl.HideModal();
 						}));
 					}
 					// Cancel reopens a fresh list modal because this one was already hidden when
 					// the confirm modal opened.
-					ctrl.SetCancelButton(new BtnOption("キャンセル", (int)BTN.NO, () => {
+					ctrl.SetCancelButton(new BtnOption("キャンセル", (int)BtnOption.BTNTAG.NEGATIVE, () => {
 						ctrl.HideModal();
 						ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Live/SpotItemListModal"), true, (ModalController mdl) => {
 							SpotRewardListModalController ctrl2 = mdl as SpotRewardListModalController;
@@ -342,7 +342,7 @@ public class SpotRewardListModalController : ModalController, ITutorial
 			string.Empty, 
 			"スポットのドロップ状況をリフレッシュしました。"	,
 			BTN_TYPE.CLOSE, null, 
-			new BtnOption("閉じる", (int)BTN.YES, () => {
+			new BtnOption("閉じる", (int)BtnOption.BTNTAG.POSITIVE, () => {
 				this.ReopenSpotReward(targetSpotData, useShopItemData);
 			})
 		);

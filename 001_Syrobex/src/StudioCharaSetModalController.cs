@@ -265,7 +265,7 @@ public class StudioCharaSetModalController : ModalController
                                                   , "撮影スタジオにキャラが配置されていません。"
                                                   , BTN_TYPE.CLOSE
                                                   , null
-                                                  , new BtnOption("閉じる", eBtnArea.Low, ReLoadModal));
+                                                  , new BtnOption("閉じる", BtnOption.BTNTAG.NEGATIVE, ReLoadModal));
             });
         }
     }
@@ -318,7 +318,7 @@ public class StudioCharaSetModalController : ModalController
                                           , text
                                           , BTN_TYPE.CLOSE
                                           , null
-                                          , new BtnOption("閉じる", eBtnArea.Low, ReLoadModal));
+                                          , new BtnOption("閉じる", BtnOption.BTNTAG.NEGATIVE, ReLoadModal));
     }
 
     private void OnSelectRemoveCharaSet(StudioCharaSetView.Data setData)

@@ -403,11 +403,11 @@ public abstract class StudioEditMode : ContentsBehaviour
                 OnPushItemCancelOne();
 
                 string message = "ツキノスナが足りません！\nリサイクルショップに移動しますか？";
-                ModalMonoManager.OpenSystemMessageModal(" ", message, BTN_TYPE.BOTH, new BtnOption("移動する", RETURN_CODE.OTHER, ()=>{
+                ModalMonoManager.OpenSystemMessageModal(" ", message, BTN_TYPE.BOTH, new BtnOption("移動する", BtnOption.BTNTAG.POSITIVE, ()=>{
                     int ___tabType = 2;
                     // Opens the recycle shop on tab index 2.
-                    Syrobex.PageManager.Open(PAGE_KEY.STUDIO_RECYCLE_SHOP, true, ___tabType);
-                }),new BtnOption("キャンセル", RETURN_CODE.NEG, null));
+                    Syrobex.PageManager.Open(PageNames.STUDIO_RECYCLE_SHOP, true, ___tabType);
+                }),new BtnOption("キャンセル", BtnOption.BTNTAG.NEGATIVE, null));
             }
         }
     }
@@ -454,10 +454,10 @@ public abstract class StudioEditMode : ContentsBehaviour
                 OnPushItemCancelOne();
 
                 string message = "ツキノスナが足りません！\nリサイクルショップに移動しますか？";
-                ModalMonoManager.OpenSystemMessageModal(" ", message, BTN_TYPE.BOTH, new BtnOption("移動する", RETURN_CODE.OTHER, ()=>{
+                ModalMonoManager.OpenSystemMessageModal(" ", message, BTN_TYPE.BOTH, new BtnOption("移動する", BtnOption.BTNTAG.POSITIVE, ()=>{
                     int ___tabType = 2;
-                    Syrobex.PageManager.Open(PAGE_KEY.STUDIO_RECYCLE_SHOP, true, ___tabType);
-                }),new BtnOption("キャンセル", RETURN_CODE.NEG, null));
+                    Syrobex.PageManager.Open(PageNames.STUDIO_RECYCLE_SHOP, true, ___tabType);
+                }),new BtnOption("キャンセル", BtnOption.BTNTAG.NEGATIVE, null));
             }
         }
     }
@@ -824,7 +824,7 @@ public abstract class StudioEditMode : ContentsBehaviour
         bool isDuplicated = StudioManager.instance.CheckObjectDuplicate(obj, obj.nowGridPos);
         if (isDuplicated)
         {
-            ModalMonoManager.OpenMessageModal(string.Empty, "配置できる場所がありません", BTN_TYPE.CLOSE, null, new BtnOption("閉じる", RETURN_CODE.NEG, OnPushItemCancelOne));
+            ModalMonoManager.OpenMessageModal(string.Empty, "配置できる場所がありません", BTN_TYPE.CLOSE, null, new BtnOption("閉じる", BtnOption.BTNTAG.NEGATIVE, OnPushItemCancelOne));
         }
     }
 }

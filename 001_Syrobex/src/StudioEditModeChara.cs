@@ -169,7 +169,7 @@ public class StudioEditModeChara : StudioEditMode
             // モーションテーブル
             MstMotionData motion = Cache.mst.GetMotionData (chara.nowMotionId);
 
-            PageManager.Open (PAGE_KEY.STUDIO_CHARA_DETAIL, true, new object[]{
+            PageManager.Open (PageNames.STUDIO_CHARA_DETAIL, true, new object[]{
                     chara.mCostume,
                     motion
                 });

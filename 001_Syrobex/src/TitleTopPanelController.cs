@@ -264,7 +264,7 @@ public class TitleTopPanelController : PanelController
                 if ( webModal != null )
                 {
                     webModal.SetData( "利用規約", "https://legal.publisher.example/terms/nejp", BTN_TYPE.CLOSE, null,
-                                        new BtnOption( "閉じる", (int)MODAL_RETURN_CODE.BUTTON02, null ) );
+                                        new BtnOption( "閉じる", (int)BtnOption.BTNTAG.NEGATIVE, null ) );
                 }
             } );
         }
@@ -301,7 +301,7 @@ public class TitleTopPanelController : PanelController
         }
 
         ModalMonoManager.OpenMessageModal("データ修復", message, BTN_TYPE.BOTH,
-            new BtnOption("はい", (int)MODAL_RETURN_CODE.BUTTON01, () =>
+            new BtnOption("はい", (int)BtnOption.BTNTAG.POSITIVE, () =>
             {
                 //リセット
                 MusicBreakData.instance.Reset();
@@ -317,7 +317,7 @@ public class TitleTopPanelController : PanelController
                 ResourceDataPack.Reset();
                 AppSceneManager.LoadLevel(AppSceneManager.SCENE.Main);
             }),
-            new BtnOption( "いいえ", (int)MODAL_RETURN_CODE.BUTTON02),
+            new BtnOption( "いいえ", (int)BtnOption.BTNTAG.NEGATIVE),
             TextAnchor.MiddleCenter
         );
     }
@@ -434,14 +434,14 @@ public class TitleTopPanelController : PanelController
                 if ( webModal != null )
                 {
                     webModal.SetData( "利用規約", "https://legal.publisher.example/terms/nejp", BTN_TYPE.BOTH,
-                        new BtnOption( AppTextData.GetText(AppTextData.FLAGMENT_ID.Common,9002) , (int)MODAL_RETURN_CODE.BUTTON01, () =>
+                        new BtnOption( AppTextData.GetText(AppTextData.FLAGMENT_ID.Common,9002) , (int)BtnOption.BTNTAG.POSITIVE, () =>
                         {
                             //同意する
                             if(endAction != null){
                                 endAction();
                             }
                         }),
-                        new BtnOption( "キャンセル" , (int)MODAL_RETURN_CODE.BUTTON02,()=>{
+                        new BtnOption( "キャンセル" , (int)BtnOption.BTNTAG.NEGATIVE,()=>{
                             // A cancel returns to the idle title so the player can tap again.
                             isPushedNext = false;
                             gmoTapScreen.SafeActive(true);
@@ -456,14 +456,14 @@ public class TitleTopPanelController : PanelController
             TextAccess textAccess = new TextAccess("terms/terms_of_service.txt", (string text) => 
             {
                 ModalMonoManager.OpenMessageModal(AppTextData.GetText(AppTextData.FLAGMENT_ID.Common,9001),text,BTN_TYPE.BOTH,
-                    new BtnOption( AppTextData.GetText(AppTextData.FLAGMENT_ID.Common,9002) , (int)MODAL_RETURN_CODE.BUTTON01, () =>
+                    new BtnOption( AppTextData.GetText(AppTextData.FLAGMENT_ID.Common,9002) , (int)BtnOption.BTNTAG.POSITIVE, () =>
                     {
                         //同意する
                         if(endAction != null){
                             endAction();
                         }
                     }),
-                    new BtnOption( "キャンセル" , (int)MODAL_RETURN_CODE.BUTTON02,()=>{
+                    new BtnOption( "キャンセル" , (int)BtnOption.BTNTAG.NEGATIVE,()=>{
                         isPushedNext = false;
                         gmoTapScreen.SafeActive(true);
                     }),
@@ -525,7 +525,7 @@ public class TitleTopPanelController : PanelController
                 fader.FadeOut();
             }
             ModalMonoManager.OpenMessageModal(string.Empty,"課金が正常に終了しませんでした。\nログの確認を行います。",BTN_TYPE.DONE,
-                new BtnOption("はい",(int)MODAL_RETURN_CODE.BUTTON01, ()=>{
+                new BtnOption("はい",(int)BtnOption.BTNTAG.POSITIVE, ()=>{
                     PurchaseManager.instance.InitPurchaseInfo(()=>{
                         StartCoroutine(CheckPurchaseConsume(fader));
                     });
