@@ -525,13 +525,13 @@ public class CommuTopPanelController : PanelController {
             if( null != contoroller ){
                 contoroller.SetData(mGrowthItem);
 
-                contoroller.SetDecideButton( new CommonTransParam.BtnOption( "OK", 1, () => {
+                contoroller.SetDecideButton( new BtnOption( "OK", 1, () => {
                         ScroungeSendCallBack( mGrowthItem );
                         contoroller.HideModal();
                     })
                 );
 
-                contoroller.SetCancelButton( new CommonTransParam.BtnOption( "キャンセル", 2, () => {
+                contoroller.SetCancelButton( new BtnOption( "キャンセル", 2, () => {
                         contoroller.HideModal();
                     })
                 );

@@ -4,7 +4,7 @@ namespace Syrobex
 {
 	/// <summary>
 	/// ゲームオブジェクトの生成.
-	/// 親を指定したときはローカルの位置・回転・スケールを保ったまま親の下に入れる.
+	/// 複製は元と同じ名前にし（"(Clone)" を付けない）、親を指定したときはローカルの位置・回転・スケールを保ったまま親の下に入れる.
 	/// </summary>
 	public static class ObjectManager
 	{
@@ -18,7 +18,9 @@ namespace Syrobex
 				AppDebug.LogError("ObjectManager.Instantiate: original is null", AppDebug.DEVELOP_TAG);
 				return null;
 			}
-			return Object.Instantiate(original, parent, false);
+			var obj = Object.Instantiate(original, parent, false);
+			obj.name = original.name;
+			return obj;
 		}
 
 		/// <summary>
