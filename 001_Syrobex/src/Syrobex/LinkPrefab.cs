@@ -36,9 +36,15 @@ namespace Syrobex
 			}
 		}
 
+		/// <summary>
+		/// まだ生成していなければ生成する.
+		/// </summary>
 		void Start()
 		{
-			Create(createCallback);
+			if (null == instance && !isLoading)
+			{
+				Create(createCallback);
+			}
 		}
 
 		/// <summary>
