@@ -2088,7 +2088,9 @@ public class AppDefine {
 		/// <summary>
 		/// SP stands apart at 9. Values 5–8 have no name.
 		/// </summary>
-		SP = 9            //SP（SP変換対象）
+		SP = 9,           //SP（SP変換対象）
+		NOT_GET_TRUE,     //未所持（GetGashaItem が所持数 0 のとき）
+		NOT_GET_FALSE     //所持（GetGashaItem が所持数 1 以上のとき）
 	}
 
 	/// <summary>

@@ -117,7 +117,7 @@ public class GashaTalentDetailDataView : CardDetailDataView {
 
 				this.sdCharaView.LoadShader(this.sdShaderName);
 
-                sdCharaView.ActivateTapAnim();
+                sdCharaView.ActivateTapAnim(3);
             }
             isCreateSd = false;
             objSDLoader.SafeActive(false);

@@ -195,7 +195,7 @@ public class GrowthBoardPanelDataView : BaseDataView
 
         if (longHoldAction != null)
         {
-            btnComponent.SetBtnInit(OnLongHold, ButtonComponent.Status.Enable, ButtonComponent.Trigger.OnLongHold);
+            btnComponent.SetBtnInit(OnLongHold, ButtonComponent.Trigger.OnLongHold, true);
         }
     }
 

@@ -78,7 +78,7 @@ public class ItemExchangeModalController : ModalController
 		SetExchangeView(currentCount, startCnt, getItem);
 	}
 
-	public void SetData(UserGashaPointData userGashaPoint, MstItemData getItem, int startCnt, int cost, int increaseRate, int maxCount, int minCount, Action<int> decide, Action cancel)
+	public void SetData(UserGashaPointData userGashaPoint, MstItemData getItem, int startCnt, int cost, int increaseRate, int maxCount, int minCount, Action<int> decide, Action cancel = null)
 	{
 		SetData(new UserItemDataBase(userGashaPoint.mstData.itemId, userGashaPoint.point), getItem, startCnt, cost, increaseRate, maxCount, minCount, decide, cancel);
 	}

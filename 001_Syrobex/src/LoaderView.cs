@@ -56,8 +56,8 @@ public class LoaderView : PrefabBehaviour
 		var status = string.Format(accessKeeper.statusCurrent, strSize) + "…";
 		
 		//サーバーTotal進捗
-		sliderCurrent.SetSlider(accessKeeper.progressCurrent);
-		sliderTotal.SetSlider(accessKeeper.progressTotal);
+		sliderCurrent.SetValue(accessKeeper.progressCurrent);
+		sliderTotal.SetValue(accessKeeper.progressTotal);
 		txtPercentCurrent.SetLabel(strCurrent);
 		txtPercentTotal.SetLabel(strTotal);
 

@@ -138,7 +138,7 @@ public class MeltaniaLandUnitCardDataView : CardListDataView
 			var specificId = Cache.user.param.tsuikinoLandDailySpecificId;
 			// The daily bonus id is read on every call, so the text follows a bonus change on the
 			// next SetData.
-			specificData = Cache.mst.GetParkTotalSpecificNum(uCardData, specificId);
+			specificData = Cache.mst.GetParkTotalSpecificNum(uCardData, specificId, AppDefine.MELTANIALAND_ATRACTION_ID.RUNGAME);
 
 			InitSpecificData();
 		}
@@ -180,7 +180,7 @@ public class MeltaniaLandUnitCardDataView : CardListDataView
 		var specificId = Cache.user.param.tsuikinoLandDailySpecificId;
 		// Unlike the other overload there is no null check on the card here; uCardData may be null
 		// at this point.
-		specificData = Cache.mst.GetParkTotalSpecificNum(uCardData, specificId);
+		specificData = Cache.mst.GetParkTotalSpecificNum(uCardData, specificId, AppDefine.MELTANIALAND_ATRACTION_ID.RUNGAME);
 		InitSpecificData();
 	}
 

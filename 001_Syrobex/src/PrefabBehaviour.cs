@@ -57,6 +57,9 @@ public class PrefabBehaviour : ContentsBehaviour
 	/// <summary>非表示し終えたらオブジェクトを破棄する.</summary>
 	public bool isDestory { get; set; }
 
+	/// <summary>生成の段階（ViewActionInstantiate）を経るビューの印.</summary>
+	public bool isInstantiate { get; protected set; }
+
 	/// <summary>Load に渡された表示オプション（パスだけで読み込んだときは null）.</summary>
 	public DisplayOption prefabDispOpt { get; protected set; }
 

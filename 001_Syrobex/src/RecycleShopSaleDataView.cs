@@ -285,7 +285,7 @@ public class RecycleShopSaleDataView : PrefabBehaviour
                 string.Format("{0}所持上限を超えるため、変換できません", mstItemData.itemName),
                 BTN_TYPE.CLOSE,
                 null,
-                new BtnOption("閉じる", ButtonComponent.TYPE.ORANGE, null),
+                new BtnOption("閉じる", BtnOption.BUTTON_TYPE.CLOSE, null),
                 TextAnchor.MiddleCenter);
         }
         else

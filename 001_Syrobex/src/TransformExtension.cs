@@ -86,6 +86,13 @@ public static class TransformExtension
 		self.localEulerAngles = v;
 	}
 
+	public static void SetAnchorPositionX(this RectTransform self, float x)
+	{
+		var v = self.anchoredPosition;
+		v.x = x;
+		self.anchoredPosition = v;
+	}
+
 	public static void SetAnchorPositionY(this RectTransform self, float y)
 	{
 		var v = self.anchoredPosition;
