@@ -295,7 +295,7 @@ public class ResourceDownLoad : AccessKeeper
 	}
 
 	/// <summary>
-	/// マスターのテーブル一つ。DataPack が読む "master/[テーブル]/util/get_master" に保存される
+	/// マスターのテーブル一つ。MasterDataPack が読む "master/[テーブル].json" に保存される
 	/// </summary>
 	public void AddDbJson(string tableName)
 	{
@@ -303,7 +303,7 @@ public class ResourceDownLoad : AccessKeeper
 		{
 			return;
 		}
-		AddResource(new ResourceAccess(DEFINE_FILE.RESOURCE_TYPE.DB_JSON, tableName + "/util/get_master", null), false);
+		AddResource(new ResourceAccess(DEFINE_FILE.RESOURCE_TYPE.DB_JSON, tableName + ".json", null), false);
 	}
 
 	/// <summary>

@@ -16,6 +16,11 @@
 //   host with the build's own transform (UtilSecurity.EncryptionBytes / DecryptionBytes); left
 //   null, bodies go as they are. NonceSignature likewise checks createUser's signature
 //   (UtilSecurity.GetNonceSecretValue); left null, any signature of an issued nonce is taken.
+// Master data: PublishMasterData(folder) serves a data set of <table>.json files (the
+//   {"columns":[...],"data":[[...]]} form the client reads) as master/<table>.json, encrypted with
+//   Encrypt under the name FileName gives (the host plugs in FileManager.HashFilename), lists the
+//   tables for system/master/getTables and in the master list master/c_master.json (revision 1),
+//   and serves an empty resource list master/c_resource.json (asked for by its plain name).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,6 +43,8 @@ namespace Server
 		public Func<byte[], byte[]> Decrypt;
 		/// <summary>The signature that createUser must carry for a nonce.</summary>
 		public Func<string, string> NonceSignature;
+		/// <summary>The name the client asks for a file by ("master/m_chara.json" -> hashed path).</summary>
+		public Func<string, string> FileName;
 
 		/// <summary>The folder that the files are served from.</summary>
 		public string FileRoot { get; private set; }
@@ -94,6 +101,35 @@ namespace Server
 			listener.Close();
 			listener = null;
 			thread.Join(2000);
+		}
+
+		/// <summary>Serves the master data set of a folder (see the file's head).</summary>
+		public void PublishMasterData(string folder)
+		{
+			var list = new List<object>();
+			string[] files = Directory.GetFiles(folder, "*.json");
+			Array.Sort(files, StringComparer.Ordinal);
+			foreach (string file in files)
+			{
+				string table = Path.GetFileNameWithoutExtension(file);
+				PublishFile("master/" + table + ".json", File.ReadAllBytes(file), true);
+				lock (gate) { MasterTables.Add(table); }
+				list.Add(new object[] { table + ".json", 1 });
+			}
+			PublishFile("master/c_master.json", Table(list), true);
+			PublishFile("master/c_resource.json", Table(new List<object>()), false);
+		}
+
+		static byte[] Table(List<object> rows)
+		{
+			return JsonSerializer.SerializeToUtf8Bytes(new Dictionary<string, object> { { "columns", new[] { "file_name", "revision" } }, { "data", rows } });
+		}
+
+		void PublishFile(string path, byte[] bytes, bool hashed)
+		{
+			string full = Path.Combine(FileRoot, hashed && FileName != null ? FileName(path) : path);
+			Directory.CreateDirectory(Path.GetDirectoryName(full));
+			File.WriteAllBytes(full, Encrypt != null ? Encrypt(bytes) : bytes);
 		}
 
 		/// <summary>The users created so far, by uuid.</summary>
