@@ -7,7 +7,9 @@ using Xunit;
 /// <summary>
 /// Master data as the start loads it: the server stand-in serves a small data set written here, each
 /// table is downloaded with ResourceDownLoad.AddDbJson's access and MasterDataPack reads it back.
+/// In the PlayerLoop collection as the story test: both point the game's server address at their own server.
 /// </summary>
+[Collection("PlayerLoop")]
 public class MasterDataTests : IClassFixture<MasterDataTests.Downloaded>
 {
 	public class Downloaded : IDisposable
@@ -16,8 +18,7 @@ public class MasterDataTests : IClassFixture<MasterDataTests.Downloaded>
 
 		public Downloaded()
 		{
-			string folder = Path.Combine(Path.GetTempPath(), "master-data-test");
-			Directory.CreateDirectory(folder);
+			string folder = Directory.CreateTempSubdirectory().FullName;
 			File.WriteAllText(Path.Combine(folder, "m_chara.json"), "{\"columns\":[\"chara_id\",\"chara_name\",\"prefix\"],\"data\":[[1,\"Ichika\",\"t01\"],[2,\"Futaba\",\"t02\"]]}");
 			File.WriteAllText(Path.Combine(folder, "m_chara_rank.json"), "{\"columns\":[\"chara_id\",\"chara_rank\",\"attr_red\"],\"data\":[[1,1,10],[1,2,20],[2,1,30]]}");
 			server = new Server.ApiServer(Path.Combine(folder, "served"))
