@@ -28,6 +28,26 @@ public class TutorialManager : ContentsBehaviour<TutorialManager>
         CLEAR
     }
 
+    /// <summary>
+    /// Step names as the screens use them, each the AppDefine.TUTORIAL_STEP value it stands for,
+    /// in the order the screens go through them.
+    /// Profile: name input 11, a step completed at once 12, the avatar items sent 13, then on to the gasha 21.
+    /// </summary>
+    public const int NAME_INPUT = AppDefine.TUTORIAL_STEP.USER_NAME, AVATOR_CHANGE = AppDefine.TUTORIAL_STEP.USER_BIRTHDAY,
+        AVATOR_WEAR = AppDefine.TUTORIAL_STEP.AVATOR_EDIT, TUTORIAL_END = AppDefine.TUTORIAL_STEP.GASHA_SELECT;
+    /// <summary>Apartment: top 61, choosing a room 62 (sent by the room assignment), the wish 63, the story event 64.</summary>
+    public class STEP
+    {
+        public const int APARTMENT_TOP = AppDefine.TUTORIAL_STEP.APARTMENT_TOP, DECIDE_ROOM = AppDefine.TUTORIAL_STEP.APARTMENT_ROOMEDIT,
+            FINISH_DECIDE_ROOM = AppDefine.TUTORIAL_STEP.APARTMENT_WISH, ADV_EVENT = AppDefine.TUTORIAL_STEP.APARTMENT_WATCH;
+    }
+    /// <summary>Gasha: the pull 21, its result 22, the menu to the talent page 31.</summary>
+    public class TUTORIAL_STEP
+    {
+        public const int GASHA = AppDefine.TUTORIAL_STEP.GASHA_SELECT, SHOW_TALENT = AppDefine.TUTORIAL_STEP.GASHA_RESULT,
+            OPEN_MENU = AppDefine.TUTORIAL_STEP.USER_WELCOME;
+    }
+
     ArrowMarker marker = null;
     PrefabBehaviour shadow = null;
     PrefabBehaviour white = null;
