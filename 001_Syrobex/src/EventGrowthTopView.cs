@@ -422,7 +422,7 @@ public class EventGrowthTopView : EventBaseTopView
                 MstCardData mstCard = data.mstCardData;
                 if (mstCard != null) {
                     // ドキドキボイスが完凸で変わる
-                    List<MstVoiceData> voiceList = Cache.mst.GetVoiceListByType(mstCard.charactorId, AppDefine.CHARACTOR_VOICE.BORN, mstCard.costumeId, 0);
+                    List<MstVoiceData> voiceList = Cache.mst.GetVoiceListByType(mstCard.charactorId, AppDefine.VOICE_TYPE.CHARA_GET_NEW, mstCard.costumeId, 0);
                     foreach (var voice in voiceList) {
                         // ボイスキャッシュ
                         preDownloader.AddVoiceResource(mstCard.charactorId, voice.fileSetId, true, AppCriAtom.BIND_TYPE.TEMP);

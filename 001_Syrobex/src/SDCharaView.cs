@@ -7,6 +7,22 @@ using static Syrobex.MotionSetting;
 
 public class SDCharaView : PrefabBehaviour
 {
+	/// <summary>
+	/// ActivateTapAnim's grade as callers name it (grades 2 to 4; 3 is the reaction the card views play).
+	/// </summary>
+	public static class TAP_ANIM
+	{
+		public const int LIKE_POSITIVE = 3;
+	}
+	/// <summary>
+	/// ActivateFinishEffect's values as callers name them: 0 clears the effect, 3 is the jump a good live result plays.
+	/// </summary>
+	public enum FinishType { NONE = 0, JOYFUL = 3 }
+	/// <summary>
+	/// Image set numbers that callers give InitSDChara, which takes them as the sorting order (0, as a character on the UI layer gets).
+	/// </summary>
+	public enum SD_IMAGE_TYPE_NO { EVENT = 0 }
+
 	private bool isTurnLeft 		= true;
 
 	[SerializeField]
