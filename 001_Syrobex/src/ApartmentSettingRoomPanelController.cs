@@ -492,7 +492,7 @@ public class ApartmentSettingRoomPanelController : PanelController
 
 	private void CreateNotSelectRoomModal()
 	{
-		ModalMonoManager.OpenMessageModal(string.Empty, "部屋を選択してください", BTN_TYPE.CLOSE, null, new BtnOption("閉じる", Button.ON), TextAnchor.MiddleCenter);
+		ModalMonoManager.OpenMessageModal(string.Empty, "部屋を選択してください", BTN_TYPE.CLOSE, null, new BtnOption("閉じる", (int)AppDefine.ENABLED_FLAG.ON), TextAnchor.MiddleCenter);
 	}
 	
 	/// <summary>やり直しボタンを押した時</summary>
@@ -568,11 +568,11 @@ public class ApartmentSettingRoomPanelController : PanelController
 		dataMap["fontSize"] = new TreeData(23);
 		dataMap["width"] = new TreeData(560f);
 
-		ModalMonoManager.OpenMessageModal(dataMap, new BtnOption("退去", Button.ON, () =>
+		ModalMonoManager.OpenMessageModal(dataMap, new BtnOption("退去", (int)AppDefine.ENABLED_FLAG.ON, () =>
 		{
 			OnClickAllRemoveDecidedButton();
 
-		}), new BtnOption("キャンセル", Button.ON));
+		}), new BtnOption("キャンセル", (int)AppDefine.ENABLED_FLAG.ON));
 	}
 
 	/// <summary>一括退去を押した時</summary>
@@ -889,11 +889,11 @@ public class ApartmentSettingRoomPanelController : PanelController
 				{
 					// Confirms before discarding only if a character or interior was changed since
 					// the last decide.
-					ModalMonoManager.OpenMessageModal(string.Empty, "変更せずに戻りますか？", BTN_TYPE.BOTH, new BtnOption("はい", Button.ON, () =>
+					ModalMonoManager.OpenMessageModal(string.Empty, "変更せずに戻りますか？", BTN_TYPE.BOTH, new BtnOption("はい", (int)AppDefine.ENABLED_FLAG.ON, () =>
 					{
 						CancelData();
 						isRoomChange = false;
-					}), new BtnOption("いいえ", Button.ON), TextAnchor.MiddleCenter);
+					}), new BtnOption("いいえ", (int)AppDefine.ENABLED_FLAG.ON), TextAnchor.MiddleCenter);
 
 				}
 				else

@@ -1659,7 +1659,7 @@ public sealed class AppKvsUser : AppKvsBase
         return null;
     }
 
-    public void SetCharaRequest(int charaId, int itemId, bool flag)
+    public void SetCharaRequest(int charaId, int itemId, bool flag = false)
     {
         TreeData array = TreeData.Array;
         TreeData newData = TreeData.Map;

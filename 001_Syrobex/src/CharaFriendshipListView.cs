@@ -35,7 +35,7 @@ public class CharaFriendshipListView : PrefabBehaviour
 			// friendship records.
 			if (null != friendshipView)
 			{
-				friendshipView.SetData(own, partner, isLeft: false, isBigType: true);
+				friendshipView.SetData(own, partner);
 				friendshipView.ViewWillApper();
 			}
 		}

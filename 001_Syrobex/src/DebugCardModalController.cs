@@ -161,7 +161,7 @@ public class DebugCardModalController : ModalController
 								if( null != modal)
 								{
 									modal.ButtonSetting( sorts, filters);
-									modal.SetData( sortFilterStruct, FilterUpdate);
+									modal.SetData( sortFilterStruct, FilterUpdate, 5);
 								}
 							  });
 	}

@@ -341,7 +341,7 @@ public class DebugCostumeModalController : ModalController
 				workSortFilterStruct.group = AppKvsManager.user.TalentGroupFilter;
 				workSortFilterStruct.charaList = AppKvsManager.user.TalentCharaFilter;
 				//set to Modal
-				controller.SetData(workSortFilterStruct, this.FilterUpdate, 5, isSell: false, isPutOn: false);
+				controller.SetData(workSortFilterStruct, this.FilterUpdate, 5);
 			}
 		});
 	}

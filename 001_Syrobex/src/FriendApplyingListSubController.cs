@@ -35,7 +35,7 @@ public class FriendApplyingListSubController : FriendSystemSubController
 
 		// Only the player-info and cancel actions are passed; with no OK action, requests in this
 		// list cannot be accepted from a row.
-		friendListData.InitFriendListData(userFriendData, OtherPlayerInfoCallBack, CancelCallBack, null, null);
+		friendListData.InitFriendListData(userFriendData, OtherPlayerInfoCallBack, CancelCallBack, null);
 
 		friendListData.ViewWillApper();
 	}

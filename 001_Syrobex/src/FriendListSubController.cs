@@ -35,7 +35,7 @@ public class FriendListSubController : FriendSystemSubController
 		FriendParamData userFriendData = data as FriendParamData;
 
 		// Friend rows get player-info and cancel actions only.
-		friendListData.InitFriendListData(userFriendData, OtherPlayerInfoCallBack, CancelCallBack, null, null);
+		friendListData.InitFriendListData(userFriendData, OtherPlayerInfoCallBack, CancelCallBack, null);
 
 		friendListData.ViewWillApper();
 	}

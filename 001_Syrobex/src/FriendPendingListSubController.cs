@@ -35,7 +35,7 @@ public class FriendPendingListSubController : FriendSystemSubController
 		FriendParamData userFriendData = data as FriendParamData;
 
 		// This is the only list that passes OkCallBack, so only these rows can accept a request.
-		friendListData.InitFriendListData(userFriendData, OtherPlayerInfoCallBack, CancelCallBack, OkCallBack, null);
+		friendListData.InitFriendListData(userFriendData, OtherPlayerInfoCallBack, CancelCallBack, OkCallBack);
 
 		friendListData.ViewWillApper();
 	}

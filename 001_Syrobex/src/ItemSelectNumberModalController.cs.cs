@@ -59,10 +59,10 @@ public class ItemSelectNumberModalController : ModalController {
 		base.Awake();
 		
 		// 決定ボタン有り
-		decideButton.SetBtnInit(new BtnOption( AppTextData.GetText(AppTextData.FLAG.Apartment), ButtonComponentExtension.SEKind.DECIDE, OnDecideButton));
+		decideButton.SetBtnInit(new BtnOption( "決定", ButtonComponentExtension.SEKind.DECIDE, OnDecideButton));
 		
 		// キャンセルボタン有り
-		cancelButton.SetBtnInit(new BtnOption( AppTextData.GetText(AppTextData.FLAG.Apartment), ButtonComponentExtension.SEKind.DECIDE, OnCancelButton));
+		cancelButton.SetBtnInit(new BtnOption( "キャンセル", ButtonComponentExtension.SEKind.DECIDE, OnCancelButton));
 		
 		// 最大最小変更
 		minButton.button.SetBtnInit(OnMinButton);

@@ -112,7 +112,7 @@ public class SortFilterModalController : ModalController
 	/// <summary>
 	/// 選択してあるボタン
 	/// </summary>
-	private CardSortButton selectSort = null;
+	private SortButton selectSort = null;
 
 	/// <summary>
 	/// グループのToggleController
@@ -140,7 +140,7 @@ public class SortFilterModalController : ModalController
 		if (sorts != null && sorts.Length > 0) {
 			HashSet<AppDefine.CARD_SORT> sortsSet = new HashSet<AppDefine.CARD_SORT> (sorts);
 			foreach (var obj in this.arraySortButton) {
-				obj.State = sortsSet.Contains (obj.sortId) ? true : false;
+				obj.State = sortsSet.Contains (obj.cardSortId) ? true : false;
 			}
 		}
 
@@ -388,7 +388,7 @@ public class SortFilterModalController : ModalController
 		this.HideModal ();
 	}
 
-	private void SelectStateAction(CardSortButton button)
+	private void SelectStateAction(SortButton button)
 	{
 		if (null != this.selectSort) {
 			this.selectSort.ChangeImage (this.sprNotSelect);

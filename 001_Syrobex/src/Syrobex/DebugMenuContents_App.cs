@@ -68,7 +68,7 @@ namespace Syrobex
 			{
 				ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Debug/DebugSwitchServerModal"));
 				// Hides the debug menu so the opened modal is not drawn underneath it.
-				DebugMenu.ChangeVisible();
+				DebugMenu.ChangeVisible(false, false);
 			}
 
 			if( null != ContentsBehaviour<GameTimeManager>.Instance )
@@ -126,7 +126,7 @@ namespace Syrobex
 			if( GUILayout.Button("OpenMenu") )
 			{
 				ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Debug/DebugMenuModal"));
-				DebugMenu.ChangeVisible();
+				DebugMenu.ChangeVisible(false, false);
 			}
 
 			if (TutorialManager.isTutorial)
@@ -141,7 +141,7 @@ namespace Syrobex
 							MusicBreakData.instance.Reset();
 							AdvertisementManager.SetTutorialComplete();
 
-							DebugMenu.ChangeVisible();
+							DebugMenu.ChangeVisible(false, false);
 							
 							AppManager.Reboot(string.Empty, null);
 						});
