@@ -1111,6 +1111,7 @@ public class AppDefine {
 		SPOT_RELEASE,//スポット解放
 		MUSIC_RELEASE,//楽曲解放
 		STORY_RELEASE,//ストーリー解放
+		COSTUME,//衣装獲得（進化で変わる衣装を成長ボードの完成報酬に足す）
 		CHARA_RANK = 101,//キャラランク
 		PROF_RELEACE,//プロフィール解禁
 		PARAM_LOVE  = 201,//キュートUP

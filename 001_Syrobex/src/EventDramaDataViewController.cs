@@ -64,7 +64,7 @@ public class EventDramaDataViewController : PrefabBehaviour
         // This value stays when no point reward matches the chapter, so the chapter then counts as
         // still short of points.
         int txtEventStoryPt = 9999999;
-        foreach (var v in Cache.mst.eventPtRewardData.Values)
+        foreach (var v in Cache.mst.GetEventPtRewardList(Cache.user.eventData.eventId))
         {
             if( v.rewardDetailId == mstEventStoryRewrd.rewardDetailId )
             {

@@ -67,26 +67,23 @@ public class LiveItemEventPanelController : PanelController {
 		AppData param = data["action"];
 
 		//最新データ
-		AppData newData = param["event_user_data"];
-		Cache.user.eventData.UpdateData(newData);
-
-		Cache.user.eventData.SetClearPointRewardId(param["recieved_point_reward_ids"]);
+		Cache.user.eventData.UpdateData(param);
 
 		// Registers the bundle before loading, because the prefab path is served from it.
 		string assetBundleName = RegistAssetBunlde(Cache.user.eventData.eventId);
-		// The loaded contents are reused on later preps, so only InitData runs again.
+		// The loaded contents are reused on later preps, so only ApiAccess runs again.
 		if(null == contents){
 			PrefabBehaviour.Load<EventBaseTopView>(assetBundleName, transform, (EventBaseTopView view) =>{
 				contents = view;
 				if(contents != null){
-					contents.InitData(mstEventData, ViewPreped);
+					contents.ApiAccess(mstEventData, ViewPreped);
 				}else{
 					// ViewPreped still runs when loading fails, so the page flow does not stall.
 					ViewPreped();
 				}
 			});
 		}else{
-			contents.InitData(mstEventData, ViewPreped);
+			contents.ApiAccess(mstEventData, ViewPreped);
 		}
 	}
 

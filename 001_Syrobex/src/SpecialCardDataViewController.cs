@@ -6,7 +6,7 @@ public class SpecialCardDataViewController : PrefabBehaviour
 {
 	/// <summary>
 	/// Event point rates are stored as whole percentages where this value means no bonus; e.g.
-	/// eventPtParcent 150 is shown as a 50% increase.
+	/// an event point percent of 150 (the card group's first value) is shown as a 50% increase.
 	/// </summary>
 	public const int PARCENT = 100;
 
@@ -92,6 +92,6 @@ public class SpecialCardDataViewController : PrefabBehaviour
         this.txCardName.SetLabel(card.cardName);
 
         // ステータス文章設定
-        this.txtStatus.SetLabel(string.Format("獲得イベントpt{0}%アップ", specialCard.eventPtParcent - PARCENT));
+        this.txtStatus.SetLabel(string.Format("獲得イベントpt{0}%アップ", specialCard.mGroupData.valueList[0] - PARCENT));
     }
 }
