@@ -51,7 +51,7 @@ namespace UnityEngine
 	public class Renderer : Behaviour
 	{
 		Material[] m_Shared = new Material[0];
-		Material[] m_Instances;
+		[NonSerialized] Material[] m_Instances;
 
 		public int sortingOrder { get; set; }
 		public int sortingLayerID { get; set; }
@@ -76,7 +76,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (m_Shared.Length == 0) m_Shared = new[] { new Material((Shader)null) { name = "Default-Material" } };
+				if (m_Shared.Length == 0) { m_Shared = new[] { new Material((Shader)null) { name = "Default-Material" } }; m_Instances = null; }
 				return materials[0];
 			}
 			set { materials = new[] { value }; }
@@ -89,6 +89,11 @@ namespace UnityEngine
 
 	public class SpriteRenderer : Renderer
 	{
+		static readonly Material s_Default = new Material(Shader.Find("Sprites/Default")) { name = "Sprites-Default" };
+
+		/// <summary>A sprite renderer starts with the engine's default sprite material, as in Unity.</summary>
+		public SpriteRenderer() { sharedMaterial = s_Default; }
+
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
 
