@@ -28,7 +28,7 @@ public class OtoComponentPool<T> : OtoObjectPool<T> where T : UnityEngine.Compon
 			if(pool == null) {
 				continue;
 			}
-			foreach (T obj in pool.InUseObjects) {
+			foreach (T obj in pool.InUseObjects.ToArray()) {
 				pool.Put(obj);
 			}
 		}
