@@ -141,8 +141,11 @@ sealed class RhythmStage
 		}
 		stage.TargetMarker = stage.TargetMarkerSub[0];
 		// The result displays' prefabs carry their components (a blank placeholder knows a component only by its name).
-		((GameObject)Resources.Load("OtoItems/Objects/dispResultGrade")).AddComponent<OtoDispResultGrade>();
-		((GameObject)Resources.Load("OtoItems/Objects/dispResultChain")).AddComponent<OtoDispResultChain>();
+		foreach (var (path, component) in new[] { ("dispResultGrade", typeof(OtoDispResultGrade)), ("dispResultChain", typeof(OtoDispResultChain)) })
+		{
+			var display = (GameObject)Resources.Load("OtoItems/Objects/" + path);
+			if (display.GetComponent(component) == null) display.AddComponent(component);
+		}
 
 		var go = new GameObject("OtoGameRunner");
 		go.SetActive(false);
