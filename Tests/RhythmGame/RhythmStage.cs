@@ -16,7 +16,6 @@ sealed class RhythmStage
 	/// <summary>Samples of the game's clock a chart tick lasts (120 BPM, 480 ticks a beat, 48 kHz).</summary>
 	public const int SamplesPerTick = 50;
 
-	public readonly OtoStageConf Conf;
 	public readonly OtoGameRunner Runner;
 	/// <summary>Each judgement that the stage counted: the game's time of its frame, the grade, then the combo and score.</summary>
 	public readonly List<(int time, OtoJudge.QUALITY grade, int combo, int score)> Judged = new List<(int, OtoJudge.QUALITY, int, int)>();
@@ -35,7 +34,7 @@ sealed class RhythmStage
 	public RhythmStage(int endTick, params (int tick, int note)[] notes)
 	{
 		PlayerLoop.Reset();
-		Conf = StageConf(Chart(endTick, notes), 2.5f);
+		var conf = StageConf(Chart(endTick, notes), 2.5f);
 		CriAtomSource.CueLengths[Bgm + "/" + Bgm] = endTick * SamplesPerTick / 48000f;
 		OtoGameLauncher.ResetOtoGameLauncher();
 		OtoGameLauncher.Instance.OtoGameSceneName = "OtoGame";
@@ -44,8 +43,8 @@ sealed class RhythmStage
 		// result page and its (no) parameters.
 		var playData = typeof(MusicInterface).GetField("livePlayData", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MusicInterface.Instance);
 		playData.GetType().GetMethod("SetResultPageName").Invoke(playData, new object[] { "LIVE_RESULT", "LIVE_MUSIC_SELECT", new object[0] });
-		if (OtoGameLauncher.Instance.LaunchOtoGame(Conf) != OtoGameLauncher.ERROR.NONE) throw new InvalidOperationException("launch");
-		Runner = Scene(Conf);
+		if (OtoGameLauncher.Instance.LaunchOtoGame(conf) != OtoGameLauncher.ERROR.NONE) throw new InvalidOperationException("launch");
+		Runner = Scene(conf);
 	}
 
 	/// <summary>A one-track SMF at 120 BPM, 480 ticks a beat, each note 60 ticks long.</summary>
@@ -160,8 +159,8 @@ sealed class RhythmStage
 	public int Now => Runner.Clock == null ? int.MinValue : (int)Runner.Clock.ElapsedSamples;
 
 	/// <summary>
-	/// A tap on a lane (a finger down on its target marker for one frame) in the first frame that runs at the time
-	/// `at` or later: frames are 1/60 s, 800 samples, apart, give or take the clock's adjustment of up to 80.
+	/// A tap on a lane (a finger down on its target marker for one frame) in the first frame due at the time `at` or
+	/// later (the last frame's time + 800 samples, 1/60 s; the clock's adjustment moves a frame up to 80 either way).
 	/// </summary>
 	public void Tap(int lane, int at) { taps.Add((lane, at)); }
 

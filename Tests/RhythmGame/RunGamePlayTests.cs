@@ -158,7 +158,7 @@ sealed class RunStage
 		(upButton, downButton) = (buttons.First(b => b.name == "up"), buttons.First(b => b.name == "down"));
 	}
 
-	/// <summary>A tap on the up or down button in the first frame that runs at the time `at` or later.</summary>
+	/// <summary>A tap on the up or down button in the first frame due at the time `at` or later (as RhythmStage.Tap).</summary>
 	public void Tap(bool up, int at) { taps.Add((up, at)); }
 
 	public int Now => (int)typeof(RunGame).GetField("now", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
