@@ -62,12 +62,14 @@ public abstract class AppData : CollectionBase {
 	abstract protected bool Bool { get; }
 
 	/// <summary>
-	/// A plain value set into a Map or Array (data["key"] = 5) becomes a TreeData holding it.
+	/// A plain value set into a Map or Array (data["key"] = 5) becomes a TreeData holding it. A bool
+	/// is held as "1" or "0", the form the KVS reads back, so both the int read (GetBool) and the
+	/// bool read of TreeData take it.
 	/// </summary>
 	public static implicit operator AppData(int value){ return new TreeData(value); }
 	public static implicit operator AppData(float value){ return new TreeData(value); }
 	public static implicit operator AppData(string value){ return new TreeData(value); }
-	public static implicit operator AppData(bool value){ return new TreeData(value); }
+	public static implicit operator AppData(bool value){ return new TreeData(value ? "1" : "0"); }
 
 	/// <summary>
 	/// A null reference maps to a sentinel (-1 for numbers, 0 for byte, null for string), which is

@@ -18,6 +18,20 @@ public class SaveDataTests
 	}
 
 	[Fact]
+	public void OptionFlagsReadTheirDefaultsBeforeTheyAreSavedAndTheSavedValueAfter()
+	{
+		AppKvsManager.instance.CloseDB();
+		LocalSqlite.instance.CloseDB();
+		File.Delete(LocalSqlite.instance.dbPath);
+
+		Assert.True(AppKvsManager.option.isPushOn);
+		Assert.False(AppKvsManager.option.isLowBatteryMode);
+		AppKvsManager.option.isPushOn = false;
+		AppKvsManager.instance.CloseDB();
+		Assert.False(AppKvsManager.option.isPushOn);
+	}
+
+	[Fact]
 	public void EncryptedKvsValueIsNotStoredAsPlainTextAndDecryptsBack()
 	{
 		var breakData = TreeData.Map;
