@@ -2,6 +2,9 @@
 // RunFrame: Time advances a fixed step, then Start, Update, coroutines, LateUpdate, end-of-frame
 // coroutines and the destroys of the frame run in Unity's order. Exceptions thrown by the game's
 // messages are logged, as Unity logs them, and kept in Exceptions for the host to read.
+// Time is frame time, not wall-clock time: a host runs frames as fast as it can. Only while a WWW
+// request is in flight does a frame last at least its step of real time, so that the game's request
+// timeouts (counted on Time.realtimeSinceStartup) are not reached before a real HTTP answer can come.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,6 +22,7 @@ namespace UnityEngine
 		static readonly List<(Object obj, float time)> s_Destroys = new List<(Object, float)>();
 		static readonly Dictionary<(Type, string), MethodInfo> s_Messages = new Dictionary<(Type, string), MethodInfo>();
 		static readonly List<Action> s_FrameStartActions = new List<Action>();
+		static readonly System.Diagnostics.Stopwatch s_FrameClock = System.Diagnostics.Stopwatch.StartNew();
 
 		/// <summary>Exceptions that the game's code threw inside the loop (Unity logs and goes on).</summary>
 		public static readonly List<Exception> Exceptions = new List<Exception>();
@@ -99,6 +103,9 @@ namespace UnityEngine
 		// ---- the frame ----
 		public static void RunFrame()
 		{
+			int wait = (int)(FrameStep * 1000 - s_FrameClock.ElapsedMilliseconds);
+			if (WWW.InFlight > 0 && wait > 0) System.Threading.Thread.Sleep(wait);
+			s_FrameClock.Restart();
 			Time.Advance(FrameStep);
 			foreach (var action in s_FrameStartActions.ToArray())
 			{

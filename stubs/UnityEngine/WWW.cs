@@ -3,7 +3,9 @@
 // task; a file:// URL or a plain path reads the local file. It is a CustomYieldInstruction, so a
 // coroutine that yields it waits until isDone. As in Unity: error is null on success, else
 // "<code> <reason>" for an HTTP error status or the failure's message; responseHeaders carries the
-// status line under "STATUS".
+// status line under "STATUS". InFlight counts the requests not done yet: while there is one, the
+// player loop lets each frame last at least its step of real time (see PlayerLoop), so timeouts
+// that the game counts on Time do not run out before a real answer can come.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -39,9 +41,15 @@ namespace UnityEngine
 
 		public WWW(string url) : this(url, null, null) { }
 
+		static int s_InFlight;
+
+		/// <summary>The requests started and not done yet.</summary>
+		public static int InFlight => Volatile.Read(ref s_InFlight);
+
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
+			Interlocked.Increment(ref s_InFlight);
 			Task.Run(() => Run(postData, headers));
 		}
 
@@ -76,6 +84,7 @@ namespace UnityEngine
 			finally
 			{
 				m_Done = true;
+				Interlocked.Decrement(ref s_InFlight);
 			}
 		}
 
