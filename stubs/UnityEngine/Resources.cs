@@ -98,12 +98,17 @@ namespace UnityEngine
 
 	/// <summary>
 	/// The blank prefab that stands in for one that is not on disk: a GameObject named after the
-	/// path's last part, carrying the game's component of that name when one exists, its serialized
-	/// Component/GameObject fields filled with blank children a few levels deep. It draws nothing.
+	/// path's last part, carrying the game's component of that name (or of that name + "Controller",
+	/// as the game names a prefab's controller) when one exists, and the components that the host
+	/// lists for that name in Parts; the game's components have their serialized Component/GameObject
+	/// fields filled with blank children a few levels deep. It draws nothing.
 	/// </summary>
 	public static class Placeholder
 	{
 		const int Depth = 3;
+
+		/// <summary>The components that the host knows a prefab of that name holds besides (or instead of) the one named like it: a canvas root's Canvas, a view named otherwise than its class ...</summary>
+		public static readonly Dictionary<string, Type[]> Parts = new Dictionary<string, Type[]>();
 		static Dictionary<string, Type> s_ComponentTypes;
 
 		static Type FindComponentType(string name)
@@ -121,7 +126,7 @@ namespace UnityEngine
 					}
 				}
 			}
-			return s_ComponentTypes.TryGetValue(name, out var type) ? type : null;
+			return s_ComponentTypes.TryGetValue(name, out var type) || s_ComponentTypes.TryGetValue(name + "Controller", out type) ? type : null;
 		}
 
 		/// <summary>An asset that is not on disk: the blank prefab (or its component) for a GameObject or component, else a blank asset of the type.</summary>
@@ -144,7 +149,12 @@ namespace UnityEngine
 			var go = new GameObject(name, false);
 			go.UseRectTransform();
 			var type = componentType != null && !componentType.IsAbstract ? componentType : FindComponentType(name);
-			if (type != null) Fill(go.AddComponent(type), 0);
+			foreach (var t in (type != null ? new[] { type } : Type.EmptyTypes).Concat(Parts.TryGetValue(name, out var parts) ? parts : Type.EmptyTypes))
+			{
+				if (go.GetComponent(t) != null) continue;
+				var component = go.AddComponent(t);
+				if (t.Assembly != typeof(Object).Assembly) Fill(component, 0);
+			}
 			foreach (var c in go.GetComponentsInChildren<ISerializationCallbackReceiver>(true)) SerializedJson.AfterDeserialize(c);
 			return go;
 		}
