@@ -28,7 +28,7 @@ public class AccessComponent : MonoBehaviour
 	private Access doingAccess;
 	private bool isCanceled;
 	private bool isAbortAccess;
-	private Coroutine running;
+	private bool isRunning;
 	private GameObject loaderObject;
 
 	public void Init(Access.LOADER_TYPE loaderType, Transform parent)
@@ -62,9 +62,10 @@ public class AccessComponent : MonoBehaviour
 	private void Enqueue(AccessKeeper keeper)
 	{
 		keepers.AddLast(keeper);
-		if (running == null)
+		// Run が一度も待たずに終わることがあるので、走っているかは Run 自身が立てる
+		if (!isRunning)
 		{
-			running = StartCoroutine(Run());
+			StartCoroutine(Run());
 		}
 	}
 
@@ -167,6 +168,7 @@ public class AccessComponent : MonoBehaviour
 
 	private IEnumerator Run()
 	{
+		isRunning = true;
 		while (keepers.Count > 0)
 		{
 			doingKeeper = keepers.First.Value;
@@ -210,7 +212,7 @@ public class AccessComponent : MonoBehaviour
 				finished.Finish();
 			}
 		}
-		running = null;
+		isRunning = false;
 	}
 
 	private bool IsKeeperCanceled()
