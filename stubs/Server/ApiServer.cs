@@ -5,13 +5,19 @@
 //
 // API: POST {BaseUrl}/api/<name>[?t=...], the body is the encrypted JSON
 //   {"common":{...},"action":{"cmd":<name>,...}}; the answer is the encrypted JSON
-//   {"common":{"status":200,"server_time":"yyyy-MM-dd HH:mm:ss",...},"action":{...}}.
-//   Errors keep that shape with another status, a message, a code string, retry_type and
-//   error_type: 220 (NO_AUTH: no or unknown X-AuthKey, the client reboots) and 500 (ERROR: the
-//   client hands it to the caller's status callback, e.g. AUTH_UUID_INVALID makes LoginManager
-//   register anew). Codes are Access.SERVER_CODE values.
+//   {"common":{"status":200,"server_time":"yyyy-MM-dd HH:mm:ss",...},"action":{...}}; the common
+//   block always carries what the client reads of it (code "0", retry_type and error_type 0, badge,
+//   download_files, an empty maintenance list). Errors keep that shape with another status, a
+//   message and a code string: 220 (NO_AUTH: no or unknown X-AuthKey, the client reboots) and 500
+//   (ERROR: the client hands it to the caller's status callback, e.g. AUTH_UUID_INVALID makes
+//   LoginManager register anew). Codes are Access.SERVER_CODE values.
+// Users: createUser makes one at NewUserTutorialStep with NewUserName, rank 1; home/data/get sends
+//   its user_param (user_id, name, rank) in common.user_data; stoneShop/list sells nothing (no
+//   products); home/top, home/login and log/front/registration answer an empty action.
 // Files: GET {BaseUrl}/resource/[<version>/]<path> serves FileRoot/<path> (the client asks for
-//   hashed names; the folder holds the files under the names the client asks for), else 404.
+//   hashed names; the folder holds the files under the names the client asks for), else 404, or
+//   with BlankResources an empty body: the game's images and sounds are its published data and are
+//   not served, a blank file stands in (as the engine's blank placeholder for a prefab).
 // Cipher: Encrypt/Decrypt are the protocol's transform of the body. They are plugged in by the
 //   host with the build's own transform (UtilSecurity.EncryptionBytes / DecryptionBytes); left
 //   null, bodies go as they are. NonceSignature likewise checks createUser's signature
@@ -48,6 +54,8 @@ namespace Server
 
 		/// <summary>The folder that the files are served from.</summary>
 		public string FileRoot { get; private set; }
+		/// <summary>A resource file that the folder does not hold is answered with an empty body (a blank file), not 404.</summary>
+		public bool BlankResources;
 		/// <summary>The names that system/master/getTables answers.</summary>
 		public readonly List<string> MasterTables = new List<string>();
 		/// <summary>Sent as common.resource_version / master_version when not 0.</summary>
@@ -66,7 +74,13 @@ namespace Server
 			public string userCode;
 			public string authKey;
 			public int tutorialStep;
+			public string name;
+			public int rank = 1;
 		}
+
+		/// <summary>What the users it creates start with: their tutorial step (0: not begun, 99: done) and name.</summary>
+		public int NewUserTutorialStep;
+		public string NewUserName = string.Empty;
 
 		readonly Dictionary<string, User> users = new Dictionary<string, User>();
 		readonly HashSet<string> nonces = new HashSet<string>();
@@ -149,9 +163,9 @@ namespace Server
 				catch (Exception e)
 				{
 					Console.Error.WriteLine("[ApiServer] " + e);
-					context.Response.StatusCode = 500;
+					try { context.Response.StatusCode = 500; } catch (Exception) { }
 				}
-				context.Response.Close();
+				try { context.Response.Close(); } catch (Exception) { }
 			}
 		}
 
@@ -180,7 +194,7 @@ namespace Server
 					return;
 				}
 			}
-			context.Response.StatusCode = 404;
+			if (!BlankResources || !path.StartsWith("/resource/")) context.Response.StatusCode = 404;
 		}
 
 		/// <summary>"3/a/b" is FileRoot/3/a/b, or FileRoot/a/b when 3 is a version with no folder.</summary>
@@ -227,7 +241,7 @@ namespace Server
 					string sent = Text(action, "nonce");
 					if (sent == null || !nonces.Remove(sent) || (NonceSignature != null && NonceSignature(sent) != Text(action, "signature")))
 						return Error(STATUS_ERROR, "AUTH_AUTHENTICATE_FAILURE", "100103");
-					var user = new User { uuid = Guid.NewGuid().ToString("N"), userId = (nextUserId++).ToString() };
+					var user = new User { uuid = Guid.NewGuid().ToString("N"), userId = (nextUserId++).ToString(), tutorialStep = NewUserTutorialStep, name = NewUserName };
 					user.userCode = (int.Parse(user.userId) * 7919 % 1000000000).ToString("D9");
 					users[user.uuid] = user;
 					result["uuid"] = user.uuid;
@@ -262,6 +276,11 @@ namespace Server
 				case "system/master/getTables":
 					return Answer(current, new List<object>(MasterTables));
 				case "home/data/get":
+					return Answer(current, result, true);
+				case "stoneShop/list":
+					result["products"] = new object[0];
+					return Answer(current, result);
+				case "home/top":
 				case "home/login":
 				case "log/front/registration":
 					return Answer(current, result);
@@ -276,22 +295,29 @@ namespace Server
 				? v.GetString() : null;
 		}
 
-		Dictionary<string, object> Common(int status, User user)
+		Dictionary<string, object> Common(int status, User user, bool userData = false)
 		{
 			var common = new Dictionary<string, object>
 			{
 				{ "status", status },
 				{ "server_time", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") },
+				{ "code", "0" },
+				{ "retry_type", 0 },
+				{ "error_type", 0 },
+				{ "badge", "" },
+				{ "download_files", "" },
+				{ "maintenance", new object[0] },
 			};
 			if (user != null) common["tutorial_step_no"] = user.tutorialStep;
+			if (userData) common["user_data"] = new Dictionary<string, object> { { "user_param", new Dictionary<string, object> { { "user_id", int.Parse(user.userId) }, { "name", user.name }, { "rank", user.rank } } } };
 			if (ResourceVersion != 0) common["resource_version"] = ResourceVersion;
 			if (MasterVersion != 0) common["master_version"] = MasterVersion;
 			return common;
 		}
 
-		string Answer(User user, object action)
+		string Answer(User user, object action, bool userData = false)
 		{
-			return JsonSerializer.Serialize(new Dictionary<string, object> { { "common", Common(STATUS_OK, user) }, { "action", action } });
+			return JsonSerializer.Serialize(new Dictionary<string, object> { { "common", Common(STATUS_OK, user, userData) }, { "action", action } });
 		}
 
 		string Error(int status, string message, string code)
@@ -299,8 +325,6 @@ namespace Server
 			var common = Common(status, null);
 			common["message"] = message;
 			common["code"] = code;
-			common["retry_type"] = 0;
-			common["error_type"] = 0;
 			return JsonSerializer.Serialize(new Dictionary<string, object> { { "common", common }, { "action", new Dictionary<string, object>() } });
 		}
 	}
