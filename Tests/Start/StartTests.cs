@@ -1,9 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -17,29 +11,16 @@ public class StartTests
 	[Fact]
 	public void TheStartReachesTheHomePageWithTheServersUser()
 	{
-		string runDir = Environment.GetEnvironmentVariable("UNITY_RUN_DIR");
-		string folder = Directory.CreateTempSubdirectory().FullName;
-		Environment.SetEnvironmentVariable("UNITY_RUN_DIR", Path.Combine(folder, "game"));
-		PlayerLoop.Reset();
-		var server = Player.Host.StartServer(Path.Combine(folder, "server"));
-		try
+		RunningGame.Run((server, lines) =>
 		{
-			var lines = new List<string>();
-			Assert.True(Player.Host.Run(server, 3000, "HOME_TOP", lines.Add), string.Join("\n", lines));
 			Assert.Contains("  api auth/login/ answered by the server stand-in", lines);
 			Assert.Contains(lines, l => l.StartsWith("page TITLE opened by PageManager"));
 
 			var user = server.FindUser(LoginManager.GetUuid());
 			Assert.Equal(user.userId, LoginManager.GetUserid());
 			Assert.Equal("HOME_TOP", Syrobex.PageManager.Instance.currentPanelCtrl.panelDispOpt.panelName);
-			Assert.Equal(user.rank.ToString(), UnityEngine.Object.FindObjectsOfType<Text>().Single(t => t.name == "txtRank").text);
+			Assert.Equal(user.rank.ToString(), RunningGame.TextOf("txtRank"));
 			Assert.Equal(user.name, Cache.user.param.nickName);
-		}
-		finally
-		{
-			server.Stop();
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("UNITY_RUN_DIR", runDir);
-		}
+		});
 	}
 }
