@@ -1,9 +1,11 @@
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The Android bindings against the device stand-in; one class, so the device's settings are not shared between tests at once.</summary>
+[Collection("PlayerLoop")]
 public class AndroidTests
 {
 	public AndroidTests()
@@ -14,27 +16,27 @@ public class AndroidTests
 	}
 
 	[Fact]
-	public void SoundEffectIsLoadedOnceAndPlayedWithItsVolume()
+	public void RhythmGameSoundEffectsAreLoadedOnceAndPlayedWithTheirVolume()
 	{
-		// As OtoGameSeAndroid does: init for its sounds, load each by key, play by key.
-		AndroidBinding.InitAndroidSe(8);
-		AndroidBinding.LoadOpenSLSe("GREAT", "temp/se_great.ogg");
-		AndroidBinding.LoadOpenSLSe("GREAT", "temp/other.ogg");
-		AndroidBinding.PlayOpenSLSe("GREAT", 0.8f);
-		AndroidBinding.PlayOpenSLSe("GREAT", 0f);
-		AndroidBinding.LoadAndroidSe("TAP", "temp/se_tap.ogg");
-		AndroidBinding.LoadAndroidSe("TAP", "temp/se_tap.ogg");
-		AndroidBinding.PlayAndroidSe("TAP", 0.5f);
-		AndroidBinding.PlayAndroidSe("TAP", 0f);
+		PlayerLoop.Reset();
+		// The rhythm game's sound effects on Android: all loaded at start, a tap plays its judgement's sound.
+		var se = new OtoGameSeAndroid(ScriptableObject.CreateInstance<OtoStageConf>());
+		string folder = DEFINE_FILE.TEMP_PATH + DEFINE_FILE.RESOURCE_DIRS[DEFINE_FILE.RESOURCE_TYPE.MUSIC_SE] + "temp/";
+		Assert.Equal(8, OpenSLSound.Loaded.Count);
+		Assert.Equal(folder + "SE_Tap_Perfect.wav", OpenSLSound.Loaded["GREAT"]);
+		Assert.Equal(folder + "SE_Tap_Miss.wav", OpenSLSound.Loaded["MISS"]);
 
-		Assert.Equal("temp/se_great.ogg", OpenSLSound.Loaded["GREAT"]);
-		Assert.Equal(new[] { ("GREAT", 0.8f) }, OpenSLSound.Played);
-		var pool = AndroidJavaObject.Calls.Where(c => c.className == "com.UnityAPI.Sound.SoundPoolController").Select(c => c.member + " " + string.Join(",", c.args)).ToArray();
-		Assert.Equal(new[] { "<init> ", "Init 8", "LoadSe TAP,temp/se_tap.ogg", "PlaySe TAP,0.5" }, pool);
+		se.PlayTapSe(OtoJudge.QUALITY.JUST_PERFECT, 0.8f);
+		se.PlayTapSe(OtoJudge.QUALITY.MISS, 0.8f);
+		se.PlayTapSe(OtoJudge.QUALITY.GOOD, 0f);
+		se.PlaySe(OtoGameSe.SE_TYPE.TAP, 0f);
+		Assert.Equal(new[] { ("GREAT", 0.8f), ("MISS", 0.4f) }, OpenSLSound.Played);
 
-		AndroidBinding.DeleteAndroidSe();
+		// A second stage loads them anew once the first stage's are released.
+		se.DeleteSe();
 		Assert.Empty(OpenSLSound.Loaded);
-		Assert.Equal("Deleat", AndroidJavaObject.Calls.Last().member);
+		new OtoGameSeAndroid(ScriptableObject.CreateInstance<OtoStageConf>());
+		Assert.Equal(8, OpenSLSound.Loaded.Count);
 	}
 
 	[Fact]
@@ -60,15 +62,36 @@ public class AndroidTests
 	}
 
 	[Fact]
-	public void BatteryManagerReportsTheDeviceBattery()
+	public void HeaderShowsTheDeviceBatteryAndFollowsIt()
 	{
+		PlayerLoop.Reset();
 		AndroidJavaObject.BatteryLevel = 42;
 		AndroidJavaObject.PluggedStatus = 2;
+		var header = Object.Instantiate(Resources.Load<HeaderDataView>("Prefabs/Header/HeaderDataView"));
+		var gauge = Field<Image>(header, "imgBatteryGauge");
+		var charge = Field<Image>(header, "imgBatteryCharge");
 
-		Assert.Equal(42, BatteryManager.GetBatteryInfo());
-		Assert.Equal(2, BatteryManager.GetPluggedStatus());
-		AndroidJavaObject.BatteryLevel = 100;
+		// What the header controller calls when a page updates the header.
+		header.HeaderDataSetting();
+		Assert.Equal(0.42f, gauge.fillAmount);
+		Assert.Equal(Color.white, gauge.color);
+		Assert.True(charge.gameObject.activeSelf);
+
+		// The header polls the device once a second: unplugged at 15 %, the gauge turns to the low colour.
+		AndroidJavaObject.BatteryLevel = 15;
 		AndroidJavaObject.PluggedStatus = 0;
+		PlayerLoop.RunFrames(30);
+		Assert.Equal(0.42f, gauge.fillAmount);
+		Assert.True(PlayerLoop.RunUntil(() => gauge.fillAmount == 0.15f, 60));
+		Assert.Equal(Color.red, gauge.color);
+		Assert.False(charge.gameObject.activeSelf);
+		Assert.Empty(PlayerLoop.Exceptions);
+		AndroidJavaObject.BatteryLevel = 100;
+	}
+
+	static T Field<T>(object target, string name)
+	{
+		return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 	}
 
 	/// <summary>AndroidUtil reads the level once a process; zeroing its cache reads the device again, as a new process would.</summary>
