@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The game's network against the server stand-in (its cipher plugged in as the host does): an API
+/// call whose MiniJSON body the server reads and whose answer comes back as AppData, a download of a
+/// file into the cache, and the app error for a file the server does not have.
+/// </summary>
+[Collection("PlayerLoop")]
+public class NetworkTests : IDisposable
+{
+	readonly Server.ApiServer server;
+
+	public NetworkTests()
+	{
+		PlayerLoop.Reset();
+		server = CipherServer.Start(Directory.CreateTempSubdirectory().FullName);
+		Environment.SetEnvironmentVariable("SYROBEX_SERVER_URL", server.BaseUrl);
+		// The Main scene's managers: AppManager with its thread manager, the access manager's loaders.
+		var host = new GameObject("AppManager");
+		var app = host.AddComponent<AppManager>();
+		app.threadMgr = host.AddComponent<ThreadMonoManager>();
+		host.AddComponent<AccessMonoManager>().Init(host.transform);
+		APP_CONFIG.Init();
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+		PlayerLoop.Reset();
+	}
+
+	/// <summary>Frames until the condition holds, waiting on the server between them.</summary>
+	static bool Until(Func<bool> condition)
+	{
+		return PlayerLoop.RunUntil(() => { Thread.Sleep(1); return condition(); }, 3000);
+	}
+
+	[Fact]
+	public void ApiCallSendsItsMiniJsonBodyAndTheAnswerComesBackAsAppData()
+	{
+		AppData got = null;
+		AccessMonoManager.Instance.AccessSet(new ApiAccess("registration/nonce/", new Dictionary<object, object>(), (a, d) => got = d, null, null));
+		Assert.True(Until(() => got != null));
+		string nonce = (string)got["action"]["nonce"];
+		Assert.False(string.IsNullOrEmpty(nonce));
+		Assert.Equal(200, (int)got["common"]["status"]);
+
+		// The server takes the new user only if the nonce and its signature arrive intact in the body.
+		got = null;
+		var body = new Dictionary<object, object> { { "nonce", nonce }, { "signature", UtilSecurity.GetNonceSecretValue(nonce) } };
+		AccessMonoManager.Instance.AccessSet(new ApiAccess("registration/createUser/", body, (a, d) => got = d, null, null));
+		Assert.True(Until(() => got != null));
+		var user = server.FindUser((string)got["action"]["uuid"]);
+		Assert.Equal(user.userId, (string)got["action"]["user_id"]);
+		Assert.Equal(new[] { "registration/nonce/", "registration/createUser/" }, server.Received);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void DownloadPutsTheFileIntoTheCache()
+	{
+		byte[] served = Serve("master/m_test/util/get_master", "{\"columns\":[\"id\"],\"data\":[[1]]}");
+		AppMgrs.file.LocalFileDelete(DEFINE_FILE.TEMP_PATH, "master/m_test/util/get_master");
+		Assert.False(AppMgrs.file.LocalFileIsIn(DEFINE_FILE.TEMP_PATH, "master/m_test/util/get_master"));
+		bool done = false;
+		var dl = new ResourceDownLoad(_ => done = true);
+		dl.AddDbJson("m_test");
+		AccessMonoManager.Instance.AccessKeeperSet(dl, Access.LOADER_TYPE.DownloadProgress);
+
+		Assert.True(Until(() => done));
+		Assert.True(AppMgrs.file.LocalFileIsIn(DEFINE_FILE.TEMP_PATH, "master/m_test/util/get_master"));
+		Assert.Equal(served, FileManager.LocalFileRead(DEFINE_FILE.TEMP_PATH, "master/m_test/util/get_master", false));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void MissingFileGivesTheDownloadAppErrorAndCancels()
+	{
+		AppException.RemoveAppError(DEFINE_APP.ERROR.FE21105);
+		bool done = false, canceled = false;
+		var dl = new ResourceDownLoad(_ => done = true);
+		dl.SetCancelCallback(() => canceled = true);
+		dl.AddDbJson("m_none");
+		AccessMonoManager.Instance.AccessKeeperSet(dl, Access.LOADER_TYPE.DownloadProgress);
+
+		Assert.True(Until(() => canceled));
+		Assert.False(done);
+		Assert.Contains(DEFINE_APP.ERROR.FE21105, AppException.GetAppErrorList());
+	}
+
+	/// <summary>A file of the server's folder, encrypted and under the hashed name the client asks for.</summary>
+	byte[] Serve(string path, string text)
+	{
+		var file = Path.Combine(server.FileRoot, FileManager.HashFilename(path, false, false));
+		Directory.CreateDirectory(Path.GetDirectoryName(file));
+		byte[] bytes = UtilSecurity.EncryptionBytes(Encoding.UTF8.GetBytes(text));
+		File.WriteAllBytes(file, bytes);
+		return bytes;
+	}
+}
