@@ -19,14 +19,23 @@ public class NetworkTests : IDisposable
 	public NetworkTests()
 	{
 		PlayerLoop.Reset();
-		server = CipherServer.Start(Directory.CreateTempSubdirectory().FullName);
+		server = StartHost();
+	}
+
+	/// <summary>
+	/// The server stand-in that APP_CONFIG points at, and the Main scene's managers that talk to it:
+	/// AppManager with its thread manager, the access manager's loaders.
+	/// </summary>
+	internal static Server.ApiServer StartHost()
+	{
+		var server = CipherServer.Start(Directory.CreateTempSubdirectory().FullName);
 		Environment.SetEnvironmentVariable("SYROBEX_SERVER_URL", server.BaseUrl);
-		// The Main scene's managers: AppManager with its thread manager, the access manager's loaders.
 		var host = new GameObject("AppManager");
 		var app = host.AddComponent<AppManager>();
 		app.threadMgr = host.AddComponent<ThreadMonoManager>();
 		host.AddComponent<AccessMonoManager>().Init(host.transform);
 		APP_CONFIG.Init();
+		return server;
 	}
 
 	public void Dispose()
