@@ -38,7 +38,7 @@ public class PageManagerTests : IDisposable
 		var app = new GameObject("AppManager").AddComponent<AppManager>();
 		// The file manager that the Main scene's start makes (its InitIE also copies the preset bundles
 		// shipped in StreamingAssets, which are not here): the loaders save file revisions through it.
-		Assert.NotNull(FileManager.Instance);
+		_ = FileManager.Instance;
 		app.gameObject.AddComponent<AppCriAtom>();
 		app.gameObject.AddComponent<AccessMonoManager>().Init(app.transform);
 		new GameObject("AppSceneManager").AddComponent<AppSceneManager>();

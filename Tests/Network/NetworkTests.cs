@@ -24,7 +24,7 @@ public class NetworkTests : IDisposable
 
 	/// <summary>
 	/// The server stand-in that APP_CONFIG points at, and the Main scene's managers that talk to it:
-	/// AppManager with its thread manager, the access manager's loaders.
+	/// AppManager with its thread manager, the access manager's loaders, the file manager.
 	/// </summary>
 	internal static Server.ApiServer StartHost()
 	{
@@ -34,6 +34,9 @@ public class NetworkTests : IDisposable
 		var app = host.AddComponent<AppManager>();
 		app.threadMgr = host.AddComponent<ThreadMonoManager>();
 		host.AddComponent<AccessMonoManager>().Init(host.transform);
+		// The file manager that the Main scene's start makes (its InitIE also copies the preset bundles
+		// shipped in StreamingAssets, which are not here): the loaders save file revisions through it.
+		_ = FileManager.Instance;
 		APP_CONFIG.Init();
 		return server;
 	}
@@ -45,9 +48,21 @@ public class NetworkTests : IDisposable
 	}
 
 	/// <summary>Frames until the condition holds, waiting on the server between them.</summary>
-	static bool Until(Func<bool> condition)
+	internal static bool Until(Func<bool> condition)
 	{
 		return PlayerLoop.RunUntil(() => { Thread.Sleep(1); return condition(); }, 3000);
+	}
+
+	/// <summary>A new user of the server stand-in, logged in as the start does it: registered, then auth/login keeps the auth key.</summary>
+	internal static void Login()
+	{
+		AppData got = null;
+		void Call(Access api) { got = null; AccessMonoManager.Instance.AccessSet(api); Assert.True(Until(() => got != null)); }
+		Call(new ApiAccess("registration/nonce/", new Dictionary<object, object>(), (a, d) => got = d, null, null));
+		string nonce = (string)got["action"]["nonce"];
+		Call(new ApiAccess("registration/createUser/", new Dictionary<object, object> { { "nonce", nonce }, { "signature", UtilSecurity.GetNonceSecretValue(nonce) } }, (a, d) => got = d, null, null));
+		Call(new LoginAccess("auth/login/", new Dictionary<object, object> { { "uuid", (string)got["action"]["uuid"] } }, (a, d) => got = d, null, null));
+		Assert.True(Access.isLogined);
 	}
 
 	[Fact]

@@ -1,7 +1,7 @@
 // Stand-in for the game's server: the API server that ServerAccess talks to and the file server
 // that ResourceAccess downloads from. It listens on 127.0.0.1 only, on a free port, and answers
-// from its own small state (the users it creates, the master table names and versions a host
-// gives it) and from the files of one folder.
+// from its own small state (the users it creates and their dormitory rooms, the master table names
+// and versions a host gives it) and from the files of one folder.
 //
 // API: POST {BaseUrl}/api/<name>[?t=...], the body is the encrypted JSON
 //   {"common":{...},"action":{"cmd":<name>,...}}; the answer is the encrypted JSON
@@ -76,6 +76,8 @@ namespace Server
 			public int tutorialStep;
 			public string name;
 			public int rank = 1;
+			/// <summary>The dormitory: who lives in each room (room number to chara id, 0 empty).</summary>
+			public readonly SortedDictionary<int, int> rooms = new SortedDictionary<int, int>();
 		}
 
 		/// <summary>What the users it creates start with: their tutorial step (0: not begun, 99: done) and name.</summary>
@@ -273,6 +275,17 @@ namespace Server
 					if (action.ValueKind == JsonValueKind.Object && action.TryGetProperty("step_no", out JsonElement step) && step.ValueKind == JsonValueKind.Number)
 						current.tutorialStep = step.GetInt32();
 					return Answer(current, result);
+				case "dormitory/room/enterLeaveRoom":
+					// The character moves into the room (leaving any other); chara_id 0 empties it.
+					int roomNo = Number(action, "room_no"), charaId = Number(action, "chara_id");
+					foreach (int no in new List<int>(current.rooms.Keys))
+						if (charaId != 0 && current.rooms[no] == charaId) current.rooms[no] = 0;
+					current.rooms[roomNo] = charaId;
+					var rows = new List<object>();
+					foreach (var room in current.rooms)
+						rows.Add(new Dictionary<string, object> { { "apartment_no", 1 }, { "room_no", room.Key }, { "interior_item_id", 0 }, { "chara_id", room.Value } });
+					result["dormitory"] = new Dictionary<string, object> { { "user_apartment_room", rows } };
+					return Answer(current, result);
 				case "system/master/getTables":
 					return Answer(current, new List<object>(MasterTables));
 				case "home/data/get":
@@ -287,6 +300,12 @@ namespace Server
 				}
 				return Error(STATUS_ERROR, "API_NOT_FOUND", "1");
 			}
+		}
+
+		static int Number(JsonElement action, string key)
+		{
+			return action.ValueKind == JsonValueKind.Object && action.TryGetProperty(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number
+				? v.GetInt32() : 0;
 		}
 
 		static string Text(JsonElement action, string key)
