@@ -70,14 +70,14 @@ namespace Server
 		public class User
 		{
 			public string uuid;
+			/// <summary>The dormitory: who lives in each room (room number to chara id, 0 empty).</summary>
+			public readonly SortedDictionary<int, int> rooms = new SortedDictionary<int, int>();
 			public string userId;
 			public string userCode;
 			public string authKey;
 			public int tutorialStep;
 			public string name;
 			public int rank = 1;
-			/// <summary>The dormitory: who lives in each room (room number to chara id, 0 empty).</summary>
-			public readonly SortedDictionary<int, int> rooms = new SortedDictionary<int, int>();
 		}
 
 		/// <summary>What the users it creates start with: their tutorial step (0: not begun, 99: done) and name.</summary>
