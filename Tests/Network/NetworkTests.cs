@@ -29,6 +29,7 @@ public class NetworkTests : IDisposable
 	internal static Server.ApiServer StartHost()
 	{
 		var server = CipherServer.Start(Directory.CreateTempSubdirectory().FullName);
+		server.FileName = path => FileManager.HashFilename(path, false, false);
 		Environment.SetEnvironmentVariable("SYROBEX_SERVER_URL", server.BaseUrl);
 		var host = new GameObject("AppManager");
 		var app = host.AddComponent<AppManager>();
@@ -65,6 +66,27 @@ public class NetworkTests : IDisposable
 		Assert.True(Access.isLogined);
 	}
 
+	/// <summary>
+	/// Master tables (JSON in the {"columns":[...],"data":[[...]]} form) served by the server stand-in and
+	/// downloaded as the start does (AddDbJson through the loaders); MasterDataPack then reads them afresh.
+	/// </summary>
+	internal static void LoadMasterData(Server.ApiServer server, params (string table, string json)[] tables)
+	{
+		string folder = Directory.CreateTempSubdirectory().FullName;
+		bool done = false;
+		var dl = new ResourceDownLoad(_ => done = true);
+		foreach (var (table, json) in tables)
+		{
+			File.WriteAllText(Path.Combine(folder, table + ".json"), json);
+			AppMgrs.file.LocalFileDelete(DEFINE_FILE.TEMP_PATH, "master/" + table + ".json");
+			dl.AddDbJson(table);
+		}
+		server.PublishMasterData(folder);
+		AccessMonoManager.Instance.AccessKeeperSet(dl, Access.LOADER_TYPE.DownloadProgress);
+		Assert.True(Until(() => done));
+		MasterDataPack.Reset();
+	}
+
 	[Fact]
 	public void ApiCallSendsItsMiniJsonBodyAndTheAnswerComesBackAsAppData()
 	{
@@ -89,17 +111,17 @@ public class NetworkTests : IDisposable
 	[Fact]
 	public void DownloadPutsTheFileIntoTheCache()
 	{
-		byte[] served = Serve("master/m_test/util/get_master", "{\"columns\":[\"id\"],\"data\":[[1]]}");
-		AppMgrs.file.LocalFileDelete(DEFINE_FILE.TEMP_PATH, "master/m_test/util/get_master");
-		Assert.False(AppMgrs.file.LocalFileIsIn(DEFINE_FILE.TEMP_PATH, "master/m_test/util/get_master"));
+		byte[] served = Serve("master/m_test.json", "{\"columns\":[\"id\"],\"data\":[[1]]}");
+		AppMgrs.file.LocalFileDelete(DEFINE_FILE.TEMP_PATH, "master/m_test.json");
+		Assert.False(AppMgrs.file.LocalFileIsIn(DEFINE_FILE.TEMP_PATH, "master/m_test.json"));
 		bool done = false;
 		var dl = new ResourceDownLoad(_ => done = true);
 		dl.AddDbJson("m_test");
 		AccessMonoManager.Instance.AccessKeeperSet(dl, Access.LOADER_TYPE.DownloadProgress);
 
 		Assert.True(Until(() => done));
-		Assert.True(AppMgrs.file.LocalFileIsIn(DEFINE_FILE.TEMP_PATH, "master/m_test/util/get_master"));
-		Assert.Equal(served, FileManager.LocalFileRead(DEFINE_FILE.TEMP_PATH, "master/m_test/util/get_master", false));
+		Assert.True(AppMgrs.file.LocalFileIsIn(DEFINE_FILE.TEMP_PATH, "master/m_test.json"));
+		Assert.Equal(served, FileManager.LocalFileRead(DEFINE_FILE.TEMP_PATH, "master/m_test.json", false));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 

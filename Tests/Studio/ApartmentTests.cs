@@ -46,8 +46,9 @@ public class ApartmentTests : IDisposable
 	{
 		NetworkTests.Login();
 		// The master rows (Yuri and her costume) and the user's data as the home data brings it: Yuri owned, room 1 empty.
-		StudioTests.Table("m_chara", "{\"columns\":[\"chara_id\",\"prefix\",\"ai_id\",\"chara_name\"],\"data\":[[\"3\",\"yuri\",1,\"ユリ\"]]}");
-		StudioTests.Table("ms_costume", "{\"columns\":[\"item_id\",\"chara_id\",\"resource\",\"costume_name\",\"order_no\"],\"data\":[[\"30001\",3,1,\"制服\",1]]}");
+		NetworkTests.LoadMasterData(server,
+			("m_chara", "{\"columns\":[\"chara_id\",\"prefix\",\"ai_id\",\"chara_name\"],\"data\":[[3,\"yuri\",1,\"ユリ\"]]}"),
+			("ms_costume", "{\"columns\":[\"item_id\",\"chara_id\",\"resource\",\"costume_name\",\"order_no\"],\"data\":[[30001,3,1,\"制服\",1]]}"));
 		var chara = TreeData.Map;
 		chara["chara_id"] = (TreeData)3;
 		chara["costume_item_id"] = (TreeData)30001;

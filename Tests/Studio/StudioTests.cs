@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using System.Text;
 using Studio;
 using UnityEngine;
 using Xunit;
@@ -24,8 +23,8 @@ public class StudioTests : IDisposable
 		// The pieces load their pictures from the server stand-in (it has none: a missing picture is skipped).
 		server = NetworkTests.StartHost();
 		// The furniture master: two floor pieces, one cell and two cells wide.
-		Table("m_furniture", "{\"columns\":[\"item_id\",\"furniture_type\",\"category\",\"order_no\",\"size_x\",\"size_y\",\"size_height\",\"base_height\",\"studio_resource\",\"stack_type\"],"
-			+ "\"data\":[[\"9101\",2,0,1,1,1,1,64,\"chair_9101\",\"disable\"],[\"9102\",2,0,2,2,1,1,64,\"sofa_9102\",\"disable\"]]}");
+		NetworkTests.LoadMasterData(server, ("m_furniture", "{\"columns\":[\"item_id\",\"furniture_type\",\"category\",\"order_no\",\"size_x\",\"size_y\",\"size_height\",\"base_height\",\"studio_resource\",\"stack_type\"],"
+			+ "\"data\":[[9101,2,0,1,1,1,1,64,\"chair_9101\",\"disable\"],[9102,2,0,2,2,1,1,64,\"sofa_9102\",\"disable\"]]}"));
 		// The floor piece's prefab as the panel's cache holds it: a StudioObjectImageView laid out on the
 		// floor, standing on no other piece.
 		var prefab = Resources.Load<StudioObjectImageView>("Prefabs/Studio/Parts/Object/StudioObjectImageView");
@@ -47,12 +46,6 @@ public class StudioTests : IDisposable
 		StudioManager.DeleteInstance();
 		Cache.RemoveUnityObject(FLOOR_PREFAB, Cache.CACHE_TYPE.PANEL);
 		PlayerLoop.Reset();
-	}
-
-	/// <summary>A master table written where the master data pack reads it (encrypted JSON in columns/data form).</summary>
-	internal static void Table(string name, string json)
-	{
-		FileManager.Instance.LocalFileWrite(DEFINE_FILE.TEMP_PATH, "master/" + name + ".json", 0, UtilSecurity.EncryptionBytes(Encoding.UTF8.GetBytes(json)));
 	}
 
 	static StudioObject Create(MstStudioFurnitureData furniture, int x, int y)
