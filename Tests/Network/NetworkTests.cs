@@ -138,6 +138,7 @@ public class NetworkTests : IDisposable
 		Assert.True(Until(() => canceled));
 		Assert.False(done);
 		Assert.Contains(DEFINE_APP.ERROR.FE21105, AppException.GetAppErrorList());
+		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
 	/// <summary>A file of the server's folder, encrypted and under the hashed name the client asks for.</summary>
