@@ -85,9 +85,6 @@ public class ApartmentTests : IDisposable
 		residentSetting.OnAfterDeserialize();
 		ResidentSettingField.SetValue(null, residentSetting);
 
-		// The SD figures' edge line as the options screen saves it (its default is not readable before a save).
-		Cache.kvsOption.isSDEdgeLineOn = true;
-
 		var manager = UnityEngine.Object.Instantiate(Resources.Load<ApartmentManager>("Prefabs/Apartment/ApartmentManager"));
 		var camera = new GameObject("ApartmentCamera").AddComponent<Camera>();
 		camera.gameObject.AddComponent<Animation>();
