@@ -22,8 +22,12 @@ public class ApartmentTests : IDisposable
 
 	public void Dispose()
 	{
+		// The user's data, the master rows and the prefabs of this test go (as a reset of the app's cache does them).
 		Access.AUTH_KEY = string.Empty;
 		ResidentSettingField.SetValue(null, null);
+		UserDataPack.Reset();
+		MasterDataPack.Reset();
+		Cache.ResetCacheAll();
 		server.Stop();
 		PlayerLoop.Reset();
 	}

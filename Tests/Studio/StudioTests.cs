@@ -44,7 +44,8 @@ public class StudioTests : IDisposable
 		NetworkTests.Until(() => !AccessMonoManager.Instance.GetAccessComponent(Access.LOADER_TYPE.None).isProcess);
 		server.Stop();
 		StudioManager.DeleteInstance();
-		Cache.RemoveUnityObject(FLOOR_PREFAB, Cache.CACHE_TYPE.PANEL);
+		MasterDataPack.Reset();
+		Cache.ResetCacheAll();
 		PlayerLoop.Reset();
 	}
 
