@@ -171,9 +171,10 @@ namespace UnityEngine
 
 		internal static void LevelLoaded() { s_LevelLoadTime = time; }
 
+		/// <summary>Game time to zero; the real-time clock runs on, as the process does (the game's statics, e.g. a button's last press time, live on in it).</summary>
 		internal static void ResetTime()
 		{
-			time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = s_LevelLoadTime = 0f;
+			time = deltaTime = unscaledTime = unscaledDeltaTime = s_LevelLoadTime = 0f;
 			frameCount = 0;
 			timeScale = 1f;
 		}

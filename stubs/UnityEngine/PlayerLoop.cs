@@ -153,7 +153,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Destroys every object, clears the loop and sets time to zero: a fresh engine for the next run.</summary>
+		/// <summary>Destroys every object, clears the loop and sets game time to zero (the real-time clock runs on): a fresh engine for the next run.</summary>
 		public static void Reset()
 		{
 			foreach (var root in s_Roots.ToArray()) root.DestroyNow();
