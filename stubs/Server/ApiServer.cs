@@ -14,6 +14,7 @@
 // Users: createUser makes one at NewUserTutorialStep with NewUserName, rank 1; home/data/get sends
 //   its user_param (user_id, name, rank) in common.user_data; stoneShop/list sells nothing (no
 //   products); home/top, home/login and log/front/registration answer an empty action.
+// Shop: gacha/exchange/top (asked by the shop top) answers an empty action: no user data to update.
 // Files: GET {BaseUrl}/resource/[<version>/]<path> serves FileRoot/<path> (the client asks for
 //   hashed names; the folder holds the files under the names the client asks for), else 404, or
 //   with BlankResources an empty body: the game's images and sounds are its published data and are
@@ -283,6 +284,8 @@ namespace Server
 				case "home/top":
 				case "home/login":
 				case "log/front/registration":
+					return Answer(current, result);
+				case "gacha/exchange/top":
 					return Answer(current, result);
 				}
 				return Error(STATUS_ERROR, "API_NOT_FOUND", "1");
