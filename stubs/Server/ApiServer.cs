@@ -15,6 +15,8 @@
 //   its user_param (user_id, name, rank) in common.user_data; stoneShop/list sells nothing (no
 //   products); home/top, home/login and log/front/registration answer an empty action.
 // Shop: gacha/exchange/top (asked by the shop top) answers an empty action: no user data to update.
+// Achievements: achievement/top lists Achievements (master ids with the progress to their goal,
+//   cleared at the goal) as the constant tab's entries.
 // Files: GET {BaseUrl}/resource/[<version>/]<path> serves FileRoot/<path> (the client asks for
 //   hashed names; the folder holds the files under the names the client asks for), else 404, or
 //   with BlankResources an empty body: the game's images and sounds are its published data and are
@@ -78,6 +80,19 @@ namespace Server
 			public string name;
 			public int rank = 1;
 		}
+
+		/// <summary>An achievement of the master data (ms_achievement's id and group) with the user's progress to its goal; cleared when value reaches valueMax.</summary>
+		public class Achievement
+		{
+			public int id;
+			public int groupId;
+			public int value;
+			public int valueMax;
+			public bool received;
+		}
+
+		/// <summary>The achievements that achievement/top lists (every user has them; empty until a host or test sets them).</summary>
+		public readonly List<Achievement> Achievements = new List<Achievement>();
 
 		/// <summary>What the users it creates start with: their tutorial step (0: not begun, 99: done) and name.</summary>
 		public int NewUserTutorialStep;
@@ -287,9 +302,27 @@ namespace Server
 					return Answer(current, result);
 				case "gacha/exchange/top":
 					return Answer(current, result);
+				case "achievement/top":
+					result["achievements"] = AchievementList();
+					return Answer(current, result);
 				}
 				return Error(STATUS_ERROR, "API_NOT_FOUND", "1");
 			}
+		}
+
+		/// <summary>The achievements as achievement/top lists them: the constant tab's entries.</summary>
+		List<object> AchievementList()
+		{
+			var list = new List<object>();
+			foreach (Achievement a in Achievements)
+			{
+				list.Add(new Dictionary<string, object>
+				{
+					{ "achievement_id", a.id }, { "achievement_group_id", a.groupId }, { "term_type", "constant" },
+					{ "value", a.value }, { "value_max", a.valueMax }, { "is_cleared", a.value >= a.valueMax }, { "is_received", a.received }, { "is_new", false },
+				});
+			}
+			return list;
 		}
 
 		static string Text(JsonElement action, string key)
