@@ -17,6 +17,7 @@
 // Shop: gacha/exchange/top (asked by the shop top) answers an empty action: no user data to update.
 // Achievements: achievement/top lists Achievements (master ids with the progress to their goal,
 //   cleared at the goal) as the constant tab's entries.
+// Profile: user/profile answers a user who wears no avatar items and has played no live.
 // Files: GET {BaseUrl}/resource/[<version>/]<path> serves FileRoot/<path> (the client asks for
 //   hashed names; the folder holds the files under the names the client asks for), else 404, or
 //   with BlankResources an empty body: the game's images and sounds are its published data and are
@@ -305,6 +306,10 @@ namespace Server
 				case "achievement/top":
 					result["achievements"] = AchievementList();
 					return Answer(current, result);
+				case "user/profile":
+					result["avatar"] = new object[0];
+					result["live"] = NoLives();
+					return Answer(current, result);
 				}
 				return Error(STATUS_ERROR, "API_NOT_FOUND", "1");
 			}
@@ -323,6 +328,13 @@ namespace Server
 				});
 			}
 			return list;
+		}
+
+		/// <summary>user/profile's live block: its users have played no live (no favourite song, no clear or full combo at any difficulty).</summary>
+		static Dictionary<string, object> NoLives()
+		{
+			var none = new Dictionary<string, object> { { "easy", 0 }, { "normal", 0 }, { "hard", 0 }, { "expert", 0 }, { "c_hard", 0 }, { "c_expert", 0 } };
+			return new Dictionary<string, object> { { "favorite_music_id", 0 }, { "favorite_music_count", 0 }, { "clear_live_count", none }, { "full_combo_live_count", none } };
 		}
 
 		static string Text(JsonElement action, string key)
