@@ -6,7 +6,7 @@ using Xunit;
 /// <summary>
 /// The other menu, options and tutorial screens, opened from the running program: OTHER_TOP, whose
 /// profile button opens USER_PROFILE, which asks the server stand-in for user/profile and shows the
-/// user that the server created (name and rank, sent with home/data/get) and their live record.
+/// user that the server created (name and rank, sent with home/data/get).
 /// </summary>
 [Collection("PlayerLoop")]
 public class OtherScreenTests
