@@ -14,6 +14,10 @@
 // Users: createUser makes one at NewUserTutorialStep with NewUserName, rank 1; home/data/get sends
 //   its user_param (user_id, name, rank) in common.user_data; stoneShop/list sells nothing (no
 //   products); home/top, home/login and log/front/registration answer an empty action.
+// Shop: gacha/exchange/top (asked by the shop top) answers an empty action: no user data to update.
+// Achievements: achievement/top lists Achievements (master ids with the progress to their goal,
+//   cleared at the goal) as the constant tab's entries.
+// Profile: user/profile answers a user who wears no avatar items and has played no live.
 // Files: GET {BaseUrl}/resource/[<version>/]<path> serves FileRoot/<path> (the client asks for
 //   hashed names; the folder holds the files under the names the client asks for), else 404, or
 //   with BlankResources an empty body: the game's images and sounds are its published data and are
@@ -79,6 +83,19 @@ namespace Server
 			public string name;
 			public int rank = 1;
 		}
+
+		/// <summary>An achievement of the master data (ms_achievement's id and group) with the user's progress to its goal; cleared when value reaches valueMax.</summary>
+		public class Achievement
+		{
+			public int id;
+			public int groupId;
+			public int value;
+			public int valueMax;
+			public bool received;
+		}
+
+		/// <summary>The achievements that achievement/top lists (every user has them; empty until a host or test sets them).</summary>
+		public readonly List<Achievement> Achievements = new List<Achievement>();
 
 		/// <summary>What the users it creates start with: their tutorial step (0: not begun, 99: done) and name.</summary>
 		public int NewUserTutorialStep;
@@ -297,6 +314,15 @@ namespace Server
 				case "home/login":
 				case "log/front/registration":
 					return Answer(current, result);
+				case "gacha/exchange/top":
+					return Answer(current, result);
+				case "achievement/top":
+					result["achievements"] = AchievementList();
+					return Answer(current, result);
+				case "user/profile":
+					result["avatar"] = new object[0];
+					result["live"] = NoLives();
+					return Answer(current, result);
 				}
 				return Error(STATUS_ERROR, "API_NOT_FOUND", "1");
 			}
@@ -306,6 +332,28 @@ namespace Server
 		{
 			return action.ValueKind == JsonValueKind.Object && action.TryGetProperty(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number
 				? v.GetInt32() : 0;
+		}
+
+		/// <summary>The achievements as achievement/top lists them: the constant tab's entries.</summary>
+		List<object> AchievementList()
+		{
+			var list = new List<object>();
+			foreach (Achievement a in Achievements)
+			{
+				list.Add(new Dictionary<string, object>
+				{
+					{ "achievement_id", a.id }, { "achievement_group_id", a.groupId }, { "term_type", "constant" },
+					{ "value", a.value }, { "value_max", a.valueMax }, { "is_cleared", a.value >= a.valueMax }, { "is_received", a.received }, { "is_new", false },
+				});
+			}
+			return list;
+		}
+
+		/// <summary>user/profile's live block: its users have played no live (no favourite song, no clear or full combo at any difficulty).</summary>
+		static Dictionary<string, object> NoLives()
+		{
+			var none = new Dictionary<string, object> { { "easy", 0 }, { "normal", 0 }, { "hard", 0 }, { "expert", 0 }, { "c_hard", 0 }, { "c_expert", 0 } };
+			return new Dictionary<string, object> { { "favorite_music_id", 0 }, { "favorite_music_count", 0 }, { "clear_live_count", none }, { "full_combo_live_count", none } };
 		}
 
 		static string Text(JsonElement action, string key)
