@@ -14,6 +14,8 @@
 // Users: createUser makes one at NewUserTutorialStep with NewUserName, rank 1; home/data/get sends
 //   its user_param (user_id, name, rank) in common.user_data; stoneShop/list sells nothing (no
 //   products); home/top, home/login and log/front/registration answer an empty action.
+// Screens: live/list/top sends the user's lives (playable), mail/list its presents, talent/top its
+//   units (in common.user_data), gacha/top the gachas on offer (Gachas) with their rolls.
 // Files: GET {BaseUrl}/resource/[<version>/]<path> serves FileRoot/<path> (the client asks for
 //   hashed names; the folder holds the files under the names the client asks for), else 404, or
 //   with BlankResources an empty body: the game's images and sounds are its published data and are
@@ -62,6 +64,9 @@ namespace Server
 		public int ResourceVersion;
 		public int MasterVersion;
 
+		/// <summary>The gachas on offer for gacha/top: m_gacha id -> roll count -> m_gacha_payment id.</summary>
+		public readonly Dictionary<int, Dictionary<int, int>> Gachas = new Dictionary<int, Dictionary<int, int>>();
+
 		/// <summary>http://127.0.0.1:port, set by Start.</summary>
 		public string BaseUrl { get; private set; }
 		/// <summary>The API names received, in order.</summary>
@@ -76,6 +81,19 @@ namespace Server
 			public int tutorialStep;
 			public string name;
 			public int rank = 1;
+			/// <summary>The lives (m_live ids) the user can play, for live/list/top.</summary>
+			public readonly List<int> lives = new List<int>();
+			/// <summary>The presents (item id, count, message) waiting in the user's present box, for mail/list.</summary>
+			public readonly List<Present> presents = new List<Present>();
+			/// <summary>The names of the user's talent units (unit ids from 1; an empty name: the game names it), the first the main unit, for talent/top.</summary>
+			public readonly List<string> units = new List<string>();
+		}
+
+		public class Present
+		{
+			public int itemId;
+			public int num;
+			public string message = string.Empty;
 		}
 
 		/// <summary>What the users it creates start with: their tutorial step (0: not begun, 99: done) and name.</summary>
@@ -284,9 +302,65 @@ namespace Server
 				case "home/login":
 				case "log/front/registration":
 					return Answer(current, result);
+				case "live/list/top":
+					return Answer(current, LiveListTop(current));
+				case "mail/list":
+					return Answer(current, MailList(current, action));
+				case "talent/top":
+					return TalentTop(current);
+				case "gacha/top":
+					return Answer(current, GachaTop());
 				}
 				return Error(STATUS_ERROR, "API_NOT_FOUND", "1");
 			}
+		}
+
+		/// <summary>live/list/top: the user's lives, each playable (status 1).</summary>
+		static Dictionary<string, object> LiveListTop(User user)
+		{
+			var lives = new List<object>();
+			foreach (int id in user.lives) lives.Add(new Dictionary<string, object> { { "live_id", id }, { "status", 1 } });
+			return new Dictionary<string, object> { { "live", lives } };
+		}
+
+		/// <summary>mail/list: the unread presents (is_read false; none have been received, so the history is empty), mail ids from 1, and the box's counts.</summary>
+		static Dictionary<string, object> MailList(User user, JsonElement action)
+		{
+			bool history = action.ValueKind == JsonValueKind.Object && action.TryGetProperty("is_read", out JsonElement read) && read.ValueKind == JsonValueKind.True;
+			var mails = new List<object>();
+			for (int i = 0; i < user.presents.Count && !history; i++)
+			{
+				Present p = user.presents[i];
+				mails.Add(new Dictionary<string, object> { { "mail_id", i + 1 }, { "item_id", p.itemId }, { "num", p.num }, { "message", p.message }, { "receive_date", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") }, { "read_date", "0000-00-00 00:00:00" } });
+			}
+			return new Dictionary<string, object> { { "mail_list", mails }, { "mail_manage", new Dictionary<string, object> { { "unread_num", user.presents.Count }, { "read_num", 0 } } } };
+		}
+
+		/// <summary>talent/top: the user's units (their six positions empty: item id 0) in common.user_data, with the main unit in its user_param.</summary>
+		string TalentTop(User user)
+		{
+			var common = Common(STATUS_OK, user, true);
+			var userData = (Dictionary<string, object>)common["user_data"];
+			((Dictionary<string, object>)userData["user_param"])["main_unit_id"] = user.units.Count > 0 ? 1 : 0;
+			var units = new List<object>();
+			var positions = new List<object>();
+			for (int no = 1; no <= 6; no++) positions.Add(new Dictionary<string, object> { { "position_no", no }, { "item_id", 0 } });
+			for (int i = 0; i < user.units.Count; i++) units.Add(new Dictionary<string, object> { { "unit_id", i + 1 }, { "unit_name", user.units[i] }, { "position", positions } });
+			userData["user_unit"] = units;
+			return JsonSerializer.Serialize(new Dictionary<string, object> { { "common", common }, { "action", new Dictionary<string, object>() } });
+		}
+
+		/// <summary>gacha/top: each gacha on offer with its rolls (roll count, payment id) and no odds tables.</summary>
+		Dictionary<string, object> GachaTop()
+		{
+			var gachas = new List<object>();
+			foreach (var gacha in Gachas)
+			{
+				var rolls = new List<object>();
+				foreach (var roll in gacha.Value) rolls.Add(new Dictionary<string, object> { { "roll_count", roll.Key }, { "payment_id", roll.Value } });
+				gachas.Add(new Dictionary<string, object> { { "gacha_id", gacha.Key }, { "gacha_roll_info", rolls }, { "gacha_drawing_info", new object[0] } });
+			}
+			return new Dictionary<string, object> { { "gacha_info_array", gachas } };
 		}
 
 		static string Text(JsonElement action, string key)
