@@ -38,9 +38,10 @@ public class GashaScreenTests
 
 	/// <summary>
 	/// The host's part: the blank placeholder of the gasha top prefab holds no roll buttons, and its
-	/// one link (the step view's) is numbered 0, which the top takes for its first roll button. The
-	/// prefab holds, as the real one does, a normal roll button whose rarity marks are a link
-	/// (number 0) to the RarityView prefab, and numbers the step view's link 1000 (not a button's).
+	/// one link (the step view's) is numbered 0, which the top takes for its first roll button. It is
+	/// given what the panel's code takes the prefab to hold: a normal roll button whose rarity marks
+	/// are a link (number 0) to the RarityView prefab, and the step view's link numbered 1000 (the
+	/// numbers the top leaves alone, as no button's).
 	/// </summary>
 	static void ShapeTopPrefab()
 	{
