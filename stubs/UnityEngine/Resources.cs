@@ -101,7 +101,8 @@ namespace UnityEngine
 	/// path's last part, carrying the game's component of that name (or of that name + "Controller",
 	/// as the game names a prefab's controller) when one exists, and the components that the host
 	/// lists for that name in Parts; the game's components have their serialized Component/GameObject
-	/// fields filled with blank children a few levels deep. It draws nothing.
+	/// fields filled with blank children a few levels deep, and their fields of a [Serializable] class
+	/// an instance of it (Unity's serializer never leaves those null). It draws nothing.
 	/// </summary>
 	public static class Placeholder
 	{
@@ -175,6 +176,10 @@ namespace UnityEngine
 					var c = child.gameObject.AddComponent(ft);
 					if (ft.Assembly != typeof(Object).Assembly) Fill(c, depth + 1);
 					f.SetValue(component, c);
+				}
+				else if (ft.IsClass && !ft.IsAbstract && !ft.IsGenericType && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null && f.GetValue(component) == null)
+				{
+					f.SetValue(component, Activator.CreateInstance(ft));
 				}
 			}
 		}
