@@ -101,14 +101,15 @@ namespace UnityEngine
 	/// path's last part, carrying the game's component of that name (or of that name + "Controller",
 	/// as the game names a prefab's controller) when one exists, and the components that the host
 	/// lists for that name in Parts; the game's components have their serialized Component/GameObject
-	/// fields filled with blank children a few levels deep, and their fields of a [Serializable] class
+	/// fields filled with blank children a few levels deep (a scroll view's ScrollRect with its content,
+	/// as a prefab's scroll view holds one), and their fields of a [Serializable] class
 	/// an instance of it (Unity's serializer never leaves those null). It draws nothing.
 	/// </summary>
 	public static class Placeholder
 	{
 		const int Depth = 3;
 
-		/// <summary>The components that the host knows a prefab of that name holds besides (or instead of) the one named like it: a canvas root's Canvas, a view named otherwise than its class ...</summary>
+		/// <summary>The components that the host knows a prefab of that name holds besides (or instead of) the one named like it: a canvas root's Canvas, a view named otherwise than its class ...; under "Type.field", what the blank child filling that field holds besides.</summary>
 		public static readonly Dictionary<string, Type[]> Parts = new Dictionary<string, Type[]>();
 		static Dictionary<string, Type> s_ComponentTypes;
 
@@ -175,6 +176,7 @@ namespace UnityEngine
 					var child = Child(component, f.Name);
 					var c = child.gameObject.AddComponent(ft);
 					if (ft.Assembly != typeof(Object).Assembly) Fill(c, depth + 1);
+					else if (c is UI.ScrollRect scroll) scroll.content = (RectTransform)Child(c, "Content");
 					f.SetValue(component, c);
 				}
 				else if (ft.IsClass && !ft.IsAbstract && !ft.IsGenericType && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null && f.GetValue(component) == null)
@@ -189,6 +191,7 @@ namespace UnityEngine
 			var go = new GameObject(name, false);
 			go.UseRectTransform();
 			go.transform.SetParentRaw(parent.transform);
+			if (Parts.TryGetValue(parent.GetType().Name + "." + name, out var parts)) foreach (var t in parts) go.AddComponent(t);
 			return go.transform;
 		}
 	}
