@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// skit or a request runs (with a message, and with the face of the character who acts), the scale
 /// button that zooms the apartment (ApartmentManager.OnScaleButton) and the speed button that plays
 /// a running skit fast; the panel that shows the speed button puts the time scale back after the
-/// skit.
+/// skit. The top panel gets the scale button as its panorama button.
 /// </summary>
 public class ApartmentPageController : PageController
 {
@@ -33,6 +33,20 @@ public class ApartmentPageController : PageController
 		base.Initialize();
 		btnScale.SetBtnInit(ApartmentManager.OnScaleButton);
 		btnSpeed.SetBtnInit(OnSpeedButton);
+	}
+
+	/// <summary>
+	/// The top panel's panorama button is the scale button: it zooms through the panel's scaling
+	/// event and shows whether the panorama is on.
+	/// </summary>
+	public override void UpdatePanel(PanelController ctrl)
+	{
+		base.UpdatePanel(ctrl);
+		var top = ctrl as ApartmentTopPanelController;
+		if (top != null)
+		{
+			top.SetPanoramaButton(btnScale);
+		}
 	}
 
 	public void ActiveWaitScreen(bool isActive, string message = "")
