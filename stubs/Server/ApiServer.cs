@@ -20,6 +20,8 @@
 // Profile: user/profile answers a user who wears no avatar items and has played no live.
 // Screens: live/list/top sends the user's lives (playable), mail/list its presents, talent/top its
 //   units (in common.user_data), gacha/top the gachas on offer (Gachas) with their rolls.
+// Apartment: dormitory/top sends the user_param with the user's dormitory rank and exp (dormitoryRank,
+//   dormitoryExp: rank 1, exp 0 at first).
 // Files: GET {BaseUrl}/resource/[<version>/]<path> serves FileRoot/<path> (the client asks for
 //   hashed names; the folder holds the files under the names the client asks for), else 404, or
 //   with BlankResources an empty body: the game's images and sounds are its published data and are
@@ -93,6 +95,9 @@ namespace Server
 			public readonly List<Present> presents = new List<Present>();
 			/// <summary>The names of the user's talent units (unit ids from 1; an empty name: the game names it), the first the main unit, for talent/top.</summary>
 			public readonly List<string> units = new List<string>();
+			/// <summary>The dormitory's rank and exp (user_param dormitory_rank, dormitory_exp).</summary>
+			public int dormitoryRank = 1;
+			public int dormitoryExp;
 		}
 
 		public class Present
@@ -328,6 +333,8 @@ namespace Server
 				case "stoneShop/list":
 					result["products"] = new object[0];
 					return Answer(current, result);
+				case "dormitory/top":
+					return Answer(current, result, true);
 				case "home/top":
 				case "home/login":
 				case "log/front/registration":
@@ -451,9 +458,16 @@ namespace Server
 			};
 			if (user != null) common["tutorial_step_no"] = user.tutorialStep;
 			if (userData) common["user_data"] = new Dictionary<string, object> { { "user_param", new Dictionary<string, object> { { "user_id", int.Parse(user.userId) }, { "name", user.name }, { "rank", user.rank } } } };
+			if (userData) Dormitory((Dictionary<string, object>)((Dictionary<string, object>)common["user_data"])["user_param"], user);
 			if (ResourceVersion != 0) common["resource_version"] = ResourceVersion;
 			if (MasterVersion != 0) common["master_version"] = MasterVersion;
 			return common;
+		}
+
+		static void Dormitory(Dictionary<string, object> param, User user)
+		{
+			param["dormitory_rank"] = user.dormitoryRank;
+			param["dormitory_exp"] = user.dormitoryExp;
 		}
 
 		string Answer(User user, object action, bool userData = false)
