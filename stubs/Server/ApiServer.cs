@@ -20,8 +20,10 @@
 // Profile: user/profile answers a user who wears no avatar items and has played no live.
 // Screens: live/list/top sends the user's lives (playable), mail/list its presents, talent/top its
 //   units (in common.user_data), gacha/top the gachas on offer (Gachas) with their rolls.
-// Apartment: dormitory/top sends the user_param with the user's dormitory rank and exp (dormitoryRank,
-//   dormitoryExp: rank 1, exp 0 at first).
+// Apartment, drama: dormitory/top sends the user_param with the user's dormitory rank and exp
+//   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); story/top/index releases no main story and
+//   reports the user's story release missions (storyMissions), a reward received since the last
+//   report as new.
 // Files: GET {BaseUrl}/resource/[<version>/]<path> serves FileRoot/<path> (the client asks for
 //   hashed names; the folder holds the files under the names the client asks for), else 404, or
 //   with BlankResources an empty body: the game's images and sounds are its published data and are
@@ -98,6 +100,20 @@ namespace Server
 			/// <summary>The dormitory's rank and exp (user_param dormitory_rank, dormitory_exp).</summary>
 			public int dormitoryRank = 1;
 			public int dormitoryExp;
+			/// <summary>The missions that release main stories, as story/top/index reports them.</summary>
+			public readonly List<StoryMission> storyMissions = new List<StoryMission>();
+		}
+
+		/// <summary>A mission that releases a main story: its count, cleared, its reward received; told: received as last reported (is_received_before).</summary>
+		public class StoryMission
+		{
+			public int mainStoryId;
+			public int missionNo;
+			public int value;
+			public bool cleared;
+			public bool received;
+			public string text;
+			public bool told;
 		}
 
 		public class Present
@@ -335,6 +351,10 @@ namespace Server
 					return Answer(current, result);
 				case "dormitory/top":
 					return Answer(current, result, true);
+				case "story/top/index":
+					result["main_story_list"] = new object[0];
+					result["release_mission_list"] = StoryMissions(current);
+					return Answer(current, result);
 				case "home/top":
 				case "home/login":
 				case "log/front/registration":
@@ -462,6 +482,17 @@ namespace Server
 			if (ResourceVersion != 0) common["resource_version"] = ResourceVersion;
 			if (MasterVersion != 0) common["master_version"] = MasterVersion;
 			return common;
+		}
+
+		static List<object> StoryMissions(User user)
+		{
+			var rows = new List<object>();
+			foreach (StoryMission m in user.storyMissions)
+			{
+				rows.Add(new Dictionary<string, object> { { "main_story_id", m.mainStoryId }, { "mission_no", m.missionNo }, { "mission_value", m.value }, { "is_cleared", m.cleared }, { "is_received", m.received }, { "is_received_before", m.told }, { "text", m.text } });
+				m.told = m.received;
+			}
+			return rows;
 		}
 
 		static void Dormitory(Dictionary<string, object> param, User user)
