@@ -20,10 +20,11 @@
 // Profile: user/profile answers a user who wears no avatar items and has played no live.
 // Screens: live/list/top sends the user's lives (playable), mail/list its presents, talent/top its
 //   units (in common.user_data), gacha/top the gachas on offer (Gachas) with their rolls.
-// Apartment, drama: dormitory/top sends the user_param with the user's dormitory rank and exp
+// Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
 //   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); story/top/index releases no main story and
 //   reports the user's story release missions (storyMissions), a reward received since the last
-//   report as new.
+//   report as new; event/004/top (a box event's top) sends the user's points in the event
+//   (eventPoints) and whether event/init has been called for it.
 // Files: GET {BaseUrl}/resource/[<version>/]<path> serves FileRoot/<path> (the client asks for
 //   hashed names; the folder holds the files under the names the client asks for), else 404, or
 //   with BlankResources an empty body: the game's images and sounds are its published data and are
@@ -102,6 +103,9 @@ namespace Server
 			public int dormitoryExp;
 			/// <summary>The missions that release main stories, as story/top/index reports them.</summary>
 			public readonly List<StoryMission> storyMissions = new List<StoryMission>();
+			/// <summary>The events the user plays: event id to its points; initialized after event/init.</summary>
+			public readonly Dictionary<int, int> eventPoints = new Dictionary<int, int>();
+			public readonly HashSet<int> eventsInitialized = new HashSet<int>();
 		}
 
 		/// <summary>A mission that releases a main story: its count, cleared, its reward received; told: received as last reported (is_received_before).</summary>
@@ -351,6 +355,12 @@ namespace Server
 					return Answer(current, result);
 				case "dormitory/top":
 					return Answer(current, result, true);
+				case "event/004/top":
+					result["event_user_data"] = EventUserData(current, Number(action, "event_id"));
+					return Answer(current, result);
+				case "event/init":
+					current.eventsInitialized.Add(Number(action, "event_id"));
+					return Answer(current, result);
 				case "story/top/index":
 					result["main_story_list"] = new object[0];
 					result["release_mission_list"] = StoryMissions(current);
@@ -493,6 +503,13 @@ namespace Server
 				m.told = m.received;
 			}
 			return rows;
+		}
+
+		static Dictionary<string, object> EventUserData(User user, int eventId)
+		{
+			int points;
+			user.eventPoints.TryGetValue(eventId, out points);
+			return new Dictionary<string, object> { { "event_id", eventId }, { "event_point", points }, { "is_initialized", user.eventsInitialized.Contains(eventId) } };
 		}
 
 		static void Dormitory(Dictionary<string, object> param, User user)
