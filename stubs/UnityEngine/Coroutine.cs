@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: coroutines and what they yield on (null, WaitForSeconds,
-// WaitForSecondsRealtime, WaitForEndOfFrame, WaitUntil/While, nested IEnumerator, Coroutine,
-// AsyncOperation, CustomYieldInstruction). Game time is the player loop's fixed-step time.
+// WaitForEndOfFrame, WaitUntil, nested IEnumerator, Coroutine, AsyncOperation,
+// CustomYieldInstruction). Game time is the player loop's fixed-step time.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -94,21 +94,12 @@ namespace UnityEngine
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
 		public object Current => null;
 		public bool MoveNext() { return keepWaiting; }
 		public virtual void Reset() { }
-	}
-
-	public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float m_Until;
-		public WaitForSecondsRealtime(float time) { m_Until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting => Time.realtimeSinceStartup < m_Until;
 	}
 
 	public sealed class WaitUntil : CustomYieldInstruction
@@ -118,21 +109,11 @@ namespace UnityEngine
 		public override bool keepWaiting => !m_Predicate();
 	}
 
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-		public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting => m_Predicate();
-	}
-
 	/// <summary>An operation that ends some frames later (scene loads, asset bundle loads).</summary>
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_Done;
 		public bool isDone => m_Done;
-		public float progress => m_Done ? 1f : 0f;
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 		public event Action<AsyncOperation> completed;
 
 		internal void Complete()
@@ -150,13 +131,9 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static float timeSinceLevelLoad => time - s_LevelLoadTime;
-		public static float smoothDeltaTime => deltaTime;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime => time;
-		public static float maximumDeltaTime { get; set; } = 1f / 3f;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
-		public static int captureFramerate { get; set; }
 		static float s_LevelLoadTime;
 
 		internal static void Advance(float step)

@@ -13,8 +13,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool startCalled;
 		[NonSerialized] internal bool enableCalled;
 
-		public bool useGUILayout { get; set; } = true;
-
 		/// <summary>Object became active in the hierarchy: Awake once, then OnEnable when enabled.</summary>
 		internal void Activate()
 		{
@@ -91,19 +89,7 @@ namespace UnityEngine
 
 		public void StopAllCoroutines() { PlayerLoop.StopCoroutinesOf(this); }
 
-		public void Invoke(string methodName, float time) { PlayerLoop.AddInvoke(this, methodName, time, -1f); }
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoop.AddInvoke(this, methodName, time, repeatRate); }
-
 		public void CancelInvoke() { PlayerLoop.CancelInvoke(this, null); }
-
-		public void CancelInvoke(string methodName) { PlayerLoop.CancelInvoke(this, methodName); }
-
-		public bool IsInvoking() { return PlayerLoop.IsInvoking(this, null); }
-
-		public bool IsInvoking(string methodName) { return PlayerLoop.IsInvoking(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 
 		internal MethodInfo FindMethod(string methodName)
 		{

@@ -22,8 +22,6 @@ namespace UnityEngine
 			set { if (this is Component c && !ReferenceEquals(c.gameObjectRef, null)) c.gameObjectRef.name = value; else m_Name = value; }
 		}
 
-		public HideFlags hideFlags { get; set; }
-
 		public int GetInstanceID() { return m_InstanceId; }
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -50,23 +48,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent, false); }
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Instantiate(original, position, rotation, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			var clone = Instantiate(original, parent, false);
-			var t = (clone as GameObject)?.transform ?? (clone as Component)?.transform;
-			if (t != null) { t.position = position; t.rotation = rotation; }
-			return clone;
-		}
-
-		public static Object Instantiate(Object original, Transform parent) { return Instantiate(original, parent, false); }
 
 		public static Object Instantiate(Object original) { return Instantiate(original, null, true); }
 
@@ -144,9 +125,6 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 	}
-
-	[Flags]
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 
 	/// <summary>Copies a GameObject tree the way Instantiate does: serialized fields copied, references inside the tree pointed at the copies.</summary>
 	static class ObjectCloner

@@ -174,11 +174,6 @@ namespace UnityEngine
 			QuitRequested = true;
 		}
 
-		public static void Pause(bool paused)
-		{
-			foreach (var mb in s_Behaviours.ToArray()) CallMessage(mb, "OnApplicationPause", paused);
-		}
-
 		// ---- scene loads ----
 		internal static void UnloadScene()
 		{
@@ -205,19 +200,9 @@ namespace UnityEngine
 		}
 
 		// ---- invokes ----
-		internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
-		{
-			s_Invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + delay, repeat = repeat });
-		}
-
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
 		{
 			s_Invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return s_Invokes.Any(i => i.owner == owner && (method == null || i.method == method));
 		}
 
 		static void RunInvokes()
