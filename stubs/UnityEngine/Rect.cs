@@ -11,8 +11,6 @@ namespace UnityEngine
 		public Rect(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
 		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
 
-		public static Rect zero => new Rect(0f, 0f, 0f, 0f);
-
 		public float x { get => m_XMin; set => m_XMin = value; }
 		public float y { get => m_YMin; set => m_YMin = value; }
 		public float width { get => m_Width; set => m_Width = value; }
@@ -20,8 +18,6 @@ namespace UnityEngine
 		public Vector2 position { get => new Vector2(m_XMin, m_YMin); set { m_XMin = value.x; m_YMin = value.y; } }
 		public Vector2 size { get => new Vector2(m_Width, m_Height); set { m_Width = value.x; m_Height = value.y; } }
 		public Vector2 center => new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f);
-		public Vector2 min => new Vector2(xMin, yMin);
-		public Vector2 max => new Vector2(xMax, yMax);
 		public float xMin { get => m_XMin; set { var old = xMax; m_XMin = value; m_Width = old - m_XMin; } }
 		public float yMin { get => m_YMin; set { var old = yMax; m_YMin = value; m_Height = old - m_YMin; } }
 		public float xMax { get => m_Width + m_XMin; set => m_Width = value - m_XMin; }
