@@ -27,7 +27,6 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
-		public void AddListener(UnityAction call) { Add(call); }
 		public void Invoke() { Call(d => ((UnityAction)d)()); }
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.UI): the controls. They keep their state and call their
-// events as Unity does: Button.onClick on a pointer click while interactable, Toggle.isOn notifies
+// events as Unity does: a Button's click event on a pointer click while interactable, Toggle.isOn notifies
 // onValueChanged and its ToggleGroup turns the others off, Slider.value is clamped to min/max (and
 // whole numbers) and notifies when it changes, InputField.text keeps at most characterLimit characters
 // (a limit set later does not cut the text, as in Unity).
@@ -30,7 +30,6 @@ namespace UnityEngine.UI
 		[SerializeField] ColorBlock m_Colors = new ColorBlock { normalColor = Color.white };
 		[SerializeField] SpriteState m_SpriteState;
 
-		public bool interactable { get => m_Interactable; set => m_Interactable = value; }
 		public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
 		public ColorBlock colors { get => m_Colors; set => m_Colors = value; }
 		public SpriteState spriteState { get => m_SpriteState; set => m_SpriteState = value; }
@@ -56,8 +55,6 @@ namespace UnityEngine.UI
 
 		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-		public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
-
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
 			if (IsActive() && IsInteractable()) m_OnClick.Invoke();
@@ -75,12 +72,6 @@ namespace UnityEngine.UI
 		public ToggleEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
 		public bool isOn { get => m_IsOn; set => Set(value, true); }
-
-		public ToggleGroup group
-		{
-			get => m_Group;
-			set { SetGroup(value); m_Group = value; }
-		}
 
 		internal void Set(bool value, bool notify)
 		{
