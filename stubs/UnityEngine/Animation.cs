@@ -72,7 +72,6 @@ namespace UnityEngine
 		public int GetInteger(string name) { return Get<int>(StringToHash(name)); }
 
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
-		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
 
 		/// <summary>Makes the state current; a name without a layer path is in "Base Layer".</summary>
 		public void Play(string stateName, int layer, float normalizedTime)

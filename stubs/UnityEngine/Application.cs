@@ -8,10 +8,6 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
 
-	public enum SystemLanguage { Japanese = 22, English = 10, Unknown = 43 }
-
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-
 	public static class Application
 	{
 		/// <summary>The URLs that the game asked the device to open.</summary>
@@ -42,14 +38,9 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static bool isPlaying => true;
-		public static bool isEditor => false;
-		public static bool isMobilePlatform => true;
 		public static string identifier => "jp.co.game";
 		public static string version => "1.0.0";
 		public static int targetFrameRate { get; set; } = 60;
-		public static bool runInBackground { get; set; }
-		public static SystemLanguage systemLanguage => SystemLanguage.Japanese;
-		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("OpenURL " + url); }
 
@@ -62,7 +53,6 @@ namespace UnityEngine
 	{
 		public static int width { get; private set; } = 750;
 		public static int height { get; private set; } = 1334;
-		public static float dpi => 326f;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
 		public static void SetResolution(int width, int height, bool fullscreen)

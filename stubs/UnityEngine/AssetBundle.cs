@@ -27,13 +27,6 @@ namespace UnityEngine
 
 		public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
 
-		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
-		{
-			var request = new AssetBundleRequest { asset = LoadAsset<T>(name) };
-			request.Complete();
-			return request;
-		}
-
 		/// <summary>What the bundle holds is not known: one blank asset of the type, named after the bundle.</summary>
 		public T[] LoadAllAssets<T>() where T : Object { return new[] { LoadAsset<T>(name) }; }
 
@@ -43,10 +36,5 @@ namespace UnityEngine
 	public class AssetBundleCreateRequest : AsyncOperation
 	{
 		public AssetBundle assetBundle { get; internal set; }
-	}
-
-	public class AssetBundleRequest : AsyncOperation
-	{
-		public Object asset { get; internal set; }
 	}
 }

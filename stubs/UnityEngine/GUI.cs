@@ -93,11 +93,9 @@ namespace UnityEngine
 		public static Color backgroundColor { get; set; } = Color.white;
 		public static Color contentColor { get; set; } = Color.white;
 
-		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
 		public static void Label(Rect position, GUIContent content, GUIStyle style) { }
 		public static bool Button(Rect position, string text) { return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
 		public static string TextArea(Rect position, string text) { return text; }
 	}
 

@@ -1,9 +1,7 @@
 // Stand-in for the Unity engine: Input (touches, mouse, keys). There is no device: input is state
 // that the host or a test sets, and it holds for the frames that follow:
 //   Input.SetTouches(params Touch[])          the touches of the next frames (none: no touch)
-//   Input.SetMouse(Vector3 position, bool down) mouse position and left button (button 0)
-//   Input.SetKey(KeyCode key, bool down)       a key pressed or released
-// A press or release set between frames counts as "Down"/"Up" during the next frame run.
+// No mouse button or key is set: they read as not pressed.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -36,19 +34,6 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) { return s_Touches[index]; }
 
 		public static void SetTouches(params Touch[] touches) { s_Touches = touches ?? new Touch[0]; }
-
-		public static void SetMouse(Vector3 position, bool down) { mousePosition = position; Set(0, down); }
-
-		public static void SetKey(KeyCode key, bool down) { Set(key, down); }
-
-		static void Set(object button, bool down)
-		{
-			if (!s_Buttons.TryGetValue(button, out var s)) s = (false, -1, -1);
-			if (s.held == down) return;
-			if (down) s.down = Time.frameCount + 1; else s.up = Time.frameCount + 1;
-			s.held = down;
-			s_Buttons[button] = s;
-		}
 
 		static (bool held, bool down, bool up) Get(object button)
 		{

@@ -80,11 +80,7 @@ namespace UnityEngine
 			return Placeholder.Asset(Path.GetFileName(path), type);
 		}
 
-		public static T[] LoadAll<T>(string path) where T : Object { var one = Load<T>(path); return one != null ? new[] { one } : new T[0]; }
-
 		public static Object[] FindObjectsOfTypeAll(Type type) { return Object.FindObjectsOfType(type); }
-
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
 
 		public static void UnloadAsset(Object assetToUnload) { }
 

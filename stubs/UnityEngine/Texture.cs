@@ -51,8 +51,6 @@ namespace UnityEngine
 
 		public void Apply() { }
 
-		public void Apply(bool updateMipmaps) { }
-
 		/// <summary>Copies the active render target into the texture: nothing is drawn, so the pixels read are clear.</summary>
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
@@ -168,8 +166,6 @@ namespace UnityEngine
 		}
 
 		public int depth { get; set; }
-
-		public bool Create() { return true; }
 
 		public void Release() { }
 	}

@@ -14,10 +14,6 @@ namespace UnityEngine.SceneManagement
 		internal string m_Name;
 
 		public string name => m_Name;
-		public bool isLoaded => m_Name != null;
-		public int buildIndex => SceneManager.IndexOf(m_Name);
-		public bool IsValid() { return m_Name != null; }
-		public GameObject[] GetRootGameObjects() { return PlayerLoop.SceneRoots().ToArray(); }
 	}
 
 	public static class SceneManager
@@ -29,13 +25,9 @@ namespace UnityEngine.SceneManagement
 
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
-		internal static int IndexOf(string name) { return SceneBuilders.Keys.ToList().IndexOf(name); }
-
 		public static Scene GetActiveScene() { return s_Active; }
 
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-
-		public static void LoadScene(int sceneBuildIndex) { LoadScene(SceneBuilders.Keys.ElementAt(sceneBuildIndex)); }
 
 		public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadSceneAsync(sceneName, mode); }
 
