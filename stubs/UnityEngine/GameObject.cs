@@ -14,8 +14,6 @@ namespace UnityEngine
 		internal bool dontDestroyOnLoad;
 		Transform m_Transform;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, true) { }
 
 		public GameObject(string name, params Type[] components) : this(name, true)
