@@ -51,7 +51,6 @@ namespace UnityEngine
 		{
 			Deactivate();
 			StopAllCoroutines();
-			CancelInvoke();
 			if (awakeCalled) PlayerLoop.CallMessage(this, "OnDestroy");
 			PlayerLoop.Unregister(this);
 		}
@@ -89,7 +88,8 @@ namespace UnityEngine
 
 		public void StopAllCoroutines() { PlayerLoop.StopCoroutinesOf(this); }
 
-		public void CancelInvoke() { PlayerLoop.CancelInvoke(this, null); }
+		/// <summary>Nothing schedules an Invoke here, so there is nothing to cancel.</summary>
+		public void CancelInvoke() { }
 
 		internal MethodInfo FindMethod(string methodName)
 		{

@@ -18,7 +18,6 @@ namespace UnityEngine
 		static readonly List<GameObject> s_Roots = new List<GameObject>();
 		static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-		static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
 		static readonly List<(Object obj, float time)> s_Destroys = new List<(Object, float)>();
 		static readonly Dictionary<(Type, string), MethodInfo> s_Messages = new Dictionary<(Type, string), MethodInfo>();
 		static readonly List<Action> s_FrameStartActions = new List<Action>();
@@ -31,14 +30,6 @@ namespace UnityEngine
 		public static float FrameStep = 1f / 60f;
 
 		public static bool QuitRequested { get; internal set; }
-
-		class InvokeEntry
-		{
-			public MonoBehaviour owner;
-			public string method;
-			public float time;
-			public float repeat;
-		}
 
 		internal static void AddRoot(GameObject go) { if (!s_Roots.Contains(go)) s_Roots.Add(go); }
 
@@ -122,7 +113,6 @@ namespace UnityEngine
 			}
 			CallEach("FixedUpdate");
 			CallEach("Update");
-			RunInvokes();
 			StepCoroutines(false);
 			CallEach("LateUpdate");
 			StepCoroutines(true);
@@ -160,7 +150,6 @@ namespace UnityEngine
 			s_Roots.Clear();
 			s_Behaviours.Clear();
 			s_Coroutines.Clear();
-			s_Invokes.Clear();
 			s_Destroys.Clear();
 			s_FrameStartActions.Clear();
 			Exceptions.Clear();
@@ -196,23 +185,6 @@ namespace UnityEngine
 				if (entry.time > Time.time) continue;
 				s_Destroys.Remove(entry);
 				entry.obj.DestroyNow();
-			}
-		}
-
-		// ---- invokes ----
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			s_Invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-		}
-
-		static void RunInvokes()
-		{
-			foreach (var entry in s_Invokes.ToArray())
-			{
-				if (entry.time > Time.time || !s_Invokes.Contains(entry)) continue;
-				if (entry.owner == null) { s_Invokes.Remove(entry); continue; }
-				if (entry.repeat > 0f) entry.time += entry.repeat; else s_Invokes.Remove(entry);
-				CallMessage(entry.owner, entry.method);
 			}
 		}
 

@@ -25,7 +25,6 @@ namespace UnityEngine.UI
 
 	public class Selectable : UIBehaviour
 	{
-		[SerializeField] bool m_Interactable = true;
 		[SerializeField] Graphic m_TargetGraphic;
 		[SerializeField] ColorBlock m_Colors = new ColorBlock { normalColor = Color.white };
 		[SerializeField] SpriteState m_SpriteState;
@@ -34,10 +33,9 @@ namespace UnityEngine.UI
 		public ColorBlock colors { get => m_Colors; set => m_Colors = value; }
 		public SpriteState spriteState { get => m_SpriteState; set => m_SpriteState = value; }
 
-		/// <summary>Interactable, and no enclosing CanvasGroup says otherwise.</summary>
+		/// <summary>No enclosing CanvasGroup says otherwise (the game never turns a control off itself).</summary>
 		public virtual bool IsInteractable()
 		{
-			if (!m_Interactable) return false;
 			for (var t = transform; t != null; t = t.parent)
 			{
 				if (t.GetComponents<CanvasGroup>().Any(g => g.enabled && !g.interactable)) return false;
@@ -49,17 +47,8 @@ namespace UnityEngine.UI
 		public virtual void Select() { }
 	}
 
-	public class Button : Selectable, IPointerClickHandler
-	{
-		[Serializable] public class ButtonClickedEvent : UnityEvent { }
-
-		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (IsActive() && IsInteractable()) m_OnClick.Invoke();
-		}
-	}
+	/// <summary>The game handles its buttons' clicks itself (ButtonComponent); a Button holds its look only.</summary>
+	public class Button : Selectable { }
 
 	public class Toggle : Selectable, IPointerClickHandler
 	{
