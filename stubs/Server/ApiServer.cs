@@ -12,19 +12,20 @@
 //   (ERROR: the client hands it to the caller's status callback, e.g. AUTH_UUID_INVALID makes
 //   LoginManager register anew). Codes are Access.SERVER_CODE values.
 // Users: createUser makes one at NewUserTutorialStep with NewUserName, rank 1; home/data/get sends
-//   its user_param (user_id, name, rank) in common.user_data; stoneShop/list sells nothing (no
+//   its user_param (user_id, name, rank) and its units in common.user_data; stoneShop/list sells nothing (no
 //   products); home/top, home/login and log/front/registration answer an empty action.
 // Shop: gacha/exchange/top (asked by the shop top) answers an empty action: no user data to update.
 // Achievements: achievement/top lists Achievements (master ids with the progress to their goal,
 //   cleared at the goal) as the constant tab's entries.
 // Profile: user/profile answers a user who wears no avatar items and has played no live.
 // Screens: live/list/top sends the user's lives (playable), mail/list its presents, talent/top its
-//   units (in common.user_data), gacha/top the gachas on offer (Gachas) with their rolls.
+//   units (in common.user_data, as every answer with user data), gacha/top the gachas on offer (Gachas) with their rolls.
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
 //   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); story/top/index releases no main story and
 //   reports the user's story release missions (storyMissions), a reward received since the last
 //   report as new; event/004/top (a box event's top) sends the user's points in the event
-//   (eventPoints) and whether event/init has been called for it.
+//   (eventPoints) and whether event/init has been called for it; event/ranking/list ranks the users
+//   by their points in the event (users without points are not ranked: rank 0).
 // Files: GET {BaseUrl}/resource/[<version>/]<path> serves FileRoot/<path> (the client asks for
 //   hashed names; the folder holds the files under the names the client asks for), else 404, or
 //   with BlankResources an empty body: the game's images and sounds are its published data and are
@@ -358,6 +359,8 @@ namespace Server
 				case "event/004/top":
 					result["event_user_data"] = EventUserData(current, Number(action, "event_id"));
 					return Answer(current, result);
+				case "event/ranking/list":
+					return Answer(current, EventRanking(current, Number(action, "event_id"), Number(action, "page")));
 				case "event/init":
 					current.eventsInitialized.Add(Number(action, "event_id"));
 					return Answer(current, result);
@@ -380,10 +383,14 @@ namespace Server
 					return Answer(current, result);
 				case "live/list/top":
 					return Answer(current, LiveListTop(current));
+				case "live/spot/getSpot":
+					// Release data is kept for special spots only; the user has released none (normal spots need none).
+					result["spot"] = new object[0];
+					return Answer(current, result);
 				case "mail/list":
 					return Answer(current, MailList(current, action));
 				case "talent/top":
-					return TalentTop(current);
+					return Answer(current, result, true);
 				case "gacha/top":
 					return Answer(current, GachaTop());
 				}
@@ -440,18 +447,15 @@ namespace Server
 			return new Dictionary<string, object> { { "mail_list", mails }, { "mail_manage", new Dictionary<string, object> { { "unread_num", user.presents.Count }, { "read_num", 0 } } } };
 		}
 
-		/// <summary>talent/top: the user's units (their six positions empty: item id 0) in common.user_data, with the main unit in its user_param.</summary>
-		string TalentTop(User user)
+		/// <summary>The user's units (their six positions empty: item id 0) in user_data, with the main unit in its user_param.</summary>
+		static void Units(Dictionary<string, object> userData, User user)
 		{
-			var common = Common(STATUS_OK, user, true);
-			var userData = (Dictionary<string, object>)common["user_data"];
 			((Dictionary<string, object>)userData["user_param"])["main_unit_id"] = user.units.Count > 0 ? 1 : 0;
 			var units = new List<object>();
 			var positions = new List<object>();
 			for (int no = 1; no <= 6; no++) positions.Add(new Dictionary<string, object> { { "position_no", no }, { "item_id", 0 } });
 			for (int i = 0; i < user.units.Count; i++) units.Add(new Dictionary<string, object> { { "unit_id", i + 1 }, { "unit_name", user.units[i] }, { "position", positions } });
 			userData["user_unit"] = units;
-			return JsonSerializer.Serialize(new Dictionary<string, object> { { "common", common }, { "action", new Dictionary<string, object>() } });
 		}
 
 		/// <summary>gacha/top: each gacha on offer with its rolls (roll count, payment id) and no odds tables.</summary>
@@ -489,6 +493,7 @@ namespace Server
 			if (user != null) common["tutorial_step_no"] = user.tutorialStep;
 			if (userData) common["user_data"] = new Dictionary<string, object> { { "user_param", new Dictionary<string, object> { { "user_id", int.Parse(user.userId) }, { "name", user.name }, { "rank", user.rank } } } };
 			if (userData) Dormitory((Dictionary<string, object>)((Dictionary<string, object>)common["user_data"])["user_param"], user);
+			if (userData) Units((Dictionary<string, object>)common["user_data"], user);
 			if (ResourceVersion != 0) common["resource_version"] = ResourceVersion;
 			if (MasterVersion != 0) common["master_version"] = MasterVersion;
 			return common;
@@ -510,6 +515,21 @@ namespace Server
 			int points;
 			user.eventPoints.TryGetValue(eventId, out points);
 			return new Dictionary<string, object> { { "event_id", eventId }, { "event_point", points }, { "is_initialized", user.eventsInitialized.Contains(eventId) } };
+		}
+
+		/// <summary>event/ranking/list: the user's event data with its rank, and one page (20 ranks from 1) of the users with points in the event, most points first.</summary>
+		Dictionary<string, object> EventRanking(User user, int eventId, int page)
+		{
+			var ranked = new List<User>();
+			foreach (User u in users.Values)
+				if (u.eventPoints.TryGetValue(eventId, out int p) && p > 0) ranked.Add(u);
+			ranked.Sort((a, b) => b.eventPoints[eventId].CompareTo(a.eventPoints[eventId]));
+			var list = new List<object>();
+			for (int i = Math.Max(page - 1, 0) * 20; i < ranked.Count && list.Count < 20; i++)
+				list.Add(new Dictionary<string, object> { { "user_id", int.Parse(ranked[i].userId) }, { "event_point", ranked[i].eventPoints[eventId] }, { "rank", i + 1 }, { "user_name", ranked[i].name }, { "user_rank", ranked[i].rank }, { "favorite_card_id", 0 }, { "costume_item_id", 0 } });
+			var data = EventUserData(user, eventId);
+			data["rank"] = ranked.IndexOf(user) + 1;
+			return new Dictionary<string, object> { { "event_user_data", data }, { "ranking_list", list } };
 		}
 
 		static void Dormitory(Dictionary<string, object> param, User user)
