@@ -18,6 +18,8 @@
 // Achievements: achievement/top lists Achievements (master ids with the progress to their goal,
 //   cleared at the goal) as the constant tab's entries.
 // Profile: user/profile answers a user who wears no avatar items and has played no live.
+// Other pages: the user holds nothing of theirs; item/consumable/all, avatar/top, gallery/top,
+//   shop/music/top, shop/recycle/top, charamide/serial/list and user/title/top send empty lists (OwnedNothing).
 // Screens: live/list/top sends the user's lives (playable), mail/list its presents, talent/top its
 //   units (in common.user_data), gacha/top the gachas on offer (Gachas) with their rolls.
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
@@ -387,9 +389,27 @@ namespace Server
 				case "gacha/top":
 					return Answer(current, GachaTop());
 				}
+				string[] owned;
+				if (OwnedNothing.TryGetValue(apiName.TrimEnd('/'), out owned))
+				{
+					foreach (string list in owned) result[list] = new object[0];
+					return Answer(current, result);
+				}
 				return Error(STATUS_ERROR, "API_NOT_FOUND", "1");
 			}
 		}
+
+		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no consumables, no worn or owned avatar parts, no stills of read stories, no songs on sale, no recycle exchanges, no serial codes, no titles or frames.</summary>
+		static readonly Dictionary<string, string[]> OwnedNothing = new Dictionary<string, string[]>
+		{
+			{ "item/consumable/all", new string[0] },
+			{ "avatar/top", new[] { "avatar", "avatar_items" } },
+			{ "gallery/top", new[] { "still_info" } },
+			{ "shop/music/top", new[] { "shop_array" } },
+			{ "shop/recycle/top", new[] { "exchange_data_array" } },
+			{ "charamide/serial/list", new[] { "charamide_serial" } },
+			{ "user/title/top", new[] { "user_title", "decoration_frame" } },
+		};
 
 		static int Number(JsonElement action, string key)
 		{
