@@ -25,6 +25,12 @@
 //   reports the user's story release missions (storyMissions), a reward received since the last
 //   report as new; event/004/top (a box event's top) sends the user's points in the event
 //   (eventPoints) and whether event/init has been called for it.
+// Social: friend/top sends the user's code and no friends, requests or waits (the server keeps no
+//   friendships); scrounge/top the user's sharing state (asking for no item, no contribution), no
+//   avatar items, no other user's asks, and the sharing rules (ScroungeDefine).
+// Shops, titles, park: shop/lineup (each shop type) sells nothing, as stoneShop/list; shop/recycle/top
+//   lists no exchanges made; user/title/top no titles or frames owned; park/top tells the user's first
+//   visit (is_first_enter, once); park/atraction/top sends the user's lives as the runner game's.
 // Files: GET {BaseUrl}/resource/[<version>/]<path> serves FileRoot/<path> (the client asks for
 //   hashed names; the folder holds the files under the names the client asks for), else 404, or
 //   with BlankResources an empty body: the game's images and sounds are its published data and are
@@ -92,7 +98,7 @@ namespace Server
 			public int tutorialStep;
 			public string name;
 			public int rank = 1;
-			/// <summary>The lives (m_live ids) the user can play, for live/list/top.</summary>
+			/// <summary>The lives (m_live ids) the user can play, for live/list/top and the park's runner game (park/atraction/top).</summary>
 			public readonly List<int> lives = new List<int>();
 			/// <summary>The presents (item id, count, message) waiting in the user's present box, for mail/list.</summary>
 			public readonly List<Present> presents = new List<Present>();
@@ -106,6 +112,8 @@ namespace Server
 			/// <summary>The events the user plays: event id to its points; initialized after event/init.</summary>
 			public readonly Dictionary<int, int> eventPoints = new Dictionary<int, int>();
 			public readonly HashSet<int> eventsInitialized = new HashSet<int>();
+			/// <summary>Whether the user has been to the park (park/top's is_first_enter until then).</summary>
+			public bool parkEntered;
 		}
 
 		/// <summary>A mission that releases a main story: its count, cleared, its reward received; told: received as last reported (is_received_before).</summary>
@@ -136,6 +144,9 @@ namespace Server
 			public int valueMax;
 			public bool received;
 		}
+
+		/// <summary>The sharing rules that scrounge/top sends: how long a request lasts (minutes), the contribution gauge's size (the client wraps it at 100) and its daily cap.</summary>
+		static readonly Dictionary<string, object> ScroungeDefine = new Dictionary<string, object> { { "receive_effective_minute", 1440 }, { "contribution_max", 100 }, { "contribution_max_daily", 20 } };
 
 		/// <summary>The achievements that achievement/top lists (every user has them; empty until a host or test sets them).</summary>
 		public readonly List<Achievement> Achievements = new List<Achievement>();
@@ -386,6 +397,29 @@ namespace Server
 					return TalentTop(current);
 				case "gacha/top":
 					return Answer(current, GachaTop());
+				case "scrounge/top":
+					return Answer(current, ScroungeTop());
+				case "friend/top":
+					result["user_code"] = current.userCode;
+					result["friend_list"] = new Dictionary<string, object> { { "friend", new object[0] }, { "request", new object[0] }, { "wait", new object[0] } };
+					return Answer(current, result);
+				case "shop/lineup":
+					result["lineup"] = new object[0];
+					return Answer(current, result);
+				case "shop/recycle/top":
+					result["exchange_data_array"] = new object[0];
+					return Answer(current, result);
+				case "user/title/top":
+					result["user_title"] = new object[0];
+					result["decoration_frame"] = new object[0];
+					return Answer(current, result);
+				case "park/top":
+					result["is_first_enter"] = !current.parkEntered;
+					current.parkEntered = true;
+					return Answer(current, result);
+				case "park/atraction/top":
+					result["runner_live"] = new Dictionary<string, object> { { "live_user_data", LiveListTop(current)["live"] } };
+					return Answer(current, result);
 				}
 				return Error(STATUS_ERROR, "API_NOT_FOUND", "1");
 			}
@@ -465,6 +499,18 @@ namespace Server
 				gachas.Add(new Dictionary<string, object> { { "gacha_id", gacha.Key }, { "gacha_roll_info", rolls }, { "gacha_drawing_info", new object[0] } });
 			}
 			return new Dictionary<string, object> { { "gacha_info_array", gachas } };
+		}
+
+		/// <summary>scrounge/top: the user asks for no item and has shared none (no contribution), wears no avatar items, no other user asks; the sharing rules are ScroungeDefine.</summary>
+		Dictionary<string, object> ScroungeTop()
+		{
+			const string unset = "0000-00-00 00:00:00";
+			var info = new Dictionary<string, object>
+			{
+				{ "item_id", 0 }, { "remaining_num", 0 }, { "category_id", 0 }, { "receive_start_date", unset }, { "receive_end_date", unset },
+				{ "is_exist_sharing", false }, { "contribution_total", 0 }, { "contribution_daily", 0 }, { "contribution_max_count", 0 },
+			};
+			return new Dictionary<string, object> { { "scrounge_info", info }, { "avatar_data", new object[0] }, { "define", ScroungeDefine }, { "target_array", new object[0] } };
 		}
 
 		static string Text(JsonElement action, string key)
