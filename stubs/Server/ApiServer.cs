@@ -19,7 +19,7 @@
 //   cleared at the goal) as the constant tab's entries.
 // Profile: user/profile answers a user who wears no avatar items and has played no live.
 // Other pages: the user holds nothing of theirs; item/consumable/all, avatar/top, gallery/top,
-//   shop/music/top, shop/recycle/top, charamide/serial/list and user/title/top send empty lists (OwnedNothing).
+//   shop/music/top, shop/lineup (each shop type), shop/recycle/top, charamide/serial/list and user/title/top send empty lists (OwnedNothing).
 // Screens: live/list/top sends the user's lives (playable), mail/list its presents, talent/top its
 //   units (in common.user_data, as every answer with user data), gacha/top the gachas on offer (Gachas) with their rolls.
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
@@ -28,6 +28,11 @@
 //   report as new; event/004/top (a box event's top) sends the user's points in the event
 //   (eventPoints) and whether event/init has been called for it; event/ranking/list ranks the users
 //   by their points in the event (users without points are not ranked: rank 0).
+// Social: friend/top sends the user's code and no friends, requests or waits (the server keeps no
+//   friendships); scrounge/top the user's sharing state (asking for no item, no contribution), no
+//   avatar items, no other user's asks, and the sharing rules (ScroungeDefine).
+// Park: park/top tells the user's first visit (is_first_enter, once); park/atraction/top sends the
+//   user's lives as the runner game's.
 // Files: GET {BaseUrl}/resource/[<version>/]<path> serves FileRoot/<path> (the client asks for
 //   hashed names; the folder holds the files under the names the client asks for), else 404, or
 //   with BlankResources an empty body: the game's images and sounds are its published data and are
@@ -95,7 +100,7 @@ namespace Server
 			public int tutorialStep;
 			public string name;
 			public int rank = 1;
-			/// <summary>The lives (m_live ids) the user can play, for live/list/top.</summary>
+			/// <summary>The lives (m_live ids) the user can play, for live/list/top and the park's runner game (park/atraction/top).</summary>
 			public readonly List<int> lives = new List<int>();
 			/// <summary>The presents (item id, count, message) waiting in the user's present box, for mail/list.</summary>
 			public readonly List<Present> presents = new List<Present>();
@@ -109,6 +114,8 @@ namespace Server
 			/// <summary>The events the user plays: event id to its points; initialized after event/init.</summary>
 			public readonly Dictionary<int, int> eventPoints = new Dictionary<int, int>();
 			public readonly HashSet<int> eventsInitialized = new HashSet<int>();
+			/// <summary>Whether the user has been to the park (park/top's is_first_enter until then).</summary>
+			public bool parkEntered;
 		}
 
 		/// <summary>A mission that releases a main story: its count, cleared, its reward received; told: received as last reported (is_received_before).</summary>
@@ -139,6 +146,9 @@ namespace Server
 			public int valueMax;
 			public bool received;
 		}
+
+		/// <summary>The sharing rules that scrounge/top sends: how long a request lasts (minutes), the contribution gauge's size (the client wraps it at 100) and its daily cap.</summary>
+		static readonly Dictionary<string, object> ScroungeDefine = new Dictionary<string, object> { { "receive_effective_minute", 1440 }, { "contribution_max", 100 }, { "contribution_max_daily", 20 } };
 
 		/// <summary>The achievements that achievement/top lists (every user has them; empty until a host or test sets them).</summary>
 		public readonly List<Achievement> Achievements = new List<Achievement>();
@@ -395,6 +405,19 @@ namespace Server
 					return Answer(current, result, true);
 				case "gacha/top":
 					return Answer(current, GachaTop());
+				case "scrounge/top":
+					return Answer(current, ScroungeTop());
+				case "friend/top":
+					result["user_code"] = current.userCode;
+					result["friend_list"] = new Dictionary<string, object> { { "friend", new object[0] }, { "request", new object[0] }, { "wait", new object[0] } };
+					return Answer(current, result);
+				case "park/top":
+					result["is_first_enter"] = !current.parkEntered;
+					current.parkEntered = true;
+					return Answer(current, result);
+				case "park/atraction/top":
+					result["runner_live"] = new Dictionary<string, object> { { "live_user_data", LiveListTop(current)["live"] } };
+					return Answer(current, result);
 				}
 				string[] owned;
 				if (OwnedNothing.TryGetValue(apiName.TrimEnd('/'), out owned))
@@ -406,13 +429,14 @@ namespace Server
 			}
 		}
 
-		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no consumables, no worn or owned avatar parts, no stills of read stories, no songs on sale, no recycle exchanges, no serial codes, no titles or frames.</summary>
+		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no consumables, no worn or owned avatar parts, no stills of read stories, no songs or shop goods on sale, no recycle exchanges, no serial codes, no titles or frames.</summary>
 		static readonly Dictionary<string, string[]> OwnedNothing = new Dictionary<string, string[]>
 		{
 			{ "item/consumable/all", new string[0] },
 			{ "avatar/top", new[] { "avatar", "avatar_items" } },
 			{ "gallery/top", new[] { "still_info" } },
 			{ "shop/music/top", new[] { "shop_array" } },
+			{ "shop/lineup", new[] { "lineup" } },
 			{ "shop/recycle/top", new[] { "exchange_data_array" } },
 			{ "charamide/serial/list", new[] { "charamide_serial" } },
 			{ "user/title/top", new[] { "user_title", "decoration_frame" } },
@@ -489,6 +513,18 @@ namespace Server
 				gachas.Add(new Dictionary<string, object> { { "gacha_id", gacha.Key }, { "gacha_roll_info", rolls }, { "gacha_drawing_info", new object[0] } });
 			}
 			return new Dictionary<string, object> { { "gacha_info_array", gachas } };
+		}
+
+		/// <summary>scrounge/top: the user asks for no item and has shared none (no contribution), wears no avatar items, no other user asks; the sharing rules are ScroungeDefine.</summary>
+		Dictionary<string, object> ScroungeTop()
+		{
+			const string unset = "0000-00-00 00:00:00";
+			var info = new Dictionary<string, object>
+			{
+				{ "item_id", 0 }, { "remaining_num", 0 }, { "category_id", 0 }, { "receive_start_date", unset }, { "receive_end_date", unset },
+				{ "is_exist_sharing", false }, { "contribution_total", 0 }, { "contribution_daily", 0 }, { "contribution_max_count", 0 },
+			};
+			return new Dictionary<string, object> { { "scrounge_info", info }, { "avatar_data", new object[0] }, { "define", ScroungeDefine }, { "target_array", new object[0] } };
 		}
 
 		static string Text(JsonElement action, string key)
