@@ -220,7 +220,7 @@ namespace UnityEngine
 				foreach (var item in list) copy.Add(CopyValue(item, map, depth + 1));
 				return copy;
 			}
-			if (type.IsDefined(typeof(SerializableAttribute), false) && !type.IsGenericType && type.GetConstructor(Type.EmptyTypes) != null && !(value is Delegate))
+			if (type.IsDefined(typeof(SerializableAttribute), false) && !type.IsGenericType && (type.IsValueType || type.GetConstructor(Type.EmptyTypes) != null) && !(value is Delegate))
 			{
 				var copy = Activator.CreateInstance(type);
 				foreach (var f in SerializedFields(type)) f.SetValue(copy, CopyValue(f.GetValue(value), map, depth + 1));

@@ -99,7 +99,8 @@ namespace UnityEngine
 	/// lists for that name in Parts; the game's components have their serialized Component/GameObject
 	/// fields filled with blank children a few levels deep (a scroll view's ScrollRect with its content,
 	/// as a prefab's scroll view holds one), and their fields of a [Serializable] class
-	/// an instance of it (Unity's serializer never leaves those null). It draws nothing.
+	/// an instance of it (Unity's serializer never leaves those null), whose own such fields (and
+	/// those of a [Serializable] struct) are filled the same way. It draws nothing.
 	/// </summary>
 	public static class Placeholder
 	{
@@ -157,27 +158,32 @@ namespace UnityEngine
 			return go;
 		}
 
-		static void Fill(Component component, int depth)
+		static void Fill(Component component, int depth) { Fill(component, component, depth); }
+
+		/// <summary>Fills the serialized fields of the component, or of a [Serializable] class or struct value it holds (their blank children go under the component).</summary>
+		static void Fill(Component owner, object target, int depth)
 		{
-			foreach (var f in ObjectCloner.SerializedFields(component.GetType()))
+			foreach (var f in ObjectCloner.SerializedFields(target.GetType()))
 			{
 				var ft = f.FieldType;
-				if (depth >= Depth || f.GetValue(component) is Object existing && existing != null) continue;
+				if (depth >= Depth || f.GetValue(target) is Object existing && existing != null) continue;
 				if (ft == typeof(GameObject))
 				{
-					f.SetValue(component, Child(component, f.Name).gameObject);
+					f.SetValue(target, Child(owner, f.Name).gameObject);
 				}
 				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.IsGenericTypeDefinition)
 				{
-					var child = Child(component, f.Name);
+					var child = Child(owner, f.Name);
 					var c = child.gameObject.AddComponent(ft);
 					if (ft.Assembly != typeof(Object).Assembly) Fill(c, depth + 1);
 					else if (c is UI.ScrollRect scroll) scroll.content = (RectTransform)Child(c, "Content");
-					f.SetValue(component, c);
+					f.SetValue(target, c);
 				}
-				else if (ft.IsClass && !ft.IsAbstract && !ft.IsGenericType && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null && f.GetValue(component) == null)
+				else if ((ft.IsClass && !ft.IsAbstract && ft.GetConstructor(Type.EmptyTypes) != null || ft.IsValueType && !ft.IsPrimitive && !ft.IsEnum) && !ft.IsGenericType && ft.IsDefined(typeof(SerializableAttribute), false))
 				{
-					f.SetValue(component, Activator.CreateInstance(ft));
+					var value = f.GetValue(target) ?? Activator.CreateInstance(ft);
+					if (ft.Assembly != typeof(Object).Assembly) Fill(owner, value, depth + 1);
+					f.SetValue(target, value);
 				}
 			}
 		}
