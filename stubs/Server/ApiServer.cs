@@ -21,7 +21,8 @@
 // Screens: live/list/top sends the user's lives (playable), mail/list its presents, talent/top its
 //   units (in common.user_data), gacha/top the gachas on offer (Gachas) with their rolls.
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
-//   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); story/top/index releases no main story and
+//   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); dormitory/deck/top the dormitory sets the
+//   user has saved (decks: none at first); story/top/index releases no main story and
 //   reports the user's story release missions (storyMissions), a reward received since the last
 //   report as new; event/004/top (a box event's top) sends the user's points in the event
 //   (eventPoints) and whether event/init has been called for it.
@@ -106,6 +107,15 @@ namespace Server
 			/// <summary>The events the user plays: event id to its points; initialized after event/init.</summary>
 			public readonly Dictionary<int, int> eventPoints = new Dictionary<int, int>();
 			public readonly HashSet<int> eventsInitialized = new HashSet<int>();
+			/// <summary>The dormitory sets the user has saved (deck_no from 1), for dormitory/deck/top.</summary>
+			public readonly List<Deck> decks = new List<Deck>();
+		}
+
+		/// <summary>A saved dormitory set: its name and who lives in each room.</summary>
+		public class Deck
+		{
+			public string name = string.Empty;
+			public readonly SortedDictionary<int, int> rooms = new SortedDictionary<int, int>();
 		}
 
 		/// <summary>A mission that releases a main story: its count, cleared, its reward received; told: received as last reported (is_received_before).</summary>
@@ -341,10 +351,13 @@ namespace Server
 					foreach (int no in new List<int>(current.rooms.Keys))
 						if (charaId != 0 && current.rooms[no] == charaId) current.rooms[no] = 0;
 					current.rooms[roomNo] = charaId;
-					var rows = new List<object>();
-					foreach (var room in current.rooms)
-						rows.Add(new Dictionary<string, object> { { "apartment_no", 1 }, { "room_no", room.Key }, { "interior_item_id", 0 }, { "chara_id", room.Value } });
-					result["dormitory"] = new Dictionary<string, object> { { "user_apartment_room", rows } };
+					result["dormitory"] = new Dictionary<string, object> { { "user_apartment_room", RoomRows(current.rooms) } };
+					return Answer(current, result);
+				case "dormitory/deck/top":
+					var decks = new List<object>();
+					for (int i = 0; i < current.decks.Count; i++)
+						decks.Add(new Dictionary<string, object> { { "user_Id", int.Parse(current.userId) }, { "deck_no", i + 1 }, { "name", current.decks[i].name }, { "rooms", RoomRows(current.decks[i].rooms) } });
+					result["deck_list"] = decks;
 					return Answer(current, result);
 				case "system/master/getTables":
 					return Answer(current, new List<object>(MasterTables));
@@ -510,6 +523,14 @@ namespace Server
 			int points;
 			user.eventPoints.TryGetValue(eventId, out points);
 			return new Dictionary<string, object> { { "event_id", eventId }, { "event_point", points }, { "is_initialized", user.eventsInitialized.Contains(eventId) } };
+		}
+
+		static List<object> RoomRows(SortedDictionary<int, int> rooms)
+		{
+			var rows = new List<object>();
+			foreach (var room in rooms)
+				rows.Add(new Dictionary<string, object> { { "apartment_no", 1 }, { "room_no", room.Key }, { "interior_item_id", 0 }, { "chara_id", room.Value } });
+			return rows;
 		}
 
 		static void Dormitory(Dictionary<string, object> param, User user)
