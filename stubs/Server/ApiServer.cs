@@ -12,8 +12,9 @@
 //   (ERROR: the client hands it to the caller's status callback, e.g. AUTH_UUID_INVALID makes
 //   LoginManager register anew). Codes are Access.SERVER_CODE values.
 // Users: createUser makes one at NewUserTutorialStep with NewUserName, rank 1; home/data/get sends
-//   its user_param (user_id, name, rank) in common.user_data; stoneShop/list sells nothing (no
-//   products); home/top, home/login and log/front/registration answer an empty action.
+//   its user_param (user_id, name, rank) and its consumable items (none at first) in
+//   common.user_data; stoneShop/list sells nothing (no products); home/top, home/login and
+//   log/front/registration answer an empty action.
 // Shop: gacha/exchange/top (asked by the shop top) answers an empty action: no user data to update.
 // Achievements: achievement/top lists Achievements (master ids with the progress to their goal,
 //   cleared at the goal) as the constant tab's entries.
@@ -22,7 +23,8 @@
 //   units (in common.user_data), gacha/top the gachas on offer (Gachas) with their rolls.
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
 //   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); dormitory/deck/top the dormitory sets the
-//   user has saved (decks: none at first); story/top/index releases no main story and
+//   user has saved (decks: none at first); park/atraction/top (an attraction of the land) tells of no
+//   fortune drawn before and releases no story; story/top/index releases no main story and
 //   reports the user's story release missions (storyMissions), a reward received since the last
 //   report as new; event/004/top (a box event's top) sends the user's points in the event
 //   (eventPoints) and whether event/init has been called for it.
@@ -107,6 +109,8 @@ namespace Server
 			/// <summary>The events the user plays: event id to its points; initialized after event/init.</summary>
 			public readonly Dictionary<int, int> eventPoints = new Dictionary<int, int>();
 			public readonly HashSet<int> eventsInitialized = new HashSet<int>();
+			/// <summary>The consumable items the user holds (item id to count), sent in user_data (user_consumable_item).</summary>
+			public readonly SortedDictionary<int, int> consumableItems = new SortedDictionary<int, int>();
 			/// <summary>The dormitory sets the user has saved (deck_no from 1), for dormitory/deck/top.</summary>
 			public readonly List<Deck> decks = new List<Deck>();
 		}
@@ -378,6 +382,10 @@ namespace Server
 					result["main_story_list"] = new object[0];
 					result["release_mission_list"] = StoryMissions(current);
 					return Answer(current, result);
+				case "park/atraction/top":
+					result["last_fortune_result"] = new Dictionary<string, object>();
+					result["get_main_story_ids"] = new object[0];
+					return Answer(current, result);
 				case "home/top":
 				case "home/login":
 				case "log/front/registration":
@@ -502,6 +510,7 @@ namespace Server
 			if (user != null) common["tutorial_step_no"] = user.tutorialStep;
 			if (userData) common["user_data"] = new Dictionary<string, object> { { "user_param", new Dictionary<string, object> { { "user_id", int.Parse(user.userId) }, { "name", user.name }, { "rank", user.rank } } } };
 			if (userData) Dormitory((Dictionary<string, object>)((Dictionary<string, object>)common["user_data"])["user_param"], user);
+			if (userData) ((Dictionary<string, object>)common["user_data"])["user_consumable_item"] = ConsumableItems(user);
 			if (ResourceVersion != 0) common["resource_version"] = ResourceVersion;
 			if (MasterVersion != 0) common["master_version"] = MasterVersion;
 			return common;
@@ -523,6 +532,13 @@ namespace Server
 			int points;
 			user.eventPoints.TryGetValue(eventId, out points);
 			return new Dictionary<string, object> { { "event_id", eventId }, { "event_point", points }, { "is_initialized", user.eventsInitialized.Contains(eventId) } };
+		}
+
+		static List<object> ConsumableItems(User user)
+		{
+			var rows = new List<object>();
+			foreach (var item in user.consumableItems) rows.Add(new Dictionary<string, object> { { "item_id", item.Key }, { "num", item.Value } });
+			return rows;
 		}
 
 		static List<object> RoomRows(SortedDictionary<int, int> rooms)
