@@ -12,8 +12,9 @@
 //   (ERROR: the client hands it to the caller's status callback, e.g. AUTH_UUID_INVALID makes
 //   LoginManager register anew). Codes are Access.SERVER_CODE values.
 // Users: createUser makes one at NewUserTutorialStep with NewUserName, rank 1; home/data/get sends
-//   its user_param (user_id, name, rank) and its units in common.user_data; stoneShop/list sells nothing (no
-//   products); home/top, home/login and log/front/registration answer an empty action.
+//   its user_param (user_id, name, rank), its units and its consumable items (none at first) in
+//   common.user_data; stoneShop/list sells nothing (no products); home/top, home/login and
+//   log/front/registration answer an empty action.
 // Shop: gacha/exchange/top (asked by the shop top) answers an empty action: no user data to update.
 // Achievements: achievement/top lists Achievements (master ids with the progress to their goal,
 //   cleared at the goal) as the constant tab's entries.
@@ -23,7 +24,8 @@
 // Screens: live/list/top sends the user's lives (playable), mail/list its presents, talent/top its
 //   units (in common.user_data, as every answer with user data), gacha/top the gachas on offer (Gachas) with their rolls.
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
-//   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); story/top/index releases no main story and
+//   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); dormitory/deck/top the dormitory sets the
+//   user has saved (decks: none at first); story/top/index releases no main story and
 //   reports the user's story release missions (storyMissions), a reward received since the last
 //   report as new; event/004/top (a box event's top) sends the user's points in the event
 //   (eventPoints) and whether event/init has been called for it; event/ranking/list ranks the users
@@ -31,8 +33,9 @@
 // Social: friend/top sends the user's code and no friends, requests or waits (the server keeps no
 //   friendships); scrounge/top the user's sharing state (asking for no item, no contribution), no
 //   avatar items, no other user's asks, and the sharing rules (ScroungeDefine).
-// Park: park/top tells the user's first visit (is_first_enter, once); park/atraction/top sends the
-//   user's lives as the runner game's.
+// Park: park/top tells the user's first visit (is_first_enter, once); park/atraction/top (an
+//   attraction of the land) sends the user's lives as the runner game's, tells of no fortune drawn
+//   before and releases no story.
 // Files: GET {BaseUrl}/resource/[<version>/]<path> serves FileRoot/<path> (the client asks for
 //   hashed names; the folder holds the files under the names the client asks for), else 404, or
 //   with BlankResources an empty body: the game's images and sounds are its published data and are
@@ -116,6 +119,17 @@ namespace Server
 			public readonly HashSet<int> eventsInitialized = new HashSet<int>();
 			/// <summary>Whether the user has been to the park (park/top's is_first_enter until then).</summary>
 			public bool parkEntered;
+			/// <summary>The consumable items the user holds (item id to count), sent in user_data (user_consumable_item).</summary>
+			public readonly SortedDictionary<int, int> consumableItems = new SortedDictionary<int, int>();
+			/// <summary>The dormitory sets the user has saved (deck_no from 1), for dormitory/deck/top.</summary>
+			public readonly List<Deck> decks = new List<Deck>();
+		}
+
+		/// <summary>A saved dormitory set: its name and who lives in each room.</summary>
+		public class Deck
+		{
+			public string name = string.Empty;
+			public readonly SortedDictionary<int, int> rooms = new SortedDictionary<int, int>();
 		}
 
 		/// <summary>A mission that releases a main story: its count, cleared, its reward received; told: received as last reported (is_received_before).</summary>
@@ -354,10 +368,13 @@ namespace Server
 					foreach (int no in new List<int>(current.rooms.Keys))
 						if (charaId != 0 && current.rooms[no] == charaId) current.rooms[no] = 0;
 					current.rooms[roomNo] = charaId;
-					var rows = new List<object>();
-					foreach (var room in current.rooms)
-						rows.Add(new Dictionary<string, object> { { "apartment_no", 1 }, { "room_no", room.Key }, { "interior_item_id", 0 }, { "chara_id", room.Value } });
-					result["dormitory"] = new Dictionary<string, object> { { "user_apartment_room", rows } };
+					result["dormitory"] = new Dictionary<string, object> { { "user_apartment_room", RoomRows(current.rooms) } };
+					return Answer(current, result);
+				case "dormitory/deck/top":
+					var decks = new List<object>();
+					for (int i = 0; i < current.decks.Count; i++)
+						decks.Add(new Dictionary<string, object> { { "user_Id", int.Parse(current.userId) }, { "deck_no", i + 1 }, { "name", current.decks[i].name }, { "rooms", RoomRows(current.decks[i].rooms) } });
+					result["deck_list"] = decks;
 					return Answer(current, result);
 				case "system/master/getTables":
 					return Answer(current, new List<object>(MasterTables));
@@ -417,6 +434,8 @@ namespace Server
 					return Answer(current, result);
 				case "park/atraction/top":
 					result["runner_live"] = new Dictionary<string, object> { { "live_user_data", LiveListTop(current)["live"] } };
+					result["last_fortune_result"] = new Dictionary<string, object>();
+					result["get_main_story_ids"] = new object[0];
 					return Answer(current, result);
 				}
 				string[] owned;
@@ -550,6 +569,7 @@ namespace Server
 			if (userData) common["user_data"] = new Dictionary<string, object> { { "user_param", new Dictionary<string, object> { { "user_id", int.Parse(user.userId) }, { "name", user.name }, { "rank", user.rank } } } };
 			if (userData) Dormitory((Dictionary<string, object>)((Dictionary<string, object>)common["user_data"])["user_param"], user);
 			if (userData) Units((Dictionary<string, object>)common["user_data"], user);
+			if (userData) ((Dictionary<string, object>)common["user_data"])["user_consumable_item"] = ConsumableItems(user);
 			if (ResourceVersion != 0) common["resource_version"] = ResourceVersion;
 			if (MasterVersion != 0) common["master_version"] = MasterVersion;
 			return common;
@@ -586,6 +606,21 @@ namespace Server
 			var data = EventUserData(user, eventId);
 			data["rank"] = ranked.IndexOf(user) + 1;
 			return new Dictionary<string, object> { { "event_user_data", data }, { "ranking_list", list } };
+		}
+
+		static List<object> ConsumableItems(User user)
+		{
+			var rows = new List<object>();
+			foreach (var item in user.consumableItems) rows.Add(new Dictionary<string, object> { { "item_id", item.Key }, { "num", item.Value } });
+			return rows;
+		}
+
+		static List<object> RoomRows(SortedDictionary<int, int> rooms)
+		{
+			var rows = new List<object>();
+			foreach (var room in rooms)
+				rows.Add(new Dictionary<string, object> { { "apartment_no", 1 }, { "room_no", room.Key }, { "interior_item_id", 0 }, { "chara_id", room.Value } });
+			return rows;
 		}
 
 		static void Dormitory(Dictionary<string, object> param, User user)
