@@ -254,9 +254,15 @@ public class PrefabBehaviour : ContentsBehaviour
 
 	/// <summary>
 	/// 表示し終えた. ViewActionDidApper の後に段階のコールバックを呼ぶ.
+	/// 非表示の段階で呼ばれたら非表示を終える（ViewActionWillDisappear の完了をこれで知らせるパネルがある）.
 	/// </summary>
 	public void ViewDidApper()
 	{
+		if (BASE_STATUS.VIEW_WILL_DISAPPEAR == baseStatus)
+		{
+			ViewDidDisappear();
+			return;
+		}
 		if (BASE_STATUS.VIEW_WILL_APEER != baseStatus)
 		{
 			return;

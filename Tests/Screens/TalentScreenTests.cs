@@ -16,7 +16,6 @@ public class TalentScreenTests
 		RunningGame.Run((server, lines) =>
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
-			user.units.Add("");
 			user.units.Add("二軍");
 
 			var panel = RunningGame.Open("TALENT_TOP");

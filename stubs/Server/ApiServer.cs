@@ -11,10 +11,12 @@
 //   message and a code string: 220 (NO_AUTH: no or unknown X-AuthKey, the client reboots) and 500
 //   (ERROR: the client hands it to the caller's status callback, e.g. AUTH_UUID_INVALID makes
 //   LoginManager register anew). Codes are Access.SERVER_CODE values.
-// Users: createUser makes one at NewUserTutorialStep with NewUserName, rank 1; home/data/get sends
+// Users: createUser makes one at NewUserTutorialStep with NewUserName, rank 1, holding one unnamed
+//   unit (its main unit: the tutorial's unit edit fills a unit the user holds); home/data/get sends
 //   its user_param (user_id, name, rank), its units and its consumable items (none at first) in
-//   common.user_data; stoneShop/list sells nothing (no products); home/top, home/login and
-//   log/front/registration answer an empty action.
+//   common.user_data; stoneShop/list sells nothing (no products); home/top, home/login,
+//   log/front/registration and live/spot/saveSpot (the client keeps the spot it saves and reads
+//   nothing of the answer) answer an empty action.
 // Shop: gacha/exchange/top (asked by the shop top) answers an empty action: no user data to update.
 // Achievements: achievement/top lists Achievements (master ids with the progress to their goal,
 //   cleared at the goal) as the constant tab's entries.
@@ -332,6 +334,7 @@ namespace Server
 						return Error(STATUS_ERROR, "AUTH_AUTHENTICATE_FAILURE", "100103");
 					var user = new User { uuid = Guid.NewGuid().ToString("N"), userId = (nextUserId++).ToString(), tutorialStep = NewUserTutorialStep, name = NewUserName };
 					user.userCode = (int.Parse(user.userId) * 7919 % 1000000000).ToString("D9");
+					user.units.Add(string.Empty);
 					users[user.uuid] = user;
 					result["uuid"] = user.uuid;
 					result["user_id"] = user.userId;
@@ -400,6 +403,7 @@ namespace Server
 				case "home/top":
 				case "home/login":
 				case "log/front/registration":
+				case "live/spot/saveSpot":
 					return Answer(current, result);
 				case "gacha/exchange/top":
 					return Answer(current, result);
