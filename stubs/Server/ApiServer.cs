@@ -27,8 +27,9 @@
 //   units (in common.user_data, as every answer with user data), gacha/top the gachas on offer (Gachas) with their rolls.
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
 //   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); dormitory/deck/top the dormitory sets the
-//   user has saved (decks: none at first); story/top/index releases no main story and
-//   reports the user's story release missions (storyMissions), a reward received since the last
+//   user has saved (decks: none at first); story/top/index releases the main stories of the
+//   master data that need no story read before nor another condition, up to the user's rank (none
+//   new, received or read: the server keeps no reads), and reports the user's story release missions (storyMissions), a reward received since the last
 //   report as new; event/004/top (a box event's top) sends the user's points in the event
 //   (eventPoints) and whether event/init has been called for it; event/ranking/list ranks the users
 //   by their points in the event (users without points are not ranked: rank 0).
@@ -82,6 +83,8 @@ namespace Server
 		public bool BlankResources;
 		/// <summary>The names that system/master/getTables answers.</summary>
 		public readonly List<string> MasterTables = new List<string>();
+		/// <summary>The main stories of the published master data (m_main_story) that need no story read before nor another condition: id and user rank needed.</summary>
+		readonly List<(int id, int rank)> firstStories = new List<(int, int)>();
 		/// <summary>Sent as common.resource_version / master_version when not 0.</summary>
 		public int ResourceVersion;
 		public int MasterVersion;
@@ -218,11 +221,24 @@ namespace Server
 			{
 				string table = Path.GetFileNameWithoutExtension(file);
 				PublishFile("master/" + table + ".json", File.ReadAllBytes(file), true);
+				if (table == "m_main_story") FirstStories(File.ReadAllBytes(file));
 				lock (gate) { MasterTables.Add(table); }
 				list.Add(new object[] { table + ".json", 1 });
 			}
 			PublishFile("master/c_master.json", Table(list), true);
 			PublishFile("master/c_resource.json", Table(new List<object>()), false);
+		}
+
+		void FirstStories(byte[] json)
+		{
+			using (JsonDocument doc = JsonDocument.Parse(json))
+			{
+				var columns = new List<string>();
+				foreach (JsonElement c in doc.RootElement.GetProperty("columns").EnumerateArray()) columns.Add(c.GetString());
+				foreach (JsonElement row in doc.RootElement.GetProperty("data").EnumerateArray())
+					if (row[columns.IndexOf("condition_main_story_id")].GetInt32() == 0 && !row[columns.IndexOf("is_other_condition")].GetBoolean())
+						firstStories.Add((row[columns.IndexOf("main_story_id")].GetInt32(), row[columns.IndexOf("condition_user_rank")].GetInt32()));
+			}
 		}
 
 		static byte[] Table(List<object> rows)
@@ -397,7 +413,10 @@ namespace Server
 					current.eventsInitialized.Add(Number(action, "event_id"));
 					return Answer(current, result);
 				case "story/top/index":
-					result["main_story_list"] = new object[0];
+					var stories = new List<object>();
+					foreach (var story in firstStories)
+						if (story.rank <= current.rank) stories.Add(new Dictionary<string, object> { { "main_story_id", story.id }, { "released", true }, { "received", false }, { "new_flg", false } });
+					result["main_story_list"] = stories;
 					result["release_mission_list"] = StoryMissions(current);
 					return Answer(current, result);
 				case "home/top":
