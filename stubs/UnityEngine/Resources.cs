@@ -106,7 +106,7 @@ namespace UnityEngine
 	{
 		const int Depth = 3;
 
-		/// <summary>The components that the host knows a prefab of that name holds besides (or instead of) the one named like it: a canvas root's Canvas, a view named otherwise than its class ...; under "Type.field", what the blank child filling that field holds besides.</summary>
+		/// <summary>The components that the host knows a prefab of that name holds besides (or instead of) the one named like it: a canvas root's Canvas, a view named otherwise than its class ...; under "Type.field", what the blank child filling that field holds besides (for a field of an abstract type, the concrete one that fills it).</summary>
 		public static readonly Dictionary<string, Type[]> Parts = new Dictionary<string, Type[]>();
 		static Dictionary<string, Type> s_ComponentTypes;
 
@@ -171,10 +171,10 @@ namespace UnityEngine
 				{
 					f.SetValue(target, Child(owner, f.Name).gameObject);
 				}
-				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.IsGenericTypeDefinition)
+				else if (typeof(Component).IsAssignableFrom(ft) && (!ft.IsAbstract || Parts.ContainsKey(owner.GetType().Name + "." + f.Name)) && !ft.IsGenericTypeDefinition)
 				{
 					var child = Child(owner, f.Name);
-					var c = child.gameObject.AddComponent(ft);
+					var c = child.gameObject.GetComponent(ft) ?? child.gameObject.AddComponent(ft);
 					if (ft.Assembly != typeof(Object).Assembly) Fill(c, depth + 1);
 					else if (c is UI.ScrollRect scroll) scroll.content = (RectTransform)Child(c, "Content");
 					f.SetValue(target, c);
