@@ -20,7 +20,7 @@
 //   cleared at the goal) as the constant tab's entries.
 // Profile: user/profile answers a user who wears no avatar items and has played no live.
 // Other pages: the user holds nothing of theirs; item/consumable/all, avatar/top, gallery/top,
-//   shop/music/top, shop/lineup (each shop type), shop/recycle/top, charamide/serial/list and user/title/top send empty lists (OwnedNothing).
+//   shop/music/top, shop/lineup (each shop type), shop/recycle/top, charamide/serial/list and user/title/top send empty lists (OwnedNothing); studio/top sends no studio layout, character set or likes.
 // Screens: live/list/top sends the user's lives (playable), mail/list its presents, talent/top its
 //   units (in common.user_data, as every answer with user data), gacha/top the gachas on offer (Gachas) with their rolls.
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
@@ -448,7 +448,7 @@ namespace Server
 			}
 		}
 
-		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no consumables, no worn or owned avatar parts, no stills of read stories, no songs or shop goods on sale, no recycle exchanges, no serial codes, no titles or frames.</summary>
+		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no consumables, no worn or owned avatar parts, no stills of read stories, no songs or shop goods on sale, no recycle exchanges, no serial codes, no titles or frames, nothing set in the studio.</summary>
 		static readonly Dictionary<string, string[]> OwnedNothing = new Dictionary<string, string[]>
 		{
 			{ "item/consumable/all", new string[0] },
@@ -459,6 +459,7 @@ namespace Server
 			{ "shop/recycle/top", new[] { "exchange_data_array" } },
 			{ "charamide/serial/list", new[] { "charamide_serial" } },
 			{ "user/title/top", new[] { "user_title", "decoration_frame" } },
+			{ "studio/top", new string[0] },
 		};
 
 		static int Number(JsonElement action, string key)
