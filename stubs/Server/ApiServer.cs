@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the API server that ServerAccess talks to and the file server
 // that ResourceAccess downloads from. It listens on 127.0.0.1 only, on a free port, and answers
-// from its own small state (the users it creates and their dormitory rooms, the master table names
+// from its own small state (the users it creates and their dormitory rooms, the master tables (names, rows)
 // and versions a host gives it) and from the files of one folder.
 //
 // API: POST {BaseUrl}/api/<name>[?t=...], the body is the encrypted JSON
@@ -32,7 +32,10 @@
 //   new, received or read: the server keeps no reads), and reports the user's story release missions (storyMissions), a reward received since the last
 //   report as new; event/004/top (a box event's top) sends the user's points in the event
 //   (eventPoints) and whether event/init has been called for it; event/ranking/list ranks the users
-//   by their points in the event (users without points are not ranked: rank 0).
+//   by their points in the event (users without points are not ranked: rank 0); event/002/top (a
+//   sugoroku event's top) sends the user's place on the board (sugoroku) and the event's stories of
+//   the published m_event_story, released by the lap; event/002/reward (its exchange) that place
+//   and no exchanges made.
 // Social: friend/top sends the user's code and no friends, requests or waits (the server keeps no
 //   friendships); scrounge/top the user's sharing state (asking for no item, no contribution), no
 //   avatar items, no other user's asks, and the sharing rules (ScroungeDefine).
@@ -128,6 +131,19 @@ namespace Server
 			public readonly SortedDictionary<int, int> consumableItems = new SortedDictionary<int, int>();
 			/// <summary>The dormitory sets the user has saved (deck_no from 1), for dormitory/deck/top.</summary>
 			public readonly List<Deck> decks = new List<Deck>();
+			/// <summary>Where the user stands on each sugoroku event's board (event id to it), made at lap 1 on the start cell by the first event/002/top.</summary>
+			public readonly Dictionary<int, Sugoroku> sugoroku = new Dictionary<int, Sugoroku>();
+		}
+
+		/// <summary>The user's place on a sugoroku board: lap, cell (0 the start), exchange points; status (as sent in sugoroku_status; null: not sent, the dice is to be thrown) with the song and live of the cell.</summary>
+		public class Sugoroku
+		{
+			public int lap = 1;
+			public int cell;
+			public int point;
+			public string status;
+			public int musicId;
+			public int liveId;
 		}
 
 		/// <summary>A saved dormitory set: its name and who lives in each room.</summary>
@@ -178,6 +194,8 @@ namespace Server
 
 		readonly Dictionary<string, User> users = new Dictionary<string, User>();
 		readonly HashSet<string> nonces = new HashSet<string>();
+		/// <summary>The published master tables, by name.</summary>
+		readonly Dictionary<string, JsonElement> masterData = new Dictionary<string, JsonElement>();
 		readonly object gate = new object();
 		HttpListener listener;
 		Thread thread;
@@ -220,9 +238,11 @@ namespace Server
 			foreach (string file in files)
 			{
 				string table = Path.GetFileNameWithoutExtension(file);
-				PublishFile("master/" + table + ".json", File.ReadAllBytes(file), true);
-				if (table == "m_main_story") FirstStories(File.ReadAllBytes(file));
-				lock (gate) { MasterTables.Add(table); }
+				byte[] bytes = File.ReadAllBytes(file);
+				PublishFile("master/" + table + ".json", bytes, true);
+				if (table == "m_main_story") FirstStories(bytes);
+				using (JsonDocument doc = JsonDocument.Parse(bytes))
+					lock (gate) { MasterTables.Add(table); masterData[table] = doc.RootElement.Clone(); }
 				list.Add(new object[] { table + ".json", 1 });
 			}
 			PublishFile("master/c_master.json", Table(list), true);
@@ -406,6 +426,18 @@ namespace Server
 					return Answer(current, result, true);
 				case "event/004/top":
 					result["event_user_data"] = EventUserData(current, Number(action, "event_id"));
+					return Answer(current, result);
+				case "event/002/top":
+					// A sugoroku event's top: the user's place on the board and the event's stories released by the laps run (m_event_story's event_point is a lap).
+					result["event_user_data"] = EventUserData(current, Number(action, "event_id"));
+					result["sugoroku_data"] = SugorokuData(current, Number(action, "event_id"));
+					result["released_story"] = ReleasedStories(current, Number(action, "event_id"));
+					return Answer(current, result);
+				case "event/002/reward":
+					// The sugoroku event's exchange: the user's place on the board and no exchanges made yet.
+					result["event_user_data"] = EventUserData(current, Number(action, "event_id"));
+					result["sugoroku_data"] = SugorokuData(current, Number(action, "event_id"));
+					result["exchange_list"] = new object[0];
 					return Answer(current, result);
 				case "event/ranking/list":
 					return Answer(current, EventRanking(current, Number(action, "event_id"), Number(action, "page")));
@@ -614,6 +646,45 @@ namespace Server
 			int points;
 			user.eventPoints.TryGetValue(eventId, out points);
 			return new Dictionary<string, object> { { "event_id", eventId }, { "event_point", points }, { "is_initialized", user.eventsInitialized.Contains(eventId) } };
+		}
+
+		/// <summary>sugoroku_data: the user's place on the event's board (made at lap 1 on the start cell when first asked for); no mission cell.</summary>
+		static Dictionary<string, object> SugorokuData(User user, int eventId)
+		{
+			Sugoroku board;
+			if (!user.sugoroku.TryGetValue(eventId, out board)) user.sugoroku[eventId] = board = new Sugoroku();
+			var data = new Dictionary<string, object> { { "event_id", eventId }, { "exchange_point", board.point }, { "lap_num", board.lap }, { "cell_no", board.cell }, { "music_id", board.musicId }, { "live_id", board.liveId }, { "mission_type", 0 } };
+			if (board.status != null) data["sugoroku_status"] = board.status;
+			return data;
+		}
+
+		/// <summary>The event's stories (m_event_story of the published master data) as released_story: released once the user's lap reaches the row's event_point; none received or new.</summary>
+		List<object> ReleasedStories(User user, int eventId)
+		{
+			int lap = user.sugoroku[eventId].lap;
+			var list = new List<object>();
+			foreach (var row in MasterRows("m_event_story"))
+				if (row["event_id"].GetInt32() == eventId)
+					list.Add(new Dictionary<string, object> { { "main_story_id", row["main_story_id"].GetInt32() }, { "released", row["event_point"].GetInt32() <= lap }, { "received", false }, { "new_flg", false } });
+			return list;
+		}
+
+		/// <summary>The rows of a published master table, by column name (none if it was not published).</summary>
+		List<Dictionary<string, JsonElement>> MasterRows(string table)
+		{
+			var rows = new List<Dictionary<string, JsonElement>>();
+			JsonElement data;
+			if (!masterData.TryGetValue(table, out data)) return rows;
+			var columns = new List<string>();
+			foreach (JsonElement c in data.GetProperty("columns").EnumerateArray()) columns.Add(c.GetString());
+			foreach (JsonElement r in data.GetProperty("data").EnumerateArray())
+			{
+				var row = new Dictionary<string, JsonElement>();
+				int i = 0;
+				foreach (JsonElement v in r.EnumerateArray()) row[columns[i++]] = v;
+				rows.Add(row);
+			}
+			return rows;
 		}
 
 		/// <summary>event/ranking/list: the user's event data with its rank, and one page (20 ranks from 1) of the users with points in the event, most points first.</summary>
