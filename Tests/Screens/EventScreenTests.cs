@@ -4,7 +4,8 @@ using Xunit;
 /// The events group: EVENT_TOP opened from the running program picks the event running in the
 /// master data (event 1, a box event) and shows its top view (event/004/top answered by the server
 /// stand-in): the user's points in the event from the server, the name of the item the event's box
-/// takes from the master data (m_event_box, m_item).
+/// takes from the master data (m_event_box, m_item), and the first visit's event/init (asked once the
+/// top's animation starts).
 /// </summary>
 [Collection("PlayerLoop")]
 public class EventScreenTests
@@ -18,7 +19,7 @@ public class EventScreenTests
 			RunningGame.Open("EVENT_TOP");
 			Assert.Equal("12,345", RunningGame.TextOf("txtEventPtSum"));
 			Assert.Equal("イベントボール", RunningGame.TextOf("txtEventItemName"));
-			Assert.Contains("event/init", server.Received);
+			Assert.True(UnityEngine.PlayerLoop.RunUntil(() => server.Received.Contains("event/init"), 600), "event/init was not asked");
 		});
 	}
 }
