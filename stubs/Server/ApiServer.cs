@@ -12,9 +12,10 @@
 //   (ERROR: the client hands it to the caller's status callback, e.g. AUTH_UUID_INVALID makes
 //   LoginManager register anew). Codes are Access.SERVER_CODE values.
 // Users: createUser makes one at NewUserTutorialStep with NewUserName, rank 1, holding one unnamed
-//   unit (its main unit: the tutorial's unit edit fills a unit the user holds); home/data/get sends
-//   its user_param (user_id, name, rank), its units and its consumable items (none at first) in
-//   common.user_data; stoneShop/list sells nothing (no products); home/top, home/login,
+//   unit (its main unit: the tutorial's unit edit fills a unit the user holds) and NewUserCard (the
+//   tutorial's gacha drew it) placed in that unit's centre-left; home/data/get sends its user_param
+//   (user_id, name, rank), its units, its cards (user_card, at level 1 with the m_card row's start
+//   values) and its consumable items (none at first) in common.user_data; stoneShop/list sells nothing (no products); home/top, home/login,
 //   log/front/registration and live/spot/saveSpot (the client keeps the spot it saves and reads
 //   nothing of the answer) answer an empty action.
 // Shop: gacha/exchange/top (asked by the shop top) answers an empty action: no user data to update.
@@ -23,6 +24,9 @@
 // Profile: user/profile answers a user who wears no avatar items and has played no live.
 // Other pages: the user holds nothing of theirs; item/consumable/all, avatar/top, gallery/top,
 //   shop/music/top, shop/lineup (each shop type), shop/recycle/top, charamide/serial/list and user/title/top send empty lists (OwnedNothing); studio/top sends no studio layout, character set or likes.
+// Cards: card/luck/top sends the card's luck item (m_card luck_cost_item_id) with the number the user
+//   holds; growthBoard/top the card's m_growth_board and m_growth_board_panel rows (master_data) and
+//   no panel released (the server keeps no releases).
 // Screens: live/list/top sends the user's lives (playable), mail/list its presents, talent/top its
 //   units (in common.user_data, as every answer with user data), gacha/top the gachas on offer (Gachas) with their rolls.
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
@@ -115,6 +119,12 @@ namespace Server
 			public readonly List<Present> presents = new List<Present>();
 			/// <summary>The names of the user's talent units (unit ids from 1; an empty name: the game names it), the first the main unit, for talent/top.</summary>
 			public readonly List<string> units = new List<string>();
+			/// <summary>The cards the user holds (m_card ids, each at level 1 with its master row's start values), sent in user_data (user_card).</summary>
+			public readonly List<int> cards = new List<int>();
+			/// <summary>When the user was made (its cards' created_at: the new user's card came with it).</summary>
+			public readonly DateTime created = DateTime.Now;
+			/// <summary>The cards placed in the units: unit id to position no (1-6) to card id; a position not listed is empty.</summary>
+			public readonly Dictionary<int, Dictionary<int, int>> unitCards = new Dictionary<int, Dictionary<int, int>>();
 			/// <summary>The dormitory's rank and exp (user_param dormitory_rank, dormitory_exp).</summary>
 			public int dormitoryRank = 1;
 			public int dormitoryExp;
@@ -189,6 +199,8 @@ namespace Server
 		/// <summary>What the users it creates start with: their tutorial step (0: not begun, 99: done) and name.</summary>
 		public int NewUserTutorialStep;
 		public string NewUserName = string.Empty;
+		/// <summary>The card a new user holds (past the tutorial: its gacha drew it and its unit edit placed it in the main unit's centre-left, position 3); 0: none.</summary>
+		public int NewUserCard;
 
 		readonly Dictionary<string, User> users = new Dictionary<string, User>();
 		readonly HashSet<string> nonces = new HashSet<string>();
@@ -356,6 +368,7 @@ namespace Server
 					var user = new User { uuid = Guid.NewGuid().ToString("N"), userId = (nextUserId++).ToString(), tutorialStep = NewUserTutorialStep, name = NewUserName };
 					user.userCode = (int.Parse(user.userId) * 7919 % 1000000000).ToString("D9");
 					user.units.Add(string.Empty);
+					if (NewUserCard != 0) { user.cards.Add(NewUserCard); user.unitCards[1] = new Dictionary<int, int> { { 3, NewUserCard } }; }
 					users[user.uuid] = user;
 					result["uuid"] = user.uuid;
 					result["user_id"] = user.userId;
@@ -462,6 +475,29 @@ namespace Server
 					return Answer(current, MailList(current, action));
 				case "talent/top":
 					return Answer(current, result, true);
+				case "growthBoard/top":
+					// The card's boards and their panels (m_growth_board, m_growth_board_panel of the published set, which the client takes from this answer only) and the panels the user has released on each: none (the server keeps no releases).
+					var boards = new List<object>();
+					var boardIds = new List<object>();
+					var released = new List<object>();
+					foreach (var board in MasterRows("m_growth_board"))
+						if (board["card_id"].GetInt32() == Number(action, "item_id"))
+						{
+							boardIds.Add(board["growth_board_id"].GetInt32());
+							released.Add(new Dictionary<string, object> { { "growth_board_id", board["growth_board_id"].GetInt32() }, { "growth_board_panel_ids", new object[0] } });
+						}
+					result["master_data"] = new[] { MasterTable("m_growth_board", "card_id", new List<object> { Number(action, "item_id") }), MasterTable("m_growth_board_panel", "growth_board_id", boardIds) };
+					result["release_panel"] = released;
+					return Answer(current, result);
+				case "card/luck/top":
+					// The item that raises the card's luck (its m_card row's luck_cost_item_id) with the number the user holds of it; a card without one is sent none.
+					foreach (var mst in MasterRows("m_card"))
+						if (mst["item_id"].GetInt32() == Number(action, "card_item_id") && mst["luck_cost_item_id"].GetInt32() != 0)
+						{
+							current.consumableItems.TryGetValue(mst["luck_cost_item_id"].GetInt32(), out int held);
+							result["luck_cost_item"] = new Dictionary<string, object> { { "item_id", mst["luck_cost_item_id"].GetInt32() }, { "num", held } };
+						}
+					return Answer(current, result);
 				case "gacha/top":
 					return Answer(current, GachaTop());
 				case "scrounge/top":
@@ -553,15 +589,36 @@ namespace Server
 			return new Dictionary<string, object> { { "mail_list", mails }, { "mail_manage", new Dictionary<string, object> { { "unread_num", user.presents.Count }, { "read_num", 0 } } } };
 		}
 
-		/// <summary>The user's units (their six positions empty: item id 0) in user_data, with the main unit in its user_param.</summary>
+		/// <summary>The user's units (their six positions with the card placed there, else item id 0) in user_data, with the main unit in its user_param.</summary>
 		static void Units(Dictionary<string, object> userData, User user)
 		{
 			((Dictionary<string, object>)userData["user_param"])["main_unit_id"] = user.units.Count > 0 ? 1 : 0;
 			var units = new List<object>();
-			var positions = new List<object>();
-			for (int no = 1; no <= 6; no++) positions.Add(new Dictionary<string, object> { { "position_no", no }, { "item_id", 0 } });
-			for (int i = 0; i < user.units.Count; i++) units.Add(new Dictionary<string, object> { { "unit_id", i + 1 }, { "unit_name", user.units[i] }, { "position", positions } });
+			for (int i = 0; i < user.units.Count; i++)
+			{
+				Dictionary<int, int> placed;
+				user.unitCards.TryGetValue(i + 1, out placed);
+				var positions = new List<object>();
+				for (int no = 1; no <= 6; no++) positions.Add(new Dictionary<string, object> { { "position_no", no }, { "item_id", placed != null && placed.TryGetValue(no, out int card) ? card : 0 } });
+				units.Add(new Dictionary<string, object> { { "unit_id", i + 1 }, { "unit_name", user.units[i] }, { "position", positions } });
+			}
 			userData["user_unit"] = units;
+		}
+
+		/// <summary>The user's cards (user_card rows): each at level 1, no exp, limit break or awakening, its colour params and luck the master row's start values (attr_*_min, luck_value), its skills at level 1, in its master costume, made with the user.</summary>
+		List<object> Cards(User user)
+		{
+			var rows = new List<object>();
+			foreach (var mst in MasterRows("m_card"))
+				if (user.cards.Contains(mst["item_id"].GetInt32()))
+					rows.Add(new Dictionary<string, object>
+					{
+						{ "item_id", mst["item_id"].GetInt32() }, { "card_exp", 0 }, { "card_level", 1 }, { "exceeding_limit_count", 0 }, { "awakening_count", 0 }, { "extra_rarity", 0 },
+						{ "attr_red_base", mst["attr_red_min"].GetInt32() }, { "attr_yellow_base", mst["attr_yellow_min"].GetInt32() }, { "attr_blue_base", mst["attr_blue_min"].GetInt32() },
+						{ "mature_param", 0 }, { "center_skill_level", 1 }, { "passive_skill_level", 1 }, { "luck_point", mst["luck_value"].GetInt32() },
+						{ "costume_item_id", mst["costume_item_id"].GetInt32() }, { "growth_board_release_count", 0 }, { "created_at", user.created.ToString("yyyy-MM-dd HH:mm:ss") },
+					});
+			return rows;
 		}
 
 		/// <summary>gacha/top: each gacha on offer with its rolls (roll count, payment id) and no odds tables.</summary>
@@ -613,6 +670,7 @@ namespace Server
 			if (userData) Dormitory((Dictionary<string, object>)((Dictionary<string, object>)common["user_data"])["user_param"], user);
 			if (userData) Units((Dictionary<string, object>)common["user_data"], user);
 			if (userData) ((Dictionary<string, object>)common["user_data"])["user_consumable_item"] = ConsumableItems(user);
+			if (userData) ((Dictionary<string, object>)common["user_data"])["user_card"] = Cards(user);
 			if (ResourceVersion != 0) common["resource_version"] = ResourceVersion;
 			if (MasterVersion != 0) common["master_version"] = MasterVersion;
 			return common;
@@ -673,6 +731,18 @@ namespace Server
 				rows.Add(row);
 			}
 			return rows;
+		}
+
+		/// <summary>A published master table as an answer's master_data sends it (table_name, columns, data), with the rows whose column holds one of the values.</summary>
+		Dictionary<string, object> MasterTable(string table, string column, List<object> values)
+		{
+			JsonElement data = masterData[table];
+			var columns = new List<string>();
+			foreach (JsonElement c in data.GetProperty("columns").EnumerateArray()) columns.Add(c.GetString());
+			var rows = new List<object>();
+			foreach (JsonElement r in data.GetProperty("data").EnumerateArray())
+				if (values.Contains(r[columns.IndexOf(column)].GetInt32())) rows.Add(r);
+			return new Dictionary<string, object> { { "table_name", table }, { "columns", columns }, { "data", rows } };
 		}
 
 		/// <summary>event/ranking/list: the user's event data with its rank, and one page (20 ranks from 1) of the users with points in the event, most points first.</summary>
