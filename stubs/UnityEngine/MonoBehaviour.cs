@@ -88,9 +88,6 @@ namespace UnityEngine
 
 		public void StopAllCoroutines() { PlayerLoop.StopCoroutinesOf(this); }
 
-		/// <summary>Nothing schedules an Invoke here, so there is nothing to cancel.</summary>
-		public void CancelInvoke() { }
-
 		internal MethodInfo FindMethod(string methodName)
 		{
 			for (var t = GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
