@@ -64,13 +64,26 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
 
 namespace Server
 {
-	public class ApiServer
+	/// <summary>Marks a method of a screen group's file of the server (ApiServer.<Group>.cs) that answers the commands named: string Method(string command, User user, JsonElement action, Dictionary<string, object> result) returns the answer, or null when the call is another group's (a command that several groups answer, such as live/start for a live or the park's runner game).</summary>
+	[AttributeUsage(AttributeTargets.Method)]
+	public class AnswersAttribute : Attribute
+	{
+		public readonly string[] commands;
+		public AnswersAttribute(params string[] commands) { this.commands = commands; }
+	}
+
+	/// <summary>Marks a method of a screen group's file of the server that adds what the group keeps of the user to common.user_data: void Method(Dictionary<string, object> userData, User user).</summary>
+	[AttributeUsage(AttributeTargets.Method)]
+	public class UserDataAttribute : Attribute { }
+
+	public partial class ApiServer
 	{
 		public const int STATUS_OK = 200;
 		public const int STATUS_NO_AUTH = 220;
@@ -102,7 +115,7 @@ namespace Server
 		/// <summary>The API names received, in order.</summary>
 		public readonly List<string> Received = new List<string>();
 
-		public class User
+		public partial class User
 		{
 			public string uuid;
 			/// <summary>The dormitory: who lives in each room (room number to chara id, 0 empty).</summary>
@@ -211,10 +224,28 @@ namespace Server
 		Thread thread;
 		int nextUserId = 100001;
 
+		/// <summary>The screen groups' answers ([Answers]) by command, and their parts of user_data ([UserData]).</summary>
+		readonly Dictionary<string, List<Func<string, User, JsonElement, Dictionary<string, object>, string>>> commands = new Dictionary<string, List<Func<string, User, JsonElement, Dictionary<string, object>, string>>>();
+		readonly List<Action<Dictionary<string, object>, User>> userDataParts = new List<Action<Dictionary<string, object>, User>>();
+
 		public ApiServer(string fileRoot)
 		{
 			FileRoot = fileRoot;
 			Directory.CreateDirectory(fileRoot);
+			foreach (MethodInfo method in typeof(ApiServer).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				var answers = method.GetCustomAttribute<AnswersAttribute>();
+				if (answers != null)
+				{
+					var handler = method.CreateDelegate<Func<string, User, JsonElement, Dictionary<string, object>, string>>(this);
+					foreach (string command in answers.commands)
+					{
+						if (!commands.ContainsKey(command)) commands[command] = new List<Func<string, User, JsonElement, Dictionary<string, object>, string>>();
+						commands[command].Add(handler);
+					}
+				}
+				if (method.GetCustomAttribute<UserDataAttribute>() != null) userDataParts.Add(method.CreateDelegate<Action<Dictionary<string, object>, User>>(this));
+			}
 		}
 
 		public void Start()
@@ -516,6 +547,14 @@ namespace Server
 					result["get_main_story_ids"] = new object[0];
 					return Answer(current, result);
 				}
+				if (commands.TryGetValue(apiName.TrimEnd('/'), out var handlers))
+				{
+					foreach (var handler in handlers)
+					{
+						string answer = handler(apiName.TrimEnd('/'), current, action, result);
+						if (answer != null) return answer;
+					}
+				}
 				string[] owned;
 				if (OwnedNothing.TryGetValue(apiName.TrimEnd('/'), out owned))
 				{
@@ -671,6 +710,7 @@ namespace Server
 			if (userData) Units((Dictionary<string, object>)common["user_data"], user);
 			if (userData) ((Dictionary<string, object>)common["user_data"])["user_consumable_item"] = ConsumableItems(user);
 			if (userData) ((Dictionary<string, object>)common["user_data"])["user_card"] = Cards(user);
+			if (userData) foreach (var part in userDataParts) part((Dictionary<string, object>)common["user_data"], user);
 			if (ResourceVersion != 0) common["resource_version"] = ResourceVersion;
 			if (MasterVersion != 0) common["master_version"] = MasterVersion;
 			return common;
