@@ -126,6 +126,11 @@ namespace Server
 			public int tutorialStep;
 			public string name;
 			public int rank = 1;
+			/// <summary>The action points (user_param ap, ap_max) that lives and the events' dice spend.</summary>
+			public int ap;
+			public int apMax;
+			/// <summary>The jewels (stones) the user holds, free ones first spent.</summary>
+			public int stone;
 			/// <summary>The lives (m_live ids) the user can play, for live/list/top and the park's runner game (park/atraction/top).</summary>
 			public readonly List<int> lives = new List<int>();
 			/// <summary>The presents (item id, count, message) waiting in the user's present box, for mail/list.</summary>
@@ -214,6 +219,9 @@ namespace Server
 		public string NewUserName = string.Empty;
 		/// <summary>The card a new user holds (past the tutorial: its gacha drew it and its unit edit placed it in the main unit's centre-left, position 3); 0: none.</summary>
 		public int NewUserCard;
+		/// <summary>A new user's action points (full: ap = ap_max) and jewels.</summary>
+		public int NewUserAp;
+		public int NewUserStone;
 
 		readonly Dictionary<string, User> users = new Dictionary<string, User>();
 		readonly HashSet<string> nonces = new HashSet<string>();
@@ -396,7 +404,7 @@ namespace Server
 					string sent = Text(action, "nonce");
 					if (sent == null || !nonces.Remove(sent) || (NonceSignature != null && NonceSignature(sent) != Text(action, "signature")))
 						return Error(STATUS_ERROR, "AUTH_AUTHENTICATE_FAILURE", "100103");
-					var user = new User { uuid = Guid.NewGuid().ToString("N"), userId = (nextUserId++).ToString(), tutorialStep = NewUserTutorialStep, name = NewUserName };
+					var user = new User { uuid = Guid.NewGuid().ToString("N"), userId = (nextUserId++).ToString(), tutorialStep = NewUserTutorialStep, name = NewUserName, ap = NewUserAp, apMax = NewUserAp, stone = NewUserStone };
 					user.userCode = (int.Parse(user.userId) * 7919 % 1000000000).ToString("D9");
 					user.units.Add(string.Empty);
 					if (NewUserCard != 0) { user.cards.Add(NewUserCard); user.unitCards[1] = new Dictionary<int, int> { { 3, NewUserCard } }; }
@@ -705,7 +713,7 @@ namespace Server
 				{ "maintenance", new object[0] },
 			};
 			if (user != null) common["tutorial_step_no"] = user.tutorialStep;
-			if (userData) common["user_data"] = new Dictionary<string, object> { { "user_param", new Dictionary<string, object> { { "user_id", int.Parse(user.userId) }, { "name", user.name }, { "rank", user.rank } } } };
+			if (userData) common["user_data"] = new Dictionary<string, object> { { "user_param", new Dictionary<string, object> { { "user_id", int.Parse(user.userId) }, { "name", user.name }, { "rank", user.rank }, { "ap", user.ap }, { "ap_max", user.apMax } } } };
 			if (userData) Dormitory((Dictionary<string, object>)((Dictionary<string, object>)common["user_data"])["user_param"], user);
 			if (userData) Units((Dictionary<string, object>)common["user_data"], user);
 			if (userData) ((Dictionary<string, object>)common["user_data"])["user_consumable_item"] = ConsumableItems(user);
