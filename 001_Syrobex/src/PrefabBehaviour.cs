@@ -11,6 +11,7 @@ using UnityEngine;
 ///   表示   ViewWillApper       → ViewActionWillApper     → ViewDidApper（→ ViewActionDidApper）
 ///   非表示 ViewWillDisappear   → ViewActionWillDisappear → ViewDidDisappear
 ///   破棄   ViewWillDestroy     → 非表示のあとオブジェクトを破棄
+/// チュートリアル中は ITutorial のビューなら ViewAction〜 の代わりに TutorialViewAction〜 を呼ぶ.
 /// 基底の ViewAction〜 はそのまま完了を呼ぶ. 部品は読み込み後に ViewWillApper だけを呼び、
 /// ページ・パネル・モーダルは PageManager と ModalMonoManager が PrepPrefab、InstantiatePrefab、
 /// AppearPrefab（離れるときは DisappearPrefab）を順に待つ.
@@ -62,6 +63,12 @@ public class PrefabBehaviour : ContentsBehaviour
 
 	/// <summary>Load に渡された表示オプション（パスだけで読み込んだときは null）.</summary>
 	public DisplayOption prefabDispOpt { get; protected set; }
+
+	/// <summary>チュートリアル中のチュートリアル対応ビュー（各段階で ITutorial の TutorialViewAction〜 を ViewAction〜 の代わりに呼ぶ）. それ以外は null.</summary>
+	private ITutorial tutorial
+	{
+		get { return TutorialManager.isTutorial ? this as ITutorial : null; }
+	}
 
 	/// <summary>進行中の段階が終わったときに呼ぶ.</summary>
 	private Action<PrefabBehaviour> stepCallback;
@@ -150,13 +157,13 @@ public class PrefabBehaviour : ContentsBehaviour
 	public void ViewPrep(Action<PrefabBehaviour> callback = null)
 	{
 		BeginStep(BASE_STATUS.VIEW_WILL_PREP, callback);
-		ViewActionPrep();
+		if (null != tutorial) tutorial.TutorialViewActionPrep(); else ViewActionPrep();
 	}
 
 	public void ViewWillInstantiate(Action<PrefabBehaviour> callback = null)
 	{
 		BeginStep(BASE_STATUS.VIEW_WILL_INSTANTIATE, callback);
-		ViewActionInstantiate();
+		if (null != tutorial) tutorial.TutorialViewActionInstantiate(); else ViewActionInstantiate();
 	}
 
 	/// <summary>
@@ -166,13 +173,13 @@ public class PrefabBehaviour : ContentsBehaviour
 	{
 		gameObject.SafeActive(true);
 		BeginStep(BASE_STATUS.VIEW_WILL_APEER, callback);
-		ViewActionWillApper();
+		if (null != tutorial) tutorial.TutorialViewActionWillApper(); else ViewActionWillApper();
 	}
 
 	public void ViewWillDisappear(Action<PrefabBehaviour> callback = null)
 	{
 		BeginStep(BASE_STATUS.VIEW_WILL_DISAPPEAR, callback);
-		ViewActionWillDisappear();
+		if (null != tutorial) tutorial.TutorialViewActionWillDisappear(); else ViewActionWillDisappear();
 	}
 
 	/// <summary>
@@ -269,7 +276,7 @@ public class PrefabBehaviour : ContentsBehaviour
 		}
 		var callback = TakeCallback(BASE_STATUS.DID_APPER);
 		displayed = true;
-		ViewActionDidApper();
+		if (null != tutorial) tutorial.TutorialViewActionDidApper(); else ViewActionDidApper();
 		if (null != callback)
 		{
 			callback(this);

@@ -434,10 +434,6 @@ namespace Server
 				case "tutorial/step/get":
 					result["tutorial_step_no"] = current.tutorialStep;
 					return Answer(current, result);
-				case "tutorial/step/done":
-					if (action.ValueKind == JsonValueKind.Object && action.TryGetProperty("step_no", out JsonElement step) && step.ValueKind == JsonValueKind.Number)
-						current.tutorialStep = step.GetInt32();
-					return Answer(current, result);
 				case "dormitory/room/enterLeaveRoom":
 					// The character moves into the room (leaving any other); chara_id 0 empties it.
 					int roomNo = Number(action, "room_no"), charaId = Number(action, "chara_id");

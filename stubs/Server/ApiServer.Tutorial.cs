@@ -1,0 +1,51 @@
+// Stand-in for the game's server, the tutorial's part: the step a user has reached.
+// tutorial/step/done records that the step sent (step_no) is done and moves the user to the next
+// step of the tutorial (Steps; common.tutorial_step_no tells the client, which plays that step
+// next); the name input's step carries the user's name. A step that stands for one of the game's
+// actions (the unit edit, the live's start and result, the growth board's release) carries that
+// action's request and is answered as that action is (the group that answers the command), with
+// the new step. tutorial/home/top answers as the home does (an empty action).
+using System.Collections.Generic;
+using System.Text.Json;
+
+namespace Server
+{
+	public partial class ApiServer
+	{
+		/// <summary>The tutorial's steps in their order (AppDefine.TUTORIAL_STEP), 99 its end.</summary>
+		static readonly int[] Steps = { 0, 1, 2, 11, 12, 13, 21, 22, 31, 41, 42, 51, 52, 53, 54, 55, 57, 61, 62, 63, 64, 71, 72, 91, 99 };
+
+		/// <summary>The steps that carry one of the game's actions, and its command.</summary>
+		static readonly Dictionary<int, string> StepActions = new Dictionary<int, string>
+		{
+			{ 41, "unit/edit/positionAll" },
+			{ 54, "live/start" },
+			{ 55, "live/result" },
+			{ 72, "growthBoard/Releasepanel" },
+		};
+
+		[Answers("tutorial/step/done")]
+		string TutorialStepDone(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int done = Number(action, "step_no");
+			int next = System.Array.Find(Steps, step => step > done);
+			if (next > user.tutorialStep) user.tutorialStep = next;
+			if (done == 11 && Text(action, "name") != null) user.name = Text(action, "name");
+			if (StepActions.TryGetValue(done, out string actionCommand) && commands.TryGetValue(actionCommand, out var handlers))
+			{
+				foreach (var handler in handlers)
+				{
+					string answer = handler(actionCommand, user, action, result);
+					if (answer != null) return answer;
+				}
+			}
+			return Answer(user, result, true);
+		}
+
+		[Answers("tutorial/home/top")]
+		string TutorialHomeTop(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			return Answer(user, result);
+		}
+	}
+}
