@@ -408,6 +408,7 @@ namespace Server
 					user.userCode = (int.Parse(user.userId) * 7919 % 1000000000).ToString("D9");
 					user.units.Add(string.Empty);
 					if (NewUserCard != 0) { user.cards.Add(NewUserCard); user.unitCards[1] = new Dictionary<int, int> { { 3, NewUserCard } }; }
+					foreach (var item in NewUserEventItems) user.eventItems[item.Key] = item.Value;
 					users[user.uuid] = user;
 					result["uuid"] = user.uuid;
 					result["user_id"] = user.userId;

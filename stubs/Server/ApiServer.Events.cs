@@ -1,0 +1,176 @@
+// Stand-in for the game's server, the events' part.
+// Box event (event type 4): the event's box gasha is the m_gacha_box gasha paid with the event's
+//   gasha item (m_event_box gacha_item_id; m_gacha -> m_gacha_roll -> m_gacha_payment_group ->
+//   m_gacha_payment). The user's box (box_no from 1, what has been drawn of each lineup_no) is kept
+//   per gasha. event/gacha/top sends the rolls, the box and the user's event items;
+//   event/gacha/box/roll spends the payment for each draw (bulk_count), draws from what is left in
+//   the box (each lot alike), gives the items drawn to the user and sends them (gacha_items);
+//   event/gacha/box/reset, allowed once the box's reset lots (m_gacha_box_reset) are all drawn,
+//   moves to the next box (the last box again when there is none).
+// Event items (user_data event_item) are the user's items of each event (EventItems).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+
+namespace Server
+{
+	public partial class ApiServer
+	{
+		public partial class User
+		{
+			/// <summary>The event items the user holds (item id to count), sent in user_data (event_item).</summary>
+			public readonly SortedDictionary<int, int> eventItems = new SortedDictionary<int, int>();
+			/// <summary>The user's box of each box gasha (gasha id to it).</summary>
+			public readonly Dictionary<int, Box> boxes = new Dictionary<int, Box>();
+		}
+
+		/// <summary>A user's box of a box gasha: its number (from 1) and how many of each lineup_no have been drawn from it.</summary>
+		public class Box
+		{
+			public int boxNo = 1;
+			public readonly SortedDictionary<int, int> drawn = new SortedDictionary<int, int>();
+		}
+
+		/// <summary>What a new user holds of the events' items (item id to count).</summary>
+		public readonly Dictionary<int, int> NewUserEventItems = new Dictionary<int, int>();
+
+		readonly Random draws = new Random();
+
+		[UserData]
+		void EventItemsData(Dictionary<string, object> userData, User user)
+		{
+			userData["event_item"] = EventItemRows(user);
+		}
+
+		List<object> EventItemRows(User user)
+		{
+			var rows = new List<object>();
+			foreach (var item in user.eventItems)
+			{
+				int eventId = 0;
+				foreach (var box in MasterRows("m_event_box"))
+					if (box["gacha_item_id"].GetInt32() == item.Key) eventId = box["event_id"].GetInt32();
+				rows.Add(new Dictionary<string, object> { { "item_id", item.Key }, { "num", item.Value }, { "event_id", eventId } });
+			}
+			return rows;
+		}
+
+		[Answers("event/gacha/top", "event/gacha/box/roll", "event/gacha/box/reset")]
+		string EventBoxGacha(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int eventId = Number(action, "event_id");
+			var itemRow = MasterRows("m_event_box").FirstOrDefault(r => r["event_id"].GetInt32() == eventId);
+			if (itemRow == null) return Error(STATUS_ERROR, "EVENT_NOT_FOUND", "1");
+			int itemId = itemRow["gacha_item_id"].GetInt32();
+			var payment = BoxPayment(itemId);
+			if (payment == null) return Error(STATUS_ERROR, "GACHA_NOT_FOUND", "1");
+			int gachaId = payment.Value.gachaId;
+			if (!user.boxes.TryGetValue(gachaId, out Box box)) user.boxes[gachaId] = box = new Box();
+			var lots = BoxLots(gachaId, box.boxNo);
+			if (command == "event/gacha/box/roll")
+			{
+				int count = Math.Max(Number(action, "bulk_count"), 1);
+				user.eventItems.TryGetValue(itemId, out int held);
+				int left = lots.Sum(l => l.Value.lots - box.drawn.GetValueOrDefault(l.Key));
+				if (held < payment.Value.num * count || left < count) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
+				user.eventItems[itemId] = held - payment.Value.num * count;
+				var got = new List<object>();
+				for (int i = 0; i < count; i++)
+				{
+					int pick = draws.Next(left--);
+					foreach (var lot in lots)
+					{
+						int remain = lot.Value.lots - box.drawn.GetValueOrDefault(lot.Key);
+						if (pick >= remain) { pick -= remain; continue; }
+						box.drawn[lot.Key] = box.drawn.GetValueOrDefault(lot.Key) + 1;
+						Give(user, lot.Value.itemId, lot.Value.num);
+						got.Add(new Dictionary<string, object> { { "item_id", lot.Value.itemId }, { "item_type", ItemType(lot.Value.itemId) }, { "num", lot.Value.num }, { "lineup_no", lot.Key } });
+						break;
+					}
+				}
+				result["gacha_items"] = got;
+				result["event_user_data"] = EventUserData(user, eventId);
+			}
+			else if (command == "event/gacha/box/reset")
+			{
+				if (!BoxResettable(gachaId, box, lots)) return Error(STATUS_ERROR, "GACHA_BOX_NOT_RESETTABLE", "1");
+				if (MasterRows("m_gacha_box").Any(r => r["gacha_id"].GetInt32() == gachaId && r["box_no"].GetInt32() == box.boxNo + 1)) box.boxNo++;
+				box.drawn.Clear();
+				lots = BoxLots(gachaId, box.boxNo);
+			}
+			var info = new Dictionary<string, object>
+			{
+				{ "gacha_id", gachaId },
+				{ "gacha_roll_info", new object[] { new Dictionary<string, object> { { "roll_count", 1 }, { "payment_id", payment.Value.paymentId } } } },
+				{ "box_info", BoxInfo(gachaId, box, lots) },
+			};
+			result["payment_item_ids"] = new[] { itemId };
+			result["event_item"] = EventItemRows(user);
+			if (command == "event/gacha/top") result["gacha_info_array"] = new object[] { info };
+			else result["gacha_info"] = info;
+			return Answer(user, result, true);
+		}
+
+		/// <summary>The box gasha paid with the item, and its payment (id, number of items a draw).</summary>
+		(int gachaId, int paymentId, int num)? BoxPayment(int itemId)
+		{
+			foreach (int gachaId in MasterRows("m_gacha_box").Select(r => r["gacha_id"].GetInt32()).Distinct())
+			{
+				var gacha = MasterRows("m_gacha").FirstOrDefault(r => r["gacha_id"].GetInt32() == gachaId);
+				if (gacha == null) continue;
+				foreach (var roll in MasterRows("m_gacha_roll").Where(r => r["gacha_roll_id"].GetInt32() == gacha["gacha_roll_id"].GetInt32()))
+				foreach (var group in MasterRows("m_gacha_payment_group").Where(r => r["payment_group_id"].GetInt32() == roll["payment_group_id"].GetInt32()))
+				foreach (var pay in MasterRows("m_gacha_payment").Where(r => r["payment_id"].GetInt32() == group["payment_id"].GetInt32() && r["item_id"].GetInt32() == itemId))
+					return (gachaId, pay["payment_id"].GetInt32(), pay["num"].GetInt32());
+			}
+			return null;
+		}
+
+		/// <summary>The lots of a gasha's box: lineup_no to its item, number and count in the box.</summary>
+		SortedDictionary<int, (int itemId, int num, int lots)> BoxLots(int gachaId, int boxNo)
+		{
+			var lots = new SortedDictionary<int, (int itemId, int num, int lots)>();
+			var boxRow = MasterRows("m_gacha_box").FirstOrDefault(r => r["gacha_id"].GetInt32() == gachaId && r["box_no"].GetInt32() == boxNo);
+			if (boxRow == null) return lots;
+			foreach (var row in MasterRows("m_gacha_box_lineup").Where(r => r["lineup_id"].GetInt32() == boxRow["lineup_id"].GetInt32()))
+				lots[row["lineup_no"].GetInt32()] = (row["item_id"].GetInt32(), row["num"].GetInt32(), row["lot_count"].GetInt32());
+			return lots;
+		}
+
+		/// <summary>A box may be reset once its reset lots (m_gacha_box_reset of the box's reset_id) are all drawn.</summary>
+		bool BoxResettable(int gachaId, Box box, SortedDictionary<int, (int itemId, int num, int lots)> lots)
+		{
+			var boxRow = MasterRows("m_gacha_box").FirstOrDefault(r => r["gacha_id"].GetInt32() == gachaId && r["box_no"].GetInt32() == box.boxNo);
+			if (boxRow == null) return false;
+			var reset = MasterRows("m_gacha_box_reset").Where(r => r["reset_id"].GetInt32() == boxRow["reset_id"].GetInt32()).Select(r => r["lineup_no"].GetInt32()).ToList();
+			return reset.Count > 0 && reset.All(no => lots.ContainsKey(no) && box.drawn.GetValueOrDefault(no) >= lots[no].lots);
+		}
+
+		Dictionary<string, object> BoxInfo(int gachaId, Box box, SortedDictionary<int, (int itemId, int num, int lots)> lots)
+		{
+			int drawn = box.drawn.Values.Sum();
+			return new Dictionary<string, object>
+			{
+				{ "gacha_id", gachaId }, { "box_no", box.boxNo }, { "draw_count", drawn }, { "remain_count", lots.Values.Sum(l => l.lots) - drawn },
+				{ "is_enable_reset", BoxResettable(gachaId, box, lots) },
+				{ "drawn_array", box.drawn.Select(d => (object)new Dictionary<string, object> { { "lineup_no", d.Key }, { "draw_count", d.Value } }).ToList() },
+			};
+		}
+
+		int ItemType(int itemId)
+		{
+			var row = MasterRows("m_item").FirstOrDefault(r => r["item_id"].GetInt32() == itemId);
+			return row == null ? 0 : row["item_type"].GetInt32();
+		}
+
+		/// <summary>Gives the user an item: jewels (item 3), a card (an m_card row; a card held already is not held twice), an event item (an event's gasha item), else a consumable item.</summary>
+		void Give(User user, int itemId, int num)
+		{
+			if (itemId == 3) user.stone += num;
+			else if (MasterRows("m_card").Any(r => r["item_id"].GetInt32() == itemId)) { if (!user.cards.Contains(itemId)) user.cards.Add(itemId); }
+			else if (MasterRows("m_event_box").Any(r => r["gacha_item_id"].GetInt32() == itemId)) user.eventItems[itemId] = user.eventItems.GetValueOrDefault(itemId) + num;
+			else user.consumableItems[itemId] = user.consumableItems.GetValueOrDefault(itemId) + num;
+		}
+	}
+}
