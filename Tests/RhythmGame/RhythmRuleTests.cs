@@ -5,7 +5,8 @@ using Xunit;
 using Q = OtoJudge.QUALITY;
 
 /// <summary>
-/// The rules the rhythm game's judgement rests on, played through the stage as in job (b).
+/// The rules the rhythm game's judgement rests on, played from the program's start through the host's OtoGame scene
+/// as in job (b), with charts of the tests' own in place of the live's.
 /// </summary>
 [Collection("PlayerLoop")]
 public class RhythmRuleTests
@@ -27,58 +28,64 @@ public class RhythmRuleTests
 	[Fact]
 	public void TapsJustInsideAndOutsideEachWindowGetTheGradesOfTheWindows()
 	{
-		// The edges of the windows with the stage's target markers (radii 100, 60), the note markers (50, 20) and
-		// marker speed 2.5 (checked against the marker manager's windows below).
-		var edges = new (int edge, bool late, Q inside, Q outside)[]
+		RunningGame.Run((server, lines) =>
 		{
-			(2478, true, Q.GREAT, Q.GOOD),
-			(-2478, false, Q.GREAT, Q.GOOD),
-			(5333, true, Q.GOOD, Q.BAD),
-			(-5333, false, Q.GOOD, Q.BAD),
-			(6852, true, Q.BAD, Q.MISS),
-			(-16452, false, Q.BAD, Q.OUT_OF_RANGE),
-		};
-		var play = Stage(12, out var notes);
-		for (int i = 0; i < edges.Length; i++)
-		{
-			var (edge, late, _, _) = edges[i];
-			// Frames run 720 to 880 samples apart: a tap asked for at `at` is judged in the frame at at-80 .. at+960.
-			play.Tap(notes[2 * i].lane, notes[2 * i].time + edge + (late ? -960 : 80));
-			play.Tap(notes[2 * i + 1].lane, notes[2 * i + 1].time + edge + (late ? 81 : -961));
-		}
-		Assert.True(play.PlayToResult(4000));
-		Assert.Empty(PlayerLoop.Exceptions);
-		var (ti, to, ni, no) = (play.TargetInner, play.TargetOuter, play.NormalInner, play.NormalOuter);
-		Assert.Equal(edges.Select(e => e.edge), new[] { ti.To - ni.To, ti.From - ni.From, to.To - ni.To, to.From - ni.From, to.To - no.From - 4800, to.From - no.To - 4800 });
+			// The edges of the windows with the stage's target markers (radii 100, 60), the note markers (50, 20) and
+			// marker speed 2.5 (checked against the marker manager's windows below).
+			var edges = new (int edge, bool late, Q inside, Q outside)[]
+			{
+				(2478, true, Q.GREAT, Q.GOOD),
+				(-2478, false, Q.GREAT, Q.GOOD),
+				(5333, true, Q.GOOD, Q.BAD),
+				(-5333, false, Q.GOOD, Q.BAD),
+				(6852, true, Q.BAD, Q.MISS),
+				(-16452, false, Q.BAD, Q.OUT_OF_RANGE),
+			};
+			var play = Stage(12, out var notes);
+			for (int i = 0; i < edges.Length; i++)
+			{
+				var (edge, late, _, _) = edges[i];
+				// Frames run 720 to 880 samples apart: a tap asked for at `at` is judged in the frame at at-80 .. at+960.
+				play.Tap(notes[2 * i].lane, notes[2 * i].time + edge + (late ? -960 : 80));
+				play.Tap(notes[2 * i + 1].lane, notes[2 * i + 1].time + edge + (late ? 81 : -961));
+			}
+			Assert.True(play.PlayToResult(4000));
+			Assert.Empty(play.Exceptions);
+			var (ti, to, ni, no) = (play.TargetInner, play.TargetOuter, play.NormalInner, play.NormalOuter);
+			Assert.Equal(edges.Select(e => e.edge), new[] { ti.To - ni.To, ti.From - ni.From, to.To - ni.To, to.From - ni.From, to.To - no.From - 4800, to.From - no.To - 4800 });
 
-		for (int i = 0; i < edges.Length; i++)
-		{
-			var (edge, late, inside, outside) = edges[i];
-			int dIn = play.Tapped[2 * i] - notes[2 * i].time, dOut = play.Tapped[2 * i + 1] - notes[2 * i + 1].time;
-			Assert.True(late ? dIn <= edge && dOut > edge : dIn >= edge && dOut < edge, $"edge {edge}: taps at {dIn}, {dOut}");
-			Assert.Equal(inside, Grade(play, play.Tapped[2 * i]));
-			Assert.Equal(outside, Grade(play, play.Tapped[2 * i + 1]));
-		}
-		// The note pressed too early stays and is missed once it has passed.
-		Assert.Contains(play.Judged, j => j.grade == Q.MISS && j.time > notes[11].time);
+			for (int i = 0; i < edges.Length; i++)
+			{
+				var (edge, late, inside, outside) = edges[i];
+				int dIn = play.Tapped[2 * i] - notes[2 * i].time, dOut = play.Tapped[2 * i + 1] - notes[2 * i + 1].time;
+				Assert.True(late ? dIn <= edge && dOut > edge : dIn >= edge && dOut < edge, $"edge {edge}: taps at {dIn}, {dOut}");
+				Assert.Equal(inside, Grade(play, play.Tapped[2 * i]));
+				Assert.Equal(outside, Grade(play, play.Tapped[2 * i + 1]));
+			}
+			// The note pressed too early stays and is missed once it has passed.
+			Assert.Contains(play.Judged, j => j.grade == Q.MISS && j.time > notes[11].time);
+		});
 	}
 
 	[Fact]
 	public void AMissedNoteBreaksTheCombo()
 	{
-		var play = Stage(4, out var notes);
-		play.Tap(notes[0].lane, notes[0].time - 400);
-		play.Tap(notes[1].lane, notes[1].time - 400);
-		play.Tap(notes[3].lane, notes[3].time - 400);
-		Assert.True(play.PlayToResult());
-		Assert.Empty(PlayerLoop.Exceptions);
+		RunningGame.Run((server, lines) =>
+		{
+			var play = Stage(4, out var notes);
+			play.Tap(notes[0].lane, notes[0].time - 400);
+			play.Tap(notes[1].lane, notes[1].time - 400);
+			play.Tap(notes[3].lane, notes[3].time - 400);
+			Assert.True(play.PlayToResult());
+			Assert.Empty(play.Exceptions);
 
-		Assert.Equal(new[] { (Q.GREAT, 1), (Q.GREAT, 2), (Q.MISS, 0), (Q.GREAT, 1) }, play.Judged.Select(j => (j.grade, j.combo)));
-		// The third note is missed when it has passed unpressed, before the fourth is due.
-		Assert.InRange(play.Judged[2].time, notes[2].time, notes[3].time);
-		OtoStageResult result = OtoGameLauncher.Instance.StageResult;
-		Assert.Equal((3, 1, 2), (result.NumGreatPerformance, result.NumMissed, result.NumMaxCombo));
-		Assert.False(result.IsFullCombo);
+			Assert.Equal(new[] { (Q.GREAT, 1), (Q.GREAT, 2), (Q.MISS, 0), (Q.GREAT, 1) }, play.Judged.Select(j => (j.grade, j.combo)));
+			// The third note is missed when it has passed unpressed, before the fourth is due.
+			Assert.InRange(play.Judged[2].time, notes[2].time, notes[3].time);
+			OtoStageResult result = OtoGameLauncher.Instance.StageResult;
+			Assert.Equal((3, 1, 2), (result.NumGreatPerformance, result.NumMissed, result.NumMaxCombo));
+			Assert.False(result.IsFullCombo);
+		});
 	}
 
 	/// <summary>The grade judged in the frame at that time, OUT_OF_RANGE when the frame judged nothing.</summary>

@@ -33,7 +33,8 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
 
-		Material() { }
+		/// <summary>A blank material asset (art not shipped): it has the shader that the engine gives a material whose shader is missing.</summary>
+		Material() { shader = Shader.Find("Hidden/InternalErrorShader"); }
 		public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
 		public Material(Material source) { shader = source.shader; name = source.name; foreach (var p in source.m_Props) m_Props[p.Key] = p.Value; }
 

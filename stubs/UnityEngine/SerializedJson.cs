@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine's serializer: fills an object's serialized fields (public or
 // [SerializeField], not [NonSerialized]) from JSON, as an asset file would. Plain values, enums
-// (number or name), strings, arrays, lists and nested [Serializable] classes and structs. An object
+// (number or name), strings, arrays, lists and nested [Serializable] classes and structs; a field
+// that references an asset (an Object type) holds the asset's path under Resources, and the asset
+// is loaded as Resources.Load loads it (a prefab not on disk: its placeholder). An object
 // that implements ISerializationCallbackReceiver hears OnAfterDeserialize once its fields are filled.
 using System;
 using System.Collections;
@@ -65,7 +67,7 @@ namespace UnityEngine
 				foreach (var x in e.EnumerateArray()) list.Add(Read(x, type.GetGenericArguments()[0], null));
 				return list;
 			}
-			if (typeof(Object).IsAssignableFrom(type)) return existing;
+			if (typeof(Object).IsAssignableFrom(type)) return e.ValueKind == JsonValueKind.String ? Resources.Load(e.GetString(), type) : existing;
 			var value = existing ?? Activator.CreateInstance(type, true);
 			Fill(e, value);
 			return value;

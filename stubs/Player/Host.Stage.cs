@@ -1,0 +1,61 @@
+// The host's part of the Unity player for the rhythm game (the OtoGame scene, Scenes.BuildOtoGame):
+// the prefabs that the stage conf asset (Resources/OtoItems/Bpms/stageconf_exec_type4) names carry
+// their components, and each frame what the runner's assets do: the screen cover's clips end with
+// their animation events (DidFadeIn, DidFadeOut) and the runner's Animator controller takes its
+// transitions (Initial -> Fading In -> Playing -> Fading Out -> Fin).
+using System;
+using UnityEngine;
+
+namespace Player
+{
+	public static partial class Host
+	{
+		/// <summary>The rhythm game's prefabs: the note markers (tap, long, jump), the judgement banners, the result displays (OtoGameRunner instantiates OtoItems/Objects/dispResultGrade and dispResultChain), the stage conf's UI set and stage set; the SD characters' shadow on the stage (SDCharaView.SetShadow makes the prop item Prefabs/PropItem/Shadow (OtoGame)).</summary>
+		[HostParts]
+		static void StageParts()
+		{
+			PrefabParts["NormalMarker"] = new[] { typeof(OtoPinpointNoteMarker) };
+			PrefabParts["LongMarker"] = new[] { typeof(OtoLongMarker) };
+			PrefabParts["JumpMarker"] = new[] { typeof(OtoJumpingMarker) };
+			foreach (string banner in new[] { "BannerMiss", "BannerBad", "BannerGood", "BannerGreat" }) PrefabParts[banner] = new[] { typeof(OtoBannerDeleater) };
+			PrefabParts["dispResultGrade"] = new[] { typeof(OtoDispResultGrade) };
+			PrefabParts["dispResultChain"] = new[] { typeof(OtoDispResultChain) };
+			PrefabParts["Type4_UI Set Full_VCJ"] = new[] { typeof(OtoStageUI) };
+			PrefabParts["Type4_Stage Set Empty"] = new[] { typeof(OtoStageSet) };
+			PrefabParts["Shadow (OtoGame)"] = new[] { typeof(PropItemView) };
+			EachFrame.Add(RunnerClips);
+		}
+
+		/// <summary>
+		/// What the engine's assets do for the rhythm game's runner in a frame: the screen cover's clips call DidFadeIn /
+		/// DidFadeOut at their end (animation events), and the runner's Animator controller takes its transitions: Initial
+		/// to Fading In once Initialized, Fading In to Playing when the screen is uncovered, Playing to Fading Out once
+		/// GameFinished, Fading Out to Fin when the screen is covered. The stand-in Animator changes state only through
+		/// Play, so the host plays the state the controller goes to.
+		/// </summary>
+		static void RunnerClips()
+		{
+			var runner = OtoGameRunner.Instance;
+			if (runner == null || runner._screenCover == null) return;
+			var cover = runner._screenCover;
+			if (!cover.GetComponent<Animation>().isPlaying)
+			{
+				if (cover.State == OtoScreenCover.STATE.FADING_IN) cover.DidFadeIn();
+				else if (cover.State == OtoScreenCover.STATE.FADING_OUT) cover.DidFadeOut();
+			}
+			var animator = runner.GetComponent<Animator>();
+			int state = animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
+			if (state == runner.StateInitial && animator.GetBool("Initialized")) animator.Play("Base.Fading In");
+			else if (state == runner.StateFadingIn && cover.Uncovered) animator.Play("Base.Playing");
+			else if (state == runner.StatePlaying && animator.GetBool("GameFinished")) animator.Play("Base.Fading Out");
+			else if (state == runner.StateFadingOut && cover.Covered) animator.Play("Base.Fin");
+		}
+
+		/// <summary>A frame of the host for a run that goes on after Run stopped at its page (a test's frames): the frame loop, then what the host does each frame (the screen groups' clip events).</summary>
+		public static void RunFrame()
+		{
+			PlayerLoop.RunFrame();
+			foreach (Action each in EachFrame) each();
+		}
+	}
+}
