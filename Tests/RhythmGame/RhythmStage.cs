@@ -11,6 +11,9 @@ using UnityEngine;
 /// (served by the server and read by MusicInterfaceGetMusic, or a chart of the test's own in its place), the deck
 /// (MusicInterfaceGetDeck), then MusicInterfaceStartGame and the launcher, which loads the host's OtoGame scene; frames
 /// run as the host runs them (Player.Host.RunFrame), with a finger on the lanes' target markers.
+/// These are the steps of MusicInterface.ExecMusicGame(false), which the unit select calls, but for the stage step
+/// (MusicInterfaceGetStage: the rank borders of m_live and the stage's background), which reads both centre seats of
+/// the unit: the new user's unit holds one card, so the stage conf's own borders stand.
 /// </summary>
 sealed class RhythmStage
 {
