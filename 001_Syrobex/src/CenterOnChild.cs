@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// スクロールの中身(content)に付け、子の一つを表示領域の中央に寄せる.
-/// CenterOn で指定した子へ、ドラッグを離したとき（UniScrollRect）は中央に一番近い子へ、中身を SpringComponent で動かす.
+/// CenterOn で指定した子へ、ドラッグを離したとき（UniScrollRect）と中央の子がないとき（子を作り直したあと）は中央に一番近い子へ、中身を SpringComponent で動かす.
 /// 中央の子が変わると centerChangedAction を呼び、寄せ終わるともう一度呼ぶ. 子の番号は表示中の子だけを並び順に数える.
 /// </summary>
 public class CenterOnChild : MonoBehaviour
@@ -60,7 +60,7 @@ public class CenterOnChild : MonoBehaviour
 	void Update()
 	{
 		bool dragging = isDragging;
-		if (wasDragging && !dragging)
+		if ((wasDragging && !dragging) || (null == centeredObject && !dragging && !isMoving))
 		{
 			Recenter();
 		}
