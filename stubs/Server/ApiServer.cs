@@ -27,7 +27,7 @@
 // Cards: card/luck/top sends the card's luck item (m_card luck_cost_item_id) with the number the user
 //   holds; growthBoard/top the card's m_growth_board and m_growth_board_panel rows (master_data) and
 //   no panel released (the server keeps no releases).
-// Screens: live/list/top sends the user's lives (playable), mail/list its presents, talent/top its
+// Screens: mail/list sends the user's presents, talent/top its
 //   units (in common.user_data, as every answer with user data), gacha/top the gachas on offer (Gachas) with their rolls.
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
 //   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); dormitory/deck/top the dormitory sets the
@@ -504,8 +504,6 @@ namespace Server
 					result["avatar"] = new object[0];
 					result["live"] = NoLives();
 					return Answer(current, result);
-				case "live/list/top":
-					return Answer(current, LiveListTop(current));
 				case "live/spot/getSpot":
 					// Release data is kept for special spots only; the user has released none (normal spots need none).
 					result["spot"] = new object[0];
@@ -615,7 +613,7 @@ namespace Server
 			return new Dictionary<string, object> { { "favorite_music_id", 0 }, { "favorite_music_count", 0 }, { "clear_live_count", none }, { "full_combo_live_count", none } };
 		}
 
-		/// <summary>live/list/top: the user's lives, each playable (status 1).</summary>
+		/// <summary>The user's lives, each playable (status 1), as the park's runner game lists them.</summary>
 		static Dictionary<string, object> LiveListTop(User user)
 		{
 			var lives = new List<object>();

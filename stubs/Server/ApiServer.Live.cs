@@ -1,0 +1,203 @@
+// Stand-in for the game's server, live group: the song list, a live's start and its result, from
+// what the server keeps of each user (its lives with their records, its exp, its cards' exp) and
+// the published master data (m_live, m_live_spot).
+// A new user can play NewUserLives and holds NewUserUnitCards (card ids by position in its main
+// unit, besides NewUserCard in the centre-left) from the start (Host.StartServer sets both).
+// live/list/top sends the user's lives: playable (status 1), played (2) once a result came, with
+//   their best score and combo, plays and clears, and the S grade and combo missions (m_live
+//   s_grade_min_score, combo_s) reached.
+// live/start (live_id, unit_id, spot_id, consume_times) spends the live's AP (m_live consume_ap
+//   times consume_times; short: an error, nothing spent) and answers a play token, no drops and no
+//   bonus groups, with user_data (the AP left, and ap_update_time: AP comes back a point each 90 s,
+//   the client's default interval, up to ap_max). A live the user cannot play, or a unit without both
+//   centre seats, is refused.
+// live/result (the token, score, combo, perfect ... ) counts the play: the live's grade from its
+//   m_live grade borders (S, A, B, C; below: D), the player's exp (m_live player_exp times the spot's
+//   player_exp_percent) to the user, the cards' exp (card_exp times card_exp_percent) to each card of
+//   the unit, the live's best score and combo, a play and a clear; it answers the grade, the exp
+//   given, the live's record (live_data), no items, with user_data (user_param exp, user_card
+//   card_exp). A token that is not the one live/start gave is refused; a token is used once.
+// Both commands sent by the park's runner game (park_atraction_id) are another group's.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+
+namespace Server
+{
+	public partial class ApiServer
+	{
+		/// <summary>The lives (m_live ids) a new user can play.</summary>
+		public readonly List<int> NewUserLives = new List<int>();
+		/// <summary>The cards a new user holds placed in its main unit besides NewUserCard: position no (1-6) to card id.</summary>
+		public readonly Dictionary<int, int> NewUserUnitCards = new Dictionary<int, int>();
+
+		/// <summary>The seconds a point of AP takes to come back (the client's default interval, as user_param sends none).</summary>
+		const int ApRecoverSeconds = 90;
+
+		public partial class User
+		{
+			/// <summary>Whether the user got what a new user holds of the live group.</summary>
+			public bool liveStarted;
+			/// <summary>The player's exp (user_param exp).</summary>
+			public int exp;
+			/// <summary>The cards' exp (card id to exp, sent as user_card card_exp).</summary>
+			public readonly Dictionary<int, int> cardExp = new Dictionary<int, int>();
+			/// <summary>The records of the lives played (m_live id to it).</summary>
+			public readonly Dictionary<int, LiveRecord> liveRecords = new Dictionary<int, LiveRecord>();
+			/// <summary>When the AP was last spent (user_param ap_update_time: the AP sent is the AP then, one more each ApRecoverSeconds up to ap_max); null: not spent since made.</summary>
+			public DateTime? apUpdated;
+			/// <summary>The play that live/start began and live/result has not counted yet (its token, live, unit and spot); null: none.</summary>
+			public LivePlay play;
+		}
+
+		/// <summary>A live's record: its best score and combo, its plays and clears.</summary>
+		public class LiveRecord
+		{
+			public int maxScore;
+			public int maxCombo;
+			public int playCount;
+			public int clearCount;
+		}
+
+		public class LivePlay
+		{
+			public string token;
+			public int liveId;
+			public int unitId;
+			public int spotId;
+		}
+
+		/// <summary>Gives a new user its lives and unit cards (NewUserLives, NewUserUnitCards), once, before the server first tells of them.</summary>
+		bool StartLive(User user)
+		{
+			if (user.liveStarted) return false;
+			user.liveStarted = true;
+			foreach (int id in NewUserLives) if (!user.lives.Contains(id)) user.lives.Add(id);
+			foreach (var placed in NewUserUnitCards)
+			{
+				if (!user.cards.Contains(placed.Value)) user.cards.Add(placed.Value);
+				if (!user.unitCards.ContainsKey(1)) user.unitCards[1] = new Dictionary<int, int>();
+				user.unitCards[1][placed.Key] = placed.Value;
+			}
+			return true;
+		}
+
+		[UserData]
+		void LiveUserData(Dictionary<string, object> userData, User user)
+		{
+			// The first user_data was written before the new user's cards were given: written again.
+			if (StartLive(user))
+			{
+				Units(userData, user);
+				userData["user_card"] = Cards(user);
+			}
+			var param = (Dictionary<string, object>)userData["user_param"];
+			param["exp"] = user.exp;
+			RecoverAp(user);
+			param["ap"] = user.ap;
+			if (user.apUpdated != null && user.ap < user.apMax) param["ap_update_time"] = user.apUpdated.Value.ToString("yyyy-MM-dd HH:mm:ss");
+			foreach (Dictionary<string, object> card in (List<object>)userData["user_card"])
+				if (user.cardExp.TryGetValue((int)card["item_id"], out int exp)) card["card_exp"] = exp;
+		}
+
+		[Answers("live/list/top")]
+		string LiveList(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			StartLive(user);
+			var lives = new List<object>();
+			foreach (int id in user.lives) lives.Add(LiveData(user, id));
+			result["live"] = lives;
+			return Answer(user, result);
+		}
+
+		[Answers("live/start")]
+		string LiveStart(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			if (action.TryGetProperty("park_atraction_id", out _)) return null;
+			StartLive(user);
+			int liveId = Number(action, "live_id"), unitId = Number(action, "unit_id");
+			var live = MasterRows("m_live").FirstOrDefault(row => row["live_id"].GetInt32() == liveId);
+			if (live == null || !user.lives.Contains(liveId)) return Error(STATUS_ERROR, "LIVE_NOT_PLAYABLE", "108802");
+			if (!user.unitCards.TryGetValue(unitId, out var placed) || !placed.ContainsKey(3) || !placed.ContainsKey(4))
+				return Error(STATUS_ERROR, "LIVE_UNIT_CENTER_NOT_SET", "108937");
+			int cost = live["consume_ap"].GetInt32() * Math.Max(Number(action, "consume_times"), 1);
+			RecoverAp(user);
+			if (user.ap < cost) return Error(STATUS_ERROR, "USER_AP_SHORTAGE", "101202");
+			if (user.ap >= user.apMax) user.apUpdated = DateTime.Now;
+			user.ap -= cost;
+			user.play = new LivePlay { token = Guid.NewGuid().ToString("N"), liveId = liveId, unitId = unitId, spotId = Number(action, "spot_id") };
+			result["token"] = user.play.token;
+			result["drop_items"] = new object[0];
+			result["bonus_group_data"] = new Dictionary<string, object> { { "bonus_group", new object[0] }, { "bonus_luck_point", 0 } };
+			return Answer(user, result, true);
+		}
+
+		[Answers("live/result")]
+		string LiveResult(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			if (action.TryGetProperty("park_atraction_id", out _)) return null;
+			LivePlay play = user.play;
+			if (play == null || play.token != Text(action, "token") || play.liveId != Number(action, "live_id"))
+				return Error(STATUS_ERROR, "LIVE_INVALID_TOKEN", "108610");
+			user.play = null;
+			var live = MasterRows("m_live").First(row => row["live_id"].GetInt32() == play.liveId);
+			var spot = MasterRows("m_live_spot").FirstOrDefault(row => row["map_spot_id"].GetInt32() == play.spotId);
+			int score = Number(action, "score"), combo = Number(action, "combo");
+			int playerExp = live["player_exp"].GetInt32() * (spot != null ? spot["player_exp_percent"].GetInt32() : 100) / 100;
+			int cardExp = live["card_exp"].GetInt32() * (spot != null ? spot["card_exp_percent"].GetInt32() : 100) / 100;
+			user.exp += playerExp;
+			foreach (int card in user.unitCards[play.unitId].Values)
+			{
+				user.cardExp.TryGetValue(card, out int exp);
+				user.cardExp[card] = exp + cardExp;
+			}
+			if (!user.liveRecords.TryGetValue(play.liveId, out var record)) user.liveRecords[play.liveId] = record = new LiveRecord();
+			record.maxScore = Math.Max(record.maxScore, score);
+			record.maxCombo = Math.Max(record.maxCombo, combo);
+			record.playCount++;
+			record.clearCount++;
+			result["grade"] = Grade(live, score);
+			result["player_exp"] = playerExp;
+			result["card_exp_single"] = cardExp;
+			result["virtual_money_num"] = 0;
+			result["get_items"] = new Dictionary<string, object> { { "item", new object[0] }, { "closeness", new object[0] }, { "friendship", new object[0] } };
+			result["live_data"] = LiveData(user, play.liveId);
+			return Answer(user, result, true);
+		}
+
+		/// <summary>The AP come back since it was spent: a point each ApRecoverSeconds up to ap_max (the time of the last point kept).</summary>
+		static void RecoverAp(User user)
+		{
+			if (user.apUpdated == null || user.ap >= user.apMax) return;
+			int points = (int)((DateTime.Now - user.apUpdated.Value).TotalSeconds / ApRecoverSeconds);
+			if (points <= 0) return;
+			user.ap = Math.Min(user.apMax, user.ap + points);
+			user.apUpdated = user.apUpdated.Value.AddSeconds(points * ApRecoverSeconds);
+		}
+
+		/// <summary>The grade of a score by the live's borders (m_live s/a/b/c_grade_min_score); below C: D.</summary>
+		static string Grade(Dictionary<string, JsonElement> live, int score)
+		{
+			foreach (string grade in new[] { "s", "a", "b", "c" })
+				if (score >= live[grade + "_grade_min_score"].GetInt32()) return grade.ToUpper();
+			return "D";
+		}
+
+		/// <summary>A live as the user holds it: playable, or played with its record and the missions reached.</summary>
+		Dictionary<string, object> LiveData(User user, int liveId)
+		{
+			var data = new Dictionary<string, object> { { "live_id", liveId }, { "status", 1 } };
+			if (!user.liveRecords.TryGetValue(liveId, out var record)) return data;
+			var live = MasterRows("m_live").First(row => row["live_id"].GetInt32() == liveId);
+			data["status"] = 2;
+			data["max_score"] = record.maxScore;
+			data["max_combo"] = record.maxCombo;
+			data["play_count"] = record.playCount;
+			data["clear_count"] = record.clearCount;
+			data["mission_s_clear_grade"] = record.maxScore >= live["s_grade_min_score"].GetInt32() ? 1 : 0;
+			data["mission_s_clear_combo"] = record.maxCombo >= live["combo_s"].GetInt32() ? 1 : 0;
+			return data;
+		}
+	}
+}
