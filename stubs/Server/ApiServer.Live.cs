@@ -1,6 +1,6 @@
 // Stand-in for the game's server, live group: the song list, a live's start and its result, from
 // what the server keeps of each user (its lives with their records, its exp, its cards' exp) and
-// the published master data (m_live, m_live_spot).
+// the published master data (m_live, m_live_spot, m_user_rank).
 // A new user can play NewUserLives and holds NewUserUnitCards (card ids by position in its main
 // unit, besides NewUserCard in the centre-left) from the start (Host.StartServer sets both).
 // live/list/top sends the user's lives: playable (status 1), played (2) once a result came, with
@@ -12,10 +12,11 @@
 //   the client's default interval, up to ap_max). A live the user cannot play, or a unit without both
 //   centre seats, is refused.
 // live/result (the token, score, combo, perfect ... ) counts the play: the live's grade from its
-//   m_live grade borders (S, A, B, C; below: D), the player's exp (m_live player_exp times the spot's
-//   player_exp_percent) to the user, the cards' exp (card_exp times card_exp_percent) to each card of
-//   the unit, the live's best score and combo, a play and a clear; it answers the grade, the exp
-//   given, the live's record (live_data), no items, with user_data (user_param exp, user_card
+//   m_live grade borders (S, A, B, C; below: D), the player's exp (m_live player_exp times the
+//   spot's player_exp_percent) to the user, whose rank becomes the highest of m_user_rank whose
+//   exp_from it reached, the cards' exp (card_exp times card_exp_percent) to each card of the unit,
+//   the live's best score and combo, a play and a clear; it answers the grade, the exp given, the
+//   live's record (live_data), no items, with user_data (user_param exp and rank, user_card
 //   card_exp). A token that is not the one live/start gave is refused; a token is used once.
 // Both commands sent by the park's runner game (park_atraction_id) are another group's.
 using System;
@@ -147,6 +148,8 @@ namespace Server
 			int playerExp = live["player_exp"].GetInt32() * (spot != null ? spot["player_exp_percent"].GetInt32() : 100) / 100;
 			int cardExp = live["card_exp"].GetInt32() * (spot != null ? spot["card_exp_percent"].GetInt32() : 100) / 100;
 			user.exp += playerExp;
+			foreach (var rank in MasterRows("m_user_rank"))
+				if (rank["exp_from"].GetInt32() <= user.exp) user.rank = Math.Max(user.rank, rank["rank"].GetInt32());
 			foreach (int card in user.unitCards[play.unitId].Values)
 			{
 				user.cardExp.TryGetValue(card, out int exp);
