@@ -4,15 +4,15 @@
 // one object holding the loop list (InfiniteLoopList, its InfiniteScroll) and the centring
 // (CenterOnChild, the panel's centerOn), with a song view (MusicDataView) as the item the scroll
 // copies (InfiniteScroll.itemBase); it is hidden until the panel has its song list
-// (MakeScrollMusicView shows it, so the scroll makes its items from that list); the song views and the page's detail view hold the group tags'
-// sprites (solo, duet, group: MusicDataView.Init indexes them); the difficulty buttons, one a
+// (MakeScrollMusicView shows it, so the scroll makes its items from that list); the song views and
+// the page's detail view hold the group tags' sprites (solo, duet, group: MusicDataView.Init
+// indexes them); the difficulty buttons, one a
 // difficulty from EASY to C_EXPERT, the easiest first (LiveGroupDisplayController keys them by
 // difficulty and takes them so ordered; the carnival mode's lives use the same displayer).
 // musicChangeAnimator's "musicChanged" state calls AnimUpdateStageInfo (the centred song's info and
 // difficulties shown): the host sends it when the panel sets the trigger, and the transition
 // consumes the trigger. The spot select's row (Prefabs/Map/Parts/SpotDataView_Live) holds its view,
 // LiveSpotDataView (the live spot select takes its rows as that SpotDataView).
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
