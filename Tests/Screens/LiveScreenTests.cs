@@ -29,15 +29,14 @@ public class LiveScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_SPOT", 600), Page());
 			Tap("decideButton");
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_FINAL_CONFIRMATION", 600), Page());
+			Assert.True(HeaderObject("gmoActionPtOver").activeSelf);
 			Tap("playButton");
-			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("live/start") && MusicInterface.Instance.liveToken != string.Empty, 600));
-			PlayerLoop.RunFrames(2);
+			// The header shows AP below its maximum (the recovery time, not the overflow) once the answer is in.
+			Assert.True(PlayerLoop.RunUntil(() => MusicInterface.Instance.liveToken != string.Empty && HeaderObject("gmoActionPtRepairTime")?.activeSelf == true && HeaderObject("gmoActionPtOver")?.activeSelf == false, 600));
 
 			var user = server.FindUser(LoginManager.GetUuid());
 			Assert.Equal(40, user.ap);
 			Assert.Equal(user.play.token, MusicInterface.Instance.liveToken);
-			Assert.False(HeaderObject("gmoActionPtOver").activeSelf);
-			Assert.True(HeaderObject("gmoActionPtRepairTime").activeSelf);
 		});
 	}
 
@@ -45,5 +44,5 @@ public class LiveScreenTests
 
 	static void Tap(string button) => Player.Host.Tap(Object.FindObjectsOfType<ButtonComponent>().Single(b => b.name == button && b.transform.parent == Syrobex.PageManager.Instance.currentPanelCtrl.transform));
 
-	static GameObject HeaderObject(string name) => Object.FindObjectOfType<HeaderDataView>().GetComponentsInChildren<Transform>(true).Single(t => t.name == name).gameObject;
+	static GameObject HeaderObject(string name) => Object.FindObjectOfType<HeaderDataView>()?.GetComponentsInChildren<Transform>(true).Single(t => t.name == name).gameObject;
 }
