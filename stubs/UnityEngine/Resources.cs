@@ -169,11 +169,11 @@ namespace UnityEngine
 				if (depth >= Depth || f.GetValue(target) is Object existing && existing != null) continue;
 				if (ft == typeof(GameObject))
 				{
-					f.SetValue(target, Child(owner, f.Name).gameObject);
+					f.SetValue(target, Child(owner, f.Name, depth).gameObject);
 				}
 				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsGenericTypeDefinition && (!ft.IsAbstract || Parts.ContainsKey(owner.GetType().Name + "." + f.Name)))
 				{
-					var child = Child(owner, f.Name);
+					var child = Child(owner, f.Name, depth);
 					var c = child.gameObject.GetComponent(ft) ?? child.gameObject.AddComponent(ft);
 					if (ft.Assembly != typeof(Object).Assembly) Fill(c, depth + 1);
 					else if (c is UI.ScrollRect scroll) scroll.content = (RectTransform)Child(c, "Content");
@@ -188,12 +188,19 @@ namespace UnityEngine
 			}
 		}
 
-		static Transform Child(Component parent, string name)
+		static Transform Child(Component parent, string name, int depth = Depth)
 		{
 			var go = new GameObject(name, false);
 			go.UseRectTransform();
 			go.transform.SetParentRaw(parent.transform);
-			if (Parts.TryGetValue(parent.GetType().Name + "." + name, out var parts)) foreach (var t in parts) go.AddComponent(t);
+			if (Parts.TryGetValue(parent.GetType().Name + "." + name, out var parts))
+			{
+				foreach (var t in parts)
+				{
+					var component = go.AddComponent(t);
+					if (t.Assembly != typeof(Object).Assembly && depth < Depth) Fill(component, depth + 1);
+				}
+			}
 			return go.transform;
 		}
 	}
