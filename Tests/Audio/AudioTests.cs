@@ -16,6 +16,8 @@ public class AudioTests
 	{
 		PlayerLoop.Reset();
 		CriAtomSource.Started.Clear();
+		// A cue sheet that an earlier run in this process registered (the process's CRI library lives on).
+		CriAtom.RemoveCueSheet("se_002");
 
 		var app = CreateAudio();
 		var audio = app.appAudioMgr;

@@ -10,6 +10,8 @@ using Xunit;
 /// event/init. Its box gasha, reached by the top's button once the top's show clip has played:
 /// a draw spends one of the new user's event balls and takes one lot out of the box (m_gacha_box
 /// 1001's first box: 10 lots), which the page counts once the player closes the draw's result.
+/// SUGOROKU_TOP's dice (event 2) spends the dice's AP and the piece on the map goes to the cell
+/// the server moved the user to.
 /// </summary>
 [Collection("PlayerLoop")]
 public class EventScreenTests
@@ -47,6 +49,24 @@ public class EventScreenTests
 
 			Assert.Equal("9/10", RunningGame.TextOf("totalStockText"));
 			Assert.Equal(29, server.FindUser(LoginManager.GetUuid()).eventItems[810001]);
+		});
+	}
+
+	[Fact]
+	public void TheDiceMovesThePieceAsFarAsTheServerThrew()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var panel = RunningGame.Open("SUGOROKU_TOP");
+			PlayerLoop.RunFrames(120);
+			Player.Host.Tap(Field<ButtonComponent>(panel, "diceButton"));
+			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("event/002/dice"), 600), "the dice was not thrown");
+			PlayerLoop.RunFrames(600);
+
+			var user = server.FindUser(LoginManager.GetUuid());
+			Assert.Equal(49, user.ap);
+			Assert.Equal(user.sugoroku[2].cell, Field<int>(Object.FindObjectOfType<SugorokuMapView>(), "pos"));
+			Assert.InRange(user.sugoroku[2].cell, 1, 6);
 		});
 	}
 

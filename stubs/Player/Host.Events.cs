@@ -1,7 +1,11 @@
 // The host's part of the Unity player, the events': what their prefabs hold, and the clip events
-// their animators call: the box event's top shows on its animator's showTopTrigger, whose clip ends
-// with the event AnimationShowTopCallBack (it unlocks the top's buttons).
-using System.Collections.Generic;
+// their animators call. A trigger starts a clip whose last event the host sends (the trigger is
+// then taken, as the animator's transition takes it): the box event's top shows on showTopTrigger
+// (AnimationShowTopCallBack unlocks the top's buttons); a sugoroku die lands after its shake
+// (shakeType1Trigger..shakeType5Trigger: AnimationTargetDiceEnd) and the dice view's number shows
+// on showNumberTrigger (AnimationEnd hands the throw to the board). The piece's characters' animator
+// controller goes to its Walk or Run state while the piece sets that motion, else Idle.
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -9,20 +13,43 @@ namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The box event's guide figure (Event/1/Naviusa1, loaded by the event gasha) and the reward page's (Prefabs/Event/Parts/RewardNaviusa) carry the guide's view; the box event's top's show clip.</summary>
+		/// <summary>The box event's guide figure (Event/1/Naviusa1, loaded by the event gasha) and the reward page's (Prefabs/Event/Parts/RewardNaviusa) carry the guide's view; the sugoroku dice view's number sprites (one for each total, DiceViewController.ShowValue indexes them) and its die (objDice, a DiceController); the clips above.</summary>
 		[HostParts]
 		static void EventsParts()
 		{
 			PrefabParts["Naviusa1"] = new[] { typeof(NaviusaView) };
 			PrefabParts["RewardNaviusa"] = new[] { typeof(NaviusaView) };
-			var shown = new HashSet<BoxGashaEventBase>();
-			var showTop = typeof(BoxGashaEventBase).GetMethod("AnimationShowTopCallBack", BindingFlags.Instance | BindingFlags.NonPublic);
+			PrefabArrays.Add(("Prefabs/Event/Sugoroku/DiceView", "texNumberList", 6));
+			PrefabParts["DiceViewController.objDice"] = new[] { typeof(DiceController) };
+			ClipEnd<BoxGashaEventBase>("AnimationShowTopCallBack", "showTopTrigger");
+			ClipEnd<DiceController>("AnimationTargetDiceEnd", "shakeType1Trigger", "shakeType2Trigger", "shakeType3Trigger", "shakeType4Trigger", "shakeType5Trigger");
+			ClipEnd<DiceViewController>("AnimationEnd", "showNumberTrigger");
+			var characters = FieldOf(typeof(SugorokuPieceView), "sdCharaList");
 			EachFrame.Add(() =>
 			{
-				foreach (var top in Object.FindObjectsOfType<BoxGashaEventBase>())
+				foreach (var piece in Object.FindObjectsOfType<SugorokuPieceView>())
+				foreach (var chara in (System.Collections.Generic.List<SDCharaView>)characters.GetValue(piece))
 				{
-					var animator = (Animator)FieldOf(typeof(BoxGashaEventBase), "animator").GetValue(top);
-					if (animator != null && animator.GetBool("showTopTrigger") && shown.Add(top)) showTop.Invoke(top, null);
+					string state = chara.animator.GetBool("walk") ? "Walk" : chara.animator.GetBool("run") ? "Run" : "Idle";
+					if (!chara.animator.GetCurrentAnimatorStateInfo(0).IsName(state)) chara.animator.Play(state);
+				}
+			});
+		}
+
+		/// <summary>Each frame, a view of type T whose animator (its field "animator") has one of the triggers set has it taken and hears the clip's event.</summary>
+		static void ClipEnd<T>(string clipEvent, params string[] triggers) where T : Component
+		{
+			var method = typeof(T).GetMethod(clipEvent, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			var field = FieldOf(typeof(T), "animator");
+			EachFrame.Add(() =>
+			{
+				foreach (var view in Object.FindObjectsOfType<T>())
+				{
+					var animator = (Animator)field.GetValue(view);
+					string trigger = animator == null ? null : triggers.FirstOrDefault(animator.GetBool);
+					if (trigger == null) continue;
+					animator.SetBool(trigger, false);
+					method.Invoke(view, null);
 				}
 			});
 		}

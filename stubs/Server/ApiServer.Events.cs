@@ -7,6 +7,12 @@
 //   the box (each lot alike), gives the items drawn to the user and sends them (gacha_items);
 //   event/gacha/box/reset, allowed once the box's reset lots (m_gacha_box_reset) are all drawn,
 //   moves to the next box (the last box again when there is none).
+// Sugoroku (event type 2): event/002/dice spends the dice's AP (m_define dice_ap, else 1), throws
+//   one die (1-6) and moves the user's piece on the board of the lap (m_event_sugoroku_lap's
+//   mass_group, its cells m_event_sugoroku_cell): on or past the last cell the lap ends (the
+//   client counts the last cell as the goal; the next lap from the start cell); a treasure cell gives one of the event's sugoroku items
+//   (m_event_sugoroku item_id); a cell that is neither holds the event's live (m_event_live, its
+//   song: sugoroku_status "live").
 // Event items (user_data event_item) are the user's items of each event (EventItems).
 using System;
 using System.Collections.Generic;
@@ -109,6 +115,55 @@ namespace Server
 			result["event_item"] = EventItemRows(user);
 			if (command == "event/gacha/top") result["gacha_info_array"] = new object[] { info };
 			else result["gacha_info"] = info;
+			return Answer(user, result, true);
+		}
+
+		[Answers("event/002/dice")]
+		string SugorokuDice(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int eventId = Number(action, "event_id");
+			var define = MasterRows("m_define").FirstOrDefault(r => r["name"].GetString() == "dice_ap");
+			int cost = define == null ? 1 : int.Parse(define["value"].GetString());
+			if (user.ap < cost) return Error(STATUS_ERROR, "AP_NOT_ENOUGH", "1");
+			var board = (Dictionary<string, object>)SugorokuData(user, eventId);
+			Sugoroku place = user.sugoroku[eventId];
+			var lap = MasterRows("m_event_sugoroku_lap").FirstOrDefault(r => r["event_id"].GetInt32() == eventId && r["lap"].GetInt32() == place.lap)
+				?? MasterRows("m_event_sugoroku_lap").LastOrDefault(r => r["event_id"].GetInt32() == eventId);
+			if (lap == null) return Error(STATUS_ERROR, "EVENT_NOT_FOUND", "1");
+			var cells = MasterRows("m_event_sugoroku_cell").Where(r => r["event_id"].GetInt32() == eventId && r["group"].GetInt32() == lap["mass_group"].GetInt32()).ToDictionary(r => r["no"].GetInt32());
+			user.ap -= cost;
+			int roll = draws.Next(1, 7);
+			place.cell += roll;
+			place.status = null;
+			place.musicId = place.liveId = 0;
+			var got = new List<object>();
+			if (place.cell >= cells.Count)
+			{
+				place.lap++;
+				place.cell = 0;
+			}
+			else if (cells[place.cell]["is_treasure"].GetBoolean())
+			{
+				var sugoroku = MasterRows("m_event_sugoroku").First(r => r["event_id"].GetInt32() == eventId);
+				Give(user, sugoroku["item_id"].GetInt32(), 1);
+				got.Add(new Dictionary<string, object> { { "item_id", sugoroku["item_id"].GetInt32() }, { "item_type", ItemType(sugoroku["item_id"].GetInt32()) }, { "num", 1 } });
+			}
+			else
+			{
+				var live = MasterRows("m_event_live").FirstOrDefault(r => r["event_id"].GetInt32() == eventId);
+				var liveRow = live == null ? null : MasterRows("m_live").FirstOrDefault(r => r["live_id"].GetInt32() == live["live_id"].GetInt32());
+				if (liveRow != null)
+				{
+					place.status = "live";
+					place.liveId = liveRow["live_id"].GetInt32();
+					place.musicId = liveRow["music_id"].GetInt32();
+				}
+			}
+			result["dice_array"] = new[] { roll };
+			result["sugoroku_data"] = SugorokuData(user, eventId);
+			result["event_item"] = EventItemRows(user);
+			result["get_items"] = new Dictionary<string, object> { { "item", got } };
+			result["get_main_story_ids"] = new object[0];
 			return Answer(user, result, true);
 		}
 
