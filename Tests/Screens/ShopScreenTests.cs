@@ -22,7 +22,7 @@ public class ShopScreenTests
 			// m_chara row 102 and ms_voice row 1302, typed out a character at a time (broken to the window's width).
 			const string line = "いらっしゃい、ゆっくり見ていってね";
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.name == "messageText" && t.text.Replace("\n", "") == line), 600));
-			Assert.Equal("灰原 雫", RunningGame.TextOf("nameText"));
+			Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.name == "nameText" && t.text == "灰原 雫");
 		});
 	}
 }

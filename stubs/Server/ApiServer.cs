@@ -15,19 +15,17 @@
 //   unit (its main unit: the tutorial's unit edit fills a unit the user holds) and NewUserCard (the
 //   tutorial's gacha drew it) placed in that unit's centre-left; home/data/get sends its user_param
 //   (user_id, name, rank), its units, its cards (user_card, at level 1 with the m_card row's start
-//   values) and its consumable items (none at first) in common.user_data; stoneShop/list sells nothing (no products); home/top, home/login,
+//   values) and its consumable items (none at first) in common.user_data; stoneShop/list sells nothing (no products); home/login,
 //   log/front/registration and live/spot/saveSpot (the client keeps the spot it saves and reads
 //   nothing of the answer) answer an empty action.
 // Shop: gacha/exchange/top (asked by the shop top) answers an empty action: no user data to update.
-// Achievements: achievement/top lists Achievements (master ids with the progress to their goal,
-//   cleared at the goal) as the constant tab's entries.
 // Profile: user/profile answers a user who wears no avatar items and has played no live.
-// Other pages: the user holds nothing of theirs; item/consumable/all, avatar/top, gallery/top,
+// Other pages: the user holds nothing of theirs; avatar/top, gallery/top,
 //   shop/music/top, shop/lineup (each shop type), shop/recycle/top, charamide/serial/list and user/title/top send empty lists (OwnedNothing); studio/top sends no studio layout, character set or likes.
 // Cards: card/luck/top sends the card's luck item (m_card luck_cost_item_id) with the number the user
 //   holds; growthBoard/top the card's m_growth_board and m_growth_board_panel rows (master_data) and
 //   no panel released (the server keeps no releases).
-// Screens: live/list/top sends the user's lives (playable), mail/list its presents, talent/top its
+// Screens: live/list/top sends the user's lives (playable), talent/top its
 //   units (in common.user_data, as every answer with user data), gacha/top the gachas on offer (Gachas) with their rolls.
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
 //   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); dormitory/deck/top the dormitory sets the
@@ -133,8 +131,6 @@ namespace Server
 			public int stone;
 			/// <summary>The lives (m_live ids) the user can play, for live/list/top and the park's runner game (park/atraction/top).</summary>
 			public readonly List<int> lives = new List<int>();
-			/// <summary>The presents (item id, count, message) waiting in the user's present box, for mail/list.</summary>
-			public readonly List<Present> presents = new List<Present>();
 			/// <summary>The names of the user's talent units (unit ids from 1; an empty name: the game names it), the first the main unit, for talent/top.</summary>
 			public readonly List<string> units = new List<string>();
 			/// <summary>The cards the user holds (m_card ids, each at level 1 with its master row's start values), sent in user_data (user_card).</summary>
@@ -191,28 +187,8 @@ namespace Server
 			public bool told;
 		}
 
-		public class Present
-		{
-			public int itemId;
-			public int num;
-			public string message = string.Empty;
-		}
-
-		/// <summary>An achievement of the master data (ms_achievement's id and group) with the user's progress to its goal; cleared when value reaches valueMax.</summary>
-		public class Achievement
-		{
-			public int id;
-			public int groupId;
-			public int value;
-			public int valueMax;
-			public bool received;
-		}
-
 		/// <summary>The sharing rules that scrounge/top sends: how long a request lasts (minutes), the contribution gauge's size (the client wraps it at 100) and its daily cap.</summary>
 		static readonly Dictionary<string, object> ScroungeDefine = new Dictionary<string, object> { { "receive_effective_minute", 1440 }, { "contribution_max", 100 }, { "contribution_max_daily", 20 } };
-
-		/// <summary>The achievements that achievement/top lists (every user has them; empty until a host or test sets them).</summary>
-		public readonly List<Achievement> Achievements = new List<Achievement>();
 
 		/// <summary>What the users it creates start with: their tutorial step (0: not begun, 99: done) and name.</summary>
 		public int NewUserTutorialStep;
@@ -490,15 +466,11 @@ namespace Server
 					result["main_story_list"] = stories;
 					result["release_mission_list"] = StoryMissions(current);
 					return Answer(current, result);
-				case "home/top":
 				case "home/login":
 				case "log/front/registration":
 				case "live/spot/saveSpot":
 					return Answer(current, result);
 				case "gacha/exchange/top":
-					return Answer(current, result);
-				case "achievement/top":
-					result["achievements"] = AchievementList();
 					return Answer(current, result);
 				case "user/profile":
 					result["avatar"] = new object[0];
@@ -510,8 +482,6 @@ namespace Server
 					// Release data is kept for special spots only; the user has released none (normal spots need none).
 					result["spot"] = new object[0];
 					return Answer(current, result);
-				case "mail/list":
-					return Answer(current, MailList(current, action));
 				case "talent/top":
 					return Answer(current, result, true);
 				case "growthBoard/top":
@@ -573,10 +543,9 @@ namespace Server
 			}
 		}
 
-		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no consumables, no worn or owned avatar parts, no stills of read stories, no songs or shop goods on sale, no recycle exchanges, no serial codes, no titles or frames, nothing set in the studio.</summary>
+		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no worn or owned avatar parts, no stills of read stories, no songs or shop goods on sale, no recycle exchanges, no serial codes, no titles or frames, nothing set in the studio.</summary>
 		static readonly Dictionary<string, string[]> OwnedNothing = new Dictionary<string, string[]>
 		{
-			{ "item/consumable/all", new string[0] },
 			{ "avatar/top", new[] { "avatar", "avatar_items" } },
 			{ "gallery/top", new[] { "still_info" } },
 			{ "shop/music/top", new[] { "shop_array" } },
@@ -593,21 +562,6 @@ namespace Server
 				? v.GetInt32() : 0;
 		}
 
-		/// <summary>The achievements as achievement/top lists them: the constant tab's entries.</summary>
-		List<object> AchievementList()
-		{
-			var list = new List<object>();
-			foreach (Achievement a in Achievements)
-			{
-				list.Add(new Dictionary<string, object>
-				{
-					{ "achievement_id", a.id }, { "achievement_group_id", a.groupId }, { "term_type", "constant" },
-					{ "value", a.value }, { "value_max", a.valueMax }, { "is_cleared", a.value >= a.valueMax }, { "is_received", a.received }, { "is_new", false },
-				});
-			}
-			return list;
-		}
-
 		/// <summary>user/profile's live block: its users have played no live (no favourite song, no clear or full combo at any difficulty).</summary>
 		static Dictionary<string, object> NoLives()
 		{
@@ -621,19 +575,6 @@ namespace Server
 			var lives = new List<object>();
 			foreach (int id in user.lives) lives.Add(new Dictionary<string, object> { { "live_id", id }, { "status", 1 } });
 			return new Dictionary<string, object> { { "live", lives } };
-		}
-
-		/// <summary>mail/list: the unread presents (is_read false; none have been received, so the history is empty), mail ids from 1, and the box's counts.</summary>
-		static Dictionary<string, object> MailList(User user, JsonElement action)
-		{
-			bool history = action.ValueKind == JsonValueKind.Object && action.TryGetProperty("is_read", out JsonElement read) && read.ValueKind == JsonValueKind.True;
-			var mails = new List<object>();
-			for (int i = 0; i < user.presents.Count && !history; i++)
-			{
-				Present p = user.presents[i];
-				mails.Add(new Dictionary<string, object> { { "mail_id", i + 1 }, { "item_id", p.itemId }, { "num", p.num }, { "message", p.message }, { "receive_date", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") }, { "read_date", "0000-00-00 00:00:00" } });
-			}
-			return new Dictionary<string, object> { { "mail_list", mails }, { "mail_manage", new Dictionary<string, object> { { "unread_num", user.presents.Count }, { "read_num", 0 } } } };
 		}
 
 		/// <summary>The user's units (their six positions with the card placed there, else item id 0) in user_data, with the main unit in its user_param.</summary>

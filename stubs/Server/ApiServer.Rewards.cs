@@ -1,0 +1,246 @@
+// Stand-in for the game's server, rewards group: the present box, achievements, the login bonus and
+// the item list, from what the server keeps of each user and the published master data.
+// A new user holds NewUserPresents in its present box and NewUserRecords (its records by achievement
+// group: lives cleared, stories read ...) from the start (Host.StartServer sets both).
+// Presents: mail/list sends the unread presents (is_read false, mail ids in the order given, 100 a
+//   page) or the history (is_read true: the received ones, the latest first) with the box's counts
+//   (mail_manage); mail/read receives the presents named (mail_ids): each is added to the user's
+//   holdings (jewels to its stones, a card to its cards, anything else to its consumable items) and
+//   moved to the history, and the answer sends what was received (get_items), the unread list, the
+//   counts and user_data.
+// Achievements: achievement/top lists the achievements of ms_achievement (the constant tab) with the
+//   user's record of their group against their record_value (cleared at it), received and new
+//   (cleared and not yet seen); achievement/receive receives the cleared, unreceived ones named
+//   (achievement_ids), their m_achievement_reward rows going into the present box, and lists them
+//   again (none received: an error, the client says so); achievement/new/delete marks them seen.
+// Login bonus: home/top gives, once a day (the server's date), the next stamp of each login bonus of
+//   m_login_bonus valid now (after the last stamp: the first again when repeat_flg, else none), its
+//   m_login_bonus_item rows into the present box, and sends those stamps (login_bonus: login_bonus_id,
+//   stamp_no) with the present box's counts (mail_manage).
+// Items: item/consumable/all sends user_data (the client reads the user's items from it).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+
+namespace Server
+{
+	public partial class ApiServer
+	{
+		/// <summary>What a new user finds in its present box (copied for each user).</summary>
+		public readonly List<Present> NewUserPresents = new List<Present>();
+		/// <summary>A new user's records by achievement group (ms_achievement achievement_group_id to the count reached).</summary>
+		public readonly Dictionary<int, int> NewUserRecords = new Dictionary<int, int>();
+
+		const int MailPage = 100;
+		const string Unset = "0000-00-00 00:00:00";
+
+		public partial class User
+		{
+			/// <summary>The presents waiting in the user's present box, for mail/list.</summary>
+			public readonly List<Present> presents = new List<Present>();
+			/// <summary>The presents received (the box's history), in the order received.</summary>
+			public readonly List<Present> readPresents = new List<Present>();
+			/// <summary>The last mail id given to a present.</summary>
+			public int lastMailId;
+			/// <summary>The user's records by achievement group, its achievements received and seen (not new).</summary>
+			public readonly Dictionary<int, int> records = new Dictionary<int, int>();
+			public readonly HashSet<int> achievementsReceived = new HashSet<int>();
+			public readonly HashSet<int> achievementsSeen = new HashSet<int>();
+			/// <summary>The last stamp got of each login bonus, and the day of the last one got.</summary>
+			public readonly Dictionary<int, int> loginStamps = new Dictionary<int, int>();
+			public DateTime lastLoginBonus;
+			/// <summary>Whether the new user's presents and records were given.</summary>
+			public bool rewardsStarted;
+		}
+
+		/// <summary>A present: an item and its number with a message; its mail id (given when the box first lists it) and when it came and was received.</summary>
+		public class Present
+		{
+			public int itemId;
+			public int num;
+			public string message = string.Empty;
+			public int mailId;
+			public DateTime received = DateTime.Now;
+			public DateTime read;
+		}
+
+		/// <summary>Gives a user what a new user holds of this group, once.</summary>
+		void StartRewards(User user)
+		{
+			if (user.rewardsStarted) return;
+			user.rewardsStarted = true;
+			foreach (Present p in NewUserPresents) user.presents.Add(new Present { itemId = p.itemId, num = p.num, message = p.message });
+			foreach (var record in NewUserRecords) user.records[record.Key] = record.Value;
+		}
+
+		[UserData]
+		void RewardsUserData(Dictionary<string, object> userData, User user)
+		{
+			StartRewards(user);
+		}
+
+		[Answers("mail/list", "mail/read")]
+		string Presents(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			StartRewards(user);
+			if (command == "mail/list")
+			{
+				bool history = action.ValueKind == JsonValueKind.Object && action.TryGetProperty("is_read", out JsonElement read) && read.ValueKind == JsonValueKind.True;
+				int page = Math.Max(Number(action, "page"), 1);
+				result["mail_list"] = Mails(history ? Enumerable.Reverse(user.readPresents) : Unread(user), page);
+				result["mail_manage"] = MailManage(user);
+				return Answer(user, result);
+			}
+			var ids = new HashSet<int>();
+			if (action.ValueKind == JsonValueKind.Object && action.TryGetProperty("mail_ids", out JsonElement sent) && sent.ValueKind == JsonValueKind.Array)
+				foreach (JsonElement id in sent.EnumerateArray()) if (id.ValueKind == JsonValueKind.Number) ids.Add(id.GetInt32());
+			var got = new List<object>();
+			foreach (Present p in Unread(user).Where(p => ids.Contains(p.mailId)).ToList())
+			{
+				Give(user, p.itemId, p.num);
+				p.read = DateTime.Now;
+				user.presents.Remove(p);
+				user.readPresents.Add(p);
+				got.Add(new Dictionary<string, object> { { "item_id", p.itemId }, { "item_type", ItemType(p.itemId) }, { "num", p.num }, { "mail_id", p.mailId } });
+			}
+			result["get_items"] = new Dictionary<string, object> { { "item", got } };
+			result["mail_list"] = Mails(Unread(user), 1);
+			result["mail_manage"] = MailManage(user);
+			return Answer(user, result, true);
+		}
+
+		/// <summary>The unread presents, each given a mail id when first listed.</summary>
+		static List<Present> Unread(User user)
+		{
+			foreach (Present p in user.presents) if (p.mailId == 0) p.mailId = ++user.lastMailId;
+			return user.presents;
+		}
+
+		static List<object> Mails(IEnumerable<Present> presents, int page)
+		{
+			var mails = new List<object>();
+			foreach (Present p in presents.Skip((page - 1) * MailPage).Take(MailPage))
+				mails.Add(new Dictionary<string, object>
+				{
+					{ "mail_id", p.mailId }, { "item_id", p.itemId }, { "num", p.num }, { "message", p.message },
+					{ "receive_date", p.received.ToString("yyyy-MM-dd HH:mm:ss") }, { "read_date", p.read == default(DateTime) ? Unset : p.read.ToString("yyyy-MM-dd HH:mm:ss") },
+				});
+			return mails;
+		}
+
+		static Dictionary<string, object> MailManage(User user)
+		{
+			return new Dictionary<string, object> { { "unread_num", user.presents.Count }, { "read_num", user.readPresents.Count } };
+		}
+
+		/// <summary>An item's type (m_item item_type; 0 when the master data has no such item).</summary>
+		int ItemType(int itemId)
+		{
+			foreach (var row in MasterRows("m_item"))
+				if (row["item_id"].GetInt32() == itemId) return row["item_type"].GetInt32();
+			return 0;
+		}
+
+		/// <summary>Adds an item to the user's holdings: jewels to its stones, a card to its cards (once), anything else to its consumable items.</summary>
+		void Give(User user, int itemId, int num)
+		{
+			int type = ItemType(itemId);
+			if (type >= 1 && type <= 3) user.stone += num;
+			else if (type == 1000000001) { if (!user.cards.Contains(itemId)) user.cards.Add(itemId); }
+			else
+			{
+				user.consumableItems.TryGetValue(itemId, out int held);
+				user.consumableItems[itemId] = held + num;
+			}
+		}
+
+		[Answers("achievement/top", "achievement/receive", "achievement/new/delete")]
+		string Achievements(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			StartRewards(user);
+			var ids = new HashSet<int>();
+			if (action.ValueKind == JsonValueKind.Object && action.TryGetProperty("achievement_ids", out JsonElement sent) && sent.ValueKind == JsonValueKind.Array)
+				foreach (JsonElement id in sent.EnumerateArray()) if (id.ValueKind == JsonValueKind.Number) ids.Add(id.GetInt32());
+			if (command == "achievement/new/delete")
+			{
+				user.achievementsSeen.UnionWith(ids);
+				return Answer(user, result);
+			}
+			if (command == "achievement/receive")
+			{
+				int receivedNow = 0;
+				foreach (var row in MasterRows("ms_achievement"))
+				{
+					int id = row["achievement_id"].GetInt32();
+					if (!ids.Contains(id) || user.achievementsReceived.Contains(id) || Record(user, row) < row["record_value"].GetInt32()) continue;
+					user.achievementsReceived.Add(id);
+					receivedNow++;
+					foreach (var reward in MasterRows("m_achievement_reward"))
+						if (reward["achievement_reward_id"].GetInt32() == row["achievement_reward_id"].GetInt32())
+							user.presents.Add(new Present { itemId = reward["target_id"].GetInt32(), num = reward["num"].GetInt32(), message = "実績「" + row["title"].GetString() + "」の報酬" });
+				}
+				if (receivedNow == 0) return Error(STATUS_ERROR, "ACHIEVEMENT_NOT_RECEIVABLE", "1");
+			}
+			var list = new List<object>();
+			foreach (var row in MasterRows("ms_achievement"))
+			{
+				int id = row["achievement_id"].GetInt32(), max = row["record_value"].GetInt32();
+				bool cleared = Record(user, row) >= max;
+				list.Add(new Dictionary<string, object>
+				{
+					{ "achievement_id", id }, { "achievement_group_id", row["achievement_group_id"].GetInt32() }, { "term_type", "constant" },
+					{ "value", Math.Min(Record(user, row), max) }, { "value_max", max }, { "is_cleared", cleared }, { "is_received", user.achievementsReceived.Contains(id) },
+					{ "is_new", cleared && !user.achievementsSeen.Contains(id) },
+				});
+			}
+			result["achievements"] = list;
+			return Answer(user, result);
+		}
+
+		static int Record(User user, Dictionary<string, JsonElement> achievement)
+		{
+			user.records.TryGetValue(achievement["achievement_group_id"].GetInt32(), out int value);
+			return value;
+		}
+
+		[Answers("home/top")]
+		string HomeTop(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			StartRewards(user);
+			var stamps = new List<object>();
+			if (user.lastLoginBonus.Date != DateTime.Now.Date)
+			{
+				user.lastLoginBonus = DateTime.Now;
+				foreach (var bonus in MasterRows("m_login_bonus"))
+				{
+					int id = bonus["login_bonus_id"].GetInt32();
+					if (DateTime.Parse(bonus["valid_from"].GetString()) > DateTime.Now || DateTime.Parse(bonus["valid_to"].GetString()) < DateTime.Now) continue;
+					var stampRows = MasterRows("m_login_bonus_stamp").Where(s => s["login_bonus_id"].GetInt32() == id).ToList();
+					user.loginStamps.TryGetValue(id, out int last);
+					int next = last + 1;
+					if (next > stampRows.Count)
+					{
+						if (!bonus["repeat_flg"].GetBoolean() || stampRows.Count == 0) continue;
+						next = 1;
+					}
+					user.loginStamps[id] = next;
+					int itemGroup = stampRows.First(s => s["stamp_no"].GetInt32() == next)["login_bonus_item_id"].GetInt32();
+					foreach (var item in MasterRows("m_login_bonus_item"))
+						if (item["login_bonus_item_id"].GetInt32() == itemGroup)
+							user.presents.Add(new Present { itemId = item["item_id"].GetInt32(), num = item["num"].GetInt32(), message = "ログインボーナス" });
+					stamps.Add(new Dictionary<string, object> { { "login_bonus_id", id }, { "stamp_no", next } });
+				}
+			}
+			result["login_bonus"] = stamps;
+			result["mail_manage"] = MailManage(user);
+			return Answer(user, result);
+		}
+
+		[Answers("item/consumable/all")]
+		string Items(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			return Answer(user, result, true);
+		}
+	}
+}
