@@ -1,16 +1,53 @@
-// The host's parts of the rewards screens (the login bonus modal, the present box, achievements, the
-// item list): what their prefabs hold.
+// The host's parts of the rewards screens (the login bonus modal, the present box, achievements and
+// their panel missions, the item list): what their prefabs hold and the clip events that end their steps.
+using System;
+using System.Linq;
+using UnityEngine;
+
 namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The login bonus modal's stamps (Prefabs/LoginBonus/LoginStampView holds a LoginBonusStampDataView) and its talk window, hidden until the stamp's line is played (TalkWindowView types a line as it is shown); the item list's rows (Prefabs/Other/Parts/ItemListView holds an OtherItemListView).</summary>
+		/// <summary>The login bonus modal's stamps (Prefabs/LoginBonus/LoginStampView holds a LoginBonusStampDataView) and its talk window, hidden until the stamp's line is played (TalkWindowView types a line as it is shown); the item list's rows (Prefabs/Other/Parts/ItemListView holds an OtherItemListView); the achievements' panel missions (Prefabs/Other/Parts/PanelMission holds a PanelMissionController, with its not-released message in a box of its own, which PanelMissionController.SetNotReleaseMessage shows and hides: the host boxes it as the prefab is loaded for a run) and a mission panel's receive clip, whose event OnAnimationFinish ends it once its animator's "Recive" trigger is set.</summary>
 		[HostParts]
 		static void RewardsParts()
 		{
 			PrefabParts["LoginStampView"] = new[] { typeof(LoginBonusStampDataView) };
 			HiddenParts["Prefabs/Modal/LoginBonus/LoginBonusModal"] = "talkView";
 			PrefabParts["ItemListView"] = new[] { typeof(OtherItemListView) };
+			PrefabParts["PanelMission"] = new[] { typeof(PanelMissionController) };
+			EachFrame.Add(() =>
+			{
+				var mission = Resources.Load<GameObject>("Prefabs/Other/Parts/PanelMission").GetComponent<PanelMissionController>();
+				var message = ((Component)Field(mission, "txtNotReleaseMessage")).transform;
+				if (message.parent != mission.transform) return;
+				var box = new GameObject("NotReleaseMessage");
+				box.transform.SetParent(mission.transform, false);
+				message.SetParent(box.transform, false);
+			});
+			EachFrame.Add(() =>
+			{
+				foreach (var reward in UnityEngine.Object.FindObjectsOfType<MissionReward>())
+				{
+					var animator = (Animator)Field(reward, "animator");
+					if (animator == null || !animator.GetBool("Recive")) continue;
+					animator.SetBool("Recive", false);
+					reward.OnAnimationFinish();
+				}
+			});
+		}
+
+		/// <summary>Runs frames after the start until the condition holds (false when maxFrames ran first), doing each frame what the host does while it runs: a closing modal's close-clip event (AnimExitCloseState) and the screen groups' clip events (EachFrame).</summary>
+		public static bool RunUntil(Func<bool> condition, int maxFrames)
+		{
+			var closed = new System.Collections.Generic.HashSet<ModalController>();
+			return PlayerLoop.RunUntil(() =>
+			{
+				foreach (var modal in AppMgrs.modal.currentModalCtrl.ToArray())
+					if (modal.animatorModal != null && modal.animatorModal.GetInteger("ModalFlg") == 2 && closed.Add(modal)) modal.AnimExitCloseState();
+				foreach (var each in EachFrame) each();
+				return condition();
+			}, maxFrames);
 		}
 	}
 }

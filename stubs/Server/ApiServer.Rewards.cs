@@ -17,6 +17,14 @@
 //   m_login_bonus valid now (after the last stamp: the first again when repeat_flg, else none), its
 //   m_login_bonus_item rows into the present box, and sends those stamps (login_bonus: login_bonus_id,
 //   stamp_no) with the present box's counts (mail_manage).
+// Panel missions: the user's level (m_panel_mission_group level, from 1) with its m_panel_mission panels and
+//   the count reached on each (a new user's: NewUserPanelMissions); panelMission/top receives the
+//   panels of the level cleared (count at mission_value) and not yet received, their m_panel_mission_reward
+//   going to the user's holdings (reward.panel_mission_clear), and sends the level's panels, whether all
+//   are cleared (is_completed) and its complete reward received (is_received);
+//   panelMission/complete/receive gives the completed level's m_panel_mission_complete_reward row of the
+//   list_no sent (reward.panel_mission_level_complete) and moves the user to the next level, if any;
+//   achievement/top's panel_mission tells how many panels wait to be received and whether every level is done.
 // Items: item/consumable/all sends user_data (the client reads the user's items from it).
 using System;
 using System.Collections.Generic;
@@ -29,6 +37,8 @@ namespace Server
 	{
 		/// <summary>What a new user finds in its present box (copied for each user).</summary>
 		public readonly List<Present> NewUserPresents = new List<Present>();
+		/// <summary>A new user's count reached on each panel mission (m_panel_mission id to count).</summary>
+		public readonly Dictionary<int, int> NewUserPanelMissions = new Dictionary<int, int>();
 		/// <summary>A new user's records by achievement group (ms_achievement achievement_group_id to the count reached).</summary>
 		public readonly Dictionary<int, int> NewUserRecords = new Dictionary<int, int>();
 
@@ -50,7 +60,12 @@ namespace Server
 			/// <summary>The last stamp got of each login bonus, and the day of the last one got.</summary>
 			public readonly Dictionary<int, int> loginStamps = new Dictionary<int, int>();
 			public DateTime lastLoginBonus;
-			/// <summary>Whether the new user's presents and records were given.</summary>
+			/// <summary>The user's panel mission level, its count on each panel, the panels and levels (complete rewards) received.</summary>
+			public int panelLevel = 1;
+			public readonly Dictionary<int, int> panelCounts = new Dictionary<int, int>();
+			public readonly HashSet<int> panelsReceived = new HashSet<int>();
+			public readonly HashSet<int> panelLevelsReceived = new HashSet<int>();
+			/// <summary>Whether the new user's presents, records and panel counts were given.</summary>
 			public bool rewardsStarted;
 		}
 
@@ -72,6 +87,7 @@ namespace Server
 			user.rewardsStarted = true;
 			foreach (Present p in NewUserPresents) user.presents.Add(new Present { itemId = p.itemId, num = p.num, message = p.message });
 			foreach (var record in NewUserRecords) user.records[record.Key] = record.Value;
+			foreach (var count in NewUserPanelMissions) user.panelCounts[count.Key] = count.Value;
 		}
 
 		[UserData]
@@ -195,6 +211,11 @@ namespace Server
 				});
 			}
 			result["achievements"] = list;
+			result["panel_mission"] = new Dictionary<string, object>
+			{
+				{ "is_finished", PanelLevels().All(level => user.panelLevelsReceived.Contains(level)) },
+				{ "available_reward_count", Panels(user.panelLevel).Count(p => PanelCleared(user, p) && !user.panelsReceived.Contains(p["panel_mission_id"].GetInt32())) },
+			};
 			return Answer(user, result);
 		}
 
@@ -240,6 +261,74 @@ namespace Server
 		[Answers("item/consumable/all")]
 		string Items(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
+			return Answer(user, result, true);
+		}
+	
+		List<int> PanelLevels()
+		{
+			return MasterRows("m_panel_mission_group").Select(g => g["panel_mission_group_level"].GetInt32()).ToList();
+		}
+
+		List<Dictionary<string, JsonElement>> Panels(int level)
+		{
+			return MasterRows("m_panel_mission").Where(p => p["panel_mission_group_level"].GetInt32() == level).ToList();
+		}
+
+		static bool PanelCleared(User user, Dictionary<string, JsonElement> panel)
+		{
+			user.panelCounts.TryGetValue(panel["panel_mission_id"].GetInt32(), out int count);
+			return count >= panel["mission_value"].GetInt32();
+		}
+
+		[Answers("panelMission/top", "panelMission/complete/receive")]
+		string PanelMissions(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			StartRewards(user);
+			int level = user.panelLevel;
+			var reward = new Dictionary<string, object>();
+			if (command == "panelMission/complete/receive")
+			{
+				if (user.panelLevelsReceived.Contains(level) || !Panels(level).All(p => PanelCleared(user, p))) return Error(STATUS_ERROR, "PANEL_MISSION_NOT_COMPLETED", "1");
+				var group = MasterRows("m_panel_mission_group").First(g => g["panel_mission_group_level"].GetInt32() == level);
+				var got = new List<object>();
+				foreach (var row in MasterRows("m_panel_mission_complete_reward"))
+					if (row["panel_mission_complete_reward_id"].GetInt32() == group["panel_mission_complete_reward_id"].GetInt32() && row["list_no"].GetInt32() == Number(action, "list_no"))
+					{
+						Give(user, row["target_id"].GetInt32(), row["num"].GetInt32());
+						got.Add(new Dictionary<string, object> { { "item_id", row["target_id"].GetInt32() }, { "item_type", ItemType(row["target_id"].GetInt32()) }, { "num", row["num"].GetInt32() } });
+					}
+				if (got.Count == 0) return Error(STATUS_ERROR, "PANEL_MISSION_REWARD_NOT_FOUND", "1");
+				user.panelLevelsReceived.Add(level);
+				reward["panel_mission_level_complete"] = new object[] { new Dictionary<string, object> { { "panel_mission_group_level", level }, { "item", got } } };
+				if (PanelLevels().Contains(level + 1)) user.panelLevel = level + 1;
+			}
+			else
+			{
+				// The panels cleared since the last look are received now.
+				var cleared = new List<object>();
+				foreach (var panel in Panels(level))
+				{
+					int id = panel["panel_mission_id"].GetInt32();
+					if (!PanelCleared(user, panel) || !user.panelsReceived.Add(id)) continue;
+					var item = MasterRows("m_panel_mission_reward").First(r => r["panel_mission_reward_id"].GetInt32() == panel["panel_mission_reward_id"].GetInt32());
+					Give(user, item["item_id"].GetInt32(), item["num"].GetInt32());
+					cleared.Add(new Dictionary<string, object> { { "panel_mission_id", id }, { "item", new object[] { new Dictionary<string, object> { { "item_id", item["item_id"].GetInt32() }, { "item_type", ItemType(item["item_id"].GetInt32()) }, { "num", item["num"].GetInt32() } } } } });
+				}
+				reward["panel_mission_clear"] = cleared;
+			}
+			var panels = new List<object>();
+			foreach (var panel in Panels(user.panelLevel))
+			{
+				int id = panel["panel_mission_id"].GetInt32();
+				user.panelCounts.TryGetValue(id, out int count);
+				panels.Add(new Dictionary<string, object> { { "panel_mission_id", id }, { "clear_count", count }, { "is_cleared", PanelCleared(user, panel) }, { "is_received", user.panelsReceived.Contains(id) } });
+			}
+			result["panel_mission_data"] = panels;
+			result["reward"] = reward;
+			result["before_level"] = level;
+			result["current_level"] = user.panelLevel;
+			result["is_completed"] = Panels(user.panelLevel).All(p => PanelCleared(user, p));
+			result["is_received"] = user.panelLevelsReceived.Contains(user.panelLevel);
 			return Answer(user, result, true);
 		}
 	}
