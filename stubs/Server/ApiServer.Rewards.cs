@@ -16,7 +16,8 @@
 // Login bonus: home/top gives, once a day (the server's date), the next stamp of each login bonus of
 //   m_login_bonus valid now (after the last stamp: the first again when repeat_flg, else none), its
 //   m_login_bonus_item rows into the present box, and sends those stamps (login_bonus: login_bonus_id,
-//   stamp_no) with the present box's counts (mail_manage).
+//   stamp_no) with the present box's counts (mail_manage). news/list (the news the home opens after a
+//   login bonus) sends none: the server keeps no news.
 // Panel missions: the user's level (m_panel_mission_group level, from 1) with its m_panel_mission panels and
 //   the count reached on each (a new user's: NewUserPanelMissions); panelMission/top receives the
 //   panels of the level cleared (count at mission_value) and not yet received, their m_panel_mission_reward
@@ -256,6 +257,12 @@ namespace Server
 			result["login_bonus"] = stamps;
 			result["mail_manage"] = MailManage(user);
 			return Answer(user, result);
+		}
+
+		[Answers("news/list")]
+		string News(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			return Answer(user, new object[0]);
 		}
 
 		[Answers("item/consumable/all")]
