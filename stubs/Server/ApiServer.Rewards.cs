@@ -1,7 +1,8 @@
-// Stand-in for the game's server, rewards group: the present box, achievements, the login bonus and
-// the item list, from what the server keeps of each user and the published master data.
-// A new user holds NewUserPresents in its present box and NewUserRecords (its records by achievement
-// group: lives cleared, stories read ...) from the start (Host.StartServer sets both).
+// Stand-in for the game's server, rewards group: the present box, achievements and panel missions, the
+// login bonus and the item list, from what the server keeps of each user and the published master data.
+// A new user holds NewUserPresents in its present box, NewUserRecords (its records by achievement
+// group: lives cleared, stories read ...) and NewUserPanelMissions (its count on each panel mission)
+// from the start (Host.StartServer sets them; given on the user's first call of this group or user_data).
 // Presents: mail/list sends the unread presents (is_read false, mail ids in the order given, 100 a
 //   page) or the history (is_read true: the received ones, the latest first) with the box's counts
 //   (mail_manage); mail/read receives the presents named (mail_ids): each is added to the user's
