@@ -213,19 +213,5 @@ namespace Server
 			};
 		}
 
-		int ItemType(int itemId)
-		{
-			var row = MasterRows("m_item").FirstOrDefault(r => r["item_id"].GetInt32() == itemId);
-			return row == null ? 0 : row["item_type"].GetInt32();
-		}
-
-		/// <summary>Gives the user an item: jewels (item 3), a card (an m_card row; a card held already is not held twice), an event item (an event's gasha item), else a consumable item.</summary>
-		void Give(User user, int itemId, int num)
-		{
-			if (itemId == 3) user.stone += num;
-			else if (MasterRows("m_card").Any(r => r["item_id"].GetInt32() == itemId)) { if (!user.cards.Contains(itemId)) user.cards.Add(itemId); }
-			else if (MasterRows("m_event_box").Any(r => r["gacha_item_id"].GetInt32() == itemId)) user.eventItems[itemId] = user.eventItems.GetValueOrDefault(itemId) + num;
-			else user.consumableItems[itemId] = user.consumableItems.GetValueOrDefault(itemId) + num;
-		}
 	}
 }
