@@ -35,6 +35,9 @@ sealed class RhythmStage
 	/// <summary>The exceptions the game threw since the live was set (the start logs some and goes on, see the README).</summary>
 	public IEnumerable<Exception> Exceptions => PlayerLoop.Exceptions.Skip(exceptionsBefore);
 
+	/// <summary>The live that the game goes on to itself after live/start, with its served chart.</summary>
+	public RhythmStage() { }
+
 	/// <summary>The live with a chart of taps (tick, note number) ending at endTick in place of its own.</summary>
 	public RhythmStage(int endTick, params (int tick, int note)[] notes) : this(endTick, Chart(endTick, notes)) { }
 

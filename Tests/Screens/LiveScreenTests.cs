@@ -1,7 +1,11 @@
+using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
+using Q = OtoJudge.QUALITY;
 
 /// <summary>
 /// The live group from the running program, as a new user plays it: the song select
@@ -10,13 +14,17 @@ using Xunit;
 /// leads to the spot select (LIVE_SPOT), decide to the final confirmation with the main unit
 /// (LIVE_FINAL_CONFIRMATION), play there sends live/start: the server spends the live's AP
 /// (m_live consume_ap 10 of the new user's 50), which the header shows (below the maximum: the
-/// recovery time, not the overflow), and gives the play token that the game keeps for the live.
+/// recovery time, not the overflow), and gives the play token. The game goes on by itself
+/// (MusicInterface.ExecMusicGame): LoadingMusic, then the rhythm game in OtoGame with the chart the
+/// server serves, whose notes the player taps on their lanes; when the song ends, live/result counts
+/// the play and the result page (LIVE_RESULT) shows its score, grade and combo, then, tapped on, the
+/// exp the server gave; the last tap ends the result (live/salvage) and leads back to the song select.
 /// </summary>
 [Collection("PlayerLoop")]
 public class LiveScreenTests
 {
 	[Fact]
-	public void ANewUserStartsItsSongFromTheSongSelect()
+	public void ANewUserPlaysItsSongFromTheSongSelectToTheResult()
 	{
 		RunningGame.Run((server, lines) =>
 		{
@@ -33,16 +41,65 @@ public class LiveScreenTests
 			Tap("playButton");
 			// The header shows AP below its maximum (the recovery time, not the overflow) once the answer is in.
 			Assert.True(PlayerLoop.RunUntil(() => MusicInterface.Instance.liveToken != string.Empty && HeaderObject("gmoActionPtRepairTime")?.activeSelf == true && HeaderObject("gmoActionPtOver")?.activeSelf == false, 600));
-
 			var user = server.FindUser(LoginManager.GetUuid());
 			Assert.Equal(40, user.ap);
 			Assert.Equal(user.play.token, MusicInterface.Instance.liveToken);
+
+			// The served chart (music001_normal): taps on beats 6, 7 and 8 (samples 144000, 168000, 192000), chart
+			// line 0 on lane 2, line 2 on lane 3. The first two are tapped on time, the third 3000 samples late.
+			var play = new RhythmStage();
+			play.Tap(2, 144000 - 400);
+			play.Tap(3, 168000 - 400);
+			play.Tap(2, 192000 + 3000);
+			Assert.True(PlayerLoop.RunUntil(() => SceneManager.GetActiveScene().name == "LoadingMusic", 600));
+			Assert.True(PlayerLoop.RunUntil(() => SceneManager.GetActiveScene().name == "OtoGame", 1200));
+			Assert.True(play.PlayToResult());
+			Assert.Empty(play.Exceptions);
+			// A marker comes in 6 beats (144000 samples, the option's default marker speed) before its note.
+			foreach (int note in new[] { 144000, 168000, 192000 }) Assert.InRange(play.Shown[note] - (note - 144000), 0, 880);
+			Assert.Equal(new[] { (Q.GREAT, 1), (Q.GREAT, 2), (Q.GOOD, 3) }, play.Judged.Select(j => (j.grade, j.combo)));
+			Assert.Equal(play.Tapped, play.Judged.Select(j => j.time));
+			int[] scores = play.Judged.Select(j => j.score).ToArray();
+			Assert.True(0 < scores[0] && scores[0] < scores[1] && scores[1] < scores[2]);
+			OtoStageResult result = OtoGameLauncher.Instance.StageResult;
+			Assert.Equal((2, 1, 0, 0, 3, 3, true, scores[2]), (result.NumGreatPerformance, result.NumGoodPerformance, result.NumBadPerformance, result.NumMissed, result.NumMaxCombo, result.NumEssentialNotes, result.IsFullCombo, (int)result.Score));
+			Assert.Equal(AppDefine.LIVE_RANK.A, result.resultGrade);   // m_live 1001's borders: A from 25, S from 30
+
+			// Back in Main, the result page counts the play (live/result) and shows it once its open clip has played.
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_RESULT" && ResultText("liveResultView", "txtScore")?.gameObject.activeInHierarchy == true, 1200), Page());
+			Assert.Equal((scores[2].ToString(), "3"), (ResultText("liveResultView", "txtScore").text, ResultText("liveResultView", "txtCombo").text));
+			var panel = Syrobex.PageManager.Instance.currentPanelCtrl;
+			Assert.Equal("tranRankGmoRoot", panel.GetComponentsInChildren<Transform>().Single(t => t.name.StartsWith("ResultRank_")).parent.name);
+			Assert.Equal("ResultRank_A(Clone)", panel.GetComponentsInChildren<Transform>().Single(t => t.name.StartsWith("ResultRank_")).name);
+			Assert.Equal((20, 1, scores[2]), (user.exp, user.liveRecords[1001].playCount, user.liveRecords[1001].maxScore));
+
+			// Next, as a player taps it: the exp the server gave (m_live player_exp 20, the spot's 100 %) fills the gauge.
+			Assert.True(TapNextUntil(() => ResultText("playerExpGauge", "txtNowExp")?.text == "20"));
+			Assert.Equal("20", ResultText("getUserRecourceView", "txtGetExp").text);
+			// Then the cards' exp and the end of the result: back to the song select.
+			Assert.True(TapNextUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess()), Page());
+			Assert.Equal(0, user.resultLive);
+			Assert.Equal("20", HeaderObject("txtNowExp").GetComponent<Text>().text);
 		});
 	}
 
-	static string Page() => Syrobex.PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName;
+	static string Page() => Syrobex.PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName;
 
 	static void Tap(string button) => Player.Host.Tap(Object.FindObjectsOfType<ButtonComponent>().Single(b => b.name == button && b.transform.parent == Syrobex.PageManager.Instance.currentPanelCtrl.transform));
+
+	/// <summary>Taps the result page's next button once a second (its taps count 0.7 s apart) until done.</summary>
+	static bool TapNextUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 20; i++)
+		{
+			if (PlayerLoop.RunUntil(done, 60)) return true;
+			if (Page() == "LIVE_RESULT") Tap("btnNext");
+		}
+		return false;
+	}
+
+	/// <summary>A text of the result page's view (its parent's name), null while the page is not open.</summary>
+	static Text ResultText(string view, string name) => Object.FindObjectOfType<LiveResultPanelController>()?.GetComponentsInChildren<Text>(true).SingleOrDefault(t => t.name == name && t.transform.parent.name == view);
 
 	static GameObject HeaderObject(string name) => Object.FindObjectOfType<HeaderDataView>()?.GetComponentsInChildren<Transform>(true).Single(t => t.name == name).gameObject;
 }

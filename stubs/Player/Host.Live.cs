@@ -13,6 +13,13 @@
 // difficulties shown): the host sends it when the panel sets the trigger, and the transition
 // consumes the trigger. The spot select's row (Prefabs/Map/Parts/SpotDataView_Live) holds its view,
 // LiveSpotDataView (the live spot select takes its rows as that SpotDataView).
+// The result page (LiveResultPanelController): the played song's view holds the group tags' sprites
+// as the song select's do; the grade's figure (Prefabs/Live/Parts/ResultRank_<grade>, one a grade
+// the server sends) is a PrefabBehaviour; the cards' exp gauge (Prefabs/Live/Parts/CardExpView)
+// holds CardExpDataView; the page's open clip ends with AnimOpenEnd (the play's result shown): the
+// host sends it once the page is shown.
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -21,15 +28,19 @@ namespace Player
 	public static partial class Host
 	{
 		const string LiveMusicSelect = "Prefabs/Panel/LIVE/LiveMusicSelectPanelController";
+		const string LiveResult = "Prefabs/Panel/LIVE_RESULT_TOP/LiveResultPanelController";
 
 		[HostParts]
 		static void LiveParts()
 		{
 			PrefabParts["SpotDataView_Live"] = new[] { typeof(LiveSpotDataView) };
+			PrefabParts["CardExpView"] = new[] { typeof(CardExpDataView) };
+			foreach (string grade in AppDefine.SERVER_LIVE_RANK.Values.Select(rank => rank.ToString())) PrefabParts["ResultRank_" + grade] = new[] { typeof(PrefabBehaviour) };
 			HiddenParts[LiveMusicSelect] = "loopComponent";
 			PrefabArrays.Add((LiveMusicSelect, "detailMusicView.tagSpList", 3));
 			PrefabArrays.Add((LiveMusicSelect, "liveGroupDisplayer.difficultButtonList", 6));
 			PrefabArrayValues.Add((LiveMusicSelect, "liveGroupDisplayer.difficultButtonList", "difficulty", new object[] { AppDefine.LIVE_DIFFICULTY.EASY, AppDefine.LIVE_DIFFICULTY.NORMAL, AppDefine.LIVE_DIFFICULTY.HARD, AppDefine.LIVE_DIFFICULTY.EXPERT, AppDefine.LIVE_DIFFICULTY.C_HARD, AppDefine.LIVE_DIFFICULTY.C_EXPERT }));
+			PrefabArrays.Add((LiveResult, "playedLiveDataView.musicDataView.tagSpList", 3));
 
 			// The panel is loaded as the game loads it (with the parts known so far), then its carousel is put together.
 			foreach (var part in PrefabParts) Placeholder.Parts[part.Key] = part.Value;
@@ -58,6 +69,17 @@ namespace Player
 					if (animator == null || !animator.GetBool("musicChanged")) continue;
 					animator.SetBool("musicChanged", false);
 					select.AnimUpdateStageInfo();
+				}
+			});
+
+			// The result page's open clip ends with AnimOpenEnd (the play's result shown) once the page is shown.
+			var opened = new HashSet<LiveResultPanelController>();
+			EachFrame.Add(() =>
+			{
+				if (Syrobex.PageManager.IsProcess()) return;
+				foreach (var result in Object.FindObjectsOfType<LiveResultPanelController>())
+				{
+					if (((Animator)Field(result, "myAnimator"))?.isActiveAndEnabled == true && opened.Add(result)) result.AnimOpenEnd();
 				}
 			});
 		}

@@ -12,12 +12,15 @@
 //   the client's default interval, up to ap_max). A live the user cannot play, or a unit without both
 //   centre seats, is refused.
 // live/result (the token, score, combo, perfect ... ) counts the play: the live's grade from its
-//   m_live grade borders (S, A, B, C; below: D), the player's exp (m_live player_exp times the
-//   spot's player_exp_percent) to the user, whose rank becomes the highest of m_user_rank whose
+//   m_live grade borders (SSS, SS, S, A, B; below: C, as the game grades a play), the player's exp
+//   (m_live player_exp times the spot's player_exp_percent) to the user, whose rank becomes the highest of m_user_rank whose
 //   exp_from it reached, the cards' exp (card_exp times card_exp_percent) to each card of the unit,
 //   the live's best score and combo, a play and a clear; it answers the grade, the exp given, the
 //   live's record (live_data), no items, with user_data (user_param exp and rank, user_card
 //   card_exp). A token that is not the one live/start gave is refused; a token is used once.
+// live/salvage (purchase 1: buy the drops the play left behind, for live/result's virtual_money_num
+//   stones; 0: leave them) ends the counted play's result: no drops are left behind (live/result
+//   drops none), so it gets nothing and spends nothing; without a counted result it is refused.
 // Both commands sent by the park's runner game (park_atraction_id) are another group's.
 using System;
 using System.Collections.Generic;
@@ -48,6 +51,8 @@ namespace Server
 			public readonly Dictionary<int, LiveRecord> liveRecords = new Dictionary<int, LiveRecord>();
 			/// <summary>When the AP was last spent (user_param ap_update_time: the AP sent is the AP then, one more each ApRecoverSeconds up to ap_max); null: not spent since made.</summary>
 			public DateTime? apUpdated;
+			/// <summary>The live whose result live/result counted and live/salvage has not ended yet; 0: none.</summary>
+			public int resultLive;
 			/// <summary>The play that live/start began and live/result has not counted yet (its token, live, unit and spot); null: none.</summary>
 			public LivePlay play;
 		}
@@ -166,7 +171,17 @@ namespace Server
 			result["virtual_money_num"] = 0;
 			result["get_items"] = new Dictionary<string, object> { { "item", new object[0] }, { "closeness", new object[0] }, { "friendship", new object[0] } };
 			result["live_data"] = LiveData(user, play.liveId);
+			user.resultLive = play.liveId;
 			return Answer(user, result, true);
+		}
+
+		[Answers("live/salvage")]
+		string LiveSalvage(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			if (user.resultLive == 0) return Error(STATUS_ERROR, "LIVE_INVALID_TOKEN", "108610");
+			user.resultLive = 0;
+			result["get_items"] = new Dictionary<string, object> { { "item", new object[0] }, { "closeness", new object[0] }, { "friendship", new object[0] } };
+			return Answer(user, result);
 		}
 
 		/// <summary>The AP come back since it was spent: a point each ApRecoverSeconds up to ap_max (the time of the last point kept).</summary>
@@ -179,12 +194,12 @@ namespace Server
 			user.apUpdated = user.apUpdated.Value.AddSeconds(points * ApRecoverSeconds);
 		}
 
-		/// <summary>The grade of a score by the live's borders (m_live s/a/b/c_grade_min_score); below C: D.</summary>
+		/// <summary>The grade of a score by the live's borders (m_live sss/ss/s/a/b_grade_min_score); below B: C, the lowest grade the game gives a play (as OtoGame grades it).</summary>
 		static string Grade(Dictionary<string, JsonElement> live, int score)
 		{
-			foreach (string grade in new[] { "s", "a", "b", "c" })
+			foreach (string grade in new[] { "sss", "ss", "s", "a", "b" })
 				if (score >= live[grade + "_grade_min_score"].GetInt32()) return grade.ToUpper();
-			return "D";
+			return "C";
 		}
 
 		/// <summary>A live as the user holds it: playable, or played with its record and the missions reached.</summary>
