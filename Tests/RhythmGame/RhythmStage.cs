@@ -5,15 +5,15 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// A rhythm game played in the running program (RunningGame, at HOME_TOP) as the game plays a live once live/start
-/// has answered: the start's live (m_live 1001) set on MusicInterface with the user's main unit, the stage conf asset
-/// as MusicInterfaceUtil.PrepareMusicGame loads it and MusicInterface.GetStageConf prepares it, the live's chart
-/// (served by the server and read by MusicInterfaceGetMusic, or a chart of the test's own in its place), the deck
-/// (MusicInterfaceGetDeck), then MusicInterfaceStartGame and the launcher, which loads the host's OtoGame scene; frames
-/// run as the host runs them (the host's clip events come in PlayerLoop.AnimationEvents), with a finger on the lanes' target markers.
-/// These are the steps of MusicInterface.ExecMusicGame(false), which the unit select calls, but for the stage step
-/// (MusicInterfaceGetStage: the rank borders of m_live and the stage's background), which reads both centre seats of
-/// the unit: the new user's unit holds one card, so the stage conf's own borders stand.
+/// A rhythm game played in the running program through the host's OtoGame scene, with a finger on the lanes' target
+/// markers; frames run as the host runs them (the host's clip events come in PlayerLoop.AnimationEvents).
+/// The live that the game itself goes on to after live/start (the unit select's MusicInterface.ExecMusicGame(false),
+/// the served chart), or, from HOME_TOP, the start's live (m_live 1001) with the user's main unit and a chart of the
+/// test's own in place of the served one: then the test runs ExecMusicGame's steps itself as the game runs them (the
+/// stage conf asset as MusicInterfaceUtil.PrepareMusicGame loads it and MusicInterface.GetStageConf prepares it, the
+/// test's chart where MusicInterfaceGetMusic puts the served one, the stage (MusicInterfaceGetStage: m_live's rank
+/// borders), the deck (MusicInterfaceGetDeck) and the event (MusicInterfaceGetEvent), then MusicInterfaceStartGame
+/// and the launcher, which loads OtoGame).
 /// </summary>
 sealed class RhythmStage
 {
@@ -38,13 +38,8 @@ sealed class RhythmStage
 	/// <summary>The live that the game goes on to itself after live/start, with its served chart.</summary>
 	public RhythmStage() { }
 
-	/// <summary>The live with a chart of taps (tick, note number) ending at endTick in place of its own.</summary>
-	public RhythmStage(int endTick, params (int tick, int note)[] notes) : this(endTick, Chart(endTick, notes)) { }
-
-	/// <summary>The live with its chart as the server serves it, its song lasting endTick ticks.</summary>
-	public RhythmStage(int endTick) : this(endTick, (byte[])null) { }
-
-	RhythmStage(int endTick, byte[] smf)
+	/// <summary>The start's live with a chart of taps (tick, note number) ending at endTick in place of its own.</summary>
+	public RhythmStage(int endTick, params (int tick, int note)[] notes)
 	{
 		OtoGameLauncher.ResetOtoGameLauncher();
 		Cache.kvsOption.markerSpeed = 2.0f;   // the speed option as the player set it: marker speed 2.5
@@ -52,7 +47,6 @@ sealed class RhythmStage
 		UserUnitData unit = Cache.user.param.mainUnit;
 		// What the unit select does with live/start's answer (its token, no drops, no bonus).
 		MusicInterface.Instance.SetLiveStageInfo(string.Empty, null, live, null, unit, new List<LiveDropApiData>(), null);
-		CriAtomSource.CueLengths[live.music.audioFileName + "/" + live.music.audioFileName] = endTick * SamplesPerTick / 48000f;
 
 		ApartmentManager.DestroyManager();
 		OtoStageConf asset = null;
@@ -64,22 +58,17 @@ sealed class RhythmStage
 		conf.SetMarkerSpeed(0.5f + Cache.kvsOption.markerSpeed);
 		conf.maxItemCount = 0;
 		conf.criSeSheetName = live.seResource;
-		bool ready = false;
-		Action<OtoStageConf> deck = c => new MusicInterfaceGetDeck().GetDeckData(_ => ready = true, c, unit, null, live);
-		if (smf == null)
-		{
-			new MusicInterfaceGetMusic().GetMusicData(deck, conf, live, live.music);
-		}
-		else
-		{
-			string error = string.Empty;
-			conf.criBgmSheetName = live.music.audioFileName;
-			conf.ExpandedMusicalScore = OtoMidiConverter.SmfToEventTracks(smf, ref error)[0].Sequence;
-			deck(conf);
-		}
-		if (!PlayerLoop.RunUntil(() => ready, 600)) throw new InvalidOperationException("the chart or the deck did not load");
-		conf.StageType = OtoStageConf.STAGE_TYPE.LIVE;
-		new MusicInterfaceStartGame().StartMusicGame(conf);
+		string error = string.Empty;
+		conf.criBgmSheetName = live.music.audioFileName;
+		conf.ExpandedMusicalScore = OtoMidiConverter.SmfToEventTracks(Chart(endTick, notes), ref error)[0].Sequence;
+		OtoStageConf ready = null;
+		new MusicInterfaceGetStage().GetStageData(
+			stage => new MusicInterfaceGetDeck().GetDeckData(
+				deck => new MusicInterfaceGetEvent().GetEventData(c => ready = c, deck, null), stage, unit, null, live),
+			conf, unit, live, null);
+		if (!PlayerLoop.RunUntil(() => ready != null, 600)) throw new InvalidOperationException("the stage or the deck did not load");
+		ready.StageType = OtoStageConf.STAGE_TYPE.LIVE;
+		new MusicInterfaceStartGame().StartMusicGame(ready);
 	}
 
 	/// <summary>A one-track SMF at 120 BPM, 480 ticks a beat, each note 60 ticks long.</summary>
