@@ -68,9 +68,8 @@ public class LiveScreenTests
 			// Back in Main, the result page counts the play (live/result) and shows it once its open clip has played.
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_RESULT" && ResultText("liveResultView", "txtScore")?.gameObject.activeInHierarchy == true, 1200), Page());
 			Assert.Equal((scores[2].ToString(), "3"), (ResultText("liveResultView", "txtScore").text, ResultText("liveResultView", "txtCombo").text));
-			var panel = Syrobex.PageManager.Instance.currentPanelCtrl;
-			Assert.Equal("tranRankGmoRoot", panel.GetComponentsInChildren<Transform>().Single(t => t.name.StartsWith("ResultRank_")).parent.name);
-			Assert.Equal("ResultRank_A(Clone)", panel.GetComponentsInChildren<Transform>().Single(t => t.name.StartsWith("ResultRank_")).name);
+			var grade = Syrobex.PageManager.Instance.currentPanelCtrl.GetComponentsInChildren<Transform>().Single(t => t.name.StartsWith("ResultRank_"));
+			Assert.Equal(("ResultRank_A(Clone)", "tranRankGmoRoot"), (grade.name, grade.parent.name));
 			Assert.Equal((20, 1, scores[2]), (user.exp, user.liveRecords[1001].playCount, user.liveRecords[1001].maxScore));
 
 			// Next, as a player taps it: the exp the server gave (m_live player_exp 20, the spot's 100 %) fills the gauge.
