@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// ユーザのデータ（Cache.user）. サーバの応答の user_data などから作り、画面はここから読む.
 /// user_data は表ごとのキー（"card"、"chara"、"consumable_item" ... ローカルの KVS と同じく "user_" が付いてもよい）に
-/// 行の配列（一行なら Map でもよい）を持つ. 同じIDの行は更新し、無ければ加える.
+/// 行の配列（一行なら Map でもよい）を持つ. 同じIDの行は更新し、無ければ加える. "money"（ジュエルの数）は param に渡す.
 /// </summary>
 public class UserDataPack
 {
@@ -128,6 +128,9 @@ public class UserDataPack
 			{
 			case "param":
 				foreach (AppData row in Rows(rows)) { param.UpdateData(row); }
+				break;
+			case "money":
+				foreach (AppData row in Rows(rows)) { param.UpdateMoneyData(row); }
 				break;
 			case "card": Upsert(card, rows, "item_id", row => new UserCardData(row)); break;
 			case "chara": Upsert(chara, rows, "chara_id", row => { var c = new UserCharaData(); c.UpdateData(row); return c; }); break;

@@ -1,49 +1,98 @@
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Syrobex;
 using Xunit;
 
 /// <summary>
-/// The gasha group from the running program: the gasha top (GASHA_TOP) lists the gachas the server
-/// stand-in offers; once the player taps the first one's banner and it is centred, its roll button
-/// shows the roll count the server sent and the price of that roll's payment in the master data
-/// (m_gacha_payment 2).
+/// The gasha group from the running program, as a new user plays it: GASHA_TOP offers the master
+/// data's gasha (m_gacha 1, open by its m_gacha_schedule row); a roll of 10 (m_gacha_roll, paid with
+/// m_gacha_payment 2: 450 jewels) confirmed in the jewel modal goes through GASHA_EFFECT to
+/// GASHA_RESULT, and the cards drawn from the gasha's lineup are the user's.
 /// </summary>
 [Collection("PlayerLoop")]
 public class GashaScreenTests
 {
 	[Fact]
-	public void TheGashaTopPricesTheServersRollFromTheMasterData()
+	public void ARollOfTenSpendsTheJewelsAndAddsTheDrawnCards()
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			server.Gachas[1] = new Dictionary<int, int> { { 10, 2 } };
-
+			var user = server.FindUser(LoginManager.GetUuid());
 			RunningGame.Open("GASHA_TOP");
-			// As a player, who looks for a second before tapping.
+			Assert.Equal("3000", RunningGame.TextOf("txtStone"));
 			PlayerLoop.RunFrames(60);
-			var banner = Object.FindObjectsOfType<GashaTopListDataView>().Single();
-			Tap((Component)Field(banner, "btn").GetValue(banner));
+			Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectsOfType<GashaTopListDataView>().Single(), "btn"));
 			PlayerLoop.RunFrames(120);
+			var ten = Object.FindObjectsOfType<GashaButton>().Single(b => b.gameObject.activeInHierarchy && b.GetComponentsInChildren<Text>().Any(t => t.name == "rollNumText" && t.text == "10"));
+			Player.Host.Tap(ten.Button);
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is StoneConsumptionModalController, 600));
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
+			Assert.True(Until(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "GASHA_EFFECT", 3000));
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnSkip"));
+			Assert.True(Until(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "GASHA_RESULT", 3000));
 
-			Assert.Equal("10", RunningGame.TextOf("rollNumText"));
-			Assert.Equal("450", RunningGame.TextOf("paymentNumText"));
+			Assert.Equal(2550, user.stone);
+			// The lineup (m_gacha_lineup) holds chara 3's two cards, which the result names.
+			Assert.Contains(user.cards, c => c == 1030101 || c == 1030201);
+			Assert.Equal("Aki Beniya", RunningGame.TextOf("txtCharaName"));
+			Assert.Equal("2550", RunningGame.TextOf("txtStone"));
 		});
 	}
 
-	static FieldInfo Field(object target, string name)
+	[Fact]
+	public void AnExchangeSpendsTheLimitedPointsForTheCard()
 	{
-		return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			RunningGame.Open("GASHA_EXCHANGE_TOP");
+			PlayerLoop.RunFrames(60);
+			// The limited point's button (m_gacha_point 1: the new user holds 300 of it).
+			var point = Object.FindObjectsOfType<GashaExchangePointButton>().Single(b => b.name.EndsWith("(Clone)"));
+			Player.Host.Tap(Field<ButtonComponent>(point, "button"));
+			Assert.True(Until(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "GASHA_EXCHANGE_LIST", 1200));
+			PlayerLoop.RunFrames(60);
+			var row = Object.FindObjectsOfType<GashaExchangeListDataView>().Single(v => Field<MstGashaExchangeItemData>(v, "mstData").itemId == 1030201);
+			Player.Host.Tap(Field<ButtonComponent>(row, "button"));
+			Assert.True(Until(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "GASHA_EXCHANGE_DETAIL", 1200));
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "exchangeButton"));
+			Assert.True(Until(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is BuyItemModalController, 600));
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
+			Assert.True(Until(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "GASHA_EFFECT", 3000));
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnSkip"));
+			Assert.True(Until(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "GASHA_RESULT", 3000));
+
+			Assert.Contains(1030201, user.cards);
+			Assert.Equal(0, user.gachaPoints[1]);
+			Assert.Equal("Aki Beniya", RunningGame.TextOf("txtCharaName"));
+		});
 	}
 
-	static void Tap(Component target)
+	/// <summary>Runs frames until the condition holds, sending each closing modal its close clip's event (AnimExitCloseState) as the host does while it runs.</summary>
+	static bool Until(System.Func<bool> condition, int maxFrames)
 	{
-		var data = new PointerEventData(EventSystem.current) { pointerId = 0 };
-		ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerDownHandler);
-		ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerUpHandler);
-		ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerClickHandler);
+		var closed = new System.Collections.Generic.HashSet<ModalController>();
+		return PlayerLoop.RunUntil(() =>
+		{
+			foreach (var modal in AppMgrs.modal.currentModalCtrl.ToArray())
+				if (modal.animatorModal != null && modal.animatorModal.GetInteger("ModalFlg") == 2 && closed.Add(modal)) modal.AnimExitCloseState();
+			return condition();
+		}, maxFrames);
+	}
+
+	static T Field<T>(object target, string name)
+	{
+		for (var t = target.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(target);
+		}
+		return default(T);
 	}
 }

@@ -18,17 +18,16 @@
 //   values) and its consumable items (none at first) in common.user_data; stoneShop/list sells nothing (no products); home/top, home/login,
 //   log/front/registration and live/spot/saveSpot (the client keeps the spot it saves and reads
 //   nothing of the answer) answer an empty action.
-// Shop: gacha/exchange/top (asked by the shop top) answers an empty action: no user data to update.
 // Achievements: achievement/top lists Achievements (master ids with the progress to their goal,
 //   cleared at the goal) as the constant tab's entries.
 // Profile: user/profile answers a user who wears no avatar items and has played no live.
 // Other pages: the user holds nothing of theirs; item/consumable/all, avatar/top, gallery/top,
-//   shop/music/top, shop/lineup (each shop type), shop/recycle/top, charamide/serial/list and user/title/top send empty lists (OwnedNothing); studio/top sends no studio layout, character set or likes.
+//   shop/music/top, shop/recycle/top, charamide/serial/list and user/title/top send empty lists (OwnedNothing); studio/top sends no studio layout, character set or likes.
 // Cards: card/luck/top sends the card's luck item (m_card luck_cost_item_id) with the number the user
 //   holds; growthBoard/top the card's m_growth_board and m_growth_board_panel rows (master_data) and
 //   no panel released (the server keeps no releases).
 // Screens: live/list/top sends the user's lives (playable), mail/list its presents, talent/top its
-//   units (in common.user_data, as every answer with user data), gacha/top the gachas on offer (Gachas) with their rolls.
+//   units (in common.user_data, as every answer with user data).
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
 //   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); dormitory/deck/top the dormitory sets the
 //   user has saved (decks: none at first); story/top/index releases the main stories of the
@@ -106,9 +105,6 @@ namespace Server
 		/// <summary>Sent as common.resource_version / master_version when not 0.</summary>
 		public int ResourceVersion;
 		public int MasterVersion;
-
-		/// <summary>The gachas on offer for gacha/top: m_gacha id -> roll count -> m_gacha_payment id.</summary>
-		public readonly Dictionary<int, Dictionary<int, int>> Gachas = new Dictionary<int, Dictionary<int, int>>();
 
 		/// <summary>http://127.0.0.1:port, set by Start.</summary>
 		public string BaseUrl { get; private set; }
@@ -495,8 +491,6 @@ namespace Server
 				case "log/front/registration":
 				case "live/spot/saveSpot":
 					return Answer(current, result);
-				case "gacha/exchange/top":
-					return Answer(current, result);
 				case "achievement/top":
 					result["achievements"] = AchievementList();
 					return Answer(current, result);
@@ -537,8 +531,6 @@ namespace Server
 							result["luck_cost_item"] = new Dictionary<string, object> { { "item_id", mst["luck_cost_item_id"].GetInt32() }, { "num", held } };
 						}
 					return Answer(current, result);
-				case "gacha/top":
-					return Answer(current, GachaTop());
 				case "scrounge/top":
 					return Answer(current, ScroungeTop());
 				case "friend/top":
@@ -580,7 +572,6 @@ namespace Server
 			{ "avatar/top", new[] { "avatar", "avatar_items" } },
 			{ "gallery/top", new[] { "still_info" } },
 			{ "shop/music/top", new[] { "shop_array" } },
-			{ "shop/lineup", new[] { "lineup" } },
 			{ "shop/recycle/top", new[] { "exchange_data_array" } },
 			{ "charamide/serial/list", new[] { "charamide_serial" } },
 			{ "user/title/top", new[] { "user_title", "decoration_frame" } },
@@ -666,19 +657,6 @@ namespace Server
 						{ "costume_item_id", mst["costume_item_id"].GetInt32() }, { "growth_board_release_count", 0 }, { "created_at", user.created.ToString("yyyy-MM-dd HH:mm:ss") },
 					});
 			return rows;
-		}
-
-		/// <summary>gacha/top: each gacha on offer with its rolls (roll count, payment id) and no odds tables.</summary>
-		Dictionary<string, object> GachaTop()
-		{
-			var gachas = new List<object>();
-			foreach (var gacha in Gachas)
-			{
-				var rolls = new List<object>();
-				foreach (var roll in gacha.Value) rolls.Add(new Dictionary<string, object> { { "roll_count", roll.Key }, { "payment_id", roll.Value } });
-				gachas.Add(new Dictionary<string, object> { { "gacha_id", gacha.Key }, { "gacha_roll_info", rolls }, { "gacha_drawing_info", new object[0] } });
-			}
-			return new Dictionary<string, object> { { "gacha_info_array", gachas } };
 		}
 
 		/// <summary>scrounge/top: the user asks for no item and has shared none (no contribution), wears no avatar items, no other user asks; the sharing rules are ScroungeDefine.</summary>

@@ -1,0 +1,25 @@
+// The host's parts of the gasha and shop screens: what their prefabs hold besides the component
+// named like them.
+using System;
+using Syrobex;
+using UnityEngine;
+
+namespace Player
+{
+	public static partial class Host
+	{
+		/// <summary>The gasha top's normal roll buttons, one for each roll count of a gasha (1 and 10), each with its rarity marks (a link numbered as the button), the step view's rarity view (1000, a number the top leaves to the view); a result card's rarity stars, one for each rarity (1-4: GashaResultCardDataView lights as many as the card's rarity).</summary>
+		[HostParts]
+		static void GashaParts()
+		{
+			// The prefabs whose controller is named otherwise than the prefab: the exchange's confirmation (BuyItemModalController) and its history (GashaExchageHistoryModalController, spelled so).
+			PrefabParts["GashaExchangeConfilmModal"] = new[] { typeof(BuyItemModalController) };
+			PrefabParts["GashaExchangeHistoryModal"] = new[] { typeof(GashaExchageHistoryModalController) };
+			PrefabArrays.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList", 2));
+			PrefabLinks.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList0", "Prefabs/Gasha/Parts/RarityView", 0));
+			PrefabLinks.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList1", "Prefabs/Gasha/Parts/RarityView", 1));
+			PrefabLinks.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "linkPrefab", "Prefabs/Gasha/Parts/RarityView", 1000));
+			PrefabArrays.Add(("Prefabs/Gasha/Parts/GashaResultCardDataView", "rarityList", 4));
+		}
+	}
+}

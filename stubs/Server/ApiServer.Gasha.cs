@@ -1,0 +1,279 @@
+// The server stand-in's answers for the gasha and the shops, from the user's jewels, gasha points and
+// cards and the published master data.
+// Jewels: the user's jewels (User.stone, all free: no paid path) go in common.user_data as user_money
+//   (amount, free, charge), which the client hands to UserParamData.UpdateMoneyData; money/spend/estimate
+//   tells how many free and paid jewels a spending takes (free first); each spending and gain is kept
+//   for money/record/get (gained) and money/record/lost (spent).
+// Gasha: gacha/top offers each m_gacha row whose m_gacha_schedule row is open now, with its rolls
+//   (m_gacha_roll of its gacha_roll_id: roll count, the first payment of the roll's m_gacha_payment_group)
+//   and the user's gasha points (m_gacha_point). gacha/result takes the payment (m_gacha_payment: item and
+//   number; jewels or a consumable item), draws roll_count cards from the gasha's m_gacha_lineup (weights),
+//   adds them to the user's cards (response_param NEW for a card not held before), adds one point a card
+//   to the schedule's gasha point and keeps the roll for gacha/history (newest first).
+//   gacha/exchange/top and gacha/exchange/pointlist send the user's points; gacha/exchange spends an
+//   m_gacha_exchange_item's points (its exchange's point) and gives its item, kept for
+//   gacha/exchange/history.
+// Shop: shop/lineup lists the m_shop_item rows of the shop type asked for (type, else the jewel shop's
+//   item packs) that are on sale now, with the user's bought count; shop/buy spends the row's payment
+//   item and gives its m_shop_item_pack items (refused past buy_count_max or without enough to pay).
+// Items a user gets: a card (m_card) joins its cards, jewels (item 3) its stone, anything else its
+//   consumable items.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+
+namespace Server
+{
+	public partial class ApiServer
+	{
+		/// <summary>The jewels' item id (m_item 3, free jewels).</summary>
+		const int StoneItemId = 3;
+
+		readonly Random random = new Random();
+
+		/// <summary>A new user's gasha points (m_gacha_point id -> points).</summary>
+		public readonly Dictionary<int, int> NewUserGachaPoints = new Dictionary<int, int>();
+
+		public partial class User
+		{
+			/// <summary>The user's gasha points (m_gacha_point id -> points); null until first asked for (then NewUserGachaPoints).</summary>
+			public Dictionary<int, int> gachaPoints;
+			/// <summary>The rolls (gacha/history rows) and exchanges (gacha/exchange/history rows) made, newest first.</summary>
+			public readonly List<Dictionary<string, object>> gachaHistory = new List<Dictionary<string, object>>();
+			public readonly List<Dictionary<string, object>> exchangeHistory = new List<Dictionary<string, object>>();
+			/// <summary>How many of each m_shop_item the user has bought.</summary>
+			public readonly Dictionary<int, int> shopBought = new Dictionary<int, int>();
+			/// <summary>The jewels gained and spent (money/record/get, money/record/lost rows), newest first.</summary>
+			public readonly List<Dictionary<string, object>> moneyGained = new List<Dictionary<string, object>>();
+			public readonly List<Dictionary<string, object>> moneySpent = new List<Dictionary<string, object>>();
+		}
+
+		static string Now() { return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"); }
+
+		[UserData]
+		void Money(Dictionary<string, object> userData, User user)
+		{
+			userData["user_money"] = new Dictionary<string, object> { { "amount", user.stone }, { "free", user.stone }, { "charge", 0 } };
+		}
+
+		Dictionary<int, int> GachaPoints(User user)
+		{
+			return user.gachaPoints ?? (user.gachaPoints = new Dictionary<int, int>(NewUserGachaPoints));
+		}
+
+		/// <summary>The user's points of each m_gacha_point row (point_before: before the last change, when given).</summary>
+		List<object> GachaPointRows(User user, Dictionary<int, int> before = null)
+		{
+			var rows = new List<object>();
+			foreach (var mst in MasterRows("m_gacha_point"))
+			{
+				int id = mst["gacha_point_id"].GetInt32();
+				GachaPoints(user).TryGetValue(id, out int point);
+				int was = before != null && before.TryGetValue(id, out int b) ? b : point;
+				rows.Add(new Dictionary<string, object> { { "gacha_point_id", id }, { "point", point }, { "point_before", was }, { "is_expired", false } });
+			}
+			return rows;
+		}
+
+		static bool OnNow(Dictionary<string, JsonElement> row)
+		{
+			return DateTime.Parse(row["valid_from"].GetString()) <= DateTime.Now && DateTime.Now <= DateTime.Parse(row["valid_to"].GetString());
+		}
+
+		/// <summary>How many of an item the user holds (jewels: its stone).</summary>
+		int Held(User user, int itemId)
+		{
+			if (itemId == StoneItemId) return user.stone;
+			user.consumableItems.TryGetValue(itemId, out int n);
+			return n;
+		}
+
+		/// <summary>Takes num of an item from the user (jewels: kept as spent for the money record).</summary>
+		void Spend(User user, int itemId, int num, string why)
+		{
+			if (itemId != StoneItemId) { user.consumableItems[itemId] = Held(user, itemId) - num; return; }
+			user.stone -= num;
+			user.moneySpent.Insert(0, new Dictionary<string, object> { { "num", num }, { "free", num }, { "charge", 0 }, { "reason", why }, { "date", Now() } });
+		}
+
+		/// <summary>Gives an item to the user: a card joins its cards, jewels its stone, anything else its consumables. True when it is a card not held before.</summary>
+		bool Give(User user, int itemId, int num, string why)
+		{
+			if (MasterRows("m_card").Any(c => c["item_id"].GetInt32() == itemId))
+			{
+				if (user.cards.Contains(itemId)) return false;
+				user.cards.Add(itemId);
+				return true;
+			}
+			if (itemId == StoneItemId)
+			{
+				user.stone += num;
+				user.moneyGained.Insert(0, new Dictionary<string, object> { { "num", num }, { "free", num }, { "charge", 0 }, { "reason", why }, { "date", Now() } });
+			}
+			else user.consumableItems[itemId] = Held(user, itemId) + num;
+			return false;
+		}
+
+		/// <summary>An m_gacha row's rolls: roll count -> payment id (m_gacha_roll, the first payment of its group).</summary>
+		Dictionary<int, int> GachaRolls(Dictionary<string, JsonElement> gacha)
+		{
+			var rolls = new SortedDictionary<int, int>();
+			foreach (var roll in MasterRows("m_gacha_roll").Where(r => r["gacha_roll_id"].GetInt32() == gacha["gacha_roll_id"].GetInt32()))
+			{
+				var pay = MasterRows("m_gacha_payment_group").FirstOrDefault(p => p["payment_group_id"].GetInt32() == roll["payment_group_id"].GetInt32());
+				if (pay != null) rolls[roll["roll_count"].GetInt32()] = pay["payment_id"].GetInt32();
+			}
+			return new Dictionary<int, int>(rolls);
+		}
+
+		/// <summary>The gachas open now: the m_gacha rows with an m_gacha_schedule row whose period holds now.</summary>
+		List<Dictionary<string, JsonElement>> OpenGachas()
+		{
+			var schedules = MasterRows("m_gacha_schedule").Where(OnNow).Select(s => s["gacha_id"].GetInt32()).ToList();
+			return MasterRows("m_gacha").Where(g => schedules.Contains(g["gacha_id"].GetInt32())).ToList();
+		}
+
+		[Answers("gacha/top", "gacha/exchange/top", "gacha/exchange/pointlist", "gacha/result", "gacha/exchange", "gacha/history", "gacha/exchange/history", "money/spend/estimate", "money/record/get", "money/record/lost")]
+		string Gacha(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			switch (command)
+			{
+			case "gacha/top":
+				var gachas = new List<object>();
+				foreach (var gacha in OpenGachas())
+				{
+					var rolls = GachaRolls(gacha).Select(r => (object)new Dictionary<string, object> { { "roll_count", r.Key }, { "payment_id", r.Value } }).ToList();
+					gachas.Add(new Dictionary<string, object> { { "gacha_id", gacha["gacha_id"].GetInt32() }, { "gacha_roll_info", rolls }, { "gacha_drawing_info", new object[0] } });
+				}
+				result["gacha_info_array"] = gachas;
+				result["gacha_points"] = GachaPointRows(user);
+				return Answer(user, result, true);
+			case "gacha/exchange/top":
+				result["point_array"] = GachaPointRows(user);
+				return Answer(user, result, true);
+			case "gacha/exchange/pointlist":
+				result["gacha_points"] = GachaPointRows(user);
+				return Answer(user, result);
+			case "money/spend/estimate":
+				// Free jewels first, the rest paid: this user holds free ones only.
+				int num = Number(action, "num");
+				result["estimate"] = new Dictionary<string, object> { { "free", Math.Min(num, user.stone) }, { "charge", Math.Max(0, num - user.stone) } };
+				return Answer(user, result);
+			case "money/record/get":
+			case "money/record/lost":
+				result["record"] = command == "money/record/get" ? user.moneyGained : user.moneySpent;
+				return Answer(user, result);
+			case "gacha/result":
+				return GachaRoll(user, action, result);
+			case "gacha/exchange":
+				return GachaExchange(user, action, result);
+			case "gacha/history":
+				result["gacha_history"] = user.gachaHistory.Skip(Math.Max(Number(action, "page_no") - 1, 0) * 100).Take(100).ToList();
+				return Answer(user, result);
+			case "gacha/exchange/history":
+				result["history"] = user.exchangeHistory;
+				return Answer(user, result);
+			}
+			return null;
+		}
+
+		/// <summary>gacha/result: a roll of an open gacha paid as its roll asks, roll_count cards drawn from its lineup.</summary>
+		string GachaRoll(User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int gachaId = Number(action, "gacha_id"), count = Number(action, "roll_count"), paymentId = Number(action, "payment_id");
+			var gacha = OpenGachas().FirstOrDefault(g => g["gacha_id"].GetInt32() == gachaId);
+			if (gacha == null || !GachaRolls(gacha).TryGetValue(count, out int rollPayment) || rollPayment != paymentId)
+				return Error(STATUS_ERROR, "GACHA_NOT_AVAILABLE", "1");
+			var payment = MasterRows("m_gacha_payment").First(p => p["payment_id"].GetInt32() == paymentId);
+			int payItem = payment["item_id"].GetInt32(), payNum = payment["num"].GetInt32();
+			var lineup = MasterRows("m_gacha_lineup").Where(l => l["gacha_id"].GetInt32() == gachaId).ToList();
+			if (lineup.Count == 0) return Error(STATUS_ERROR, "GACHA_NOT_AVAILABLE", "1");
+			if (Held(user, payItem) < payNum) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
+			Spend(user, payItem, payNum, "gacha");
+			int total = lineup.Sum(l => l["weight"].GetInt32());
+			var items = new List<object>();
+			for (int i = 0; i < count; i++)
+			{
+				int pick = random.Next(total), card = 0;
+				foreach (var l in lineup)
+					if ((pick -= l["weight"].GetInt32()) < 0) { card = l["card_item_id"].GetInt32(); break; }
+				bool isNew = Give(user, card, 1, "gacha");
+				items.Add(new Dictionary<string, object> { { "item_id", card }, { "card_item_id", card }, { "num", 1 }, { "response_param", isNew ? 1 : 0 } });
+				user.gachaHistory.Insert(0, new Dictionary<string, object> { { "gasha_id", gachaId }, { "roll_count", count }, { "date", Now() }, { "item_id", payItem }, { "item_num", payNum }, { "real_item_id", card }, { "real_item_num", 1 } });
+			}
+			var before = new Dictionary<int, int>(GachaPoints(user));
+			var schedule = MasterRows("m_gacha_schedule").First(s => s["gacha_id"].GetInt32() == gachaId);
+			int pointId = schedule["gacha_point_id"].GetInt32();
+			GachaPoints(user)[pointId] = (before.TryGetValue(pointId, out int had) ? had : 0) + count;
+			result["get_items"] = new Dictionary<string, object> { { "item", items } };
+			result["gacha_roll_info"] = GachaRolls(gacha).Select(r => (object)new Dictionary<string, object> { { "roll_count", r.Key }, { "payment_id", r.Value } }).ToList();
+			result["gacha_points"] = GachaPointRows(user, before);
+			return Answer(user, result, true);
+		}
+
+		/// <summary>gacha/exchange: one m_gacha_exchange_item (exchange id, list no) for its points.</summary>
+		string GachaExchange(User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int exchangeId = Number(action, "gacha_exchange_id"), listNo = Number(action, "list_no");
+			var exchange = MasterRows("m_gacha_exchange").FirstOrDefault(e => e["gacha_exchange_id"].GetInt32() == exchangeId);
+			var item = exchange == null ? null : MasterRows("m_gacha_exchange_item").FirstOrDefault(i => i["exchange_list_id"].GetInt32() == exchange["exchange_list_id"].GetInt32() && i["list_no"].GetInt32() == listNo);
+			if (item == null) return Error(STATUS_ERROR, "EXCHANGE_NOT_FOUND", "1");
+			int pointId = exchange["gacha_point_id"].GetInt32(), cost = item["gacha_point"].GetInt32();
+			var before = new Dictionary<int, int>(GachaPoints(user));
+			before.TryGetValue(pointId, out int had);
+			if (had < cost) return Error(STATUS_ERROR, "POINT_NOT_ENOUGH", "1");
+			GachaPoints(user)[pointId] = had - cost;
+			int itemId = item["item_id"].GetInt32(), num = item["num"].GetInt32();
+			bool isNew = Give(user, itemId, num, "gacha exchange");
+			user.exchangeHistory.Insert(0, new Dictionary<string, object> { { "gacha_exchange_id", exchangeId }, { "gacha_point_id", pointId }, { "gacha_point", cost }, { "item_id", itemId }, { "num", num }, { "datetime", Now() } });
+			result["gacha_points"] = GachaPointRows(user, before);
+			result["get_items"] = new Dictionary<string, object> { { "item", new List<object> { new Dictionary<string, object> { { "item_id", itemId }, { "num", num }, { "response_param", isNew ? 1 : 0 } } } } };
+			return Answer(user, result, true);
+		}
+
+		/// <summary>The m_shop_item rows of a shop type on sale now.</summary>
+		List<Dictionary<string, JsonElement>> ShopItems(int type)
+		{
+			return MasterRows("m_shop_item").Where(s => s["shop_type"].GetInt32() == type && OnNow(s)).ToList();
+		}
+
+		Dictionary<string, object> ShopRow(User user, Dictionary<string, JsonElement> row)
+		{
+			int id = row["shop_item_id"].GetInt32(), max = row["buy_count_max"].GetInt32();
+			user.shopBought.TryGetValue(id, out int bought);
+			return new Dictionary<string, object> { { "shop_item_id", id }, { "bought_count", bought }, { "is_available", max <= 0 || bought < max } };
+		}
+
+		[Answers("shop/lineup", "shop/buy")]
+		string Shop(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			// The jewel shop asks without a type: its item packs (shop type 3).
+			int type = Number(action, "type") != 0 ? Number(action, "type") : 3;
+			if (command == "shop/lineup")
+			{
+				result["lineup"] = ShopItems(type).Select(r => (object)ShopRow(user, r)).ToList();
+				return Answer(user, result);
+			}
+			int shopId = Number(action, "shop_id") != 0 ? Number(action, "shop_id") : Number(action, "shop_item_id");
+			int count = Math.Max(Number(action, "buy_count"), 1);
+			var shop = MasterRows("m_shop_item").FirstOrDefault(s => s["shop_item_id"].GetInt32() == shopId && OnNow(s));
+			if (shop == null) return Error(STATUS_ERROR, "SHOP_ITEM_NOT_FOUND", "1");
+			int max = shop["buy_count_max"].GetInt32(), payItem = shop["payment_item_id"].GetInt32(), price = shop["payment_item_num"].GetInt32() * count;
+			user.shopBought.TryGetValue(shopId, out int bought);
+			if (max > 0 && bought + count > max) return Error(STATUS_ERROR, "SHOP_BUY_LIMIT", "1");
+			if (Held(user, payItem) < price) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
+			Spend(user, payItem, price, "shop");
+			user.shopBought[shopId] = bought + count;
+			var items = new List<object>();
+			foreach (var pack in MasterRows("m_shop_item_pack").Where(p => p["shop_item_pack_id"].GetInt32() == shop["shop_item_pack_id"].GetInt32()))
+			{
+				Give(user, pack["item_id"].GetInt32(), pack["num"].GetInt32() * count, "shop");
+				items.Add(new Dictionary<string, object> { { "item_id", pack["item_id"].GetInt32() }, { "num", pack["num"].GetInt32() * count } });
+			}
+			result["get_items"] = new Dictionary<string, object> { { "item", items } };
+			result["lineup"] = ShopRow(user, shop);
+			return Answer(user, result, true);
+		}
+	}
+}
