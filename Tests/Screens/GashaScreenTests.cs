@@ -75,7 +75,7 @@ public class GashaScreenTests
 	}
 
 	/// <summary>Runs frames until the condition holds, sending each closing modal its close clip's event (AnimExitCloseState) as the host does while it runs.</summary>
-	static bool Until(System.Func<bool> condition, int maxFrames)
+	internal static bool Until(System.Func<bool> condition, int maxFrames)
 	{
 		var closed = new System.Collections.Generic.HashSet<ModalController>();
 		return PlayerLoop.RunUntil(() =>
@@ -86,7 +86,7 @@ public class GashaScreenTests
 		}, maxFrames);
 	}
 
-	static T Field<T>(object target, string name)
+	internal static T Field<T>(object target, string name)
 	{
 		for (var t = target.GetType(); t != null; t = t.BaseType)
 		{

@@ -1,13 +1,15 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using Syrobex;
 using Xunit;
 
 /// <summary>
 /// The shop screens, opened from the running program: SHOP_TOP asks the server stand-in for
 /// gacha/exchange/top and shows its manager (chara 102 of the master data set), who says one of the
 /// master data's shop lines (voice type 1303) in the talk window. The billing stand-in answers
-/// unpaid; nothing is bought.
+/// unpaid; nothing is bought with money. The jewel shop (JEWEL_SHOP) sells the master data's item
+/// packs (m_shop_item of shop type 3) for jewels.
 /// </summary>
 [Collection("PlayerLoop")]
 public class ShopScreenTests
@@ -23,6 +25,28 @@ public class ShopScreenTests
 			const string line = "いらっしゃい、ゆっくり見ていってね";
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.name == "messageText" && t.text.Replace("\n", "") == line), 600));
 			Assert.Equal("灰原 雫", RunningGame.TextOf("nameText"));
+		});
+	}
+
+	[Fact]
+	public void AJewelShopPackIsBoughtWithJewels()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			RunningGame.Open("JEWEL_SHOP");
+			PlayerLoop.RunFrames(60);
+			// m_shop_item 2: an AP drink (m_item 101001) for 100 jewels.
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<JewelShopListDataView>().Single(), "btnBuy"));
+			Assert.True(GashaScreenTests.Until(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is StoneConsumptionModalController, 600));
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
+			Assert.True(GashaScreenTests.Until(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is JewelShopResultModalController, 1200));
+
+			Assert.Equal(2900, user.stone);
+			Assert.Equal(1, user.consumableItems[101001]);
+			// The row's purchases left (buy_count_max 5), as the answer's lineup row tells.
+			Assert.Equal("4", Object.FindObjectOfType<JewelShopList>().GetComponentsInChildren<Text>().Single(t => t.name == "txtRestNum").text);
 		});
 	}
 }

@@ -15,6 +15,12 @@ namespace Player
 			// The prefabs whose controller is named otherwise than the prefab: the exchange's confirmation (BuyItemModalController) and its history (GashaExchageHistoryModalController, spelled so).
 			PrefabParts["GashaExchangeConfilmModal"] = new[] { typeof(BuyItemModalController) };
 			PrefabParts["GashaExchangeHistoryModal"] = new[] { typeof(GashaExchageHistoryModalController) };
+			// The jewel shop's rows, its confirmation's pack rows, (the jewel spending modal's own layout) and its result list with its rows.
+			PrefabParts["JewelShopListView"] = new[] { typeof(JewelShopListDataView) };
+			PrefabParts["JewelShopConsumptionView"] = new[] { typeof(RewardListBaseDataView) };
+			PrefabParts["StoneConsumptionModal_JewelShop"] = new[] { typeof(StoneConsumptionModalController) };
+			PrefabParts["JewelShopResultListModal"] = new[] { typeof(JewelShopResultModalController) };
+			PrefabParts["JewelShopResultListDataView"] = new[] { typeof(RewardListBaseDataView) };
 			PrefabArrays.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList", 2));
 			PrefabLinks.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList0", "Prefabs/Gasha/Parts/RarityView", 0));
 			PrefabLinks.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList1", "Prefabs/Gasha/Parts/RarityView", 1));
