@@ -8,24 +8,30 @@ namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The gasha top's normal roll buttons, one for each roll count of a gasha (1 and 10), each with its rarity marks (a link numbered as the button), the step view's rarity view (1000, a number the top leaves to the view); a result card's rarity stars, one for each rarity (1-4: GashaResultCardDataView lights as many as the card's rarity).</summary>
+		/// <summary>The gasha top's normal roll buttons, one for each roll count of a gasha (1 and 10), each with its rarity marks (a link numbered as the button), the step view's rarity view (1000, a number the top leaves to the view); a result card's rarity stars, one for each rarity (1-4: GashaResultCardDataView lights as many as the card's rarity), as a continuation point shop row's (AppDefine.NORMAL_MAX_RARITY) and a gasha history row's, with the row's three status images (new, luck up, replaced).</summary>
 		[HostParts]
 		static void GashaParts()
 		{
-			// The prefabs whose controller is named otherwise than the prefab: the exchange's confirmation (BuyItemModalController) and its history (GashaExchageHistoryModalController, spelled so).
+			// The prefabs whose controller is named otherwise than the prefab: the exchange's confirmation (BuyItemModalController) and its history (GashaExchageHistoryModalController, spelled so, and its rows' GashaExchageHistoryDataView).
 			PrefabParts["GashaExchangeConfilmModal"] = new[] { typeof(BuyItemModalController) };
 			PrefabParts["GashaExchangeHistoryModal"] = new[] { typeof(GashaExchageHistoryModalController) };
+			PrefabParts["GashaExchangeHistoryDataView"] = new[] { typeof(GashaExchageHistoryDataView) };
 			// The jewel shop's rows, its confirmation's pack rows, (the jewel spending modal's own layout) and its result list with its rows.
 			PrefabParts["JewelShopListView"] = new[] { typeof(JewelShopListDataView) };
 			PrefabParts["JewelShopConsumptionView"] = new[] { typeof(RewardListBaseDataView) };
 			PrefabParts["StoneConsumptionModal_JewelShop"] = new[] { typeof(StoneConsumptionModalController) };
 			PrefabParts["JewelShopResultListModal"] = new[] { typeof(JewelShopResultModalController) };
 			PrefabParts["JewelShopResultListDataView"] = new[] { typeof(RewardListBaseDataView) };
+			// The jewel history's rows.
+			PrefabParts["ShopStoneHistoryView"] = new[] { typeof(ShopStoneHistoryDataView) };
 			PrefabArrays.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList", 2));
 			PrefabLinks.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList0", "Prefabs/Gasha/Parts/RarityView", 0));
 			PrefabLinks.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList1", "Prefabs/Gasha/Parts/RarityView", 1));
 			PrefabLinks.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "linkPrefab", "Prefabs/Gasha/Parts/RarityView", 1000));
 			PrefabArrays.Add(("Prefabs/Gasha/Parts/GashaResultCardDataView", "rarityList", 4));
+			PrefabArrays.Add(("Prefabs/Shop/Parts/ContinuePointItemListView", "listRareStar", 4));
+			PrefabArrays.Add(("Prefabs/Modal/Gasha/GashaHistoryDataView", "gmoRarity", 4));
+			PrefabArrays.Add(("Prefabs/Modal/Gasha/GashaHistoryDataView", "statusImageList", 3));
 		}
 	}
 }

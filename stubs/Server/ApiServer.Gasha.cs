@@ -9,13 +9,18 @@
 //   and the user's gasha points (m_gacha_point). gacha/result takes the payment (m_gacha_payment: item and
 //   number; jewels or a consumable item), draws roll_count cards from the gasha's m_gacha_lineup (weights),
 //   adds them to the user's cards (response_param NEW for a card not held before), adds one point a card
-//   to the schedule's gasha point and keeps the roll for gacha/history (newest first).
+//   to the schedule's gasha point and keeps each card drawn for gacha/history (newest first, 100 a page).
 //   gacha/exchange/top and gacha/exchange/pointlist send the user's points; gacha/exchange spends an
 //   m_gacha_exchange_item's points (its exchange's point) and gives its item, kept for
 //   gacha/exchange/history.
 // Shop: shop/lineup lists the m_shop_item rows of the shop type asked for (type, else the jewel shop's
 //   item packs) that are on sale now, with the user's bought count; shop/buy spends the row's payment
 //   item and gives its m_shop_item_pack items (refused past buy_count_max or without enough to pay).
+// Recycle shop: shop/recycle/top lists the m_shop_recycle rows on sale now with the user's exchange counts;
+//   shop/recycle/item spends the row's recycle points (m_item 601) for its item (refused past
+//   exchange_count_max or without the points).
+// AP: shop/ap/top sends the recovery with jewels (the m_shop row: its price) and the items that recover AP
+//   (m_item type 101); shop/ap/purchase fills the user's AP for that price (refused when full).
 // Items a user gets: a card (m_card) joins its cards, jewels (item 3) its stone, anything else its
 //   consumable items.
 using System;
@@ -29,6 +34,8 @@ namespace Server
 	{
 		/// <summary>The jewels' item id (m_item 3, free jewels).</summary>
 		const int StoneItemId = 3;
+		/// <summary>The recycle shop's points (m_item 601).</summary>
+		const int RecyclePointItemId = 601;
 
 		readonly Random random = new Random();
 
@@ -44,6 +51,8 @@ namespace Server
 			public readonly List<Dictionary<string, object>> exchangeHistory = new List<Dictionary<string, object>>();
 			/// <summary>How many of each m_shop_item the user has bought.</summary>
 			public readonly Dictionary<int, int> shopBought = new Dictionary<int, int>();
+			/// <summary>How many times the user has made each m_shop_recycle exchange.</summary>
+			public readonly Dictionary<int, int> recycled = new Dictionary<int, int>();
 			/// <summary>The jewels gained and spent (money/record/get, money/record/lost rows), newest first.</summary>
 			public readonly List<Dictionary<string, object>> moneyGained = new List<Dictionary<string, object>>();
 			public readonly List<Dictionary<string, object>> moneySpent = new List<Dictionary<string, object>>();
@@ -81,10 +90,13 @@ namespace Server
 			return DateTime.Parse(row["valid_from"].GetString()) <= DateTime.Now && DateTime.Now <= DateTime.Parse(row["valid_to"].GetString());
 		}
 
+		/// <summary>Jewels: m_item 3 (free jewels) and 1 (jewels, as the AP recovery and the game's own spending modals name them).</summary>
+		static bool IsStone(int itemId) { return itemId == StoneItemId || itemId == 1; }
+
 		/// <summary>How many of an item the user holds (jewels: its stone).</summary>
 		int Held(User user, int itemId)
 		{
-			if (itemId == StoneItemId) return user.stone;
+			if (IsStone(itemId)) return user.stone;
 			user.consumableItems.TryGetValue(itemId, out int n);
 			return n;
 		}
@@ -92,9 +104,9 @@ namespace Server
 		/// <summary>Takes num of an item from the user (jewels: kept as spent for the money record).</summary>
 		void Spend(User user, int itemId, int num, string why)
 		{
-			if (itemId != StoneItemId) { user.consumableItems[itemId] = Held(user, itemId) - num; return; }
+			if (!IsStone(itemId)) { user.consumableItems[itemId] = Held(user, itemId) - num; return; }
 			user.stone -= num;
-			user.moneySpent.Insert(0, new Dictionary<string, object> { { "num", num }, { "free", num }, { "charge", 0 }, { "reason", why }, { "date", Now() } });
+			user.moneySpent.Insert(0, new Dictionary<string, object> { { "datetime", Now() }, { "reason", why }, { "num", num } });
 		}
 
 		/// <summary>Gives an item to the user: a card joins its cards, jewels its stone, anything else its consumables. True when it is a card not held before.</summary>
@@ -106,10 +118,10 @@ namespace Server
 				user.cards.Add(itemId);
 				return true;
 			}
-			if (itemId == StoneItemId)
+			if (IsStone(itemId))
 			{
 				user.stone += num;
-				user.moneyGained.Insert(0, new Dictionary<string, object> { { "num", num }, { "free", num }, { "charge", 0 }, { "reason", why }, { "date", Now() } });
+				user.moneyGained.Insert(0, new Dictionary<string, object> { { "datetime", Now() }, { "reason", why }, { "num", num } });
 			}
 			else user.consumableItems[itemId] = Held(user, itemId) + num;
 			return false;
@@ -162,7 +174,7 @@ namespace Server
 				return Answer(user, result);
 			case "money/record/get":
 			case "money/record/lost":
-				result["record"] = command == "money/record/get" ? user.moneyGained : user.moneySpent;
+				result["records"] = command == "money/record/get" ? user.moneyGained : user.moneySpent;
 				return Answer(user, result);
 			case "gacha/result":
 				return GachaRoll(user, action, result);
@@ -190,7 +202,7 @@ namespace Server
 			var lineup = MasterRows("m_gacha_lineup").Where(l => l["gacha_id"].GetInt32() == gachaId).ToList();
 			if (lineup.Count == 0) return Error(STATUS_ERROR, "GACHA_NOT_AVAILABLE", "1");
 			if (Held(user, payItem) < payNum) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
-			Spend(user, payItem, payNum, "gacha");
+			Spend(user, payItem, payNum, "ガシャ");
 			int total = lineup.Sum(l => l["weight"].GetInt32());
 			var items = new List<object>();
 			for (int i = 0; i < count; i++)
@@ -198,9 +210,9 @@ namespace Server
 				int pick = random.Next(total), card = 0;
 				foreach (var l in lineup)
 					if ((pick -= l["weight"].GetInt32()) < 0) { card = l["card_item_id"].GetInt32(); break; }
-				bool isNew = Give(user, card, 1, "gacha");
+				bool isNew = Give(user, card, 1, "ガシャ");
 				items.Add(new Dictionary<string, object> { { "item_id", card }, { "card_item_id", card }, { "num", 1 }, { "response_param", isNew ? 1 : 0 } });
-				user.gachaHistory.Insert(0, new Dictionary<string, object> { { "gasha_id", gachaId }, { "roll_count", count }, { "date", Now() }, { "item_id", payItem }, { "item_num", payNum }, { "real_item_id", card }, { "real_item_num", 1 } });
+				user.gachaHistory.Insert(0, new Dictionary<string, object> { { "gasha_id", gachaId }, { "roll_count", count }, { "date", Now() }, { "item_id", card }, { "item_num", 1 }, { "real_item_id", card }, { "real_item_num", 1 } });
 			}
 			var before = new Dictionary<int, int>(GachaPoints(user));
 			var schedule = MasterRows("m_gacha_schedule").First(s => s["gacha_id"].GetInt32() == gachaId);
@@ -225,7 +237,7 @@ namespace Server
 			if (had < cost) return Error(STATUS_ERROR, "POINT_NOT_ENOUGH", "1");
 			GachaPoints(user)[pointId] = had - cost;
 			int itemId = item["item_id"].GetInt32(), num = item["num"].GetInt32();
-			bool isNew = Give(user, itemId, num, "gacha exchange");
+			bool isNew = Give(user, itemId, num, "ガシャポイント交換");
 			user.exchangeHistory.Insert(0, new Dictionary<string, object> { { "gacha_exchange_id", exchangeId }, { "gacha_point_id", pointId }, { "gacha_point", cost }, { "item_id", itemId }, { "num", num }, { "datetime", Now() } });
 			result["gacha_points"] = GachaPointRows(user, before);
 			result["get_items"] = new Dictionary<string, object> { { "item", new List<object> { new Dictionary<string, object> { { "item_id", itemId }, { "num", num }, { "response_param", isNew ? 1 : 0 } } } } };
@@ -263,17 +275,69 @@ namespace Server
 			user.shopBought.TryGetValue(shopId, out int bought);
 			if (max > 0 && bought + count > max) return Error(STATUS_ERROR, "SHOP_BUY_LIMIT", "1");
 			if (Held(user, payItem) < price) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
-			Spend(user, payItem, price, "shop");
+			Spend(user, payItem, price, "ショップ");
 			user.shopBought[shopId] = bought + count;
 			var items = new List<object>();
 			foreach (var pack in MasterRows("m_shop_item_pack").Where(p => p["shop_item_pack_id"].GetInt32() == shop["shop_item_pack_id"].GetInt32()))
 			{
-				Give(user, pack["item_id"].GetInt32(), pack["num"].GetInt32() * count, "shop");
+				Give(user, pack["item_id"].GetInt32(), pack["num"].GetInt32() * count, "ショップ");
 				items.Add(new Dictionary<string, object> { { "item_id", pack["item_id"].GetInt32() }, { "num", pack["num"].GetInt32() * count } });
 			}
 			result["get_items"] = new Dictionary<string, object> { { "item", items } };
 			result["lineup"] = ShopRow(user, shop);
 			return Answer(user, result, true);
+		}
+
+		[Answers("shop/ap/top", "shop/ap/purchase")]
+		string ApRecovery(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			// The recovery with jewels is the m_shop row (its price in jewels); the items that recover AP are the m_item rows of type 101.
+			var shop = MasterRows("m_shop").FirstOrDefault(r => command == "shop/ap/top" || r["shop_id"].GetInt32() == Number(action, "shop_id"));
+			if (shop == null) return Error(STATUS_ERROR, "SHOP_ITEM_NOT_FOUND", "1");
+			if (command == "shop/ap/top")
+			{
+				result["shop_data"] = new Dictionary<string, object> { { "shop_id", shop["shop_id"].GetInt32() }, { "virtual_money_num", shop["virtual_money_num"].GetInt32() } };
+				result["item_id"] = MasterRows("m_item").Where(i => i["item_type"].GetInt32() == 101).Select(i => (object)i["item_id"].GetInt32()).ToList();
+				return Answer(user, result);
+			}
+			// shop/ap/purchase: the AP filled to its maximum for the price; refused when full or without the jewels.
+			int price = shop["virtual_money_num"].GetInt32();
+			if (user.ap >= user.apMax) return Error(STATUS_ERROR, "AP_FULL", "1");
+			if (user.stone < price) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
+			Spend(user, StoneItemId, price, "AP回復");
+			user.ap = user.apMax;
+			return Answer(user, result, true);
+		}
+
+		[Answers("shop/recycle/top", "shop/recycle/item")]
+		string Recycle(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			// The recycle shop's exchanges (m_shop_item rows of m_shop_recycle on sale now), paid with recycle points (m_item 601).
+			if (command == "shop/recycle/top")
+			{
+				result["exchange_data_array"] = MasterRows("m_shop_recycle").Where(OnNow).Select(r => (object)RecycleRow(user, r["shop_recycle_id"].GetInt32())).ToList();
+				return Answer(user, result, true);
+			}
+			int id = Number(action, "shop_recycle_id"), num = Math.Max(Number(action, "num"), 1);
+			var row = MasterRows("m_shop_recycle").FirstOrDefault(r => r["shop_recycle_id"].GetInt32() == id && OnNow(r));
+			if (row == null) return Error(STATUS_ERROR, "SHOP_ITEM_NOT_FOUND", "1");
+			int max = row["exchange_count_max"].GetInt32(), price = row["recycle_point"].GetInt32() * num;
+			user.recycled.TryGetValue(id, out int done);
+			if (max > 0 && done + num > max) return Error(STATUS_ERROR, "SHOP_BUY_LIMIT", "1");
+			if (Held(user, RecyclePointItemId) < price) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
+			Spend(user, RecyclePointItemId, price, "リサイクル");
+			user.recycled[id] = done + num;
+			int itemId = row["item_id"].GetInt32(), count = row["num"].GetInt32() * num;
+			Give(user, itemId, count, "リサイクル");
+			result["exchange_data"] = RecycleRow(user, id);
+			result["get_items"] = new Dictionary<string, object> { { "item", new List<object> { new Dictionary<string, object> { { "item_id", itemId }, { "num", count } } } } };
+			return Answer(user, result, true);
+		}
+
+		static Dictionary<string, object> RecycleRow(User user, int id)
+		{
+			user.recycled.TryGetValue(id, out int done);
+			return new Dictionary<string, object> { { "shop_recycle_id", id }, { "exchange_count", done } };
 		}
 	}
 }
