@@ -37,7 +37,7 @@ public class ShopScreenTests
 			RunningGame.Open("JEWEL_SHOP");
 			PlayerLoop.RunFrames(60);
 			// m_shop_item 2: an AP drink (m_item 101001) for 100 jewels.
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<JewelShopListDataView>().Single(), "btnBuy"));
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Row(2), "btnBuy"));
 			Assert.True(GashaScreenTests.Until(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is StoneConsumptionModalController, 600));
 			PlayerLoop.RunFrames(60);
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
@@ -46,7 +46,13 @@ public class ShopScreenTests
 			Assert.Equal(2900, user.stone);
 			Assert.Equal(1, user.consumableItems[101001]);
 			// The row's purchases left (buy_count_max 5), as the answer's lineup row tells.
-			Assert.Equal("4", Object.FindObjectOfType<JewelShopList>().GetComponentsInChildren<Text>().Single(t => t.name == "txtRestNum").text);
+			Assert.Equal("4", GashaScreenTests.Field<Text>(Row(2), "txtRestNum").text);
 		});
+	}
+
+	/// <summary>The jewel shop's row of an m_shop_item.</summary>
+	static JewelShopListDataView Row(int shopItemId)
+	{
+		return Object.FindObjectsOfType<JewelShopListDataView>().Single(v => GashaScreenTests.Field<UserJewelShopData>(v, "userJewelData")?.jewelShopId == shopItemId);
 	}
 }

@@ -22,6 +22,10 @@ namespace Player
 			PrefabParts["StoneConsumptionModal_JewelShop"] = new[] { typeof(StoneConsumptionModalController) };
 			PrefabParts["JewelShopResultListModal"] = new[] { typeof(JewelShopResultModalController) };
 			PrefabParts["JewelShopResultListDataView"] = new[] { typeof(RewardListBaseDataView) };
+			// The music shop's song rows, its buying confirmation and its result.
+			PrefabParts["TsukiTunesMusicView"] = new[] { typeof(TsukiTunesMusicDataView) };
+			PrefabParts["TsukiTunesBuyModal"] = new[] { typeof(TsukiTunesBuyModalController) };
+			PrefabParts["TsukiTunesResultModal"] = new[] { typeof(TsukiTunesResultModalController) };
 			// The jewel history's rows.
 			PrefabParts["ShopStoneHistoryView"] = new[] { typeof(ShopStoneHistoryDataView) };
 			PrefabArrays.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList", 2));

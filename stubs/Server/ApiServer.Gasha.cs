@@ -16,6 +16,9 @@
 // Shop: shop/lineup lists the m_shop_item rows of the shop type asked for (type, else the jewel shop's
 //   item packs) that are on sale now, with the user's bought count; shop/buy spends the row's payment
 //   item and gives its m_shop_item_pack items (refused past buy_count_max or without enough to pay).
+// Songs: shop/music/top lists the m_shop_music rows on sale now, bought or not; shop/music/buy spends the
+//   row's cost item (a music ticket, m_item type 501, sold in the jewel shop) once and gives the user the
+//   song's lives (m_live rows of its music).
 // Recycle shop: shop/recycle/top lists the m_shop_recycle rows on sale now with the user's exchange counts;
 //   shop/recycle/item spends the row's recycle points (m_item 601) for its item (refused past
 //   exchange_count_max or without the points).
@@ -51,6 +54,8 @@ namespace Server
 			public readonly List<Dictionary<string, object>> exchangeHistory = new List<Dictionary<string, object>>();
 			/// <summary>How many of each m_shop_item the user has bought.</summary>
 			public readonly Dictionary<int, int> shopBought = new Dictionary<int, int>();
+			/// <summary>The m_shop_music songs the user has bought.</summary>
+			public readonly HashSet<int> musicBought = new HashSet<int>();
 			/// <summary>How many times the user has made each m_shop_recycle exchange.</summary>
 			public readonly Dictionary<int, int> recycled = new Dictionary<int, int>();
 			/// <summary>The jewels gained and spent (money/record/get, money/record/lost rows), newest first.</summary>
@@ -338,6 +343,30 @@ namespace Server
 		{
 			user.recycled.TryGetValue(id, out int done);
 			return new Dictionary<string, object> { { "shop_recycle_id", id }, { "exchange_count", done } };
+		}
+
+		[Answers("shop/music/top", "shop/music/buy")]
+		string MusicShop(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			// The songs on sale (m_shop_music rows on sale now), each bought once for its cost item; a bought song's lives (m_live of its music) become the user's.
+			if (command == "shop/music/top")
+			{
+				result["shop_array"] = MasterRows("m_shop_music").Where(OnNow).Select(r => (object)new Dictionary<string, object> { { "shop_music_id", r["shop_music_id"].GetInt32() }, { "purchased", user.musicBought.Contains(r["shop_music_id"].GetInt32()) } }).ToList();
+				return Answer(user, result, true);
+			}
+			int id = Number(action, "shop_music_id");
+			var row = MasterRows("m_shop_music").FirstOrDefault(r => r["shop_music_id"].GetInt32() == id && OnNow(r));
+			if (row == null) return Error(STATUS_ERROR, "SHOP_ITEM_NOT_FOUND", "1");
+			if (user.musicBought.Contains(id)) return Error(STATUS_ERROR, "SHOP_BUY_LIMIT", "1");
+			int costItem = row["cost_item_id"].GetInt32(), cost = row["cost_item_num"].GetInt32(), musicId = row["music_id"].GetInt32();
+			if (Held(user, costItem) < cost) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
+			Spend(user, costItem, cost, "楽曲");
+			user.musicBought.Add(id);
+			var lives = MasterRows("m_live").Where(l => l["music_id"].GetInt32() == musicId).Select(l => l["live_id"].GetInt32()).Where(l => !user.lives.Contains(l)).ToList();
+			user.lives.AddRange(lives);
+			result["new_music_ids"] = new List<object> { musicId };
+			result["new_live_ids"] = lives.Cast<object>().ToList();
+			return Answer(user, result, true);
 		}
 	}
 }

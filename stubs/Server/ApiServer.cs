@@ -22,7 +22,7 @@
 //   cleared at the goal) as the constant tab's entries.
 // Profile: user/profile answers a user who wears no avatar items and has played no live.
 // Other pages: the user holds nothing of theirs; item/consumable/all, avatar/top, gallery/top,
-//   shop/music/top, charamide/serial/list and user/title/top send empty lists (OwnedNothing); studio/top sends no studio layout, character set or likes.
+//   charamide/serial/list and user/title/top send empty lists (OwnedNothing); studio/top sends no studio layout, character set or likes.
 // Cards: card/luck/top sends the card's luck item (m_card luck_cost_item_id) with the number the user
 //   holds; growthBoard/top the card's m_growth_board and m_growth_board_panel rows (master_data) and
 //   no panel released (the server keeps no releases).
@@ -149,7 +149,7 @@ namespace Server
 			public readonly HashSet<int> eventsInitialized = new HashSet<int>();
 			/// <summary>Whether the user has been to the park (park/top's is_first_enter until then).</summary>
 			public bool parkEntered;
-			/// <summary>The consumable items the user holds (item id to count), sent in user_data (user_consumable_item).</summary>
+			/// <summary>The consumable items the user holds (item id to count), sent in user_data (consumable_item, the name TsukiTunesPanelController reads there).</summary>
 			public readonly SortedDictionary<int, int> consumableItems = new SortedDictionary<int, int>();
 			/// <summary>The dormitory sets the user has saved (deck_no from 1), for dormitory/deck/top.</summary>
 			public readonly List<Deck> decks = new List<Deck>();
@@ -565,13 +565,12 @@ namespace Server
 			}
 		}
 
-		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no consumables, no worn or owned avatar parts, no stills of read stories, no songs on sale, no serial codes, no titles or frames, nothing set in the studio.</summary>
+		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no consumables, no worn or owned avatar parts, no stills of read stories, no serial codes, no titles or frames, nothing set in the studio.</summary>
 		static readonly Dictionary<string, string[]> OwnedNothing = new Dictionary<string, string[]>
 		{
 			{ "item/consumable/all", new string[0] },
 			{ "avatar/top", new[] { "avatar", "avatar_items" } },
 			{ "gallery/top", new[] { "still_info" } },
-			{ "shop/music/top", new[] { "shop_array" } },
 			{ "charamide/serial/list", new[] { "charamide_serial" } },
 			{ "user/title/top", new[] { "user_title", "decoration_frame" } },
 			{ "studio/top", new string[0] },
@@ -693,7 +692,7 @@ namespace Server
 			if (userData) common["user_data"] = new Dictionary<string, object> { { "user_param", new Dictionary<string, object> { { "user_id", int.Parse(user.userId) }, { "name", user.name }, { "rank", user.rank }, { "ap", user.ap }, { "ap_max", user.apMax } } } };
 			if (userData) Dormitory((Dictionary<string, object>)((Dictionary<string, object>)common["user_data"])["user_param"], user);
 			if (userData) Units((Dictionary<string, object>)common["user_data"], user);
-			if (userData) ((Dictionary<string, object>)common["user_data"])["user_consumable_item"] = ConsumableItems(user);
+			if (userData) ((Dictionary<string, object>)common["user_data"])["consumable_item"] = ConsumableItems(user);
 			if (userData) ((Dictionary<string, object>)common["user_data"])["user_card"] = Cards(user);
 			if (userData) foreach (var part in userDataParts) part((Dictionary<string, object>)common["user_data"], user);
 			if (ResourceVersion != 0) common["resource_version"] = ResourceVersion;
