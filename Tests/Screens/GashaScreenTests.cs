@@ -1,14 +1,16 @@
 using System.Linq;
+using Syrobex;
 using UnityEngine;
 using UnityEngine.UI;
-using Syrobex;
 using Xunit;
 
 /// <summary>
 /// The gasha group from the running program, as a new user plays it: GASHA_TOP offers the master
 /// data's gasha (m_gacha 1, open by its m_gacha_schedule row); a roll of 10 (m_gacha_roll, paid with
 /// m_gacha_payment 2: 450 jewels) confirmed in the jewel modal goes through GASHA_EFFECT to
-/// GASHA_RESULT, and the cards drawn from the gasha's lineup are the user's.
+/// GASHA_RESULT, and the cards drawn from the gasha's lineup are the user's. The limited gasha
+/// point's exchange (GASHA_EXCHANGE_TOP, LIST, DETAIL) spends the new user's 300 points for a card,
+/// shown the same way. The host sends a closing modal's close-clip event, as it does while it runs.
 /// </summary>
 [Collection("PlayerLoop")]
 public class GashaScreenTests
@@ -26,13 +28,8 @@ public class GashaScreenTests
 			PlayerLoop.RunFrames(120);
 			var ten = Object.FindObjectsOfType<GashaButton>().Single(b => b.gameObject.activeInHierarchy && b.GetComponentsInChildren<Text>().Any(t => t.name == "rollNumText" && t.text == "10"));
 			Player.Host.Tap(ten.Button);
-			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is StoneConsumptionModalController, 600));
-			PlayerLoop.RunFrames(60);
-			Player.Host.Tap(Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
-			Assert.True(Until(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "GASHA_EFFECT", 3000));
-			PlayerLoop.RunFrames(60);
-			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnSkip"));
-			Assert.True(Until(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "GASHA_RESULT", 3000));
+			Decide<StoneConsumptionModalController>();
+			ThroughTheEffect();
 
 			Assert.Equal(2550, user.stone);
 			// The lineup (m_gacha_lineup) holds chara 3's two cards, which the result names.
@@ -53,25 +50,42 @@ public class GashaScreenTests
 			// The limited point's button (m_gacha_point 1: the new user holds 300 of it).
 			var point = Object.FindObjectsOfType<GashaExchangePointButton>().Single(b => b.name.EndsWith("(Clone)"));
 			Player.Host.Tap(Field<ButtonComponent>(point, "button"));
-			Assert.True(Until(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "GASHA_EXCHANGE_LIST", 1200));
+			Assert.True(Shown("GASHA_EXCHANGE_LIST"));
 			PlayerLoop.RunFrames(60);
 			var row = Object.FindObjectsOfType<GashaExchangeListDataView>().Single(v => Field<MstGashaExchangeItemData>(v, "mstData").itemId == 1030201);
 			Player.Host.Tap(Field<ButtonComponent>(row, "button"));
-			Assert.True(Until(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "GASHA_EXCHANGE_DETAIL", 1200));
+			Assert.True(Shown("GASHA_EXCHANGE_DETAIL"));
 			PlayerLoop.RunFrames(60);
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "exchangeButton"));
-			Assert.True(Until(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is BuyItemModalController, 600));
-			PlayerLoop.RunFrames(60);
-			Player.Host.Tap(Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
-			Assert.True(Until(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "GASHA_EFFECT", 3000));
-			PlayerLoop.RunFrames(60);
-			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnSkip"));
-			Assert.True(Until(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "GASHA_RESULT", 3000));
+			Decide<BuyItemModalController>();
+			ThroughTheEffect();
 
 			Assert.Contains(1030201, user.cards);
 			Assert.Equal(0, user.gachaPoints[1]);
 			Assert.Equal("Aki Beniya", RunningGame.TextOf("txtCharaName"));
 		});
+	}
+
+	static bool Shown(string page)
+	{
+		return Until(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == page, 3000);
+	}
+
+	/// <summary>Waits for the confirmation modal, looks at it for a second and taps its decide button.</summary>
+	internal static void Decide<T>() where T : ModalController
+	{
+		Assert.True(Until(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T, 1200));
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap(Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
+	}
+
+	/// <summary>GASHA_EFFECT, skipped as a player may, to GASHA_RESULT.</summary>
+	static void ThroughTheEffect()
+	{
+		Assert.True(Shown("GASHA_EFFECT"));
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnSkip"));
+		Assert.True(Shown("GASHA_RESULT"));
 	}
 
 	/// <summary>Runs frames until the condition holds, sending each closing modal its close clip's event (AnimExitCloseState) as the host does while it runs.</summary>

@@ -38,9 +38,7 @@ public class ShopScreenTests
 			PlayerLoop.RunFrames(60);
 			// m_shop_item 2: an AP drink (m_item 101001) for 100 jewels.
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Row(2), "btnBuy"));
-			Assert.True(GashaScreenTests.Until(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is StoneConsumptionModalController, 600));
-			PlayerLoop.RunFrames(60);
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
+			GashaScreenTests.Decide<StoneConsumptionModalController>();
 			Assert.True(GashaScreenTests.Until(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is JewelShopResultModalController, 1200));
 
 			Assert.Equal(2900, user.stone);
