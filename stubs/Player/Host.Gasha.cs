@@ -1,9 +1,5 @@
 // The host's parts of the gasha and shop screens: what their prefabs hold besides the component
 // named like them.
-using System;
-using Syrobex;
-using UnityEngine;
-
 namespace Player
 {
 	public static partial class Host
@@ -16,7 +12,7 @@ namespace Player
 			PrefabParts["GashaExchangeConfilmModal"] = new[] { typeof(BuyItemModalController) };
 			PrefabParts["GashaExchangeHistoryModal"] = new[] { typeof(GashaExchageHistoryModalController) };
 			PrefabParts["GashaExchangeHistoryDataView"] = new[] { typeof(GashaExchageHistoryDataView) };
-			// The jewel shop's rows, its confirmation's pack rows, (the jewel spending modal's own layout) and its result list with its rows.
+			// The jewel shop's rows, its confirmation (the jewel spending modal in its own layout) with the pack's rows, and its result list with its rows.
 			PrefabParts["JewelShopListView"] = new[] { typeof(JewelShopListDataView) };
 			PrefabParts["JewelShopConsumptionView"] = new[] { typeof(RewardListBaseDataView) };
 			PrefabParts["StoneConsumptionModal_JewelShop"] = new[] { typeof(StoneConsumptionModalController) };

@@ -11,8 +11,8 @@
 //   adds them to the user's cards (response_param NEW for a card not held before), adds one point a card
 //   to the schedule's gasha point and keeps each card drawn for gacha/history (newest first, 100 a page).
 //   gacha/exchange/top and gacha/exchange/pointlist send the user's points; gacha/exchange spends an
-//   m_gacha_exchange_item's points (its exchange's point) and gives its item, kept for
-//   gacha/exchange/history.
+//   m_gacha_exchange_item's points (its exchange's point), num times, and gives its item, kept for
+//   gacha/exchange/history. The new user's points are NewUserGachaPoints.
 // Shop: shop/lineup lists the m_shop_item rows of the shop type asked for (type, else the jewel shop's
 //   item packs) that are on sale now, with the user's bought count; shop/buy spends the row's payment
 //   item and gives its m_shop_item_pack items (refused past buy_count_max or without enough to pay).
@@ -24,8 +24,8 @@
 //   exchange_count_max or without the points).
 // AP: shop/ap/top sends the recovery with jewels (the m_shop row: its price) and the items that recover AP
 //   (m_item type 101); shop/ap/purchase fills the user's AP for that price (refused when full).
-// Items a user gets: a card (m_card) joins its cards, jewels (item 3) its stone, anything else its
-//   consumable items.
+// Items a user gets: a card (m_card) joins its cards (nothing more for a card held), jewels (m_item 3 or 1)
+//   its stone, anything else its consumable items.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -229,19 +229,19 @@ namespace Server
 			return Answer(user, result, true);
 		}
 
-		/// <summary>gacha/exchange: one m_gacha_exchange_item (exchange id, list no) for its points.</summary>
+		/// <summary>gacha/exchange: an m_gacha_exchange_item (exchange id, list no), num times (1 when not sent: the card detail's exchange), for its points.</summary>
 		string GachaExchange(User user, JsonElement action, Dictionary<string, object> result)
 		{
-			int exchangeId = Number(action, "gacha_exchange_id"), listNo = Number(action, "list_no");
+			int exchangeId = Number(action, "gacha_exchange_id"), listNo = Number(action, "list_no"), times = Math.Max(Number(action, "num"), 1);
 			var exchange = MasterRows("m_gacha_exchange").FirstOrDefault(e => e["gacha_exchange_id"].GetInt32() == exchangeId);
 			var item = exchange == null ? null : MasterRows("m_gacha_exchange_item").FirstOrDefault(i => i["exchange_list_id"].GetInt32() == exchange["exchange_list_id"].GetInt32() && i["list_no"].GetInt32() == listNo);
 			if (item == null) return Error(STATUS_ERROR, "EXCHANGE_NOT_FOUND", "1");
-			int pointId = exchange["gacha_point_id"].GetInt32(), cost = item["gacha_point"].GetInt32();
+			int pointId = exchange["gacha_point_id"].GetInt32(), cost = item["gacha_point"].GetInt32() * times;
 			var before = new Dictionary<int, int>(GachaPoints(user));
 			before.TryGetValue(pointId, out int had);
 			if (had < cost) return Error(STATUS_ERROR, "POINT_NOT_ENOUGH", "1");
 			GachaPoints(user)[pointId] = had - cost;
-			int itemId = item["item_id"].GetInt32(), num = item["num"].GetInt32();
+			int itemId = item["item_id"].GetInt32(), num = item["num"].GetInt32() * times;
 			bool isNew = Give(user, itemId, num, "ガシャポイント交換");
 			user.exchangeHistory.Insert(0, new Dictionary<string, object> { { "gacha_exchange_id", exchangeId }, { "gacha_point_id", pointId }, { "gacha_point", cost }, { "item_id", itemId }, { "num", num }, { "datetime", Now() } });
 			result["gacha_points"] = GachaPointRows(user, before);
