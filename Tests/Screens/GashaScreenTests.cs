@@ -1,49 +1,100 @@
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
+using Syrobex;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The gasha group from the running program: the gasha top (GASHA_TOP) lists the gachas the server
-/// stand-in offers; once the player taps the first one's banner and it is centred, its roll button
-/// shows the roll count the server sent and the price of that roll's payment in the master data
-/// (m_gacha_payment 2).
+/// The gasha group from the running program, as a new user plays it: GASHA_TOP offers the master
+/// data's gasha (m_gacha 1, open by its m_gacha_schedule row); a roll of 10 (m_gacha_roll, paid with
+/// m_gacha_payment 2: 450 jewels) confirmed in the jewel modal goes through GASHA_EFFECT to
+/// GASHA_RESULT, and the cards drawn from the gasha's lineup are the user's. The limited gasha
+/// point's exchange (GASHA_EXCHANGE_TOP, LIST, DETAIL) spends the new user's 300 points for a card,
+/// shown the same way. The host sends a closing modal's close-clip event, as it does while it runs.
 /// </summary>
 [Collection("PlayerLoop")]
 public class GashaScreenTests
 {
 	[Fact]
-	public void TheGashaTopPricesTheServersRollFromTheMasterData()
+	public void ARollOfTenSpendsTheJewelsAndAddsTheDrawnCards()
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			server.Gachas[1] = new Dictionary<int, int> { { 10, 2 } };
-
+			var user = server.FindUser(LoginManager.GetUuid());
 			RunningGame.Open("GASHA_TOP");
-			// As a player, who looks for a second before tapping.
+			Assert.Equal("3000", RunningGame.TextOf("txtStone"));
 			PlayerLoop.RunFrames(60);
-			var banner = Object.FindObjectsOfType<GashaTopListDataView>().Single();
-			Tap((Component)Field(banner, "btn").GetValue(banner));
+			Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectsOfType<GashaTopListDataView>().Single(), "btn"));
 			PlayerLoop.RunFrames(120);
+			var ten = Object.FindObjectsOfType<GashaButton>().Single(b => b.gameObject.activeInHierarchy && b.GetComponentsInChildren<Text>().Any(t => t.name == "rollNumText" && t.text == "10"));
+			Player.Host.Tap(ten.Button);
+			Decide<StoneConsumptionModalController>();
+			ThroughTheEffect();
 
-			Assert.Equal("10", RunningGame.TextOf("rollNumText"));
-			Assert.Equal("450", RunningGame.TextOf("paymentNumText"));
+			Assert.Equal(2550, user.stone);
+			// The lineup (m_gacha_lineup) holds chara 3's two cards, which the result names.
+			Assert.Contains(user.cards, c => c == 1030101 || c == 1030201);
+			Assert.Equal("Aki Beniya", RunningGame.TextOf("txtCharaName"));
+			Assert.Equal("2550", RunningGame.TextOf("txtStone"));
 		});
 	}
 
-	static FieldInfo Field(object target, string name)
+	[Fact]
+	public void AnExchangeSpendsTheLimitedPointsForTheCard()
 	{
-		return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			RunningGame.Open("GASHA_EXCHANGE_TOP");
+			PlayerLoop.RunFrames(60);
+			// The limited point's button (m_gacha_point 1: the new user holds 300 of it).
+			var point = Object.FindObjectsOfType<GashaExchangePointButton>().Single(b => b.name.EndsWith("(Clone)"));
+			Player.Host.Tap(Field<ButtonComponent>(point, "button"));
+			Assert.True(Shown("GASHA_EXCHANGE_LIST"));
+			PlayerLoop.RunFrames(60);
+			var row = Object.FindObjectsOfType<GashaExchangeListDataView>().Single(v => Field<MstGashaExchangeItemData>(v, "mstData").itemId == 1030201);
+			Player.Host.Tap(Field<ButtonComponent>(row, "button"));
+			Assert.True(Shown("GASHA_EXCHANGE_DETAIL"));
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "exchangeButton"));
+			Decide<BuyItemModalController>();
+			ThroughTheEffect();
+
+			Assert.Contains(1030201, user.cards);
+			Assert.Equal(0, user.gachaPoints[1]);
+			Assert.Equal("Aki Beniya", RunningGame.TextOf("txtCharaName"));
+		});
 	}
 
-	static void Tap(Component target)
+	static bool Shown(string page)
 	{
-		var data = new PointerEventData(EventSystem.current) { pointerId = 0 };
-		ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerDownHandler);
-		ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerUpHandler);
-		ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerClickHandler);
+		return PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == page, 3000);
+	}
+
+	/// <summary>Waits for the confirmation modal, looks at it for a second and taps its decide button.</summary>
+	internal static void Decide<T>() where T : ModalController
+	{
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T, 1200));
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap(Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
+	}
+
+	/// <summary>GASHA_EFFECT, skipped as a player may, to GASHA_RESULT.</summary>
+	static void ThroughTheEffect()
+	{
+		Assert.True(Shown("GASHA_EFFECT"));
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnSkip"));
+		Assert.True(Shown("GASHA_RESULT"));
+	}
+
+	internal static T Field<T>(object target, string name)
+	{
+		for (var t = target.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(target);
+		}
+		return default(T);
 	}
 }

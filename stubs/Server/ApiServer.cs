@@ -18,15 +18,14 @@
 //   values) and its consumable items (none at first) in common.user_data; stoneShop/list sells nothing (no products); home/login,
 //   log/front/registration and live/spot/saveSpot (the client keeps the spot it saves and reads
 //   nothing of the answer) answer an empty action.
-// Shop: gacha/exchange/top (asked by the shop top) answers an empty action: no user data to update.
 // Profile: user/profile answers a user who wears no avatar items and has played no live.
 // Other pages: the user holds nothing of theirs; avatar/top, gallery/top,
-//   shop/music/top, shop/lineup (each shop type), shop/recycle/top, charamide/serial/list and user/title/top send empty lists (OwnedNothing); studio/top sends no studio layout, character set or likes.
+//   charamide/serial/list and user/title/top send empty lists (OwnedNothing); studio/top sends no studio layout, character set or likes.
 // Cards: card/luck/top sends the card's luck item (m_card luck_cost_item_id) with the number the user
 //   holds; growthBoard/top the card's m_growth_board and m_growth_board_panel rows (master_data) and
 //   no panel released (the server keeps no releases).
 // Screens: talent/top sends its
-//   units (in common.user_data, as every answer with user data), gacha/top the gachas on offer (Gachas) with their rolls.
+//   units (in common.user_data, as every answer with user data).
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
 //   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); dormitory/deck/top the dormitory sets the
 //   user has saved (decks: none at first); story/top/index releases the main stories of the
@@ -105,9 +104,6 @@ namespace Server
 		public int ResourceVersion;
 		public int MasterVersion;
 
-		/// <summary>The gachas on offer for gacha/top: m_gacha id -> roll count -> m_gacha_payment id.</summary>
-		public readonly Dictionary<int, Dictionary<int, int>> Gachas = new Dictionary<int, Dictionary<int, int>>();
-
 		/// <summary>http://127.0.0.1:port, set by Start.</summary>
 		public string BaseUrl { get; private set; }
 		/// <summary>The API names received, in order.</summary>
@@ -149,7 +145,7 @@ namespace Server
 			public readonly HashSet<int> eventsInitialized = new HashSet<int>();
 			/// <summary>Whether the user has been to the park (park/top's is_first_enter until then).</summary>
 			public bool parkEntered;
-			/// <summary>The consumable items the user holds (item id to count), sent in user_data (user_consumable_item).</summary>
+			/// <summary>The consumable items the user holds (item id to count), sent in user_data (consumable_item, the name TsukiTunesPanelController reads there).</summary>
 			public readonly SortedDictionary<int, int> consumableItems = new SortedDictionary<int, int>();
 			/// <summary>The dormitory sets the user has saved (deck_no from 1), for dormitory/deck/top.</summary>
 			public readonly List<Deck> decks = new List<Deck>();
@@ -467,8 +463,6 @@ namespace Server
 				case "log/front/registration":
 				case "live/spot/saveSpot":
 					return Answer(current, result);
-				case "gacha/exchange/top":
-					return Answer(current, result);
 				case "user/profile":
 					result["avatar"] = new object[0];
 					result["live"] = NoLives();
@@ -502,8 +496,6 @@ namespace Server
 							result["luck_cost_item"] = new Dictionary<string, object> { { "item_id", mst["luck_cost_item_id"].GetInt32() }, { "num", held } };
 						}
 					return Answer(current, result);
-				case "gacha/top":
-					return Answer(current, GachaTop());
 				case "scrounge/top":
 					return Answer(current, ScroungeTop());
 				case "friend/top":
@@ -538,14 +530,11 @@ namespace Server
 			}
 		}
 
-		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no worn or owned avatar parts, no stills of read stories, no songs or shop goods on sale, no recycle exchanges, no serial codes, no titles or frames, nothing set in the studio.</summary>
+		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no worn or owned avatar parts, no stills of read stories, no serial codes, no titles or frames, nothing set in the studio.</summary>
 		static readonly Dictionary<string, string[]> OwnedNothing = new Dictionary<string, string[]>
 		{
 			{ "avatar/top", new[] { "avatar", "avatar_items" } },
 			{ "gallery/top", new[] { "still_info" } },
-			{ "shop/music/top", new[] { "shop_array" } },
-			{ "shop/lineup", new[] { "lineup" } },
-			{ "shop/recycle/top", new[] { "exchange_data_array" } },
 			{ "charamide/serial/list", new[] { "charamide_serial" } },
 			{ "user/title/top", new[] { "user_title", "decoration_frame" } },
 			{ "studio/top", new string[0] },
@@ -604,19 +593,6 @@ namespace Server
 			return rows;
 		}
 
-		/// <summary>gacha/top: each gacha on offer with its rolls (roll count, payment id) and no odds tables.</summary>
-		Dictionary<string, object> GachaTop()
-		{
-			var gachas = new List<object>();
-			foreach (var gacha in Gachas)
-			{
-				var rolls = new List<object>();
-				foreach (var roll in gacha.Value) rolls.Add(new Dictionary<string, object> { { "roll_count", roll.Key }, { "payment_id", roll.Value } });
-				gachas.Add(new Dictionary<string, object> { { "gacha_id", gacha.Key }, { "gacha_roll_info", rolls }, { "gacha_drawing_info", new object[0] } });
-			}
-			return new Dictionary<string, object> { { "gacha_info_array", gachas } };
-		}
-
 		/// <summary>scrounge/top: the user asks for no item and has shared none (no contribution), wears no avatar items, no other user asks; the sharing rules are ScroungeDefine.</summary>
 		Dictionary<string, object> ScroungeTop()
 		{
@@ -652,7 +628,7 @@ namespace Server
 			if (userData) common["user_data"] = new Dictionary<string, object> { { "user_param", new Dictionary<string, object> { { "user_id", int.Parse(user.userId) }, { "name", user.name }, { "rank", user.rank }, { "ap", user.ap }, { "ap_max", user.apMax } } } };
 			if (userData) Dormitory((Dictionary<string, object>)((Dictionary<string, object>)common["user_data"])["user_param"], user);
 			if (userData) Units((Dictionary<string, object>)common["user_data"], user);
-			if (userData) ((Dictionary<string, object>)common["user_data"])["user_consumable_item"] = ConsumableItems(user);
+			if (userData) ((Dictionary<string, object>)common["user_data"])["consumable_item"] = ConsumableItems(user);
 			if (userData) ((Dictionary<string, object>)common["user_data"])["user_card"] = Cards(user);
 			if (userData) foreach (var part in userDataParts) part((Dictionary<string, object>)common["user_data"], user);
 			if (ResourceVersion != 0) common["resource_version"] = ResourceVersion;
