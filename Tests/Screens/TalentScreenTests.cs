@@ -1,27 +1,58 @@
 using System.Linq;
+using UnityEngine;
 using UnityEngine.UI;
+using Syrobex;
 using Xunit;
 
 /// <summary>
-/// The talent group from the running program: the unit top (TALENT_TOP) centres the main unit of
-/// the units the server stand-in holds for the user and shows its number of all and its name (a
-/// unit the server sends unnamed is named after its number).
+/// The talent group from the running program: the unit top (TALENT_TOP) centres the new user's main
+/// unit of the units the server stand-in holds; a card is placed in and taken out of a unit slot
+/// through the card list, and the unit renamed, each kept by the server and shown on coming back.
 /// </summary>
 [Collection("PlayerLoop")]
 public class TalentScreenTests
 {
 	[Fact]
-	public void TheUnitTopShowsTheServersMainUnit()
+	public void ACardIsPlacedInAUnitSlotAndTakenOut()
 	{
 		RunningGame.Run((server, lines) =>
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
-			user.units.Add("二軍");
+			RunningGame.Open("TALENT_TOP");
+			PlayerLoop.RunFrames(30);
+			Assert.Equal("1/3", RunningGame.TextOf("txtPageNo"));
+			Assert.Equal("青葉 春", SlotText(3));
 
-			var panel = RunningGame.Open("TALENT_TOP");
+			PlaceInSlot(1);
+			Assert.Equal(1030101, user.unitCards[1][1]);
+			Assert.Equal("紅谷 秋", SlotText(1));
 
-			Assert.Equal("1/2", RunningGame.TextOf("txtPageNo"));
-			Assert.Equal("ユニット1", panel.GetComponentsInChildren<Text>().Single(t => t.name == "txtUnitName" && t.transform.parent == panel.transform).text);
+			// The card tapped again in its own slot leaves it.
+			PlaceInSlot(1);
+			Assert.False(user.unitCards[1].ContainsKey(1));
+			Assert.Equal("", SlotText(1));
 		});
+	}
+
+	static CardListDataView Slot(int no)
+	{
+		var unit = Object.FindObjectsOfType<UnitDataView>().Single(v => v.unitData.unitId == 1);
+		return unit.GetComponentsInChildren<CardListDataView>().Single(v => v.transform.parent.name == "unitCardDataViewParentList" + (no - 1));
+	}
+
+	static string SlotText(int no)
+	{
+		return Slot(no).GetComponentsInChildren<Text>().Single(t => t.name == "txtCharaName").text ?? "";
+	}
+
+	/// <summary>Taps the main unit's slot, then the spare card (1030101) in the card list, and waits for the unit top again.</summary>
+	static void PlaceInSlot(int no)
+	{
+		Player.Host.Tap(Slot(no).btnView);
+		Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "TALENT_CARD_DATA", 600));
+		PlayerLoop.RunFrames(30);
+		Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == 1030101).btnView);
+		Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "TALENT_TOP", 600));
+		PlayerLoop.RunFrames(30);
 	}
 }

@@ -24,11 +24,8 @@
 // Profile: user/profile answers a user who wears no avatar items and has played no live.
 // Other pages: the user holds nothing of theirs; item/consumable/all, avatar/top, gallery/top,
 //   shop/music/top, shop/lineup (each shop type), shop/recycle/top, charamide/serial/list and user/title/top send empty lists (OwnedNothing); studio/top sends no studio layout, character set or likes.
-// Cards: card/luck/top sends the card's luck item (m_card luck_cost_item_id) with the number the user
-//   holds; growthBoard/top the card's m_growth_board and m_growth_board_panel rows (master_data) and
-//   no panel released (the server keeps no releases).
-// Screens: live/list/top sends the user's lives (playable), mail/list its presents, talent/top its
-//   units (in common.user_data, as every answer with user data), gacha/top the gachas on offer (Gachas) with their rolls.
+// Talent (units, cards, growth boards): ApiServer.Talent.cs.
+// Screens: live/list/top sends the user's lives (playable), mail/list its presents, gacha/top the gachas on offer (Gachas) with their rolls.
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
 //   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); dormitory/deck/top the dormitory sets the
 //   user has saved (decks: none at first); story/top/index releases the main stories of the
@@ -135,7 +132,7 @@ namespace Server
 			public readonly List<int> lives = new List<int>();
 			/// <summary>The presents (item id, count, message) waiting in the user's present box, for mail/list.</summary>
 			public readonly List<Present> presents = new List<Present>();
-			/// <summary>The names of the user's talent units (unit ids from 1; an empty name: the game names it), the first the main unit, for talent/top.</summary>
+			/// <summary>The names of the user's talent units (unit ids from 1; an empty name: the game names it), for talent/top (the main unit: mainUnit, ApiServer.Talent.cs).</summary>
 			public readonly List<string> units = new List<string>();
 			/// <summary>The cards the user holds (m_card ids, each at level 1 with its master row's start values), sent in user_data (user_card).</summary>
 			public readonly List<int> cards = new List<int>();
@@ -408,6 +405,7 @@ namespace Server
 					user.userCode = (int.Parse(user.userId) * 7919 % 1000000000).ToString("D9");
 					user.units.Add(string.Empty);
 					if (NewUserCard != 0) { user.cards.Add(NewUserCard); user.unitCards[1] = new Dictionary<int, int> { { 3, NewUserCard } }; }
+					NewTalentUser(user);
 					users[user.uuid] = user;
 					result["uuid"] = user.uuid;
 					result["user_id"] = user.userId;
@@ -512,31 +510,6 @@ namespace Server
 					return Answer(current, result);
 				case "mail/list":
 					return Answer(current, MailList(current, action));
-				case "talent/top":
-					return Answer(current, result, true);
-				case "growthBoard/top":
-					// The card's boards and their panels (m_growth_board, m_growth_board_panel of the published set, which the client takes from this answer only) and the panels the user has released on each: none (the server keeps no releases).
-					var boards = new List<object>();
-					var boardIds = new List<object>();
-					var released = new List<object>();
-					foreach (var board in MasterRows("m_growth_board"))
-						if (board["card_id"].GetInt32() == Number(action, "item_id"))
-						{
-							boardIds.Add(board["growth_board_id"].GetInt32());
-							released.Add(new Dictionary<string, object> { { "growth_board_id", board["growth_board_id"].GetInt32() }, { "growth_board_panel_ids", new object[0] } });
-						}
-					result["master_data"] = new[] { MasterTable("m_growth_board", "card_id", new List<object> { Number(action, "item_id") }), MasterTable("m_growth_board_panel", "growth_board_id", boardIds) };
-					result["release_panel"] = released;
-					return Answer(current, result);
-				case "card/luck/top":
-					// The item that raises the card's luck (its m_card row's luck_cost_item_id) with the number the user holds of it; a card without one is sent none.
-					foreach (var mst in MasterRows("m_card"))
-						if (mst["item_id"].GetInt32() == Number(action, "card_item_id") && mst["luck_cost_item_id"].GetInt32() != 0)
-						{
-							current.consumableItems.TryGetValue(mst["luck_cost_item_id"].GetInt32(), out int held);
-							result["luck_cost_item"] = new Dictionary<string, object> { { "item_id", mst["luck_cost_item_id"].GetInt32() }, { "num", held } };
-						}
-					return Answer(current, result);
 				case "gacha/top":
 					return Answer(current, GachaTop());
 				case "scrounge/top":
