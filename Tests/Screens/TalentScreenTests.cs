@@ -19,7 +19,7 @@ public class TalentScreenTests
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
 			RunningGame.Open("TALENT_TOP");
-			PlayerLoop.RunFrames(30);
+			Player.Host.RunFrames(30);
 			Assert.Equal("1/3", RunningGame.TextOf("txtPageNo"));
 			Assert.Equal("青葉 春", SlotText(3));
 
@@ -32,6 +32,62 @@ public class TalentScreenTests
 			Assert.False(user.unitCards[1].ContainsKey(1));
 			Assert.Equal("", SlotText(1));
 		});
+	}
+
+	[Fact]
+	public void TheUnitIsRenamed()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var top = (TalentTopPanelController)RunningGame.Open("TALENT_TOP");
+			Player.Host.RunFrames(30);
+			Player.Host.Tap(top.btnUnitNameButton);
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<UnitNameChangeModalController>() != null, 300));
+			Player.Host.RunFrames(30);
+			var modal = Object.FindObjectOfType<UnitNameChangeModalController>();
+			modal.inpUnitName.text = "一軍";
+			Player.Host.Tap(modal.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
+			Player.Host.RunFrames(120);
+
+			Assert.Equal("一軍", server.FindUser(LoginManager.GetUuid()).units[0]);
+			Assert.Equal("一軍", top.txtUnitName.text);
+		});
+	}
+
+	[Fact]
+	public void AGrowthBoardPanelIsReleasedForItsItems()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			RunningGame.Open("TALENT_GROWTH_BOARD", 1010101);
+			Player.Host.RunFrames(60);
+			var check = TapPanel(1);
+			Assert.Equal("1月の誕生石（SS） 3/2", check.GetComponentsInChildren<Text>().Single(t => t.name == "txtCost").text);
+			Player.Host.Tap(check.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
+			Player.Host.RunFrames(300);
+			Assert.Equal(1, user.growthItems[401001]);
+			Assert.Contains(1, user.cardStates[1010101].panels[1]);
+
+			// The panel tapped again is released: nothing left to decide.
+			check = TapPanel(1);
+			Assert.False(check.GetComponentsInChildren<ButtonComponent>(true).Single(b => b.name == "decideButton").gameObject.activeSelf);
+		});
+	}
+
+	/// <summary>Taps the growth board's panel; the release check modal it opens.</summary>
+	static GrowthBoardReleaseModalController TapPanel(int no)
+	{
+		var panel = Object.FindObjectsOfType<GrowthBoardPanelDataView>().Single(p => p.gameObject.activeInHierarchy && ((MstGrowthBoardPanelData)Field(p, "panelData"))?.panelIndex == no);
+		Player.Host.Tap((Component)Field(panel, "btnComponent"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<GrowthBoardReleaseModalController>() != null, 300));
+		Player.Host.RunFrames(30);
+		return Object.FindObjectOfType<GrowthBoardReleaseModalController>();
+	}
+
+	static object Field(object target, string name)
+	{
+		return target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
 	}
 
 	static CardListDataView Slot(int no)
@@ -50,9 +106,9 @@ public class TalentScreenTests
 	{
 		Player.Host.Tap(Slot(no).btnView);
 		Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "TALENT_CARD_DATA", 600));
-		PlayerLoop.RunFrames(30);
+		Player.Host.RunFrames(30);
 		Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == 1030101).btnView);
 		Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "TALENT_TOP", 600));
-		PlayerLoop.RunFrames(30);
+		Player.Host.RunFrames(30);
 	}
 }

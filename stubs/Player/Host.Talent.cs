@@ -1,18 +1,19 @@
 // The host's part of the Unity player for the talent group: what the talent screens' prefabs hold
 // besides the component named like them.
 using System;
-using UnityEngine.UI;
+using UnityEngine;
 
 namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The unit top's centring (CenterOnChild) sits on its unit list's scroll content, where the list puts the unit views (so the left/right buttons and the centring reach each unit); the growth board's release check modal carries its controller (GrowthBoardReleaseModalController, named otherwise than the prefab).</summary>
+		/// <summary>The unit top's centring (CenterOnChild) sits on its unit list's scroll content, where the list puts the unit views (so the left/right buttons and the centring reach each unit); the growth board's release check modal carries its controller (GrowthBoardReleaseModalController, named otherwise than the prefab); the growth board's panel view (GrowthBoardPanel, its GrowthBoardPanelDataView in PrefabParts) does not carry the board page's controller GrowthBoardPanelController that its name would give it.</summary>
 		[HostParts]
 		static void TalentParts()
 		{
 			PrefabSharedParts.Add(("Prefabs/Panel/TALENT/TalentTopPanelController", "centerOn", "dataViewList._scrollRect.m_Content"));
 			PrefabParts["GrowthBoardReleaseCheckModal"] = new[] { typeof(GrowthBoardReleaseModalController) };
+			Placeholder.NotByName.Add("GrowthBoardPanel");
 		}
 	}
 }

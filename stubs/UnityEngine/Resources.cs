@@ -108,6 +108,8 @@ namespace UnityEngine
 
 		/// <summary>The components that the host knows a prefab of that name holds besides (or instead of) the one named like it: a canvas root's Canvas, a view named otherwise than its class ...; under "Type.field", what the blank child filling that field holds besides (for a field of an abstract type, the concrete component that fills it).</summary>
 		public static readonly Dictionary<string, Type[]> Parts = new Dictionary<string, Type[]>();
+		/// <summary>The prefab names that carry no component found by the name rule, only their Parts (a part named like a page's controller + "Controller" that it does not carry).</summary>
+		public static readonly HashSet<string> NotByName = new HashSet<string>();
 		static Dictionary<string, Type> s_ComponentTypes;
 
 		static Type FindComponentType(string name)
@@ -147,7 +149,7 @@ namespace UnityEngine
 		{
 			var go = new GameObject(name, false);
 			go.UseRectTransform();
-			var type = componentType != null && !componentType.IsAbstract ? componentType : FindComponentType(name);
+			var type = componentType != null && !componentType.IsAbstract ? componentType : NotByName.Contains(name) ? null : FindComponentType(name);
 			foreach (var t in (type != null ? new[] { type } : Type.EmptyTypes).Concat(Parts.TryGetValue(name, out var parts) ? parts : Type.EmptyTypes))
 			{
 				if (go.GetComponent(t) != null) continue;
