@@ -75,6 +75,34 @@ public class TalentScreenTests
 		});
 	}
 
+	[Fact]
+	public void TheCardsLuckIsRaisedForItsItems()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			RunningGame.Open("TALENT_CARD_DATA", AppDefine.CARD_PAGE_STATE.CARD_LIST);
+			Player.Host.RunFrames(30);
+			Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == 1010101).btnView);
+			Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "TALENT_CARD_DETAIL", 600));
+			Player.Host.RunFrames(30);
+			var detail = PageManager.Instance.currentPanelCtrl;
+			Player.Host.Tap((Component)Field(detail, "btnFashionable"));
+			Player.Host.RunFrames(10);
+			var luck = Object.FindObjectOfType<CardFashionableDataView>();
+			Assert.Equal("0/10", RunningGame.TextOf("txtNowFashionable"));
+			foreach (var button in new[] { "btnMax", "btnMax", "decideButton" })
+			{
+				Player.Host.Tap((Component)Field(luck, button));
+				Player.Host.RunFrames(30);
+			}
+			Player.Host.RunFrames(120);
+			Assert.Equal("2/10", RunningGame.TextOf("txtNowFashionable"));
+			Assert.Equal(2, user.cardStates[1010101].luck);
+			Assert.Equal(3, user.consumableItems[4001001]);
+		});
+	}
+
 	/// <summary>Taps the growth board's panel; the release check modal it opens.</summary>
 	static GrowthBoardReleaseModalController TapPanel(int no)
 	{

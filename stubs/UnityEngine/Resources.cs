@@ -162,6 +162,9 @@ namespace UnityEngine
 
 		static void Fill(Component component, int depth) { Fill(component, component, depth); }
 
+		/// <summary>Fills a part's serialized fields as a placeholder's component's are (for a part the host knows a prefab holds below the placeholder's depth); fields already set are kept.</summary>
+		public static void FillPart(Component component) { Fill(component, 0); }
+
 		/// <summary>Fills the serialized fields of the component, or of a [Serializable] class or struct value it holds (their blank children go under the component).</summary>
 		static void Fill(Component owner, object target, int depth)
 		{
