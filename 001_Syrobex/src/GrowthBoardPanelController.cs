@@ -506,7 +506,7 @@ public class GrowthBoardPanelController : PanelController, ITutorial
 
                 releaseDict.Add(growth_board_id, new List<int>());
 
-                foreach (var panelId in subAppData["growth_board_panel_ids"].getArray)
+                foreach (AppData panelId in subAppData["growth_board_panel_ids"].getArray)
                 {
                     releaseDict[growth_board_id].Add((int)panelId);
 

@@ -55,7 +55,7 @@ public class TalentScreenTests
 	}
 
 	[Fact]
-	public void AGrowthBoardPanelIsReleasedForItsItems()
+	public void AGrowthBoardPanelIsReleasedForItsItemsAndStaysReleased()
 	{
 		RunningGame.Run((server, lines) =>
 		{
@@ -69,8 +69,12 @@ public class TalentScreenTests
 			Assert.Equal(1, user.growthItems[401001]);
 			Assert.Contains(1, user.cardStates[1010101].panels[1]);
 
-			// The panel tapped again is released: nothing left to decide.
+			// Back on the board later: the panel is released (nothing left to decide), its items spent.
+			RunningGame.Open("TALENT_TOP");
+			RunningGame.Open("TALENT_GROWTH_BOARD", 1010101);
+			Player.Host.RunFrames(60);
 			check = TapPanel(1);
+			Assert.Equal("1月の誕生石（SS） 1/2", check.GetComponentsInChildren<Text>().Single(t => t.name == "txtCost").text);
 			Assert.False(check.GetComponentsInChildren<ButtonComponent>(true).Single(b => b.name == "decideButton").gameObject.activeSelf);
 		});
 	}
