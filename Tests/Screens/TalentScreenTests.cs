@@ -55,6 +55,41 @@ public class TalentScreenTests
 	}
 
 	[Fact]
+	public void AnotherUnitIsAutoSetAndMadeTheMainUnit()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			var top = (TalentTopPanelController)RunningGame.Open("TALENT_TOP");
+			Player.Host.RunFrames(30);
+			Assert.False(top.btnMainChangeButton.enabled);
+			Player.Host.Swipe(top.dataViewList.scrollRect, new Vector2(-150, 0));
+			Player.Host.RunFrames(60);
+			Assert.Equal("2/3", RunningGame.TextOf("txtPageNo"));
+
+			// The empty unit filled by the auto setting (strongest first: both centres), then made the main unit.
+			Player.Host.Tap(top.btnAutoSettingButton);
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<AutoSettingModalController>() != null, 300));
+			Player.Host.RunFrames(30);
+			Player.Host.Tap(Object.FindObjectOfType<AutoSettingModalController>().GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
+			Player.Host.RunFrames(120);
+			Assert.Equal(new[] { 1030101, 1010101 }, new[] { user.unitCards[2][3], user.unitCards[2][4] });
+			Assert.Equal("紅谷 秋", SlotText(3, 2));
+			Player.Host.Tap(top.btnMainChangeButton);
+			Player.Host.RunFrames(120);
+			Assert.Equal(2, user.mainUnit);
+			Assert.False(top.btnMainChangeButton.enabled);
+
+			// Back later: the first unit is no longer the main unit (it may be made main again).
+			RunningGame.Open("HOME_TOP");
+			top = (TalentTopPanelController)RunningGame.Open("TALENT_TOP");
+			Player.Host.RunFrames(30);
+			Assert.Equal("1/3", RunningGame.TextOf("txtPageNo"));
+			Assert.True(top.btnMainChangeButton.enabled);
+		});
+	}
+
+	[Fact]
 	public void AGrowthBoardPanelIsReleasedForItsItemsAndStaysReleased()
 	{
 		RunningGame.Run((server, lines) =>
@@ -122,15 +157,15 @@ public class TalentScreenTests
 		return target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
 	}
 
-	static CardListDataView Slot(int no)
+	static CardListDataView Slot(int no, int unitId = 1)
 	{
-		var unit = Object.FindObjectsOfType<UnitDataView>().Single(v => v.unitData.unitId == 1);
+		var unit = Object.FindObjectsOfType<UnitDataView>().Single(v => v.unitData.unitId == unitId);
 		return unit.GetComponentsInChildren<CardListDataView>().Single(v => v.transform.parent.name == "unitCardDataViewParentList" + (no - 1));
 	}
 
-	static string SlotText(int no)
+	static string SlotText(int no, int unitId = 1)
 	{
-		return Slot(no).GetComponentsInChildren<Text>().Single(t => t.name == "txtCharaName").text ?? "";
+		return Slot(no, unitId).GetComponentsInChildren<Text>().Single(t => t.name == "txtCharaName").text ?? "";
 	}
 
 	/// <summary>Taps the main unit's slot, then the spare card (1030101) in the card list, and waits for the unit top again.</summary>
