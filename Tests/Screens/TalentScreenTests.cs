@@ -142,6 +142,51 @@ public class TalentScreenTests
 		});
 	}
 
+	[Fact]
+	public void TheHomesWelcomeCardIsChosen()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var home = RunningGame.Open("HOME_TOP");
+			Assert.False(((Component)Field(home, "welcomeCharaView")).gameObject.activeSelf);
+			var list = RunningGame.Open("HOME_TALENT_LIST");
+			Player.Host.RunFrames(30);
+			Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == 1030101).btnView);
+			Player.Host.RunFrames(30);
+			Player.Host.Tap((Component)Field(list, "btnOK"));
+			Player.Host.RunFrames(60);
+			// The welcome is told in a modal; closing it goes back home.
+			Player.Host.Tap(Object.FindObjectsOfType<ModalController>().Single().GetComponentsInChildren<ButtonComponent>().Single(b => b.gameObject.activeInHierarchy));
+			Player.Host.RunFrames(300);
+			Assert.Equal("HOME_TOP", PageManager.Instance.currentPanelCtrl.panelDispOpt.panelName);
+
+			Assert.Equal(1030101, server.FindUser(LoginManager.GetUuid()).welcomeLeft);
+			Assert.True(((Component)Field(PageManager.Instance.currentPanelCtrl, "welcomeCharaView")).gameObject.activeSelf);
+		});
+	}
+
+	[Fact]
+	public void TheProfilesFavouriteCardIsChosen()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var profile = RunningGame.Open("USER_PROFILE");
+			Player.Host.Tap((Component)Field(profile, "btnCard"));
+			Player.Host.RunFrames(30);
+			Player.Host.Tap((Component)Field(profile, "btnCardBottom"));
+			Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "FAVORITE_CARD_SELECT", 600));
+			Player.Host.RunFrames(30);
+			Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == 1030101).btnView);
+			Player.Host.RunFrames(60);
+			Player.Host.Tap(Object.FindObjectsOfType<ModalController>().Single().GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
+			Player.Host.RunFrames(300);
+
+			Assert.Equal(1030101, server.FindUser(LoginManager.GetUuid()).favoriteCard);
+			Assert.Equal("USER_PROFILE", PageManager.Instance.currentPanelCtrl.panelDispOpt.panelName);
+			Assert.Equal("紅谷 秋", RunningGame.TextOf("txtCharaName"));
+		});
+	}
+
 	/// <summary>Taps the growth board's panel; the release check modal it opens.</summary>
 	static GrowthBoardReleaseModalController TapPanel(int no)
 	{
@@ -154,7 +199,7 @@ public class TalentScreenTests
 
 	static object Field(object target, string name)
 	{
-		return target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
+		return target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(target);
 	}
 
 	static CardListDataView Slot(int no, int unitId = 1)
