@@ -120,12 +120,7 @@ public class TalentScreenTests
 		RunningGame.Run((server, lines) =>
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
-			RunningGame.Open("TALENT_CARD_DATA", AppDefine.CARD_PAGE_STATE.CARD_LIST);
-			Player.Host.RunFrames(30);
-			Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == 1010101).btnView);
-			Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "TALENT_CARD_DETAIL", 600));
-			Player.Host.RunFrames(30);
-			var detail = PageManager.Instance.currentPanelCtrl;
+			var detail = OpenCardDetail(1010101);
 			Player.Host.Tap((Component)Field(detail, "btnFashionable"));
 			Player.Host.RunFrames(10);
 			var luck = Object.FindObjectOfType<CardFashionableDataView>();
@@ -140,6 +135,41 @@ public class TalentScreenTests
 			Assert.Equal(2, user.cardStates[1010101].luck);
 			Assert.Equal(3, user.consumableItems[4001001]);
 		});
+	}
+
+	[Fact]
+	public void TheAwakenedCardsCostumeIsChanged()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			OpenCardDetail(1030101);
+			Assert.True(Costume(1).buttonComponent.State);
+			Player.Host.Tap(Costume(0).buttonComponent);
+			Player.Host.RunFrames(120);
+			Assert.Equal(301, server.FindUser(LoginManager.GetUuid()).cardStates[1030101].costume);
+
+			// Back later: the card wears its first costume.
+			RunningGame.Open("TALENT_TOP");
+			OpenCardDetail(1030101);
+			Assert.True(Costume(0).buttonComponent.State);
+			Assert.False(Costume(1).buttonComponent.State);
+		});
+	}
+
+	static CardCostumeChangeButton Costume(int no)
+	{
+		return Object.FindObjectsOfType<CardCostumeChangeButton>().Single(b => b.costumeNo == no);
+	}
+
+	/// <summary>Opens the card list and taps the card; its detail.</summary>
+	static PanelController OpenCardDetail(int card)
+	{
+		RunningGame.Open("TALENT_CARD_DATA", AppDefine.CARD_PAGE_STATE.CARD_LIST);
+		Player.Host.RunFrames(30);
+		Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == card).btnView);
+		Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "TALENT_CARD_DETAIL", 600));
+		Player.Host.RunFrames(30);
+		return PageManager.Instance.currentPanelCtrl;
 	}
 
 	[Fact]

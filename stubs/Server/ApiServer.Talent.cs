@@ -29,6 +29,8 @@ namespace Server
 		/// <summary>How many units a new user holds (the first its main unit), besides NewUserCard the cards it holds unplaced, and its growth items and consumable items (item id to count).</summary>
 		public int NewUserUnits = 1;
 		public readonly List<int> NewUserSpareCards = new List<int>();
+		/// <summary>The new user's cards that come awakened once, in their awakened costume (m_card_awakening_costume).</summary>
+		public readonly List<int> NewUserAwakenedCards = new List<int>();
 		public readonly SortedDictionary<int, int> NewUserGrowthItems = new SortedDictionary<int, int>();
 		public readonly SortedDictionary<int, int> NewUserItems = new SortedDictionary<int, int>();
 
@@ -68,6 +70,12 @@ namespace Server
 		{
 			while (user.units.Count < NewUserUnits) user.units.Add(string.Empty);
 			foreach (int card in NewUserSpareCards) if (!user.cards.Contains(card)) user.cards.Add(card);
+			foreach (int card in NewUserAwakenedCards)
+			{
+				CardState state = user.Card(card);
+				state.awakening = 1;
+				state.costume = MasterRows("m_card_awakening_costume").Where(r => r["item_id"].GetInt32() == card && r["awakening_count"].GetInt32() == 1).Select(r => r["costume_item_id"].GetInt32()).FirstOrDefault();
+			}
 			foreach (var item in NewUserGrowthItems) user.growthItems[item.Key] = item.Value;
 			foreach (var item in NewUserItems) user.consumableItems[item.Key] = item.Value;
 		}
