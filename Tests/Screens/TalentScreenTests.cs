@@ -6,8 +6,8 @@ using Xunit;
 
 /// <summary>
 /// The talent group from the running program: the unit top (TALENT_TOP) centres the new user's main
-/// unit of the units the server stand-in holds; a card is placed in and taken out of a unit slot
-/// through the card list, and the unit renamed, each kept by the server and shown on coming back.
+/// unit of the units the server stand-in holds; each change a player makes of units, cards and
+/// growth boards, and of the home's and the profile's card, is kept by the server and shown.
 /// </summary>
 [Collection("PlayerLoop")]
 public class TalentScreenTests
@@ -31,6 +31,16 @@ public class TalentScreenTests
 			PlaceInSlot(1);
 			Assert.False(user.unitCards[1].ContainsKey(1));
 			Assert.Equal("", SlotText(1));
+
+			// The main unit's centre card is not taken out: a notice, nothing sent.
+			Player.Host.Tap(Slot(3).btnView);
+			WaitForPage("TALENT_CARD_DATA");
+			Player.Host.RunFrames(30);
+			Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == 1010101).btnView);
+			Player.Host.RunFrames(60);
+			Assert.Single(Object.FindObjectsOfType<ModalController>());
+			Assert.Equal(2, server.Received.Count(r => r.StartsWith("unit/edit/positionSingle")));
+			Assert.Equal(1010101, user.unitCards[1][3]);
 		});
 	}
 
@@ -167,7 +177,7 @@ public class TalentScreenTests
 		RunningGame.Open("TALENT_CARD_DATA", AppDefine.CARD_PAGE_STATE.CARD_LIST);
 		Player.Host.RunFrames(30);
 		Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == card).btnView);
-		Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "TALENT_CARD_DETAIL", 600));
+		WaitForPage("TALENT_CARD_DETAIL");
 		Player.Host.RunFrames(30);
 		return PageManager.Instance.currentPanelCtrl;
 	}
@@ -204,7 +214,7 @@ public class TalentScreenTests
 			Player.Host.Tap((Component)Field(profile, "btnCard"));
 			Player.Host.RunFrames(30);
 			Player.Host.Tap((Component)Field(profile, "btnCardBottom"));
-			Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "FAVORITE_CARD_SELECT", 600));
+			WaitForPage("FAVORITE_CARD_SELECT");
 			Player.Host.RunFrames(30);
 			Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == 1030101).btnView);
 			Player.Host.RunFrames(60);
@@ -232,6 +242,11 @@ public class TalentScreenTests
 		return target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(target);
 	}
 
+	static void WaitForPage(string page)
+	{
+		Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == page, 600), page + " did not open");
+	}
+
 	static CardListDataView Slot(int no, int unitId = 1)
 	{
 		var unit = Object.FindObjectsOfType<UnitDataView>().Single(v => v.unitData.unitId == unitId);
@@ -247,10 +262,10 @@ public class TalentScreenTests
 	static void PlaceInSlot(int no)
 	{
 		Player.Host.Tap(Slot(no).btnView);
-		Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "TALENT_CARD_DATA", 600));
+		WaitForPage("TALENT_CARD_DATA");
 		Player.Host.RunFrames(30);
 		Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == 1030101).btnView);
-		Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "TALENT_TOP", 600));
+		WaitForPage("TALENT_TOP");
 		Player.Host.RunFrames(30);
 	}
 }
