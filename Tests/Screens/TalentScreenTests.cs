@@ -183,6 +183,19 @@ public class TalentScreenTests
 	}
 
 	[Fact]
+	public void TheCardGalleryListsTheHeldCards()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var gallery = RunningGame.Open("GALLERY");
+			Player.Host.Tap((Component)Field(gallery, "btnCard"));
+			WaitForPage("CARD_GALLERY");
+			Player.Host.RunFrames(30);
+			Assert.Equal(new[] { 1010101, 1030101 }, Object.FindObjectsOfType<CardListDataView>().Select(v => v.myData.cardId).OrderBy(id => id));
+		});
+	}
+
+	[Fact]
 	public void TheHomesWelcomeCardIsChosen()
 	{
 		RunningGame.Run((server, lines) =>
