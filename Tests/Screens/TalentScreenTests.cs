@@ -90,7 +90,7 @@ public class TalentScreenTests
 			Assert.Equal(2, user.mainUnit);
 			Assert.False(top.btnMainChangeButton.enabled);
 
-			// Back later: the first unit is no longer the main unit (it may be made main again).
+			// Back later: the first unit, shown first, is no longer the main unit (it may be made main again).
 			RunningGame.Open("HOME_TOP");
 			top = (TalentTopPanelController)RunningGame.Open("TALENT_TOP");
 			Player.Host.RunFrames(30);

@@ -1,13 +1,12 @@
 // The host's part of the Unity player for the talent group: what the talent screens' prefabs hold
 // besides the component named like them.
-using System;
 using UnityEngine;
 
 namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The unit top's centring (CenterOnChild) sits on its unit list's scroll content, where the list puts the unit views (so the left/right buttons and the centring reach each unit); a data view list's scroll is the game's UniScrollRect (which tells the centring when a swipe ends, and which several pages take the list's scroll as), the unit top's scrolling sideways only (its units side by side, paged left and right); the growth board's release check modal carries its controller (GrowthBoardReleaseModalController, named otherwise than the prefab); the growth board's panel view (GrowthBoardPanel, its GrowthBoardPanelDataView in PrefabParts) does not carry the board page's controller GrowthBoardPanelController that its name would give it; the card detail's luck view's buttons hold their ON and OFF looks (which a button's State reads: the decide button takes a tap only when on); a costume button of the card detail its three labels (base, awakened, extra rarity; it shows the one of its costume); the SD figures of the spare card's costumes (301, 302) their SDCharaView, as the start card's.</summary>
+		/// <summary>The unit top's centring (CenterOnChild) sits on its unit list's scroll content, where the list puts the unit views (so the centring after a swipe reaches each unit); a data view list's scroll is the game's UniScrollRect (which tells the centring when a swipe ends, and which several pages take the list's scroll as), the unit top's scrolling sideways only (its units side by side, paged left and right); the growth board's release check modal carries its controller (GrowthBoardReleaseModalController, named otherwise than the prefab); the growth board's panel view (GrowthBoardPanel, its GrowthBoardPanelDataView in PrefabParts) does not carry the board page's controller GrowthBoardPanelController that its name would give it; the card detail's luck view's buttons hold their ON and OFF looks (which a button's State reads: the decide button takes a tap only when on); a costume button of the card detail its three labels (base, awakened, extra rarity; it shows the one of its costume); the SD figures of the spare card's costumes (301, 302) their SDCharaView, as the start card's.</summary>
 		[HostParts]
 		static void TalentParts()
 		{

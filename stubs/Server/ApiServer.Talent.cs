@@ -3,8 +3,9 @@
 // Units: talent/top sends the user's units (common.user_data) and the cards not yet seen (new_card_item_ids,
 //   until badge/clear/card); unit/edit/positionSingle places a held card in a unit's position (it
 //   leaves any other position of that unit; item_id 0 empties the position), unit/edit/positionAll
-//   sets all six (a centre card of the main unit is never taken away), unit/edit/breakup empties a unit other than the main, unit/edit/name renames it, unit/edit/main makes
-//   it the main unit (user_param main_unit_id); each answers the user's data.
+//   sets all six (neither takes a centre card of the main unit away), unit/edit/breakup empties a
+//   unit other than the main, unit/edit/name renames it, unit/edit/main makes a unit with both
+//   centres set the main unit (user_param main_unit_id); each answers the user's data.
 // Cards: each held card keeps its luck (raised by card/luck/up, which spends luck_cost_item_num of
 //   its m_card row's luck_cost_item_id a point, up to luck_max, and answers the items left), its
 //   costume (card/costume/change: the card's m_card_awakening_costume rows up to its awakening
