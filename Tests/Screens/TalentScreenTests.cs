@@ -61,6 +61,10 @@ public class TalentScreenTests
 
 			Assert.Equal("一軍", server.FindUser(LoginManager.GetUuid()).units[0]);
 			Assert.Equal("一軍", top.txtUnitName.text);
+			RunningGame.Open("HOME_TOP");
+			top = (TalentTopPanelController)RunningGame.Open("TALENT_TOP");
+			Player.Host.RunFrames(30);
+			Assert.Equal("一軍", top.txtUnitName.text);
 		});
 	}
 
