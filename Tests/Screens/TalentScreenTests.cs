@@ -1,27 +1,290 @@
 using System.Linq;
+using UnityEngine;
 using UnityEngine.UI;
+using Syrobex;
 using Xunit;
 
 /// <summary>
-/// The talent group from the running program: the unit top (TALENT_TOP) centres the main unit of
-/// the units the server stand-in holds for the user and shows its number of all and its name (a
-/// unit the server sends unnamed is named after its number).
+/// The talent group from the running program: the unit top (TALENT_TOP) centres the new user's main
+/// unit of the units the server stand-in holds; each change a player makes of units, cards and
+/// growth boards, and of the home's and the profile's card, is kept by the server and shown.
 /// </summary>
 [Collection("PlayerLoop")]
 public class TalentScreenTests
 {
 	[Fact]
-	public void TheUnitTopShowsTheServersMainUnit()
+	public void ACardIsPlacedInAUnitSlotAndTakenOut()
 	{
 		RunningGame.Run((server, lines) =>
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
-			user.units.Add("二軍");
+			RunningGame.Open("TALENT_TOP");
+			PlayerLoop.RunFrames(30);
+			Assert.Equal("1/3", RunningGame.TextOf("txtPageNo"));
+			Assert.Equal("青葉 春", SlotText(3));
 
-			var panel = RunningGame.Open("TALENT_TOP");
+			PlaceInSlot(1);
+			Assert.Equal(1030101, user.unitCards[1][1]);
+			Assert.Equal("紅谷 秋", SlotText(1));
 
-			Assert.Equal("1/2", RunningGame.TextOf("txtPageNo"));
-			Assert.Equal("ユニット1", panel.GetComponentsInChildren<Text>().Single(t => t.name == "txtUnitName" && t.transform.parent == panel.transform).text);
+			// The card tapped again in its own slot leaves it.
+			PlaceInSlot(1);
+			Assert.False(user.unitCards[1].ContainsKey(1));
+			Assert.Equal("", SlotText(1));
+
+			// The main unit's centre card is not taken out: a notice, nothing sent.
+			Player.Host.Tap(Slot(3).btnView);
+			WaitForPage("TALENT_CARD_DATA");
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == 1010101).btnView);
+			PlayerLoop.RunFrames(60);
+			Assert.Single(Object.FindObjectsOfType<ModalController>());
+			Assert.Equal(2, server.Received.Count(r => r.StartsWith("unit/edit/positionSingle")));
+			Assert.Equal(1010101, user.unitCards[1][3]);
 		});
+	}
+
+	[Fact]
+	public void TheUnitIsRenamed()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var top = (TalentTopPanelController)RunningGame.Open("TALENT_TOP");
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(top.btnUnitNameButton);
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<UnitNameChangeModalController>() != null, 300));
+			PlayerLoop.RunFrames(30);
+			var modal = Object.FindObjectOfType<UnitNameChangeModalController>();
+			modal.inpUnitName.text = "一軍";
+			Player.Host.Tap(modal.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
+			PlayerLoop.RunFrames(120);
+
+			Assert.Equal("一軍", server.FindUser(LoginManager.GetUuid()).units[0]);
+			Assert.Equal("一軍", top.txtUnitName.text);
+			RunningGame.Open("HOME_TOP");
+			top = (TalentTopPanelController)RunningGame.Open("TALENT_TOP");
+			PlayerLoop.RunFrames(30);
+			Assert.Equal("一軍", top.txtUnitName.text);
+		});
+	}
+
+	[Fact]
+	public void AnotherUnitIsAutoSetAndMadeTheMainUnit()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			var top = (TalentTopPanelController)RunningGame.Open("TALENT_TOP");
+			PlayerLoop.RunFrames(30);
+			Assert.False(top.btnMainChangeButton.enabled);
+			Player.Host.Swipe(top.dataViewList.scrollRect, new Vector2(-150, 0));
+			PlayerLoop.RunFrames(60);
+			Assert.Equal("2/3", RunningGame.TextOf("txtPageNo"));
+
+			// The empty unit filled by the auto setting (strongest first: both centres), then made the main unit.
+			Player.Host.Tap(top.btnAutoSettingButton);
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<AutoSettingModalController>() != null, 300));
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(Object.FindObjectOfType<AutoSettingModalController>().GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
+			PlayerLoop.RunFrames(120);
+			Assert.True(user.unitCards[2].ContainsKey(3) && user.unitCards[2].ContainsKey(4));
+			Assert.NotEqual("", SlotText(4, 2));
+			Player.Host.Tap(top.btnMainChangeButton);
+			PlayerLoop.RunFrames(120);
+			Assert.Equal(2, user.mainUnit);
+			Assert.False(top.btnMainChangeButton.enabled);
+
+			// Back later: the first unit, shown first, is no longer the main unit (it may be made main again).
+			RunningGame.Open("HOME_TOP");
+			top = (TalentTopPanelController)RunningGame.Open("TALENT_TOP");
+			PlayerLoop.RunFrames(30);
+			Assert.Equal("1/3", RunningGame.TextOf("txtPageNo"));
+			Assert.True(top.btnMainChangeButton.enabled);
+		});
+	}
+
+	[Fact]
+	public void AGrowthBoardPanelIsReleasedForItsItemsAndStaysReleased()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			RunningGame.Open("TALENT_GROWTH_BOARD", 1010101);
+			PlayerLoop.RunFrames(60);
+			var check = TapPanel(1);
+			Assert.Equal("1月の誕生石（SS） 3/2", check.GetComponentsInChildren<Text>().Single(t => t.name == "txtCost").text);
+			Player.Host.Tap(check.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
+			PlayerLoop.RunFrames(300);
+			Assert.Equal(1, user.growthItems[401001]);
+			Assert.Contains(1, user.cardStates[1010101].panels[1]);
+
+			// Back on the board later: the panel is released (nothing left to decide), its items spent.
+			RunningGame.Open("TALENT_TOP");
+			RunningGame.Open("TALENT_GROWTH_BOARD", 1010101);
+			PlayerLoop.RunFrames(60);
+			check = TapPanel(1);
+			Assert.Equal("1月の誕生石（SS） 1/2", check.GetComponentsInChildren<Text>().Single(t => t.name == "txtCost").text);
+			Assert.False(check.GetComponentsInChildren<ButtonComponent>(true).Single(b => b.name == "decideButton").gameObject.activeSelf);
+		});
+	}
+
+	[Fact]
+	public void TheCardsLuckIsRaisedForItsItems()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			var detail = OpenCardDetail(1010101);
+			Player.Host.Tap((Component)Field(detail, "btnFashionable"));
+			PlayerLoop.RunFrames(10);
+			var luck = Object.FindObjectOfType<CardFashionableDataView>();
+			Assert.Equal("0/10", RunningGame.TextOf("txtNowFashionable"));
+			foreach (var button in new[] { "btnMax", "btnMax", "decideButton" })
+			{
+				Player.Host.Tap((Component)Field(luck, button));
+				PlayerLoop.RunFrames(30);
+			}
+			PlayerLoop.RunFrames(120);
+			Assert.Equal("2/10", RunningGame.TextOf("txtNowFashionable"));
+			Assert.Equal(2, user.cardStates[1010101].luck);
+			Assert.Equal(3, user.consumableItems[4001001]);
+		});
+	}
+
+	[Fact]
+	public void TheAwakenedCardsCostumeIsChanged()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			OpenCardDetail(1030101);
+			Assert.True(Costume(1).buttonComponent.State);
+			Player.Host.Tap(Costume(0).buttonComponent);
+			PlayerLoop.RunFrames(120);
+			Assert.Equal(301, server.FindUser(LoginManager.GetUuid()).cardStates[1030101].costume);
+
+			// Back later: the card wears its first costume.
+			RunningGame.Open("TALENT_TOP");
+			OpenCardDetail(1030101);
+			Assert.True(Costume(0).buttonComponent.State);
+			Assert.False(Costume(1).buttonComponent.State);
+		});
+	}
+
+	static CardCostumeChangeButton Costume(int no)
+	{
+		return Object.FindObjectsOfType<CardCostumeChangeButton>().Single(b => b.costumeNo == no);
+	}
+
+	/// <summary>Opens the card list and taps the card; its detail.</summary>
+	static PanelController OpenCardDetail(int card)
+	{
+		RunningGame.Open("TALENT_CARD_DATA", AppDefine.CARD_PAGE_STATE.CARD_LIST);
+		PlayerLoop.RunFrames(30);
+		Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == card).btnView);
+		WaitForPage("TALENT_CARD_DETAIL");
+		PlayerLoop.RunFrames(30);
+		return PageManager.Instance.currentPanelCtrl;
+	}
+
+	[Fact]
+	public void TheCardGalleryListsTheHeldCards()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var gallery = RunningGame.Open("GALLERY");
+			Player.Host.Tap((Component)Field(gallery, "btnCard"));
+			WaitForPage("CARD_GALLERY");
+			PlayerLoop.RunFrames(30);
+			var listed = Object.FindObjectsOfType<CardListDataView>().Select(v => v.myData.cardId).ToList();
+			Assert.Contains(1010101, listed);
+			Assert.Contains(1030101, listed);
+		});
+	}
+
+	[Fact]
+	public void TheHomesWelcomeCardIsChosen()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var home = RunningGame.Open("HOME_TOP");
+			Assert.False(((Component)Field(home, "welcomeCharaView")).gameObject.activeSelf);
+			var list = RunningGame.Open("HOME_TALENT_LIST");
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == 1030101).btnView);
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap((Component)Field(list, "btnOK"));
+			PlayerLoop.RunFrames(60);
+			// The welcome is told in a modal; closing it goes back home.
+			Player.Host.Tap(Object.FindObjectsOfType<ModalController>().Single().GetComponentsInChildren<ButtonComponent>().Single(b => b.gameObject.activeInHierarchy));
+			PlayerLoop.RunFrames(300);
+			Assert.Equal("HOME_TOP", PageManager.Instance.currentPanelCtrl.panelDispOpt.panelName);
+
+			Assert.Equal(1030101, server.FindUser(LoginManager.GetUuid()).welcomeLeft);
+			Assert.True(((Component)Field(PageManager.Instance.currentPanelCtrl, "welcomeCharaView")).gameObject.activeSelf);
+		});
+	}
+
+	[Fact]
+	public void TheProfilesFavouriteCardIsChosen()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var profile = RunningGame.Open("USER_PROFILE");
+			Player.Host.Tap((Component)Field(profile, "btnCard"));
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap((Component)Field(profile, "btnCardBottom"));
+			WaitForPage("FAVORITE_CARD_SELECT");
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == 1030101).btnView);
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(Object.FindObjectsOfType<ModalController>().Single().GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
+			PlayerLoop.RunFrames(300);
+
+			Assert.Equal(1030101, server.FindUser(LoginManager.GetUuid()).favoriteCard);
+			Assert.Equal("USER_PROFILE", PageManager.Instance.currentPanelCtrl.panelDispOpt.panelName);
+			Assert.Equal("紅谷 秋", RunningGame.TextOf("txtCharaName"));
+		});
+	}
+
+	/// <summary>Taps the growth board's panel; the release check modal it opens.</summary>
+	static GrowthBoardReleaseModalController TapPanel(int no)
+	{
+		var panel = Object.FindObjectsOfType<GrowthBoardPanelDataView>().Single(p => p.gameObject.activeInHierarchy && ((MstGrowthBoardPanelData)Field(p, "panelData"))?.panelIndex == no);
+		Player.Host.Tap((Component)Field(panel, "btnComponent"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<GrowthBoardReleaseModalController>() != null, 300));
+		PlayerLoop.RunFrames(30);
+		return Object.FindObjectOfType<GrowthBoardReleaseModalController>();
+	}
+
+	static object Field(object target, string name)
+	{
+		return target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(target);
+	}
+
+	static void WaitForPage(string page)
+	{
+		Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == page, 600), page + " did not open");
+	}
+
+	static CardListDataView Slot(int no, int unitId = 1)
+	{
+		var unit = Object.FindObjectsOfType<UnitDataView>().Single(v => v.unitData.unitId == unitId);
+		return unit.GetComponentsInChildren<CardListDataView>().Single(v => v.transform.parent.name == "unitCardDataViewParentList" + (no - 1));
+	}
+
+	static string SlotText(int no, int unitId = 1)
+	{
+		return Slot(no, unitId).GetComponentsInChildren<Text>().Single(t => t.name == "txtCharaName").text ?? "";
+	}
+
+	/// <summary>Taps the main unit's slot, then the spare card (1030101) in the card list, and waits for the unit top again.</summary>
+	static void PlaceInSlot(int no)
+	{
+		Player.Host.Tap(Slot(no).btnView);
+		WaitForPage("TALENT_CARD_DATA");
+		PlayerLoop.RunFrames(30);
+		Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == 1030101).btnView);
+		WaitForPage("TALENT_TOP");
+		PlayerLoop.RunFrames(30);
 	}
 }

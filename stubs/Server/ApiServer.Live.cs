@@ -74,7 +74,7 @@ namespace Server
 			public int spotId;
 		}
 
-		/// <summary>Gives a new user its lives and unit cards (NewUserLives, NewUserUnitCards), once, before the server first tells of them.</summary>
+		/// <summary>Gives a new user its lives and unit cards (NewUserLives, NewUserUnitCards), once, as it is made.</summary>
 		bool StartLive(User user)
 		{
 			if (user.liveStarted) return false;
@@ -92,12 +92,6 @@ namespace Server
 		[UserData]
 		void LiveUserData(Dictionary<string, object> userData, User user)
 		{
-			// The first user_data was written before the new user's cards were given: written again.
-			if (StartLive(user))
-			{
-				Units(userData, user);
-				userData["user_card"] = Cards(user);
-			}
 			var param = (Dictionary<string, object>)userData["user_param"];
 			param["exp"] = user.exp;
 			RecoverAp(user);
