@@ -43,9 +43,8 @@
 // Social: friend/top sends the user's code and no friends, requests or waits (the server keeps no
 //   friendships); scrounge/top the user's sharing state (asking for no item, no contribution), no
 //   avatar items, no other user's asks, and the sharing rules (ScroungeDefine).
-// Park: park/top tells the user's first visit (is_first_enter, once); park/atraction/top (an
-//   attraction of the land) sends the user's lives as the runner game's, tells of no fortune drawn
-//   before and releases no story.
+// Park: park/top tells the user's first visit (is_first_enter, once); park/atraction/top is the run
+//   game's (ApiServer.RunGame.cs).
 // Files: GET {BaseUrl}/resource/[<version>/]<path> serves FileRoot/<path> (the client asks for
 //   hashed names; the folder holds the files under the names the client asks for), else 404, or
 //   with BlankResources an empty body: the game's images and sounds are its published data and are
@@ -545,11 +544,6 @@ namespace Server
 				case "park/top":
 					result["is_first_enter"] = !current.parkEntered;
 					current.parkEntered = true;
-					return Answer(current, result);
-				case "park/atraction/top":
-					result["runner_live"] = new Dictionary<string, object> { { "live_user_data", LiveListTop(current)["live"] } };
-					result["last_fortune_result"] = new Dictionary<string, object>();
-					result["get_main_story_ids"] = new object[0];
 					return Answer(current, result);
 				}
 				if (commands.TryGetValue(apiName.TrimEnd('/'), out var handlers))

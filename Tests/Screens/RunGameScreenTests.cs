@@ -1,0 +1,82 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Syrobex;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The park's run game from the running program: HOME's event button, the event list's land banner, LAND_TOP's run game
+/// button, RUNGAME_MUSIC_SELECT (the new user's park song, live 1001) and its decide button (a land ticket held),
+/// RUNGAME_UNIT_SELECT (the new user's park unit, both centre seats set) and its next button: live/start spends a ticket,
+/// the host's RunGameLauncher scene plays the served chart (taps on beats 6, 7, 8 at 120 BPM: up, down, up), a finger on
+/// the up or down button at each note; live/result counts the play and RUNGAME_RESULT_TOP shows its score and rank.
+/// </summary>
+[Collection("PlayerLoop")]
+public class RunGameScreenTests
+{
+	[Fact]
+	public void TheRunGameIsPlayedFromTheParkToItsResult()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			int exceptions = PlayerLoop.Exceptions.Count;
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(Field<ButtonComponent>(Field<EventTopButton>(PageManager.Instance.currentPanelCtrl, "createEventButton"), "btnEventTop"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventListModalController>() != null, 300), "the event list did not open");
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(Field<ButtonComponent>(Field<EventListDataView>(Object.FindObjectOfType<EventListModalController>(), "meltaniaLandDataView"), "button"));
+			Shown("LAND_TOP");
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnRunGame"));
+			Shown("RUNGAME_MUSIC_SELECT");
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "decisionButton"));
+			Shown("RUNGAME_UNIT_SELECT");
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "nextButton"));
+
+			// The chart's notes (samples of the game's clock: 24000 a beat): line 0 runs on the upper lane, line 2 on the lower.
+			var taps = new List<(string button, int at)> { ("up", 144000), ("down", 168000), ("up", 192000) };
+			var now = typeof(RunGame).GetField("now", BindingFlags.NonPublic | BindingFlags.Instance);
+			Assert.True(PlayerLoop.RunUntil(() =>
+			{
+				var game = RunGame.instance;
+				// A finger down for a frame, in the first frame due at the note's time or later (a frame lasts 800 samples).
+				if (game != null && taps.Count > 0 && (int)now.GetValue(game) > 0 && (int)now.GetValue(game) + 800 >= taps[0].at)
+				{
+					var button = game.GetComponentsInChildren<RungameTapButton>(true).First(b => b.name == taps[0].button);
+					// Where RungameTapButton's hit test puts the button: its centre mirrored through the origin (the game's canvas is turned half round).
+					Input.SetTouches(new Touch { position = Camera.main.WorldToScreenPoint(-button.transform.position), phase = TouchPhase.Began });
+					taps.RemoveAt(0);
+				}
+				else Input.SetTouches();
+				return IsShown("RUNGAME_RESULT_TOP");
+			}, 3000), "RUNGAME_RESULT_TOP did not open");
+			PlayerLoop.RunFrames(300);
+
+			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
+			Assert.Equal(("24", "3", "3", "0"), (RunningGame.TextOf("txtScore"), RunningGame.TextOf("txtCombo"), RunningGame.TextOf("txtPerfect"), RunningGame.TextOf("txtMiss")));
+			Assert.Contains(Object.FindObjectsOfType<PrefabBehaviour>(), p => p.name.StartsWith("ResultRank_C"));
+			var user = server.FindUser(LoginManager.GetUuid());
+			Assert.Equal((4, 3), (user.consumableItems[110001], user.consumableItems[120001]));
+		});
+	}
+
+	static bool IsShown(string page)
+	{
+		return PageManager.Instance != null && !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == page;
+	}
+
+	static void Shown(string page)
+	{
+		Assert.True(PlayerLoop.RunUntil(() => IsShown(page), 1200), page + " did not open");
+	}
+
+	static T Field<T>(object target, string name)
+	{
+		for (var t = target.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(target);
+		}
+		return default(T);
+	}
+}

@@ -1,0 +1,66 @@
+// The host's part of the Unity player for the park's run game (the RunGameLauncher scene,
+// Scenes.BuildRunGame): the note prefabs that the object conf asset (Resources/Conf/RungameObjectConf)
+// names carry their components (a tap note's prefab has no tail: only the long note's has one), the
+// SD figure of the park unit's second centre card (card 1020101, costume 201) carries SDCharaView, the
+// result's rank figures (Prefabs/Live/Parts/ResultRank_<grade>) are PrefabBehaviours, its cards'
+// exp view (Prefabs/Live/Parts/CardExpView) carries CardExpDataView, the result
+// top's song view holds its group tags' sprites (solo, duet, group: MusicDataView.Init indexes them), and
+// each frame the clip events of RunGame's assets: the screen cover's clips end with DidFadeIn /
+// DidFadeOut, the countdown's clips (started by its Animator's triggers "check", "count", "start")
+// call AnimationCheckCountStatus at each count and AnimationCallback at the end of START.
+using System.Reflection;
+using UnityEngine;
+
+namespace Player
+{
+	public static partial class Host
+	{
+		[HostParts]
+		static void RunGameParts()
+		{
+			PrefabParts["NormalTopObject"] = new[] { typeof(RungameNormalObject) };
+			PrefabParts["NormalBotObject"] = new[] { typeof(RungameNormalObject) };
+			PrefabParts["LongObject"] = new[] { typeof(RungameLongObject) };
+			PrefabParts["AttackTopObject"] = new[] { typeof(RungameAttackObject) };
+			PrefabParts["AttackBotObject"] = new[] { typeof(RungameAttackObject) };
+			PrefabParts["ItemObject"] = new[] { typeof(RungameItemObject) };
+			PrefabParts["sd_chara_c02_0001"] = new[] { typeof(SDCharaView) };
+			PrefabParts["CardExpView"] = new[] { typeof(CardExpDataView) };
+			foreach (string grade in new[] { "S", "A", "B", "C" }) PrefabParts["ResultRank_" + grade] = new[] { typeof(PrefabBehaviour) };
+			PrefabArrays.Add(("Prefabs/Panel/RUNGAME_RESULT/RungameTopResultPanelController", "playedLiveDataView.musicDataView.tagSpList", 3));
+			foreach (var part in PrefabParts) Placeholder.Parts[part.Key] = part.Value;
+			foreach (string note in new[] { "NormalTopObject", "NormalBotObject" })
+				FieldOf(typeof(ObstacleObjectBase), "tailObj").SetValue(Resources.Load<GameObject>("RunItem/Objects/" + note).GetComponent<ObstacleObjectBase>(), null);
+			EachFrame.Add(RunGameClips);
+			// The result top's opening clip ends with AnimOpenEnd.
+			var opened = new System.Collections.Generic.HashSet<RungameTopResultPanelController>();
+			EachFrame.Add(() =>
+			{
+				var top = Syrobex.PageManager.Instance?.currentPanelCtrl as RungameTopResultPanelController;
+				if (top != null && !Syrobex.PageManager.IsProcess() && opened.Add(top)) top.AnimOpenEnd();
+			});
+		}
+
+		static void RunGameClips()
+		{
+			var game = RunGame.instance;
+			if (game == null) return;
+			var cover = (OtoScreenCover)FieldOf(typeof(RunGame), "screenCover").GetValue(game);
+			if (cover != null && !cover.GetComponent<Animation>().isPlaying)
+			{
+				if (cover.State == OtoScreenCover.STATE.FADING_IN) cover.DidFadeIn();
+				else if (cover.State == OtoScreenCover.STATE.FADING_OUT) cover.DidFadeOut();
+			}
+			var count = (CountDownController)FieldOf(typeof(RunGame), "countDownController").GetValue(game);
+			var animator = count != null && count.gameObject.activeInHierarchy ? (Animator)FieldOf(typeof(CountDownController), "animator").GetValue(count) : null;
+			if (animator == null) return;
+			foreach (string trigger in new[] { "check", "count", "start" })
+			{
+				if (!animator.GetBool(trigger)) continue;
+				animator.SetBool(trigger, false);
+				if (trigger == "start") count.AnimationCallback(); else count.AnimationCheckCountStatus();
+				break;
+			}
+		}
+	}
+}

@@ -1,0 +1,183 @@
+// Stand-in for the game's server, the park's run game (the land's attraction 1, RUNGAME_* pages):
+// what the server keeps of each user for the park (its park units, the park's songs with their
+// records, its land tickets (consumable 110001) and land points (consumable 120001)) and the
+// published master data (m_live).
+// A new user holds NewUserLandTickets tickets, can play NewUserParkLives in the run game and holds
+// one park unit (unit id UNIT_ID_MELTANIALAND_BASE + 1, the park's main unit) with
+// NewUserParkUnitCards placed in it (the cards given to the user when it does not hold them);
+// Host.StartServer sets these. The park units are sent with the main units in user_data (user_unit).
+// park/atraction/top (park_atraction_id) sends the park's songs as the run game's lives (playable,
+//   or played with their best score, combo, plays and clears), the park's main unit
+//   (park_user_data), no fortune drawn before and no story released.
+// live/start with park_atraction_id (live_id, unit_id) spends a land ticket and answers a play
+//   token with user_data (the tickets left); a song the user cannot play in the park, a unit that
+//   is not the user's park unit or lacks a centre seat, or no ticket: refused, nothing spent.
+// live/result with park_atraction_id (the token, score, combo, counts) counts the play: the grade
+//   by the live's m_live grade borders (S, A, B; below: C, the run game's result knows no D), the score as sent (score_base; no
+//   bonus: score_add 0), land points (park_point_base: a point for each note caught, great or
+//   good; no reward) to the user, the song's record; it answers the grade, the score and points, the song's
+//   record (live_data), no exp and no items, with user_data. A token that is not the one live/start
+//   gave is refused; a token is used once.
+// Without park_atraction_id both commands are the live's (another group's).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+
+namespace Server
+{
+	public partial class ApiServer
+	{
+		/// <summary>The land tickets (consumable item 110001) a new user holds.</summary>
+		public int NewUserLandTickets;
+		/// <summary>The lives (m_live ids) a new user can play in the park's run game.</summary>
+		public readonly List<int> NewUserParkLives = new List<int>();
+		/// <summary>The cards in a new user's park unit: position no (1-6) to card id.</summary>
+		public readonly Dictionary<int, int> NewUserParkUnitCards = new Dictionary<int, int>();
+
+		const int LandTicket = 110001;
+		const int LandPoint = 120001;
+		/// <summary>AppDefine.UNIT_ID_MELTANIALAND_BASE: park unit ids are this plus 1, 2 ...</summary>
+		const int ParkUnitBase = 1000;
+
+		public partial class User
+		{
+			/// <summary>Whether the user got what a new user holds of the park.</summary>
+			public bool parkStarted;
+			/// <summary>The lives the user can play in the run game.</summary>
+			public readonly List<int> parkLives = new List<int>();
+			/// <summary>The park units: unit id (from ParkUnitBase + 1) to position no to card id.</summary>
+			public readonly SortedDictionary<int, Dictionary<int, int>> parkUnits = new SortedDictionary<int, Dictionary<int, int>>();
+			/// <summary>The park's records of the lives played (m_live id to it).</summary>
+			public readonly Dictionary<int, ParkRecord> parkRecords = new Dictionary<int, ParkRecord>();
+			/// <summary>The run game's play that live/start began and live/result has not counted yet; null: none.</summary>
+			public ParkPlay parkPlay;
+		}
+
+		/// <summary>A run game song's record: its best score and combo, its plays and clears.</summary>
+		public class ParkRecord
+		{
+			public int maxScore;
+			public int maxCombo;
+			public int playCount;
+			public int clearCount;
+		}
+
+		public class ParkPlay
+		{
+			public string token;
+			public int liveId;
+			public int unitId;
+		}
+
+		/// <summary>Gives a new user its land tickets, park songs and park unit, once, before the server first tells of them.</summary>
+		bool StartPark(User user)
+		{
+			if (user.parkStarted) return false;
+			user.parkStarted = true;
+			if (NewUserLandTickets > 0) Give(user, LandTicket, NewUserLandTickets);
+			user.parkLives.AddRange(NewUserParkLives);
+			var unit = new Dictionary<int, int>();
+			foreach (var placed in NewUserParkUnitCards)
+			{
+				Give(user, placed.Value, 1);
+				unit[placed.Key] = placed.Value;
+			}
+			user.parkUnits[ParkUnitBase + 1] = unit;
+			return true;
+		}
+
+		[UserData]
+		void ParkUserData(Dictionary<string, object> userData, User user)
+		{
+			// The first user_data was written before the new user's tickets and cards were given: written again.
+			if (StartPark(user))
+			{
+				userData["user_consumable_item"] = ConsumableItems(user);
+				userData["user_card"] = Cards(user);
+			}
+			var units = (List<object>)userData["user_unit"];
+			foreach (var unit in user.parkUnits)
+			{
+				var positions = new List<object>();
+				for (int no = 1; no <= 6; no++) positions.Add(new Dictionary<string, object> { { "position_no", no }, { "item_id", unit.Value.TryGetValue(no, out int card) ? card : 0 } });
+				units.Add(new Dictionary<string, object> { { "unit_id", unit.Key }, { "unit_name", string.Empty }, { "position", positions } });
+			}
+		}
+
+		[Answers("park/atraction/top")]
+		string ParkAtractionTop(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			StartPark(user);
+			result["runner_live"] = new Dictionary<string, object> { { "live_user_data", user.parkLives.Select(id => ParkLiveData(user, id)).ToList() } };
+			result["park_user_data"] = new Dictionary<string, object> { { "park_main_unit_id", user.parkUnits.Count > 0 ? user.parkUnits.Keys.First() : 0 } };
+			result["last_fortune_result"] = new Dictionary<string, object>();
+			result["get_main_story_ids"] = new object[0];
+			return Answer(user, result);
+		}
+
+		[Answers("live/start", "live/result")]
+		string ParkLive(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			if (!action.TryGetProperty("park_atraction_id", out _)) return null;
+			StartPark(user);
+			int liveId = Number(action, "live_id");
+			var live = MasterRows("m_live").FirstOrDefault(row => row["live_id"].GetInt32() == liveId);
+			if (command == "live/start")
+			{
+				if (live == null || !user.parkLives.Contains(liveId)) return Error(STATUS_ERROR, "LIVE_NOT_PLAYABLE", "108802");
+				int unitId = Number(action, "unit_id");
+				if (!user.parkUnits.TryGetValue(unitId, out var placed) || !placed.ContainsKey(3) || !placed.ContainsKey(4))
+					return Error(STATUS_ERROR, "LIVE_UNIT_CENTER_NOT_SET", "108937");
+				if (user.consumableItems.GetValueOrDefault(LandTicket) < 1) return Error(STATUS_ERROR, "ITEM_SHORTAGE", "101201");
+				user.consumableItems[LandTicket]--;
+				user.parkPlay = new ParkPlay { token = Guid.NewGuid().ToString("N"), liveId = liveId, unitId = unitId };
+				result["token"] = user.parkPlay.token;
+				return Answer(user, result, true);
+			}
+			ParkPlay play = user.parkPlay;
+			if (play == null || play.token != Text(action, "token") || play.liveId != liveId)
+				return Error(STATUS_ERROR, "LIVE_INVALID_TOKEN", "108610");
+			user.parkPlay = null;
+			int score = Count(action, "score"), combo = Count(action, "combo");
+			if (!user.parkRecords.TryGetValue(liveId, out var record)) user.parkRecords[liveId] = record = new ParkRecord();
+			record.maxScore = Math.Max(record.maxScore, score);
+			record.maxCombo = Math.Max(record.maxCombo, combo);
+			record.playCount++;
+			record.clearCount++;
+			int points = Count(action, "perfect") + Count(action, "good");
+			Give(user, LandPoint, points);
+			string grade = "C";
+			foreach (string g in new[] { "b", "a", "s" })
+				if (score >= live[g + "_grade_min_score"].GetInt32()) grade = g.ToUpper();
+			result["grade"] = grade;
+			result["score_result"] = new Dictionary<string, object> { { "score_base", score }, { "score_add", 0 } };
+			result["park_point_result"] = new Dictionary<string, object> { { "park_point_base", points }, { "park_point_reward", 0 } };
+			result["player_exp"] = 0;
+			result["card_exp_single"] = 0;
+			result["virtual_money_num"] = 0;
+			result["get_items"] = new Dictionary<string, object> { { "item", new object[0] }, { "closeness", new object[0] }, { "friendship", new object[0] } };
+			result["live_data"] = ParkLiveData(user, liveId);
+			return Answer(user, result, true);
+		}
+
+		/// <summary>A count the run game sends: a number, or its text (the client's JSON writes its guarded counts, ObscuredInt, as their ToString()).</summary>
+		static int Count(JsonElement action, string key)
+		{
+			return action.TryGetProperty(key, out JsonElement v) && v.ValueKind == JsonValueKind.String && int.TryParse(v.GetString(), out int n) ? n : Number(action, key);
+		}
+
+		/// <summary>A run game song as the user holds it: playable, or played with its record.</summary>
+		static Dictionary<string, object> ParkLiveData(User user, int liveId)
+		{
+			var data = new Dictionary<string, object> { { "live_id", liveId }, { "status", 1 } };
+			if (!user.parkRecords.TryGetValue(liveId, out var record)) return data;
+			data["status"] = 2;
+			data["max_score"] = record.maxScore;
+			data["max_combo"] = record.maxCombo;
+			data["play_count"] = record.playCount;
+			data["clear_count"] = record.clearCount;
+			return data;
+		}
+	}
+}
