@@ -7,10 +7,11 @@ using Xunit;
 
 /// <summary>
 /// The park's run game from the running program: HOME's event button, the event list's land banner, LAND_TOP's run game
-/// button, RUNGAME_MUSIC_SELECT (the new user's park song, live 1001) and its decide button (a land ticket held),
+/// button, RUNGAME_MUSIC_SELECT (the new user's park song, live 9001) and its decide button (a land ticket held),
 /// RUNGAME_UNIT_SELECT (the new user's park unit, both centre seats set) and its next button: live/start spends a ticket,
-/// the host's RunGameLauncher scene plays the served chart (taps on beats 6, 7, 8 at 120 BPM: up, down, up), a finger on
-/// the up or down button at each note; live/result counts the play and RUNGAME_RESULT_TOP shows its score and rank.
+/// the host's RunGameLauncher scene plays the served chart (music002_normal: taps on beats 10 to 13 at 120 BPM: up, down, up,
+/// down), a finger on the up or down button at each note; live/result counts the play (all great: rank S by m_live 9001's
+/// borders, a land point a note) and RUNGAME_RESULT_TOP shows its score and rank.
 /// </summary>
 [Collection("PlayerLoop")]
 public class RunGameScreenTests
@@ -21,6 +22,8 @@ public class RunGameScreenTests
 		RunningGame.Run((server, lines) =>
 		{
 			int exceptions = PlayerLoop.Exceptions.Count;
+			// A new launch: what the run game holds statically of an earlier play in the test process is dropped.
+			RungameInterface.ResetRungameInstance();
 			PlayerLoop.RunFrames(30);
 			Player.Host.Tap(Field<ButtonComponent>(Field<EventTopButton>(PageManager.Instance.currentPanelCtrl, "createEventButton"), "btnEventTop"));
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventListModalController>() != null, 300), "the event list did not open");
@@ -34,7 +37,7 @@ public class RunGameScreenTests
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "nextButton"));
 
 			// The chart's notes (samples of the game's clock: 24000 a beat): line 0 runs on the upper lane, line 2 on the lower.
-			var taps = new List<(string button, int at)> { ("up", 144000), ("down", 168000), ("up", 192000) };
+			var taps = new List<(string button, int at)> { ("up", 240000), ("down", 264000), ("up", 288000), ("down", 312000) };
 			var now = typeof(RunGame).GetField("now", BindingFlags.NonPublic | BindingFlags.Instance);
 			Assert.True(PlayerLoop.RunUntil(() =>
 			{
@@ -53,10 +56,10 @@ public class RunGameScreenTests
 			PlayerLoop.RunFrames(300);
 
 			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
-			Assert.Equal(("24", "3", "3", "0"), (RunningGame.TextOf("txtScore"), RunningGame.TextOf("txtCombo"), RunningGame.TextOf("txtPerfect"), RunningGame.TextOf("txtMiss")));
-			Assert.Contains(Object.FindObjectsOfType<PrefabBehaviour>(), p => p.name.StartsWith("ResultRank_C"));
+			Assert.Equal(("34", "4", "4", "0"), (RunningGame.TextOf("txtScore"), RunningGame.TextOf("txtCombo"), RunningGame.TextOf("txtPerfect"), RunningGame.TextOf("txtMiss")));
+			Assert.Contains(Object.FindObjectsOfType<PrefabBehaviour>(), p => p.name.StartsWith("ResultRank_S"));
 			var user = server.FindUser(LoginManager.GetUuid());
-			Assert.Equal((4, 3), (user.consumableItems[110001], user.consumableItems[120001]));
+			Assert.Equal((4, 4), (user.consumableItems[110001], user.consumableItems[120001]));
 		});
 	}
 
