@@ -11,7 +11,8 @@ using Xunit;
 /// RUNGAME_UNIT_SELECT (the new user's park unit, both centre seats set) and its next button: live/start spends a ticket,
 /// the host's RunGameLauncher scene plays the served chart (music002_normal: taps on beats 10 to 13 at 120 BPM: up, down, up,
 /// down), a finger on the up or down button at each note; live/result counts the play (all great: rank S by m_live 9001's
-/// borders, a land point a note) and RUNGAME_RESULT_TOP shows its score and rank.
+/// borders, a land point a note): RUNGAME_RESULT_TOP shows its score and rank, and its next button steps to
+/// RUNGAME_RESULT_LAST, which shows the score and the land points.
 /// </summary>
 [Collection("PlayerLoop")]
 public class RunGameScreenTests
@@ -58,8 +59,20 @@ public class RunGameScreenTests
 			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
 			Assert.Equal(("34", "4", "4", "0"), (RunningGame.TextOf("txtScore"), RunningGame.TextOf("txtCombo"), RunningGame.TextOf("txtPerfect"), RunningGame.TextOf("txtMiss")));
 			Assert.Contains(Object.FindObjectsOfType<PrefabBehaviour>(), p => p.name.StartsWith("ResultRank_S"));
-			var user = server.FindUser(LoginManager.GetUuid());
-			Assert.Equal((4, 4), (user.consumableItems[110001], user.consumableItems[120001]));
+
+			// The next button, tapped as a player does (the page takes a press 0.7 s after the last), steps through the result.
+			var top = PageManager.Instance.currentPanelCtrl;
+			float tapped = 0f;
+			Assert.True(PlayerLoop.RunUntil(() =>
+			{
+				if (IsShown("RUNGAME_RESULT_LAST")) return true;
+				if (PageManager.Instance.currentPanelCtrl == top && Time.realtimeSinceStartup - tapped > 0.8f) { tapped = Time.realtimeSinceStartup; Player.Host.Tap(Field<ButtonComponent>(top, "btnNext")); }
+				return false;
+			}, 6000), "RUNGAME_RESULT_LAST did not open");
+			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
+			// The land points the play gave (a point a note) and the user's total, and the ticket spent.
+			Assert.Equal(("34", "4", "4"), (RunningGame.TextOf("liveScore"), RunningGame.TextOf("getLandPoint"), RunningGame.TextOf("totalParkPoint")));
+			Assert.Equal(4, server.FindUser(LoginManager.GetUuid()).consumableItems[110001]);
 		});
 	}
 

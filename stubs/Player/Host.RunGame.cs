@@ -4,7 +4,8 @@
 // SD figure of the park unit's second centre card (card 1020101, costume 201) carries SDCharaView, the
 // result's rank figures (Prefabs/Live/Parts/ResultRank_<grade>) are PrefabBehaviours, its cards'
 // exp view (Prefabs/Live/Parts/CardExpView) carries CardExpDataView, the result
-// top's song view holds its group tags' sprites (solo, duet, group: MusicDataView.Init indexes them), and
+// top's song view holds its group tags' sprites (solo, duet, group: MusicDataView.Init indexes them), the
+// last result's score view its clear and failed marks (CLEAR_JUDGE indexes them), and
 // each frame the clip events of RunGame's assets: the screen cover's clips end with DidFadeIn /
 // DidFadeOut, the countdown's clips (started by its Animator's triggers "check", "count", "start")
 // call AnimationCheckCountStatus at each count and AnimationCallback at the end of START.
@@ -28,6 +29,7 @@ namespace Player
 			PrefabParts["CardExpView"] = new[] { typeof(CardExpDataView) };
 			foreach (string grade in new[] { "S", "A", "B", "C" }) PrefabParts["ResultRank_" + grade] = new[] { typeof(PrefabBehaviour) };
 			PrefabArrays.Add(("Prefabs/Panel/RUNGAME_RESULT/RungameTopResultPanelController", "playedLiveDataView.musicDataView.tagSpList", 3));
+			PrefabArrays.Add(("Prefabs/Panel/RUNGAME_RESULT/RungameLastResultPanelController", "scoreView.resultMarkSprites", 2));
 			foreach (var part in PrefabParts) Placeholder.Parts[part.Key] = part.Value;
 			foreach (string note in new[] { "NormalTopObject", "NormalBotObject" })
 				FieldOf(typeof(ObstacleObjectBase), "tailObj").SetValue(Resources.Load<GameObject>("RunItem/Objects/" + note).GetComponent<ObstacleObjectBase>(), null);
