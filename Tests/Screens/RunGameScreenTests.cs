@@ -12,7 +12,8 @@ using Xunit;
 /// the host's RunGameLauncher scene plays the served chart (music002_normal: taps on beats 10 to 13 at 120 BPM: up, down, up,
 /// down), a finger on the up or down button at each note; live/result counts the play (all great: rank S by m_live 9001's
 /// borders, a land point a note): RUNGAME_RESULT_TOP shows its score and rank, and its next button steps to
-/// RUNGAME_RESULT_LAST, which shows the score and the land points.
+/// RUNGAME_RESULT_LAST, which shows the score and the land points; its next button goes back to the song select, which
+/// offers the auto play once the song's best score (park/atraction/top) reaches the S border.
 /// </summary>
 [Collection("PlayerLoop")]
 public class RunGameScreenTests
@@ -33,6 +34,7 @@ public class RunGameScreenTests
 			Shown("LAND_TOP");
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnRunGame"));
 			Shown("RUNGAME_MUSIC_SELECT");
+			Assert.False(AutoPlayOffered());
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "decisionButton"));
 			Shown("RUNGAME_UNIT_SELECT");
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "nextButton"));
@@ -60,20 +62,36 @@ public class RunGameScreenTests
 			Assert.Equal(("34", "4", "4", "0"), (RunningGame.TextOf("txtScore"), RunningGame.TextOf("txtCombo"), RunningGame.TextOf("txtPerfect"), RunningGame.TextOf("txtMiss")));
 			Assert.Contains(Object.FindObjectsOfType<PrefabBehaviour>(), p => p.name.StartsWith("ResultRank_S"));
 
-			// The next button, tapped as a player does (the page takes a press 0.7 s after the last), steps through the result.
-			var top = PageManager.Instance.currentPanelCtrl;
-			float tapped = 0f;
-			Assert.True(PlayerLoop.RunUntil(() =>
-			{
-				if (IsShown("RUNGAME_RESULT_LAST")) return true;
-				if (PageManager.Instance.currentPanelCtrl == top && Time.realtimeSinceStartup - tapped > 0.8f) { tapped = Time.realtimeSinceStartup; Player.Host.Tap(Field<ButtonComponent>(top, "btnNext")); }
-				return false;
-			}, 6000), "RUNGAME_RESULT_LAST did not open");
+			TapUntilShown("btnNext", "RUNGAME_RESULT_LAST");
 			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
 			// The land points the play gave (a point a note) and the user's total, and the ticket spent.
 			Assert.Equal(("34", "4", "4"), (RunningGame.TextOf("liveScore"), RunningGame.TextOf("getLandPoint"), RunningGame.TextOf("totalParkPoint")));
 			Assert.Equal(4, server.FindUser(LoginManager.GetUuid()).consumableItems[110001]);
+			TapUntilShown("nextButton", "RUNGAME_MUSIC_SELECT");
+			// park/atraction/top sends the song's best score: it reached the S border, so the auto play is offered.
+			Assert.True(AutoPlayOffered());
 		});
+	}
+
+	static bool AutoPlayOffered()
+	{
+		return Field<ButtonComponent>(PageManager.GetCurrentPage<RungamePageController>(), "autoPlayButton").gameObject.activeSelf;
+	}
+
+	/// <summary>Taps the page's next button as a player does (a result page takes a press 0.7 s after the last) until the page opens.</summary>
+	static void TapUntilShown(string button, string page)
+	{
+		var panel = PageManager.Instance.currentPanelCtrl;
+		float tapped = 0f;
+		Assert.True(PlayerLoop.RunUntil(() =>
+		{
+			if (PageManager.Instance.currentPanelCtrl == panel && Time.realtimeSinceStartup - tapped > 0.8f)
+			{
+				tapped = Time.realtimeSinceStartup;
+				Player.Host.Tap(Field<ButtonComponent>(panel, button));
+			}
+			return IsShown(page);
+		}, 6000), page + " did not open");
 	}
 
 	static bool IsShown(string page)
