@@ -1,15 +1,16 @@
 // The host's part of the Unity player for the park's run game (the RunGameLauncher scene,
-// Scenes.BuildRunGame): the note prefabs that the object conf asset (Resources/Conf/RungameObjectConf)
-// names carry their components (a tap note's prefab has no tail: only the long note's has one), the
-// SD figure of the park unit's second centre card (card 1020101, costume 201) carries SDCharaView, the
-// result's rank figures (Prefabs/Live/Parts/ResultRank_<grade>) are PrefabBehaviours, its cards'
-// exp view (Prefabs/Live/Parts/CardExpView) carries CardExpDataView, the result
-// top's song view holds its group tags' sprites (solo, duet, group: MusicDataView.Init indexes them), the
-// last result's score view its clear and failed marks (CLEAR_JUDGE indexes them), and
-// each frame the clip events of RunGame's assets: the screen cover's clips end with DidFadeIn /
-// DidFadeOut, the countdown's clips (started by its Animator's triggers "check", "count", "start")
-// call AnimationCheckCountStatus at each count and AnimationCallback at the end of START.
-using System.Reflection;
+// Scenes.BuildRunGame, and the RUNGAME_* pages). What prefabs hold: the note prefabs that the object
+// conf asset (Resources/Conf/RungameObjectConf) names carry their components (a tap note's prefab has
+// no tail: only the long note's has one); the SD figure of the park unit's second centre card (card
+// 1020101, costume 201) carries SDCharaView; the result's rank figures
+// (Prefabs/Live/Parts/ResultRank_<grade>) are PrefabBehaviours and its cards' exp view
+// (Prefabs/Live/Parts/CardExpView) carries CardExpDataView; the result top's song view holds its group
+// tags' sprites (solo, duet, group: MusicDataView.Init indexes them), the last result's score view its
+// clear and failed marks (CLEAR_JUDGE indexes them). Each frame, the clip events: RunGame's screen
+// cover's clips end with DidFadeIn / DidFadeOut; its countdown's clips (started by its Animator's
+// triggers "check", "count", "start") call AnimationCheckCountStatus at each count and
+// AnimationCallback at the end of START; the result top's opening clip ends with AnimOpenEnd.
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Player
@@ -35,7 +36,7 @@ namespace Player
 				FieldOf(typeof(ObstacleObjectBase), "tailObj").SetValue(Resources.Load<GameObject>("RunItem/Objects/" + note).GetComponent<ObstacleObjectBase>(), null);
 			EachFrame.Add(RunGameClips);
 			// The result top's opening clip ends with AnimOpenEnd.
-			var opened = new System.Collections.Generic.HashSet<RungameTopResultPanelController>();
+			var opened = new HashSet<RungameTopResultPanelController>();
 			EachFrame.Add(() =>
 			{
 				var top = Syrobex.PageManager.Instance?.currentPanelCtrl as RungameTopResultPanelController;

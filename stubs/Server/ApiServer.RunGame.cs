@@ -12,12 +12,13 @@
 // live/start with park_atraction_id (live_id, unit_id) spends a land ticket and answers a play
 //   token with user_data (the tickets left); a song the user cannot play in the park, a unit that
 //   is not the user's park unit or lacks a centre seat, or no ticket: refused, nothing spent.
-// live/result with park_atraction_id (the token, score, combo, counts) counts the play: the grade
-//   by the live's m_live grade borders (S, A, B; below: C, the run game's result knows no D), the score as sent (score_base; no
-//   bonus: score_add 0), land points (park_point_base: a point for each note caught, great or
-//   good; no reward) to the user, the song's record; it answers the grade, the score and points, the song's
-//   record (live_data), no exp and no items, with user_data. A token that is not the one live/start
-//   gave is refused; a token is used once.
+// live/result with park_atraction_id (the token, score, combo, counts; the client sends its guarded
+//   counts as text) counts the play: the grade by the live's m_live borders (S, A, B; below: C, as
+//   the run game's result knows no D), the score as sent (score_base; no bonus: score_add 0), land
+//   points to the user (park_point_base: a point for each note caught, great or good; no reward),
+//   the song's record; it answers the grade, the score and points, the song's record (live_data),
+//   no exp and no items, with user_data. A token that is not the one live/start gave is refused; a
+//   token is used once.
 // Without park_atraction_id both commands are the live's (another group's).
 using System;
 using System.Collections.Generic;
