@@ -130,7 +130,7 @@ namespace Server
 			public int apMax;
 			/// <summary>The jewels (stones) the user holds, free ones first spent.</summary>
 			public int stone;
-			/// <summary>The lives (m_live ids) the user can play, for live/list/top and the park's runner game (park/atraction/top).</summary>
+			/// <summary>The lives (m_live ids) the user can play, for live/list/top (the park's run game has its own: parkLives).</summary>
 			public readonly List<int> lives = new List<int>();
 			/// <summary>The presents (item id, count, message) waiting in the user's present box, for mail/list.</summary>
 			public readonly List<Present> presents = new List<Present>();
