@@ -36,9 +36,8 @@
 // Social: friend/top sends the user's code and no friends, requests or waits (the server keeps no
 //   friendships); scrounge/top the user's sharing state (asking for no item, no contribution), no
 //   avatar items, no other user's asks, and the sharing rules (ScroungeDefine).
-// Park: park/top tells the user's first visit (is_first_enter, once); park/atraction/top (an
-//   attraction of the land) sends the user's lives as the runner game's, tells of no fortune drawn
-//   before and releases no story.
+// Park: park/top tells the user's first visit (is_first_enter, once); park/atraction/top is the run
+//   game's (ApiServer.RunGame.cs).
 // Files: GET {BaseUrl}/resource/[<version>/]<path> serves FileRoot/<path> (the client asks for
 //   hashed names; the folder holds the files under the names the client asks for), else 404, or
 //   with BlankResources an empty body: the game's images and sounds are its published data and are
@@ -121,7 +120,7 @@ namespace Server
 			public int apMax;
 			/// <summary>The jewels (stones) the user holds, free ones first spent.</summary>
 			public int stone;
-			/// <summary>The lives (m_live ids) the user can play, for live/list/top and the park's runner game (park/atraction/top).</summary>
+			/// <summary>The lives (m_live ids) the user can play, for live/list/top (the park's run game has its own: parkLives).</summary>
 			public readonly List<int> lives = new List<int>();
 			/// <summary>The names of the user's talent units (unit ids from 1; an empty name: the game names it), for talent/top (the main unit: mainUnit, ApiServer.Talent.cs).</summary>
 			public readonly List<string> units = new List<string>();
@@ -479,11 +478,6 @@ namespace Server
 					result["is_first_enter"] = !current.parkEntered;
 					current.parkEntered = true;
 					return Answer(current, result);
-				case "park/atraction/top":
-					result["runner_live"] = new Dictionary<string, object> { { "live_user_data", LiveListTop(current)["live"] } };
-					result["last_fortune_result"] = new Dictionary<string, object>();
-					result["get_main_story_ids"] = new object[0];
-					return Answer(current, result);
 				}
 				if (commands.TryGetValue(apiName.TrimEnd('/'), out var handlers))
 				{
@@ -526,13 +520,6 @@ namespace Server
 			return new Dictionary<string, object> { { "favorite_music_id", 0 }, { "favorite_music_count", 0 }, { "clear_live_count", none }, { "full_combo_live_count", none } };
 		}
 
-		/// <summary>The user's lives, each playable (status 1), as the park's runner game lists them.</summary>
-		static Dictionary<string, object> LiveListTop(User user)
-		{
-			var lives = new List<object>();
-			foreach (int id in user.lives) lives.Add(new Dictionary<string, object> { { "live_id", id }, { "status", 1 } });
-			return new Dictionary<string, object> { { "live", lives } };
-		}
 
 		/// <summary>The user's units (their six positions with the card placed there, else item id 0) in user_data, with the main unit in its user_param.</summary>
 		static void Units(Dictionary<string, object> userData, User user)

@@ -1,0 +1,116 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Syrobex;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The park's run game from the running program: HOME's event button, the event list's land banner, LAND_TOP's run game
+/// button, RUNGAME_MUSIC_SELECT (the new user's park song, live 9001) and its decide button (a land ticket held),
+/// RUNGAME_UNIT_SELECT (the new user's park unit, both centre seats set) and its next button: live/start spends a ticket,
+/// the host's RunGameLauncher scene plays the served chart (music002_normal: taps on beats 10 to 13 at 120 BPM: up, down, up,
+/// down), a finger on the up or down button at each note; live/result counts the play (all great: rank S by m_live 9001's
+/// borders, a land point a note): RUNGAME_RESULT_TOP shows its score and rank, and its next button steps to
+/// RUNGAME_RESULT_LAST, which shows the score and the land points; its next button goes back to the song select, which
+/// offers the auto play once the song's best score (park/atraction/top) reaches the S border.
+/// </summary>
+[Collection("PlayerLoop")]
+public class RunGameScreenTests
+{
+	[Fact]
+	public void TheRunGameIsPlayedFromTheParkToItsResult()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			int exceptions = PlayerLoop.Exceptions.Count;
+			// A new launch: what the run game holds statically of an earlier play in the test process is dropped.
+			RungameInterface.ResetRungameInstance();
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(Field<ButtonComponent>(Field<EventTopButton>(PageManager.Instance.currentPanelCtrl, "createEventButton"), "btnEventTop"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventListModalController>() != null, 300), "the event list did not open");
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(Field<ButtonComponent>(Field<EventListDataView>(Object.FindObjectOfType<EventListModalController>(), "meltaniaLandDataView"), "button"));
+			Shown("LAND_TOP");
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnRunGame"));
+			Shown("RUNGAME_MUSIC_SELECT");
+			Assert.False(AutoPlayOffered());
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "decisionButton"));
+			Shown("RUNGAME_UNIT_SELECT");
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "nextButton"));
+
+			// The chart's notes (samples of the game's clock: 24000 a beat): line 0 runs on the upper lane, line 2 on the lower.
+			var taps = new List<(string button, int at)> { ("up", 240000), ("down", 264000), ("up", 288000), ("down", 312000) };
+			var now = typeof(RunGame).GetField("now", BindingFlags.NonPublic | BindingFlags.Instance);
+			Assert.True(PlayerLoop.RunUntil(() =>
+			{
+				var game = RunGame.instance;
+				// A finger down for a frame, in the first frame due at the note's time or later (a frame lasts 800 samples).
+				if (game != null && taps.Count > 0 && (int)now.GetValue(game) > 0 && (int)now.GetValue(game) + 800 >= taps[0].at)
+				{
+					var button = game.GetComponentsInChildren<RungameTapButton>(true).First(b => b.name == taps[0].button);
+					// Where RungameTapButton's hit test puts the button: its centre mirrored through the origin (the game's canvas is turned half round).
+					Input.SetTouches(new Touch { position = Camera.main.WorldToScreenPoint(-button.transform.position), phase = TouchPhase.Began });
+					taps.RemoveAt(0);
+				}
+				else Input.SetTouches();
+				return IsShown("RUNGAME_RESULT_TOP");
+			}, 3000), "RUNGAME_RESULT_TOP did not open");
+			PlayerLoop.RunFrames(300);
+
+			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
+			Assert.Equal(("34", "4", "4", "0"), (RunningGame.TextOf("txtScore"), RunningGame.TextOf("txtCombo"), RunningGame.TextOf("txtPerfect"), RunningGame.TextOf("txtMiss")));
+			Assert.Contains(Object.FindObjectsOfType<PrefabBehaviour>(), p => p.name.StartsWith("ResultRank_S"));
+
+			TapUntilShown("btnNext", "RUNGAME_RESULT_LAST");
+			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
+			// The land points the play gave (a point a note) and the user's total, and the ticket spent.
+			Assert.Equal(("34", "4", "4"), (RunningGame.TextOf("liveScore"), RunningGame.TextOf("getLandPoint"), RunningGame.TextOf("totalParkPoint")));
+			Assert.Equal(4, server.FindUser(LoginManager.GetUuid()).consumableItems[110001]);
+			TapUntilShown("nextButton", "RUNGAME_MUSIC_SELECT");
+			// park/atraction/top sends the song's best score: it reached the S border, so the auto play is offered.
+			Assert.True(AutoPlayOffered());
+		});
+	}
+
+	static bool AutoPlayOffered()
+	{
+		return Field<ButtonComponent>(PageManager.GetCurrentPage<RungamePageController>(), "autoPlayButton").gameObject.activeSelf;
+	}
+
+	/// <summary>Taps the page's next button as a player does (a result page takes a press 0.7 s after the last) until the page opens.</summary>
+	static void TapUntilShown(string button, string page)
+	{
+		var panel = PageManager.Instance.currentPanelCtrl;
+		float tapped = 0f;
+		Assert.True(PlayerLoop.RunUntil(() =>
+		{
+			if (PageManager.Instance.currentPanelCtrl == panel && Time.realtimeSinceStartup - tapped > 0.8f)
+			{
+				tapped = Time.realtimeSinceStartup;
+				Player.Host.Tap(Field<ButtonComponent>(panel, button));
+			}
+			return IsShown(page);
+		}, 6000), page + " did not open");
+	}
+
+	static bool IsShown(string page)
+	{
+		return PageManager.Instance != null && !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == page;
+	}
+
+	static void Shown(string page)
+	{
+		Assert.True(PlayerLoop.RunUntil(() => IsShown(page), 1200), page + " did not open");
+	}
+
+	static T Field<T>(object target, string name)
+	{
+		for (var t = target.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(target);
+		}
+		return default(T);
+	}
+}
