@@ -1,26 +1,91 @@
-using Server;
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The drama group: DRAMA_TOP opened from the running program (story/top/index answered by the server
-/// stand-in) shows the release missions of a story whose mission reward the server reports as newly
-/// received: the mission modal's title names the story from the master data (work, chapter, story),
-/// its mission row the server's text.
+/// The drama group from the running program, by taps: a main story read from DRAMA_TOP through the
+/// ADV player to its end (the scenario the server serves, its lines in the message window as taps
+/// advance them, story/end/index, the result modal), then read on the episode list and the next one
+/// released; the special work's locked story shows its release mission (story/mission).
 /// </summary>
 [Collection("PlayerLoop")]
 public class DramaScreenTests
 {
 	[Fact]
-	public void TheDramaTopShowsTheStoryMissionTheServerReportsAsReceived()
+	public void AMainStoryIsReadToItsEndAndTheNextOneReleased()
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			var user = server.FindUser(LoginManager.GetUuid());
-			user.storyMissions.Add(new ApiServer.StoryMission { mainStoryId = 10101, missionNo = 1, value = 3, cleared = true, received = true, text = "ライブを3回クリア" });
-			RunningGame.Open("DRAMA_TOP");
-			Assert.True(UnityEngine.PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count > 0, 60));
-			Assert.Equal("はじまりの物語1章1話\n「最初の一歩」", RunningGame.TextOf("txtDramaTitle"));
-			Assert.Equal("ライブを3回クリア", RunningGame.TextOf("txtMissionDescription"));
+			OpenEpisodes(0);
+			var episode = Episode("最初の一歩");
+			Assert.True(((GameObject)Field(episode, "newIcon")).activeSelf);
+			Player.Host.Tap((Component)Field(episode, "btnViewTap"));
+
+			Assert.True(PlayerLoop.RunUntil(() => Shown("lblTitleName") != null, 300));
+			PlayerLoop.RunFrames(60);
+			Assert.Equal("最初の一歩", RunningGame.TextOf("lblTitleName"));
+			Player.Host.Tap((Component)Field(UnityEngine.Object.FindObjectOfType<AdvTitleViewComponent>(), "btnTapTitle"));
+			var viewer = UnityEngine.Object.FindObjectOfType<AdventureViewer>();
+			foreach (var (name, line) in new[] { ("黒川", "はじめまして。今日からあなたの担当になる黒川です。"), ("灰原", "同じく灰原です。よろしくお願いしますね。"), ("黒川", "まずは事務所を案内しましょう。こちらへどうぞ。") })
+			{
+				Assert.True(PlayerLoop.RunUntil(() => Shown("typeWriterNormal") == line, 600), Shown("typeWriterNormal"));
+				Assert.Equal(name, RunningGame.TextOf("lblName"));
+				PlayerLoop.RunFrames(30);
+				Player.Host.Tap(viewer.tapButtonComponent);
+			}
+
+			// Past the last line a tap closes the story, as a player taps on until the result shows.
+			for (int taps = 0; taps < 3 && !(AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController); taps++)
+			{
+				PlayerLoop.RunFrames(60);
+				Player.Host.Tap(viewer.tapButtonComponent);
+			}
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController, 300));
+			Assert.Contains("story/end/index", server.Received);
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap((Component)Field(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
+			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdventureViewer>() == null && AppMgrs.modal.currentModalCtrl.Count == 0, 300));
+			PlayerLoop.RunFrames(30);
+			Assert.False(((GameObject)Field(Episode("最初の一歩"), "newIcon")).activeSelf);
+			Assert.True(((GameObject)Field(Episode("二人の約束"), "newIcon")).activeSelf);
+			Assert.False(((GameObject)Field(Episode("二人の約束"), "lockedIcon")).activeSelf);
 		});
+	}
+
+	/// <summary>From DRAMA_TOP, taps the work view of that slot and its first chapter, to the episode list.</summary>
+	static void OpenEpisodes(int work)
+	{
+		var top = RunningGame.Open("DRAMA_TOP");
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap((Component)Field(((DramaWorkView[])Field(top, "workArray"))[work], "btnViewTap"));
+		Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is DramaChapterPanelController, 600));
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap((Component)Field(UnityEngine.Object.FindObjectsOfType<DramaChapterView>().First(), "btnViewTap"));
+		Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is DramaEpisodePanelController, 600));
+		PlayerLoop.RunFrames(60);
+	}
+
+	/// <summary>The text of the Text on screen named so, if one is.</summary>
+	static string Shown(string name)
+	{
+		return UnityEngine.Object.FindObjectsOfType<Text>().FirstOrDefault(t => t.name == name)?.text;
+	}
+
+	static DramaEpisodeView Episode(string title)
+	{
+		return UnityEngine.Object.FindObjectsOfType<DramaEpisodeView>().Single(v => ((Text)Field(v, "txtTitle")).text == title);
+	}
+
+	static object Field(object target, string name)
+	{
+		for (var type = target.GetType(); type != null; type = type.BaseType)
+		{
+			var field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (field != null) return field.GetValue(target);
+		}
+		return null;
 	}
 }

@@ -31,10 +31,7 @@
 //   units (in common.user_data, as every answer with user data), gacha/top the gachas on offer (Gachas) with their rolls.
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
 //   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); dormitory/deck/top the dormitory sets the
-//   user has saved (decks: none at first); story/top/index releases the main stories of the
-//   master data that need no story read before nor another condition, up to the user's rank (none
-//   new, received or read: the server keeps no reads), and reports the user's story release missions (storyMissions), a reward received since the last
-//   report as new; event/004/top (a box event's top) sends the user's points in the event
+//   user has saved (decks: none at first); the stories (story/*) are ApiServer.Drama.cs's; event/004/top (a box event's top) sends the user's points in the event
 //   (eventPoints) and whether event/init has been called for it; event/ranking/list ranks the users
 //   by their points in the event (users without points are not ranked: rank 0); event/002/top (a
 //   sugoroku event's top) sends the user's place on the board (sugoroku) and the event's stories of
@@ -480,15 +477,6 @@ namespace Server
 					return Answer(current, EventRanking(current, Number(action, "event_id"), Number(action, "page")));
 				case "event/init":
 					current.eventsInitialized.Add(Number(action, "event_id"));
-					return Answer(current, result);
-				case "story/top/index":
-					var stories = new List<object>();
-					// The main stories of the published master data that need no story read before nor another condition, up to the user's rank.
-					foreach (var story in MasterRows("m_main_story"))
-						if (story["condition_main_story_id"].GetInt32() == 0 && !story["is_other_condition"].GetBoolean() && story["condition_user_rank"].GetInt32() <= current.rank)
-							stories.Add(new Dictionary<string, object> { { "main_story_id", story["main_story_id"].GetInt32() }, { "released", true }, { "received", false }, { "new_flg", false } });
-					result["main_story_list"] = stories;
-					result["release_mission_list"] = StoryMissions(current);
 					return Answer(current, result);
 				case "home/top":
 				case "home/login":

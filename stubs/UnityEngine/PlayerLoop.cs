@@ -31,6 +31,9 @@ namespace UnityEngine
 
 		public static bool QuitRequested { get; internal set; }
 
+		/// <summary>What the host does at the end of every frame, whoever runs it (the host's run or a test): the clip events that Unity's animation would send. Kept across Reset.</summary>
+		public static readonly List<Action> AfterFrame = new List<Action>();
+
 		internal static void AddRoot(GameObject go) { if (!s_Roots.Contains(go)) s_Roots.Add(go); }
 
 		internal static void RemoveRoot(GameObject go) { s_Roots.Remove(go); }
@@ -117,6 +120,7 @@ namespace UnityEngine
 			CallEach("LateUpdate");
 			StepCoroutines(true);
 			RunDestroys();
+			foreach (var action in AfterFrame.ToArray()) action();
 		}
 
 		public static void RunFrames(int count)

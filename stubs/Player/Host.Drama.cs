@@ -1,0 +1,45 @@
+// The host's parts of the drama screens (DRAMA_TOP, _CHAPTER, _EPISODE, EVENT_DRAMA, EVENT_RAID_DRAMA,
+// the ADV player): what their prefabs hold and the clip events that end their steps.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+	public static partial class Host
+	{
+		/// <summary>The drama panels seen with their list shown (the hide clip's event is sent once "show" turns false).</summary>
+		static readonly HashSet<DramaCommonPanelController> dramaListsShown = new HashSet<DramaCommonPanelController>();
+
+		/// <summary>The story title cards seen shown ("isTitleView" true).</summary>
+		static readonly HashSet<AdvTitleViewComponent> dramaTitlesShown = new HashSet<AdvTitleViewComponent>();
+
+		/// <summary>The drama top's work views (the main works it shows, in order); the message window's two typewriters (normal and loud lines), each on the Text it writes; the ADV player's story title cards (AdvTitleView, AdvEventTitleView for an event's story) with the Animator they play. Clip events: the drama panels' list hide clip, whose event AnimationEnd ends the panel's disappearing once the animator's "show" turns false after being true; the title card's close clip, whose event SecondAnimationEndCallbak hands the story on once "isTitleView" turns false after being true.</summary>
+		[HostParts]
+		static void DramaParts()
+		{
+			PrefabArrays.Add(("Prefabs/Panel/DRAMA/DramaTopPanelController", "workArray", 3));
+			PrefabParts["AdvMessageDataView.typeWriterNormal"] = new[] { typeof(Text) };
+			PrefabParts["AdvMessageDataView.typeWriterLoud"] = new[] { typeof(Text) };
+			PrefabParts["AdvTitleView"] = new[] { typeof(AdvTitleViewComponent), typeof(Animator) };
+			PrefabParts["AdvEventTitleView"] = new[] { typeof(AdvEventTitleViewComponent), typeof(Animator) };
+			EachFrame.Add(() =>
+			{
+				foreach (var panel in Object.FindObjectsOfType<DramaCommonPanelController>())
+				{
+					var animator = (Animator)Field(panel, "listMoveAnimator");
+					if (animator == null) continue;
+					if (animator.GetBool("show")) dramaListsShown.Add(panel);
+					else if (dramaListsShown.Remove(panel)) panel.AnimationEnd();
+				}
+				foreach (var title in Object.FindObjectsOfType<AdvTitleViewComponent>())
+				{
+					var animator = title.GetComponent<Animator>();
+					if (animator == null) continue;
+					if (animator.GetBool("isTitleView")) dramaTitlesShown.Add(title);
+					else if (dramaTitlesShown.Remove(title)) title.SecondAnimationEndCallbak();
+				}
+			});
+		}
+	}
+}

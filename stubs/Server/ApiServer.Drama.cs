@@ -1,0 +1,126 @@
+// The drama group's part of the server stand-in: the stories a user has read and what reading releases.
+// story/top/index lists the main stories (m_main_story, not those of another condition, such as an
+// event's) whose condition story is released, each released once the user's rank reaches it, its
+// condition story is read and its release missions (m_main_story_release_mission) are cleared; read
+// ones are received (not new), and the user's story release missions as before (storyMissions, a
+// reward received since the last report as new). story/start/index answers the story's scenario id
+// (m_main_story adv_file_id), which the client downloads as scenario/scenario_<id>.txt;
+// story/end/index records the read and answers the story with those it released (main_story_info)
+// and the user's data. story/mission answers a story's release missions with the user's progress
+// (none made: count 0, not cleared) and the mission's text.
+// Scenarios: PublishScenarios(folder) serves each file of the folder (scenario_<id>.txt, this build's
+// own short scenarios) as scenario/<name>, encrypted with Encrypt under the name FileName gives, as
+// PublishMasterData does for the tables.
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace Server
+{
+	public partial class ApiServer
+	{
+		public partial class User
+		{
+			/// <summary>The main stories the user has read to their end (story/end/index).</summary>
+			public readonly HashSet<int> storiesRead = new HashSet<int>();
+		}
+
+		/// <summary>Serves the scenario files of a folder as scenario/<name> (see the file's head).</summary>
+		public void PublishScenarios(string folder)
+		{
+			foreach (string file in Directory.GetFiles(folder, "scenario_*.txt"))
+				PublishFile("scenario/" + Path.GetFileName(file), File.ReadAllBytes(file), true);
+		}
+
+		[Answers("story/top/index", "story/start/index", "story/end/index", "story/mission")]
+		string Drama(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int storyId = Number(action, "main_story_id");
+			switch (command)
+			{
+			case "story/top/index":
+				var stories = new List<object>();
+				foreach (var story in MasterRows("m_main_story"))
+					if (!story["is_other_condition"].GetBoolean() && (story["condition_main_story_id"].GetInt32() == 0 || StoryReleased(user, story["condition_main_story_id"].GetInt32())))
+						stories.Add(StoryState(user, story["main_story_id"].GetInt32()));
+				result["main_story_list"] = stories;
+				result["release_mission_list"] = StoryMissions(user);
+				return Answer(user, result);
+			case "story/start/index":
+				var row = MainStory(storyId);
+				if (row == null || !StoryReleased(user, storyId)) return Error(STATUS_ERROR, "STORY_NOT_RELEASED", "1");
+				result["main_story_info"] = new Dictionary<string, object> { { "main_story_id", storyId }, { "adv_file_id", row["adv_file_id"].GetString() } };
+				return Answer(user, result);
+			case "story/end/index":
+				if (MainStory(storyId) == null || !StoryReleased(user, storyId)) return Error(STATUS_ERROR, "STORY_NOT_RELEASED", "1");
+				var before = new HashSet<int>();
+				foreach (var story in MasterRows("m_main_story"))
+					if (StoryReleased(user, story["main_story_id"].GetInt32())) before.Add(story["main_story_id"].GetInt32());
+				user.storiesRead.Add(storyId);
+				var changed = new List<object> { StoryState(user, storyId) };
+				foreach (var story in MasterRows("m_main_story"))
+					if (!before.Contains(story["main_story_id"].GetInt32()) && StoryReleased(user, story["main_story_id"].GetInt32())) changed.Add(StoryState(user, story["main_story_id"].GetInt32()));
+				result["main_story_info"] = changed;
+				return Answer(user, result, true);
+			case "story/mission":
+				var missions = new List<object>();
+				foreach (var mission in MasterRows("m_main_story_release_mission"))
+					if (mission["main_story_id"].GetInt32() == storyId) missions.Add(MissionState(user, mission));
+				result["release_mission_list"] = missions;
+				return Answer(user, result);
+			}
+			return null;
+		}
+
+		Dictionary<string, JsonElement> MainStory(int storyId)
+		{
+			foreach (var story in MasterRows("m_main_story"))
+				if (story["main_story_id"].GetInt32() == storyId) return story;
+			return null;
+		}
+
+		/// <summary>Whether a main story is released to the user: within its rank, its condition story read, its release missions cleared; a story of another condition (an event's) by its own rules (the event's released_story).</summary>
+		bool StoryReleased(User user, int storyId)
+		{
+			var story = MainStory(storyId);
+			if (story == null) return false;
+			if (story["is_other_condition"].GetBoolean()) return true;
+			int condition = story["condition_main_story_id"].GetInt32();
+			if (story["condition_user_rank"].GetInt32() > user.rank || (condition != 0 && !user.storiesRead.Contains(condition))) return false;
+			foreach (var mission in MasterRows("m_main_story_release_mission"))
+				if (mission["main_story_id"].GetInt32() == storyId && !(bool)MissionState(user, mission)["is_cleared"]) return false;
+			return true;
+		}
+
+		/// <summary>A story as main_story_list sends it: released, received (read) and new (released, not read).</summary>
+		Dictionary<string, object> StoryState(User user, int storyId)
+		{
+			bool released = StoryReleased(user, storyId), read = user.storiesRead.Contains(storyId);
+			return new Dictionary<string, object> { { "main_story_id", storyId }, { "released", released }, { "received", read }, { "new_flg", released && !read } };
+		}
+
+		/// <summary>A release mission's text: clear a live (type 1: m_live's song and difficulty) or a song (type 2) so many times.</summary>
+		string MissionText(Dictionary<string, JsonElement> mission)
+		{
+			int type = mission["mission_type"].GetInt32() % 10, target = mission["condition_id"].GetInt32(), music = type == 2 ? target : 0;
+			string difficulty = string.Empty;
+			foreach (var live in MasterRows("m_live"))
+				if (type == 1 && live["live_id"].GetInt32() == target) { music = live["music_id"].GetInt32(); difficulty = "(" + live["difficulty"].GetString().ToUpper() + ")"; }
+			foreach (var song in MasterRows("m_live_music"))
+				if (song["music_id"].GetInt32() == music) return "「" + song["live_music_name"].GetString() + "」" + difficulty + "を" + mission["condition_value"].GetInt32() + "回クリア";
+			return string.Empty;
+		}
+
+		/// <summary>A release mission's row with the user's progress (its kept StoryMission, else none made) and its text.</summary>
+		Dictionary<string, object> MissionState(User user, Dictionary<string, JsonElement> mission)
+		{
+			int storyId = mission["main_story_id"].GetInt32(), no = mission["mission_no"].GetInt32();
+			StoryMission kept = user.storyMissions.Find(m => m.mainStoryId == storyId && m.missionNo == no);
+			return new Dictionary<string, object>
+			{
+				{ "main_story_id", storyId }, { "mission_no", no }, { "mission_value", kept?.value ?? 0 }, { "is_cleared", kept?.cleared ?? false },
+				{ "is_received", kept?.received ?? false }, { "text", kept?.text ?? MissionText(mission) },
+			};
+		}
+	}
+}
