@@ -9,7 +9,8 @@ using Xunit;
 /// The drama group from the running program, by taps: a main story read from DRAMA_TOP through the
 /// ADV player to its end (the scenario the server serves, its lines in the message window as taps
 /// advance them, story/end/index, the result modal), then read on the episode list and the next one
-/// released; the special work's locked story shows its release mission (story/mission).
+/// released; the special work's story released by a mission, tapped while locked, shows its release
+/// mission (story/mission: its text, the user's count 0 of 3).
 /// </summary>
 [Collection("PlayerLoop")]
 public class DramaScreenTests
@@ -19,7 +20,7 @@ public class DramaScreenTests
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			OpenEpisodes(0);
+			OpenEpisodes(top => ((DramaWorkView[])Field(top, "workArray"))[0]);
 			var episode = Episode("最初の一歩");
 			Assert.True(((GameObject)Field(episode, "newIcon")).activeSelf);
 			Player.Host.Tap((Component)Field(episode, "btnViewTap"));
@@ -55,12 +56,30 @@ public class DramaScreenTests
 		});
 	}
 
-	/// <summary>From DRAMA_TOP, taps the work view of that slot and its first chapter, to the episode list.</summary>
-	static void OpenEpisodes(int work)
+	[Fact]
+	public void TheSpecialWorksLockedStoryShowsItsReleaseMission()
 	{
-		var top = RunningGame.Open("DRAMA_TOP");
+		RunningGame.Run((server, lines) =>
+		{
+			OpenEpisodes(top => (DramaWorkView)Field(top, "specialWorkView"));
+			Assert.True(((GameObject)Field(Episode("約束の舞台"), "lockedIcon")).activeSelf);
+			Player.Host.Tap((Component)Field(Episode("約束の舞台"), "btnViewTap"));
+
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaReleaseMissionModalController && Shown("txtMissionDescription") != null, 300));
+			Assert.Equal("スペシャルドラマ1章2話\n「約束の舞台」", RunningGame.TextOf("txtDramaTitle"));
+			Assert.Equal("「はじまりの歌」(NORMAL)を3回クリア", RunningGame.TextOf("txtMissionDescription"));
+			Assert.Equal("0", RunningGame.TextOf("txtNowValue"));
+			Assert.Equal("3", RunningGame.TextOf("txtMaxValue"));
+			Assert.Equal(2, server.Received.Count(api => api == "story/mission"));
+		});
+	}
+
+	/// <summary>From DRAMA_TOP, taps a work's view and its first chapter, to the episode list.</summary>
+	static void OpenEpisodes(Func<DramaTopPanelController, DramaWorkView> work)
+	{
+		var top = (DramaTopPanelController)RunningGame.Open("DRAMA_TOP");
 		PlayerLoop.RunFrames(60);
-		Player.Host.Tap((Component)Field(((DramaWorkView[])Field(top, "workArray"))[work], "btnViewTap"));
+		Player.Host.Tap((Component)Field(work(top), "btnViewTap"));
 		Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is DramaChapterPanelController, 600));
 		PlayerLoop.RunFrames(60);
 		Player.Host.Tap((Component)Field(UnityEngine.Object.FindObjectsOfType<DramaChapterView>().First(), "btnViewTap"));
