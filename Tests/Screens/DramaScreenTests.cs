@@ -10,7 +10,8 @@ using Xunit;
 /// ADV player to its end (the scenario the server serves, its lines in the message window as taps
 /// advance them, story/end/index, the result modal), then read on the episode list and the next one
 /// released; the special work's story released by a mission, tapped while locked, shows its release
-/// mission (story/mission: its text, the user's count 0 of 3).
+/// mission (story/mission: its text, the user's count 0 of 3); after a read, the gallery shows the
+/// story's still new, and leaving it after a look tells the server (gallery/still/read).
 /// </summary>
 [Collection("PlayerLoop")]
 public class DramaScreenTests
@@ -20,35 +21,7 @@ public class DramaScreenTests
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			OpenEpisodes(top => ((DramaWorkView[])Field(top, "workArray"))[0]);
-			var episode = Episode("最初の一歩");
-			Assert.True(((GameObject)Field(episode, "newIcon")).activeSelf);
-			Player.Host.Tap((Component)Field(episode, "btnViewTap"));
-
-			Assert.True(PlayerLoop.RunUntil(() => Shown("lblTitleName") != null, 300));
-			PlayerLoop.RunFrames(60);
-			Assert.Equal("最初の一歩", RunningGame.TextOf("lblTitleName"));
-			Player.Host.Tap((Component)Field(UnityEngine.Object.FindObjectOfType<AdvTitleViewComponent>(), "btnTapTitle"));
-			var viewer = UnityEngine.Object.FindObjectOfType<AdventureViewer>();
-			foreach (var (name, line) in new[] { ("黒川", "はじめまして。今日からあなたの担当になる黒川です。"), ("灰原", "同じく灰原です。よろしくお願いしますね。"), ("黒川", "まずは事務所を案内しましょう。こちらへどうぞ。") })
-			{
-				Assert.True(PlayerLoop.RunUntil(() => Shown("typeWriterNormal") == line, 600), Shown("typeWriterNormal"));
-				Assert.Equal(name, RunningGame.TextOf("lblName"));
-				PlayerLoop.RunFrames(30);
-				Player.Host.Tap(viewer.tapButtonComponent);
-			}
-
-			// Past the last line a tap closes the story, as a player taps on until the result shows.
-			for (int taps = 0; taps < 3 && !(AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController); taps++)
-			{
-				PlayerLoop.RunFrames(60);
-				Player.Host.Tap(viewer.tapButtonComponent);
-			}
-			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController, 300));
-			Assert.Contains("story/end/index", server.Received);
-			PlayerLoop.RunFrames(60);
-			Player.Host.Tap((Component)Field(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
-			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdventureViewer>() == null && AppMgrs.modal.currentModalCtrl.Count == 0, 300));
+			ReadTheFirstStory(server);
 			PlayerLoop.RunFrames(30);
 			Assert.False(((GameObject)Field(Episode("最初の一歩"), "newIcon")).activeSelf);
 			Assert.True(((GameObject)Field(Episode("二人の約束"), "newIcon")).activeSelf);
@@ -71,6 +44,68 @@ public class DramaScreenTests
 			Assert.Equal("0", RunningGame.TextOf("txtNowValue"));
 			Assert.Equal("3", RunningGame.TextOf("txtMaxValue"));
 			Assert.Equal(2, server.Received.Count(api => api == "story/mission"));
+		});
+	}
+
+	/// <summary>From DRAMA_TOP to the first main story, read by taps to its end (its title, its lines as taps advance them, story/end/index, the result modal), back on the episode list.</summary>
+	static void ReadTheFirstStory(Server.ApiServer server)
+	{
+		OpenEpisodes(top => ((DramaWorkView[])Field(top, "workArray"))[0]);
+		var episode = Episode("最初の一歩");
+		Assert.True(((GameObject)Field(episode, "newIcon")).activeSelf);
+		Player.Host.Tap((Component)Field(episode, "btnViewTap"));
+
+		Assert.True(PlayerLoop.RunUntil(() => Shown("lblTitleName") != null, 300));
+		PlayerLoop.RunFrames(60);
+		Assert.Equal("最初の一歩", RunningGame.TextOf("lblTitleName"));
+		Player.Host.Tap((Component)Field(UnityEngine.Object.FindObjectOfType<AdvTitleViewComponent>(), "btnTapTitle"));
+		var viewer = UnityEngine.Object.FindObjectOfType<AdventureViewer>();
+		foreach (var (name, line) in new[] { ("黒川", "はじめまして。今日からあなたの担当になる黒川です。"), ("灰原", "同じく灰原です。よろしくお願いしますね。"), ("黒川", "まずは事務所を案内しましょう。こちらへどうぞ。") })
+		{
+			Assert.True(PlayerLoop.RunUntil(() => Shown("typeWriterNormal") == line, 600), Shown("typeWriterNormal"));
+			Assert.Equal(name, RunningGame.TextOf("lblName"));
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(viewer.tapButtonComponent);
+		}
+
+		// Past the last line a tap closes the story, as a player taps on until the result shows.
+		for (int taps = 0; taps < 3 && !(AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController); taps++)
+		{
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(viewer.tapButtonComponent);
+		}
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController, 300));
+		Assert.Contains("story/end/index", server.Received);
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap((Component)Field(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
+		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdventureViewer>() == null && AppMgrs.modal.currentModalCtrl.Count == 0, 300));
+	}
+
+	[Fact]
+	public void TheStillOfAStoryReadIsShownNewInTheGalleryAndSeen()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			ReadTheFirstStory(server);
+			var gallery = RunningGame.Open("GALLERY");
+			Assert.True(((GameObject)Field(gallery, "gmoNewStill")).activeSelf);
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap((Component)Field(gallery, "btnStill"));
+			Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is StillGalleryPanelController, 600));
+			PlayerLoop.RunFrames(60);
+
+			var stills = UnityEngine.Object.FindObjectsOfType<StillImageDataView>().Where(v => v.mStillData != null).ToDictionary(v => v.mStillData.mainStoryId);
+			Assert.True(((GameObject)Field(stills[10101], "gmoOnImage")).activeSelf);
+			Assert.True(((GameObject)Field(stills[10101], "gmoNew")).activeSelf);
+			Assert.Equal("第1章 1話", ((Text)Field(stills[10101], "txtStill")).text);
+			Assert.True(((GameObject)Field(stills[10102], "gmoNoImage")).activeSelf);
+			Player.Host.Tap((Component)Field(stills[10101], "btnStill"));
+			PlayerLoop.RunFrames(30);
+			Assert.False(((GameObject)Field(stills[10101], "gmoNew")).activeSelf);
+
+			// Leaving the gallery tells the server which stills were seen.
+			RunningGame.Open("HOME_TOP");
+			Assert.Contains(10101, server.FindUser(LoginManager.GetUuid()).stillsSeen);
 		});
 	}
 

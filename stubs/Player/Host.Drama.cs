@@ -14,11 +14,12 @@ namespace Player
 		/// <summary>The story title cards seen shown ("isTitleView" true).</summary>
 		static readonly HashSet<AdvTitleViewComponent> dramaTitlesShown = new HashSet<AdvTitleViewComponent>();
 
-		/// <summary>The drama top's work views (the main works it shows, in order); the message window's two typewriters (normal and loud lines), each on the Text it writes; the ADV player's story title cards (AdvTitleView, AdvEventTitleView for an event's story) with the Animator they play. Clip events: the drama panels' list hide clip, whose event AnimationEnd ends the panel's disappearing once the animator's "show" turns false after being true; the title card's close clip, whose event SecondAnimationEndCallbak hands the story on once "isTitleView" turns false after being true.</summary>
+		/// <summary>The drama top's work views (the main works it shows, in order); a page of the still gallery, its eight still views (StillGalleryPanelController.onePageStillCount); the message window's two typewriters (normal and loud lines), each on the Text it writes; the ADV player's story title cards (AdvTitleView, AdvEventTitleView for an event's story) with the Animator they play. Clip events: the drama panels' list hide clip, whose event AnimationEnd ends the panel's disappearing once the animator's "show" turns false after being true; the title card's close clip, whose event SecondAnimationEndCallbak hands the story on once "isTitleView" turns false after being true.</summary>
 		[HostParts]
 		static void DramaParts()
 		{
 			PrefabArrays.Add(("Prefabs/Panel/DRAMA/DramaTopPanelController", "workArray", 3));
+			PrefabArrays.Add(("Prefabs/Other/Parts/StillListView", "stillList", 8));
 			PrefabParts["AdvMessageDataView.typeWriterNormal"] = new[] { typeof(Text) };
 			PrefabParts["AdvMessageDataView.typeWriterLoud"] = new[] { typeof(Text) };
 			PrefabParts["AdvTitleView"] = new[] { typeof(AdvTitleViewComponent), typeof(Animator) };

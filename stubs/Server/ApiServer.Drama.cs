@@ -8,6 +8,8 @@
 // story/end/index records the read and answers the story with those it released (main_story_info)
 // and the user's data. story/mission answers a story's release missions with the user's progress
 // (none made: count 0, not cleared) and the mission's text.
+// Stills: gallery/top sends still_info, the read stories that have a still (m_main_story_still), each
+// with whether its still was seen; gallery/still/read records the stories whose stills were seen.
 // Scenarios: PublishScenarios(folder) serves each file of the folder (scenario_<id>.txt, this build's
 // own short scenarios) as scenario/<name>, encrypted with Encrypt under the name FileName gives, as
 // PublishMasterData does for the tables.
@@ -23,6 +25,8 @@ namespace Server
 		{
 			/// <summary>The main stories the user has read to their end (story/end/index).</summary>
 			public readonly HashSet<int> storiesRead = new HashSet<int>();
+			/// <summary>The main stories whose stills the user has seen in the gallery (gallery/still/read).</summary>
+			public readonly HashSet<int> stillsSeen = new HashSet<int>();
 		}
 
 		/// <summary>Serves the scenario files of a folder as scenario/<name> (see the file's head).</summary>
@@ -70,6 +74,28 @@ namespace Server
 				return Answer(user, result);
 			}
 			return null;
+		}
+
+		[Answers("gallery/top", "gallery/still/read")]
+		string Gallery(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			if (command == "gallery/still/read")
+			{
+				if (action.ValueKind == JsonValueKind.Object && action.TryGetProperty("main_story_ids", out JsonElement ids) && ids.ValueKind == JsonValueKind.Array)
+					foreach (JsonElement id in ids.EnumerateArray())
+						if (id.ValueKind == JsonValueKind.Number && user.storiesRead.Contains(id.GetInt32())) user.stillsSeen.Add(id.GetInt32());
+				return Answer(user, result);
+			}
+			var stills = new List<object>();
+			var listed = new HashSet<int>();
+			foreach (var still in MasterRows("m_main_story_still"))
+			{
+				int storyId = still["main_story_id"].GetInt32();
+				if (user.storiesRead.Contains(storyId) && listed.Add(storyId))
+					stills.Add(new Dictionary<string, object> { { "main_story_id", storyId }, { "still_read_flg", user.stillsSeen.Contains(storyId) } });
+			}
+			result["still_info"] = stills;
+			return Answer(user, result);
 		}
 
 		Dictionary<string, JsonElement> MainStory(int storyId)
