@@ -11,7 +11,8 @@ using Xunit;
 /// advance them, story/end/index, the result modal), then read on the episode list and the next one
 /// released; the special work's story released by a mission, tapped while locked, shows its release
 /// mission (story/mission: its text, the user's count 0 of 3); after a read, the gallery shows the
-/// story's still new, and leaving it after a look tells the server (gallery/still/read).
+/// story's still new, and leaving it after a look tells the server (gallery/still/read); the side
+/// story that the tutorial showed is read again from SIDE_STORY_TOP (a character, sideStory/list/chara).
 /// </summary>
 [Collection("PlayerLoop")]
 public class DramaScreenTests
@@ -44,6 +45,40 @@ public class DramaScreenTests
 			Assert.Equal("0", RunningGame.TextOf("txtNowValue"));
 			Assert.Equal("3", RunningGame.TextOf("txtMaxValue"));
 			Assert.Equal(2, server.Received.Count(api => api == "story/mission"));
+		});
+	}
+
+	[Fact]
+	public void ASideStoryTheTutorialShowedIsReadAgainFromTheSideStoryList()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var top = RunningGame.Open("DRAMA_TOP");
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap((Component)Field(top, "sidestoryButton"));
+			Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is SideStoryTopPanelController, 600));
+			PlayerLoop.RunFrames(60);
+			var chara = UnityEngine.Object.FindObjectsOfType<SideStoryCharaListItemDataView>().Single(v => ((MstCharaData)Field(v, "myData")).charaId == 1);
+			Player.Host.Tap((Component)Field(chara, "button"));
+			Assert.True(PlayerLoop.RunUntil(() => Shown("charaTitleText") == "青葉 春のコミュイベント", 300));
+			PlayerLoop.RunFrames(60);
+
+			var story = UnityEngine.Object.FindObjectsOfType<SideStoryStoryListItemDataView>().Single(v => ((Text)Field(v, "titleText")).text == "寮の朝");
+			Assert.Equal("寮で過ごす朝のひととき", ((Text)Field(story, "hintText")).text);
+			Assert.True(((ButtonComponent)Field(story, "readButton")).State);
+			Player.Host.Tap((Component)Field(story, "readButton"));
+			foreach (var line in new[] { "おはようございます。今日もいい天気ですね。", "朝ごはん、一緒に食べませんか？" })
+			{
+				Assert.True(PlayerLoop.RunUntil(() => Shown("typeWriterNormal") == line, 600), Shown("typeWriterNormal"));
+				Assert.Equal("青葉", RunningGame.TextOf("lblName"));
+				PlayerLoop.RunFrames(30);
+				Player.Host.Tap(UnityEngine.Object.FindObjectOfType<AdventureViewer>().tapButtonComponent);
+			}
+			// Past the last line a tap ends the story.
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(UnityEngine.Object.FindObjectOfType<AdventureViewer>().tapButtonComponent);
+			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdventureViewer>() == null && !ApartmentManager.isRunSkit, 300));
+			Assert.Contains("sideStory/list/chara", server.Received);
 		});
 	}
 

@@ -10,6 +10,12 @@
 // (none made: count 0, not cleared) and the mission's text.
 // Stills: gallery/top sends still_info, the read stories that have a still (m_main_story_still), each
 // with whether its still was seen; gallery/still/read records the stories whose stills were seen.
+// Side stories: sideStory/list/chara sends the character's side stories the user has read (its
+// m_side_story_dormitory ones as side_story_flags, its m_side_story_closeness ones as
+// side_story_closeness_flags, each with the adv numbers read); a new user has read those that the
+// tutorial showed (NewUserSideStoriesRead). sideStory/result of a story read without an item (a
+// closeness story's first read from the side story list) records the read and gives no reward (none
+// in the master data); one that uses an item (the apartment's) is another group's.
 // Scenarios: PublishScenarios(folder) serves each file of the folder (scenario_<id>.txt, this build's
 // own short scenarios) as scenario/<name>, encrypted with Encrypt under the name FileName gives, as
 // PublishMasterData does for the tables.
@@ -27,7 +33,12 @@ namespace Server
 			public readonly HashSet<int> storiesRead = new HashSet<int>();
 			/// <summary>The main stories whose stills the user has seen in the gallery (gallery/still/read).</summary>
 			public readonly HashSet<int> stillsSeen = new HashSet<int>();
+			/// <summary>The side stories the user has read: side story id to the adv numbers read; null until the new user's are given.</summary>
+			public Dictionary<int, SortedSet<int>> sideStoriesRead;
 		}
+
+		/// <summary>The side stories a new user has read (the tutorial's look into a room showed it): m_side_story ids, their first adv.</summary>
+		public readonly List<int> NewUserSideStoriesRead = new List<int>();
 
 		/// <summary>Serves the scenario files of a folder as scenario/<name> (see the file's head).</summary>
 		public void PublishScenarios(string folder)
@@ -96,6 +107,42 @@ namespace Server
 			}
 			result["still_info"] = stills;
 			return Answer(user, result);
+		}
+
+		[Answers("sideStory/list/chara", "sideStory/result")]
+		string SideStory(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			if (user.sideStoriesRead == null)
+			{
+				user.sideStoriesRead = new Dictionary<int, SortedSet<int>>();
+				foreach (int id in NewUserSideStoriesRead) user.sideStoriesRead[id] = new SortedSet<int> { 1 };
+			}
+			int storyId = Number(action, "side_story_id");
+			if (command == "sideStory/result")
+			{
+				if (Number(action, "item_id") != 0) return null;
+				bool known = false;
+				foreach (var adv in MasterRows("m_side_story_adv"))
+					known |= adv["side_story_id"].GetInt32() == storyId && adv["adv_no"].GetInt32() == Number(action, "adv_no");
+				if (!known) return Error(STATUS_ERROR, "SIDE_STORY_NOT_FOUND", "1");
+				if (!user.sideStoriesRead.ContainsKey(storyId)) user.sideStoriesRead[storyId] = new SortedSet<int>();
+				user.sideStoriesRead[storyId].Add(Number(action, "adv_no"));
+				return Answer(user, result, true);
+			}
+			int charaId = Number(action, "chara_id");
+			result["side_story_flags"] = SideStoryFlags(user, "m_side_story_dormitory", charaId);
+			result["side_story_closeness_flags"] = SideStoryFlags(user, "m_side_story_closeness", charaId);
+			return Answer(user, result);
+		}
+
+		/// <summary>The character's side stories of a table that the user has read, with the adv numbers read.</summary>
+		List<object> SideStoryFlags(User user, string table, int charaId)
+		{
+			var flags = new List<object>();
+			foreach (var row in MasterRows(table))
+				if (row["chara_id"].GetInt32() == charaId && user.sideStoriesRead.TryGetValue(row["side_story_id"].GetInt32(), out SortedSet<int> advs))
+					flags.Add(new Dictionary<string, object> { { "side_story_id", row["side_story_id"].GetInt32() }, { "read_adv_nos", new List<int>(advs) } });
+			return flags;
 		}
 
 		Dictionary<string, JsonElement> MainStory(int storyId)
