@@ -9,10 +9,11 @@ using Xunit;
 /// The drama group from the running program, by taps: a main story read from DRAMA_TOP through the
 /// ADV player to its end (the scenario the server serves, its lines in the message window as taps
 /// advance them, story/end/index, the result modal), then read on the episode list and the next one
-/// released; the special work's story released by a mission, tapped while locked, shows its release
-/// mission (story/mission: its text, the user's count 0 of 3); after a read, the gallery shows the
-/// story's still new, and leaving it after a look tells the server (gallery/still/read); the side
-/// story that the tutorial showed is read again from SIDE_STORY_TOP (a character, sideStory/list/chara).
+/// released (before that it is locked: tapped, the condition modal names it, unchecked); the special
+/// work's story released by a mission, tapped while locked, shows its release mission (story/mission:
+/// its text, the user's count 0 of 3); after a read, the gallery shows the story's still new, and
+/// leaving it after a look tells the server (gallery/still/read); the side story that the tutorial
+/// showed is read again from SIDE_STORY_TOP (a character, sideStory/list/chara).
 /// </summary>
 [Collection("PlayerLoop")]
 public class DramaScreenTests
@@ -27,6 +28,23 @@ public class DramaScreenTests
 			Assert.False(((GameObject)Field(Episode("最初の一歩"), "newIcon")).activeSelf);
 			Assert.True(((GameObject)Field(Episode("二人の約束"), "newIcon")).activeSelf);
 			Assert.False(((GameObject)Field(Episode("二人の約束"), "lockedIcon")).activeSelf);
+		});
+	}
+
+	[Fact]
+	public void AStoryIsLockedUntilTheStoryBeforeIsRead()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			OpenEpisodes(top => ((DramaWorkView[])Field(top, "workArray"))[0]);
+			var episode = Episode("二人の約束");
+			Assert.True(((GameObject)Field(episode, "lockedIcon")).activeSelf);
+			Player.Host.Tap((Component)Field(episode, "btnViewTap"));
+
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaConditionModalController && Shown("txtDramaTitle") != null, 300));
+			Assert.Equal("はじまりの物語1章2話\n「二人の約束」", RunningGame.TextOf("txtDramaTitle"));
+			Assert.False(((GameObject)Field(AppMgrs.modal.currentModalCtrl.Last(), "episodeCheck")).activeSelf);
+			Assert.DoesNotContain("story/start/index", server.Received);
 		});
 	}
 
@@ -67,16 +85,10 @@ public class DramaScreenTests
 			Assert.Equal("寮で過ごす朝のひととき", ((Text)Field(story, "hintText")).text);
 			Assert.True(((ButtonComponent)Field(story, "readButton")).State);
 			Player.Host.Tap((Component)Field(story, "readButton"));
-			foreach (var line in new[] { "おはようございます。今日もいい天気ですね。", "朝ごはん、一緒に食べませんか？" })
-			{
-				Assert.True(PlayerLoop.RunUntil(() => Shown("typeWriterNormal") == line, 600), Shown("typeWriterNormal"));
-				Assert.Equal("青葉", RunningGame.TextOf("lblName"));
-				PlayerLoop.RunFrames(30);
-				Player.Host.Tap(UnityEngine.Object.FindObjectOfType<AdventureViewer>().tapButtonComponent);
-			}
+			var viewer = ReadLines(("青葉", "おはようございます。今日もいい天気ですね。"), ("青葉", "朝ごはん、一緒に食べませんか？"));
 			// Past the last line a tap ends the story.
 			PlayerLoop.RunFrames(60);
-			Player.Host.Tap(UnityEngine.Object.FindObjectOfType<AdventureViewer>().tapButtonComponent);
+			Player.Host.Tap(viewer.tapButtonComponent);
 			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdventureViewer>() == null && !ApartmentManager.isRunSkit, 300));
 			Assert.Contains("sideStory/list/chara", server.Received);
 		});
@@ -94,14 +106,7 @@ public class DramaScreenTests
 		PlayerLoop.RunFrames(60);
 		Assert.Equal("最初の一歩", RunningGame.TextOf("lblTitleName"));
 		Player.Host.Tap((Component)Field(UnityEngine.Object.FindObjectOfType<AdvTitleViewComponent>(), "btnTapTitle"));
-		var viewer = UnityEngine.Object.FindObjectOfType<AdventureViewer>();
-		foreach (var (name, line) in new[] { ("黒川", "はじめまして。今日からあなたの担当になる黒川です。"), ("灰原", "同じく灰原です。よろしくお願いしますね。"), ("黒川", "まずは事務所を案内しましょう。こちらへどうぞ。") })
-		{
-			Assert.True(PlayerLoop.RunUntil(() => Shown("typeWriterNormal") == line, 600), Shown("typeWriterNormal"));
-			Assert.Equal(name, RunningGame.TextOf("lblName"));
-			PlayerLoop.RunFrames(30);
-			Player.Host.Tap(viewer.tapButtonComponent);
-		}
+		var viewer = ReadLines(("黒川", "はじめまして。今日からあなたの担当になる黒川です。"), ("灰原", "同じく灰原です。よろしくお願いしますね。"), ("黒川", "まずは事務所を案内しましょう。こちらへどうぞ。"));
 
 		// Past the last line a tap closes the story, as a player taps on until the result shows.
 		for (int taps = 0; taps < 3 && !(AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController); taps++)
@@ -142,6 +147,21 @@ public class DramaScreenTests
 			RunningGame.Open("HOME_TOP");
 			Assert.Contains(10101, server.FindUser(LoginManager.GetUuid()).stillsSeen);
 		});
+	}
+
+	/// <summary>Reads the ADV player's lines: each typed into the message window under its speaker's name, then a tap for the next.</summary>
+	static AdventureViewer ReadLines(params (string name, string line)[] lines)
+	{
+		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdventureViewer>() != null, 300));
+		var viewer = UnityEngine.Object.FindObjectOfType<AdventureViewer>();
+		foreach (var (name, line) in lines)
+		{
+			Assert.True(PlayerLoop.RunUntil(() => Shown("typeWriterNormal") == line, 600), Shown("typeWriterNormal"));
+			Assert.Equal(name, RunningGame.TextOf("lblName"));
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(viewer.tapButtonComponent);
+		}
+		return viewer;
 	}
 
 	/// <summary>From DRAMA_TOP, taps a work's view and its first chapter, to the episode list.</summary>
