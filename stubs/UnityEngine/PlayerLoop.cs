@@ -31,8 +31,8 @@ namespace UnityEngine
 
 		public static bool QuitRequested { get; internal set; }
 
-		/// <summary>What the host does at the end of every frame, whoever runs it (the host's run or a test): the clip events that Unity's animation would send. Kept across Reset.</summary>
-		public static readonly List<Action> AfterFrame = new List<Action>();
+		/// <summary>Called each frame after Update and its coroutines, where Unity's animators run and fire their clips' events: the stand-in plays no clips, so a host adds here the clip events that the game's animators call.</summary>
+		public static event Action AnimationEvents;
 
 		internal static void AddRoot(GameObject go) { if (!s_Roots.Contains(go)) s_Roots.Add(go); }
 
@@ -117,10 +117,10 @@ namespace UnityEngine
 			CallEach("FixedUpdate");
 			CallEach("Update");
 			StepCoroutines(false);
+			AnimationEvents?.Invoke();
 			CallEach("LateUpdate");
 			StepCoroutines(true);
 			RunDestroys();
-			foreach (var action in AfterFrame.ToArray()) action();
 		}
 
 		public static void RunFrames(int count)
