@@ -22,6 +22,11 @@ namespace Player
 			PrefabArrays.Add(("Prefabs/Other/Parts/StillListView", "stillList", 8));
 			PrefabParts["AdvMessageDataView.typeWriterNormal"] = new[] { typeof(Text) };
 			PrefabParts["AdvMessageDataView.typeWriterLoud"] = new[] { typeof(Text) };
+			// The viewer's prefab is made once a process, maybe before these parts were told (by a test of the viewer alone): its message window's typewriters are given their Texts.
+			foreach (var part in PrefabParts) Placeholder.Parts[part.Key] = part.Value;
+			var messageView = Resources.Load<AdventureViewer>(DEFINE_PREFAB_ADV.PARTS.ADVENTURE_VIEWER).adventureUi.messageView;
+			foreach (var writer in new[] { messageView.typeWriterNormal, messageView.typeWriterLoud })
+				if (writer.GetComponent<Text>() == null) writer.gameObject.AddComponent<Text>();
 			PrefabParts["AdvTitleView"] = new[] { typeof(AdvTitleViewComponent), typeof(Animator) };
 			PrefabParts["AdvEventTitleView"] = new[] { typeof(AdvEventTitleViewComponent), typeof(Animator) };
 			EachFrame.Add(() =>
