@@ -6,7 +6,8 @@
 // reward received since the last report as new). story/start/index answers the story's scenario id
 // (m_main_story adv_file_id), which the client downloads as scenario/scenario_<id>.txt;
 // story/end/index records the read and answers the story with those it released (main_story_info)
-// and the user's data. story/mission answers a story's release missions with the user's progress
+// and the user's data; both refuse a story not released to the user (an event's story, of another
+// condition, is released by the event's own answer, released_story). story/mission answers a story's release missions with the user's progress
 // (none made: count 0, not cleared) and the mission's text.
 // Stills: gallery/top sends still_info, the read stories that have a still (m_main_story_still), each
 // with whether its still was seen; gallery/still/read records the stories whose stills were seen.
