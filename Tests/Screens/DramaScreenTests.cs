@@ -1,26 +1,200 @@
-using Server;
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The drama group: DRAMA_TOP opened from the running program (story/top/index answered by the server
-/// stand-in) shows the release missions of a story whose mission reward the server reports as newly
-/// received: the mission modal's title names the story from the master data (work, chapter, story),
-/// its mission row the server's text.
+/// The drama group from the running program, by taps: a main story read from DRAMA_TOP through the
+/// ADV player to its end (the scenario the server serves, its lines in the message window as taps
+/// advance them, story/end/index, the result modal), then read on the episode list and the next one
+/// released (before that it is locked: tapped, the condition modal names it, unchecked); the special
+/// work's story released by a mission, tapped while locked, shows its release mission (story/mission:
+/// its text, the user's count 0 of 3); after a read, the gallery shows the story's still new, and
+/// leaving it after a look tells the server (gallery/still/read); the side story that the tutorial
+/// showed is read again from SIDE_STORY_TOP (a character, sideStory/list/chara).
 /// </summary>
 [Collection("PlayerLoop")]
 public class DramaScreenTests
 {
 	[Fact]
-	public void TheDramaTopShowsTheStoryMissionTheServerReportsAsReceived()
+	public void AMainStoryIsReadToItsEndAndTheNextOneReleased()
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			var user = server.FindUser(LoginManager.GetUuid());
-			user.storyMissions.Add(new ApiServer.StoryMission { mainStoryId = 10101, missionNo = 1, value = 3, cleared = true, received = true, text = "ライブを3回クリア" });
-			RunningGame.Open("DRAMA_TOP");
-			Assert.True(UnityEngine.PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count > 0, 60));
-			Assert.Equal("はじまりの物語1章1話\n「最初の一歩」", RunningGame.TextOf("txtDramaTitle"));
-			Assert.Equal("ライブを3回クリア", RunningGame.TextOf("txtMissionDescription"));
+			ReadTheFirstStory(server);
+			PlayerLoop.RunFrames(30);
+			Assert.False(((GameObject)Field(Episode("最初の一歩"), "newIcon")).activeSelf);
+			Assert.True(((GameObject)Field(Episode("二人の約束"), "newIcon")).activeSelf);
+			Assert.False(((GameObject)Field(Episode("二人の約束"), "lockedIcon")).activeSelf);
 		});
+	}
+
+	[Fact]
+	public void AStoryIsLockedUntilTheStoryBeforeIsRead()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			OpenEpisodes(top => ((DramaWorkView[])Field(top, "workArray"))[0]);
+			var episode = Episode("二人の約束");
+			Assert.True(((GameObject)Field(episode, "lockedIcon")).activeSelf);
+			Player.Host.Tap((Component)Field(episode, "btnViewTap"));
+
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaConditionModalController && Shown("txtDramaTitle") != null, 300));
+			Assert.Equal("はじまりの物語1章2話\n「二人の約束」", RunningGame.TextOf("txtDramaTitle"));
+			Assert.False(((GameObject)Field(AppMgrs.modal.currentModalCtrl.Last(), "episodeCheck")).activeSelf);
+			Assert.DoesNotContain("story/start/index", server.Received);
+		});
+	}
+
+	[Fact]
+	public void TheSpecialWorksLockedStoryShowsItsReleaseMission()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			OpenEpisodes(top => (DramaWorkView)Field(top, "specialWorkView"));
+			Assert.True(((GameObject)Field(Episode("約束の舞台"), "lockedIcon")).activeSelf);
+			Player.Host.Tap((Component)Field(Episode("約束の舞台"), "btnViewTap"));
+
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaReleaseMissionModalController && Shown("txtMissionDescription") != null, 300));
+			Assert.Equal("スペシャルドラマ1章2話\n「約束の舞台」", RunningGame.TextOf("txtDramaTitle"));
+			Assert.Equal("「はじまりの歌」(NORMAL)を3回クリア", RunningGame.TextOf("txtMissionDescription"));
+			Assert.Equal("0", RunningGame.TextOf("txtNowValue"));
+			Assert.Equal("3", RunningGame.TextOf("txtMaxValue"));
+			Assert.Equal(2, server.Received.Count(api => api == "story/mission"));
+		});
+	}
+
+	[Fact]
+	public void ASideStoryTheTutorialShowedIsReadAgainFromTheSideStoryList()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var top = RunningGame.Open("DRAMA_TOP");
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap((Component)Field(top, "sidestoryButton"));
+			Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is SideStoryTopPanelController, 600));
+			PlayerLoop.RunFrames(60);
+			var chara = UnityEngine.Object.FindObjectsOfType<SideStoryCharaListItemDataView>().Single(v => ((MstCharaData)Field(v, "myData")).charaId == 1);
+			Player.Host.Tap((Component)Field(chara, "button"));
+			Assert.True(PlayerLoop.RunUntil(() => Shown("charaTitleText") == "青葉 春のコミュイベント", 300));
+			PlayerLoop.RunFrames(60);
+
+			var story = UnityEngine.Object.FindObjectsOfType<SideStoryStoryListItemDataView>().Single(v => ((Text)Field(v, "titleText")).text == "寮の朝");
+			Assert.Equal("寮で過ごす朝のひととき", ((Text)Field(story, "hintText")).text);
+			Assert.True(((ButtonComponent)Field(story, "readButton")).State);
+			Player.Host.Tap((Component)Field(story, "readButton"));
+			var viewer = ReadLines(("青葉", "おはようございます。今日もいい天気ですね。"), ("青葉", "朝ごはん、一緒に食べませんか？"));
+			// Past the last line a tap ends the story.
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(viewer.tapButtonComponent);
+			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdventureViewer>() == null && !ApartmentManager.isRunSkit, 300));
+			Assert.Contains("sideStory/list/chara", server.Received);
+		});
+	}
+
+	/// <summary>From DRAMA_TOP to the first main story, read by taps to its end (its title, its lines as taps advance them, story/end/index, the result modal), back on the episode list.</summary>
+	static void ReadTheFirstStory(Server.ApiServer server)
+	{
+		OpenEpisodes(top => ((DramaWorkView[])Field(top, "workArray"))[0]);
+		var episode = Episode("最初の一歩");
+		Assert.True(((GameObject)Field(episode, "newIcon")).activeSelf);
+		Player.Host.Tap((Component)Field(episode, "btnViewTap"));
+
+		Assert.True(PlayerLoop.RunUntil(() => Shown("lblTitleName") != null, 300));
+		PlayerLoop.RunFrames(60);
+		Assert.Equal("最初の一歩", RunningGame.TextOf("lblTitleName"));
+		Player.Host.Tap((Component)Field(UnityEngine.Object.FindObjectOfType<AdvTitleViewComponent>(), "btnTapTitle"));
+		var viewer = ReadLines(("黒川", "はじめまして。今日からあなたの担当になる黒川です。"), ("灰原", "同じく灰原です。よろしくお願いしますね。"), ("黒川", "まずは事務所を案内しましょう。こちらへどうぞ。"));
+
+		// Past the last line a tap closes the story, as a player taps on until the result shows.
+		for (int taps = 0; taps < 3 && !(AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController); taps++)
+		{
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(viewer.tapButtonComponent);
+		}
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController, 300));
+		Assert.Contains("story/end/index", server.Received);
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap((Component)Field(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
+		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdventureViewer>() == null && AppMgrs.modal.currentModalCtrl.Count == 0, 300));
+	}
+
+	[Fact]
+	public void TheStillOfAStoryReadIsShownNewInTheGalleryAndSeen()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			ReadTheFirstStory(server);
+			var gallery = RunningGame.Open("GALLERY");
+			Assert.True(((GameObject)Field(gallery, "gmoNewStill")).activeSelf);
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap((Component)Field(gallery, "btnStill"));
+			Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is StillGalleryPanelController, 600));
+			PlayerLoop.RunFrames(60);
+
+			var stills = UnityEngine.Object.FindObjectsOfType<StillImageDataView>().Where(v => v.mStillData != null).ToDictionary(v => v.mStillData.mainStoryId);
+			Assert.True(((GameObject)Field(stills[10101], "gmoOnImage")).activeSelf);
+			Assert.True(((GameObject)Field(stills[10101], "gmoNew")).activeSelf);
+			Assert.Equal("第1章 1話", ((Text)Field(stills[10101], "txtStill")).text);
+			Assert.True(((GameObject)Field(stills[10102], "gmoNoImage")).activeSelf);
+			Player.Host.Tap((Component)Field(stills[10101], "btnStill"));
+			PlayerLoop.RunFrames(30);
+			Assert.False(((GameObject)Field(stills[10101], "gmoNew")).activeSelf);
+
+			// Leaving the gallery tells the server which stills were seen.
+			RunningGame.Open("HOME_TOP");
+			Assert.Contains(10101, server.FindUser(LoginManager.GetUuid()).stillsSeen);
+		});
+	}
+
+	/// <summary>Reads the ADV player's lines: each typed into the message window under its speaker's name, then a tap for the next.</summary>
+	static AdventureViewer ReadLines(params (string name, string line)[] lines)
+	{
+		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdventureViewer>() != null, 300));
+		var viewer = UnityEngine.Object.FindObjectOfType<AdventureViewer>();
+		foreach (var (name, line) in lines)
+		{
+			Assert.True(PlayerLoop.RunUntil(() => Shown("typeWriterNormal") == line, 600), Shown("typeWriterNormal"));
+			Assert.Equal(name, RunningGame.TextOf("lblName"));
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(viewer.tapButtonComponent);
+		}
+		return viewer;
+	}
+
+	/// <summary>From DRAMA_TOP, taps a work's view and its first chapter, to the episode list.</summary>
+	static void OpenEpisodes(Func<DramaTopPanelController, DramaWorkView> work)
+	{
+		var top = (DramaTopPanelController)RunningGame.Open("DRAMA_TOP");
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap((Component)Field(work(top), "btnViewTap"));
+		Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is DramaChapterPanelController, 600));
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap((Component)Field(UnityEngine.Object.FindObjectsOfType<DramaChapterView>().First(), "btnViewTap"));
+		Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is DramaEpisodePanelController, 600));
+		PlayerLoop.RunFrames(60);
+	}
+
+	/// <summary>The text of the Text on screen named so, if one is.</summary>
+	static string Shown(string name)
+	{
+		return UnityEngine.Object.FindObjectsOfType<Text>().FirstOrDefault(t => t.name == name)?.text;
+	}
+
+	static DramaEpisodeView Episode(string title)
+	{
+		return UnityEngine.Object.FindObjectsOfType<DramaEpisodeView>().Single(v => ((Text)Field(v, "txtTitle")).text == title);
+	}
+
+	static object Field(object target, string name)
+	{
+		for (var type = target.GetType(); type != null; type = type.BaseType)
+		{
+			var field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (field != null) return field.GetValue(target);
+		}
+		return null;
 	}
 }

@@ -19,15 +19,12 @@
 //   log/front/registration and live/spot/saveSpot (the client keeps the spot it saves and reads
 //   nothing of the answer) answer an empty action.
 // Profile: user/profile answers a user who wears no avatar items and has played no live.
-// Other pages: the user holds nothing of theirs; avatar/top, gallery/top,
-//   charamide/serial/list and user/title/top send empty lists (OwnedNothing); studio/top sends no studio layout, character set or likes.
+// Other pages: the user holds nothing of theirs; avatar/top, charamide/serial/list and user/title/top
+//   send empty lists (OwnedNothing); studio/top sends no studio layout, character set or likes.
 // Talent (units, cards, growth boards): ApiServer.Talent.cs.
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
 //   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); dormitory/deck/top the dormitory sets the
-//   user has saved (decks: none at first); story/top/index releases the main stories of the
-//   master data that need no story read before nor another condition, up to the user's rank (none
-//   new, received or read: the server keeps no reads), and reports the user's story release missions (storyMissions), a reward received since the last
-//   report as new; event/004/top (a box event's top) sends the user's points in the event
+//   user has saved (decks: none at first); the stories (story/*) are ApiServer.Drama.cs's; event/004/top (a box event's top) sends the user's points in the event
 //   (eventPoints) and whether event/init has been called for it; event/ranking/list ranks the users
 //   by their points in the event (users without points are not ranked: rank 0); event/002/top (a
 //   sugoroku event's top) sends the user's place on the board (sugoroku) and the event's stories of
@@ -447,15 +444,6 @@ namespace Server
 				case "event/init":
 					current.eventsInitialized.Add(Number(action, "event_id"));
 					return Answer(current, result);
-				case "story/top/index":
-					var stories = new List<object>();
-					// The main stories of the published master data that need no story read before nor another condition, up to the user's rank.
-					foreach (var story in MasterRows("m_main_story"))
-						if (story["condition_main_story_id"].GetInt32() == 0 && !story["is_other_condition"].GetBoolean() && story["condition_user_rank"].GetInt32() <= current.rank)
-							stories.Add(new Dictionary<string, object> { { "main_story_id", story["main_story_id"].GetInt32() }, { "released", true }, { "received", false }, { "new_flg", false } });
-					result["main_story_list"] = stories;
-					result["release_mission_list"] = StoryMissions(current);
-					return Answer(current, result);
 				case "home/login":
 				case "log/front/registration":
 				case "live/spot/saveSpot":
@@ -497,11 +485,10 @@ namespace Server
 			}
 		}
 
-		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no worn or owned avatar parts, no stills of read stories, no serial codes, no titles or frames, nothing set in the studio.</summary>
+		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no worn or owned avatar parts, no serial codes, no titles or frames, nothing set in the studio.</summary>
 		static readonly Dictionary<string, string[]> OwnedNothing = new Dictionary<string, string[]>
 		{
 			{ "avatar/top", new[] { "avatar", "avatar_items" } },
-			{ "gallery/top", new[] { "still_info" } },
 			{ "charamide/serial/list", new[] { "charamide_serial" } },
 			{ "user/title/top", new[] { "user_title", "decoration_frame" } },
 			{ "studio/top", new string[0] },
