@@ -31,6 +31,9 @@ namespace UnityEngine
 
 		public static bool QuitRequested { get; internal set; }
 
+		/// <summary>Called each frame after Update and its coroutines, where Unity's animators run and fire their clips' events: the stand-in plays no clips, so a host adds here the clip events that the game's animators call.</summary>
+		public static event Action AnimationEvents;
+
 		internal static void AddRoot(GameObject go) { if (!s_Roots.Contains(go)) s_Roots.Add(go); }
 
 		internal static void RemoveRoot(GameObject go) { s_Roots.Remove(go); }
@@ -114,6 +117,7 @@ namespace UnityEngine
 			CallEach("FixedUpdate");
 			CallEach("Update");
 			StepCoroutines(false);
+			AnimationEvents?.Invoke();
 			CallEach("LateUpdate");
 			StepCoroutines(true);
 			RunDestroys();
