@@ -34,15 +34,22 @@ namespace Server
 			public int touches;
 		}
 
-		/// <summary>Gives a new user its characters and rooms (NewUserCharas), once, before the server first tells of them.</summary>
 		User Apartment(User user)
 		{
-			if (user.apartmentGiven) return user;
+			StartApartment(user);
+			return user;
+		}
+
+		/// <summary>Gives a new user its characters, rooms (NewUserCharas, NewUserRooms) and land tickets, once, before the server first tells of them; true when given now.</summary>
+		bool StartApartment(User user)
+		{
+			if (user.apartmentGiven) return false;
 			user.apartmentGiven = true;
+			if (NewUserFortuneTickets > 0) user.consumableItems[FortuneTicket] = user.consumableItems.GetValueOrDefault(FortuneTicket) + NewUserFortuneTickets;
 			foreach (int id in NewUserCharas) user.charas[id] = new Chara { costume = MasterCostume(id) };
 			for (int no = 1; no <= NewUserRooms.Count; no++) { user.rooms[no] = NewUserRooms[no - 1]; user.interiors[no] = NewUserInterior; }
 			if (NewUserInterior != 0) user.interiorItems.Add(NewUserInterior);
-			return user;
+			return true;
 		}
 
 		int MasterCostume(int charaId)
@@ -71,7 +78,9 @@ namespace Server
 		[UserData]
 		void ApartmentUserData(Dictionary<string, object> userData, User user)
 		{
-			userData["user_chara"] = CharaRows(Apartment(user));
+			// The first user_data was written before the new user's tickets were given: written again.
+			if (StartApartment(user)) userData["user_consumable_item"] = ConsumableItems(user);
+			userData["user_chara"] = CharaRows(user);
 			userData["user_apartment_room"] = Rooms(user);
 			var interiors = new List<object>();
 			foreach (int id in user.interiorItems) interiors.Add(new Dictionary<string, object> { { "item_id", id }, { "num", 1 } });
