@@ -3,6 +3,8 @@
 // serialized room number (ApartmentView.GetRoomListArray takes them from under the building).
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Player
 {
@@ -22,6 +24,18 @@ namespace Player
 			PrefabParts["sd_chara_c03_0001"] = new[] { typeof(SDCharaView) };
 			// The apartment's scroll view is the game's UniScrollRect (the focus room takes it back as one).
 			PrefabParts["ApartmentView.scroll"] = new[] { typeof(UniScrollRect) };
+			// The lists that a page drags its items from onto a room scroll on the game's UniScrollRect (DragListItemPanelController takes its drag events).
+			PrefabParts["DataViewListScrollComponent._scrollRect"] = new[] { typeof(UniScrollRect) };
+			// The focus room's own Animator: its disappear transition (bool "disappear") ends in the controller's End state, which the page waits for before it goes.
+			PrefabParts["ApartmentFocusRoomPanelController"] = new[] { typeof(Animator) };
+			EachFrame.Add(() =>
+			{
+				foreach (var focus in Object.FindObjectsOfType<ApartmentFocusRoomPanelController>())
+				{
+					var animator = focus.GetComponent<Animator>();
+					if (animator != null && animator.GetBool("disappear") && !animator.GetCurrentAnimatorStateInfo(0).IsName("End")) animator.Play("End");
+				}
+			});
 			// The focus room's shortcut (peek) button greys itself through its canvas group.
 			PrefabParts["ApartmentFocusRoomPanelController.shorcutButton"] = new[] { typeof(Syrobex.AppendCanvasGroup) };
 			// The heart that flies from a touched character to the closeness gauge is an image.
@@ -34,7 +48,21 @@ namespace Player
 				var room = Placeholder.Prefab("Room" + no, typeof(ApartmentRoomView));
 				room.transform.SetParent(building.transform, false);
 				FieldOf(typeof(ApartmentRoomView), "roomNumber").SetValue(room.GetComponent<ApartmentRoomView>(), no);
+				// What a drag is dropped on in the room (the pages that drag characters, costumes and interiors take "Room").
+				((Component)FieldOf(typeof(ApartmentRoomView), "selectButton").GetValue(room.GetComponent<ApartmentRoomView>())).gameObject.tag = "Room";
 			}
+		}
+	
+		/// <summary>Drags an item of a page's list out sideways and drops it on a target, as a player does: the list's scroll takes the drag (its begin with the item pressed, a move of a screen's width, its end), and the drop lands on what the pointer is over (the raycast the engine would make).</summary>
+		public static void DragOnto(GameObject item, ScrollRect list, GameObject target)
+		{
+			var data = new PointerEventData(EventSystem.current) { pointerId = 0, pointerPress = item, position = Camera.main.WorldToScreenPoint(item.transform.position) };
+			ExecuteEvents.Execute(list.gameObject, data, ExecuteEvents.beginDragHandler);
+			data.position += new Vector2(Screen.width, 0f);
+			ExecuteEvents.Execute(list.gameObject, data, ExecuteEvents.dragHandler);
+			PlayerLoop.RunFrames(30);
+			data.pointerCurrentRaycast = new RaycastResult { gameObject = target };
+			ExecuteEvents.Execute(list.gameObject, data, ExecuteEvents.endDragHandler);
 		}
 	}
 }

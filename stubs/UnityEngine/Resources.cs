@@ -176,7 +176,7 @@ namespace UnityEngine
 					var child = Child(owner, f.Name);
 					var c = child.gameObject.GetComponent(ft) ?? child.gameObject.AddComponent(ft);
 					if (ft.Assembly != typeof(Object).Assembly) Fill(c, depth + 1);
-					else if (c is UI.ScrollRect scroll) scroll.content = (RectTransform)Child(c, "Content");
+					else if (c is UI.ScrollRect scroll) { scroll.content = (RectTransform)Child(c, "Content"); scroll.viewport = (RectTransform)Child(c, "Viewport"); }
 					f.SetValue(target, c);
 				}
 				else if ((ft.IsClass && !ft.IsAbstract && ft.GetConstructor(Type.EmptyTypes) != null || ft.IsValueType && !ft.IsPrimitive && !ft.IsEnum) && !ft.IsGenericType && ft.IsDefined(typeof(SerializableAttribute), false))
