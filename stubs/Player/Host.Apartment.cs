@@ -26,6 +26,11 @@ namespace Player
 			PrefabParts["ApartmentView.scroll"] = new[] { typeof(UniScrollRect) };
 			// The lists that a page drags its items from onto a room scroll on the game's UniScrollRect (DragListItemPanelController takes its drag events).
 			PrefabParts["DataViewListScrollComponent._scrollRect"] = new[] { typeof(UniScrollRect) };
+			// The second costume of the new user's first character (costume 102, resource 2): its SD figure.
+			PrefabParts["sd_chara_c01_0002"] = new[] { typeof(SDCharaView) };
+			// The help line of the costume and makeover pages is a linked view (their OnCreateLinkPrefab takes it).
+			PrefabLinks.Add(("Prefabs/Panel/APARTMENT/ApartmentCostumePanelController", "ApartmentCostumePanelController", "Prefabs/Apartment/Parts/ApartmentHelpView", 0));
+			PrefabLinks.Add(("Prefabs/Panel/APARTMENT/ApartmentMakeoverPanelController", "ApartmentMakeoverPanelController", "Prefabs/Apartment/Parts/ApartmentHelpView", 0));
 			// The focus room's own Animator: its disappear transition (bool "disappear") ends in the controller's End state, which the page waits for before it goes.
 			PrefabParts["ApartmentFocusRoomPanelController"] = new[] { typeof(Animator) };
 			EachFrame.Add(() =>

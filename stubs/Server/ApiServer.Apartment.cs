@@ -12,8 +12,10 @@ namespace Server
 		/// <summary>A new user's characters (m_chara ids), and its rooms (rooms 1, 2 ..., as many as the dormitory has), each with who lives there (a chara id; 0: empty).</summary>
 		public readonly List<int> NewUserCharas = new List<int>();
 		public readonly List<int> NewUserRooms = new List<int>();
-		/// <summary>The interior (an m_item of type 3001) a new user's rooms have, which it holds.</summary>
-		public int NewUserInterior;
+		/// <summary>The costumes (ms_costume item ids) a new user holds besides each of its characters' own (m_chara costume_item_id).</summary>
+		public readonly List<int> NewUserCostumes = new List<int>();
+		/// <summary>The interiors (m_item of type 3001) a new user holds; its rooms have the first.</summary>
+		public readonly List<int> NewUserInteriors = new List<int>();
 
 		public partial class User
 		{
@@ -24,6 +26,8 @@ namespace Server
 			/// <summary>Each room's interior (room number to m_item id), and the interiors the user holds.</summary>
 			public readonly SortedDictionary<int, int> interiors = new SortedDictionary<int, int>();
 			public readonly SortedSet<int> interiorItems = new SortedSet<int>();
+			/// <summary>The costumes the user holds (ms_costume item ids).</summary>
+			public readonly SortedSet<int> costumes = new SortedSet<int>();
 		}
 
 		/// <summary>A character the user holds: its closeness, costume (an ms_costume item id; 0: its m_chara costume) and how often it was touched.</summary>
@@ -46,9 +50,10 @@ namespace Server
 			if (user.apartmentGiven) return false;
 			user.apartmentGiven = true;
 			if (NewUserFortuneTickets > 0) user.consumableItems[FortuneTicket] = user.consumableItems.GetValueOrDefault(FortuneTicket) + NewUserFortuneTickets;
-			foreach (int id in NewUserCharas) user.charas[id] = new Chara { costume = MasterCostume(id) };
-			for (int no = 1; no <= NewUserRooms.Count; no++) { user.rooms[no] = NewUserRooms[no - 1]; user.interiors[no] = NewUserInterior; }
-			if (NewUserInterior != 0) user.interiorItems.Add(NewUserInterior);
+			foreach (int id in NewUserCharas) { user.charas[id] = new Chara { costume = MasterCostume(id) }; user.costumes.Add(MasterCostume(id)); }
+			user.costumes.UnionWith(NewUserCostumes);
+			for (int no = 1; no <= NewUserRooms.Count; no++) { user.rooms[no] = NewUserRooms[no - 1]; user.interiors[no] = NewUserInteriors.Count > 0 ? NewUserInteriors[0] : 0; }
+			user.interiorItems.UnionWith(NewUserInteriors);
 			return true;
 		}
 
@@ -72,6 +77,53 @@ namespace Server
 			chara.touches++;
 			result["result"] = true;
 			result["closeness_rewards"] = new object[0];
+			return Answer(user, result, true);
+		}
+
+		/// <summary>dormitory/room/enterLeaveRoom moves the character into the room (out of any other; chara_id 0 empties it); dormitory/get/interior lists the interiors the user holds; dormitory/room/setInterior gives a room one of them. The room changes answer the user's rooms (action.dormitory).</summary>
+		[Answers("dormitory/room/enterLeaveRoom", "dormitory/get/interior", "dormitory/room/setInterior")]
+		string Dormitory(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int roomNo = Number(action, "room_no");
+			Apartment(user);
+			switch (command)
+			{
+			case "dormitory/get/interior":
+				result["interior_item_ids"] = new List<int>(user.interiorItems);
+				return Answer(user, result);
+			case "dormitory/room/enterLeaveRoom":
+				int charaId = Number(action, "chara_id");
+				if (!user.rooms.ContainsKey(roomNo) || (charaId != 0 && !user.charas.ContainsKey(charaId))) return Error(STATUS_ERROR, "ROOM_INVALID", "1");
+				foreach (int no in new List<int>(user.rooms.Keys))
+					if (charaId != 0 && user.rooms[no] == charaId) user.rooms[no] = 0;
+				user.rooms[roomNo] = charaId;
+				break;
+			case "dormitory/room/setInterior":
+				int item = Number(action, "item_id");
+				if (!user.rooms.ContainsKey(roomNo) || !user.interiorItems.Contains(item)) return Error(STATUS_ERROR, "INTERIOR_INVALID", "1");
+				user.interiors[roomNo] = item;
+				break;
+			}
+			result["dormitory"] = new Dictionary<string, object> { { "user_apartment_room", Rooms(user) } };
+			return Answer(user, result);
+		}
+
+		/// <summary>chara/costume: the costumes the user holds of the character (its ms_costume rows), none new; chara/costume/change dresses the character in one of them.</summary>
+		[Answers("chara/costume", "chara/costume/change")]
+		string Costume(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int charaId = Number(action, "chara_id");
+			var held = new List<int>();
+			foreach (var row in MasterRows("ms_costume"))
+				if (row["chara_id"].GetInt32() == charaId && Apartment(user).costumes.Contains(row["item_id"].GetInt32())) held.Add(row["item_id"].GetInt32());
+			if (command == "chara/costume")
+			{
+				result["costume_ids"] = held;
+				result["new_costume_ids"] = new object[0];
+				return Answer(user, result);
+			}
+			if (!user.charas.TryGetValue(charaId, out Chara chara) || !held.Contains(Number(action, "costume_id"))) return Error(STATUS_ERROR, "COSTUME_NOT_FOUND", "1");
+			chara.costume = Number(action, "costume_id");
 			return Answer(user, result, true);
 		}
 

@@ -438,14 +438,6 @@ namespace Server
 					if (action.ValueKind == JsonValueKind.Object && action.TryGetProperty("step_no", out JsonElement step) && step.ValueKind == JsonValueKind.Number)
 						current.tutorialStep = step.GetInt32();
 					return Answer(current, result);
-				case "dormitory/room/enterLeaveRoom":
-					// The character moves into the room (leaving any other); chara_id 0 empties it.
-					int roomNo = Number(action, "room_no"), charaId = Number(action, "chara_id");
-					foreach (int no in new List<int>(current.rooms.Keys))
-						if (charaId != 0 && current.rooms[no] == charaId) current.rooms[no] = 0;
-					current.rooms[roomNo] = charaId;
-					result["dormitory"] = new Dictionary<string, object> { { "user_apartment_room", RoomRows(current.rooms) } };
-					return Answer(current, result);
 				case "dormitory/deck/top":
 					var decks = new List<object>();
 					for (int i = 0; i < current.decks.Count; i++)
