@@ -1,6 +1,11 @@
 // The host's part for the apartment group: what the real prefabs of the apartment hold. The
 // building (Building001, the default exterior) holds its rooms, each an ApartmentRoomView with its
-// serialized room number (ApartmentView.GetRoomListArray takes them from under the building).
+// serialized room number (ApartmentView.GetRoomListArray takes them from under the building) and
+// its button tagged Room (what drags are dropped on); the rooms' interior art, the characters' SD
+// figures, the apartment's UniScrollRect and the drag lists' ones, the focus room's Animator (its
+// disappear transition ends in End, sent each frame), shortcut group and heart, the help view
+// linked into the costume and makeover pages. DragOnto drags a list's item onto a target as a
+// player does.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;

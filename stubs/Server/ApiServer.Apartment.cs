@@ -1,6 +1,11 @@
 // Stand-in for the game's server, the apartment group's part: the characters the user holds
-// (user_chara: closeness, costume, touches) and who lives in which room (user_apartment_room), in
-// common.user_data.
+// (user_chara: closeness, costume, touches), its costumes, who lives in which room and its interior
+// (user_apartment_room) and the interiors held (user_interior_item), in common.user_data; a new
+// user's are given on the first answer that tells of them (NewUserCharas, NewUserRooms,
+// NewUserInteriors, NewUserCostumes, NewUserFortuneTickets). chara/physicalcontact raises the
+// touched character's closeness; dormitory/room/enterLeaveRoom moves a character into a room,
+// dormitory/get/interior and dormitory/room/setInterior list and set the rooms' interiors;
+// chara/costume and chara/costume/change list and change a character's costume.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
