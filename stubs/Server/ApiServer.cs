@@ -375,6 +375,7 @@ namespace Server
 					foreach (var item in NewUserEventItems) user.eventItems[item.Key] = item.Value;
 					NewTalentUser(user);
 					StartLive(user);
+					StartApartment(user);
 					users[user.uuid] = user;
 					result["uuid"] = user.uuid;
 					result["user_id"] = user.userId;
@@ -400,14 +401,6 @@ namespace Server
 				{
 				case "tutorial/step/get":
 					result["tutorial_step_no"] = current.tutorialStep;
-					return Answer(current, result);
-				case "dormitory/room/enterLeaveRoom":
-					// The character moves into the room (leaving any other); chara_id 0 empties it.
-					int roomNo = Number(action, "room_no"), charaId = Number(action, "chara_id");
-					foreach (int no in new List<int>(current.rooms.Keys))
-						if (charaId != 0 && current.rooms[no] == charaId) current.rooms[no] = 0;
-					current.rooms[roomNo] = charaId;
-					result["dormitory"] = new Dictionary<string, object> { { "user_apartment_room", RoomRows(current.rooms) } };
 					return Answer(current, result);
 				case "dormitory/deck/top":
 					var decks = new List<object>();

@@ -1,0 +1,78 @@
+// The host's part for the apartment group: what the real prefabs of the apartment hold. The
+// building (Building001, the default exterior) holds its rooms, each an ApartmentRoomView with its
+// serialized room number (ApartmentView.GetRoomListArray takes them from under the building) and
+// its button tagged Room (what drags are dropped on); the rooms' interior art, the characters' SD
+// figures, the apartment's UniScrollRect and the drag lists' ones, the focus room's Animator (its
+// disappear transition ends in End, sent each frame), shortcut group and heart, the help view
+// linked into the costume and makeover pages. DragOnto drags a list's item onto a target as a
+// player does.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Player
+{
+	public static partial class Host
+	{
+		/// <summary>The default building's rooms, by their serialized room numbers (neighbours differ by one, as CharaDataView reads them).</summary>
+		static readonly int[] BuildingRooms = { 1, 2, 3, 4, 5, 6 };
+
+		[HostParts]
+		static void ApartmentParts()
+		{
+			// A room's interior art (SDRoom<resource>, of the interiors' m_item resource ids) holds its room view.
+			PrefabParts["SDRoom001"] = new[] { typeof(SDRoomView) };
+			PrefabParts["SDRoom002"] = new[] { typeof(SDRoomView) };
+			// The SD figures of the new user's other characters (their costumes 201, 301) as the first's.
+			PrefabParts["sd_chara_c02_0001"] = new[] { typeof(SDCharaView) };
+			PrefabParts["sd_chara_c03_0001"] = new[] { typeof(SDCharaView) };
+			// The apartment's scroll view is the game's UniScrollRect (the focus room takes it back as one).
+			PrefabParts["ApartmentView.scroll"] = new[] { typeof(UniScrollRect) };
+			// The lists that a page drags its items from onto a room scroll on the game's UniScrollRect (DragListItemPanelController takes its drag events).
+			PrefabParts["DataViewListScrollComponent._scrollRect"] = new[] { typeof(UniScrollRect) };
+			// The second costume of the new user's first character (costume 102, resource 2): its SD figure.
+			PrefabParts["sd_chara_c01_0002"] = new[] { typeof(SDCharaView) };
+			// The help line of the costume and makeover pages is a linked view (their OnCreateLinkPrefab takes it).
+			PrefabLinks.Add(("Prefabs/Panel/APARTMENT/ApartmentCostumePanelController", "ApartmentCostumePanelController", "Prefabs/Apartment/Parts/ApartmentHelpView", 0));
+			PrefabLinks.Add(("Prefabs/Panel/APARTMENT/ApartmentMakeoverPanelController", "ApartmentMakeoverPanelController", "Prefabs/Apartment/Parts/ApartmentHelpView", 0));
+			// The focus room's own Animator: its disappear transition (bool "disappear") ends in the controller's End state, which the page waits for before it goes.
+			PrefabParts["ApartmentFocusRoomPanelController"] = new[] { typeof(Animator) };
+			EachFrame.Add(() =>
+			{
+				foreach (var focus in Object.FindObjectsOfType<ApartmentFocusRoomPanelController>())
+				{
+					var animator = focus.GetComponent<Animator>();
+					if (animator != null && animator.GetBool("disappear") && !animator.GetCurrentAnimatorStateInfo(0).IsName("End")) animator.Play("End");
+				}
+			});
+			// The focus room's shortcut (peek) button greys itself through its canvas group.
+			PrefabParts["ApartmentFocusRoomPanelController.shorcutButton"] = new[] { typeof(Syrobex.AppendCanvasGroup) };
+			// The heart that flies from a touched character to the closeness gauge is an image.
+			PrefabParts["ApartmentFocusRoomPanelController.effectPrefab"] = new[] { typeof(UnityEngine.UI.Image) };
+			// The building is loaded as the game loads it (with its view, PrefabParts' "Building001"), then given its rooms.
+			Placeholder.Parts["Building001"] = PrefabParts["Building001"];
+			var building = Resources.Load<GameObject>("Prefabs/Apartment/Building/Building001");
+			foreach (int no in BuildingRooms)
+			{
+				var room = Placeholder.Prefab("Room" + no, typeof(ApartmentRoomView));
+				room.transform.SetParent(building.transform, false);
+				FieldOf(typeof(ApartmentRoomView), "roomNumber").SetValue(room.GetComponent<ApartmentRoomView>(), no);
+				// What a drag is dropped on in the room (the pages that drag characters, costumes and interiors take "Room").
+				((Component)FieldOf(typeof(ApartmentRoomView), "selectButton").GetValue(room.GetComponent<ApartmentRoomView>())).gameObject.tag = "Room";
+			}
+		}
+	
+		/// <summary>Drags an item of a page's list out sideways and drops it on a target, as a player does: the list's scroll takes the drag (its begin with the item pressed, a move of a screen's width, its end), and the drop lands on what the pointer is over (the raycast the engine would make).</summary>
+		public static void DragOnto(GameObject item, ScrollRect list, GameObject target)
+		{
+			var data = new PointerEventData(EventSystem.current) { pointerId = 0, pointerPress = item, position = Camera.main.WorldToScreenPoint(item.transform.position) };
+			ExecuteEvents.Execute(list.gameObject, data, ExecuteEvents.beginDragHandler);
+			data.position += new Vector2(Screen.width, 0f);
+			ExecuteEvents.Execute(list.gameObject, data, ExecuteEvents.dragHandler);
+			PlayerLoop.RunFrames(30);
+			data.pointerCurrentRaycast = new RaycastResult { gameObject = target };
+			ExecuteEvents.Execute(list.gameObject, data, ExecuteEvents.endDragHandler);
+		}
+	}
+}

@@ -1,0 +1,169 @@
+// Stand-in for the game's server, the apartment group's part: the characters the user holds
+// (user_chara: closeness, costume, touches), its costumes, who lives in which room and its interior
+// (user_apartment_room) and the interiors held (user_interior_item), in common.user_data; a new
+// user's are given as it is made (NewUserCharas, NewUserRooms,
+// NewUserInteriors, NewUserCostumes; the land tickets are the run game's NewUserLandTickets). chara/physicalcontact raises the
+// touched character's closeness; dormitory/room/enterLeaveRoom moves a character into a room,
+// dormitory/get/interior and dormitory/room/setInterior list and set the rooms' interiors;
+// chara/costume and chara/costume/change list and change a character's costume.
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+
+namespace Server
+{
+	public partial class ApiServer
+	{
+		/// <summary>A new user's characters (m_chara ids), and its rooms (rooms 1, 2 ..., as many as the dormitory has), each with who lives there (a chara id; 0: empty).</summary>
+		public readonly List<int> NewUserCharas = new List<int>();
+		public readonly List<int> NewUserRooms = new List<int>();
+		/// <summary>The costumes (ms_costume item ids) a new user holds besides each of its characters' own (m_chara costume_item_id).</summary>
+		public readonly List<int> NewUserCostumes = new List<int>();
+		/// <summary>The interiors (m_item of type 3001) a new user holds; its rooms have the first.</summary>
+		public readonly List<int> NewUserInteriors = new List<int>();
+
+		public partial class User
+		{
+			/// <summary>The characters the user holds, by chara id.</summary>
+			public readonly SortedDictionary<int, Chara> charas = new SortedDictionary<int, Chara>();
+			/// <summary>Whether the new user's characters and rooms were given (on the first answer that tells of them).</summary>
+			public bool apartmentGiven;
+			/// <summary>Each room's interior (room number to m_item id), and the interiors the user holds.</summary>
+			public readonly SortedDictionary<int, int> interiors = new SortedDictionary<int, int>();
+			public readonly SortedSet<int> interiorItems = new SortedSet<int>();
+			/// <summary>The costumes the user holds (ms_costume item ids).</summary>
+			public readonly SortedSet<int> costumes = new SortedSet<int>();
+		}
+
+		/// <summary>A character the user holds: its closeness, costume (an ms_costume item id; 0: its m_chara costume) and how often it was touched.</summary>
+		public class Chara
+		{
+			public int closeness;
+			public int costume;
+			public int touches;
+		}
+
+		User Apartment(User user)
+		{
+			StartApartment(user);
+			return user;
+		}
+
+		/// <summary>Gives a new user its characters and rooms (NewUserCharas, NewUserRooms), once, as it is made; true when given now.</summary>
+		bool StartApartment(User user)
+		{
+			if (user.apartmentGiven) return false;
+			user.apartmentGiven = true;
+			foreach (int id in NewUserCharas) { user.charas[id] = new Chara { costume = MasterCostume(id) }; user.costumes.Add(MasterCostume(id)); }
+			user.costumes.UnionWith(NewUserCostumes);
+			for (int no = 1; no <= NewUserRooms.Count; no++) { user.rooms[no] = NewUserRooms[no - 1]; user.interiors[no] = NewUserInteriors.Count > 0 ? NewUserInteriors[0] : 0; }
+			user.interiorItems.UnionWith(NewUserInteriors);
+			return true;
+		}
+
+		int MasterCostume(int charaId)
+		{
+			foreach (var row in MasterRows("m_chara"))
+				if (row["chara_id"].GetInt32() == charaId) return row["costume_item_id"].GetInt32();
+			return 0;
+		}
+
+		/// <summary>How much a character's closeness grows when the user touches it (chara/physicalcontact), up to CharaClosenessMax.</summary>
+		const int TouchCloseness = 10;
+		const int CharaClosenessMax = 1000;
+
+		/// <summary>chara/physicalcontact: the user touched a character it holds: its closeness grows and the touch is counted; no closeness reward (none in the master data).</summary>
+		[Answers("chara/physicalcontact")]
+		string Touch(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			if (!Apartment(user).charas.TryGetValue(Number(action, "chara_id"), out Chara chara)) return Error(STATUS_ERROR, "CHARA_NOT_FOUND", "1");
+			chara.closeness = Math.Min(chara.closeness + TouchCloseness, CharaClosenessMax);
+			chara.touches++;
+			result["result"] = true;
+			result["closeness_rewards"] = new object[0];
+			return Answer(user, result, true);
+		}
+
+		/// <summary>dormitory/room/enterLeaveRoom moves the character into the room (out of any other; chara_id 0 empties it); dormitory/get/interior lists the interiors the user holds; dormitory/room/setInterior gives a room one of them. The room changes answer the user's rooms (action.dormitory).</summary>
+		[Answers("dormitory/room/enterLeaveRoom", "dormitory/get/interior", "dormitory/room/setInterior")]
+		string Dormitory(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int roomNo = Number(action, "room_no");
+			Apartment(user);
+			switch (command)
+			{
+			case "dormitory/get/interior":
+				result["interior_item_ids"] = new List<int>(user.interiorItems);
+				return Answer(user, result);
+			case "dormitory/room/enterLeaveRoom":
+				int charaId = Number(action, "chara_id");
+				if (!user.rooms.ContainsKey(roomNo) || (charaId != 0 && !user.charas.ContainsKey(charaId))) return Error(STATUS_ERROR, "ROOM_INVALID", "1");
+				foreach (int no in new List<int>(user.rooms.Keys))
+					if (charaId != 0 && user.rooms[no] == charaId) user.rooms[no] = 0;
+				user.rooms[roomNo] = charaId;
+				break;
+			case "dormitory/room/setInterior":
+				int item = Number(action, "item_id");
+				if (!user.rooms.ContainsKey(roomNo) || !user.interiorItems.Contains(item)) return Error(STATUS_ERROR, "INTERIOR_INVALID", "1");
+				user.interiors[roomNo] = item;
+				break;
+			}
+			result["dormitory"] = new Dictionary<string, object> { { "user_apartment_room", Rooms(user) } };
+			return Answer(user, result);
+		}
+
+		/// <summary>chara/costume: the costumes the user holds of the character (its ms_costume rows), none new; chara/costume/change dresses the character in one of them.</summary>
+		[Answers("chara/costume", "chara/costume/change")]
+		string Costume(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int charaId = Number(action, "chara_id");
+			var held = new List<int>();
+			foreach (var row in MasterRows("ms_costume"))
+				if (row["chara_id"].GetInt32() == charaId && Apartment(user).costumes.Contains(row["item_id"].GetInt32())) held.Add(row["item_id"].GetInt32());
+			if (command == "chara/costume")
+			{
+				result["costume_ids"] = held;
+				result["new_costume_ids"] = new object[0];
+				return Answer(user, result);
+			}
+			if (!user.charas.TryGetValue(charaId, out Chara chara) || !held.Contains(Number(action, "costume_id"))) return Error(STATUS_ERROR, "COSTUME_NOT_FOUND", "1");
+			chara.costume = Number(action, "costume_id");
+			return Answer(user, result, true);
+		}
+
+		[UserData]
+		void ApartmentUserData(Dictionary<string, object> userData, User user)
+		{
+			userData["user_chara"] = CharaRows(user);
+			userData["user_apartment_room"] = Rooms(user);
+			var interiors = new List<object>();
+			foreach (int id in user.interiorItems) interiors.Add(new Dictionary<string, object> { { "item_id", id }, { "num", 1 } });
+			userData["user_interior_item"] = interiors;
+		}
+
+		/// <summary>The user's rooms (user_apartment_room rows): who lives there and its interior.</summary>
+		static List<object> Rooms(User user)
+		{
+			var rows = new List<object>();
+			foreach (var room in user.rooms)
+			{
+				user.interiors.TryGetValue(room.Key, out int interior);
+				rows.Add(new Dictionary<string, object> { { "apartment_no", 1 }, { "room_no", room.Key }, { "interior_item_id", interior }, { "chara_id", room.Value }, { "is_introduction", false } });
+			}
+			return rows;
+		}
+
+		List<object> CharaRows(User user)
+		{
+			var rows = new List<object>();
+			foreach (var c in user.charas)
+				rows.Add(new Dictionary<string, object>
+				{
+					{ "chara_id", c.Key }, { "chara_rank", 1 }, { "closeness", c.Value.closeness }, { "closeness_max", CharaClosenessMax },
+					{ "costume_item_id", c.Value.costume }, { "physical_contact_count", c.Value.touches }, { "wish_count", 0 },
+					{ "created_at", user.created.ToString("yyyy-MM-dd HH:mm:ss") },
+				});
+			return rows;
+		}
+	}
+}
