@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// <summary>
 /// スクロールの中身(content)に付け、子の一つを表示領域の中央に寄せる.
 /// CenterOn で指定した子へ、ドラッグを離したとき（UniScrollRect）と中央の子がないとき（子を作り直したあと）は中央に一番近い子へ、中身を SpringComponent で動かす.
-/// 中央の子が変わると centerChangedAction を呼び、寄せ終わるともう一度呼ぶ. 子の番号は表示中の子だけを並び順に数える.
+/// 中央の子が変わると centerChangedAction を呼び、寄せ終わるともう一度、そのとき中央にある子で呼ぶ（寄せる途中で子が作り直され、ビューが並びを変えても）. 子の番号は表示中の子だけを並び順に数える.
 /// </summary>
 public class CenterOnChild : MonoBehaviour
 {
@@ -81,7 +81,18 @@ public class CenterOnChild : MonoBehaviour
 		if (isSpring)
 		{
 			spring = SpringComponent.Begin(gameObject, pos, springStrength);
-			spring.onFinished = () => { if (null != centerChangedAction) { centerChangedAction(centeredObject); } };
+			spring.onFinished = () =>
+			{
+				Transform nearest = GetNearestChild();
+				if (null != nearest)
+				{
+					centeredObject = nearest.gameObject;
+				}
+				if (null != centerChangedAction)
+				{
+					centerChangedAction(centeredObject);
+				}
+			};
 		}
 		else
 		{
@@ -181,6 +192,14 @@ public class CenterOnChild : MonoBehaviour
 	/// </summary>
 	private void Recenter()
 	{
+		CenterOn(GetNearestChild(), true);
+	}
+
+	/// <summary>
+	/// 中央に一番近い子（子がなければ null）.
+	/// </summary>
+	private Transform GetNearestChild()
+	{
 		Transform nearest = null;
 		float min = float.MaxValue;
 		Vector3 current = transform.localPosition;
@@ -193,7 +212,7 @@ public class CenterOnChild : MonoBehaviour
 				nearest = child;
 			}
 		}
-		CenterOn(nearest, true);
+		return nearest;
 	}
 
 	private List<Transform> GetChildren()
