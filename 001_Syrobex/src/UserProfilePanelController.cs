@@ -777,7 +777,7 @@ public class UserProfilePanelController : PanelController ,ITutorial{
         } else {
             //	存在する日付ならサーバ通信
 
-            RequestApiAccess("user/edit/birthday", null, (_acc, _data) => {
+            RequestApiAccess("user/edit/birthday", new Dictionary<object, object> { { "month", intMonth }, { "day", intDay } }, (_acc, _data) => {
                 //	キャッシュを更新
                 AppKvsManager.user.SetUserBirthMonth(intMonth);
                 AppKvsManager.user.SetUserBirthDay(intDay);

@@ -1,30 +1,91 @@
 using System.Linq;
 using Syrobex;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The other menu, options and tutorial screens, opened from the running program: OTHER_TOP, whose
-/// profile button opens USER_PROFILE, which asks the server stand-in for user/profile and shows the
-/// user that the server created (name and rank, sent with home/data/get).
+/// The other menu's jobs, from the running program: the profile's edits kept by the server and shown
+/// again, ...
 /// </summary>
 [Collection("PlayerLoop")]
 public class OtherScreenTests
 {
+	/// <summary>Taps the active button of that name as a player does, a moment after the last tap (the game drops a tap within 0.1 s, 6 frames, of another).</summary>
+	static void Tap(string button)
+	{
+		Tap(Object.FindObjectsOfType<ButtonComponent>().Last(b => b.name == button && b.gameObject.activeInHierarchy));
+	}
+
+	static void Tap(ButtonComponent button)
+	{
+		Frames(10);
+		Player.Host.Tap(button);
+	}
+
+	static bool Shown(string page)
+	{
+		return Player.Host.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == page, 1200);
+	}
+
+	static void Frames(int count)
+	{
+		Player.Host.RunUntil(() => false, count);
+	}
+
+	/// <summary>Types into the top modal's input field and taps its decide button.</summary>
+	static void Enter(string text)
+	{
+		Assert.True(Player.Host.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is TextInputModalController, 300));
+		var modal = AppMgrs.modal.currentModalCtrl.Last();
+		modal.GetComponentInChildren<InputField>(true).text = text;
+		Decide<TextInputModalController>();
+	}
+
+	/// <summary>Taps the top modal's decide button once it is open.</summary>
+	static void Decide<T>() where T : ModalController
+	{
+		Assert.True(Player.Host.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T, 300), typeof(T).Name + " did not open");
+		Tap(AppMgrs.modal.currentModalCtrl.Last().GetComponentsInChildren<ButtonComponent>().First(b => b.name == "decideButton"));
+		Frames(60);
+	}
+
+	static void OpenProfile()
+	{
+		RunningGame.Open("OTHER_TOP");
+		// The menu's buttons stand in OtherTopPanelController.MenuButton's order: 15 is UserProfile.
+		Tap("menuButtonArray15");
+		Assert.True(Shown("USER_PROFILE"));
+	}
+
 	[Fact]
-	public void TheOtherMenusProfileShowsTheServersUser()
+	public void TheProfilesEditsAreKeptAndShownAgain()
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			RunningGame.Open("OTHER_TOP");
-			// The menu's buttons stand in OtherTopPanelController.MenuButton's order: 15 is UserProfile.
-			Player.Host.Tap(Object.FindObjectsOfType<ButtonComponent>().Single(b => b.name == "menuButtonArray15"));
-			Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "USER_PROFILE", 1200));
+			OpenProfile();
+			Tap("btnEditUserName");
+			Enter("Mika");
+			Tap("btnEditComment");
+			Enter("Hello there");
+			// The birthday modal's drums start at the month and day kept on the device (1/1 at first).
+			Tap("btnEditBirthday");
+			Decide<DayMonthInputModalController>();
+			// The favourite: the card list of the cards the user holds (the start's one card), tap it and agree.
+			Tap("btnCard");
+			Tap("btnCardBottom");
+			Assert.True(Shown("FAVORITE_CARD_SELECT"));
+			Tap(Object.FindObjectsOfType<CardListDataView>().Single().btnView);
+			Decide<ModalController>();
+			Assert.True(Shown("USER_PROFILE"));
 
-			Assert.Contains("user/profile", server.Received);
+			OpenProfile();
 			var user = server.FindUser(LoginManager.GetUuid());
-			Assert.Equal(user.name, RunningGame.TextOf("txtPlayerName"));
-			Assert.Equal(user.rank.ToString(), RunningGame.TextOf("txtPlayerRank"));
+			Assert.Equal(("Mika", "Hello there", 1, 1, 1010101), (user.name, user.comment, user.birthMonth, user.birthDay, user.favoriteCard));
+			Assert.Equal("Mika", RunningGame.TextOf("txtPlayerName"));
+			Assert.Equal("Hello there", RunningGame.TextOf("txtComment"));
+			Assert.Equal("1月1日", RunningGame.TextOf("txtPlayerBirthDay"));
+			Assert.Equal(1010101, Cache.user.param.favoriteCardId);
 		});
 	}
 }

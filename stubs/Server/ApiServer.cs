@@ -21,7 +21,7 @@
 // Shop: gacha/exchange/top (asked by the shop top) answers an empty action: no user data to update.
 // Achievements: achievement/top lists Achievements (master ids with the progress to their goal,
 //   cleared at the goal) as the constant tab's entries.
-// Profile: user/profile answers a user who wears no avatar items and has played no live.
+// Profile, titles, avatar, friends, transfer, news: ApiServer.Other.cs.
 // Other pages: the user holds nothing of theirs; item/consumable/all, avatar/top, gallery/top,
 //   shop/music/top, shop/lineup (each shop type), shop/recycle/top, charamide/serial/list and user/title/top send empty lists (OwnedNothing); studio/top sends no studio layout, character set or likes.
 // Cards: card/luck/top sends the card's luck item (m_card luck_cost_item_id) with the number the user
@@ -499,10 +499,6 @@ namespace Server
 					return Answer(current, result);
 				case "achievement/top":
 					result["achievements"] = AchievementList();
-					return Answer(current, result);
-				case "user/profile":
-					result["avatar"] = new object[0];
-					result["live"] = NoLives();
 					return Answer(current, result);
 				case "live/list/top":
 					return Answer(current, LiveListTop(current));

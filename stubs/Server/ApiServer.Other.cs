@@ -1,0 +1,104 @@
+// Stand-in for the game's server, the other menu's part: the user's profile (name, comment, birthday,
+// favourite card, home background), titles, avatar parts, account transfer, news and friends, kept
+// per user and answered from that state and the published master data.
+//
+// Profile: user/edit/name, user/edit/comment, user/edit/birthday (month, day), user/edit/favorite
+//   (card_item_id: a card the user holds) and user/edit/background (bg_item_id) change the user and
+//   answer its user_data, whose user_param carries the comment, favourite card and background;
+//   user/edit/top sends the backgrounds the user holds and no new cards (badge/clear/card clears
+//   nothing); user/profile (user_id: the
+//   user or another) sends that user's worn avatar parts, no lives played and its last login.
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+
+namespace Server
+{
+	public partial class ApiServer
+	{
+		public partial class User
+		{
+			/// <summary>The profile: comment, birthday (0: not set), favourite card (m_card id) and home background (m_item id).</summary>
+			public string comment = string.Empty;
+			public int birthMonth;
+			public int birthDay;
+			public int favoriteCard;
+			public int background;
+			/// <summary>The home backgrounds the user holds (m_item ids).</summary>
+			public readonly List<int> backgrounds = new List<int>();
+			/// <summary>When the user last logged in (auth/login).</summary>
+			public DateTime lastLogin = DateTime.Now;
+		}
+
+		/// <summary>The home backgrounds a new user holds (m_item ids), the first set on its home.</summary>
+		public readonly List<int> NewUserBackgrounds = new List<int>();
+
+		/// <summary>The user_param part of the profile: comment, favourite card, home background.</summary>
+		[UserData]
+		void ProfileParam(Dictionary<string, object> userData, User user)
+		{
+			var param = (Dictionary<string, object>)userData["user_param"];
+			param["comment"] = user.comment;
+			param["favorite_card_item_id"] = user.favoriteCard;
+			param["background_item_id"] = user.background;
+		}
+
+		/// <summary>The user whose user_id this is, or null.</summary>
+		User UserById(int userId)
+		{
+			foreach (User u in users.Values)
+				if (u.userId == userId.ToString()) return u;
+			return null;
+		}
+
+		[Answers("user/profile", "user/edit/name", "user/edit/comment", "user/edit/birthday", "user/edit/favorite", "user/edit/background", "user/edit/top", "badge/clear/card")]
+		string Profile(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			switch (command)
+			{
+			case "user/profile":
+				User shown = UserById(Number(action, "user_id")) ?? user;
+				result["avatar"] = new object[0];
+				result["live"] = NoLives();
+				result["last_login"] = shown.lastLogin.ToString("yyyy-MM-dd HH:mm:ss");
+				return Answer(user, result);
+			case "user/edit/name":
+				string name = Text(action, "name");
+				if (string.IsNullOrEmpty(name) || name.Length > 10) return Error(STATUS_ERROR, "USER_NAME_INVALID", "1");
+				user.name = name;
+				return Answer(user, result, true);
+			case "user/edit/comment":
+				string comment = Text(action, "comment");
+				if (comment == null || comment.Length > 100) return Error(STATUS_ERROR, "USER_COMMENT_INVALID", "1");
+				user.comment = comment;
+				return Answer(user, result, true);
+			case "user/edit/birthday":
+				int month = Number(action, "month"), day = Number(action, "day");
+				if (month < 1 || month > 12 || day < 1 || day > DateTime.DaysInMonth(2000, month)) return Error(STATUS_ERROR, "USER_BIRTHDAY_INVALID", "1");
+				user.birthMonth = month;
+				user.birthDay = day;
+				return Answer(user, result, true);
+			case "user/edit/favorite":
+				int card = Number(action, "card_item_id");
+				if (!user.cards.Contains(card)) return Error(STATUS_ERROR, "CARD_NOT_FOUND", "1");
+				user.favoriteCard = card;
+				return Answer(user, result, true);
+			case "user/edit/background":
+				int background = Number(action, "bg_item_id");
+				if (!user.backgrounds.Contains(background)) return Error(STATUS_ERROR, "ITEM_NOT_FOUND", "1");
+				user.background = background;
+				return Answer(user, result, true);
+			case "user/edit/top":
+				var held = new List<object>();
+				foreach (int id in user.backgrounds) held.Add(new Dictionary<string, object> { { "item_id", id }, { "created_at", user.created.ToString("yyyy-MM-dd HH:mm:ss") } });
+				result["background_item"] = held;
+				result["new_card_item_ids"] = new object[0];
+				return Answer(user, result);
+			case "badge/clear/card":
+				// The server keeps no new-card badges (user/edit/top sends none): nothing to clear.
+				return Answer(user, result);
+			}
+			return null;
+		}
+	}
+}
