@@ -52,7 +52,7 @@ public class ResourceDownLoad : AccessKeeper
 	}
 
 	/// <summary>
-	/// 実際にサーバーから取得するファイルがあり、取得を始める時に呼ばれる
+	/// 取得を始める時に呼ばれる(全て端末にある時も。スプラッシュはここからタイトルへ進む)
 	/// </summary>
 	public void SetDLStartCallback(Action dlStartCallback)
 	{
@@ -97,7 +97,7 @@ public class ResourceDownLoad : AccessKeeper
 
 	internal void OnDownloadStart()
 	{
-		if (!isAllLocalResource && dlStartCallback != null)
+		if (dlStartCallback != null)
 		{
 			dlStartCallback();
 		}

@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>
 /// The other menu's jobs, from the running program: the profile's edits kept by the server and shown
-/// again, ...
+/// again; the options kept on the device across a new start; ...
 /// </summary>
 [Collection("PlayerLoop")]
 public class OtherScreenTests
@@ -86,6 +86,54 @@ public class OtherScreenTests
 			Assert.Equal("Hello there", RunningGame.TextOf("txtComment"));
 			Assert.Equal("1月1日", RunningGame.TextOf("txtPlayerBirthDay"));
 			Assert.Equal(1010101, Cache.user.param.favoriteCardId);
+		});
+	}
+
+	/// <summary>The game started again on the same device (its run folder kept) against the same server, as a player relaunches it.</summary>
+	static void Restart(Server.ApiServer server)
+	{
+		PlayerLoop.Reset();
+		MasterSqlite.instance.ResetDB();
+		ResourceSqlite.instance.ResetDB();
+		MasterDataPack.Reset();
+		UserDataPack.Reset();
+		AppKvsManager.instance.CloseDB();
+		FileManager.Instance.ResetFileManager();
+		PlayerPrefs.Reload();
+		var lines = new System.Collections.Generic.List<string>();
+		Assert.True(Player.Host.Run(server, 3000, "HOME_TOP", lines.Add), string.Join("\n", lines));
+	}
+
+	/// <summary>The option page's toggle of that name in that group.</summary>
+	static Toggle ToggleOf(string group, string name)
+	{
+		return Object.FindObjectsOfType<Toggle>().Single(t => t.name == name && t.transform.parent.name == group);
+	}
+
+	[Fact]
+	public void AnOptionIsKeptAcrossARestart()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			RunningGame.Open("OPTION");
+			// The general tab: the text speed 5 and no friend requests.
+			Tap("btnGeneralTab");
+			Player.Host.Tap(ToggleOf("textGroup", "5"));
+			Player.Host.Tap(ToggleOf("friendGroup", "OFF"));
+			// The sound tab's BGM volume, dragged to half.
+			Tap("btnSoundTab");
+			Object.FindObjectsOfType<Slider>().Single(s => s.name == "bgmVolSlider").value = 0.5f;
+			Assert.Equal("0.5", RunningGame.TextOf("txtBgmVol"));
+
+			Restart(server);
+			RunningGame.Open("OPTION");
+			Tap("btnGeneralTab");
+			Assert.True(ToggleOf("textGroup", "5").isOn);
+			Assert.False(ToggleOf("textGroup", "3").isOn);
+			Assert.True(ToggleOf("friendGroup", "OFF").isOn);
+			Assert.False(ToggleOf("friendGroup", "ON").isOn);
+			Tap("btnSoundTab");
+			Assert.Equal("0.5", RunningGame.TextOf("txtBgmVol"));
 		});
 	}
 }

@@ -12,11 +12,60 @@ namespace Player
 {
 	public static partial class Host
 	{
+		const string OptionPage = "Prefabs/Panel/OTHER/OptionPanelController";
+
+		/// <summary>The option page's toggle groups: the general tab's (GeneralOptionView looks its toggles up by name: the text speeds 1..5, ON/OFF in the others), the one the prefab holds on (the settings' defaults, AppKvsOption's: a group holds one on, else it turns its first on when shown) and the view's handler each toggle's change calls through the prefab's link.</summary>
+		static readonly (string group, string[] names, string on, string handler)[] OptionToggles =
+		{
+			("generalOptionView.textGroup", new[] { "1", "2", "3", "4", "5" }, "3", "OnTextSpeedChange"),
+			("generalOptionView.pushGroup", new[] { "ON", "OFF" }, "ON", "OnPushChange"),
+			("generalOptionView.friendGroup", new[] { "ON", "OFF" }, "ON", "OnFriendChange"),
+			("generalOptionView.batteryGroup", new[] { "ON", "OFF" }, "OFF", "OnBatteryChange"),
+			("generalOptionView.sdEdgeGroup", new[] { "ON", "OFF" }, "ON", "OnSDEdgeLineChange"),
+		};
+
+		/// <summary>The option page's sliders (the view's field) and the view's handler each one's change calls through the prefab's link: the sound tab's volumes.</summary>
+		static readonly (string slider, string handler)[] OptionSliders =
+		{
+			("soundOptionView.bgmVolSlider", "OnBgmVolChanged"),
+			("soundOptionView.seVolSlider", "OnSeVolChanged"),
+			("soundOptionView.voiceVolSlider", "OnVoiceVolChanged"),
+		};
+
 		[HostParts]
 		static void OtherParts()
 		{
 			// The comment's input modal carries the text input modal's controller (a prefab named otherwise than its class).
 			PrefabParts["TextInputWideModal"] = new[] { typeof(TextInputModalController) };
+			foreach (var (group, names, on, handler) in OptionToggles)
+				PrefabChildren.Add((OptionPage, group, typeof(Toggle), names));
+			// The links are set once the run has given the page its toggles (the prefab is loaded once a process).
+			EachFrame.Add(LinkOptionPage);
+		}
+
+		static Component linkedOptionPage;
+
+		/// <summary>The option page's links, as the prefab holds them: each toggle of its groups and each slider calls its view's handler when it changes.</summary>
+		static void LinkOptionPage()
+		{
+			var page = Resources.Load<GameObject>(OptionPage).GetComponent<PrefabBehaviour>();
+			if (page == linkedOptionPage) return;
+			linkedOptionPage = page;
+			foreach (var (group, names, on, handler) in OptionToggles)
+			{
+				var toggleGroup = (Component)Field(page, group);
+				var view = (Component)Field(page, group.Substring(0, group.IndexOf('.')));
+				foreach (var toggle in toggleGroup.GetComponentsInChildren<Toggle>(true))
+				{
+					FieldOf(typeof(Toggle), "m_IsOn").SetValue(toggle, toggle.name == on);
+					toggle.onValueChanged.AddPersistentListener(view, handler);
+				}
+			}
+			foreach (var (slider, handler) in OptionSliders)
+			{
+				var control = (Slider)Field(page, slider);
+				control.onValueChanged.AddPersistentListener((Component)Field(page, slider.Substring(0, slider.IndexOf('.'))), handler);
+			}
 		}
 
 		static readonly HashSet<ModalController> closedAfterStart = new HashSet<ModalController>();
