@@ -42,12 +42,26 @@ public class OtherScreenTests
 		Decide<TextInputModalController>();
 	}
 
-	/// <summary>Taps the top modal's decide button once it is open.</summary>
-	static void Decide<T>() where T : ModalController
+	/// <summary>Taps the top modal's decide button (or another) once it is open.</summary>
+	static void Decide<T>(string button = "decideButton") where T : ModalController
 	{
 		Assert.True(Player.Host.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T, 300), typeof(T).Name + " did not open");
-		Tap(AppMgrs.modal.currentModalCtrl.Last().GetComponentsInChildren<ButtonComponent>().First(b => b.name == "decideButton"));
+		Tap(AppMgrs.modal.currentModalCtrl.Last().GetComponentsInChildren<ButtonComponent>().First(b => b.name == button));
 		Frames(60);
+	}
+
+	/// <summary>The top modal, once one of that kind is open.</summary>
+	static T Modal<T>() where T : ModalController
+	{
+		Assert.True(Player.Host.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T, 300), typeof(T).Name + " did not open");
+		return (T)AppMgrs.modal.currentModalCtrl.Last();
+	}
+
+	static void OpenMenu(int button, string page)
+	{
+		RunningGame.Open("OTHER_TOP");
+		Tap("menuButtonArray" + button);
+		Assert.True(Shown(page), page + " did not open");
 	}
 
 	static void OpenProfile()
@@ -134,6 +148,46 @@ public class OtherScreenTests
 			Assert.False(ToggleOf("friendGroup", "ON").isOn);
 			Tap("btnSoundTab");
 			Assert.Equal("0.5", RunningGame.TextOf("txtBgmVol"));
+		});
+	}
+
+	[Fact]
+	public void AnAccountIsTakenOverWithAPassCode()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			// On the player's device: a pass code issued (OTHER_TOP's 19: PassCode) and its password set.
+			var account = server.FindUser(LoginManager.GetUuid());
+			OpenMenu(19, "PASS_CODE");
+			Tap("btnGeneratePassCode");
+			Decide<ButtonStandardModalController>();
+			var generate = Modal<PassCodeGenerateModalController>();
+			string code = generate.GetComponentsInChildren<Text>().Single(t => t.name == "txtPassCode").text;
+			generate.GetComponentsInChildren<Text>().Single(t => t.name == "txtPassword").text = "pass1234";
+			Decide<PassCodeGenerateModalController>();
+			Assert.Equal(AppTextData.GetText("OtherPage", 1309), generate.GetComponentsInChildren<Text>().Single(t => t.name == "txtWarning").text);
+
+			// Another install: a new user, who enters the code and password and agrees.
+			string device = System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory().FullName, "game");
+			System.Environment.SetEnvironmentVariable("UNITY_RUN_DIR", device);
+			Restart(server);
+			Assert.NotEqual(account.userId, LoginManager.GetUserid());
+			OpenMenu(19, "PASS_CODE");
+			Tap("btnInputPassCode");
+			var input = Modal<PassCodeInputModalController>();
+			input.GetComponentsInChildren<Text>().Single(t => t.name == "txtPassCode").text = code;
+			input.GetComponentsInChildren<Text>().Single(t => t.name == "txtPassword").text = "pass1234";
+			Decide<PassCodeInputModalController>();
+			Assert.Equal(AppTextData.GetText("OtherPage", 1304).Replace("\n", ""), Modal<ButtonStandardModalController>().message.Replace("\n", ""));
+			Decide<ButtonStandardModalController>();
+			Assert.Equal(AppTextData.GetText("OtherPage", 1302).Replace("\n", ""), Modal<ButtonStandardModalController>().message.Replace("\n", ""));
+			Decide<ButtonStandardModalController>("cancelButton");
+
+			// The game starts again on that install as the account taken over.
+			Restart(server);
+			Assert.Equal(account.userId, LoginManager.GetUserid());
+			Assert.Same(account, server.FindUser(LoginManager.GetUuid()));
+			Assert.Equal(int.Parse(account.userId), Cache.user.param.userId);
 		});
 	}
 }

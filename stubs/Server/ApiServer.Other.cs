@@ -8,6 +8,12 @@
 //   user/edit/top sends the backgrounds the user holds and no new cards (badge/clear/card clears
 //   nothing); user/profile (user_id: the
 //   user or another) sends that user's worn avatar parts, no lives played and its last login.
+// Account transfer: transfer/get issues the user a transfer code (ten digits, new each time),
+//   transfer/password sets its password (4 to 8 characters; update_result), and
+//   transfer/registration (transfer_code, transfer_password, from another install's user) moves the
+//   account to that install: the account takes the install's uuid (the install's own new user is
+//   dropped, the old device's uuid is no longer known), the code is used up, and user_info (uuid,
+//   user_id, user_code) is sent for the install to log in with; a wrong code or password is refused.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -28,6 +34,49 @@ namespace Server
 			public readonly List<int> backgrounds = new List<int>();
 			/// <summary>When the user last logged in (auth/login).</summary>
 			public DateTime lastLogin = DateTime.Now;
+		}
+
+		public partial class User
+		{
+			/// <summary>The account transfer code issued (null: none) and its password (null: not set).</summary>
+			public string transferCode;
+			public string transferPassword;
+		}
+
+		readonly Random transferCodes = new Random();
+
+		[Answers("transfer/get", "transfer/password", "transfer/registration")]
+		string Transfer(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			switch (command)
+			{
+			case "transfer/get":
+				user.transferCode = transferCodes.Next(0, 1000000000).ToString("D9") + transferCodes.Next(0, 10);
+				user.transferPassword = null;
+				result["transfer_code"] = user.transferCode;
+				return Answer(user, result);
+			case "transfer/password":
+				string password = Text(action, "transfer_password");
+				bool set = user.transferCode != null && password != null && password.Length >= 4 && password.Length <= 8;
+				if (set) user.transferPassword = password;
+				result["update_result"] = set;
+				return Answer(user, result);
+			case "transfer/registration":
+				string code = Text(action, "transfer_code");
+				User account = null;
+				foreach (User u in users.Values)
+					if (u != user && u.transferCode != null && u.transferCode == code && u.transferPassword != null && u.transferPassword == Text(action, "transfer_password")) account = u;
+				if (account == null) return Error(STATUS_ERROR, "TRANSFER_CODE_INVALID", "1");
+				users.Remove(user.uuid);
+				users.Remove(account.uuid);
+				account.uuid = user.uuid;
+				account.authKey = null;
+				account.transferCode = account.transferPassword = null;
+				users[account.uuid] = account;
+				result["user_info"] = new Dictionary<string, object> { { "uuid", account.uuid }, { "user_id", account.userId }, { "user_code", account.userCode } };
+				return Answer(user, result);
+			}
+			return null;
 		}
 
 		/// <summary>The home backgrounds a new user holds (m_item ids), the first set on its home.</summary>
