@@ -190,4 +190,53 @@ public class OtherScreenTests
 			Assert.Equal(int.Parse(account.userId), Cache.user.param.userId);
 		});
 	}
+
+	/// <summary>The top modal's Text of that name.</summary>
+	static Text ModalText<T>(string name) where T : ModalController
+	{
+		return Modal<T>().GetComponentsInChildren<Text>(true).Single(t => t.name == name);
+	}
+
+	[Fact]
+	public void AFriendRequestIsSentByCodeAndApproved()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			string deviceA = System.Environment.GetEnvironmentVariable("UNITY_RUN_DIR");
+			var a = server.FindUser(LoginManager.GetUuid());
+			// Another player's install: it searches the player by code (OTHER_TOP's 6: Friend) and asks.
+			System.Environment.SetEnvironmentVariable("UNITY_RUN_DIR", System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory().FullName, "game"));
+			Restart(server);
+			var b = server.FindUser(LoginManager.GetUuid());
+			OpenMenu(6, "FRIEND_TOP");
+			Tap("btnSearch");
+			ModalText<FriendSerchModalController>("txtUserCodeInput").text = a.userCode;
+			Tap("btnSearchButton");
+			Assert.True(Player.Host.RunUntil(() => Object.FindObjectsOfType<FriendListDataView>().Any(), 300));
+			Tap(Object.FindObjectsOfType<FriendListDataView>().Single().GetComponentsInChildren<ButtonComponent>().Single(x => x.name == "btnFriendRequest"));
+			Decide<FriendActionModalController>();
+			Decide<ButtonStandardModalController>("cancelButton");
+			Assert.Contains(a.userId, b.requestsSent);
+
+			// The player's device: the request waits in the approval tab; approved, they are friends.
+			System.Environment.SetEnvironmentVariable("UNITY_RUN_DIR", deviceA);
+			Restart(server);
+			OpenMenu(6, "FRIEND_TOP");
+			Tap("btnApprovalPending");
+			Frames(30);
+			var row = Object.FindObjectsOfType<FriendListDataView>().Single();
+			Tap(row.GetComponentsInChildren<ButtonComponent>().Single(x => x.name == "btnApprovalPendingApproval"));
+			Decide<FriendActionModalController>();
+			Assert.Equal(AppTextData.GetText("Friend", 1043), Modal<ButtonStandardModalController>().message);
+			Decide<ButtonStandardModalController>("cancelButton");
+			Assert.Contains(b.userId, a.friends);
+			Assert.Contains(a.userId, b.friends);
+			Assert.Equal("1/100", RunningGame.TextOf("txtFriendNum"));
+
+			// The friend's profile from its row.
+			Tap(Object.FindObjectsOfType<FriendListDataView>().Single().GetComponentsInChildren<ButtonComponent>().Single(x => x.name == "btnView"));
+			Assert.True(Shown("FRIEND_PLAYER_INFO"));
+			Assert.Equal(b.name, RunningGame.TextOf("txtPlayerName"));
+		});
+	}
 }

@@ -37,6 +37,8 @@ namespace Player
 		{
 			// The comment's input modal carries the text input modal's controller (a prefab named otherwise than its class).
 			PrefabParts["TextInputWideModal"] = new[] { typeof(TextInputModalController) };
+			// The friend search modal carries FriendSerchModalController (spelled so).
+			PrefabParts["FriendSearchModal"] = new[] { typeof(FriendSerchModalController) };
 			foreach (var (group, names, on, handler) in OptionToggles)
 				PrefabChildren.Add((OptionPage, group, typeof(Toggle), names));
 			// The links are set once the run has given the page its toggles (the prefab is loaded once a process).

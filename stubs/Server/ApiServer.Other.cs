@@ -8,6 +8,12 @@
 //   user/edit/top sends the backgrounds the user holds and no new cards (badge/clear/card clears
 //   nothing); user/profile (user_id: the
 //   user or another) sends that user's worn avatar parts, no lives played and its last login.
+// Friends: friend/top sends the user's code and its friend_list: friends, the requests other users
+//   sent it (request) and those it sent (wait), each a user row (user_id, name, rank, comment,
+//   favourite card, last login, status from the user's side: none, friend, request, wait);
+//   friend/search (user_code) sends that user's row (no user: none such, or the user itself);
+//   friend/request/send, approve, reject, cancel and friend/delete (friend_id) change both users and
+//   answer the friend_list again (a request to a user who had asked the user makes them friends).
 // Account transfer: transfer/get issues the user a transfer code (ten digits, new each time),
 //   transfer/password sets its password (4 to 8 characters; update_result), and
 //   transfer/registration (transfer_code, transfer_password, from another install's user) moves the
@@ -79,6 +85,89 @@ namespace Server
 			return null;
 		}
 
+		public partial class User
+		{
+			/// <summary>The user's friends and the users it has sent a friend request to (user ids).</summary>
+			public readonly HashSet<string> friends = new HashSet<string>();
+			public readonly HashSet<string> requestsSent = new HashSet<string>();
+		}
+
+		/// <summary>How other stands to user: friend, request (other asked user), wait (user asked other), none.</summary>
+		static string FriendStatus(User user, User other)
+		{
+			if (user.friends.Contains(other.userId)) return "friend";
+			if (other.requestsSent.Contains(user.userId)) return "request";
+			if (user.requestsSent.Contains(other.userId)) return "wait";
+			return "none";
+		}
+
+		Dictionary<string, object> FriendRow(User user, User other)
+		{
+			return new Dictionary<string, object>
+			{
+				{ "user_id", int.Parse(other.userId) }, { "name", other.name }, { "rank", other.rank }, { "comment", other.comment },
+				{ "favorite_card_item_id", other.favoriteCard }, { "last_login", other.lastLogin.ToString("yyyy-MM-dd HH:mm:ss") },
+				{ "status", FriendStatus(user, other) }, { "is_already_send_like", false }, { "avatar_data", Worn(other) },
+			};
+		}
+
+		/// <summary>friend/top's answer: the user's code and its friends, the requests to it and those it sent.</summary>
+		Dictionary<string, object> FriendList(User user, Dictionary<string, object> result)
+		{
+			var lists = new Dictionary<string, List<object>> { { "friend", new List<object>() }, { "request", new List<object>() }, { "wait", new List<object>() } };
+			foreach (User other in users.Values)
+			{
+				string status = other == user ? "none" : FriendStatus(user, other);
+				if (status != "none") lists[status].Add(FriendRow(user, other));
+			}
+			result["user_code"] = user.userCode;
+			result["friend_list"] = lists;
+			return result;
+		}
+
+		[Answers("friend/top", "friend/search", "friend/request/send", "friend/request/approve", "friend/request/reject", "friend/request/cancel", "friend/delete")]
+		string Friends(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			if (command == "friend/top") return Answer(user, FriendList(user, result));
+			if (command == "friend/search")
+			{
+				foreach (User other in users.Values)
+					if (other != user && other.userCode == Text(action, "user_code")) result["user"] = FriendRow(user, other);
+				return Answer(user, result);
+			}
+			User friend = UserById(Number(action, "friend_id"));
+			if (friend == null || friend == user) return Error(STATUS_ERROR, "USER_NOT_FOUND", "1");
+			string status = FriendStatus(user, friend);
+			switch (command)
+			{
+			case "friend/request/send":
+				if (status == "request") goto case "friend/request/approve";
+				if (status != "none") return Error(STATUS_ERROR, "FRIEND_STATE_INVALID", "1");
+				user.requestsSent.Add(friend.userId);
+				break;
+			case "friend/request/approve":
+				if (status != "request") return Error(STATUS_ERROR, "FRIEND_STATE_INVALID", "1");
+				friend.requestsSent.Remove(user.userId);
+				user.friends.Add(friend.userId);
+				friend.friends.Add(user.userId);
+				break;
+			case "friend/request/reject":
+				if (status != "request") return Error(STATUS_ERROR, "FRIEND_STATE_INVALID", "1");
+				friend.requestsSent.Remove(user.userId);
+				break;
+			case "friend/request/cancel":
+				if (status != "wait") return Error(STATUS_ERROR, "FRIEND_STATE_INVALID", "1");
+				user.requestsSent.Remove(friend.userId);
+				break;
+			case "friend/delete":
+				if (status != "friend") return Error(STATUS_ERROR, "FRIEND_STATE_INVALID", "1");
+				user.friends.Remove(friend.userId);
+				friend.friends.Remove(user.userId);
+				break;
+			}
+			return Answer(user, FriendList(user, result));
+		}
+
 		/// <summary>The home backgrounds a new user holds (m_item ids), the first set on its home.</summary>
 		public readonly List<int> NewUserBackgrounds = new List<int>();
 
@@ -87,9 +176,26 @@ namespace Server
 		void ProfileParam(Dictionary<string, object> userData, User user)
 		{
 			var param = (Dictionary<string, object>)userData["user_param"];
+			// Its data is sent at each login (home/data/get) and each change: the user was last seen now.
+			user.lastLogin = DateTime.Now;
 			param["comment"] = user.comment;
 			param["favorite_card_item_id"] = user.favoriteCard;
 			param["background_item_id"] = user.background;
+		}
+
+		public partial class User
+		{
+			/// <summary>The avatar parts (m_avatar_item ids) the user holds and those it wears, in wearing order.</summary>
+			public readonly List<int> avatarItems = new List<int>();
+			public readonly List<int> avatarWorn = new List<int>();
+		}
+
+		/// <summary>The avatar parts a user wears, as the client reads them (wearing_no from 1, item_id).</summary>
+		static List<object> Worn(User user)
+		{
+			var rows = new List<object>();
+			for (int i = 0; i < user.avatarWorn.Count; i++) rows.Add(new Dictionary<string, object> { { "wearing_no", i + 1 }, { "item_id", user.avatarWorn[i] } });
+			return rows;
 		}
 
 		/// <summary>The user whose user_id this is, or null.</summary>
@@ -107,7 +213,7 @@ namespace Server
 			{
 			case "user/profile":
 				User shown = UserById(Number(action, "user_id")) ?? user;
-				result["avatar"] = new object[0];
+				result["avatar"] = Worn(shown);
 				result["live"] = NoLives();
 				result["last_login"] = shown.lastLogin.ToString("yyyy-MM-dd HH:mm:ss");
 				return Answer(user, result);

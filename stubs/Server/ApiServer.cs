@@ -40,8 +40,7 @@
 //   sugoroku event's top) sends the user's place on the board (sugoroku) and the event's stories of
 //   the published m_event_story, released by the lap; event/002/reward (its exchange) that place
 //   and no exchanges made.
-// Social: friend/top sends the user's code and no friends, requests or waits (the server keeps no
-//   friendships); scrounge/top the user's sharing state (asking for no item, no contribution), no
+// Social: friends in ApiServer.Other.cs; scrounge/top the user's sharing state (asking for no item, no contribution), no
 //   avatar items, no other user's asks, and the sharing rules (ScroungeDefine).
 // Park: park/top tells the user's first visit (is_first_enter, once); park/atraction/top (an
 //   attraction of the land) sends the user's lives as the runner game's, tells of no fortune drawn
@@ -537,10 +536,6 @@ namespace Server
 					return Answer(current, GachaTop());
 				case "scrounge/top":
 					return Answer(current, ScroungeTop());
-				case "friend/top":
-					result["user_code"] = current.userCode;
-					result["friend_list"] = new Dictionary<string, object> { { "friend", new object[0] }, { "request", new object[0] }, { "wait", new object[0] } };
-					return Answer(current, result);
 				case "park/top":
 					result["is_first_enter"] = !current.parkEntered;
 					current.parkEntered = true;
