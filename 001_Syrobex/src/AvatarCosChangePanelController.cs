@@ -330,7 +330,7 @@ public class AvatarCosChangePanelController : PanelController, ITutorial
         bgPartsList.Clear();
 
         var avatarItems = action["avatar_items"];
-        foreach (var partsId in avatarItems.getArray)
+        foreach (AppData partsId in avatarItems.getArray)
         {
             var avatarPartsData = Cache.mst.GetAvatrItemData((int)partsId);
 

@@ -239,4 +239,51 @@ public class OtherScreenTests
 			Assert.Equal(b.name, RunningGame.TextOf("txtPlayerName"));
 		});
 	}
+
+	/// <summary>The rows of a list (a view's field, its placeholder child of that name), in their order.</summary>
+	static T[] Rows<T>(string list) where T : Component
+	{
+		return Object.FindObjectsOfType<Transform>().Single(t => t.name == list && t.gameObject.activeInHierarchy).GetComponentsInChildren<T>();
+	}
+
+	[Fact]
+	public void ATitleIsChosenFromThoseHeld()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			OpenProfile();
+			Tap("btnDegree");
+			Assert.True(Shown("DEGREE"));
+			// The list shows every title of the master data (3), the new user holding the first two.
+			Assert.Equal("2/3", RunningGame.TextOf("txtCount"));
+			Tap(Rows<DegreeSelectView>("degreeListScroll")[1].GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "btn"));
+			Tap("btnSubmit");
+			Decide<ButtonStandardModalController>("cancelButton");
+			var user = server.FindUser(LoginManager.GetUuid());
+			Assert.Equal(new[] { 100000102, 0 }, user.titlesShown);
+
+			OpenProfile();
+			Assert.Equal(100000102, Cache.user.param.degree01ItemId);
+		});
+	}
+
+	[Fact]
+	public void AnAvatarIsDressedAndSaved()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			OpenProfile();
+			// The profile shows the avatar first: its bottom button opens the dressing page.
+			Tap("btnCardBottom");
+			Assert.True(Shown("AVATAR_COSCHANGE"));
+			Tap("btnClothes");
+			// The clothes the user holds: the white shirt it wears and the blue hoodie, put on too.
+			Tap(Rows<AvatarPartsDataView>("dataViewClothes")[1].GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "btnParts"));
+			Tap("btnEnter");
+			Assert.Equal(AppTextData.GetText("OtherPage", 1500), Modal<ButtonStandardModalController>().message);
+			var user = server.FindUser(LoginManager.GetUuid());
+			Assert.Equal(new[] { 500101, 500201, 500202, 500501 }, user.avatarWorn.OrderBy(i => i));
+			Assert.Contains(Cache.user.avatarData.wearingDataList, w => w.itemId == 500202);
+		});
+	}
 }

@@ -41,6 +41,10 @@ namespace Player
 			PrefabParts["FriendSearchModal"] = new[] { typeof(FriendSerchModalController) };
 			foreach (var (group, names, on, handler) in OptionToggles)
 				PrefabChildren.Add((OptionPage, group, typeof(Toggle), names));
+			// The title views show two titles (DegreeView's images, the title page's colours).
+			foreach (var prefab in new[] { "Prefabs/Panel/OTHER/UserProfilePanelController", "Prefabs/Panel/FRIEND/UserProfilePanelController", "Prefabs/Panel/OTHER/ChangeDegreePanelController", "Prefabs/Friend/Parts/FriendListDataView" })
+				PrefabArrays.Add((prefab, "degreeView.imgDegrees", 2));
+			PrefabArrays.Add(("Prefabs/Panel/OTHER/ChangeDegreePanelController", "imgDegrees", 2));
 			// The links are set once the run has given the page its toggles (the prefab is loaded once a process).
 			EachFrame.Add(LinkOptionPage);
 		}

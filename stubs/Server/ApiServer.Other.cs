@@ -8,6 +8,14 @@
 //   user/edit/top sends the backgrounds the user holds and no new cards (badge/clear/card clears
 //   nothing); user/profile (user_id: the
 //   user or another) sends that user's worn avatar parts, no lives played and its last login.
+// Titles: user/title/top sends the titles the user holds (user_title) and no decoration frames;
+//   user/edit/title (title_item_id_1, title_item_id_2: titles held or 0; frame_item_id: 0, none held)
+//   sets them, sent in user_param. Avatar: avatar/top sends the parts the user wears (avatar) and
+//   holds (avatar_items); avatar/edit (avatar_items: parts held, at most one body and background)
+//   dresses the user and answers what it wears; user_param carries it (avatar_data).
+// New users: what a player holds right after the tutorial (NewUserTitles; NewUserAvatarItems, of
+//   which it wears NewUserAvatarWorn, as the tutorial's avatar step dressed it; NewUserBackgrounds,
+//   the first on its home), given with its first user data.
 // Friends: friend/top sends the user's code and its friend_list: friends, the requests other users
 //   sent it (request) and those it sent (wait), each a user row (user_id, name, rank, comment,
 //   favourite card, last login, status from the user's side: none, friend, request, wait);
@@ -170,12 +178,95 @@ namespace Server
 
 		/// <summary>The home backgrounds a new user holds (m_item ids), the first set on its home.</summary>
 		public readonly List<int> NewUserBackgrounds = new List<int>();
+		/// <summary>The titles (m_user_title ids) a new user holds.</summary>
+		public readonly List<int> NewUserTitles = new List<int>();
+		/// <summary>The avatar parts (m_avatar_item ids) a new user holds, and those of them it wears.</summary>
+		public readonly List<int> NewUserAvatarItems = new List<int>();
+		public readonly List<int> NewUserAvatarWorn = new List<int>();
 
-		/// <summary>The user_param part of the profile: comment, favourite card, home background.</summary>
+		public partial class User
+		{
+			/// <summary>The titles the user holds (m_user_title ids) and the two it shows (0: none).</summary>
+			public readonly List<int> titles = new List<int>();
+			public readonly int[] titlesShown = new int[2];
+			/// <summary>Whether the other menu's holdings of a new user were given.</summary>
+			public bool otherHoldingsGiven;
+		}
+
+		/// <summary>Gives a user the other menu's holdings of a new user, once (with its first user data or the first of these pages it opens).</summary>
+		void GiveNewUserHoldings(User user)
+		{
+			if (user.otherHoldingsGiven) return;
+			user.otherHoldingsGiven = true;
+			user.titles.AddRange(NewUserTitles);
+			user.avatarItems.AddRange(NewUserAvatarItems);
+			user.avatarWorn.AddRange(NewUserAvatarWorn);
+			user.backgrounds.AddRange(NewUserBackgrounds);
+			if (NewUserBackgrounds.Count > 0) user.background = NewUserBackgrounds[0];
+		}
+
+		/// <summary>The avatar part's master row, or null.</summary>
+		Dictionary<string, JsonElement> AvatarItem(int id)
+		{
+			foreach (var row in MasterRows("m_avatar_item"))
+				if (row["item_id"].GetInt32() == id) return row;
+			return null;
+		}
+
+		[Answers("user/title/top", "user/edit/title", "avatar/top", "avatar/edit")]
+		string TitlesAndAvatar(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			GiveNewUserHoldings(user);
+			switch (command)
+			{
+			case "user/title/top":
+				var held = new List<object>();
+				foreach (int id in user.titles) held.Add(new Dictionary<string, object> { { "item_id", id }, { "param_int", 0 }, { "param_str", string.Empty }, { "created_at", user.created.ToString("yyyy-MM-dd HH:mm:ss") } });
+				result["user_title"] = held;
+				result["decoration_frame"] = new object[0];
+				return Answer(user, result);
+			case "user/edit/title":
+				int first = Number(action, "title_item_id_1"), second = Number(action, "title_item_id_2");
+				if (first != 0 && !user.titles.Contains(first) || second != 0 && !user.titles.Contains(second) || first != 0 && first == second || Number(action, "frame_item_id") != 0)
+					return Error(STATUS_ERROR, "TITLE_NOT_HELD", "1");
+				user.titlesShown[0] = first;
+				user.titlesShown[1] = second;
+				return Answer(user, result, true);
+			case "avatar/top":
+				result["avatar"] = Worn(user);
+				result["avatar_items"] = new List<int>(user.avatarItems);
+				return Answer(user, result);
+			case "avatar/edit":
+				var parts = new List<int>();
+				int bodies = 0, backgrounds = 0;
+				if (action.ValueKind == JsonValueKind.Object && action.TryGetProperty("avatar_items", out JsonElement items) && items.ValueKind == JsonValueKind.Array)
+					foreach (JsonElement item in items.EnumerateArray())
+					{
+						int id = item.GetInt32();
+						var row = AvatarItem(id);
+						if (!user.avatarItems.Contains(id) || row == null || parts.Contains(id)) return Error(STATUS_ERROR, "AVATAR_ITEM_NOT_HELD", "1");
+						if (row["category_id"].GetInt32() == 200) bodies++;
+						if (row["category_id"].GetInt32() == 100) backgrounds++;
+						parts.Add(id);
+					}
+				if (bodies > 1 || backgrounds > 1) return Error(STATUS_ERROR, "AVATAR_ITEM_INVALID", "1");
+				user.avatarWorn.Clear();
+				user.avatarWorn.AddRange(parts);
+				result["avatar"] = Worn(user);
+				return Answer(user, result, true);
+			}
+			return null;
+		}
+
+		/// <summary>The user_param part of the profile: comment, favourite card, home background, titles shown, worn avatar.</summary>
 		[UserData]
 		void ProfileParam(Dictionary<string, object> userData, User user)
 		{
+			GiveNewUserHoldings(user);
 			var param = (Dictionary<string, object>)userData["user_param"];
+			param["title_item_id_1"] = user.titlesShown[0];
+			param["title_item_id_2"] = user.titlesShown[1];
+			param["avatar_data"] = Worn(user);
 			// Its data is sent at each login (home/data/get) and each change: the user was last seen now.
 			user.lastLogin = DateTime.Now;
 			param["comment"] = user.comment;
@@ -209,6 +300,7 @@ namespace Server
 		[Answers("user/profile", "user/edit/name", "user/edit/comment", "user/edit/birthday", "user/edit/favorite", "user/edit/background", "user/edit/top", "badge/clear/card")]
 		string Profile(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
+			GiveNewUserHoldings(user);
 			switch (command)
 			{
 			case "user/profile":

@@ -22,8 +22,8 @@
 // Achievements: achievement/top lists Achievements (master ids with the progress to their goal,
 //   cleared at the goal) as the constant tab's entries.
 // Profile, titles, avatar, friends, transfer, news: ApiServer.Other.cs.
-// Other pages: the user holds nothing of theirs; item/consumable/all, avatar/top, gallery/top,
-//   shop/music/top, shop/lineup (each shop type), shop/recycle/top, charamide/serial/list and user/title/top send empty lists (OwnedNothing); studio/top sends no studio layout, character set or likes.
+// Other pages: the user holds nothing of theirs; item/consumable/all, gallery/top,
+//   shop/music/top, shop/lineup (each shop type), shop/recycle/top and charamide/serial/list send empty lists (OwnedNothing); studio/top sends no studio layout, character set or likes.
 // Cards: card/luck/top sends the card's luck item (m_card luck_cost_item_id) with the number the user
 //   holds; growthBoard/top the card's m_growth_board and m_growth_board_panel rows (master_data) and
 //   no panel released (the server keeps no releases).
@@ -564,17 +564,15 @@ namespace Server
 			}
 		}
 
-		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no consumables, no worn or owned avatar parts, no stills of read stories, no songs or shop goods on sale, no recycle exchanges, no serial codes, no titles or frames, nothing set in the studio.</summary>
+		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no consumables, no stills of read stories, no songs or shop goods on sale, no recycle exchanges, no serial codes, nothing set in the studio.</summary>
 		static readonly Dictionary<string, string[]> OwnedNothing = new Dictionary<string, string[]>
 		{
 			{ "item/consumable/all", new string[0] },
-			{ "avatar/top", new[] { "avatar", "avatar_items" } },
 			{ "gallery/top", new[] { "still_info" } },
 			{ "shop/music/top", new[] { "shop_array" } },
 			{ "shop/lineup", new[] { "lineup" } },
 			{ "shop/recycle/top", new[] { "exchange_data_array" } },
 			{ "charamide/serial/list", new[] { "charamide_serial" } },
-			{ "user/title/top", new[] { "user_title", "decoration_frame" } },
 			{ "studio/top", new string[0] },
 		};
 
