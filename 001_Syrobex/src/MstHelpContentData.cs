@@ -3,8 +3,7 @@ public class MstHelpContentData
     public MstHelpContentData( AppData data)
     {
         this.appData = data;
-        // content_id is filled from the category_id column, not from a content column.
-        this.content_id = (int) this.appData["category_id"];
+        this.content_id = (int) this.appData["content_id"];
         // Links this content to a MstHelpTitleData by titleId.
         this.titleId = (int) this.appData["title_id"];
         this.name = (string) this.appData["name"];

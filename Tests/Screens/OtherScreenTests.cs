@@ -286,4 +286,38 @@ public class OtherScreenTests
 			Assert.Contains(Cache.user.avatarData.wearingDataList, w => w.itemId == 500202);
 		});
 	}
+
+	/// <summary>The texts of the top modal's HTML body (its UIBuilder's paragraphs).</summary>
+	static string Body()
+	{
+		Frames(30);
+		return string.Join("|", AppMgrs.modal.currentModalCtrl.Last().GetComponentInChildren<HTML.UIBuilder>().root.GetComponentsInChildren<Text>().Select(t => t.text));
+	}
+
+	[Fact]
+	public void NewsAndHelpOpenWithTheirContent()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			// The home's notices: the topics tab lists the server's topic notice; opened, it shows its body.
+			Tap("notificationButton");
+			Modal<NotificationTopModalController>();
+			Frames(30);
+			var row = Object.FindObjectsOfType<NotificationItemDataView>().Single();
+			Assert.Equal("サービス開始のお知らせ", row.GetComponentsInChildren<Text>().Single(t => t.name == "titleText").text);
+			Tap(row.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "button"));
+			Assert.Equal("サービス開始のお知らせ", ModalText<NotificationModalController>("txtTitle").text);
+			Assert.Equal("サービスを開始しました。|これからよろしくお願いします。", Body());
+			Assert.Contains(1, server.FindUser(LoginManager.GetUuid()).newsRead);
+
+			// The help (OTHER_TOP's 18): the topics of each title of the master data; a topic opens its page.
+			OpenMenu(18, "HELP");
+			var titles = Object.FindObjectsOfType<HelpListView>().Select(v => v.GetComponentsInChildren<Text>().First(t => t.name == "HelpText").text).ToArray();
+			Assert.Equal(new[] { "ライブ", "プロフィール", "機種変更のときは" }, titles);
+			var topic = Object.FindObjectsOfType<FunctionTopicView>().Single(v => v.StrTitle == "ライブの始め方");
+			Tap(topic.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "btnView"));
+			Assert.Equal("ライブの始め方", Modal<HelpContentModalController>().title);
+			Assert.Equal("ライブページで曲を選び、スタートを押します。", Body());
+		});
+	}
 }

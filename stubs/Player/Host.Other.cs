@@ -41,6 +41,15 @@ namespace Player
 			PrefabParts["FriendSearchModal"] = new[] { typeof(FriendSerchModalController) };
 			foreach (var (group, names, on, handler) in OptionToggles)
 				PrefabChildren.Add((OptionPage, group, typeof(Toggle), names));
+			// The notice list's row (NotificationItemDataView), the help lists' rows (HelpListView, FunctionTopicView) with the layout element they size, and the text an HTML body's paragraph copies (UIBuilder.gmoText).
+			PrefabParts["NotificationItemView"] = new[] { typeof(NotificationItemDataView) };
+			// The notice list's badges, one a tab (TabCategory below Max).
+			PrefabArrays.Add(("Prefabs/Modal/Home/NotificationTopModal", "gmoBadgeArray", 6));
+			PrefabParts["FunctionListView"] = new[] { typeof(HelpListView), typeof(LayoutElement) };
+			PrefabParts["QuestionListView"] = new[] { typeof(HelpListView), typeof(LayoutElement) };
+			PrefabParts["FunctionDetailListView"] = new[] { typeof(FunctionTopicView), typeof(LayoutElement) };
+			PrefabParts["AnswerView"] = new[] { typeof(FunctionTopicView), typeof(LayoutElement) };
+			PrefabParts["UIBuilder.gmoText"] = new[] { typeof(Text) };
 			// The title views show two titles (DegreeView's images, the title page's colours).
 			foreach (var prefab in new[] { "Prefabs/Panel/OTHER/UserProfilePanelController", "Prefabs/Panel/FRIEND/UserProfilePanelController", "Prefabs/Panel/OTHER/ChangeDegreePanelController", "Prefabs/Friend/Parts/FriendListDataView" })
 				PrefabArrays.Add((prefab, "degreeView.imgDegrees", 2));

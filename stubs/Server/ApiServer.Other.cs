@@ -16,6 +16,11 @@
 // New users: what a player holds right after the tutorial (NewUserTitles; NewUserAvatarItems, of
 //   which it wears NewUserAvatarWorn, as the tutorial's avatar step dressed it; NewUserBackgrounds,
 //   the first on its home), given with its first user data.
+// News: news/list sends the notices the server holds (News: id, category, topic, title, date, body)
+//   with is_notice_display 1 until the user has read them; news/read (news_ids) marks them read. Each
+//   body is served as html/news/<id>.html (plain HTML, as the client asks for it). Help: the bodies of
+//   the m_help_content rows that name a page (HelpPages) are served as html/help/<page> under the hashed
+//   name and cipher of the data set. The files are written with the first user data.
 // Friends: friend/top sends the user's code and its friend_list: friends, the requests other users
 //   sent it (request) and those it sent (wait), each a user row (user_id, name, rank, comment,
 //   favourite card, last login, status from the user's side: none, friend, request, wait);
@@ -30,6 +35,8 @@
 //   user_id, user_code) is sent for the install to log in with; a wrong code or password is refused.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text;
 using System.Text.Json;
 
 namespace Server
@@ -176,6 +183,75 @@ namespace Server
 			return Answer(user, FriendList(user, result));
 		}
 
+		/// <summary>A notice of the server: id, category (NotificationTopModal's tabs: 2 important, 3 event ...), topic, title, date and its HTML body.</summary>
+		public class Notice
+		{
+			public int id;
+			public int category;
+			public bool topic;
+			public string title;
+			public DateTime date;
+			public string body;
+		}
+
+		/// <summary>The notices the server holds.</summary>
+		public readonly List<Notice> News = new List<Notice>
+		{
+			new Notice { id = 1, category = 2, topic = true, title = "サービス開始のお知らせ", date = new DateTime(2026, 1, 1, 12, 0, 0), body = "<div>サービスを開始しました。</div><div>これからよろしくお願いします。</div>" },
+			new Notice { id = 2, category = 3, topic = false, title = "はじめてイベント開催中", date = new DateTime(2026, 1, 2, 12, 0, 0), body = "<div>はじめてのイベントを開催しています。</div>" },
+		};
+
+		/// <summary>The help pages the server holds (m_help_content's resource: HTML body).</summary>
+		public readonly Dictionary<string, string> HelpPages = new Dictionary<string, string>
+		{
+			{ "live/start.html", "<div>ライブページで曲を選び、スタートを押します。</div>" },
+			{ "profile/name.html", "<div>プロフィールの名前の横のボタンから変えられます。</div>" },
+		};
+
+		public partial class User
+		{
+			/// <summary>The notices the user has read (ids).</summary>
+			public readonly HashSet<int> newsRead = new HashSet<int>();
+		}
+
+		bool otherFilesPublished;
+
+		/// <summary>Writes the notices' and help pages' bodies where the client downloads them, once.</summary>
+		void PublishOtherFiles()
+		{
+			if (otherFilesPublished) return;
+			otherFilesPublished = true;
+			foreach (Notice notice in News)
+			{
+				string file = Path.Combine(FileRoot, "html", "news", notice.id + ".html");
+				Directory.CreateDirectory(Path.GetDirectoryName(file));
+				File.WriteAllText(file, notice.body);
+			}
+			foreach (var page in HelpPages) PublishFile("html/help/" + page.Key, Encoding.UTF8.GetBytes(page.Value), true);
+		}
+
+		[Answers("news/list", "news/read")]
+		string NewsAnswers(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			if (command == "news/read")
+			{
+				if (action.ValueKind == JsonValueKind.Object && action.TryGetProperty("news_ids", out JsonElement ids) && ids.ValueKind == JsonValueKind.Array)
+					foreach (JsonElement id in ids.EnumerateArray()) user.newsRead.Add(id.GetInt32());
+				return Answer(user, result);
+			}
+			var list = new List<object>();
+			for (int i = 0; i < News.Count; i++)
+			{
+				Notice n = News[i];
+				list.Add(new Dictionary<string, object>
+				{
+					{ "news_id", n.id }, { "banner_resource", string.Empty }, { "category", n.category }, { "title", n.title }, { "topics_flg", n.topic },
+					{ "valid_from", n.date.ToString("yyyy-MM-dd HH:mm:ss") }, { "html_resource", n.id + ".html" }, { "order_no", i + 1 }, { "is_notice_display", user.newsRead.Contains(n.id) ? 0 : 1 },
+				});
+			}
+			return Answer(user, list);
+		}
+
 		/// <summary>The home backgrounds a new user holds (m_item ids), the first set on its home.</summary>
 		public readonly List<int> NewUserBackgrounds = new List<int>();
 		/// <summary>The titles (m_user_title ids) a new user holds.</summary>
@@ -263,6 +339,7 @@ namespace Server
 		void ProfileParam(Dictionary<string, object> userData, User user)
 		{
 			GiveNewUserHoldings(user);
+			PublishOtherFiles();
 			var param = (Dictionary<string, object>)userData["user_param"];
 			param["title_item_id_1"] = user.titlesShown[0];
 			param["title_item_id_2"] = user.titlesShown[1];
