@@ -320,4 +320,18 @@ public class OtherScreenTests
 			Assert.Equal("ライブページで曲を選び、スタートを押します。", Body());
 		});
 	}
+
+	[Fact]
+	public void ADebugBuildsMenuOpensWithThreeFingers()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			Assert.False(DebugMenu.IsVisible);
+			Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began }, new Touch { fingerId = 1, phase = TouchPhase.Began }, new Touch { fingerId = 2, phase = TouchPhase.Began });
+			PlayerLoop.RunFrames(1);
+			Input.SetTouches();
+			Assert.True(DebugMenu.IsVisible);
+			Assert.True(DebugMenu.IsContentsVisible);
+		});
+	}
 }

@@ -1,5 +1,6 @@
 // The host's parts of the other menu's prefabs: what the real prefabs hold that a blank placeholder
-// lacks (the wide text input modal's controller, ...), and the host's frames after the start for a
+// lacks (the input modals' controllers, the option page's toggles and links, the title views' images,
+// the notice and help lists' rows, a debug build's debug menu in the Main scene), and the host's frames after the start for a
 // caller that goes on playing (a test): each frame the clip events the host sends during its run.
 using System;
 using System.Collections.Generic;
@@ -54,6 +55,11 @@ namespace Player
 			foreach (var prefab in new[] { "Prefabs/Panel/OTHER/UserProfilePanelController", "Prefabs/Panel/FRIEND/UserProfilePanelController", "Prefabs/Panel/OTHER/ChangeDegreePanelController", "Prefabs/Friend/Parts/FriendListDataView" })
 				PrefabArrays.Add((prefab, "degreeView.imgDegrees", 2));
 			PrefabArrays.Add(("Prefabs/Panel/OTHER/ChangeDegreePanelController", "imgDegrees", 2));
+			// A debug build's Main scene holds the debug menu (Syrobex.DebugMenu), as the scene file does.
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
+			{
+				if (scene.name == "Main" && Debug.isDebugBuild && UnityEngine.Object.FindObjectOfType<DebugMenu>() == null) new GameObject("DebugMenu", typeof(DebugMenu));
+			};
 			// The links are set once the run has given the page its toggles (the prefab is loaded once a process).
 			EachFrame.Add(LinkOptionPage);
 		}
