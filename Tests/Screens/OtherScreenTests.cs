@@ -5,8 +5,11 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The other menu's jobs, from the running program: the profile's edits kept by the server and shown
-/// again; the options kept on the device across a new start; ...
+/// The other menu's jobs, played from the start by taps: the profile's edits kept by the server and
+/// shown again; the options kept on the device across a new start; an account taken over on another
+/// install with a pass code; a friend found by code, asked and approved; a title chosen; an avatar
+/// dressed and saved; the notices and the help with their content; a debug build's debug menu.
+/// Another install is the game started in another run folder against the same server.
 /// </summary>
 [Collection("PlayerLoop")]
 public class OtherScreenTests
@@ -23,22 +26,22 @@ public class OtherScreenTests
 		Player.Host.Tap(button);
 	}
 
+	/// <summary>Runs frames until PageManager shows the page.</summary>
 	static bool Shown(string page)
 	{
 		return Player.Host.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == page, 1200);
 	}
 
+	/// <summary>Runs frames as the host does after the start (with its clip events).</summary>
 	static void Frames(int count)
 	{
 		Player.Host.RunUntil(() => false, count);
 	}
 
-	/// <summary>Types into the top modal's input field and taps its decide button.</summary>
+	/// <summary>Types into the text input modal's field and taps its decide button.</summary>
 	static void Enter(string text)
 	{
-		Assert.True(Player.Host.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is TextInputModalController, 300));
-		var modal = AppMgrs.modal.currentModalCtrl.Last();
-		modal.GetComponentInChildren<InputField>(true).text = text;
+		Modal<TextInputModalController>().GetComponentInChildren<InputField>(true).text = text;
 		Decide<TextInputModalController>();
 	}
 
@@ -57,6 +60,7 @@ public class OtherScreenTests
 		return (T)AppMgrs.modal.currentModalCtrl.Last();
 	}
 
+	/// <summary>Opens OTHER_TOP and taps its menu button (OtherTopPanelController.MenuButton's order: 6 Friend, 15 UserProfile, 18 Help, 19 PassCode).</summary>
 	static void OpenMenu(int button, string page)
 	{
 		RunningGame.Open("OTHER_TOP");
@@ -66,10 +70,7 @@ public class OtherScreenTests
 
 	static void OpenProfile()
 	{
-		RunningGame.Open("OTHER_TOP");
-		// The menu's buttons stand in OtherTopPanelController.MenuButton's order: 15 is UserProfile.
-		Tap("menuButtonArray15");
-		Assert.True(Shown("USER_PROFILE"));
+		OpenMenu(15, "USER_PROFILE");
 	}
 
 	[Fact]
@@ -151,6 +152,18 @@ public class OtherScreenTests
 		});
 	}
 
+	/// <summary>On the pass code page: types the code and password into the input modal, decides and agrees to the confirmation.</summary>
+	static void EnterPassCode(string code, string password)
+	{
+		Tap("btnInputPassCode");
+		var input = Modal<PassCodeInputModalController>();
+		input.GetComponentsInChildren<Text>().Single(t => t.name == "txtPassCode").text = code;
+		input.GetComponentsInChildren<Text>().Single(t => t.name == "txtPassword").text = password;
+		Decide<PassCodeInputModalController>();
+		Assert.Equal(AppTextData.GetText("OtherPage", 1304).Replace("\n", ""), Modal<ButtonStandardModalController>().message.Replace("\n", ""));
+		Decide<ButtonStandardModalController>();
+	}
+
 	[Fact]
 	public void AnAccountIsTakenOverWithAPassCode()
 	{
@@ -173,13 +186,12 @@ public class OtherScreenTests
 			Restart(server);
 			Assert.NotEqual(account.userId, LoginManager.GetUserid());
 			OpenMenu(19, "PASS_CODE");
-			Tap("btnInputPassCode");
-			var input = Modal<PassCodeInputModalController>();
-			input.GetComponentsInChildren<Text>().Single(t => t.name == "txtPassCode").text = code;
-			input.GetComponentsInChildren<Text>().Single(t => t.name == "txtPassword").text = "pass1234";
-			Decide<PassCodeInputModalController>();
-			Assert.Equal(AppTextData.GetText("OtherPage", 1304).Replace("\n", ""), Modal<ButtonStandardModalController>().message.Replace("\n", ""));
-			Decide<ButtonStandardModalController>();
+			// A wrong password is refused; the right one takes the account over.
+			EnterPassCode(code, "pass9999");
+			Assert.Equal(AppTextData.GetText("OtherPage", 1303).Replace("\n", ""), Modal<ButtonStandardModalController>().message.Replace("\n", ""));
+			Decide<ButtonStandardModalController>("cancelButton");
+			Assert.NotNull(server.FindUser(LoginManager.GetUuid()));
+			EnterPassCode(code, "pass1234");
 			Assert.Equal(AppTextData.GetText("OtherPage", 1302).Replace("\n", ""), Modal<ButtonStandardModalController>().message.Replace("\n", ""));
 			Decide<ButtonStandardModalController>("cancelButton");
 

@@ -6,8 +6,8 @@
 //   (card_item_id: a card the user holds) and user/edit/background (bg_item_id) change the user and
 //   answer its user_data, whose user_param carries the comment, favourite card and background;
 //   user/edit/top sends the backgrounds the user holds and no new cards (badge/clear/card clears
-//   nothing); user/profile (user_id: the
-//   user or another) sends that user's worn avatar parts, no lives played and its last login.
+//   nothing); user/profile (user_id: the user or another) sends that user's worn avatar parts, no
+//   lives played and its last login (the last time its user data was sent).
 // Titles: user/title/top sends the titles the user holds (user_title) and no decoration frames;
 //   user/edit/title (title_item_id_1, title_item_id_2: titles held or 0; frame_item_id: 0, none held)
 //   sets them, sent in user_param. Avatar: avatar/top sends the parts the user wears (avatar) and
