@@ -104,21 +104,6 @@ public class OtherScreenTests
 		});
 	}
 
-	/// <summary>The game started again on the same device (its run folder kept) against the same server, as a player relaunches it.</summary>
-	static void Restart(Server.ApiServer server)
-	{
-		PlayerLoop.Reset();
-		MasterSqlite.instance.ResetDB();
-		ResourceSqlite.instance.ResetDB();
-		MasterDataPack.Reset();
-		UserDataPack.Reset();
-		AppKvsManager.instance.CloseDB();
-		FileManager.Instance.ResetFileManager();
-		PlayerPrefs.Reload();
-		var lines = new System.Collections.Generic.List<string>();
-		Assert.True(Player.Host.Run(server, 3000, "HOME_TOP", lines.Add), string.Join("\n", lines));
-	}
-
 	/// <summary>The option page's toggle of that name in that group.</summary>
 	static Toggle ToggleOf(string group, string name)
 	{
@@ -140,7 +125,7 @@ public class OtherScreenTests
 			Object.FindObjectsOfType<Slider>().Single(s => s.name == "bgmVolSlider").value = 0.5f;
 			Assert.Equal("0.5", RunningGame.TextOf("txtBgmVol"));
 
-			Restart(server);
+			RunningGame.Restart(server);
 			RunningGame.Open("OPTION");
 			Tap("btnGeneralTab");
 			Assert.True(ToggleOf("textGroup", "5").isOn);
@@ -183,7 +168,7 @@ public class OtherScreenTests
 			// Another install: a new user, who enters the code and password and agrees.
 			string device = System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory().FullName, "game");
 			System.Environment.SetEnvironmentVariable("UNITY_RUN_DIR", device);
-			Restart(server);
+			RunningGame.Restart(server);
 			Assert.NotEqual(account.userId, LoginManager.GetUserid());
 			OpenMenu(19, "PASS_CODE");
 			// A wrong password is refused; the right one takes the account over.
@@ -196,7 +181,7 @@ public class OtherScreenTests
 			Decide<ButtonStandardModalController>("cancelButton");
 
 			// The game starts again on that install as the account taken over.
-			Restart(server);
+			RunningGame.Restart(server);
 			Assert.Equal(account.userId, LoginManager.GetUserid());
 			Assert.Same(account, server.FindUser(LoginManager.GetUuid()));
 			Assert.Equal(int.Parse(account.userId), Cache.user.param.userId);
@@ -218,7 +203,7 @@ public class OtherScreenTests
 			var a = server.FindUser(LoginManager.GetUuid());
 			// Another player's install: it searches the player by code (OTHER_TOP's 6: Friend) and asks.
 			System.Environment.SetEnvironmentVariable("UNITY_RUN_DIR", System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory().FullName, "game"));
-			Restart(server);
+			RunningGame.Restart(server);
 			var b = server.FindUser(LoginManager.GetUuid());
 			OpenMenu(6, "FRIEND_TOP");
 			Tap("btnSearch");
@@ -232,7 +217,7 @@ public class OtherScreenTests
 
 			// The player's device: the request waits in the approval tab; approved, they are friends.
 			System.Environment.SetEnvironmentVariable("UNITY_RUN_DIR", deviceA);
-			Restart(server);
+			RunningGame.Restart(server);
 			OpenMenu(6, "FRIEND_TOP");
 			Tap("btnApprovalPending");
 			Frames(30);
