@@ -1,7 +1,8 @@
 // The host's parts of the other menu's prefabs: what the real prefabs hold that a blank placeholder
 // lacks (the input modals' controllers, the option page's toggles and links, the title views' images,
-// the notice and help lists' rows, a debug build's debug menu in the Main scene), and the host's frames after the start for a
-// caller that goes on playing (a test): each frame the clip events the host sends during its run.
+// the notice and help lists' rows, a debug build's debug menu in the Main scene), and the host's
+// frames after the start for a caller that goes on playing (a test): each frame the clip events the
+// host sends during its run.
 using System;
 using System.Collections.Generic;
 using System.Linq;
