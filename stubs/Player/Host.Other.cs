@@ -93,7 +93,7 @@ namespace Player
 		static readonly HashSet<ModalController> closedAfterStart = new HashSet<ModalController>();
 
 		/// <summary>Runs frames as Run does after the start (a modal's close-clip event, EachFrame) until the condition holds; false when maxFrames ran out first.</summary>
-		public static bool RunUntil(Func<bool> condition, int maxFrames)
+		public static bool PlayUntil(Func<bool> condition, int maxFrames)
 		{
 			for (int i = 0; i < maxFrames && !PlayerLoop.QuitRequested; i++)
 			{
