@@ -1,30 +1,334 @@
 using System.Linq;
 using Syrobex;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The other menu, options and tutorial screens, opened from the running program: OTHER_TOP, whose
-/// profile button opens USER_PROFILE, which asks the server stand-in for user/profile and shows the
-/// user that the server created (name and rank, sent with home/data/get).
+/// The other menu's jobs, played from the start by taps: the profile's edits kept by the server and
+/// shown again; the options kept on the device across a new start; an account taken over on another
+/// install with a pass code; a friend found by code, asked and approved; a title chosen; an avatar
+/// dressed and saved; the notices and the help with their content; a debug build's debug menu.
+/// Another install is the game started in another run folder against the same server.
 /// </summary>
 [Collection("PlayerLoop")]
 public class OtherScreenTests
 {
+	/// <summary>Taps the active button of that name as a player does, a moment after the last tap (the game drops a tap within 0.1 s, 6 frames, of another).</summary>
+	static void Tap(string button)
+	{
+		Tap(Object.FindObjectsOfType<ButtonComponent>().Last(b => b.name == button && b.gameObject.activeInHierarchy));
+	}
+
+	static void Tap(ButtonComponent button)
+	{
+		Frames(10);
+		Player.Host.Tap(button);
+	}
+
+	/// <summary>Runs frames until PageManager shows the page.</summary>
+	static bool Shown(string page)
+	{
+		return Player.Host.PlayUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == page, 1200);
+	}
+
+	/// <summary>Runs frames as the host does after the start (with its clip events).</summary>
+	static void Frames(int count)
+	{
+		Player.Host.PlayUntil(() => false, count);
+	}
+
+	/// <summary>Types into the text input modal's field and taps its decide button.</summary>
+	static void Enter(string text)
+	{
+		Modal<TextInputModalController>().GetComponentInChildren<InputField>(true).text = text;
+		Decide<TextInputModalController>();
+	}
+
+	/// <summary>Taps the top modal's decide button (or another) once it is open.</summary>
+	static void Decide<T>(string button = "decideButton") where T : ModalController
+	{
+		Assert.True(Player.Host.PlayUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T, 300), typeof(T).Name + " did not open");
+		Tap(AppMgrs.modal.currentModalCtrl.Last().GetComponentsInChildren<ButtonComponent>().First(b => b.name == button));
+		Frames(60);
+	}
+
+	/// <summary>The top modal, once one of that kind is open.</summary>
+	static T Modal<T>() where T : ModalController
+	{
+		Assert.True(Player.Host.PlayUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T, 300), typeof(T).Name + " did not open");
+		return (T)AppMgrs.modal.currentModalCtrl.Last();
+	}
+
+	/// <summary>Opens OTHER_TOP and taps its menu button (OtherTopPanelController.MenuButton's order: 6 Friend, 15 UserProfile, 18 Help, 19 PassCode).</summary>
+	static void OpenMenu(int button, string page)
+	{
+		RunningGame.Open("OTHER_TOP");
+		Tap("menuButtonArray" + button);
+		Assert.True(Shown(page), page + " did not open");
+	}
+
+	static void OpenProfile()
+	{
+		OpenMenu(15, "USER_PROFILE");
+	}
+
 	[Fact]
-	public void TheOtherMenusProfileShowsTheServersUser()
+	public void TheProfilesEditsAreKeptAndShownAgain()
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			RunningGame.Open("OTHER_TOP");
-			// The menu's buttons stand in OtherTopPanelController.MenuButton's order: 15 is UserProfile.
-			Player.Host.Tap(Object.FindObjectsOfType<ButtonComponent>().Single(b => b.name == "menuButtonArray15"));
-			Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "USER_PROFILE", 1200));
+			OpenProfile();
+			Tap("btnEditUserName");
+			Enter("Mika");
+			Tap("btnEditComment");
+			Enter("Hello there");
+			// The birthday modal's drums start at the month and day kept on the device (1/1 at first).
+			Tap("btnEditBirthday");
+			Decide<DayMonthInputModalController>();
+			// The favourite: the card list of the cards the user holds, tap the start's sample card and agree.
+			Tap("btnCard");
+			Tap("btnCardBottom");
+			Assert.True(Shown("FAVORITE_CARD_SELECT"));
+			Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == 1010101).btnView);
+			Decide<ModalController>();
+			Assert.True(Shown("USER_PROFILE"));
 
-			Assert.Contains("user/profile", server.Received);
+			OpenProfile();
 			var user = server.FindUser(LoginManager.GetUuid());
-			Assert.Equal(user.name, RunningGame.TextOf("txtPlayerName"));
-			Assert.Equal(user.rank.ToString(), RunningGame.TextOf("txtPlayerRank"));
+			Assert.Equal(("Mika", "Hello there", 1, 1, 1010101), (user.name, user.comment, user.birthMonth, user.birthDay, user.favoriteCard));
+			Assert.Equal("Mika", RunningGame.TextOf("txtPlayerName"));
+			Assert.Equal("Hello there", RunningGame.TextOf("txtComment"));
+			Assert.Equal("1月1日", RunningGame.TextOf("txtPlayerBirthDay"));
+			Assert.Equal(1010101, Cache.user.param.favoriteCardId);
+		});
+	}
+
+	/// <summary>The option page's toggle of that name in that group.</summary>
+	static Toggle ToggleOf(string group, string name)
+	{
+		return Object.FindObjectsOfType<Toggle>().Single(t => t.name == name && t.transform.parent.name == group);
+	}
+
+	[Fact]
+	public void AnOptionIsKeptAcrossARestart()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			RunningGame.Open("OPTION");
+			// The general tab: the text speed 5 and no friend requests.
+			Tap("btnGeneralTab");
+			Player.Host.Tap(ToggleOf("textGroup", "5"));
+			Player.Host.Tap(ToggleOf("friendGroup", "OFF"));
+			// The sound tab's BGM volume, dragged to half.
+			Tap("btnSoundTab");
+			Object.FindObjectsOfType<Slider>().Single(s => s.name == "bgmVolSlider").value = 0.5f;
+			Assert.Equal("0.5", RunningGame.TextOf("txtBgmVol"));
+
+			RunningGame.Restart(server);
+			RunningGame.Open("OPTION");
+			Tap("btnGeneralTab");
+			Assert.True(ToggleOf("textGroup", "5").isOn);
+			Assert.False(ToggleOf("textGroup", "3").isOn);
+			Assert.True(ToggleOf("friendGroup", "OFF").isOn);
+			Assert.False(ToggleOf("friendGroup", "ON").isOn);
+			Tap("btnSoundTab");
+			Assert.Equal("0.5", RunningGame.TextOf("txtBgmVol"));
+		});
+	}
+
+	/// <summary>On the pass code page: types the code and password into the input modal, decides and agrees to the confirmation.</summary>
+	static void EnterPassCode(string code, string password)
+	{
+		Tap("btnInputPassCode");
+		var input = Modal<PassCodeInputModalController>();
+		input.GetComponentsInChildren<Text>().Single(t => t.name == "txtPassCode").text = code;
+		input.GetComponentsInChildren<Text>().Single(t => t.name == "txtPassword").text = password;
+		Decide<PassCodeInputModalController>();
+		Assert.Equal(AppTextData.GetText("OtherPage", 1304).Replace("\n", ""), Modal<ButtonStandardModalController>().message.Replace("\n", ""));
+		Decide<ButtonStandardModalController>();
+	}
+
+	[Fact]
+	public void AnAccountIsTakenOverWithAPassCode()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			// On the player's device: a pass code issued (OTHER_TOP's 19: PassCode) and its password set.
+			var account = server.FindUser(LoginManager.GetUuid());
+			OpenMenu(19, "PASS_CODE");
+			Tap("btnGeneratePassCode");
+			Decide<ButtonStandardModalController>();
+			var generate = Modal<PassCodeGenerateModalController>();
+			string code = generate.GetComponentsInChildren<Text>().Single(t => t.name == "txtPassCode").text;
+			generate.GetComponentsInChildren<Text>().Single(t => t.name == "txtPassword").text = "pass1234";
+			Decide<PassCodeGenerateModalController>();
+			Assert.Equal(AppTextData.GetText("OtherPage", 1309), generate.GetComponentsInChildren<Text>().Single(t => t.name == "txtWarning").text);
+
+			// Another install: a new user, who enters the code and password and agrees.
+			string device = System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory().FullName, "game");
+			System.Environment.SetEnvironmentVariable("UNITY_RUN_DIR", device);
+			RunningGame.Restart(server);
+			Assert.NotEqual(account.userId, LoginManager.GetUserid());
+			OpenMenu(19, "PASS_CODE");
+			// A wrong password is refused; the right one takes the account over.
+			EnterPassCode(code, "pass9999");
+			Assert.Equal(AppTextData.GetText("OtherPage", 1303).Replace("\n", ""), Modal<ButtonStandardModalController>().message.Replace("\n", ""));
+			Decide<ButtonStandardModalController>("cancelButton");
+			Assert.NotNull(server.FindUser(LoginManager.GetUuid()));
+			EnterPassCode(code, "pass1234");
+			Assert.Equal(AppTextData.GetText("OtherPage", 1302).Replace("\n", ""), Modal<ButtonStandardModalController>().message.Replace("\n", ""));
+			Decide<ButtonStandardModalController>("cancelButton");
+
+			// The game starts again on that install as the account taken over.
+			RunningGame.Restart(server);
+			Assert.Equal(account.userId, LoginManager.GetUserid());
+			Assert.Same(account, server.FindUser(LoginManager.GetUuid()));
+			Assert.Equal(int.Parse(account.userId), Cache.user.param.userId);
+		});
+	}
+
+	/// <summary>The top modal's Text of that name.</summary>
+	static Text ModalText<T>(string name) where T : ModalController
+	{
+		return Modal<T>().GetComponentsInChildren<Text>(true).Single(t => t.name == name);
+	}
+
+	[Fact]
+	public void AFriendRequestIsSentByCodeAndApproved()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			string deviceA = System.Environment.GetEnvironmentVariable("UNITY_RUN_DIR");
+			var a = server.FindUser(LoginManager.GetUuid());
+			// Another player's install: it searches the player by code (OTHER_TOP's 6: Friend) and asks.
+			System.Environment.SetEnvironmentVariable("UNITY_RUN_DIR", System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory().FullName, "game"));
+			RunningGame.Restart(server);
+			var b = server.FindUser(LoginManager.GetUuid());
+			OpenMenu(6, "FRIEND_TOP");
+			Tap("btnSearch");
+			ModalText<FriendSerchModalController>("txtUserCodeInput").text = a.userCode;
+			Tap("btnSearchButton");
+			Assert.True(Player.Host.PlayUntil(() => Object.FindObjectsOfType<FriendListDataView>().Any(), 300));
+			Tap(Object.FindObjectsOfType<FriendListDataView>().Single().GetComponentsInChildren<ButtonComponent>().Single(x => x.name == "btnFriendRequest"));
+			Decide<FriendActionModalController>();
+			Decide<ButtonStandardModalController>("cancelButton");
+			Assert.Contains(a.userId, b.requestsSent);
+
+			// The player's device: the request waits in the approval tab; approved, they are friends.
+			System.Environment.SetEnvironmentVariable("UNITY_RUN_DIR", deviceA);
+			RunningGame.Restart(server);
+			OpenMenu(6, "FRIEND_TOP");
+			Tap("btnApprovalPending");
+			Frames(30);
+			var row = Object.FindObjectsOfType<FriendListDataView>().Single();
+			Tap(row.GetComponentsInChildren<ButtonComponent>().Single(x => x.name == "btnApprovalPendingApproval"));
+			Decide<FriendActionModalController>();
+			Assert.Equal(AppTextData.GetText("Friend", 1043), Modal<ButtonStandardModalController>().message);
+			Decide<ButtonStandardModalController>("cancelButton");
+			Assert.Contains(b.userId, a.friends);
+			Assert.Contains(a.userId, b.friends);
+			Assert.Equal("1/100", RunningGame.TextOf("txtFriendNum"));
+
+			// The friend's profile from its row.
+			Tap(Object.FindObjectsOfType<FriendListDataView>().Single().GetComponentsInChildren<ButtonComponent>().Single(x => x.name == "btnView"));
+			Assert.True(Shown("FRIEND_PLAYER_INFO"));
+			Assert.Equal(b.name, RunningGame.TextOf("txtPlayerName"));
+		});
+	}
+
+	/// <summary>The rows of a list (a view's field, its placeholder child of that name), in their order.</summary>
+	static T[] Rows<T>(string list) where T : Component
+	{
+		return Object.FindObjectsOfType<Transform>().Single(t => t.name == list && t.gameObject.activeInHierarchy).GetComponentsInChildren<T>();
+	}
+
+	[Fact]
+	public void ATitleIsChosenFromThoseHeld()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			OpenProfile();
+			Tap("btnDegree");
+			Assert.True(Shown("DEGREE"));
+			// The list shows every title of the master data (3), the new user holding the first two.
+			Assert.Equal("2/3", RunningGame.TextOf("txtCount"));
+			Tap(Rows<DegreeSelectView>("degreeListScroll")[1].GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "btn"));
+			Tap("btnSubmit");
+			Decide<ButtonStandardModalController>("cancelButton");
+			var user = server.FindUser(LoginManager.GetUuid());
+			Assert.Equal(new[] { 100000102, 0 }, user.titlesShown);
+
+			OpenProfile();
+			Assert.Equal(100000102, Cache.user.param.degree01ItemId);
+		});
+	}
+
+	[Fact]
+	public void AnAvatarIsDressedAndSaved()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			OpenProfile();
+			// The profile shows the avatar first: its bottom button opens the dressing page.
+			Tap("btnCardBottom");
+			Assert.True(Shown("AVATAR_COSCHANGE"));
+			Tap("btnClothes");
+			// The clothes the user holds: the white shirt it wears and the blue hoodie, put on too.
+			Tap(Rows<AvatarPartsDataView>("dataViewClothes")[1].GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "btnParts"));
+			Tap("btnEnter");
+			Assert.Equal(AppTextData.GetText("OtherPage", 1500), Modal<ButtonStandardModalController>().message);
+			var user = server.FindUser(LoginManager.GetUuid());
+			Assert.Equal(new[] { 500101, 500201, 500202, 500501 }, user.avatarWorn.OrderBy(i => i));
+			Assert.Contains(Cache.user.avatarData.wearingDataList, w => w.itemId == 500202);
+		});
+	}
+
+	/// <summary>The texts of the top modal's HTML body (its UIBuilder's paragraphs).</summary>
+	static string Body()
+	{
+		Frames(30);
+		return string.Join("|", AppMgrs.modal.currentModalCtrl.Last().GetComponentInChildren<HTML.UIBuilder>().root.GetComponentsInChildren<Text>().Select(t => t.text));
+	}
+
+	[Fact]
+	public void NewsAndHelpOpenWithTheirContent()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			// The home's notices: the topics tab lists the server's topic notice; opened, it shows its body.
+			Tap("notificationButton");
+			Modal<NotificationTopModalController>();
+			Frames(30);
+			var row = Object.FindObjectsOfType<NotificationItemDataView>().Single();
+			Assert.Equal("サービス開始のお知らせ", row.GetComponentsInChildren<Text>().Single(t => t.name == "titleText").text);
+			Tap(row.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "button"));
+			Assert.Equal("サービス開始のお知らせ", ModalText<NotificationModalController>("txtTitle").text);
+			Assert.Equal("サービスを開始しました。|これからよろしくお願いします。", Body());
+			Assert.Contains(1, server.FindUser(LoginManager.GetUuid()).newsRead);
+
+			// The help (OTHER_TOP's 18): the topics of each title of the master data; a topic opens its page.
+			OpenMenu(18, "HELP");
+			var titles = Object.FindObjectsOfType<HelpListView>().Select(v => v.GetComponentsInChildren<Text>().First(t => t.name == "HelpText").text).ToArray();
+			Assert.Equal(new[] { "ライブ", "プロフィール", "機種変更のときは" }, titles);
+			var topic = Object.FindObjectsOfType<FunctionTopicView>().Single(v => v.StrTitle == "ライブの始め方");
+			Tap(topic.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "btnView"));
+			Assert.Equal("ライブの始め方", Modal<HelpContentModalController>().title);
+			Assert.Equal("ライブページで曲を選び、スタートを押します。", Body());
+		});
+	}
+
+	[Fact]
+	public void ADebugBuildsMenuOpensWithThreeFingers()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			Assert.False(DebugMenu.IsVisible);
+			Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Began }, new Touch { fingerId = 1, phase = TouchPhase.Began }, new Touch { fingerId = 2, phase = TouchPhase.Began });
+			PlayerLoop.RunFrames(1);
+			Input.SetTouches();
+			Assert.True(DebugMenu.IsVisible);
+			Assert.True(DebugMenu.IsContentsVisible);
 		});
 	}
 }

@@ -106,7 +106,7 @@ namespace Server
 			return MasterRows("m_card").FirstOrDefault(r => r["item_id"].GetInt32() == id);
 		}
 
-		[Answers("talent/top", "user/edit/top")]
+		[Answers("talent/top")]
 		string TalentTop(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
 			result["new_card_item_ids"] = user.cards.Where(c => !user.seenCards.Contains(c)).Cast<object>().ToList();

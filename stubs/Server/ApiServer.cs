@@ -18,9 +18,9 @@
 //   values) and its consumable items (none at first) in common.user_data; stoneShop/list sells nothing (no products); home/login,
 //   log/front/registration and live/spot/saveSpot (the client keeps the spot it saves and reads
 //   nothing of the answer) answer an empty action.
-// Profile: user/profile answers a user who wears no avatar items and has played no live.
-// Other pages: the user holds nothing of theirs; avatar/top, charamide/serial/list and user/title/top
-//   send empty lists (OwnedNothing); studio/top sends no studio layout, character set or likes.
+// Profile, titles, avatar, friends, transfer, news: ApiServer.Other.cs.
+// Other pages: the user holds nothing of theirs; charamide/serial/list sends an empty list
+//   (OwnedNothing); studio/top sends no studio layout, character set or likes.
 // Talent (units, cards, growth boards): ApiServer.Talent.cs.
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
 //   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); dormitory/deck/top the dormitory sets the
@@ -30,8 +30,7 @@
 //   sugoroku event's top) sends the user's place on the board (sugoroku) and the event's stories of
 //   the published m_event_story, released by the lap; event/002/reward (its exchange) that place
 //   and no exchanges made.
-// Social: friend/top sends the user's code and no friends, requests or waits (the server keeps no
-//   friendships); scrounge/top the user's sharing state (asking for no item, no contribution), no
+// Social: friends in ApiServer.Other.cs; scrounge/top the user's sharing state (asking for no item, no contribution), no
 //   avatar items, no other user's asks, and the sharing rules (ScroungeDefine).
 // Park: park/top tells the user's first visit (is_first_enter, once); park/atraction/top is the run
 //   game's (ApiServer.RunGame.cs).
@@ -441,20 +440,12 @@ namespace Server
 				case "log/front/registration":
 				case "live/spot/saveSpot":
 					return Answer(current, result);
-				case "user/profile":
-					result["avatar"] = new object[0];
-					result["live"] = NoLives();
-					return Answer(current, result);
 				case "live/spot/getSpot":
 					// Release data is kept for special spots only; the user has released none (normal spots need none).
 					result["spot"] = new object[0];
 					return Answer(current, result);
 				case "scrounge/top":
 					return Answer(current, ScroungeTop());
-				case "friend/top":
-					result["user_code"] = current.userCode;
-					result["friend_list"] = new Dictionary<string, object> { { "friend", new object[0] }, { "request", new object[0] }, { "wait", new object[0] } };
-					return Answer(current, result);
 				case "park/top":
 					result["is_first_enter"] = !current.parkEntered;
 					current.parkEntered = true;
@@ -478,12 +469,10 @@ namespace Server
 			}
 		}
 
-		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no worn or owned avatar parts, no serial codes, no titles or frames, nothing set in the studio.</summary>
+		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no serial codes, nothing set in the studio.</summary>
 		static readonly Dictionary<string, string[]> OwnedNothing = new Dictionary<string, string[]>
 		{
-			{ "avatar/top", new[] { "avatar", "avatar_items" } },
 			{ "charamide/serial/list", new[] { "charamide_serial" } },
-			{ "user/title/top", new[] { "user_title", "decoration_frame" } },
 			{ "studio/top", new string[0] },
 		};
 
