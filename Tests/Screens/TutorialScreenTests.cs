@@ -1,0 +1,25 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The tutorial from the running program: a brand-new user's first start goes from the title
+/// through the terms (agreed) to the tutorial's first page, which records step 1 with the server
+/// and plays the first story.
+/// </summary>
+[Collection("PlayerLoop")]
+public class TutorialScreenTests
+{
+	[Fact]
+	public void ABrandNewUsersFirstStartAgreesToTheTermsAndBeginsTheTutorial()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			Assert.Contains("  tap ButtonStandardModalController.decideButton", lines);
+			// The first page records step 1: the server and the game go on at step 2 (the first story).
+			Assert.True(PlayerLoop.RunUntil(() => TutorialManager.tutorialStep == 2, 600), "step 1 was not recorded");
+			Assert.Equal(2, user.tutorialStep);
+		}, brandNew: true);
+	}
+}
