@@ -4,8 +4,10 @@
 // next); the name input's step carries the user's name. A step that stands for one of the game's
 // actions (the unit edit, the live's start and result, the growth board's release) carries that
 // action's request and is answered as that action is (the group that answers the command), with
-// the new step. tutorial/home/top answers as the home does (an empty action).
+// the new step. The tutorial's gasha (step 21, select_no: the group chosen, m_chara_group_member)
+// draws its rolls from the cards of the group's characters (m_card) for no stones. tutorial/home/top answers as the home does (an empty action).
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json;
 
 namespace Server
@@ -31,6 +33,7 @@ namespace Server
 			int next = System.Array.Find(Steps, step => step > done);
 			if (next > user.tutorialStep) user.tutorialStep = next;
 			if (done == 11 && Text(action, "name") != null) user.name = Text(action, "name");
+			if (done == 21) return TutorialGacha(user, Number(action, "select_no"), result);
 			if (StepActions.TryGetValue(done, out string actionCommand) && commands.TryGetValue(actionCommand, out var handlers))
 			{
 				foreach (var handler in handlers)
@@ -39,6 +42,26 @@ namespace Server
 					if (answer != null) return answer;
 				}
 			}
+			return Answer(user, result, true);
+		}
+
+		/// <summary>The tutorial gasha's rolls (the client's TUTORIAL_GASHA_COUNT).</summary>
+		const int TutorialGachaRolls = 6;
+
+		/// <summary>Step 21: the tutorial's gasha draws its rolls from the chosen group's characters' cards, given to the user.</summary>
+		string TutorialGacha(User user, int groupId, Dictionary<string, object> result)
+		{
+			var charas = MasterRows("m_chara_group_member").Where(m => m["group_id"].GetInt32() == groupId).Select(m => m["chara_id"].GetInt32()).ToList();
+			var cards = MasterRows("m_card").Where(c => charas.Contains(c["chara_id"].GetInt32())).Select(c => c["item_id"].GetInt32()).ToList();
+			if (cards.Count == 0) return Error(STATUS_ERROR, "GACHA_NOT_AVAILABLE", "1");
+			var items = new List<object>();
+			for (int i = 0; i < TutorialGachaRolls; i++)
+			{
+				int card = cards[random.Next(cards.Count)];
+				bool isNew = Give(user, card, 1, "ガシャ");
+				items.Add(new Dictionary<string, object> { { "item_id", card }, { "card_item_id", card }, { "num", 1 }, { "response_param", isNew ? 1 : 0 } });
+			}
+			result["get_items"] = new Dictionary<string, object> { { "item", items } };
 			return Answer(user, result, true);
 		}
 
