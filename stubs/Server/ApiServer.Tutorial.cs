@@ -5,7 +5,9 @@
 // actions (the unit edit, the live's start and result, the growth board's release) carries that
 // action's request and is answered as that action is (the group that answers the command), with
 // the new step. The tutorial's gasha (step 21, select_no: the group chosen, m_chara_group_member)
-// draws its rolls from the cards of the group's characters (m_card) for no stones. tutorial/home/top answers as the home does (an empty action).
+// draws its rolls from the cards of the group's characters (m_card) for no stones; a card drawn
+// that the user holds already is turned into recycle points (m_item 601, response_param ITEM), which
+// the result lists as the items got. tutorial/home/top answers as the home does (an empty action).
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -58,8 +60,13 @@ namespace Server
 			for (int i = 0; i < TutorialGachaRolls; i++)
 			{
 				int card = cards[random.Next(cards.Count)];
-				bool isNew = Give(user, card, 1, "ガシャ");
-				items.Add(new Dictionary<string, object> { { "item_id", card }, { "card_item_id", card }, { "num", 1 }, { "response_param", isNew ? 1 : 0 } });
+				if (Give(user, card, 1, "ガシャ"))
+				{
+					items.Add(new Dictionary<string, object> { { "item_id", card }, { "card_item_id", card }, { "num", 1 }, { "response_param", 1 } });
+					continue;
+				}
+				Give(user, RecyclePointItemId, 1, "ガシャ");
+				items.Add(new Dictionary<string, object> { { "item_id", RecyclePointItemId }, { "card_item_id", card }, { "num", 1 }, { "response_param", 4 } });
 			}
 			result["get_items"] = new Dictionary<string, object> { { "item", items } };
 			return Answer(user, result, true);
