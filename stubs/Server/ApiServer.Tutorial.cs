@@ -2,10 +2,14 @@
 // tutorial/step/done records that the step sent (step_no) is done and moves the user to the next
 // step of the tutorial (Steps; common.tutorial_step_no tells the client, which plays that step
 // next); the name input's step carries the user's name. A step that stands for one of the game's
-// actions (the unit edit, the live's start and result, the growth board's release) carries that
+// actions (the unit edit, sent with step 42 by the auto setting, the live's start and result, the growth board's release) carries that
 // action's request and is answered as that action is (the group that answers the command), with
-// the new step. tutorial/home/top answers as the home does (an empty action).
+// the new step. The tutorial's gasha (step 21, select_no: the group chosen, m_chara_group_member)
+// draws its rolls from the cards of the group's characters (m_card) for no stones; a card drawn
+// that the user holds already is turned into recycle points (m_item 601, response_param ITEM), which
+// the result lists as the items got. tutorial/home/top answers as the home does (an empty action).
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json;
 
 namespace Server
@@ -18,7 +22,7 @@ namespace Server
 		/// <summary>The steps that carry one of the game's actions, and its command.</summary>
 		static readonly Dictionary<int, string> StepActions = new Dictionary<int, string>
 		{
-			{ 41, "unit/edit/positionAll" },
+			{ 42, "unit/edit/positionAll" },
 			{ 54, "live/start" },
 			{ 55, "live/result" },
 			{ 72, "growthBoard/Releasepanel" },
@@ -31,6 +35,7 @@ namespace Server
 			int next = System.Array.Find(Steps, step => step > done);
 			if (next > user.tutorialStep) user.tutorialStep = next;
 			if (done == 11 && Text(action, "name") != null) user.name = Text(action, "name");
+			if (done == 21) return TutorialGacha(user, Number(action, "select_no"), result);
 			if (StepActions.TryGetValue(done, out string actionCommand) && commands.TryGetValue(actionCommand, out var handlers))
 			{
 				foreach (var handler in handlers)
@@ -39,6 +44,31 @@ namespace Server
 					if (answer != null) return answer;
 				}
 			}
+			return Answer(user, result, true);
+		}
+
+		/// <summary>The tutorial gasha's rolls (the client's TUTORIAL_GASHA_COUNT).</summary>
+		const int TutorialGachaRolls = 6;
+
+		/// <summary>Step 21: the tutorial's gasha draws its rolls from the chosen group's characters' cards, given to the user.</summary>
+		string TutorialGacha(User user, int groupId, Dictionary<string, object> result)
+		{
+			var charas = MasterRows("m_chara_group_member").Where(m => m["group_id"].GetInt32() == groupId).Select(m => m["chara_id"].GetInt32()).ToList();
+			var cards = MasterRows("m_card").Where(c => charas.Contains(c["chara_id"].GetInt32())).Select(c => c["item_id"].GetInt32()).ToList();
+			if (cards.Count == 0) return Error(STATUS_ERROR, "GACHA_NOT_AVAILABLE", "1");
+			var items = new List<object>();
+			for (int i = 0; i < TutorialGachaRolls; i++)
+			{
+				int card = cards[random.Next(cards.Count)];
+				if (Give(user, card, 1, "ガシャ"))
+				{
+					items.Add(new Dictionary<string, object> { { "item_id", card }, { "card_item_id", card }, { "num", 1 }, { "response_param", 1 } });
+					continue;
+				}
+				Give(user, RecyclePointItemId, 1, "ガシャ");
+				items.Add(new Dictionary<string, object> { { "item_id", RecyclePointItemId }, { "card_item_id", card }, { "num", 1 }, { "response_param", 4 } });
+			}
+			result["get_items"] = new Dictionary<string, object> { { "item", items } };
 			return Answer(user, result, true);
 		}
 
