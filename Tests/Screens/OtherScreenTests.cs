@@ -29,13 +29,13 @@ public class OtherScreenTests
 	/// <summary>Runs frames until PageManager shows the page.</summary>
 	static bool Shown(string page)
 	{
-		return Player.Host.PlayUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == page, 1200);
+		return PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == page, 1200);
 	}
 
 	/// <summary>Runs frames as the host does after the start (with its clip events).</summary>
 	static void Frames(int count)
 	{
-		Player.Host.PlayUntil(() => false, count);
+		PlayerLoop.RunUntil(() => false, count);
 	}
 
 	/// <summary>Types into the text input modal's field and taps its decide button.</summary>
@@ -48,7 +48,7 @@ public class OtherScreenTests
 	/// <summary>Taps the top modal's decide button (or another) once it is open.</summary>
 	static void Decide<T>(string button = "decideButton") where T : ModalController
 	{
-		Assert.True(Player.Host.PlayUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T, 300), typeof(T).Name + " did not open");
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T, 300), typeof(T).Name + " did not open");
 		Tap(AppMgrs.modal.currentModalCtrl.Last().GetComponentsInChildren<ButtonComponent>().First(b => b.name == button));
 		Frames(60);
 	}
@@ -56,7 +56,7 @@ public class OtherScreenTests
 	/// <summary>The top modal, once one of that kind is open.</summary>
 	static T Modal<T>() where T : ModalController
 	{
-		Assert.True(Player.Host.PlayUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T, 300), typeof(T).Name + " did not open");
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T, 300), typeof(T).Name + " did not open");
 		return (T)AppMgrs.modal.currentModalCtrl.Last();
 	}
 
@@ -209,7 +209,7 @@ public class OtherScreenTests
 			Tap("btnSearch");
 			ModalText<FriendSerchModalController>("txtUserCodeInput").text = a.userCode;
 			Tap("btnSearchButton");
-			Assert.True(Player.Host.PlayUntil(() => Object.FindObjectsOfType<FriendListDataView>().Any(), 300));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<FriendListDataView>().Any(), 300));
 			Tap(Object.FindObjectsOfType<FriendListDataView>().Single().GetComponentsInChildren<ButtonComponent>().Single(x => x.name == "btnFriendRequest"));
 			Decide<FriendActionModalController>();
 			Decide<ButtonStandardModalController>("cancelButton");

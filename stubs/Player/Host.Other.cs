@@ -1,10 +1,6 @@
 // The host's parts of the other menu's prefabs: what the real prefabs hold that a blank placeholder
 // lacks (the input modals' controllers, the option page's toggles and links, the title views' images,
-// the notice and help lists' rows, a debug build's debug menu in the Main scene), and the host's
-// frames after the start for a caller that goes on playing (a test): each frame the clip events the
-// host sends during its run.
-using System;
-using System.Collections.Generic;
+// the notice and help lists' rows, a debug build's debug menu in the Main scene).
 using System.Linq;
 using Syrobex;
 using UnityEngine;
@@ -88,24 +84,6 @@ namespace Player
 				var control = (Slider)Field(page, slider);
 				control.onValueChanged.AddPersistentListener((Component)Field(page, slider.Substring(0, slider.IndexOf('.'))), handler);
 			}
-		}
-
-		static readonly HashSet<ModalController> closedAfterStart = new HashSet<ModalController>();
-
-		/// <summary>Runs frames as Run does after the start (a modal's close-clip event, EachFrame) until the condition holds; false when maxFrames ran out first.</summary>
-		public static bool PlayUntil(Func<bool> condition, int maxFrames)
-		{
-			for (int i = 0; i < maxFrames && !PlayerLoop.QuitRequested; i++)
-			{
-				if (condition()) return true;
-				PlayerLoop.RunFrame();
-				foreach (var modal in AppMgrs.modal?.currentModalCtrl.ToArray() ?? new ModalController[0])
-				{
-					if (modal.animatorModal != null && modal.animatorModal.GetInteger("ModalFlg") == 2 && closedAfterStart.Add(modal)) modal.AnimExitCloseState();
-				}
-				foreach (var each in EachFrame) each();
-			}
-			return condition();
 		}
 	}
 }
