@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// プレハブで作る画面・部品の基底.
-/// Load でプレハブを読み込んで親の下に生成し、Initialize してからコールバックに渡す.
+/// Load でプレハブを読み込んで親の下に生成してコールバックに渡す. 表示オプションで読み込む画面（ページ・パネル・モーダル）は
+/// コールバックの前に Initialize する. パスで読み込む部品は使う側（または部品の Awake）が Initialize する.
 /// 表示は段階ごとに進み、各段階は派生クラスの ViewAction〜 を呼んで、派生クラスが完了を呼ぶのを待つ.
 ///   準備   ViewPrep            → ViewActionPrep          → ViewPreped
 ///   生成   ViewWillInstantiate → ViewActionInstantiate   → ViewInstantiated
@@ -129,8 +130,8 @@ public class PrefabBehaviour : ContentsBehaviour
 					if (null != option)
 					{
 						option.SetBehaviour(view);
+						view.Initialize();
 					}
-					view.Initialize();
 				}
 			}
 			if (null != callback)
@@ -147,7 +148,7 @@ public class PrefabBehaviour : ContentsBehaviour
 	#endregion
 
 	/// <summary>
-	/// 読み込み直後（コールバックの前）に呼ばれる初期化.
+	/// 初期化. 表示オプションで読み込んだ画面は読み込み直後（コールバックの前）に呼ばれる.
 	/// </summary>
 	public virtual void Initialize()
 	{

@@ -25,7 +25,10 @@
 //   going to the user's holdings (reward.panel_mission_clear), and sends the level's panels, whether all
 //   are cleared (is_completed) and its complete reward received (is_received);
 //   panelMission/complete/receive gives the completed level's m_panel_mission_complete_reward row of the
-//   list_no sent (reward.panel_mission_level_complete) and moves the user to the next level, if any;
+//   list_no sent (the one reward of a level received at its panel, or the card chosen on its exchange page),
+//   sends it as reward.panel_mission_level_complete and as get_items (response_param NEW for a card not held
+//   before: the exchange shows it as a gasha's result) and moves the user to the next level, if any (a level's
+//   complete reward is had once: again, an error);
 //   achievement/top's panel_mission tells how many panels wait to be received and whether every level is done.
 // Items: item/consumable/all sends user_data (the client reads the user's items from it).
 using System;
@@ -275,12 +278,16 @@ namespace Server
 				foreach (var row in MasterRows("m_panel_mission_complete_reward"))
 					if (row["panel_mission_complete_reward_id"].GetInt32() == group["panel_mission_complete_reward_id"].GetInt32() && row["list_no"].GetInt32() == Number(action, "list_no"))
 					{
-						Give(user, row["target_id"].GetInt32(), row["num"].GetInt32());
-						got.Add(new Dictionary<string, object> { { "item_id", row["target_id"].GetInt32() }, { "item_type", ItemType(row["target_id"].GetInt32()) }, { "num", row["num"].GetInt32() } });
+						int itemId = row["target_id"].GetInt32();
+						bool isNew = !user.cards.Contains(itemId);
+						Give(user, itemId, row["num"].GetInt32());
+						isNew &= user.cards.Contains(itemId);
+						got.Add(new Dictionary<string, object> { { "item_id", itemId }, { "item_type", ItemType(itemId) }, { "num", row["num"].GetInt32() }, { "response_param", isNew ? 1 : 0 } });
 					}
 				if (got.Count == 0) return Error(STATUS_ERROR, "PANEL_MISSION_REWARD_NOT_FOUND", "1");
 				user.panelLevelsReceived.Add(level);
 				reward["panel_mission_level_complete"] = new object[] { new Dictionary<string, object> { { "panel_mission_group_level", level }, { "item", got } } };
+				result["get_items"] = new Dictionary<string, object> { { "item", got } };
 				if (PanelLevels().Contains(level + 1)) user.panelLevel = level + 1;
 			}
 			else
