@@ -5,8 +5,8 @@ using Syrobex;
 using Xunit;
 
 /// <summary>
-/// The talent group from the running program: the unit top (TALENT_TOP) centres the new user's main
-/// unit of the units the server stand-in holds; each change a player makes of units, cards and
+/// The talent group from the running program: the unit top (TALENT_TOP) centres the user's main
+/// unit of the units the server stand-in holds, and pages between them by swipe and by its arrows; each change a player makes of units, cards and
 /// growth boards, and of the home's and the profile's card, is kept by the server and shown.
 /// </summary>
 [Collection("PlayerLoop")]
@@ -94,13 +94,51 @@ public class TalentScreenTests
 			Assert.Equal(2, user.mainUnit);
 			Assert.False(top.btnMainChangeButton.enabled);
 
-			// Back later: the first unit, shown first, is no longer the main unit (it may be made main again).
+			// Back later: the new main unit is shown first; paged left by the arrow, the first unit is no longer the main unit (it may be made main again); paged right, the main unit again.
 			RunningGame.Open("HOME_TOP");
 			top = (TalentTopPanelController)RunningGame.Open("TALENT_TOP");
 			PlayerLoop.RunFrames(30);
+			Assert.Equal("2/3", RunningGame.TextOf("txtPageNo"));
+			Player.Host.Tap(Arrow(top, "LeftButton"));
+			PlayerLoop.RunFrames(60);
 			Assert.Equal("1/3", RunningGame.TextOf("txtPageNo"));
 			Assert.True(top.btnMainChangeButton.enabled);
+			Player.Host.Tap(Arrow(top, "RightButton"));
+			PlayerLoop.RunFrames(60);
+			Assert.Equal("2/3", RunningGame.TextOf("txtPageNo"));
+			Assert.False(top.btnMainChangeButton.enabled);
 		});
+	}
+
+	[Fact]
+	public void TheLayoutIsChangedByDraggingACard()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			var top = (TalentTopPanelController)RunningGame.Open("TALENT_TOP");
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(top.btnPositionChangeButton);
+			WaitForPage("TALENT_LAYOUT_CHANGE");
+			PlayerLoop.RunFrames(30);
+			var layout = PageManager.Instance.currentPanelCtrl;
+			var views = (System.Collections.Generic.List<PositionChangeDataView>)Field(layout, "posChangeDataViewList");
+
+			// The centre card on the left (position 3) dropped on the right centre (position 4): the two change places.
+			Player.Host.Drag(views[2].buttonComponent, views[3].transform.position);
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap((Component)Field(layout, "enterButton"));
+			WaitForPage("TALENT_TOP");
+			PlayerLoop.RunFrames(30);
+			Assert.Equal(1020101, user.unitCards[1][3]);
+			Assert.Equal(1010101, user.unitCards[1][4]);
+			Assert.Equal("青葉 春", SlotText(4));
+		});
+	}
+
+	static Button Arrow(TalentTopPanelController top, string name)
+	{
+		return top.GetComponentsInChildren<Button>().Single(b => b.name == name);
 	}
 
 	[Fact]

@@ -1,12 +1,16 @@
 // The host's part of the Unity player for the talent group: what the talent screens' prefabs hold
-// besides the component named like them.
+// besides the component named like them, and a finger's drag (Drag) for the layout change.
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The unit top's centring (CenterOnChild) sits on its unit list's scroll content, where the list puts the unit views (so the centring after a swipe reaches each unit); a data view list's scroll is the game's UniScrollRect (which tells the centring when a swipe ends, and which several pages take the list's scroll as), the unit top's scrolling sideways only (its units side by side, paged left and right); the growth board's release check modal carries its controller (GrowthBoardReleaseModalController, named otherwise than the prefab); the growth board's panel view (GrowthBoardPanel, its GrowthBoardPanelDataView in PrefabParts) does not carry the board page's controller GrowthBoardPanelController that its name would give it; the card detail's luck view's buttons hold their ON and OFF looks (which a button's State reads: the decide button takes a tap only when on); a costume button of the card detail its three labels (base, awakened, extra rarity; it shows the one of its costume); the SD figures of the spare card's costumes (301, 302) their SDCharaView, as the start card's.</summary>
+		/// <summary>The unit top's centring (CenterOnChild) sits on its unit list's scroll content, where the list puts the unit views (so the centring after a swipe reaches each unit); a data view list's scroll is the game's UniScrollRect (which tells the centring when a swipe ends, and which several pages take the list's scroll as), the unit top's scrolling sideways only (its units side by side, paged left and right); the growth board's release check modal carries its controller (GrowthBoardReleaseModalController, named otherwise than the prefab); the growth board's panel view (GrowthBoardPanel, its GrowthBoardPanelDataView in PrefabParts) does not carry the board page's controller GrowthBoardPanelController that its name would give it; the card detail's luck view's buttons hold their ON and OFF looks (which a button's State reads: the decide button takes a tap only when on); a costume button of the card detail its three labels (base, awakened, extra rarity; it shows the one of its costume); the SD figures of the spare card's costumes (301, 302) their SDCharaView, as the start card's; the unit top's and the layout change's prefabs as TalentPrefabs says, once the Main scene loads.</summary>
 		[HostParts]
 		static void TalentParts()
 		{
@@ -19,6 +23,57 @@ namespace Player
 			PrefabParts["sd_chara_c03_0001"] = new[] { typeof(SDCharaView) };
 			PrefabParts["sd_chara_c03_0002"] = new[] { typeof(SDCharaView) };
 			foreach (var button in new[] { "decideButton", "btnMax", "btnMin" }) PrefabDeepParts.Add(("Prefabs/Panel/TALENT/TalentCardDetailPanelController", "dataview.fashionableView." + button));
+			// The tables above have made the prefabs by the time the Main scene loads.
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "Main") TalentPrefabs(); };
+		}
+
+		const string TalentTop = "Prefabs/Panel/TALENT/TalentTopPanelController";
+
+		/// <summary>The width of a unit position on the layout change page (its view's reach, viewRect).</summary>
+		const float PositionWidth = 150f;
+
+		/// <summary>The unit top is saved hidden (shown by its page's ViewWillApper: its first Update, which centres the main unit, comes once talent/top has built the unit views) and holds the paging arrows, Buttons whose click the prefab links to the page's OnLeftButton and OnRightButton; the layout change page's six position views stand side by side in position order, each a position's width apart about the page's middle (the reach GetPositionNo measures against viewRect's width), and walk to a new position in half a second (moveTime).</summary>
+		static void TalentPrefabs()
+		{
+			var top = Resources.Load<GameObject>(TalentTop);
+			if (top.transform.Find("LeftButton") == null)
+			{
+				foreach (var (name, handler) in new[] { ("LeftButton", "OnLeftButton"), ("RightButton", "OnRightButton") })
+				{
+					var arrow = Placeholder.Prefab(name, typeof(Button));
+					arrow.transform.SetParent(top.transform, false);
+					arrow.GetComponent<Button>().onClick.AddPersistentListener(top.GetComponent<TalentTopPanelController>(), handler);
+				}
+				top.SetActive(false);
+			}
+			var layout = Resources.Load<GameObject>("Prefabs/Panel/TALENT/TalentPositionChangePanelController").GetComponent<TalentPositionChangePanelController>();
+			var views = (List<PositionChangeDataView>)Field(layout, "posChangeDataViewList");
+			for (int i = 0; i < views.Count; i++)
+			{
+				views[i].transform.localPosition = new Vector3((i - (views.Count - 1) / 2f) * PositionWidth, 0f, 0f);
+				views[i].moveTime = 0.5f;
+			}
+			layout.viewRect.sizeDelta = new Vector2(PositionWidth, layout.viewRect.sizeDelta.y);
+		}
+
+		/// <summary>Drags with one finger as a player does: the finger down on the target (its pointer down), moved over a few frames to a point of the world, lifted there (its pointer up). The touches are the engine stand-in's (Input.SetTouches): the first reads as the mouse button while held.</summary>
+		public static void Drag(Component target, Vector3 to)
+		{
+			Vector2 from = Camera.main.WorldToScreenPoint(target.transform.position), end = Camera.main.WorldToScreenPoint(to);
+			var data = new PointerEventData(EventSystem.current) { pointerId = 0, position = from };
+			Input.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
+			ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerDownHandler);
+			PlayerLoop.RunFrames(1);
+			for (int i = 1; i <= 5; i++)
+			{
+				data.position = Vector2.Lerp(from, end, i / 5f);
+				Input.SetTouches(new Touch { position = data.position, deltaPosition = (end - from) / 5f, phase = TouchPhase.Moved });
+				PlayerLoop.RunFrames(1);
+			}
+			Input.SetTouches(new Touch { position = end, phase = TouchPhase.Ended });
+			ExecuteEvents.Execute(target.gameObject, data, ExecuteEvents.pointerUpHandler);
+			PlayerLoop.RunFrames(1);
+			Input.SetTouches();
 		}
 	}
 }

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: Input (touches, mouse, keys). There is no device: input is state
 // that the host or a test sets, and it holds for the frames that follow:
 //   Input.SetTouches(params Touch[])          the touches of the next frames (none: no touch)
-// No mouse button or key is set: they read as not pressed.
+// A held touch (not yet Ended or Canceled) reads as mouse button 0 held, as Unity's default
+// simulateMouseWithTouches gives; no other mouse button or key is set: they read as not pressed.
 
 namespace UnityEngine
 {
@@ -32,7 +33,7 @@ namespace UnityEngine
 
 		public static void SetTouches(params Touch[] touches) { s_Touches = touches ?? new Touch[0]; }
 
-		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButton(int button) { return button == 0 && s_Touches.Length > 0 && s_Touches[0].phase != TouchPhase.Ended && s_Touches[0].phase != TouchPhase.Canceled; }
 		public static bool GetMouseButtonDown(int button) { return false; }
 		public static bool GetMouseButtonUp(int button) { return false; }
 		public static bool GetKey(KeyCode key) { return false; }

@@ -47,8 +47,20 @@ namespace UnityEngine.UI
 		public virtual void Select() { }
 	}
 
-	/// <summary>The game handles its buttons' clicks itself (ButtonComponent); a Button holds its look only.</summary>
-	public class Button : Selectable { }
+	/// <summary>The game handles most of its buttons' clicks itself (ButtonComponent); a Button calls its click event's links, a method of the prefab the inspector named (a page's handler that no code binds).</summary>
+	public class Button : Selectable, IPointerClickHandler
+	{
+		[Serializable] public class ButtonClickedEvent : UnityEvent { }
+
+		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+		public ButtonClickedEvent onClick => m_OnClick;
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (IsActive() && IsInteractable()) m_OnClick.Invoke();
+		}
+	}
 
 	public class Toggle : Selectable, IPointerClickHandler
 	{
