@@ -167,6 +167,42 @@ public class TalentScreenTests
 	}
 
 	[Fact]
+	public void TheNextGrowthBoardIsReleasedForItsItem()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			var board = RunningGame.Open("TALENT_GROWTH_BOARD", 1010101);
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(BoardRelease(board, 2));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<GrowthBoardReleaseModalController>() != null, 300));
+			PlayerLoop.RunFrames(30);
+			var check = Object.FindObjectOfType<GrowthBoardReleaseModalController>();
+			Assert.Equal("1月の誕生石（SS） 3/1", check.GetComponentsInChildren<Text>().Single(t => t.name == "txtCost").text);
+			Player.Host.Tap(check.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
+			PlayerLoop.RunFrames(300);
+			Assert.Equal(2, user.cardStates[1010101].boards);
+			Assert.Equal(2, user.growthItems[401001]);
+
+			// Back on the board later: the second board is open (nothing to release in the board list).
+			RunningGame.Open("TALENT_TOP");
+			board = RunningGame.Open("TALENT_GROWTH_BOARD", 1010101);
+			PlayerLoop.RunFrames(60);
+			Assert.False(BoardRelease(board, 2).gameObject.activeSelf);
+		});
+	}
+
+	/// <summary>Opens the growth board's board list; the release button of the row of the board released in that order.</summary>
+	static ButtonComponent BoardRelease(PanelController board, int order)
+	{
+		Player.Host.Tap((Component)Field(board, "btnReleaseBoardList"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ReleaseBoardListModalController>() != null, 300));
+		PlayerLoop.RunFrames(30);
+		var row = Object.FindObjectsOfType<ReleaseBoardItemView>().Single(r => ((Text)Field(r, "txtOrder")).text == order.ToString());
+		return (ButtonComponent)Field(row, "btnRelease");
+	}
+
+	[Fact]
 	public void TheCardsLuckIsRaisedForItsItems()
 	{
 		RunningGame.Run((server, lines) =>

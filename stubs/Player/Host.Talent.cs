@@ -10,7 +10,7 @@ namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The unit top's centring (CenterOnChild) sits on its unit list's scroll content, where the list puts the unit views (so the centring after a swipe reaches each unit); a data view list's scroll is the game's UniScrollRect (which tells the centring when a swipe ends, and which several pages take the list's scroll as), the unit top's scrolling sideways only (its units side by side, paged left and right); the growth board's release check modal carries its controller (GrowthBoardReleaseModalController, named otherwise than the prefab); the growth board's panel view (GrowthBoardPanel, its GrowthBoardPanelDataView in PrefabParts) does not carry the board page's controller GrowthBoardPanelController that its name would give it; the card detail's luck view's buttons hold their ON and OFF looks (which a button's State reads: the decide button takes a tap only when on); a costume button of the card detail its three labels (base, awakened, extra rarity; it shows the one of its costume); the SD figures of the spare card's costumes (301, 302) their SDCharaView, as the start card's; the unit top's and the layout change's prefabs as TalentPrefabs says, once the Main scene loads.</summary>
+		/// <summary>The unit top's centring (CenterOnChild) sits on its unit list's scroll content, where the list puts the unit views (so the centring after a swipe reaches each unit); a data view list's scroll is the game's UniScrollRect (which tells the centring when a swipe ends, and which several pages take the list's scroll as), the unit top's scrolling sideways only (its units side by side, paged left and right); the growth board's release check modal carries its controller (GrowthBoardReleaseModalController, named otherwise than the prefab); the growth board's panel view (GrowthBoardPanel, its GrowthBoardPanelDataView in PrefabParts) does not carry the board page's controller GrowthBoardPanelController that its name would give it; the card detail's luck view's buttons hold their ON and OFF looks (which a button's State reads: the decide button takes a tap only when on); a costume button of the card detail its three labels (base, awakened, extra rarity; it shows the one of its costume); the SD figures of the spare card's costumes (301, 302) their SDCharaView, as the start card's; the growth board list's row opens a board for one growth item (401001, its releaseItemId); a board's release clip and its roll out and roll in end with their events (the host sends them as the animator reaches them); the unit top's and the layout change's prefabs as TalentPrefabs says, once the Main scene loads.</summary>
 		[HostParts]
 		static void TalentParts()
 		{
@@ -23,6 +23,21 @@ namespace Player
 			PrefabParts["sd_chara_c03_0001"] = new[] { typeof(SDCharaView) };
 			PrefabParts["sd_chara_c03_0002"] = new[] { typeof(SDCharaView) };
 			foreach (var button in new[] { "decideButton", "btnMax", "btnMin" }) PrefabDeepParts.Add(("Prefabs/Panel/TALENT/TalentCardDetailPanelController", "dataview.fashionableView." + button));
+			PrefabValues.Add(("Prefabs/Talent/Parts/ReleaseBoardItemView", "releaseItemId", 401001));
+			// A board's release clip ends with AnimationReleaceEffectFinished; a board's roll out and roll in (its animator's isActive with useEffect) with AnimationRollOutFinished and AnimationRollInFinished.
+			ClipEnd<GrowthBoardEffectView>("AnimationReleaceEffectFinished", "releace");
+			var rolled = new Dictionary<GrowthBoardDataView, (bool active, bool effect)>();
+			EachFrame.Add(() =>
+			{
+				foreach (var board in Object.FindObjectsOfType<GrowthBoardDataView>())
+				{
+					if (board.animator == null) continue;
+					var now = (board.animator.GetBool("isActive"), board.animator.GetBool("useEffect"));
+					if (rolled.TryGetValue(board, out var was) && was == now) continue;
+					rolled[board] = now;
+					if (now.Item2) typeof(GrowthBoardDataView).GetMethod(now.Item1 ? "AnimationRollInFinished" : "AnimationRollOutFinished", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(board, null);
+				}
+			});
 			// The tables above have made the prefabs by the time the Main scene loads.
 			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "Main") TalentPrefabs(); };
 		}
