@@ -66,7 +66,7 @@ public class GashaScreenTests
 		});
 	}
 
-	static bool Shown(string page)
+	internal static bool Shown(string page)
 	{
 		return PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == page, 3000);
 	}

@@ -9,7 +9,9 @@ using Xunit;
 /// gacha/exchange/top and shows its manager (chara 102 of the master data set), who says one of the
 /// master data's shop lines (voice type 1303) in the talk window. The billing stand-in answers
 /// unpaid; nothing is bought with money. The jewel shop (JEWEL_SHOP) sells the master data's item
-/// packs (m_shop_item of shop type 3) for jewels.
+/// packs (m_shop_item of shop type 3) for jewels. The recycle shop (RECYCLE_SHOP, reached from the
+/// shop top's exchange tab) turns communication items into recycle points (m_item 601), which the
+/// card detail's training view gives a card as exp.
 /// </summary>
 [Collection("PlayerLoop")]
 public class ShopScreenTests
@@ -45,6 +47,68 @@ public class ShopScreenTests
 			Assert.Equal(1, user.consumableItems[101001]);
 			// The row's purchases left (buy_count_max 5), as the answer's lineup row tells.
 			Assert.Equal("4", GashaScreenTests.Field<Text>(Row(2), "txtRestNum").text);
+		});
+	}
+
+	[Fact]
+	public void CommunicationItemsAreTurnedIntoRecyclePoints()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			var top = RunningGame.Open("SHOP_TOP");
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(top, "tabExchange"));
+			PlayerLoop.RunFrames(30);
+			var exchange = GashaScreenTests.Field<ItemExchangeShopView>(top, "itemExchageShopViewer");
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopTransitionButton>(exchange, "recycleShopButton"), "btn"));
+			Assert.True(GashaScreenTests.Shown("RECYCLE_SHOP"));
+			PlayerLoop.RunFrames(30);
+			var shop = PageManager.Instance.currentPanelCtrl;
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(shop, "saleButton"));
+			PlayerLoop.RunFrames(30);
+			// The new user's 5 bouquets (m_communication_item 1001001: 10 points each); 3 of them chosen.
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<SaleItemListView>().Single(), "btnUse"));
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ItemExchangeModalController, 600));
+			PlayerLoop.RunFrames(30);
+			var count = GashaScreenTests.Field<CommonSlider>(AppMgrs.modal.currentModalCtrl.Last(), "slider");
+			for (int i = 0; i < 3; i++) { Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(count, "btnMax")); PlayerLoop.RunFrames(20); }
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
+			PlayerLoop.RunFrames(60);
+			var sale = GashaScreenTests.Field<GameObject>(shop, "gmoSale").GetComponent<RecycleShopSaleDataView>();
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(sale, "saleButton"));
+			GashaScreenTests.Decide<SaleItemListModalController>();
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is GetItemModalController, 1200));
+			PlayerLoop.RunFrames(30);
+
+			Assert.Equal("130", GashaScreenTests.Field<Text>(AppMgrs.modal.currentModalCtrl.Last(), "afterCountText").text);
+			Assert.Equal("130", GashaScreenTests.Field<Text>(sale, "havePointText").text);
+			Assert.Equal(130, user.consumableItems[601]);
+			Assert.Equal(2, user.communicationItems[1001001]);
+		});
+	}
+
+	[Fact]
+	public void RecyclePointsAreGivenToACardAsExp()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			RunningGame.Open("TALENT_CARD_DATA", AppDefine.CARD_PAGE_STATE.CARD_LIST);
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == 1010101).btnView);
+			Assert.True(GashaScreenTests.Shown("TALENT_CARD_DETAIL"));
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnTraining"));
+			PlayerLoop.RunFrames(30);
+			// 30 of the new user's 100 recycle points, a point a tap: past level 2's 24 exp (growth type 1).
+			var training = Object.FindObjectOfType<CardTrainingDataView>();
+			for (int i = 0; i < 30; i++) { Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(training, "maxButton")); PlayerLoop.RunFrames(20); }
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(training, "decideButton"));
+			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("nowLevelText") == "2/50", 600));
+
+			Assert.Equal("70pt", RunningGame.TextOf("nowPointText"));
+			Assert.Equal(70, user.consumableItems[601]);
+			Assert.Equal(30, user.cardExp[1010101]);
 		});
 	}
 

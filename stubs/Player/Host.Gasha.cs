@@ -1,4 +1,5 @@
-// The host's parts of the gasha and shop screens: what their prefabs hold besides the component
+// The host's parts of the gasha and shop screens (and the card detail's training view, which spends the
+// recycle shop's points): what their prefabs hold besides the component
 // named like them.
 namespace Player
 {
@@ -22,6 +23,13 @@ namespace Player
 			PrefabParts["TsukiTunesMusicView"] = new[] { typeof(TsukiTunesMusicDataView) };
 			PrefabParts["TsukiTunesBuyModal"] = new[] { typeof(TsukiTunesBuyModalController) };
 			PrefabParts["TsukiTunesResultModal"] = new[] { typeof(TsukiTunesResultModalController) };
+			// The recycle shop's exchange and conversion views on its Buy and Sale roots (the panel takes them from those objects).
+			PrefabParts["RecycleShopPanelController.gmoBuy"] = new[] { typeof(RecycleShopBuyDataView) };
+			PrefabParts["RecycleShopPanelController.gmoSale"] = new[] { typeof(RecycleShopSaleDataView) };
+			// The conversion's result (GetItemModalController).
+			PrefabParts["ItemExchangeResultModal"] = new[] { typeof(GetItemModalController) };
+			// The card detail's training view: its decide button with its ON/OFF parts (the view lights it only when the card can take exp).
+			PrefabDeepParts.Add(("Prefabs/Panel/TALENT/TalentCardDetailPanelController", "dataview.trainingView.decideButton"));
 			// The jewel history's rows.
 			PrefabParts["ShopStoneHistoryView"] = new[] { typeof(ShopStoneHistoryDataView) };
 			PrefabArrays.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList", 2));

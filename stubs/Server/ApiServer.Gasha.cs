@@ -21,11 +21,17 @@
 //   song's lives (m_live rows of its music).
 // Recycle shop: shop/recycle/top lists the m_shop_recycle rows on sale now with the user's exchange counts;
 //   shop/recycle/item spends the row's recycle points (m_item 601) for its item (refused past
-//   exchange_count_max or without the points).
+//   exchange_count_max or without the points). shop/recycle/point turns the communication items sent
+//   (the user's, user_data ccn_item; a new user's NewUserCommunicationItems) into recycle points, each
+//   its m_communication_item recycle_point (refused for more than held or past 601's num_max);
+//   shop/recycle/cardexp spends recycle points as as much exp for a held card (the live's cardExp), up
+//   to its level_max_0's exp; user_data's user_card sends each card's level by its exp (m_card
+//   level_growth_type 1-3: 12, 15, 18 x level x (level - 1), as the client counts).
 // AP: shop/ap/top sends the recovery with jewels (the m_shop row: its price) and the items that recover AP
 //   (m_item type 101); shop/ap/purchase fills the user's AP for that price (refused when full).
 // Items a user gets: a card (m_card) joins its cards (nothing more for a card held), jewels (m_item 3 or 1)
-//   its stone, anything else its consumable items.
+//   its stone, a communication item (m_item type 1001) its communication items, anything else its
+//   consumable items.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,11 +45,15 @@ namespace Server
 		const int StoneItemId = 3;
 		/// <summary>The recycle shop's points (m_item 601).</summary>
 		const int RecyclePointItemId = 601;
+		/// <summary>The communication items' m_item type (CCN_ITEM), kept apart (user_data ccn_item).</summary>
+		const int CommunicationItemType = 1001;
 
 		readonly Random random = new Random();
 
 		/// <summary>A new user's gasha points (m_gacha_point id -> points).</summary>
 		public readonly Dictionary<int, int> NewUserGachaPoints = new Dictionary<int, int>();
+		/// <summary>A new user's communication items (m_item type 1001, with an m_communication_item row: item id -> count).</summary>
+		public readonly SortedDictionary<int, int> NewUserCommunicationItems = new SortedDictionary<int, int>();
 
 		public partial class User
 		{
@@ -58,6 +68,8 @@ namespace Server
 			public readonly HashSet<int> musicBought = new HashSet<int>();
 			/// <summary>How many times the user has made each m_shop_recycle exchange.</summary>
 			public readonly Dictionary<int, int> recycled = new Dictionary<int, int>();
+			/// <summary>The communication items the user holds (item id -> count); null until first asked for (then NewUserCommunicationItems).</summary>
+			public SortedDictionary<int, int> communicationItems;
 			/// <summary>The jewels gained and spent (money/record/get, money/record/lost rows), newest first.</summary>
 			public readonly List<Dictionary<string, object>> moneyGained = new List<Dictionary<string, object>>();
 			public readonly List<Dictionary<string, object>> moneySpent = new List<Dictionary<string, object>>();
@@ -128,6 +140,7 @@ namespace Server
 				user.stone += num;
 				user.moneyGained.Insert(0, new Dictionary<string, object> { { "datetime", Now() }, { "reason", why }, { "num", num } });
 			}
+			else if (ItemType(itemId) == CommunicationItemType) CommunicationItems(user)[itemId] = CommunicationItems(user).GetValueOrDefault(itemId) + num;
 			else user.consumableItems[itemId] = Held(user, itemId) + num;
 			return false;
 		}
@@ -314,9 +327,11 @@ namespace Server
 			return Answer(user, result, true);
 		}
 
-		[Answers("shop/recycle/top", "shop/recycle/item")]
+		[Answers("shop/recycle/top", "shop/recycle/item", "shop/recycle/point", "shop/recycle/cardexp")]
 		string Recycle(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
+			if (command == "shop/recycle/point") return RecycleItems(user, action, result);
+			if (command == "shop/recycle/cardexp") return RecycleCardExp(user, action, result);
 			// The recycle shop's exchanges (m_shop_item rows of m_shop_recycle on sale now), paid with recycle points (m_item 601).
 			if (command == "shop/recycle/top")
 			{
@@ -337,6 +352,73 @@ namespace Server
 			result["exchange_data"] = RecycleRow(user, id);
 			result["get_items"] = new Dictionary<string, object> { { "item", new List<object> { new Dictionary<string, object> { { "item_id", itemId }, { "num", count } } } } };
 			return Answer(user, result, true);
+		}
+
+		/// <summary>shop/recycle/point: the communication items sent (items: item_id, num) turned into recycle points, each its m_communication_item recycle_point a piece; refused for an item without points, more than held, or points past m_item 601's num_max.</summary>
+		string RecycleItems(User user, JsonElement action, Dictionary<string, object> result)
+		{
+			var sold = new List<(int item, int num)>();
+			if (action.ValueKind == JsonValueKind.Object && action.TryGetProperty("items", out JsonElement items) && items.ValueKind == JsonValueKind.Array)
+				foreach (JsonElement item in items.EnumerateArray()) sold.Add((Number(item, "item_id"), Number(item, "num")));
+			int points = 0;
+			foreach (var (item, num) in sold)
+			{
+				var mst = MasterRows("m_communication_item").FirstOrDefault(r => r["item_id"].GetInt32() == item);
+				CommunicationItems(user).TryGetValue(item, out int held);
+				if (mst == null || mst["recycle_point"].GetInt32() <= 0 || num <= 0 || held < num) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
+				points += mst["recycle_point"].GetInt32() * num;
+			}
+			var max = MasterRows("m_item").First(r => r["item_id"].GetInt32() == RecyclePointItemId)["num_max"].GetInt32();
+			if (sold.Count == 0 || Held(user, RecyclePointItemId) + points > max) return Error(STATUS_ERROR, "ITEM_LIMIT_OVER", "1");
+			foreach (var (item, num) in sold) CommunicationItems(user)[item] -= num;
+			Give(user, RecyclePointItemId, points, "リサイクル");
+			result["get_items"] = new Dictionary<string, object> { { "item", new List<object> { new Dictionary<string, object> { { "item_id", RecyclePointItemId }, { "num", points } } } } };
+			return Answer(user, result, true);
+		}
+
+		/// <summary>shop/recycle/cardexp: point recycle points spent as as much exp for a held card (item_id), up to its maximum level's exp.</summary>
+		string RecycleCardExp(User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int card = Number(action, "item_id"), point = Number(action, "point");
+			var mst = MasterRows("m_card").FirstOrDefault(r => r["item_id"].GetInt32() == card);
+			user.cardExp.TryGetValue(card, out int exp);
+			if (mst == null || !user.cards.Contains(card) || point <= 0 || Held(user, RecyclePointItemId) < point) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
+			if (exp + point > NeedCardExp(mst, mst["level_max_0"].GetInt32())) return Error(STATUS_ERROR, "CARD_LEVEL_MAX", "1");
+			Spend(user, RecyclePointItemId, point, "リサイクル");
+			user.cardExp[card] = exp + point;
+			return Answer(user, result, true);
+		}
+
+		/// <summary>The exp a card needs for a level: its growth type's step (m_card level_growth_type 1, 2, 3: 12, 15, 18) x level x (level - 1), as the client counts it.</summary>
+		static int NeedCardExp(Dictionary<string, JsonElement> card, int level)
+		{
+			int step = 9 + 3 * card["level_growth_type"].GetInt32();
+			return step * level * (level - 1);
+		}
+
+		/// <summary>A card's level by its exp (at most m_card level_max_0: the server breaks no card's limit).</summary>
+		static int CardLevel(Dictionary<string, JsonElement> card, int exp)
+		{
+			int level = 1;
+			while (level < card["level_max_0"].GetInt32() && NeedCardExp(card, level + 1) <= exp) level++;
+			return level;
+		}
+
+		SortedDictionary<int, int> CommunicationItems(User user)
+		{
+			return user.communicationItems ?? (user.communicationItems = new SortedDictionary<int, int>(NewUserCommunicationItems));
+		}
+
+		/// <summary>The user's communication items (user_data ccn_item, each held or spent to 0) and its cards' levels by their exp.</summary>
+		[UserData]
+		void RecycleUserData(Dictionary<string, object> userData, User user)
+		{
+			userData["ccn_item"] = CommunicationItems(user).Select(i => (object)new Dictionary<string, object> { { "item_id", i.Key }, { "num", i.Value } }).ToList();
+			foreach (Dictionary<string, object> row in (List<object>)userData["user_card"])
+			{
+				int id = (int)row["item_id"];
+				if (user.cardExp.TryGetValue(id, out int exp)) row["card_level"] = CardLevel(MasterRows("m_card").First(r => r["item_id"].GetInt32() == id), exp);
+			}
 		}
 
 		static Dictionary<string, object> RecycleRow(User user, int id)
