@@ -10,7 +10,8 @@ using Xunit;
 /// m_gacha_payment 2: 450 jewels) confirmed in the jewel modal goes through GASHA_EFFECT to
 /// GASHA_RESULT, and the cards drawn from the gasha's lineup are the user's. The limited gasha
 /// point's exchange (GASHA_EXCHANGE_TOP, LIST, DETAIL) spends the new user's 300 points for a card,
-/// shown the same way. The host sends a closing modal's close-clip event, as it does while it runs.
+/// shown the same way. The gasha top's and the exchange top's history modals list what was drawn and
+/// exchanged. The host sends a closing modal's close-clip event, as it does while it runs.
 /// </summary>
 [Collection("PlayerLoop")]
 public class GashaScreenTests
@@ -36,6 +37,12 @@ public class GashaScreenTests
 			Assert.Contains(user.cards, c => c == 1030101 || c == 1030201);
 			Assert.Equal("Aki Beniya", RunningGame.TextOf("txtCharaName"));
 			Assert.Equal("2550", RunningGame.TextOf("txtStone"));
+
+			// Back on the gasha top, its history lists the ten cards drawn.
+			Player.Host.Tap(Field<ButtonComponent>(RunningGame.Open("GASHA_TOP"), "btnGashaHistory"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<GashaHistoryDataView>().Length == 10, 1200));
+			Assert.All(Object.FindObjectsOfType<GashaHistoryDataView>(), row => Assert.Equal("見本ガシャ", Field<Text>(row, "txtGashaName").text));
+			Assert.Equal("紅谷 秋", Field<Text>(Object.FindObjectsOfType<GashaHistoryDataView>()[0], "txtCardName").text);
 		});
 	}
 
@@ -63,6 +70,11 @@ public class GashaScreenTests
 			Assert.Contains(1030201, user.cards);
 			Assert.Equal(0, user.gachaPoints[1]);
 			Assert.Equal("Aki Beniya", RunningGame.TextOf("txtCharaName"));
+
+			// The exchange top's history lists the exchange.
+			Player.Host.Tap(Field<ButtonComponent>(RunningGame.Open("GASHA_EXCHANGE_TOP"), "historyButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<GashaExchageHistoryDataView>().Length == 1, 1200));
+			Assert.Equal("紅谷 秋", Field<Text>(Object.FindObjectOfType<GashaExchageHistoryDataView>(), "txtCardName").text);
 		});
 	}
 
@@ -80,7 +92,7 @@ public class GashaScreenTests
 	}
 
 	/// <summary>GASHA_EFFECT, skipped as a player may, to GASHA_RESULT.</summary>
-	static void ThroughTheEffect()
+	internal static void ThroughTheEffect()
 	{
 		Assert.True(Shown("GASHA_EFFECT"));
 		PlayerLoop.RunFrames(60);

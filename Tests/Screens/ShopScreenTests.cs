@@ -8,10 +8,11 @@ using Xunit;
 /// The shop screens, opened from the running program: SHOP_TOP asks the server stand-in for
 /// gacha/exchange/top and shows its manager (chara 102 of the master data set), who says one of the
 /// master data's shop lines (voice type 1303) in the talk window. The billing stand-in answers
-/// unpaid; nothing is bought with money. The jewel shop (JEWEL_SHOP) sells the master data's item
+/// unpaid: a jewel purchase for money ends with nothing added. The jewel shop (JEWEL_SHOP) sells the master data's item
 /// packs (m_shop_item of shop type 3) for jewels. The recycle shop (RECYCLE_SHOP, reached from the
 /// shop top's exchange tab) turns communication items into recycle points (m_item 601), which the
-/// card detail's training view gives a card as exp.
+/// card detail's training view gives a card as exp. The exchange tab's TSUKI_TUNES sells a song for
+/// a music ticket, and its CONTINUE_POINT a card (CARD_EXCHANGE) for event continuation points.
 /// </summary>
 [Collection("PlayerLoop")]
 public class ShopScreenTests
@@ -47,6 +48,81 @@ public class ShopScreenTests
 			Assert.Equal(1, user.consumableItems[101001]);
 			// The row's purchases left (buy_count_max 5), as the answer's lineup row tells.
 			Assert.Equal("4", GashaScreenTests.Field<Text>(Row(2), "txtRestNum").text);
+		});
+	}
+
+	[Fact]
+	public void AJewelPurchaseTheStoreLeavesUnpaidAddsNothing()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			var top = RunningGame.Open("SHOP_TOP");
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopView>(top, "shopViewer"), "purchaseButton"));
+			// The purchase modal lists the jewels for money (m_stone_shop); the store is asked and leaves it unpaid.
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<ShopPurchaseDataView>().Length == 1, 600));
+			PlayerLoop.RunFrames(30);
+			Assert.Equal("ジュエル60個", GashaScreenTests.Field<Text>(Object.FindObjectOfType<ShopPurchaseDataView>(), "itemName").text);
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectOfType<ShopPurchaseDataView>(), "button"));
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));
+
+			Assert.Equal("jewel_60", Billing.StoreBilling.Requested.Last());
+			Assert.DoesNotContain("purchase/end", server.Received);
+			Assert.Equal(3000, user.stone);
+			Assert.Equal("3000", RunningGame.TextOf("txtStone"));
+		});
+	}
+
+	[Fact]
+	public void ASongIsBoughtForAMusicTicket()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			var top = RunningGame.Open("SHOP_TOP");
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(top, "tabExchange"));
+			PlayerLoop.RunFrames(30);
+			var exchange = GashaScreenTests.Field<ItemExchangeShopView>(top, "itemExchageShopViewer");
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopTransitionButton>(exchange, "tsukiTunesButton"), "btn"));
+			Assert.True(GashaScreenTests.Shown("TSUKI_TUNES"));
+			PlayerLoop.RunFrames(30);
+			// m_shop_music 1: song 901 for the new user's music ticket (m_item 501001).
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<TsukiTunesMusicDataView>().Single(), "buyButton"));
+			GashaScreenTests.Decide<TsukiTunesBuyModalController>();
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is TsukiTunesResultModalController, 600));
+			PlayerLoop.RunFrames(30);
+
+			Assert.StartsWith("<color=#ED003EFF>ショップの歌</color>を解放しました", RunningGame.TextOf("txtDescription"));
+			Assert.Contains(90101, user.lives);
+			Assert.Equal(0, user.consumableItems[501001]);
+		});
+	}
+
+	[Fact]
+	public void ACardIsExchangedForEventContinuationPoints()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			var top = RunningGame.Open("SHOP_TOP");
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(top, "tabExchange"));
+			PlayerLoop.RunFrames(30);
+			var exchange = GashaScreenTests.Field<ItemExchangeShopView>(top, "itemExchageShopViewer");
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopTransitionButton>(exchange, "eventContinuationButton"), "btn"));
+			Assert.True(GashaScreenTests.Shown("CONTINUE_POINT"));
+			PlayerLoop.RunFrames(30);
+			// m_shop_item 1 (shop type 4): card 1030201 for 100 of the new user's 100 event continuation points (m_item 100001).
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<ContinuePointItemListView>().Single(), "btnExchange"));
+			Assert.True(GashaScreenTests.Shown("CARD_EXCHANGE"));
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "exchangeButton"));
+			GashaScreenTests.Decide<ContinuePointExchangeConfilmModalController>();
+			GashaScreenTests.ThroughTheEffect();
+
+			Assert.Equal("Aki Beniya", RunningGame.TextOf("txtCharaName"));
+			Assert.Contains(1030201, user.cards);
+			Assert.Equal(0, user.consumableItems[100001]);
 		});
 	}
 

@@ -30,6 +30,8 @@ namespace Player
 			PrefabParts["ItemExchangeResultModal"] = new[] { typeof(GetItemModalController) };
 			// The card detail's training view: its decide button with its ON/OFF parts (the view lights it only when the card can take exp).
 			PrefabDeepParts.Add(("Prefabs/Panel/TALENT/TalentCardDetailPanelController", "dataview.trainingView.decideButton"));
+			// The jewel purchase's product rows.
+			PrefabParts["ShopItemView"] = new[] { typeof(ShopPurchaseDataView) };
 			// The jewel history's rows.
 			PrefabParts["ShopStoneHistoryView"] = new[] { typeof(ShopStoneHistoryDataView) };
 			PrefabArrays.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList", 2));

@@ -27,6 +27,8 @@
 //   shop/recycle/cardexp spends recycle points as as much exp for a held card (the live's cardExp), up
 //   to its level_max_0's exp; user_data's user_card sends each card's level by its exp (m_card
 //   level_growth_type 1-3: 12, 15, 18 x level x (level - 1), as the client counts).
+// Jewels for money: stoneShop/list sells the m_stone_shop rows on sale now (a table only the server
+//   reads); the store's payment is the billing stand-in's, which answers unpaid, so nothing is bought.
 // AP: shop/ap/top sends the recovery with jewels (the m_shop row: its price) and the items that recover AP
 //   (m_item type 101); shop/ap/purchase fills the user's AP for that price (refused when full).
 // Items a user gets: a card (m_card) joins its cards (nothing more for a card held), jewels (m_item 3 or 1)
@@ -304,6 +306,19 @@ namespace Server
 			result["get_items"] = new Dictionary<string, object> { { "item", items } };
 			result["lineup"] = ShopRow(user, shop);
 			return Answer(user, result, true);
+		}
+
+		[Answers("stoneShop/list")]
+		string JewelProducts(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			// The jewels sold for money (m_stone_shop, a table only the server reads) on sale now; the store's payment is the billing stand-in's, which answers unpaid, so none is ever bought (purchase_count 0).
+			result["products"] = MasterRows("m_stone_shop").Where(OnNow).Select(r => (object)new Dictionary<string, object>
+			{
+				{ "product_id", r["product_id"].GetString() }, { "sales_schedule_id", r["sales_schedule_id"].GetInt32() }, { "name", r["name"].GetString() }, { "price", r["price"].GetString() },
+				{ "item_count", r["item_count"].GetInt32() }, { "sale_type", r["sale_type"].GetString() }, { "valid_from", r["valid_from"].GetString() }, { "valid_to", r["valid_to"].GetString() },
+				{ "purchase_count_max", r["purchase_count_max"].GetInt32() }, { "purchase_count", 0 },
+			}).ToList();
+			return Answer(user, result);
 		}
 
 		[Answers("shop/ap/top", "shop/ap/purchase")]

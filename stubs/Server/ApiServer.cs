@@ -15,7 +15,7 @@
 //   unit (its main unit: the tutorial's unit edit fills a unit the user holds) and NewUserCard (the
 //   tutorial's gacha drew it) placed in that unit's centre-left; home/data/get sends its user_param
 //   (user_id, name, rank), its units, its cards (user_card, at level 1 with the m_card row's start
-//   values) and its consumable items (none at first) in common.user_data; stoneShop/list sells nothing (no products); home/login,
+//   values) and its consumable items (none at first) in common.user_data (stoneShop/list: ApiServer.Gasha.cs); home/login,
 //   log/front/registration and live/spot/saveSpot (the client keeps the spot it saves and reads
 //   nothing of the answer) answer an empty action.
 // Profile, titles, avatar, friends, transfer, news: ApiServer.Other.cs.
@@ -411,9 +411,6 @@ namespace Server
 					return Answer(current, new List<object>(MasterTables));
 				case "home/data/get":
 					return Answer(current, result, true);
-				case "stoneShop/list":
-					result["products"] = new object[0];
-					return Answer(current, result);
 				case "dormitory/top":
 					return Answer(current, result, true);
 				case "event/004/top":
