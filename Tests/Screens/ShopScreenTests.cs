@@ -8,11 +8,12 @@ using Xunit;
 /// The shop screens, opened from the running program: SHOP_TOP asks the server stand-in for
 /// gacha/exchange/top and shows its manager (chara 102 of the master data set), who says one of the
 /// master data's shop lines (voice type 1303) in the talk window. The billing stand-in answers
-/// unpaid: a jewel purchase for money ends with nothing added. The jewel shop (JEWEL_SHOP) sells the master data's item
-/// packs (m_shop_item of shop type 3) for jewels. The recycle shop (RECYCLE_SHOP, reached from the
-/// shop top's exchange tab) turns communication items into recycle points (m_item 601), which the
-/// card detail's training view gives a card as exp. The exchange tab's TSUKI_TUNES sells a song for
-/// a music ticket, and its CONTINUE_POINT a card (CARD_EXCHANGE) for event continuation points.
+/// unpaid: a jewel purchase for money ends with nothing added. The jewel shop (JEWEL_SHOP) sells the
+/// master data's item packs (m_shop_item of shop type 3) for jewels, listed in the jewel use history.
+/// The recycle shop (RECYCLE_SHOP, reached from the shop top's exchange tab) exchanges recycle points
+/// (m_item 601) for items and turns communication items into recycle points, which the card detail's
+/// training view gives a card as exp. The exchange tab's TSUKI_TUNES sells a song for a music ticket,
+/// and its CONTINUE_POINT a card (CARD_EXCHANGE) for event continuation points.
 /// </summary>
 [Collection("PlayerLoop")]
 public class ShopScreenTests
@@ -48,6 +49,11 @@ public class ShopScreenTests
 			Assert.Equal(1, user.consumableItems[101001]);
 			// The row's purchases left (buy_count_max 5), as the answer's lineup row tells.
 			Assert.Equal("4", GashaScreenTests.Field<Text>(Row(2), "txtRestNum").text);
+
+			// The shop top's jewel use history lists the spending.
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopView>(RunningGame.Open("SHOP_TOP"), "shopViewer"), "useHistoryButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<ShopStoneHistoryDataView>().Length == 1, 600));
+			Assert.Equal("100", GashaScreenTests.Field<Text>(Object.FindObjectOfType<ShopStoneHistoryDataView>(), "txtGetItemNum").text);
 		});
 	}
 
@@ -127,19 +133,34 @@ public class ShopScreenTests
 	}
 
 	[Fact]
+	public void AnItemIsExchangedForRecyclePoints()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			var shop = OpenRecycleShop();
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(shop, "buyButton"));
+			PlayerLoop.RunFrames(30);
+			// m_shop_recycle 1: an AP drink (m_item 101001) for the new user's 100 recycle points.
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<BuyItemListView>().Single(), "button"));
+			GashaScreenTests.Decide<BuyItemModalController>();
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is PresentReciveModalController, 1200));
+			PlayerLoop.RunFrames(30);
+
+			Assert.Equal("アイテムを交換しました！", RunningGame.TextOf("txtTitle"));
+			Assert.Equal("0", GashaScreenTests.Field<Text>(GashaScreenTests.Field<GameObject>(shop, "gmoBuy").GetComponent<RecycleShopBuyDataView>(), "havePointText").text);
+			Assert.Equal(1, user.consumableItems[101001]);
+			Assert.Equal(0, user.consumableItems[601]);
+		});
+	}
+
+	[Fact]
 	public void CommunicationItemsAreTurnedIntoRecyclePoints()
 	{
 		RunningGame.Run((server, lines) =>
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
-			var top = RunningGame.Open("SHOP_TOP");
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(top, "tabExchange"));
-			PlayerLoop.RunFrames(30);
-			var exchange = GashaScreenTests.Field<ItemExchangeShopView>(top, "itemExchageShopViewer");
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopTransitionButton>(exchange, "recycleShopButton"), "btn"));
-			Assert.True(GashaScreenTests.Shown("RECYCLE_SHOP"));
-			PlayerLoop.RunFrames(30);
-			var shop = PageManager.Instance.currentPanelCtrl;
+			var shop = OpenRecycleShop();
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(shop, "saleButton"));
 			PlayerLoop.RunFrames(30);
 			// The new user's 5 bouquets (m_communication_item 1001001: 10 points each); 3 of them chosen.
@@ -186,6 +207,19 @@ public class ShopScreenTests
 			Assert.Equal(70, user.consumableItems[601]);
 			Assert.Equal(30, user.cardExp[1010101]);
 		});
+	}
+
+	/// <summary>The shop top's exchange tab, its recycle shop button; RECYCLE_SHOP.</summary>
+	static PanelController OpenRecycleShop()
+	{
+		var top = RunningGame.Open("SHOP_TOP");
+		Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(top, "tabExchange"));
+		PlayerLoop.RunFrames(30);
+		var exchange = GashaScreenTests.Field<ItemExchangeShopView>(top, "itemExchageShopViewer");
+		Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopTransitionButton>(exchange, "recycleShopButton"), "btn"));
+		Assert.True(GashaScreenTests.Shown("RECYCLE_SHOP"));
+		PlayerLoop.RunFrames(30);
+		return PageManager.Instance.currentPanelCtrl;
 	}
 
 	/// <summary>The jewel shop's row of an m_shop_item.</summary>
