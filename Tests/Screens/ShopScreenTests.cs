@@ -12,7 +12,7 @@ using Xunit;
 /// master data's item packs (m_shop_item of shop type 3) for jewels, listed in the jewel use history.
 /// The recycle shop (RECYCLE_SHOP, reached from the shop top's exchange tab) exchanges recycle points
 /// (m_item 601) for items and turns communication items into recycle points, which the card detail's
-/// training view gives a card as exp. The exchange tab's TSUKI_TUNES sells a song for a music ticket,
+/// training view gives a card as exp. The shop tab's AP recovery uses an AP drink. The exchange tab's TSUKI_TUNES sells a song for a music ticket,
 /// and its CONTINUE_POINT a card (CARD_EXCHANGE) for event continuation points.
 /// </summary>
 [Collection("PlayerLoop")]
@@ -40,13 +40,13 @@ public class ShopScreenTests
 			var user = server.FindUser(LoginManager.GetUuid());
 			RunningGame.Open("JEWEL_SHOP");
 			PlayerLoop.RunFrames(60);
-			// m_shop_item 2: an AP drink (m_item 101001) for 100 jewels.
+			// m_shop_item 2: an AP drink (m_item 101001; the new user holds one) for 100 jewels.
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Row(2), "btnBuy"));
 			GashaScreenTests.Decide<StoneConsumptionModalController>();
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is JewelShopResultModalController, 1200));
 
 			Assert.Equal(2900, user.stone);
-			Assert.Equal(1, user.consumableItems[101001]);
+			Assert.Equal(2, user.consumableItems[101001]);
 			// The row's purchases left (buy_count_max 5), as the answer's lineup row tells.
 			Assert.Equal("4", GashaScreenTests.Field<Text>(Row(2), "txtRestNum").text);
 
@@ -133,6 +133,30 @@ public class ShopScreenTests
 	}
 
 	[Fact]
+	public void AnApDrinkRecoversAp()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			var top = RunningGame.Open("SHOP_TOP");
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopView>(top, "shopViewer"), "lifeCureButton"));
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeRecoverModal, 600));
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "useItemButton"));
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeRecoverSelectItemModal, 600));
+			PlayerLoop.RunFrames(30);
+			// The new user's AP drink (m_item 101001: m_item_effect 1, 30 AP), past the full 50.
+			Player.Host.Tap(Object.FindObjectsOfType<ItemDataView>().Single(v => v.userItem?.itemId == 101001).buttonComponent);
+			GashaScreenTests.Decide<ShopLifeSelectNumberModalController>();
+			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("txtActionPtOver") == "+30", 600));
+
+			Assert.Equal(80, user.ap);
+			Assert.Equal(0, user.consumableItems[101001]);
+		});
+	}
+
+	[Fact]
 	public void AnItemIsExchangedForRecyclePoints()
 	{
 		RunningGame.Run((server, lines) =>
@@ -141,7 +165,7 @@ public class ShopScreenTests
 			var shop = OpenRecycleShop();
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(shop, "buyButton"));
 			PlayerLoop.RunFrames(30);
-			// m_shop_recycle 1: an AP drink (m_item 101001) for the new user's 100 recycle points.
+			// m_shop_recycle 1: an AP drink (m_item 101001; the new user holds one) for the new user's 100 recycle points.
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<BuyItemListView>().Single(), "button"));
 			GashaScreenTests.Decide<BuyItemModalController>();
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is PresentReciveModalController, 1200));
@@ -149,7 +173,7 @@ public class ShopScreenTests
 
 			Assert.Equal("アイテムを交換しました！", RunningGame.TextOf("txtTitle"));
 			Assert.Equal("0", GashaScreenTests.Field<Text>(GashaScreenTests.Field<GameObject>(shop, "gmoBuy").GetComponent<RecycleShopBuyDataView>(), "havePointText").text);
-			Assert.Equal(1, user.consumableItems[101001]);
+			Assert.Equal(2, user.consumableItems[101001]);
 			Assert.Equal(0, user.consumableItems[601]);
 		});
 	}

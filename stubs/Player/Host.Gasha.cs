@@ -30,6 +30,8 @@ namespace Player
 			PrefabParts["ItemExchangeResultModal"] = new[] { typeof(GetItemModalController) };
 			// The card detail's training view: its decide button with its ON/OFF parts (the view lights it only when the card can take exp).
 			PrefabDeepParts.Add(("Prefabs/Panel/TALENT/TalentCardDetailPanelController", "dataview.trainingView.decideButton"));
+			// The AP items' rows of the AP recovery's item choice.
+			PrefabParts["ShopRecoverItemView"] = new[] { typeof(ItemDataView) };
 			// The jewel purchase's product rows.
 			PrefabParts["ShopItemView"] = new[] { typeof(ShopPurchaseDataView) };
 			// The jewel history's rows.

@@ -31,6 +31,8 @@
 //   reads); the store's payment is the billing stand-in's, which answers unpaid, so nothing is bought.
 // AP: shop/ap/top sends the recovery with jewels (the m_shop row: its price) and the items that recover AP
 //   (m_item type 101); shop/ap/purchase fills the user's AP for that price (refused when full).
+//   item/apitem/use spends use_count AP items held for their m_item_effect effect_value each, up to 999
+//   past ap_max.
 // Items a user gets: a card (m_card) joins its cards (nothing more for a card held), jewels (m_item 3 or 1)
 //   its stone, a communication item (m_item type 1001) its communication items, anything else its
 //   consumable items.
@@ -339,6 +341,21 @@ namespace Server
 			if (user.stone < price) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
 			Spend(user, StoneItemId, price, "AP回復");
 			user.ap = user.apMax;
+			return Answer(user, result, true);
+		}
+
+		[Answers("item/apitem/use")]
+		string ApItem(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			// use_count of an AP item (m_item type 101) held: its m_item_effect's effect_value each, up to 999 past ap_max (the client's LIVE_OVER_COUNT_MAX).
+			int itemId = Number(action, "item_id"), count = Number(action, "use_count");
+			var item = MasterRows("m_item").FirstOrDefault(r => r["item_id"].GetInt32() == itemId && r["item_type"].GetInt32() == 101);
+			var effect = item == null ? null : MasterRows("m_item_effect").FirstOrDefault(e => e["item_effect_id"].GetInt32() == item["item_effect_id"].GetInt32());
+			if (effect == null || count <= 0 || Held(user, itemId) < count) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
+			int ap = effect["effect_value"].GetInt32() * count;
+			if (user.ap + ap > user.apMax + 999) return Error(STATUS_ERROR, "AP_LIMIT_OVER", "1");
+			Spend(user, itemId, count, "AP回復");
+			user.ap += ap;
 			return Answer(user, result, true);
 		}
 
