@@ -86,13 +86,7 @@ public class ShopScreenTests
 		RunningGame.Run((server, lines) =>
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
-			var top = RunningGame.Open("SHOP_TOP");
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(top, "tabExchange"));
-			PlayerLoop.RunFrames(30);
-			var exchange = GashaScreenTests.Field<ItemExchangeShopView>(top, "itemExchageShopViewer");
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopTransitionButton>(exchange, "tsukiTunesButton"), "btn"));
-			Assert.True(GashaScreenTests.Shown("TSUKI_TUNES"));
-			PlayerLoop.RunFrames(30);
+			OpenFromTheExchangeTab("tsukiTunesButton", "TSUKI_TUNES");
 			// m_shop_music 1: song 901 for the new user's music ticket (m_item 501001).
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<TsukiTunesMusicDataView>().Single(), "buyButton"));
 			GashaScreenTests.Decide<TsukiTunesBuyModalController>();
@@ -111,13 +105,7 @@ public class ShopScreenTests
 		RunningGame.Run((server, lines) =>
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
-			var top = RunningGame.Open("SHOP_TOP");
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(top, "tabExchange"));
-			PlayerLoop.RunFrames(30);
-			var exchange = GashaScreenTests.Field<ItemExchangeShopView>(top, "itemExchageShopViewer");
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopTransitionButton>(exchange, "eventContinuationButton"), "btn"));
-			Assert.True(GashaScreenTests.Shown("CONTINUE_POINT"));
-			PlayerLoop.RunFrames(30);
+			OpenFromTheExchangeTab("eventContinuationButton", "CONTINUE_POINT");
 			// m_shop_item 1 (shop type 4): card 1030201 for 100 of the new user's 100 event continuation points (m_item 100001).
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<ContinuePointItemListView>().Single(), "btnExchange"));
 			Assert.True(GashaScreenTests.Shown("CARD_EXCHANGE"));
@@ -162,7 +150,7 @@ public class ShopScreenTests
 		RunningGame.Run((server, lines) =>
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
-			var shop = OpenRecycleShop();
+			var shop = OpenFromTheExchangeTab("recycleShopButton", "RECYCLE_SHOP");
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(shop, "buyButton"));
 			PlayerLoop.RunFrames(30);
 			// m_shop_recycle 1: an AP drink (m_item 101001; the new user holds one) for the new user's 100 recycle points.
@@ -184,7 +172,7 @@ public class ShopScreenTests
 		RunningGame.Run((server, lines) =>
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
-			var shop = OpenRecycleShop();
+			var shop = OpenFromTheExchangeTab("recycleShopButton", "RECYCLE_SHOP");
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(shop, "saleButton"));
 			PlayerLoop.RunFrames(30);
 			// The new user's 5 bouquets (m_communication_item 1001001: 10 points each); 3 of them chosen.
@@ -233,15 +221,15 @@ public class ShopScreenTests
 		});
 	}
 
-	/// <summary>The shop top's exchange tab, its recycle shop button; RECYCLE_SHOP.</summary>
-	static PanelController OpenRecycleShop()
+	/// <summary>The shop top's exchange tab, its shop button (an ItemExchangeShopView field); the page it opens.</summary>
+	static PanelController OpenFromTheExchangeTab(string button, string page)
 	{
 		var top = RunningGame.Open("SHOP_TOP");
 		Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(top, "tabExchange"));
 		PlayerLoop.RunFrames(30);
 		var exchange = GashaScreenTests.Field<ItemExchangeShopView>(top, "itemExchageShopViewer");
-		Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopTransitionButton>(exchange, "recycleShopButton"), "btn"));
-		Assert.True(GashaScreenTests.Shown("RECYCLE_SHOP"));
+		Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopTransitionButton>(exchange, button), "btn"));
+		Assert.True(GashaScreenTests.Shown(page));
 		PlayerLoop.RunFrames(30);
 		return PageManager.Instance.currentPanelCtrl;
 	}
