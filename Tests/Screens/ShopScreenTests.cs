@@ -8,8 +8,12 @@ using Xunit;
 /// The shop screens, opened from the running program: SHOP_TOP asks the server stand-in for
 /// gacha/exchange/top and shows its manager (chara 102 of the master data set), who says one of the
 /// master data's shop lines (voice type 1303) in the talk window. The billing stand-in answers
-/// unpaid; nothing is bought with money. The jewel shop (JEWEL_SHOP) sells the master data's item
-/// packs (m_shop_item of shop type 3) for jewels.
+/// unpaid: a jewel purchase for money ends with nothing added. The jewel shop (JEWEL_SHOP) sells the
+/// master data's item packs (m_shop_item of shop type 3) for jewels, listed in the jewel use history.
+/// The recycle shop (RECYCLE_SHOP, reached from the shop top's exchange tab) exchanges recycle points
+/// (m_item 601) for items and turns communication items into recycle points, which the card detail's
+/// training view gives a card as exp. The shop tab's AP recovery uses an AP drink. The exchange tab's TSUKI_TUNES sells a song for a music ticket,
+/// and its CONTINUE_POINT a card (CARD_EXCHANGE) for event continuation points.
 /// </summary>
 [Collection("PlayerLoop")]
 public class ShopScreenTests
@@ -36,16 +40,198 @@ public class ShopScreenTests
 			var user = server.FindUser(LoginManager.GetUuid());
 			RunningGame.Open("JEWEL_SHOP");
 			PlayerLoop.RunFrames(60);
-			// m_shop_item 2: an AP drink (m_item 101001) for 100 jewels.
+			// m_shop_item 2: an AP drink (m_item 101001; the new user holds one) for 100 jewels.
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Row(2), "btnBuy"));
 			GashaScreenTests.Decide<StoneConsumptionModalController>();
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is JewelShopResultModalController, 1200));
 
 			Assert.Equal(2900, user.stone);
-			Assert.Equal(1, user.consumableItems[101001]);
+			Assert.Equal(2, user.consumableItems[101001]);
 			// The row's purchases left (buy_count_max 5), as the answer's lineup row tells.
 			Assert.Equal("4", GashaScreenTests.Field<Text>(Row(2), "txtRestNum").text);
+
+			// The shop top's jewel use history lists the spending.
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopView>(RunningGame.Open("SHOP_TOP"), "shopViewer"), "useHistoryButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<ShopStoneHistoryDataView>().Length == 1, 600));
+			Assert.Equal("100", GashaScreenTests.Field<Text>(Object.FindObjectOfType<ShopStoneHistoryDataView>(), "txtGetItemNum").text);
 		});
+	}
+
+	[Fact]
+	public void AJewelPurchaseTheStoreLeavesUnpaidAddsNothing()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			var top = RunningGame.Open("SHOP_TOP");
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopView>(top, "shopViewer"), "purchaseButton"));
+			// The purchase modal lists the jewels for money (m_stone_shop); the store is asked and leaves it unpaid.
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<ShopPurchaseDataView>().Length == 1, 600));
+			PlayerLoop.RunFrames(30);
+			Assert.Equal("ジュエル60個", GashaScreenTests.Field<Text>(Object.FindObjectOfType<ShopPurchaseDataView>(), "itemName").text);
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectOfType<ShopPurchaseDataView>(), "button"));
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));
+
+			Assert.Equal("jewel_60", Billing.StoreBilling.Requested.Last());
+			Assert.DoesNotContain("purchase/end", server.Received);
+			Assert.Equal(3000, user.stone);
+			Assert.Equal("3000", RunningGame.TextOf("txtStone"));
+		});
+	}
+
+	[Fact]
+	public void ASongIsBoughtForAMusicTicket()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			OpenFromTheExchangeTab("tsukiTunesButton", "TSUKI_TUNES");
+			// m_shop_music 1: song 901 for the new user's music ticket (m_item 501001).
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<TsukiTunesMusicDataView>().Single(), "buyButton"));
+			GashaScreenTests.Decide<TsukiTunesBuyModalController>();
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is TsukiTunesResultModalController, 600));
+			PlayerLoop.RunFrames(30);
+
+			Assert.StartsWith("<color=#ED003EFF>ショップの歌</color>を解放しました", RunningGame.TextOf("txtDescription"));
+			Assert.Contains(90101, user.lives);
+			Assert.Equal(0, user.consumableItems[501001]);
+		});
+	}
+
+	[Fact]
+	public void ACardIsExchangedForEventContinuationPoints()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			OpenFromTheExchangeTab("eventContinuationButton", "CONTINUE_POINT");
+			// m_shop_item 1 (shop type 4): card 1030201 for 100 of the new user's 100 event continuation points (m_item 100001).
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<ContinuePointItemListView>().Single(), "btnExchange"));
+			Assert.True(GashaScreenTests.Shown("CARD_EXCHANGE"));
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "exchangeButton"));
+			GashaScreenTests.Decide<ContinuePointExchangeConfilmModalController>();
+			GashaScreenTests.ThroughTheEffect();
+
+			Assert.Equal("Aki Beniya", RunningGame.TextOf("txtCharaName"));
+			Assert.Contains(1030201, user.cards);
+			Assert.Equal(0, user.consumableItems[100001]);
+		});
+	}
+
+	[Fact]
+	public void AnApDrinkRecoversAp()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			var top = RunningGame.Open("SHOP_TOP");
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopView>(top, "shopViewer"), "lifeCureButton"));
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeRecoverModal, 600));
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "useItemButton"));
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeRecoverSelectItemModal, 600));
+			PlayerLoop.RunFrames(30);
+			// The new user's AP drink (m_item 101001: m_item_effect 1, 30 AP), past the full 50.
+			Player.Host.Tap(Object.FindObjectsOfType<ItemDataView>().Single(v => v.userItem?.itemId == 101001).buttonComponent);
+			GashaScreenTests.Decide<ShopLifeSelectNumberModalController>();
+			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("txtActionPtOver") == "+30", 600));
+
+			Assert.Equal(80, user.ap);
+			Assert.Equal(0, user.consumableItems[101001]);
+		});
+	}
+
+	[Fact]
+	public void AnItemIsExchangedForRecyclePoints()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			var shop = OpenFromTheExchangeTab("recycleShopButton", "RECYCLE_SHOP");
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(shop, "buyButton"));
+			PlayerLoop.RunFrames(30);
+			// m_shop_recycle 1: an AP drink (m_item 101001; the new user holds one) for the new user's 100 recycle points.
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<BuyItemListView>().Single(), "button"));
+			GashaScreenTests.Decide<BuyItemModalController>();
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is PresentReciveModalController, 1200));
+			PlayerLoop.RunFrames(30);
+
+			Assert.Equal("アイテムを交換しました！", RunningGame.TextOf("txtTitle"));
+			Assert.Equal("0", GashaScreenTests.Field<Text>(GashaScreenTests.Field<GameObject>(shop, "gmoBuy").GetComponent<RecycleShopBuyDataView>(), "havePointText").text);
+			Assert.Equal(2, user.consumableItems[101001]);
+			Assert.Equal(0, user.consumableItems[601]);
+		});
+	}
+
+	[Fact]
+	public void CommunicationItemsAreTurnedIntoRecyclePoints()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			var shop = OpenFromTheExchangeTab("recycleShopButton", "RECYCLE_SHOP");
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(shop, "saleButton"));
+			PlayerLoop.RunFrames(30);
+			// The new user's 5 bouquets (m_communication_item 1001001: 10 points each); 3 of them chosen.
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<SaleItemListView>().Single(), "btnUse"));
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ItemExchangeModalController, 600));
+			PlayerLoop.RunFrames(30);
+			var count = GashaScreenTests.Field<CommonSlider>(AppMgrs.modal.currentModalCtrl.Last(), "slider");
+			for (int i = 0; i < 3; i++) { Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(count, "btnMax")); PlayerLoop.RunFrames(20); }
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
+			PlayerLoop.RunFrames(60);
+			var sale = GashaScreenTests.Field<GameObject>(shop, "gmoSale").GetComponent<RecycleShopSaleDataView>();
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(sale, "saleButton"));
+			GashaScreenTests.Decide<SaleItemListModalController>();
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is GetItemModalController, 1200));
+			PlayerLoop.RunFrames(30);
+
+			Assert.Equal("130", GashaScreenTests.Field<Text>(AppMgrs.modal.currentModalCtrl.Last(), "afterCountText").text);
+			Assert.Equal("130", GashaScreenTests.Field<Text>(sale, "havePointText").text);
+			Assert.Equal(130, user.consumableItems[601]);
+			Assert.Equal(2, user.communicationItems[1001001]);
+		});
+	}
+
+	[Fact]
+	public void RecyclePointsAreGivenToACardAsExp()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			RunningGame.Open("TALENT_CARD_DATA", AppDefine.CARD_PAGE_STATE.CARD_LIST);
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == 1010101).btnView);
+			Assert.True(GashaScreenTests.Shown("TALENT_CARD_DETAIL"));
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnTraining"));
+			PlayerLoop.RunFrames(30);
+			// 30 of the new user's 100 recycle points, a point a tap: past level 2's 24 exp (growth type 1).
+			var training = Object.FindObjectOfType<CardTrainingDataView>();
+			for (int i = 0; i < 30; i++) { Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(training, "maxButton")); PlayerLoop.RunFrames(20); }
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(training, "decideButton"));
+			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("nowLevelText") == "2/50", 600));
+
+			Assert.Equal("70pt", RunningGame.TextOf("nowPointText"));
+			Assert.Equal(70, user.consumableItems[601]);
+			Assert.Equal(30, user.cardExp[1010101]);
+		});
+	}
+
+	/// <summary>The shop top's exchange tab, its shop button (an ItemExchangeShopView field); the page it opens.</summary>
+	static PanelController OpenFromTheExchangeTab(string button, string page)
+	{
+		var top = RunningGame.Open("SHOP_TOP");
+		Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(top, "tabExchange"));
+		PlayerLoop.RunFrames(30);
+		var exchange = GashaScreenTests.Field<ItemExchangeShopView>(top, "itemExchageShopViewer");
+		Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopTransitionButton>(exchange, button), "btn"));
+		Assert.True(GashaScreenTests.Shown(page));
+		PlayerLoop.RunFrames(30);
+		return PageManager.Instance.currentPanelCtrl;
 	}
 
 	/// <summary>The jewel shop's row of an m_shop_item.</summary>
