@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using System.Reflection;
@@ -13,7 +14,8 @@ using Xunit;
 /// work's story released by a mission, tapped while locked, shows its release mission (story/mission:
 /// its text, the user's count 0 of 3); after a read, the gallery shows the story's still new, and
 /// leaving it after a look tells the server (gallery/still/read); the side story that the tutorial
-/// showed is read again from SIDE_STORY_TOP (a character, sideStory/list/chara).
+/// showed is read again from SIDE_STORY_TOP (a character, sideStory/list/chara); a closeness story read
+/// there for the first time sends sideStory/result, whose reward the result shows, and is then read.
 /// </summary>
 [Collection("PlayerLoop")]
 public class DramaScreenTests
@@ -71,17 +73,8 @@ public class DramaScreenTests
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			var top = RunningGame.Open("DRAMA_TOP");
-			PlayerLoop.RunFrames(60);
-			Player.Host.Tap((Component)Field(top, "sidestoryButton"));
-			Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is SideStoryTopPanelController, 600));
-			PlayerLoop.RunFrames(60);
-			var chara = UnityEngine.Object.FindObjectsOfType<SideStoryCharaListItemDataView>().Single(v => ((MstCharaData)Field(v, "myData")).charaId == 1);
-			Player.Host.Tap((Component)Field(chara, "button"));
-			Assert.True(PlayerLoop.RunUntil(() => Shown("charaTitleText") == "青葉 春のコミュイベント", 300));
-			PlayerLoop.RunFrames(60);
-
-			var story = UnityEngine.Object.FindObjectsOfType<SideStoryStoryListItemDataView>().Single(v => ((Text)Field(v, "titleText")).text == "寮の朝");
+			OpenSideStories(1);
+			var story = SideStory("寮の朝");
 			Assert.Equal("寮で過ごす朝のひととき", ((Text)Field(story, "hintText")).text);
 			Assert.True(((ButtonComponent)Field(story, "readButton")).State);
 			Player.Host.Tap((Component)Field(story, "readButton"));
@@ -91,6 +84,37 @@ public class DramaScreenTests
 			Player.Host.Tap(viewer.tapButtonComponent);
 			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdventureViewer>() == null && !ApartmentManager.isRunSkit, 300));
 			Assert.Contains("sideStory/list/chara", server.Received);
+		});
+	}
+
+	[Fact]
+	public void AClosenessStoryReadTheFirstTimeGivesItsRewardAndIsKeptRead()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			OpenSideStories(1);
+			var user = server.FindUser(LoginManager.GetUuid());
+			int pieces = user.consumableItems.GetValueOrDefault(4001001);
+			var story = SideStory("二人の距離");
+			Assert.True(((GameObject)Field(story, "objNewIcon")).activeSelf);
+			Player.Host.Tap((Component)Field(story, "readButton"));
+			var viewer = ReadLines(("青葉", "少しだけ、話を聞いてもらえますか。"));
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(viewer.tapButtonComponent);
+
+			// sideStory/result's reward (m_side_story_reward) is shown, and kept.
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is SideStoryResultItemModalController && Shown("numText") != null, 600));
+			Assert.Equal("見本のピース", RunningGame.TextOf("nameText"));
+			Assert.Equal("2", RunningGame.TextOf("numText"));
+			Assert.Equal(pieces + 2, user.consumableItems[4001001]);
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap((Component)Field(AppMgrs.modal.currentModalCtrl.Last(), "cancelButton"));
+			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdventureViewer>() == null && !ApartmentManager.isRunSkit, 600));
+
+			// Opened again, the list (the server's side_story_closeness_flags) has it read: not new, still readable.
+			OpenSideStories(1);
+			Assert.False(((GameObject)Field(SideStory("二人の距離"), "objNewIcon")).activeSelf);
+			Assert.True(((ButtonComponent)Field(SideStory("二人の距離"), "readButton")).State);
 		});
 	}
 
@@ -162,6 +186,25 @@ public class DramaScreenTests
 			Player.Host.Tap(viewer.tapButtonComponent);
 		}
 		return viewer;
+	}
+
+	/// <summary>From DRAMA_TOP, taps the side stories and a character, to its story list.</summary>
+	static void OpenSideStories(int charaId)
+	{
+		var top = RunningGame.Open("DRAMA_TOP");
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap((Component)Field(top, "sidestoryButton"));
+		Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is SideStoryTopPanelController, 600));
+		PlayerLoop.RunFrames(60);
+		var chara = UnityEngine.Object.FindObjectsOfType<SideStoryCharaListItemDataView>().Single(v => ((MstCharaData)Field(v, "myData")).charaId == charaId);
+		Player.Host.Tap((Component)Field(chara, "button"));
+		Assert.True(PlayerLoop.RunUntil(() => Shown("charaTitleText") == Cache.mst.GetCharaData(charaId).charaName + "のコミュイベント", 300));
+		PlayerLoop.RunFrames(60);
+	}
+
+	static SideStoryStoryListItemDataView SideStory(string title)
+	{
+		return UnityEngine.Object.FindObjectsOfType<SideStoryStoryListItemDataView>().Single(v => ((Text)Field(v, "titleText")).text == title);
 	}
 
 	/// <summary>From DRAMA_TOP, taps a work's view and its first chapter, to the episode list.</summary>

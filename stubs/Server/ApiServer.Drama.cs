@@ -15,8 +15,9 @@
 // m_side_story_dormitory ones as side_story_flags, its m_side_story_closeness ones as
 // side_story_closeness_flags, each with the adv numbers read); a new user has read those that the
 // tutorial showed (NewUserSideStoriesRead). sideStory/result of a story read without an item (a
-// closeness story's first read from the side story list) records the read and gives no reward (none
-// in the master data); one that uses an item (the apartment's) is another group's.
+// closeness story's first read from the side story list) records the read and, on an adv's first
+// read, gives the rewards of its reward_id (m_side_story_reward, reward type 1: an item), answered as
+// reward.sidestory; one that uses an item (the apartment's) is another group's.
 // Scenarios: PublishScenarios(folder) serves each file of the folder (scenario_<id>.txt, this build's
 // own short scenarios) as scenario/<name>, encrypted with Encrypt under the name FileName gives, as
 // PublishMasterData does for the tables.
@@ -122,12 +123,19 @@ namespace Server
 			if (command == "sideStory/result")
 			{
 				if (Number(action, "item_id") != 0) return null;
-				bool known = false;
-				foreach (var adv in MasterRows("m_side_story_adv"))
-					known |= adv["side_story_id"].GetInt32() == storyId && adv["adv_no"].GetInt32() == Number(action, "adv_no");
-				if (!known) return Error(STATUS_ERROR, "SIDE_STORY_NOT_FOUND", "1");
+				var adv = MasterRows("m_side_story_adv").Find(row => row["side_story_id"].GetInt32() == storyId && row["adv_no"].GetInt32() == Number(action, "adv_no"));
+				if (adv == null) return Error(STATUS_ERROR, "SIDE_STORY_NOT_FOUND", "1");
 				if (!user.sideStoriesRead.ContainsKey(storyId)) user.sideStoriesRead[storyId] = new SortedSet<int>();
-				user.sideStoriesRead[storyId].Add(Number(action, "adv_no"));
+				if (!user.sideStoriesRead[storyId].Add(Number(action, "adv_no"))) return Answer(user, result, true);
+				// The first read gives the adv's rewards (m_side_story_reward of its reward_id; reward type 1: an item).
+				var items = new List<object>();
+				foreach (var reward in MasterRows("m_side_story_reward"))
+					if (reward["side_story_reward_id"].GetInt32() == adv["reward_id"].GetInt32() && reward["reward_type"].GetInt32() == 1)
+					{
+						Give(user, reward["target_id"].GetInt32(), reward["num"].GetInt32());
+						items.Add(new Dictionary<string, object> { { "item_id", reward["target_id"].GetInt32() }, { "num", reward["num"].GetInt32() } });
+					}
+				if (items.Count > 0) result["reward"] = new Dictionary<string, object> { { "sidestory", new List<object> { new Dictionary<string, object> { { "item", items } } } } };
 				return Answer(user, result, true);
 			}
 			int charaId = Number(action, "chara_id");

@@ -165,6 +165,7 @@ namespace UnityEngine
 					if (t is RectTransform rt && ct is RectTransform crt) crt.CopyRect(rt);
 				}
 				CopySerializedFields(pair.Key, pair.Value, map);
+				EmptyCollections(pair.Value);
 				SerializedJson.AfterDeserialize(pair.Value);
 				if (pair.Key is Behaviour b) ((Behaviour)pair.Value).SetEnabledSilently(b.enabled);
 			}
