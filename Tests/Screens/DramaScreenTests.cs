@@ -15,7 +15,9 @@ using Xunit;
 /// its text, the user's count 0 of 3); after a read, the gallery shows the story's still new, and
 /// leaving it after a look tells the server (gallery/still/read); the side story that the tutorial
 /// showed is read again from SIDE_STORY_TOP (a character, sideStory/list/chara); a closeness story read
-/// there for the first time sends sideStory/result, whose reward the result shows, and is then read.
+/// there for the first time sends sideStory/result, whose reward the result shows, and is then read;
+/// the sugoroku event's story, reached from home's event button, its top's drama button (EVENT_DRAMA),
+/// read to its end and kept read by the server (the event's top sends it received).
 /// </summary>
 [Collection("PlayerLoop")]
 public class DramaScreenTests
@@ -118,6 +120,51 @@ public class DramaScreenTests
 		});
 	}
 
+	[Fact]
+	public void AnEventStoryIsReadFromTheSugorokuEventsDramaListAndKeptRead()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			OpenEventDrama();
+			Assert.True(((GameObject)Field(Episode("スタート地点"), "newIcon")).activeSelf);
+			Assert.True(((GameObject)Field(Episode("ゴールの向こう"), "lockedIcon")).activeSelf);
+			Player.Host.Tap((Component)Field(Episode("スタート地点"), "btnViewTap"));
+
+			// The event's title card (AdvEventTitleView), tapped away; the lines; the result.
+			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdvEventTitleViewComponent>() is AdvEventTitleViewComponent t && t.GetComponent<Animator>().GetBool("isTitleView"), 300));
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap((Component)Field(UnityEngine.Object.FindObjectOfType<AdvEventTitleViewComponent>(), "btnTapTitle"));
+			var viewer = ReadLines(("黒川", "すごろくの旅が始まります。サイコロを振ってみましょう。"));
+			CloseStory(viewer);
+			Assert.Contains("story/end/index", server.Received);
+			PlayerLoop.RunFrames(30);
+			Assert.False(((GameObject)Field(Episode("スタート地点"), "newIcon")).activeSelf);
+
+			// Home, and the event's drama list again: the event's top (event/002/top) sends it read.
+			RunningGame.Open("HOME_TOP");
+			OpenEventDrama();
+			Assert.False(((GameObject)Field(Episode("スタート地点"), "newIcon")).activeSelf);
+		});
+	}
+
+	/// <summary>From HOME_TOP by taps: the event button, the sugoroku event (event 2) in the event list, its top's drama button, to EVENT_DRAMA.</summary>
+	static void OpenEventDrama()
+	{
+		var home = Syrobex.PageManager.Instance.currentPanelCtrl;
+		Assert.True(PlayerLoop.RunUntil(() => Field(home, "createEventButton") != null, 300));
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap((Component)Field(Field(home, "createEventButton"), "btnEventTop"));
+		Func<EventListDataView> sugoroku = () => UnityEngine.Object.FindObjectsOfType<EventListDataView>().SingleOrDefault(v => ((MstEventData)Field(v, "mdata"))?.eventId == 2);
+		Assert.True(PlayerLoop.RunUntil(() => sugoroku() != null, 300));
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap((Component)Field(sugoroku(), "button"));
+		Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is SugorokuPanelController, 600));
+		PlayerLoop.RunFrames(120);
+		Player.Host.Tap((Component)Field(Syrobex.PageManager.Instance.currentPanelCtrl, "dramaButton"));
+		Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is EventDramaPanelController, 600));
+		PlayerLoop.RunFrames(60);
+	}
+
 	/// <summary>From DRAMA_TOP to the first main story, read by taps to its end (its title, its lines as taps advance them, story/end/index, the result modal), back on the episode list.</summary>
 	static void ReadTheFirstStory(Server.ApiServer server)
 	{
@@ -132,14 +179,19 @@ public class DramaScreenTests
 		Player.Host.Tap((Component)Field(UnityEngine.Object.FindObjectOfType<AdvTitleViewComponent>(), "btnTapTitle"));
 		var viewer = ReadLines(("黒川", "はじめまして。今日からあなたの担当になる黒川です。"), ("灰原", "同じく灰原です。よろしくお願いしますね。"), ("黒川", "まずは事務所を案内しましょう。こちらへどうぞ。"));
 
-		// Past the last line a tap closes the story, as a player taps on until the result shows.
+		CloseStory(viewer);
+		Assert.Contains("story/end/index", server.Received);
+	}
+
+	/// <summary>Past the last line a tap closes the story, as a player taps on until the result shows (story/end/index's); its button closes it and the viewer.</summary>
+	static void CloseStory(AdventureViewer viewer)
+	{
 		for (int taps = 0; taps < 3 && !(AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController); taps++)
 		{
 			PlayerLoop.RunFrames(60);
 			Player.Host.Tap(viewer.tapButtonComponent);
 		}
 		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController, 300));
-		Assert.Contains("story/end/index", server.Received);
 		PlayerLoop.RunFrames(60);
 		Player.Host.Tap((Component)Field(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
 		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdventureViewer>() == null && AppMgrs.modal.currentModalCtrl.Count == 0, 300));

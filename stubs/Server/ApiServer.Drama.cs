@@ -6,8 +6,9 @@
 // reward received since the last report as new). story/start/index answers the story's scenario id
 // (m_main_story adv_file_id), which the client downloads as scenario/scenario_<id>.txt;
 // story/end/index records the read and answers the story with those it released (main_story_info)
-// and the user's data; both refuse a story not released to the user (an event's story, of another
-// condition, is released by the event's own answer, released_story). story/mission answers a story's release missions with the user's progress
+// and the user's data; both refuse a story not released to the user (a sugoroku event's story, of
+// another condition, once the user's lap on the board reaches its m_event_story event_point; the
+// event's top sends these as released_story, read ones received). story/mission answers a story's release missions with the user's progress
 // (none made: count 0, not cleared) and the mission's text.
 // Stills: gallery/top sends still_info, the read stories that have a still (m_main_story_still), each
 // with whether its still was seen; gallery/still/read records the stories whose stills were seen.
@@ -161,12 +162,18 @@ namespace Server
 			return null;
 		}
 
-		/// <summary>Whether a main story is released to the user: within its rank, its condition story read, its release missions cleared; a story of another condition (an event's) by its own rules (the event's released_story).</summary>
+		/// <summary>Whether a main story is released to the user: within its rank, its condition story read, its release missions cleared; a story of another condition by its own rules: a sugoroku event's (m_event_story) once the user's lap on the event's board reaches its event_point.</summary>
 		bool StoryReleased(User user, int storyId)
 		{
 			var story = MainStory(storyId);
 			if (story == null) return false;
-			if (story["is_other_condition"].GetBoolean()) return true;
+			if (story["is_other_condition"].GetBoolean())
+			{
+				var eventStory = MasterRows("m_event_story").Find(row => row["main_story_id"].GetInt32() == storyId);
+				if (eventStory == null) return true;
+				int lap = user.sugoroku.TryGetValue(eventStory["event_id"].GetInt32(), out Sugoroku board) ? board.lap : new Sugoroku().lap;
+				return eventStory["event_point"].GetInt32() <= lap;
+			}
 			int condition = story["condition_main_story_id"].GetInt32();
 			if (story["condition_user_rank"].GetInt32() > user.rank || (condition != 0 && !user.storiesRead.Contains(condition))) return false;
 			foreach (var mission in MasterRows("m_main_story_release_mission"))

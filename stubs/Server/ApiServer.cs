@@ -28,7 +28,7 @@
 //   (eventPoints) and whether event/init has been called for it; event/ranking/list ranks the users
 //   by their points in the event (users without points are not ranked: rank 0); event/002/top (a
 //   sugoroku event's top) sends the user's place on the board (sugoroku) and the event's stories of
-//   the published m_event_story, released by the lap; event/002/reward (its exchange) that place
+//   the published m_event_story, released by the lap, read ones received (ApiServer.Drama.cs's StoryState); event/002/reward (its exchange) that place
 //   and no exchanges made.
 // Social: friends in ApiServer.Other.cs; scrounge/top the user's sharing state (asking for no item, no contribution), no
 //   avatar items, no other user's asks, and the sharing rules (ScroungeDefine).
@@ -593,14 +593,13 @@ namespace Server
 			return data;
 		}
 
-		/// <summary>The event's stories (m_event_story of the published master data) as released_story: released once the user's lap reaches the row's event_point; none received or new.</summary>
+		/// <summary>The event's stories (m_event_story of the published master data) as released_story: each as the drama group's StoryState sends it (released once the user's lap reaches the row's event_point; read ones received, released unread ones new).</summary>
 		List<object> ReleasedStories(User user, int eventId)
 		{
-			int lap = user.sugoroku[eventId].lap;
 			var list = new List<object>();
 			foreach (var row in MasterRows("m_event_story"))
 				if (row["event_id"].GetInt32() == eventId)
-					list.Add(new Dictionary<string, object> { { "main_story_id", row["main_story_id"].GetInt32() }, { "released", row["event_point"].GetInt32() <= lap }, { "received", false }, { "new_flg", false } });
+					list.Add(StoryState(user, row["main_story_id"].GetInt32()));
 			return list;
 		}
 
