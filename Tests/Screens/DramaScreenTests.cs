@@ -12,7 +12,8 @@ using Xunit;
 /// advance them, story/end/index, the result modal), then read on the episode list and the next one
 /// released (before that it is locked: tapped, the condition modal names it, unchecked); the special
 /// work's story released by a mission, tapped while locked, shows its release mission (story/mission:
-/// its text, the user's count 0 of 3); after a read, the gallery shows the story's still new, and
+/// its text, the user's count 0 of 1); once the user has played its live, DRAMA_TOP shows the mission
+/// cleared (1 of 1) and the server sent its reward to the present box; after a read, the gallery shows the story's still new, and
 /// leaving it after a look tells the server (gallery/still/read); the side story that the tutorial
 /// showed is read again from SIDE_STORY_TOP (a character, sideStory/list/chara); a closeness story read
 /// there for the first time sends sideStory/result, whose reward the result shows, and is then read;
@@ -63,10 +64,28 @@ public class DramaScreenTests
 
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaReleaseMissionModalController && Shown("txtMissionDescription") != null, 300));
 			Assert.Equal("スペシャルドラマ1章2話\n「約束の舞台」", RunningGame.TextOf("txtDramaTitle"));
-			Assert.Equal("「はじまりの歌」(NORMAL)を3回クリア", RunningGame.TextOf("txtMissionDescription"));
+			Assert.Equal("「はじまりの歌」(NORMAL)を1回クリア", RunningGame.TextOf("txtMissionDescription"));
 			Assert.Equal("0", RunningGame.TextOf("txtNowValue"));
-			Assert.Equal("3", RunningGame.TextOf("txtMaxValue"));
+			Assert.Equal("1", RunningGame.TextOf("txtMaxValue"));
 			Assert.Equal(2, server.Received.Count(api => api == "story/mission"));
+		});
+	}
+
+	[Fact]
+	public void TheReleaseMissionIsClearedByPlayingItsLiveAndItsRewardSentToThePresentBox()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			PlayTheSong();
+			RunningGame.Open("DRAMA_TOP");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaReleaseMissionModalController && Shown("txtNowValue") != null, 300));
+			Assert.Equal("「はじまりの歌」(NORMAL)を1回クリア", RunningGame.TextOf("txtMissionDescription"));
+			Assert.Equal(("1", "1"), (RunningGame.TextOf("txtNowValue"), RunningGame.TextOf("txtMaxValue")));
+			Assert.Equal("※アイテムはプレゼントBOXへ送られます。", RunningGame.TextOf("txtCaution"));
+			Assert.Contains(server.FindUser(LoginManager.GetUuid()).presents, p => p.itemId == 3 && p.num == 50);
+			PlayerLoop.RunFrames(120);
+			Player.Host.Tap((Component)Field(AppMgrs.modal.currentModalCtrl.Last(), "cancelButton"));
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 300));
 		});
 	}
 
@@ -163,6 +182,25 @@ public class DramaScreenTests
 		Player.Host.Tap((Component)Field(Syrobex.PageManager.Instance.currentPanelCtrl, "dramaButton"));
 		Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is EventDramaPanelController, 600));
 		PlayerLoop.RunFrames(60);
+	}
+
+	/// <summary>Plays the new user's song (m_live 1001) once, from the song select through live/start and the rhythm game, its notes let pass, to the result's end (live/result counts it).</summary>
+	static void PlayTheSong()
+	{
+		Func<string> page = () => Syrobex.PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName;
+		Action<string> tap = button => Player.Host.Tap(UnityEngine.Object.FindObjectsOfType<ButtonComponent>().Single(b => b.name == button && b.transform.parent == Syrobex.PageManager.Instance.currentPanelCtrl.transform));
+		RunningGame.Open("LIVE_MUSIC_SELECT");
+		Assert.True(PlayerLoop.RunUntil(() => Shown("musicName") == "はじまりの歌", 300));
+		tap("playButton");
+		Assert.True(PlayerLoop.RunUntil(() => page() == "LIVE_SPOT", 600));
+		tap("decideButton");
+		Assert.True(PlayerLoop.RunUntil(() => page() == "LIVE_FINAL_CONFIRMATION", 600));
+		tap("playButton");
+		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame", 1800));
+		Assert.True(new RhythmStage().PlayToResult());
+		for (int i = 0; i < 20 && !(page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess()); i++)
+			if (!PlayerLoop.RunUntil(() => page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 60) && page() == "LIVE_RESULT") tap("btnNext");
+		Assert.Equal("LIVE_MUSIC_SELECT", page());
 	}
 
 	/// <summary>From DRAMA_TOP to the first main story, read by taps to its end (its title, its lines as taps advance them, story/end/index, the result modal), back on the episode list.</summary>

@@ -2,14 +2,16 @@
 // story/top/index lists the main stories (m_main_story, not those of another condition, such as an
 // event's) whose condition story is released, each released once the user's rank reaches it, its
 // condition story is read and its release missions (m_main_story_release_mission) are cleared; read
-// ones are received (not new), and the user's story release missions as before (storyMissions, a
-// reward received since the last report as new). story/start/index answers the story's scenario id
+// ones are received (not new), and the user's story release missions (storyMissions, a reward
+// received since the last report as new). Each story command first brings the release missions up to
+// the user's live clears (the live group's liveRecords): a mission that reaches its count is cleared
+// and its reward sent to the user's present box (the rewards group's presents) and received. story/start/index answers the story's scenario id
 // (m_main_story adv_file_id), which the client downloads as scenario/scenario_<id>.txt;
 // story/end/index records the read and answers the story with those it released (main_story_info)
 // and the user's data; both refuse a story not released to the user (a sugoroku event's story, of
 // another condition, once the user's lap on the board reaches its m_event_story event_point; the
-// event's top sends these as released_story, read ones received). story/mission answers a story's release missions with the user's progress
-// (none made: count 0, not cleared) and the mission's text.
+// event's top sends these as released_story, read ones received). story/mission answers a story's
+// release missions with the user's progress and the mission's text.
 // Stills: gallery/top sends still_info, the read stories that have a still (m_main_story_still), each
 // with whether its still was seen; gallery/still/read records the stories whose stills were seen.
 // Side stories: sideStory/list/chara sends the character's side stories the user has read (its
@@ -22,6 +24,7 @@
 // Scenarios: PublishScenarios(folder) serves each file of the folder (scenario_<id>.txt, this build's
 // own short scenarios) as scenario/<name>, encrypted with Encrypt under the name FileName gives, as
 // PublishMasterData does for the tables.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -54,6 +57,7 @@ namespace Server
 		string Drama(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
 			int storyId = Number(action, "main_story_id");
+			UpdateStoryMissions(user);
 			switch (command)
 			{
 			case "story/top/index":
@@ -198,6 +202,25 @@ namespace Server
 			foreach (var song in MasterRows("m_live_music"))
 				if (song["music_id"].GetInt32() == music) return "「" + song["live_music_name"].GetString() + "」" + difficulty + "を" + mission["condition_value"].GetInt32() + "回クリア";
 			return string.Empty;
+		}
+
+		/// <summary>Brings the user's story release missions (storyMissions) up to its live records (the live group's liveRecords): each counts the clears of its live (type 1) or of its song's lives (type 2), up to its condition_value; one reaching it is cleared and its reward (reward_item_id, reward_item_num) sent to the present box and received, once.</summary>
+		void UpdateStoryMissions(User user)
+		{
+			foreach (var mission in MasterRows("m_main_story_release_mission"))
+			{
+				int storyId = mission["main_story_id"].GetInt32(), no = mission["mission_no"].GetInt32(), type = mission["mission_type"].GetInt32() % 10, target = mission["condition_id"].GetInt32(), goal = mission["condition_value"].GetInt32();
+				StoryMission kept = user.storyMissions.Find(m => m.mainStoryId == storyId && m.missionNo == no);
+				if (kept == null) user.storyMissions.Add(kept = new StoryMission { mainStoryId = storyId, missionNo = no, text = MissionText(mission) });
+				if (kept.cleared) continue;
+				int clears = 0;
+				foreach (var record in user.liveRecords)
+					if ((type == 1 && record.Key == target) || (type == 2 && MasterRows("m_live").Exists(live => live["live_id"].GetInt32() == record.Key && live["music_id"].GetInt32() == target))) clears += record.Value.clearCount;
+				kept.value = Math.Min(clears, goal);
+				if (kept.value < goal) continue;
+				kept.cleared = kept.received = true;
+				user.presents.Add(new Present { itemId = mission["reward_item_id"].GetInt32(), num = mission["reward_item_num"].GetInt32(), message = "「" + MainStory(storyId)["title"].GetString() + "」の解放ミッションの報酬" });
+			}
 		}
 
 		/// <summary>A release mission's row with the user's progress (its kept StoryMission, else none made) and its text.</summary>
