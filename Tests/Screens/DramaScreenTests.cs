@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using System.Reflection;
@@ -11,9 +12,13 @@ using Xunit;
 /// advance them, story/end/index, the result modal), then read on the episode list and the next one
 /// released (before that it is locked: tapped, the condition modal names it, unchecked); the special
 /// work's story released by a mission, tapped while locked, shows its release mission (story/mission:
-/// its text, the user's count 0 of 3); after a read, the gallery shows the story's still new, and
+/// its text, the user's count 0 of 1); once the user has played its live, DRAMA_TOP shows the mission
+/// cleared (1 of 1) and the server sent its reward to the present box; after a read, the gallery shows the story's still new, and
 /// leaving it after a look tells the server (gallery/still/read); the side story that the tutorial
-/// showed is read again from SIDE_STORY_TOP (a character, sideStory/list/chara).
+/// showed is read again from SIDE_STORY_TOP (a character, sideStory/list/chara); a closeness story read
+/// there for the first time sends sideStory/result, whose reward the result shows, and is then read;
+/// the sugoroku event's story, reached from home's event button, its top's drama button (EVENT_DRAMA),
+/// read to its end and kept read by the server (the event's top sends it received).
 /// </summary>
 [Collection("PlayerLoop")]
 public class DramaScreenTests
@@ -59,10 +64,28 @@ public class DramaScreenTests
 
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaReleaseMissionModalController && Shown("txtMissionDescription") != null, 300));
 			Assert.Equal("スペシャルドラマ1章2話\n「約束の舞台」", RunningGame.TextOf("txtDramaTitle"));
-			Assert.Equal("「はじまりの歌」(NORMAL)を3回クリア", RunningGame.TextOf("txtMissionDescription"));
+			Assert.Equal("「はじまりの歌」(NORMAL)を1回クリア", RunningGame.TextOf("txtMissionDescription"));
 			Assert.Equal("0", RunningGame.TextOf("txtNowValue"));
-			Assert.Equal("3", RunningGame.TextOf("txtMaxValue"));
+			Assert.Equal("1", RunningGame.TextOf("txtMaxValue"));
 			Assert.Equal(2, server.Received.Count(api => api == "story/mission"));
+		});
+	}
+
+	[Fact]
+	public void TheReleaseMissionIsClearedByPlayingItsLiveAndItsRewardSentToThePresentBox()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			PlayTheSong();
+			RunningGame.Open("DRAMA_TOP");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaReleaseMissionModalController && Shown("txtNowValue") != null, 300));
+			Assert.Equal("「はじまりの歌」(NORMAL)を1回クリア", RunningGame.TextOf("txtMissionDescription"));
+			Assert.Equal(("1", "1"), (RunningGame.TextOf("txtNowValue"), RunningGame.TextOf("txtMaxValue")));
+			Assert.Equal("※アイテムはプレゼントBOXへ送られます。", RunningGame.TextOf("txtCaution"));
+			Assert.Contains(server.FindUser(LoginManager.GetUuid()).presents, p => p.itemId == 3 && p.num == 50);
+			PlayerLoop.RunFrames(120);
+			Player.Host.Tap((Component)Field(AppMgrs.modal.currentModalCtrl.Last(), "cancelButton"));
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 300));
 		});
 	}
 
@@ -71,17 +94,8 @@ public class DramaScreenTests
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			var top = RunningGame.Open("DRAMA_TOP");
-			PlayerLoop.RunFrames(60);
-			Player.Host.Tap((Component)Field(top, "sidestoryButton"));
-			Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is SideStoryTopPanelController, 600));
-			PlayerLoop.RunFrames(60);
-			var chara = UnityEngine.Object.FindObjectsOfType<SideStoryCharaListItemDataView>().Single(v => ((MstCharaData)Field(v, "myData")).charaId == 1);
-			Player.Host.Tap((Component)Field(chara, "button"));
-			Assert.True(PlayerLoop.RunUntil(() => Shown("charaTitleText") == "青葉 春のコミュイベント", 300));
-			PlayerLoop.RunFrames(60);
-
-			var story = UnityEngine.Object.FindObjectsOfType<SideStoryStoryListItemDataView>().Single(v => ((Text)Field(v, "titleText")).text == "寮の朝");
+			OpenSideStories(1);
+			var story = SideStory("寮の朝");
 			Assert.Equal("寮で過ごす朝のひととき", ((Text)Field(story, "hintText")).text);
 			Assert.True(((ButtonComponent)Field(story, "readButton")).State);
 			Player.Host.Tap((Component)Field(story, "readButton"));
@@ -92,6 +106,101 @@ public class DramaScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdventureViewer>() == null && !ApartmentManager.isRunSkit, 300));
 			Assert.Contains("sideStory/list/chara", server.Received);
 		});
+	}
+
+	[Fact]
+	public void AClosenessStoryReadTheFirstTimeGivesItsRewardAndIsKeptRead()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			OpenSideStories(1);
+			var user = server.FindUser(LoginManager.GetUuid());
+			int pieces = user.consumableItems.GetValueOrDefault(4001001);
+			var story = SideStory("二人の距離");
+			Assert.True(((GameObject)Field(story, "objNewIcon")).activeSelf);
+			Player.Host.Tap((Component)Field(story, "readButton"));
+			var viewer = ReadLines(("青葉", "少しだけ、話を聞いてもらえますか。"));
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(viewer.tapButtonComponent);
+
+			// sideStory/result's reward (m_side_story_reward) is shown, and kept.
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is SideStoryResultItemModalController && Shown("numText") != null, 600));
+			Assert.Equal("見本のピース", RunningGame.TextOf("nameText"));
+			Assert.Equal("2", RunningGame.TextOf("numText"));
+			Assert.Equal(pieces + 2, user.consumableItems[4001001]);
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap((Component)Field(AppMgrs.modal.currentModalCtrl.Last(), "cancelButton"));
+			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdventureViewer>() == null && !ApartmentManager.isRunSkit, 600));
+
+			// Opened again, the list (the server's side_story_closeness_flags) has it read: not new, still readable.
+			OpenSideStories(1);
+			Assert.False(((GameObject)Field(SideStory("二人の距離"), "objNewIcon")).activeSelf);
+			Assert.True(((ButtonComponent)Field(SideStory("二人の距離"), "readButton")).State);
+		});
+	}
+
+	[Fact]
+	public void AnEventStoryIsReadFromTheSugorokuEventsDramaListAndKeptRead()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			OpenEventDrama();
+			Assert.True(((GameObject)Field(Episode("スタート地点"), "newIcon")).activeSelf);
+			Assert.True(((GameObject)Field(Episode("ゴールの向こう"), "lockedIcon")).activeSelf);
+			Player.Host.Tap((Component)Field(Episode("スタート地点"), "btnViewTap"));
+
+			// The event's title card (AdvEventTitleView), tapped away; the lines; the result.
+			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdvEventTitleViewComponent>() is AdvEventTitleViewComponent t && t.GetComponent<Animator>().GetBool("isTitleView"), 300));
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap((Component)Field(UnityEngine.Object.FindObjectOfType<AdvEventTitleViewComponent>(), "btnTapTitle"));
+			var viewer = ReadLines(("黒川", "すごろくの旅が始まります。サイコロを振ってみましょう。"));
+			CloseStory(viewer);
+			Assert.Contains("story/end/index", server.Received);
+			PlayerLoop.RunFrames(30);
+			Assert.False(((GameObject)Field(Episode("スタート地点"), "newIcon")).activeSelf);
+
+			// Home, and the event's drama list again: the event's top (event/002/top) sends it read.
+			RunningGame.Open("HOME_TOP");
+			OpenEventDrama();
+			Assert.False(((GameObject)Field(Episode("スタート地点"), "newIcon")).activeSelf);
+		});
+	}
+
+	/// <summary>From HOME_TOP by taps: the event button, the sugoroku event (event 2) in the event list, its top's drama button, to EVENT_DRAMA.</summary>
+	static void OpenEventDrama()
+	{
+		var home = Syrobex.PageManager.Instance.currentPanelCtrl;
+		Assert.True(PlayerLoop.RunUntil(() => Field(home, "createEventButton") != null, 300));
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap((Component)Field(Field(home, "createEventButton"), "btnEventTop"));
+		Func<EventListDataView> sugoroku = () => UnityEngine.Object.FindObjectsOfType<EventListDataView>().SingleOrDefault(v => ((MstEventData)Field(v, "mdata"))?.eventId == 2);
+		Assert.True(PlayerLoop.RunUntil(() => sugoroku() != null, 300));
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap((Component)Field(sugoroku(), "button"));
+		Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is SugorokuPanelController, 600));
+		PlayerLoop.RunFrames(120);
+		Player.Host.Tap((Component)Field(Syrobex.PageManager.Instance.currentPanelCtrl, "dramaButton"));
+		Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is EventDramaPanelController, 600));
+		PlayerLoop.RunFrames(60);
+	}
+
+	/// <summary>Plays the new user's song (m_live 1001) once, from the song select through live/start and the rhythm game, its notes let pass, to the result's end (live/result counts it).</summary>
+	static void PlayTheSong()
+	{
+		Func<string> page = () => Syrobex.PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName;
+		Action<string> tap = button => Player.Host.Tap(UnityEngine.Object.FindObjectsOfType<ButtonComponent>().Single(b => b.name == button && b.transform.parent == Syrobex.PageManager.Instance.currentPanelCtrl.transform));
+		RunningGame.Open("LIVE_MUSIC_SELECT");
+		Assert.True(PlayerLoop.RunUntil(() => Shown("musicName") == "はじまりの歌", 300));
+		tap("playButton");
+		Assert.True(PlayerLoop.RunUntil(() => page() == "LIVE_SPOT", 600));
+		tap("decideButton");
+		Assert.True(PlayerLoop.RunUntil(() => page() == "LIVE_FINAL_CONFIRMATION", 600));
+		tap("playButton");
+		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame", 1800));
+		Assert.True(new RhythmStage().PlayToResult());
+		for (int i = 0; i < 20 && !(page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess()); i++)
+			if (!PlayerLoop.RunUntil(() => page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 60) && page() == "LIVE_RESULT") tap("btnNext");
+		Assert.Equal("LIVE_MUSIC_SELECT", page());
 	}
 
 	/// <summary>From DRAMA_TOP to the first main story, read by taps to its end (its title, its lines as taps advance them, story/end/index, the result modal), back on the episode list.</summary>
@@ -108,14 +217,19 @@ public class DramaScreenTests
 		Player.Host.Tap((Component)Field(UnityEngine.Object.FindObjectOfType<AdvTitleViewComponent>(), "btnTapTitle"));
 		var viewer = ReadLines(("黒川", "はじめまして。今日からあなたの担当になる黒川です。"), ("灰原", "同じく灰原です。よろしくお願いしますね。"), ("黒川", "まずは事務所を案内しましょう。こちらへどうぞ。"));
 
-		// Past the last line a tap closes the story, as a player taps on until the result shows.
+		CloseStory(viewer);
+		Assert.Contains("story/end/index", server.Received);
+	}
+
+	/// <summary>Past the last line a tap closes the story, as a player taps on until the result shows (story/end/index's); its button closes it and the viewer.</summary>
+	static void CloseStory(AdventureViewer viewer)
+	{
 		for (int taps = 0; taps < 3 && !(AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController); taps++)
 		{
 			PlayerLoop.RunFrames(60);
 			Player.Host.Tap(viewer.tapButtonComponent);
 		}
 		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController, 300));
-		Assert.Contains("story/end/index", server.Received);
 		PlayerLoop.RunFrames(60);
 		Player.Host.Tap((Component)Field(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
 		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<AdventureViewer>() == null && AppMgrs.modal.currentModalCtrl.Count == 0, 300));
@@ -162,6 +276,25 @@ public class DramaScreenTests
 			Player.Host.Tap(viewer.tapButtonComponent);
 		}
 		return viewer;
+	}
+
+	/// <summary>From DRAMA_TOP, taps the side stories and a character, to its story list.</summary>
+	static void OpenSideStories(int charaId)
+	{
+		var top = RunningGame.Open("DRAMA_TOP");
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap((Component)Field(top, "sidestoryButton"));
+		Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is SideStoryTopPanelController, 600));
+		PlayerLoop.RunFrames(60);
+		var chara = UnityEngine.Object.FindObjectsOfType<SideStoryCharaListItemDataView>().Single(v => ((MstCharaData)Field(v, "myData")).charaId == charaId);
+		Player.Host.Tap((Component)Field(chara, "button"));
+		Assert.True(PlayerLoop.RunUntil(() => Shown("charaTitleText") == Cache.mst.GetCharaData(charaId).charaName + "のコミュイベント", 300));
+		PlayerLoop.RunFrames(60);
+	}
+
+	static SideStoryStoryListItemDataView SideStory(string title)
+	{
+		return UnityEngine.Object.FindObjectsOfType<SideStoryStoryListItemDataView>().Single(v => ((Text)Field(v, "titleText")).text == title);
 	}
 
 	/// <summary>From DRAMA_TOP, taps a work's view and its first chapter, to the episode list.</summary>
