@@ -8,7 +8,8 @@
 // Host.StartServer sets these. The park units are sent with the main units in user_data (user_unit).
 // park/atraction/top (park_atraction_id) sends the park's songs as the run game's lives (playable,
 //   or played with their best score, combo, plays and clears), the park's main unit
-//   (park_user_data), no fortune drawn before and no story released.
+//   (park_user_data), the user's last fortune (last_fortune_result, empty when none was drawn; the
+//   fortune teller's top shows it) and no story released.
 // live/start with park_atraction_id (live_id, unit_id) spends a land ticket and answers a play
 //   token with user_data (the tickets left); a song the user cannot play in the park, a unit that
 //   is not the user's park unit or lacks a centre seat, or no ticket: refused, nothing spent.
@@ -112,7 +113,8 @@ namespace Server
 			StartPark(user);
 			result["runner_live"] = new Dictionary<string, object> { { "live_user_data", user.parkLives.Select(id => ParkLiveData(user, id)).ToList() } };
 			result["park_user_data"] = new Dictionary<string, object> { { "park_main_unit_id", user.parkUnits.Count > 0 ? user.parkUnits.Keys.First() : 0 } };
-			result["last_fortune_result"] = new Dictionary<string, object>();
+			var last = MasterRows("m_park_fortune").FirstOrDefault(row => row["fortune_id"].GetInt32() == user.lastFortune);
+			result["last_fortune_result"] = last != null ? Fortune(last) : new Dictionary<string, object>();
 			result["get_main_story_ids"] = new object[0];
 			return Answer(user, result);
 		}

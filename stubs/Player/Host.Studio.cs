@@ -1,0 +1,24 @@
+// The host's part for the studio and the outing's story (issue 23's studio half): what the real
+// prefabs hold. The characters' standing figures (Prefabs/Characters/Actor/chara_<prefix>_<resource>,
+// which the ADV player and the outing result load as CharaImageView) carry that view and its body
+// image, the child "main" (CharaImageView.Awake takes it by name).
+using UnityEngine;
+
+namespace Player
+{
+	public static partial class Host
+	{
+		[HostParts]
+		static void StudioParts()
+		{
+			// The standing figures of the new user's characters in their uniforms (costumes 101, 201, 301).
+			foreach (string actor in new[] { "chara_c01_0001", "chara_c02_0001", "chara_c03_0001" })
+			{
+				PrefabParts[actor] = new[] { typeof(CharaImageView) };
+				Placeholder.Parts[actor] = PrefabParts[actor];
+				var figure = Resources.Load<GameObject>("Prefabs/Characters/Actor/" + actor);
+				Placeholder.Prefab("main", typeof(UnityEngine.UI.Image)).transform.SetParent(figure.transform, false);
+			}
+		}
+	}
+}
