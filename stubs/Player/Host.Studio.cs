@@ -1,7 +1,9 @@
 // The host's part for the studio and the outing's story (issue 23's studio half): what the real
 // prefabs hold. The characters' standing figures (Prefabs/Characters/Actor/chara_<prefix>_<resource>,
 // which the ADV player and the outing result load as CharaImageView) carry that view and its body
-// image, the child "main" (CharaImageView.Awake takes it by name).
+// image, the child "main" (CharaImageView.Awake takes it by name). The studio's pieces
+// (Prefabs/Studio/Parts/Object/StudioItemImg_<surface>, as MstStudioFurnitureData names them) are
+// StudioObjectImageViews serialized with their surface (a table, FloorTable, also takes pieces on it).
 using UnityEngine;
 
 namespace Player
@@ -19,6 +21,14 @@ namespace Player
 				var figure = Resources.Load<GameObject>("Prefabs/Characters/Actor/" + actor);
 				Placeholder.Prefab("main", typeof(UnityEngine.UI.Image)).transform.SetParent(figure.transform, false);
 			}
+			foreach (var (name, surface) in new[] { ("Floor", Studio.LAYOUT_TYPE.FLOOR), ("FloorTable", Studio.LAYOUT_TYPE.FLOOR), ("Wall", Studio.LAYOUT_TYPE.WALL), ("Celling", Studio.LAYOUT_TYPE.CELLING), ("Bg", Studio.LAYOUT_TYPE.CELLING) })
+			{
+				PrefabParts["StudioItemImg_" + name] = new[] { typeof(StudioObjectImageView) };
+				PrefabValues.Add(("Prefabs/Studio/Parts/Object/StudioItemImg_" + name, "_layoutType", surface));
+				// A piece stands on nothing as it is loaded (its public parentObject is empty in the prefab).
+				PrefabValues.Add(("Prefabs/Studio/Parts/Object/StudioItemImg_" + name, "parentObject", null));
+			}
+			PrefabValues.Add(("Prefabs/Studio/Parts/Object/StudioItemImg_FloorTable", "_isPlacableOn", true));
 		}
 	}
 }

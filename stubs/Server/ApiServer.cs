@@ -20,7 +20,7 @@
 //   nothing of the answer) answer an empty action.
 // Profile, titles, avatar, friends, transfer, news: ApiServer.Other.cs.
 // Other pages: the user holds nothing of theirs; charamide/serial/list sends an empty list
-//   (OwnedNothing); studio/top sends no studio layout, character set or likes.
+//   (OwnedNothing); the studio is ApiServer.Studio.cs's.
 // Talent (units, cards, growth boards): ApiServer.Talent.cs.
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
 //   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); dormitory/deck/top the dormitory sets the
@@ -469,11 +469,10 @@ namespace Server
 			}
 		}
 
-		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no serial codes, nothing set in the studio.</summary>
+		/// <summary>The lists that these pages' APIs send of what the user has, each empty: no serial codes.</summary>
 		static readonly Dictionary<string, string[]> OwnedNothing = new Dictionary<string, string[]>
 		{
 			{ "charamide/serial/list", new[] { "charamide_serial" } },
-			{ "studio/top", new string[0] },
 		};
 
 		static int Number(JsonElement action, string key)

@@ -1,0 +1,69 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The studio from the running program, as a new user (Host.StartServer: two wooden chairs and a
+/// round table to place, the plain background) plays it by taps.
+/// </summary>
+[Collection("PlayerLoop")]
+public class StudioScreenTests
+{
+	[Fact]
+	public void AStudioPiecePlacedAndSavedStandsThereOnComingBack()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			// STUDIO_TOP -> the room edit -> the storage, which lists what the user holds of the floor's pieces (the chair and the table).
+			var studio = RunningGame.Open("STUDIO_TOP");
+			PlayerLoop.RunFrames(60);
+			TapField(studio, "btnRoomChange");
+			Assert.True(PlayerLoop.RunUntil(() => Field(studio, "studioState").ToString() == "ROOM_EDIT", 300));
+			PlayerLoop.RunFrames(60);
+			TapField(studio, "btnFurnitureStorage");
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureView>().Length == 2, 600));
+			var chair = Object.FindObjectsOfType<StudioFurnitureView>().Single(v => ((MstStudioFurnitureData)Field(v, "furniture")).itemId == 10000101);
+			TapField(chair, "btnDecide");
+			// The chair is put at the middle of the floor's 11 by 5 cells, decided, and the edit confirmed: the layout is saved.
+			Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "10000101@5,2", 600));
+			var edit = Field(studio, "studioEditRoom");
+			TapField(edit, "btnEditDecide");
+			TapField(edit, "btnEditConfilm");
+			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("studio/layout/set/save"), 600));
+			var saved = server.FindUser(LoginManager.GetUuid()).studio.pieces.Single();
+			Assert.Equal((10000101, 0, 6, 3), (saved.itemId, saved.baseLayoutNo, saved.x, saved.y));
+
+			// Left and opened again, studio/top answers the saved layout: the chair stands where it was put.
+			RunningGame.Open("HOME_TOP");
+			studio = RunningGame.Open("STUDIO_TOP");
+			Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "10000101@5,2", 600));
+		});
+	}
+
+	/// <summary>The pieces standing on the studio's floor: item@x,y of each.</summary>
+	static string Pieces(PanelController studio)
+	{
+		return string.Join(" ", ((Transform)Field(studio, "trnFloorRoot")).GetComponentsInChildren<StudioObjectImageView>().Select(o => o.itemId + "@" + o.nowGridPos.x + "," + o.nowGridPos.y));
+	}
+
+	static object Field(object owner, string name)
+	{
+		for (var t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) return f.GetValue(owner);
+		}
+		return null;
+	}
+
+	/// <summary>Taps a view's button as a player does, a moment after the last tap (ButtonComponent takes two taps of a button within 0.2 s of real time for a double click).</summary>
+	static void TapField(object owner, string name)
+	{
+		System.Threading.Thread.Sleep(250);
+		PlayerLoop.RunFrame();
+		Player.Host.Tap((Component)Field(owner, name));
+		PlayerLoop.RunFrames(10);
+	}
+}

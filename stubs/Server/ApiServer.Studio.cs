@@ -1,0 +1,160 @@
+// Stand-in for the game's server, the studio's part (STUDIO_TOP): the studio items the user holds
+// (user_furniture_item in common.user_data; studio/layout/top's furniture_list), the layout of its
+// studio (a background and the pieces placed, each with its layout number, the piece it stands on
+// and its cell, counted from 1) and its studio sets (StudioSetCount slots of saved layouts, each
+// with a name). A new user holds NewUserFurniture (Host.StartServer) and its studio stands empty on
+// the default background (DefaultStudioBackground, which every user holds).
+// studio/top sends the user's layout (furniture_layout), its characters set in the studio
+//   (chara_assign: none), the likes it got and gave (none: like_manage_data zeros); another user's
+//   studio (user_id) is not kept here: refused.
+// studio/layout/set/save with set_no 0 keeps the layout as the studio's, with set_no 1.. into that
+//   set (its name kept, or the name sent); refused when a piece is not a studio item (m_furniture)
+//   or more pieces of an item are placed than the user holds, the background is not one it holds,
+//   a piece stands off the grid (11 by 5 cells) or on a layout number that is not in the layout.
+// studio/layout/set/list sends the sets, studio/layout/set/get one set's layout (the studio keeps
+//   its own until it is saved), studio/layout/set/name renames a set.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+
+namespace Server
+{
+	public partial class ApiServer
+	{
+		/// <summary>The studio items (m_furniture item ids) a new user holds, with how many of each.</summary>
+		public readonly Dictionary<int, int> NewUserFurniture = new Dictionary<int, int>();
+
+		/// <summary>The background a studio stands on at first (the client's empty studio set has it); every user holds it.</summary>
+		const int DefaultStudioBackground = 10000001;
+		/// <summary>The studio sets a user has (set_no 1 to this).</summary>
+		const int StudioSetCount = 3;
+		/// <summary>StudioManager.GRID_X, GRID_Y: the cells of each surface of the studio.</summary>
+		const int StudioGridX = 11, StudioGridY = 5;
+
+		public partial class User
+		{
+			/// <summary>Whether the new user's studio items were given.</summary>
+			public bool studioGiven;
+			/// <summary>The studio items held: item id to count.</summary>
+			public readonly SortedDictionary<int, int> furniture = new SortedDictionary<int, int>();
+			/// <summary>The studio's layout (set 0) and the studio sets (set_no 1 ..).</summary>
+			public StudioLayout studio = new StudioLayout();
+			public readonly SortedDictionary<int, StudioLayout> studioSets = new SortedDictionary<int, StudioLayout>();
+		}
+
+		/// <summary>A studio layout: its name (sets only), background and the pieces placed.</summary>
+		public class StudioLayout
+		{
+			public string name = string.Empty;
+			public int background = DefaultStudioBackground;
+			public List<StudioPiece> pieces = new List<StudioPiece>();
+		}
+
+		/// <summary>A piece placed: its layout number, item, the layout number of the piece it stands on (0: none) and its cell (from 1; on a piece, its slot and 1).</summary>
+		public class StudioPiece
+		{
+			public int layoutNo;
+			public int itemId;
+			public int baseLayoutNo;
+			public int x;
+			public int y;
+		}
+
+		User Studio(User user)
+		{
+			if (user.studioGiven) return user;
+			user.studioGiven = true;
+			foreach (var item in NewUserFurniture) user.furniture[item.Key] = user.furniture.GetValueOrDefault(item.Key) + item.Value;
+			user.furniture[DefaultStudioBackground] = System.Math.Max(user.furniture.GetValueOrDefault(DefaultStudioBackground), 1);
+			for (int no = 1; no <= StudioSetCount; no++) user.studioSets[no] = new StudioLayout();
+			return user;
+		}
+
+		[UserData]
+		void StudioUserData(Dictionary<string, object> userData, User user)
+		{
+			userData["user_furniture_item"] = FurnitureRows(Studio(user));
+		}
+
+		static List<object> FurnitureRows(User user)
+		{
+			return user.furniture.Select(item => (object)new Dictionary<string, object> { { "item_id", item.Key }, { "num", item.Value } }).ToList();
+		}
+
+		[Answers("studio/top", "studio/layout/top", "studio/layout/set/save", "studio/layout/set/list", "studio/layout/set/get", "studio/layout/set/name")]
+		string StudioLayouts(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			Studio(user);
+			int setNo = Number(action, "set_no");
+			switch (command)
+			{
+			case "studio/top":
+				if (action.TryGetProperty("user_id", out JsonElement other) && other.ToString() != user.userId) return Error(STATUS_ERROR, "USER_NOT_FOUND", "1");
+				result["furniture_layout"] = LayoutData(user.studio, 0);
+				result["chara_assign"] = new Dictionary<string, object> { { "chara_set_no", 0 }, { "name", string.Empty }, { "assign", new object[0] } };
+				result["like_manage_data"] = new Dictionary<string, object> { { "send_count_day", 0 }, { "receive_count_total", 0 }, { "receive_count_day", 0 }, { "receive_count_yesterday", 0 } };
+				result["daily_like_reward"] = new object[0];
+				return Answer(user, result);
+			case "studio/layout/top":
+				result["furniture_list"] = FurnitureRows(user);
+				return Answer(user, result);
+			case "studio/layout/set/list":
+				result["furniture_layout_list"] = user.studioSets.Select(set => (object)LayoutData(set.Value, set.Key)).ToList();
+				return Answer(user, result);
+			}
+			if (setNo != 0 || command != "studio/layout/set/save")
+				if (!user.studioSets.ContainsKey(setNo)) return Error(STATUS_ERROR, "STUDIO_SET_NOT_FOUND", "1");
+			if (command == "studio/layout/set/get")
+			{
+				result["furniture_layout"] = LayoutData(user.studioSets[setNo], setNo);
+				return Answer(user, result);
+			}
+			if (command == "studio/layout/set/name")
+			{
+				string name = Text(action, "name");
+				if (string.IsNullOrEmpty(name) || name.Length > 10) return Error(STATUS_ERROR, "NAME_INVALID", "1");
+				user.studioSets[setNo].name = name;
+				return Answer(user, result);
+			}
+			var layout = new StudioLayout { background = Number(action, "bg_item_id"), name = Text(action, "name") ?? (setNo == 0 ? string.Empty : user.studioSets[setNo].name) };
+			if (action.TryGetProperty("furnitures", out JsonElement pieces) && pieces.ValueKind == JsonValueKind.Array)
+				foreach (JsonElement piece in pieces.EnumerateArray())
+					layout.pieces.Add(new StudioPiece { layoutNo = Number(piece, "layout_no"), itemId = Number(piece, "item_id"), baseLayoutNo = Number(piece, "base_layout_no"), x = Number(piece, "pos_x"), y = Number(piece, "pos_y") });
+			string refused = RefusedLayout(user, layout);
+			if (refused != null) return Error(STATUS_ERROR, refused, "1");
+			if (setNo == 0) user.studio = layout;
+			else user.studioSets[setNo] = layout;
+			return Answer(user, result);
+		}
+
+		/// <summary>Why the user may not save the layout (null: it may): see the file's head.</summary>
+		string RefusedLayout(User user, StudioLayout layout)
+		{
+			var furniture = MasterRows("m_furniture").ToDictionary(row => row["item_id"].GetInt32());
+			if (!furniture.TryGetValue(layout.background, out var bg) || bg["furniture_type"].GetInt32() != 1 || user.furniture.GetValueOrDefault(layout.background) < 1) return "STUDIO_BACKGROUND_NOT_HELD";
+			foreach (var placed in layout.pieces.GroupBy(p => p.itemId))
+				if (!furniture.TryGetValue(placed.Key, out var row) || row["furniture_type"].GetInt32() == 1 || user.furniture.GetValueOrDefault(placed.Key) < placed.Count()) return "STUDIO_ITEM_SHORTAGE";
+			var numbers = layout.pieces.Select(p => p.layoutNo).ToList();
+			if (numbers.Distinct().Count() != numbers.Count) return "STUDIO_LAYOUT_INVALID";
+			foreach (var piece in layout.pieces)
+			{
+				var row = furniture[piece.itemId];
+				bool onGrid = piece.baseLayoutNo == 0
+					? piece.x >= 1 && piece.y >= 1 && piece.x + row["size_x"].GetInt32() - 1 <= StudioGridX && piece.y + row["size_y"].GetInt32() - 1 <= StudioGridY
+					: piece.baseLayoutNo != piece.layoutNo && numbers.Contains(piece.baseLayoutNo) && piece.x >= 1;
+				if (!onGrid) return "STUDIO_LAYOUT_INVALID";
+			}
+			return null;
+		}
+
+		/// <summary>A layout as the client reads it (UserStudioFurniture: furniture_layout, furniture_layout_list's rows).</summary>
+		static Dictionary<string, object> LayoutData(StudioLayout layout, int setNo)
+		{
+			return new Dictionary<string, object>
+			{
+				{ "furniture_set_no", setNo }, { "name", layout.name }, { "bg_item_id", layout.background }, { "layout_count", layout.pieces.Count },
+				{ "layout", layout.pieces.Select(p => (object)new Dictionary<string, object> { { "furniture_set_no", setNo }, { "layout_no", p.layoutNo }, { "base_layout_no", p.baseLayoutNo }, { "item_id", p.itemId }, { "pos_x", p.x }, { "pos_y", p.y } }).ToList() },
+			};
+		}
+	}
+}
