@@ -6,7 +6,8 @@ using Xunit;
 
 /// <summary>
 /// The studio from the running program, as a new user (Host.StartServer: two wooden chairs and a
-/// round table to place, the plain background) plays it by taps.
+/// round table to place, the plain background) plays it by taps: a piece placed and the layout
+/// saved, answered by studio/top on coming back; a layout registered as a studio set and loaded back.
 /// </summary>
 [Collection("PlayerLoop")]
 public class StudioScreenTests
@@ -16,21 +17,9 @@ public class StudioScreenTests
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			// STUDIO_TOP -> the room edit -> the storage, which lists what the user holds of the floor's pieces (the chair and the table).
-			var studio = RunningGame.Open("STUDIO_TOP");
-			PlayerLoop.RunFrames(60);
-			TapField(studio, "btnRoomChange");
-			Assert.True(PlayerLoop.RunUntil(() => Field(studio, "studioState").ToString() == "ROOM_EDIT", 300));
-			PlayerLoop.RunFrames(60);
-			TapField(studio, "btnFurnitureStorage");
-			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureView>().Length == 2, 600));
-			var chair = Object.FindObjectsOfType<StudioFurnitureView>().Single(v => ((MstStudioFurnitureData)Field(v, "furniture")).itemId == 10000101);
-			TapField(chair, "btnDecide");
-			// The chair is put at the middle of the floor's 11 by 5 cells, decided, and the edit confirmed: the layout is saved.
-			Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "10000101@5,2", 600));
-			var edit = Field(studio, "studioEditRoom");
-			TapField(edit, "btnEditDecide");
-			TapField(edit, "btnEditConfilm");
+			var studio = PlaceTheChair();
+			// The edit confirmed: the layout is saved.
+			TapField(Field(studio, "studioEditRoom"), "btnEditConfilm");
 			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("studio/layout/set/save"), 600));
 			var saved = server.FindUser(LoginManager.GetUuid()).studio.pieces.Single();
 			Assert.Equal((10000101, 0, 6, 3), (saved.itemId, saved.baseLayoutNo, saved.x, saved.y));
@@ -40,6 +29,63 @@ public class StudioScreenTests
 			studio = RunningGame.Open("STUDIO_TOP");
 			Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "10000101@5,2", 600));
 		});
+	}
+
+	[Fact]
+	public void AStudioSetSavedIsLoadedBackOntoTheStudio()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var studio = PlaceTheChair();
+
+			// The chair's layout registered as the first studio set (its icon captured, confirmed), then the studio cleared.
+			TapField(SetView(studio, 1), "btnSaveSet");
+			TapField(TopModal<StudioFurnitureSetConfilmModalController>(), "decideButton");
+			TapField(TopModal<ButtonStandardModalController>(), "cancelButton");
+			Assert.Equal(10000101, server.FindUser(LoginManager.GetUuid()).studioSets[1].pieces.Single().itemId);
+			TapField(TopModal<StudioFurnitureSetModalController>(), "cancelButton");
+			TapField(studio, "btnRemoveAll");
+			TapField(TopModal<ButtonStandardModalController>(), "decideButton");
+			Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "", 300));
+
+			// Loaded back from the set list (studio/layout/set/get): the chair stands where it stood.
+			TapField(SetView(studio, 1), "btnLoadSet");
+			TapField(TopModal<StudioFurnitureSetConfilmModalController>(), "decideButton");
+			Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "10000101@5,2", 600));
+		});
+	}
+
+	/// <summary>STUDIO_TOP -> the room edit -> the storage, which lists what the user holds of the floor's pieces (the chair and the table); the chair taken is put at the middle of the floor's 11 by 5 cells and decided.</summary>
+	static PanelController PlaceTheChair()
+	{
+		var studio = RunningGame.Open("STUDIO_TOP");
+		PlayerLoop.RunFrames(60);
+		TapField(studio, "btnRoomChange");
+		Assert.True(PlayerLoop.RunUntil(() => Field(studio, "studioState").ToString() == "ROOM_EDIT", 300));
+		PlayerLoop.RunFrames(60);
+		TapField(studio, "btnFurnitureStorage");
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureView>().Length == 2, 600));
+		TapField(Object.FindObjectsOfType<StudioFurnitureView>().Single(v => ((MstStudioFurnitureData)Field(v, "furniture")).itemId == 10000101), "btnDecide");
+		Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "10000101@5,2", 600));
+		TapField(Field(studio, "studioEditRoom"), "btnEditDecide");
+		return studio;
+	}
+
+	/// <summary>Opens the studio set list from the room edit and takes a set's row.</summary>
+	static StudioFurnitureSetView SetView(PanelController studio, int setNo)
+	{
+		TapField(studio, "btnStudioSet");
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureSetView>().Length == 3, 600));
+		PlayerLoop.RunFrames(30);
+		return Object.FindObjectsOfType<StudioFurnitureSetView>().Single(v => ((UserStudioFurniture)Field(v, "furnitureSetData")).furnitureSetId == setNo);
+	}
+
+	/// <summary>The modal on top once it is open.</summary>
+	static T TopModal<T>() where T : ModalController
+	{
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T, 600), typeof(T).Name + " did not open");
+		PlayerLoop.RunFrames(30);
+		return (T)AppMgrs.modal.currentModalCtrl.Last();
 	}
 
 	/// <summary>The pieces standing on the studio's floor: item@x,y of each.</summary>

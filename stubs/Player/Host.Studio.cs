@@ -29,6 +29,13 @@ namespace Player
 				PrefabValues.Add(("Prefabs/Studio/Parts/Object/StudioItemImg_" + name, "parentObject", null));
 			}
 			PrefabValues.Add(("Prefabs/Studio/Parts/Object/StudioItemImg_FloorTable", "_isPlacableOn", true));
+			// The studio set list's capture (the set's icon) is a prefab of its own that the list instantiates, not a part of the list; its camera renders into a texture the capture reads.
+			var setList = Resources.Load<GameObject>("Prefabs/Modal/Studio/StudioFurnitureSetModal").GetComponent<StudioFurnitureSetModalController>();
+			var captureField = FieldOf(typeof(StudioFurnitureSetModalController), "capturePrefab");
+			Object.DestroyImmediate(((Component)captureField.GetValue(setList)).gameObject);
+			var capture = Resources.Load<GameObject>("Prefabs/Studio/CaptureStudioIcon").GetComponent<CaptureStudioIcon>();
+			FieldOf(typeof(CaptureView), "RenderTextureRef").SetValue(capture, new RenderTexture(720, 480, 24));
+			captureField.SetValue(setList, capture);
 		}
 	}
 }
