@@ -7,7 +7,8 @@ using Xunit;
 /// <summary>
 /// The studio from the running program, as a new user (Host.StartServer: two wooden chairs and a
 /// round table to place, the plain background) plays it by taps: a piece placed and the layout
-/// saved, answered by studio/top on coming back; a layout registered as a studio set and loaded back.
+/// saved, answered by studio/top on coming back; a layout registered as a studio set and loaded back;
+/// a character set in the studio, registered as a character set and loaded back.
 /// </summary>
 [Collection("PlayerLoop")]
 public class StudioScreenTests
@@ -53,6 +54,64 @@ public class StudioScreenTests
 			TapField(TopModal<StudioFurnitureSetConfilmModalController>(), "decideButton");
 			Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "10000101@5,2", 600));
 		});
+	}
+
+	[Fact]
+	public void ACharacterSetSavedInThePhotoModeIsLoadedBackIntoTheStudio()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			var studio = RunningGame.Open("STUDIO_TOP");
+			PlayerLoop.RunFrames(60);
+			// The new user's first character chosen to stand in the studio (studio/chara/edit/member keeps it, in its uniform).
+			ToggleChara(studio, "btnChara", 1);
+			Assert.True(PlayerLoop.RunUntil(() => StudioCharas() == "1" && user.studioCharas.charas.Count == 1, 600));
+			Assert.Equal((1, 101), (user.studioCharas.charas[0].chara, user.studioCharas.charas[0].costume));
+
+			// In the photo mode, registered as the first character set, then taken out of the studio.
+			TapField(studio, "btnPhotoMode");
+			Assert.True(PlayerLoop.RunUntil(() => Field(studio, "studioState").ToString() == "PHOTO", 300));
+			PlayerLoop.RunFrames(60);
+			TapField(CharaSetView(studio, 1), "btnSaveSet");
+			TapField(TopModal<StudioCharaSetConfilmModalController>(), "decideButton");
+			TapField(TopModal<ButtonStandardModalController>(), "cancelButton");
+			Assert.Equal(1, user.studioCharaSets[1].charas.Single().chara);
+			TapField(TopModal<StudioCharaSetModalController>(), "cancelButton");
+			ToggleChara(studio, "btnCharaSelect", 1);
+			Assert.True(PlayerLoop.RunUntil(() => StudioCharas() == "" && user.studioCharas.charas.Count == 0, 600));
+
+			// The set loaded (studio/chara/set/load): the character stands in the studio again.
+			TapField(CharaSetView(studio, 1), "btnLoadSet");
+			TapField(TopModal<StudioCharaSetConfilmModalController>(), "decideButton");
+			Assert.True(PlayerLoop.RunUntil(() => StudioCharas() == "1", 600));
+			Assert.Equal(1, user.studioCharas.charas.Single().chara);
+		});
+	}
+
+	/// <summary>Opens the character choice by a button of the studio, taps the character's icon (chosen or not) and decides.</summary>
+	static void ToggleChara(PanelController studio, string button, int charaId)
+	{
+		TapField(studio, button);
+		var modal = TopModal<StudioCharaSelectModalController>();
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioCharaIconView>().Length == 3, 300));
+		TapField(Object.FindObjectsOfType<StudioCharaIconView>().Single(v => ((MstCharaData)Field(v, "mCharaData")).charaId == charaId), "btnSelect");
+		TapField(modal, "decideButton");
+	}
+
+	/// <summary>The characters standing in the studio, by chara id.</summary>
+	static string StudioCharas()
+	{
+		return string.Join(" ", StudioManager.instance.GetStudioCharaList().Select(c => c.mChara.charaId));
+	}
+
+	/// <summary>Opens the character set list of the photo mode and takes a set's row.</summary>
+	static StudioCharaSetView CharaSetView(PanelController studio, int setNo)
+	{
+		TapField(studio, "btnLoadCharaSetting");
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioCharaSetView>().Length == 3, 600));
+		PlayerLoop.RunFrames(30);
+		return Object.FindObjectsOfType<StudioCharaSetView>().Single(v => ((StudioCharaSetView.Data)Field(v, "charaSetData")).setNo == setNo);
 	}
 
 	/// <summary>STUDIO_TOP -> the room edit -> the storage, which lists what the user holds of the floor's pieces (the chair and the table); the chair taken is put at the middle of the floor's 11 by 5 cells and decided.</summary>

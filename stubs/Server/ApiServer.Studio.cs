@@ -13,6 +13,16 @@
 //   a piece stands off the grid (11 by 5 cells) or on a layout number that is not in the layout.
 // studio/layout/set/list sends the sets, studio/layout/set/get one set's layout (the studio keeps
 //   its own until it is saved), studio/layout/set/name renames a set.
+// Characters: the ones standing in the studio (chara_assign: each with its costume and photo
+//   motion) and StudioSetCount character sets. studio/chara/edit/member keeps the characters sent
+//   as the studio's (set_no 0), studio/chara/set/save into a set (its name kept, or the name sent);
+//   refused when a character is not the user's, twice in it, more than StudioCharaMax, or in a
+//   costume that the user does not hold or that is not the character's (ms_costume).
+//   studio/chara/set/list sends the sets (chara_set_list: their characters), studio/chara/set/load
+//   puts a set's characters in the studio and answers them, studio/chara/set/name renames a set;
+//   studio/chara/edit/costume and studio/chara/edit/motion change a character's costume or motion
+//   in the studio; studio/chara/top answers the studio's characters. No motion is released (no
+//   studio motion in the master data): common_motion_list and release_info_list are not sent.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -30,6 +40,8 @@ namespace Server
 		const int StudioSetCount = 3;
 		/// <summary>StudioManager.GRID_X, GRID_Y: the cells of each surface of the studio.</summary>
 		const int StudioGridX = 11, StudioGridY = 5;
+		/// <summary>StudioPanelController.charaMaxCnt: the characters that stand in the studio at most.</summary>
+		const int StudioCharaMax = 6;
 
 		public partial class User
 		{
@@ -40,6 +52,16 @@ namespace Server
 			/// <summary>The studio's layout (set 0) and the studio sets (set_no 1 ..).</summary>
 			public StudioLayout studio = new StudioLayout();
 			public readonly SortedDictionary<int, StudioLayout> studioSets = new SortedDictionary<int, StudioLayout>();
+			/// <summary>The characters in the studio (set 0) and the character sets (set_no 1 ..).</summary>
+			public StudioCharas studioCharas = new StudioCharas();
+			public readonly SortedDictionary<int, StudioCharas> studioCharaSets = new SortedDictionary<int, StudioCharas>();
+		}
+
+		/// <summary>Characters set in the studio: the set's name (sets only) and each character with its costume (ms_costume item id) and photo motion (0: none).</summary>
+		public class StudioCharas
+		{
+			public string name = string.Empty;
+			public List<(int chara, int costume, int motion)> charas = new List<(int chara, int costume, int motion)>();
 		}
 
 		/// <summary>A studio layout: its name (sets only), background and the pieces placed.</summary>
@@ -66,7 +88,7 @@ namespace Server
 			user.studioGiven = true;
 			foreach (var item in NewUserFurniture) user.furniture[item.Key] = user.furniture.GetValueOrDefault(item.Key) + item.Value;
 			user.furniture[DefaultStudioBackground] = System.Math.Max(user.furniture.GetValueOrDefault(DefaultStudioBackground), 1);
-			for (int no = 1; no <= StudioSetCount; no++) user.studioSets[no] = new StudioLayout();
+			for (int no = 1; no <= StudioSetCount; no++) { user.studioSets[no] = new StudioLayout(); user.studioCharaSets[no] = new StudioCharas(); }
 			return user;
 		}
 
@@ -91,7 +113,7 @@ namespace Server
 			case "studio/top":
 				if (action.TryGetProperty("user_id", out JsonElement other) && other.ToString() != user.userId) return Error(STATUS_ERROR, "USER_NOT_FOUND", "1");
 				result["furniture_layout"] = LayoutData(user.studio, 0);
-				result["chara_assign"] = new Dictionary<string, object> { { "chara_set_no", 0 }, { "name", string.Empty }, { "assign", new object[0] } };
+				result["chara_assign"] = CharaAssign(user.studioCharas, 0);
 				result["like_manage_data"] = new Dictionary<string, object> { { "send_count_day", 0 }, { "receive_count_total", 0 }, { "receive_count_day", 0 }, { "receive_count_yesterday", 0 } };
 				result["daily_like_reward"] = new object[0];
 				return Answer(user, result);
@@ -145,6 +167,76 @@ namespace Server
 				if (!onGrid) return "STUDIO_LAYOUT_INVALID";
 			}
 			return null;
+		}
+
+		[Answers("studio/chara/top", "studio/chara/edit/member", "studio/chara/edit/costume", "studio/chara/edit/motion", "studio/chara/set/list", "studio/chara/set/save", "studio/chara/set/load", "studio/chara/set/name")]
+		string StudioCharaSets(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			Studio(Apartment(user));
+			int setNo = Number(action, "set_no");
+			StudioCharas set = null;
+			if (command.StartsWith("studio/chara/set/") && command != "studio/chara/set/list" && !user.studioCharaSets.TryGetValue(setNo, out set)) return Error(STATUS_ERROR, "STUDIO_SET_NOT_FOUND", "1");
+			switch (command)
+			{
+			case "studio/chara/set/list":
+				result["chara_set_list"] = user.studioCharaSets.Select(s => (object)new Dictionary<string, object> { { "chara_set_no", s.Key }, { "name", s.Value.name }, { "chara_ids", s.Value.charas.Select(c => c.chara).ToList() } }).ToList();
+				return Answer(user, result);
+			case "studio/chara/set/name":
+				string name = Text(action, "name");
+				if (string.IsNullOrEmpty(name) || name.Length > 10) return Error(STATUS_ERROR, "NAME_INVALID", "1");
+				set.name = name;
+				return Answer(user, result);
+			case "studio/chara/set/load":
+				user.studioCharas = new StudioCharas { charas = new List<(int, int, int)>(set.charas) };
+				break;
+			case "studio/chara/edit/costume":
+			case "studio/chara/edit/motion":
+				int at = user.studioCharas.charas.FindIndex(c => c.chara == Number(action, "chara_id"));
+				if (at < 0) return Error(STATUS_ERROR, "CHARA_NOT_FOUND", "1");
+				var edited = user.studioCharas.charas[at];
+				if (command.EndsWith("costume")) edited.costume = Number(action, "item_id");
+				else edited.motion = Number(action, "motion_id");
+				var changed = new StudioCharas { charas = new List<(int, int, int)>(user.studioCharas.charas) };
+				changed.charas[at] = edited;
+				if (RefusedCharas(user, changed) is string refusedEdit) return Error(STATUS_ERROR, refusedEdit, "1");
+				user.studioCharas = changed;
+				break;
+			case "studio/chara/edit/member":
+			case "studio/chara/set/save":
+				var sent = new StudioCharas { name = Text(action, "name") ?? (set?.name ?? string.Empty) };
+				if (action.TryGetProperty("charas", out JsonElement charas) && charas.ValueKind == JsonValueKind.Array)
+					foreach (JsonElement c in charas.EnumerateArray()) sent.charas.Add((Number(c, "chara_id"), Number(c, "costume_item_id"), Number(c, "motion_id")));
+				if (RefusedCharas(user, sent) is string refused) return Error(STATUS_ERROR, refused, "1");
+				if (command == "studio/chara/set/save") { user.studioCharaSets[setNo] = sent; return Answer(user, result); }
+				sent.name = string.Empty;
+				user.studioCharas = sent;
+				break;
+			}
+			result["chara_assign"] = CharaAssign(user.studioCharas, 0);
+			return Answer(user, result);
+		}
+
+		/// <summary>Why the user may not set these characters in the studio (null: it may): see the file's head.</summary>
+		string RefusedCharas(User user, StudioCharas set)
+		{
+			if (set.charas.Count > StudioCharaMax || set.charas.Select(c => c.chara).Distinct().Count() != set.charas.Count) return "STUDIO_CHARA_INVALID";
+			var costumes = MasterRows("ms_costume").ToDictionary(row => row["item_id"].GetInt32(), row => row["chara_id"].GetInt32());
+			foreach (var (chara, costume, _) in set.charas)
+			{
+				if (!user.charas.ContainsKey(chara)) return "CHARA_NOT_FOUND";
+				if (!user.costumes.Contains(costume) || costumes.GetValueOrDefault(costume) != chara) return "COSTUME_NOT_FOUND";
+			}
+			return null;
+		}
+
+		/// <summary>Characters set as the client reads them (UserStudioCharaSet: chara_assign).</summary>
+		static Dictionary<string, object> CharaAssign(StudioCharas set, int setNo)
+		{
+			return new Dictionary<string, object>
+			{
+				{ "chara_set_no", setNo }, { "name", set.name },
+				{ "assign", set.charas.Select((c, i) => (object)new Dictionary<string, object> { { "assign_no", i + 1 }, { "chara_id", c.chara }, { "costume_item_id", c.costume }, { "motion_id", c.motion } }).ToList() },
+			};
 		}
 
 		/// <summary>A layout as the client reads it (UserStudioFurniture: furniture_layout, furniture_layout_list's rows).</summary>
