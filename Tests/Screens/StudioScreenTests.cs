@@ -1,14 +1,14 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using static ApartmentScreenTests;
 
 /// <summary>
 /// The studio from the running program, as a new user (Host.StartServer: two wooden chairs and a
 /// round table to place, the plain background) plays it by taps: a piece placed and the layout
 /// saved, answered by studio/top on coming back; a layout registered as a studio set and loaded back;
-/// a character set in the studio, registered as a character set and loaded back.
+/// a character set in the studio, registered as a character set and loaded back. The taps, fields
+/// and modals are read as the apartment's tests read them.
 /// </summary>
 [Collection("PlayerLoop")]
 public class StudioScreenTests
@@ -139,36 +139,9 @@ public class StudioScreenTests
 		return Object.FindObjectsOfType<StudioFurnitureSetView>().Single(v => ((UserStudioFurniture)Field(v, "furnitureSetData")).furnitureSetId == setNo);
 	}
 
-	/// <summary>The modal on top once it is open.</summary>
-	static T TopModal<T>() where T : ModalController
-	{
-		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T, 600), typeof(T).Name + " did not open");
-		PlayerLoop.RunFrames(30);
-		return (T)AppMgrs.modal.currentModalCtrl.Last();
-	}
-
 	/// <summary>The pieces standing on the studio's floor: item@x,y of each.</summary>
 	static string Pieces(PanelController studio)
 	{
 		return string.Join(" ", ((Transform)Field(studio, "trnFloorRoot")).GetComponentsInChildren<StudioObjectImageView>().Select(o => o.itemId + "@" + o.nowGridPos.x + "," + o.nowGridPos.y));
-	}
-
-	static object Field(object owner, string name)
-	{
-		for (var t = owner.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) return f.GetValue(owner);
-		}
-		return null;
-	}
-
-	/// <summary>Taps a view's button as a player does, a moment after the last tap (ButtonComponent takes two taps of a button within 0.2 s of real time for a double click).</summary>
-	static void TapField(object owner, string name)
-	{
-		System.Threading.Thread.Sleep(250);
-		PlayerLoop.RunFrame();
-		Player.Host.Tap((Component)Field(owner, name));
-		PlayerLoop.RunFrames(10);
 	}
 }
