@@ -3,7 +3,9 @@
 // which the ADV player and the outing result load as CharaImageView) carry that view and its body
 // image, the child "main" (CharaImageView.Awake takes it by name). The studio's pieces
 // (Prefabs/Studio/Parts/Object/StudioItemImg_<surface>, as MstStudioFurnitureData names them) are
-// StudioObjectImageViews serialized with their surface (a table, FloorTable, also takes pieces on it).
+// StudioObjectImageViews serialized with their surface (a table, FloorTable, also takes pieces on it),
+// standing on no other piece. The studio set list's capture (CaptureStudioIcon) is a prefab of its
+// own with its camera's render texture.
 using UnityEngine;
 
 namespace Player
@@ -21,7 +23,7 @@ namespace Player
 				var figure = Resources.Load<GameObject>("Prefabs/Characters/Actor/" + actor);
 				Placeholder.Prefab("main", typeof(UnityEngine.UI.Image)).transform.SetParent(figure.transform, false);
 			}
-			foreach (var (name, surface) in new[] { ("Floor", Studio.LAYOUT_TYPE.FLOOR), ("FloorTable", Studio.LAYOUT_TYPE.FLOOR), ("Wall", Studio.LAYOUT_TYPE.WALL), ("Celling", Studio.LAYOUT_TYPE.CELLING), ("Bg", Studio.LAYOUT_TYPE.CELLING) })
+			foreach (var (name, surface) in new[] { ("Floor", Studio.LAYOUT_TYPE.FLOOR), ("FloorTable", Studio.LAYOUT_TYPE.FLOOR), ("Wall", Studio.LAYOUT_TYPE.WALL), ("Celling", Studio.LAYOUT_TYPE.CELLING) })
 			{
 				PrefabParts["StudioItemImg_" + name] = new[] { typeof(StudioObjectImageView) };
 				PrefabValues.Add(("Prefabs/Studio/Parts/Object/StudioItemImg_" + name, "_layoutType", surface));
