@@ -1,0 +1,43 @@
+// The host's part for the studio and the outing's story (issue 23's studio half): what the real
+// prefabs hold. The characters' standing figures (Prefabs/Characters/Actor/chara_<prefix>_<resource>,
+// which the ADV player and the outing result load as CharaImageView) carry that view and its body
+// image, the child "main" (CharaImageView.Awake takes it by name). The studio's pieces
+// (Prefabs/Studio/Parts/Object/StudioItemImg_<surface>, as MstStudioFurnitureData names them) are
+// StudioObjectImageViews serialized with their surface (a table, FloorTable, also takes pieces on it),
+// standing on no other piece. The studio set list's capture (CaptureStudioIcon) is a prefab of its
+// own with its camera's render texture.
+using UnityEngine;
+
+namespace Player
+{
+	public static partial class Host
+	{
+		[HostParts]
+		static void StudioParts()
+		{
+			// The standing figures of the new user's characters in their uniforms (costumes 101, 201, 301).
+			foreach (string actor in new[] { "chara_c01_0001", "chara_c02_0001", "chara_c03_0001" })
+			{
+				PrefabParts[actor] = new[] { typeof(CharaImageView) };
+				Placeholder.Parts[actor] = PrefabParts[actor];
+				var figure = Resources.Load<GameObject>("Prefabs/Characters/Actor/" + actor);
+				Placeholder.Prefab("main", typeof(UnityEngine.UI.Image)).transform.SetParent(figure.transform, false);
+			}
+			foreach (var (name, surface) in new[] { ("Floor", Studio.LAYOUT_TYPE.FLOOR), ("FloorTable", Studio.LAYOUT_TYPE.FLOOR), ("Wall", Studio.LAYOUT_TYPE.WALL), ("Celling", Studio.LAYOUT_TYPE.CELLING) })
+			{
+				PrefabParts["StudioItemImg_" + name] = new[] { typeof(StudioObjectImageView) };
+				PrefabValues.Add(("Prefabs/Studio/Parts/Object/StudioItemImg_" + name, "_layoutType", surface));
+				// A piece stands on nothing as it is loaded (its public parentObject is empty in the prefab).
+				PrefabValues.Add(("Prefabs/Studio/Parts/Object/StudioItemImg_" + name, "parentObject", null));
+			}
+			PrefabValues.Add(("Prefabs/Studio/Parts/Object/StudioItemImg_FloorTable", "_isPlacableOn", true));
+			// The studio set list's capture (the set's icon) is a prefab of its own that the list instantiates, not a part of the list; its camera renders into a texture the capture reads.
+			var setList = Resources.Load<GameObject>("Prefabs/Modal/Studio/StudioFurnitureSetModal").GetComponent<StudioFurnitureSetModalController>();
+			var captureField = FieldOf(typeof(StudioFurnitureSetModalController), "capturePrefab");
+			Object.DestroyImmediate(((Component)captureField.GetValue(setList)).gameObject);
+			var capture = Resources.Load<GameObject>("Prefabs/Studio/CaptureStudioIcon").GetComponent<CaptureStudioIcon>();
+			FieldOf(typeof(CaptureView), "RenderTextureRef").SetValue(capture, new RenderTexture(720, 480, 24));
+			captureField.SetValue(setList, capture);
+		}
+	}
+}
