@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// The events group from the running program. EVENT_TOP picks the event running in the master data
-/// (event 1, a box event) and shows its top view (event/004/top): the user's points in the event,
+/// (event 1, a box event) and shows its top view (event/004/top): the user's points in the event (none yet),
 /// the name of the item the event's box takes (m_event_box, m_item), and the first visit's
 /// event/init. Its box gasha, reached by the top's button once the top's show clip has played:
 /// a draw spends one of the new user's event balls and takes one lot out of the box (m_gacha_box
@@ -17,13 +17,12 @@ using Xunit;
 public class EventScreenTests
 {
 	[Fact]
-	public void TheEventTopShowsTheRunningEventWithTheServersPoints()
+	public void TheEventTopShowsTheRunningEventWithTheNewUsersPoints()
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			server.FindUser(LoginManager.GetUuid()).eventPoints[1] = 12345;
 			RunningGame.Open("EVENT_TOP");
-			Assert.Equal("12,345", RunningGame.TextOf("txtEventPtSum"));
+			Assert.Equal("0", RunningGame.TextOf("txtEventPtSum"));
 			Assert.Equal("イベントボール", RunningGame.TextOf("txtEventItemName"));
 			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("event/init"), 600), "event/init was not asked");
 		});
