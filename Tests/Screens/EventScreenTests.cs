@@ -69,6 +69,54 @@ public class EventScreenTests
 		});
 	}
 
+	[Fact]
+	public void TheSugorokuLiveOnASongsCellGivesTheEventsPointsAsMedals()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var panel = RunningGame.Open("SUGOROKU_TOP");
+			var place = server.FindUser(LoginManager.GetUuid()).sugoroku[2];
+			// The dice, until the piece stands on a song's cell (a treasure cell holds no song).
+			for (int throws = 1; place.status != "live" && throws <= 4; throws++)
+			{
+				PlayerLoop.RunFrames(120);
+				Player.Host.Tap(Field<ButtonComponent>(panel, "diceButton"));
+				Assert.True(PlayerLoop.RunUntil(() => server.Received.Count(c => c == "event/002/dice") == throws, 600), "the dice was not thrown");
+				PlayerLoop.RunFrames(600);
+			}
+			Assert.Equal(("live", 1001), (place.status, place.liveId));
+
+			Player.Host.Tap(Field<ButtonComponent>(panel, "liveButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "SUGOROKU_FINAL_CONFILM" && !Syrobex.PageManager.IsProcess(), 600), Page());
+			var play = new RhythmStage();
+			PlayerLoop.RunFrames(120);
+			System.Threading.Thread.Sleep(250);   // a player's next tap, a moment later (ButtonComponent drops a tap 0.1 s after another)
+			PlayerLoop.RunFrame();
+			Player.Host.Tap(Object.FindObjectsOfType<ButtonComponent>().Single(b => b.name == "playButton" && b.transform.parent == Syrobex.PageManager.Instance.currentPanelCtrl.transform));
+			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame", 1800), string.Join(",", server.Received.TakeLast(3)) + Page());
+			Assert.True(play.PlayToResult());
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_RESULT", 1200), Page());
+			// The result's next button (its taps count 0.7 s apart) through the play, the exp, the points got (EventCollectResultGetModal, closed) to the board.
+			for (int i = 0; i < 15 && Page() != "SUGOROKU_TOP"; i++)
+			{
+				PlayerLoop.RunFrames(60);
+				System.Threading.Thread.Sleep(750);
+				PlayerLoop.RunFrame();
+				if (Object.FindObjectOfType<EventCollectGetModalController>() is EventCollectGetModalController got && got.displayed) Player.Host.Tap(Field<ButtonComponent>(got, "cancelButton"));
+				else if (Page() == "LIVE_RESULT") Player.Host.Tap(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "btnNext"));
+			}
+			Assert.Equal("SUGOROKU_TOP", Page());
+			// No note tapped: grade C, m_event_live's 100 points, kept as the event's points and as medals on the board, which shows them.
+			var user = server.FindUser(LoginManager.GetUuid());
+			Assert.Equal(100, user.eventPoints[2]);
+			Assert.InRange(place.point, 100, 100 + server.Received.Count(c => c == "event/002/dice"));   // and a medal a treasure cell passed on the way
+			Assert.Null(place.status);
+			Assert.True(PlayerLoop.RunUntil(() => Field<UnityEngine.UI.Text>(Object.FindObjectOfType<SugorokuPageController>(), "eventPointText")?.text == place.point.ToString(), 600));
+		});
+	}
+
+	static string Page() => Syrobex.PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName;
+
 	static T Field<T>(object target, string name)
 	{
 		return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);

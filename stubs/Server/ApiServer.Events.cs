@@ -11,8 +11,19 @@
 //   one die (1-6) and moves the user's piece on the board of the lap (m_event_sugoroku_lap's
 //   mass_group, its cells m_event_sugoroku_cell): on or past the last cell the lap ends (the
 //   client counts the last cell as the goal; the next lap from the start cell); a treasure cell gives one of the event's sugoroku items
-//   (m_event_sugoroku item_id); a cell that is neither holds the event's live (m_event_live, its
-//   song: sugoroku_status "live").
+//   (m_event_sugoroku item_id, the medal the exchange is paid with: the board's exchange_point); a
+//   cell that is neither holds the event's live (m_event_live, its song: sugoroku_status "live").
+// The sugoroku live: event/002/live/start takes the live of the cell the user stands on (another
+//   live, or none: refused) and starts it as live/start does (AP, unit, token); event/002/live/result
+//   counts it as live/result does and gives the event's points of the grade (m_event_live
+//   event_point_grade_s (S and above), _a, _b, _c) to the user's event points and as medals to the
+//   board's exchange_point (sugoroku_result), the dice next; event/002/live/salvage ends the result
+//   as live/salvage does.
+// The sugoroku exchange: event/002/reward sends the board and the exchanges made (exchange_list:
+//   exchange_id, exchange_count); event/002/reward/exchange (exchange_id, num) trades num times an
+//   m_event_exchange row of the event in its valid_from..valid_to: point medals each (exchange_point)
+//   and its m_event_exchange_cost rows (cost_id: item_id, num) of the user's consumable items, up to
+//   max trades unless is_infinity; gives item_id x num each and sends it (get_items).
 // Event items (user_data event_item) are the user's items of each event (EventItems).
 using System;
 using System.Collections.Generic;
@@ -27,6 +38,8 @@ namespace Server
 		{
 			/// <summary>The event items the user holds (item id to count), sent in user_data (event_item).</summary>
 			public readonly SortedDictionary<int, int> eventItems = new SortedDictionary<int, int>();
+			/// <summary>The exchanges the user has made (m_event_exchange id to the number of trades).</summary>
+			public readonly Dictionary<int, int> exchanges = new Dictionary<int, int>();
 			/// <summary>The user's box of each box gasha (gasha id to it).</summary>
 			public readonly Dictionary<int, Box> boxes = new Dictionary<int, Box>();
 		}
@@ -145,7 +158,7 @@ namespace Server
 			else if (cells[place.cell]["is_treasure"].GetBoolean())
 			{
 				var sugoroku = MasterRows("m_event_sugoroku").First(r => r["event_id"].GetInt32() == eventId);
-				Give(user, sugoroku["item_id"].GetInt32(), 1);
+				place.point++;
 				got.Add(new Dictionary<string, object> { { "item_id", sugoroku["item_id"].GetInt32() }, { "item_type", ItemType(sugoroku["item_id"].GetInt32()) }, { "num", 1 } });
 			}
 			else
@@ -164,6 +177,67 @@ namespace Server
 			result["event_item"] = EventItemRows(user);
 			result["get_items"] = new Dictionary<string, object> { { "item", got } };
 			result["get_main_story_ids"] = new object[0];
+			return Answer(user, result, true);
+		}
+
+		[Answers("event/002/live/start", "event/002/live/result", "event/002/live/salvage")]
+		string SugorokuLive(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int eventId = Number(action, "event_id");
+			if (command == "event/002/live/salvage") return LiveSalvage(command, user, action, result);
+			if (!user.sugoroku.TryGetValue(eventId, out Sugoroku place)) return Error(STATUS_ERROR, "EVENT_NOT_FOUND", "1");
+			if (command == "event/002/live/start")
+			{
+				if (place.status != "live" || place.liveId != Number(action, "live_id")) return Error(STATUS_ERROR, "LIVE_NOT_PLAYABLE", "108802");
+				return LiveStart(command, user, action, result);
+			}
+			string answer = LiveResult(command, user, action, result);
+			if (!result.TryGetValue("grade", out object grade)) return answer;
+			var eventLive = MasterRows("m_event_live").First(r => r["event_id"].GetInt32() == eventId && r["live_id"].GetInt32() == place.liveId);
+			string column = (string)grade == "A" || (string)grade == "B" || (string)grade == "C" ? ((string)grade).ToLower() : "s";
+			int points = eventLive["event_point_grade_" + column].GetInt32();
+			int before = user.eventPoints.GetValueOrDefault(eventId);
+			user.eventPoints[eventId] = before + points;
+			place.point += points;
+			place.status = null;
+			place.musicId = place.liveId = 0;
+			var data = EventUserData(user, eventId);
+			data["event_point_before"] = before;
+			result["event_user_data"] = data;
+			result["sugoroku_data"] = SugorokuData(user, eventId);
+			result["sugoroku_result"] = new Dictionary<string, object> { { "mission_clear", false }, { "clear_point", points }, { "clear_bonus", 0 }, { "mission_point", 0 }, { "mission_bonus", 0 }, { "result_point", points }, { "result_bonus", 0 }, { "total_point", user.eventPoints[eventId] } };
+			return Answer(user, result, true);
+		}
+
+		[Answers("event/002/reward", "event/002/reward/exchange")]
+		string SugorokuExchange(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int eventId = Number(action, "event_id");
+			var got = new List<object>();
+			if (command == "event/002/reward/exchange")
+			{
+				int id = Number(action, "exchange_id"), num = Number(action, "num");
+				var row = MasterRows("m_event_exchange").FirstOrDefault(r => r["exchange_id"].GetInt32() == id && r["event_id"].GetInt32() == eventId);
+				var place = user.sugoroku.GetValueOrDefault(eventId);
+				if (row == null || place == null || num < 1 || DateTime.Now < DateTime.Parse(row["valid_from"].GetString()) || DateTime.Now > DateTime.Parse(row["valid_to"].GetString()))
+					return Error(STATUS_ERROR, "EXCHANGE_NOT_FOUND", "1");
+				int made = user.exchanges.GetValueOrDefault(id);
+				if (!row["is_infinity"].GetBoolean() && made + num > row["max"].GetInt32()) return Error(STATUS_ERROR, "EXCHANGE_COUNT_OVER", "1");
+				var costs = MasterRows("m_event_exchange_cost").Where(r => r["cost_id"].GetInt32() == row["cost_id"].GetInt32()).ToList();
+				if (place.point < row["point"].GetInt32() * num || costs.Any(c => user.consumableItems.GetValueOrDefault(c["item_id"].GetInt32()) < c["num"].GetInt32() * num))
+					return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
+				place.point -= row["point"].GetInt32() * num;
+				foreach (var c in costs) user.consumableItems[c["item_id"].GetInt32()] -= c["num"].GetInt32() * num;
+				user.exchanges[id] = made + num;
+				int itemId = row["item_id"].GetInt32();
+				Give(user, itemId, row["num"].GetInt32() * num);
+				got.Add(new Dictionary<string, object> { { "item_id", itemId }, { "item_type", ItemType(itemId) }, { "num", row["num"].GetInt32() * num } });
+				result["get_items"] = new Dictionary<string, object> { { "item", got } };
+			}
+			result["event_user_data"] = EventUserData(user, eventId);
+			result["sugoroku_data"] = SugorokuData(user, eventId);
+			result["exchange_list"] = user.exchanges.Select(e => (object)new Dictionary<string, object> { { "exchange_id", e.Key }, { "exchange_count", e.Value } }).ToList();
+			result["event_item"] = EventItemRows(user);
 			return Answer(user, result, true);
 		}
 

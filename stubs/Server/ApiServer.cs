@@ -28,8 +28,7 @@
 //   (eventPoints) and whether event/init has been called for it; event/ranking/list ranks the users
 //   by their points in the event (users without points are not ranked: rank 0); event/002/top (a
 //   sugoroku event's top) sends the user's place on the board (sugoroku) and the event's stories of
-//   the published m_event_story, released by the lap; event/002/reward (its exchange) that place
-//   and no exchanges made.
+//   the published m_event_story, released by the lap; its exchange and lives: ApiServer.Events.cs.
 // Social: friends in ApiServer.Other.cs; scrounge/top the user's sharing state (asking for no item, no contribution), no
 //   avatar items, no other user's asks, and the sharing rules (ScroungeDefine).
 // Park: park/top tells the user's first visit (is_first_enter, once); park/atraction/top is the run
@@ -424,12 +423,6 @@ namespace Server
 					result["event_user_data"] = EventUserData(current, Number(action, "event_id"));
 					result["sugoroku_data"] = SugorokuData(current, Number(action, "event_id"));
 					result["released_story"] = ReleasedStories(current, Number(action, "event_id"));
-					return Answer(current, result);
-				case "event/002/reward":
-					// The sugoroku event's exchange: the user's place on the board and no exchanges made yet.
-					result["event_user_data"] = EventUserData(current, Number(action, "event_id"));
-					result["sugoroku_data"] = SugorokuData(current, Number(action, "event_id"));
-					result["exchange_list"] = new object[0];
 					return Answer(current, result);
 				case "event/ranking/list":
 					return Answer(current, EventRanking(current, Number(action, "event_id"), Number(action, "page")));
