@@ -11,7 +11,10 @@ using Xunit;
 /// a draw spends one of the new user's event balls and takes one lot out of the box (m_gacha_box
 /// 1001's first box: 10 lots), which the page counts once the player closes the draw's result.
 /// SUGOROKU_TOP's dice (event 2) spends the dice's AP and the piece on the map goes to the cell
-/// the server moved the user to.
+/// the server moved the user to. On a song's cell, its live (SUGOROKU_FINAL_CONFILM, event/002/live/start,
+/// OtoGame, LIVE_RESULT with event/002/live/result) gives the grade's event points, kept by the server
+/// as the user's points and as medals, which the board shows; the exchange (EXCHANGE) trades them for
+/// an m_event_exchange row's item.
 /// </summary>
 [Collection("PlayerLoop")]
 public class EventScreenTests
@@ -74,45 +77,84 @@ public class EventScreenTests
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			var panel = RunningGame.Open("SUGOROKU_TOP");
-			var place = server.FindUser(LoginManager.GetUuid()).sugoroku[2];
-			// The dice, until the piece stands on a song's cell (a treasure cell holds no song).
-			for (int throws = 1; place.status != "live" && throws <= 4; throws++)
-			{
-				PlayerLoop.RunFrames(120);
-				Player.Host.Tap(Field<ButtonComponent>(panel, "diceButton"));
-				Assert.True(PlayerLoop.RunUntil(() => server.Received.Count(c => c == "event/002/dice") == throws, 600), "the dice was not thrown");
-				PlayerLoop.RunFrames(600);
-			}
-			Assert.Equal(("live", 1001), (place.status, place.liveId));
-
-			Player.Host.Tap(Field<ButtonComponent>(panel, "liveButton"));
-			Assert.True(PlayerLoop.RunUntil(() => Page() == "SUGOROKU_FINAL_CONFILM" && !Syrobex.PageManager.IsProcess(), 600), Page());
-			var play = new RhythmStage();
-			PlayerLoop.RunFrames(120);
-			System.Threading.Thread.Sleep(250);   // a player's next tap, a moment later (ButtonComponent drops a tap 0.1 s after another)
-			PlayerLoop.RunFrame();
-			Player.Host.Tap(Object.FindObjectsOfType<ButtonComponent>().Single(b => b.name == "playButton" && b.transform.parent == Syrobex.PageManager.Instance.currentPanelCtrl.transform));
-			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame", 1800), string.Join(",", server.Received.TakeLast(3)) + Page());
-			Assert.True(play.PlayToResult());
-			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_RESULT", 1200), Page());
-			// The result's next button (its taps count 0.7 s apart) through the play, the exp, the points got (EventCollectResultGetModal, closed) to the board.
-			for (int i = 0; i < 15 && Page() != "SUGOROKU_TOP"; i++)
-			{
-				PlayerLoop.RunFrames(60);
-				System.Threading.Thread.Sleep(750);
-				PlayerLoop.RunFrame();
-				if (Object.FindObjectOfType<EventCollectGetModalController>() is EventCollectGetModalController got && got.displayed) Player.Host.Tap(Field<ButtonComponent>(got, "cancelButton"));
-				else if (Page() == "LIVE_RESULT") Player.Host.Tap(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "btnNext"));
-			}
-			Assert.Equal("SUGOROKU_TOP", Page());
+			var place = PlaySugorokuLive(server);
 			// No note tapped: grade C, m_event_live's 100 points, kept as the event's points and as medals on the board, which shows them.
-			var user = server.FindUser(LoginManager.GetUuid());
-			Assert.Equal(100, user.eventPoints[2]);
+			Assert.Equal(100, server.FindUser(LoginManager.GetUuid()).eventPoints[2]);
 			Assert.InRange(place.point, 100, 100 + server.Received.Count(c => c == "event/002/dice"));   // and a medal a treasure cell passed on the way
 			Assert.Null(place.status);
 			Assert.True(PlayerLoop.RunUntil(() => Field<UnityEngine.UI.Text>(Object.FindObjectOfType<SugorokuPageController>(), "eventPointText")?.text == place.point.ToString(), 600));
 		});
+	}
+
+	[Fact]
+	public void TheSugorokuExchangeTradesTheLivesMedalsForAnItem()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var place = PlaySugorokuLive(server);
+			int medals = place.point;
+			TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "rewardButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "EXCHANGE" && !Syrobex.PageManager.IsProcess(), 600), Page());
+			// The first category's rows (m_event_exchange 1: an AP drink for 100 medals, 5 trades; 2: two birthstones for 200 and an AP drink).
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<ExchangeListDataView>().Any(v => v.myData?.exchangeId == 1), 300));
+			var row = Object.FindObjectsOfType<ExchangeListDataView>().First(v => v.myData?.exchangeId == 1);
+			Assert.Equal("5", Field<UnityEngine.UI.Text>(row, "remainText").text);
+			TapLater(Field<ButtonComponent>(row, "button"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ExchangeModalController>() is ExchangeModalController m && m.displayed, 600), "the exchange modal did not open");
+			var modal = Object.FindObjectOfType<ExchangeModalController>();
+			Assert.Equal("APドリンク", Field<UnityEngine.UI.Text>(modal, "itemNameText").text);
+			PlayerLoop.RunFrames(120);   // as a player looks at the count before deciding
+			TapLater(Field<ButtonComponent>(modal, "decideButton"));
+			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("event/002/reward/exchange"), 600), "the exchange was not sent");
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<PresentReciveModalController>() is PresentReciveModalController r && r.displayed, 600), "the item got was not shown");
+
+			var user = server.FindUser(LoginManager.GetUuid());
+			Assert.Equal((medals - 100, 1, 1), (place.point, user.exchanges[1], user.consumableItems[101]));
+			Assert.Equal("4", Field<UnityEngine.UI.Text>(row, "remainText").text);
+		});
+	}
+
+	/// <summary>From SUGOROKU_TOP, the dice until the piece stands on a song's cell (a treasure cell holds none), its live played (no note tapped) from the final confirmation to the result, whose next button (taps counted 0.7 s apart) leads through the play, the exp and the points got (EventCollectResultGetModal, closed) back to the board.</summary>
+	static Server.ApiServer.Sugoroku PlaySugorokuLive(Server.ApiServer server)
+	{
+		var panel = RunningGame.Open("SUGOROKU_TOP");
+		var place = server.FindUser(LoginManager.GetUuid()).sugoroku[2];
+		for (int throws = 1; place.status != "live" && throws <= 4; throws++)
+		{
+			PlayerLoop.RunFrames(120);
+			Player.Host.Tap(Field<ButtonComponent>(panel, "diceButton"));
+			Assert.True(PlayerLoop.RunUntil(() => server.Received.Count(c => c == "event/002/dice") == throws, 600), "the dice was not thrown");
+			PlayerLoop.RunFrames(600);
+		}
+		Assert.Equal(("live", 1001), (place.status, place.liveId));
+
+		Player.Host.Tap(Field<ButtonComponent>(panel, "liveButton"));
+		Assert.True(PlayerLoop.RunUntil(() => Page() == "SUGOROKU_FINAL_CONFILM" && !Syrobex.PageManager.IsProcess(), 600), Page());
+		var play = new RhythmStage();
+		PlayerLoop.RunFrames(120);
+		TapLater(Object.FindObjectsOfType<ButtonComponent>().Single(b => b.name == "playButton" && b.transform.parent == Syrobex.PageManager.Instance.currentPanelCtrl.transform));
+		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame", 1800), Page());
+		Assert.True(play.PlayToResult());
+		Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_RESULT", 1200), Page());
+		for (int i = 0; i < 15 && Page() != "SUGOROKU_TOP"; i++)
+		{
+			PlayerLoop.RunFrames(60);
+			System.Threading.Thread.Sleep(500);
+			if (Object.FindObjectOfType<EventCollectGetModalController>() is EventCollectGetModalController got && got.displayed) TapLater(Field<ButtonComponent>(got, "cancelButton"));
+			else if (Page() == "LIVE_RESULT") TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "btnNext"));
+		}
+		Assert.Equal("SUGOROKU_TOP", Page());
+		Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess(), 600));
+		PlayerLoop.RunFrames(300);
+		return place;
+	}
+
+	/// <summary>A player's next tap, a moment after the last (ButtonComponent drops a tap within 0.1 s of real time after another).</summary>
+	static void TapLater(ButtonComponent button)
+	{
+		System.Threading.Thread.Sleep(250);
+		PlayerLoop.RunFrame();
+		Player.Host.Tap(button);
 	}
 
 	static string Page() => Syrobex.PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName;

@@ -13,7 +13,7 @@ namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The box event's guide figure (Event/1/Naviusa1, loaded by the event gasha) and the reward page's (Prefabs/Event/Parts/RewardNaviusa) carry the guide's view; the sugoroku live result's points modal (Prefabs/Modal/Event/EventCollectResultGetModal) its controller, EventCollectGetModalController; the sugoroku page's difficulty buttons (one a difficulty, EASY to C_EXPERT, as the song select's); the sugoroku dice view's number sprites (one for each total, DiceViewController.ShowValue indexes them) and its die (objDice, a DiceController); the clips above.</summary>
+		/// <summary>The box event's guide figure (Event/1/Naviusa1, loaded by the event gasha) and the reward page's (Prefabs/Event/Parts/RewardNaviusa) carry the guide's view; the sugoroku live result's points modal (Prefabs/Modal/Event/EventCollectResultGetModal) its controller, EventCollectGetModalController; the sugoroku page's difficulty buttons (one a difficulty, EASY to C_EXPERT, as the song select's); the exchange's two category buttons; the sugoroku dice view's number sprites (one for each total, DiceViewController.ShowValue indexes them) and its die (objDice, a DiceController); the clips above.</summary>
 		[HostParts]
 		static void EventsParts()
 		{
@@ -23,6 +23,7 @@ namespace Player
 			PrefabArrays.Add(("Prefabs/Event/Sugoroku/DiceView", "texNumberList", 6));
 			PrefabParts["DiceViewController.objDice"] = new[] { typeof(DiceController) };
 			PrefabArrays.Add(("Prefabs/Page/SugorokuPageController", "liveGroupDisplayer.difficultButtonList", 6));
+			PrefabArrays.Add(("Prefabs/Panel/SUGOROKU/ExchangesPanelController", "categoryButtonArray", 2));
 			PrefabArrayValues.Add(("Prefabs/Page/SugorokuPageController", "liveGroupDisplayer.difficultButtonList", "difficulty", new object[] { AppDefine.LIVE_DIFFICULTY.EASY, AppDefine.LIVE_DIFFICULTY.NORMAL, AppDefine.LIVE_DIFFICULTY.HARD, AppDefine.LIVE_DIFFICULTY.EXPERT, AppDefine.LIVE_DIFFICULTY.C_HARD, AppDefine.LIVE_DIFFICULTY.C_EXPERT }));
 			ClipEnd<BoxGashaEventBase>("AnimationShowTopCallBack", "showTopTrigger");
 			ClipEnd<DiceController>("AnimationTargetDiceEnd", "shakeType1Trigger", "shakeType2Trigger", "shakeType3Trigger", "shakeType4Trigger", "shakeType5Trigger");
