@@ -23,15 +23,14 @@
 //   (OwnedNothing); studio/top sends no studio layout, character set or likes.
 // Talent (units, cards, growth boards): ApiServer.Talent.cs.
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
-//   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); dormitory/deck/top the dormitory sets the
-//   user has saved (decks: none at first); the stories (story/*) are ApiServer.Drama.cs's; event/004/top (a box event's top) sends the user's points in the event
+//   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); the dormitory sets (dormitory/deck/*) are
+//   ApiServer.Commu.cs's; the stories (story/*) are ApiServer.Drama.cs's; event/004/top (a box event's top) sends the user's points in the event
 //   (eventPoints) and whether event/init has been called for it; event/ranking/list ranks the users
 //   by their points in the event (users without points are not ranked: rank 0); event/002/top (a
 //   sugoroku event's top) sends the user's place on the board (sugoroku) and the event's stories of
 //   the published m_event_story, released by the lap; event/002/reward (its exchange) that place
 //   and no exchanges made.
-// Social: friends in ApiServer.Other.cs; scrounge/top the user's sharing state (asking for no item, no contribution), no
-//   avatar items, no other user's asks, and the sharing rules (ScroungeDefine).
+// Social: friends in ApiServer.Other.cs; sharing (scrounge/*) in ApiServer.Commu.cs.
 // Park: park/top tells the user's first visit (is_first_enter, once); park/atraction/top is the run
 //   game's (ApiServer.RunGame.cs).
 // Files: GET {BaseUrl}/resource/[<version>/]<path> serves FileRoot/<path> (the client asks for
@@ -138,8 +137,6 @@ namespace Server
 			public bool parkEntered;
 			/// <summary>The consumable items the user holds (item id to count), sent in user_data (consumable_item, the name TsukiTunesPanelController reads there).</summary>
 			public readonly SortedDictionary<int, int> consumableItems = new SortedDictionary<int, int>();
-			/// <summary>The dormitory sets the user has saved (deck_no from 1), for dormitory/deck/top.</summary>
-			public readonly List<Deck> decks = new List<Deck>();
 			/// <summary>Where the user stands on each sugoroku event's board (event id to it), made at lap 1 on the start cell by the first event/002/top.</summary>
 			public readonly Dictionary<int, Sugoroku> sugoroku = new Dictionary<int, Sugoroku>();
 		}
@@ -155,13 +152,6 @@ namespace Server
 			public int liveId;
 		}
 
-		/// <summary>A saved dormitory set: its name and who lives in each room.</summary>
-		public class Deck
-		{
-			public string name = string.Empty;
-			public readonly SortedDictionary<int, int> rooms = new SortedDictionary<int, int>();
-		}
-
 		/// <summary>A mission that releases a main story: its count, cleared, its reward received; told: received as last reported (is_received_before).</summary>
 		public class StoryMission
 		{
@@ -173,9 +163,6 @@ namespace Server
 			public string text;
 			public bool told;
 		}
-
-		/// <summary>The sharing rules that scrounge/top sends: how long a request lasts (minutes), the contribution gauge's size (the client wraps it at 100) and its daily cap.</summary>
-		static readonly Dictionary<string, object> ScroungeDefine = new Dictionary<string, object> { { "receive_effective_minute", 1440 }, { "contribution_max", 100 }, { "contribution_max_daily", 20 } };
 
 		/// <summary>What the users it creates start with: their tutorial step (0: not begun, 99: done) and name.</summary>
 		public int NewUserTutorialStep;
@@ -401,12 +388,6 @@ namespace Server
 				case "tutorial/step/get":
 					result["tutorial_step_no"] = current.tutorialStep;
 					return Answer(current, result);
-				case "dormitory/deck/top":
-					var decks = new List<object>();
-					for (int i = 0; i < current.decks.Count; i++)
-						decks.Add(new Dictionary<string, object> { { "user_Id", int.Parse(current.userId) }, { "deck_no", i + 1 }, { "name", current.decks[i].name }, { "rooms", RoomRows(current.decks[i].rooms) } });
-					result["deck_list"] = decks;
-					return Answer(current, result);
 				case "system/master/getTables":
 					return Answer(current, new List<object>(MasterTables));
 				case "home/data/get":
@@ -444,8 +425,6 @@ namespace Server
 					// Release data is kept for special spots only; the user has released none (normal spots need none).
 					result["spot"] = new object[0];
 					return Answer(current, result);
-				case "scrounge/top":
-					return Answer(current, ScroungeTop());
 				case "park/top":
 					result["is_first_enter"] = !current.parkEntered;
 					current.parkEntered = true;
@@ -520,18 +499,6 @@ namespace Server
 						{ "costume_item_id", mst["costume_item_id"].GetInt32() }, { "growth_board_release_count", 0 }, { "created_at", user.created.ToString("yyyy-MM-dd HH:mm:ss") },
 					});
 			return rows;
-		}
-
-		/// <summary>scrounge/top: the user asks for no item and has shared none (no contribution), wears no avatar items, no other user asks; the sharing rules are ScroungeDefine.</summary>
-		Dictionary<string, object> ScroungeTop()
-		{
-			const string unset = "0000-00-00 00:00:00";
-			var info = new Dictionary<string, object>
-			{
-				{ "item_id", 0 }, { "remaining_num", 0 }, { "category_id", 0 }, { "receive_start_date", unset }, { "receive_end_date", unset },
-				{ "is_exist_sharing", false }, { "contribution_total", 0 }, { "contribution_daily", 0 }, { "contribution_max_count", 0 },
-			};
-			return new Dictionary<string, object> { { "scrounge_info", info }, { "avatar_data", new object[0] }, { "define", ScroungeDefine }, { "target_array", new object[0] } };
 		}
 
 		static string Text(JsonElement action, string key)
@@ -671,14 +638,6 @@ namespace Server
 		{
 			var rows = new List<object>();
 			foreach (var item in user.consumableItems) rows.Add(new Dictionary<string, object> { { "item_id", item.Key }, { "num", item.Value } });
-			return rows;
-		}
-
-		static List<object> RoomRows(SortedDictionary<int, int> rooms)
-		{
-			var rows = new List<object>();
-			foreach (var room in rooms)
-				rows.Add(new Dictionary<string, object> { { "apartment_no", 1 }, { "room_no", room.Key }, { "interior_item_id", 0 }, { "chara_id", room.Value } });
 			return rows;
 		}
 
