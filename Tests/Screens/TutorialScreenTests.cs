@@ -1,18 +1,25 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using Syrobex;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
 /// The tutorial from the running program: a brand-new user's first start goes from the title
 /// through the terms (agreed) to the tutorial's first page, which records step 1 with the server
 /// and plays the first story (scenario 1010001); read to its end by taps, it records step 2 and the
-/// tutorial goes on to the name input (USER_PROFILE, step 11).
+/// tutorial goes on to the name input (USER_PROFILE, step 11), whose marked name is tapped and a
+/// name typed (the user's name on the server); the header's menu, marked, leads to the tutorial's
+/// gasha (step 21), rolled, its effect and result skipped and the items got closed (steps 22, 31),
+/// and the menu again to the unit page (TALENT_TOP, step 41).
 /// </summary>
 [Collection("PlayerLoop")]
 public class TutorialScreenTests
 {
 	[Fact]
-	public void ABrandNewUsersFirstStartAgreesToTheTermsAndBeginsTheTutorial()
+	public void ABrandNewUserPlaysTheTutorialByTaps()
 	{
 		RunningGame.Run((server, lines) =>
 		{
@@ -22,13 +29,61 @@ public class TutorialScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => TutorialManager.tutorialStep == 2, 600), "step 1 was not recorded");
 			Assert.Equal(2, user.tutorialStep);
 
-			for (int taps = 0; taps < 10 && UnityEngine.Object.FindObjectOfType<AdventureViewer>() is AdventureViewer viewer; taps++)
-			{
-				PlayerLoop.RunFrames(60);
-				Player.Host.Tap(viewer.tapButtonComponent);
-			}
-			Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "USER_PROFILE", 1200), "the name input did not follow the story");
+			Follow(() => Page("USER_PROFILE"));
 			Assert.Equal(11, user.tutorialStep);
+			Follow(() => Page("GASHA_TOP") && TutorialManager.tutorialStep == 21, "はるか");
+			Assert.Equal("はるか", user.name);
+
+			// The tutorial's gasha: its one button, the jewels' confirmation (none asked), the effect and the result skipped.
+			PlayerLoop.RunFrames(120);
+			Tap(GashaScreenTests.Field<GashaButton[]>(PageManager.Instance.currentPanelCtrl, "normalGashaButtonList")[0].Button);
+			Follow(() => Page("GASHA_EFFECT"));
+			Tap(GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnSkip"));
+			Follow(() => Page("GASHA_RESULT"));
+			Tap(GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnSkip"));
+			Follow(() => Page("TALENT_TOP") && TutorialManager.tutorialStep == 41);
+			Assert.Equal(41, user.tutorialStep);
 		}, brandNew: true);
+	}
+
+	static bool Page(string name) => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == name;
+
+	static void Tap(ButtonComponent button)
+	{
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap(button);
+	}
+
+	/// <summary>As a player follows the tutorial until done: reads a story on, taps what the tutorial marks (the copy of a button it shows above its cover), and the top modal's decide button (a name typed first where it asks for one; the items got closed).</summary>
+	static void Follow(Func<bool> done, string name = null)
+	{
+		var copies = (List<GameObject>)typeof(TutorialManager).GetField("createdCopys", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TutorialManager.Instance);
+		var trail = new List<string>();
+		Action<LogType, string> heard = (type, text) => { if (type == LogType.Error || type == LogType.Exception) trail.Add(text.Split('\n')[0] + " " + text.Split('\n').Skip(1).FirstOrDefault(l => l.TrimStart().StartsWith("at "))); };
+		Debug.LogWritten += heard;
+		try
+		{
+			for (int i = 0; i < 40 && !PlayerLoop.RunUntil(done, 60); i++)
+			{
+				var modal = AppMgrs.modal.currentModalCtrl.LastOrDefault();
+				var copy = copies.LastOrDefault(c => c != null && c.activeInHierarchy);
+				ButtonComponent button = null;
+				if (modal != null)
+				{
+					if (modal is TextInputModalController && name != null) modal.GetComponentInChildren<InputField>(true).text = name;
+					button = modal.GetComponentsInChildren<ButtonComponent>().FirstOrDefault(b => b.name == (modal is GetItemListModalController ? "cancelButton" : "decideButton"));
+				}
+				else if (copy != null) button = copy.GetComponentInChildren<ButtonComponent>();
+				else if (UnityEngine.Object.FindObjectOfType<AdventureViewer>() is AdventureViewer viewer) button = viewer.tapButtonComponent;
+				if (button == null) continue;
+				trail.Add($"{PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName} step {TutorialManager.tutorialStep}: tap {modal?.GetType().Name ?? copy?.name} {button.name}");
+				Player.Host.Tap(button);
+			}
+		}
+		finally
+		{
+			Debug.LogWritten -= heard;
+		}
+		Assert.True(done(), $"stopped at {PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName}, step {TutorialManager.tutorialStep}:\n" + string.Join("\n", trail.Distinct()));
 	}
 }
