@@ -13,7 +13,9 @@ using Xunit;
 /// tutorial goes on to the name input (USER_PROFILE, step 11), whose marked name is tapped and a
 /// name typed (the user's name on the server); the header's menu, marked, leads to the tutorial's
 /// gasha (step 21), rolled, its effect and result skipped and the items got closed (steps 22, 31),
-/// and the menu again to the unit page (TALENT_TOP, step 41).
+/// and the menu again to the unit page (TALENT_TOP, step 41), whose marked auto setting is sent as
+/// step 42; the menu to the song select (51), its song, its spot (52) and the unit's play, the
+/// live's start (54).
 /// </summary>
 [Collection("PlayerLoop")]
 public class TutorialScreenTests
@@ -43,6 +45,8 @@ public class TutorialScreenTests
 			Tap(GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnSkip"));
 			Follow(() => Page("TALENT_TOP") && TutorialManager.tutorialStep == 41);
 			Assert.Equal(41, user.tutorialStep);
+			// The unit's auto setting (step 42), the menu to the song select (51), the song and its spot (52), the unit's play (the live's start, 54).
+			Follow(() => user.tutorialStep == 55);
 		}, brandNew: true);
 	}
 

@@ -8,6 +8,8 @@
 // draws its rolls from the cards of the group's characters (m_card) for no stones; a card drawn
 // that the user holds already is turned into recycle points (m_item 601, response_param ITEM), which
 // the result lists as the items got. tutorial/home/top answers as the home does (an empty action).
+// live/spot/showBoxItems (the spot select's drop list, which the tutorial's spot step asks for)
+// answers the spot's drop box from m_live_spot_reward_box.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -70,6 +72,16 @@ namespace Server
 			}
 			result["get_items"] = new Dictionary<string, object> { { "item", items } };
 			return Answer(user, result, true);
+		}
+
+		/// <summary>live/spot/showBoxItems (spot_id): what the spot's drop box holds, its m_live_spot_reward_box rows (item and number; a live's result draws nothing from it, so the box stays full).</summary>
+		[Answers("live/spot/showBoxItems")]
+		string SpotBoxItems(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int spot = Number(action, "spot_id");
+			result["items"] = MasterRows("m_live_spot_reward_box").Where(r => r["map_spot_id"].GetInt32() == spot)
+				.Select(r => (object)new Dictionary<string, object> { { "item_id", r["item_id"].GetInt32() }, { "num", r["num"].GetInt32() } }).ToList();
+			return Answer(user, result);
 		}
 
 		[Answers("tutorial/home/top")]
