@@ -15,7 +15,7 @@ using Xunit;
 /// gasha (step 21), rolled, its effect and result skipped and the items got closed (steps 22, 31),
 /// and the menu again to the unit page (TALENT_TOP, step 41), whose marked auto setting is sent as
 /// step 42; the menu to the song select (51), its song, its spot (52) and the unit's play, the
-/// live's start (54).
+/// live's start (54), which goes to the tuning game (OtoGame_Tuning).
 /// </summary>
 [Collection("PlayerLoop")]
 public class TutorialScreenTests
@@ -47,10 +47,12 @@ public class TutorialScreenTests
 			Assert.Equal(41, user.tutorialStep);
 			// The unit's auto setting (step 42), the menu to the song select (51), the song and its spot (52), the unit's play (the live's start, 54).
 			Follow(() => user.tutorialStep == 55);
+			// The play starts the tuning first (its chart and stage set, the OtoGame_Tuning scene).
+			Follow(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame_Tuning");
 		}, brandNew: true);
 	}
 
-	static bool Page(string name) => !PageManager.IsProcess() && PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == name;
+	static bool Page(string name) => PageManager.Instance != null && !PageManager.IsProcess() && PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName == name;
 
 	static void Tap(ButtonComponent button)
 	{
@@ -69,7 +71,7 @@ public class TutorialScreenTests
 		{
 			for (int i = 0; i < 40 && !PlayerLoop.RunUntil(done, 60); i++)
 			{
-				var modal = AppMgrs.modal.currentModalCtrl.LastOrDefault();
+				var modal = AppMgrs.modal?.currentModalCtrl.LastOrDefault();
 				var copy = copies.LastOrDefault(c => c != null && c.activeInHierarchy);
 				ButtonComponent button = null;
 				if (modal != null)
@@ -80,7 +82,7 @@ public class TutorialScreenTests
 				else if (copy != null) button = copy.GetComponentInChildren<ButtonComponent>();
 				else if (UnityEngine.Object.FindObjectOfType<AdventureViewer>() is AdventureViewer viewer) button = viewer.tapButtonComponent;
 				if (button == null) continue;
-				trail.Add($"{PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName} step {TutorialManager.tutorialStep}: tap {modal?.GetType().Name ?? copy?.name} {button.name}");
+				trail.Add($"{PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName} step {TutorialManager.tutorialStep}: tap {modal?.GetType().Name ?? copy?.name} {button.name}");
 				Player.Host.Tap(button);
 			}
 		}
@@ -88,6 +90,6 @@ public class TutorialScreenTests
 		{
 			Debug.LogWritten -= heard;
 		}
-		Assert.True(done(), $"stopped at {PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName}, step {TutorialManager.tutorialStep}:\n" + string.Join("\n", trail.Distinct()));
+		Assert.True(done(), $"stopped at {PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName}, step {TutorialManager.tutorialStep}:\n" + string.Join("\n", trail.Distinct()));
 	}
 }

@@ -7,7 +7,7 @@ namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The tutorial guide's prefab carries its messenger (TutorialManager.ShowNavigation loads it as a NaviMessenger); the live's unit select's centring (CenterOnChild) sits on its unit list's scroll content, where the list puts the unit views (the tutorial's play takes the centred unit from it); the profile's name holds its edit button (the name input's marker copies it and takes its button); the message modal's decide button is tapped as the terms' agree; the gasha result's next clip (nextTrigger: the next card, or all after a skip) ends with its event AnimationCheckNextStatus, which shows the cards got and ends the result (the tutorial goes on from there).</summary>
+		/// <summary>The tutorial guide's prefab carries its messenger (TutorialManager.ShowNavigation loads it as a NaviMessenger); the tutorial's tuning data (TutorialCaribrationData, a PlayCalibration) its default stage conf (Resources/OtoItems/Bpms/stageconf_tuning: the TUNING stage, one lane); the live's unit select's centring (CenterOnChild) sits on its unit list's scroll content, where the list puts the unit views (the tutorial's play takes the centred unit from it); the profile's name holds its edit button (the name input's marker copies it and takes its button); the message modal's decide button is tapped as the terms' agree; the gasha result's next clip (nextTrigger: the next card, or all after a skip) ends with its event AnimationCheckNextStatus, which shows the cards got and ends the result (the tutorial goes on from there).</summary>
 		[HostParts]
 		static void TutorialParts()
 		{
@@ -15,6 +15,12 @@ namespace Player
 			PrefabSharedParts.Add(("Prefabs/Panel/LIVE/LiveUnitSelectPanelController", "centerOnChild", "dataViewList._scrollRect.m_Content"));
 			PrefabParts["UserProfilePanelController.gmoUserName"] = new[] { typeof(ButtonComponent) };
 			Taps[typeof(ButtonStandardModalController)] = "decideButton";
+			// The tuning's data (Prefabs/Live/Parts/TutorialCaribrationData, loaded as its PlayCalibration) holds the tuning stage's conf, given once the host's parts are known (the conf loads the stage's prefabs).
+			EachFrame.Add(() =>
+			{
+				var calibration = Resources.Load<PlayCalibration>("Prefabs/Live/Parts/TutorialCaribrationData");
+				if (calibration.stageConfDefault == null) calibration.stageConfDefault = Resources.Load<OtoStageConf>(MusicInterfaceUtil.bpmFilePath + MusicInterfaceUtil.tuningConfPath);
+			});
 			var next = typeof(GashaResultPanelController).GetMethod("AnimationCheckNextStatus", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 			EachFrame.Add(() =>
 			{

@@ -9,7 +9,9 @@
 // that the user holds already is turned into recycle points (m_item 601, response_param ITEM), which
 // the result lists as the items got. tutorial/home/top answers as the home does (an empty action).
 // live/spot/showBoxItems (the spot select's drop list, which the tutorial's spot step asks for)
-// answers the spot's drop box from m_live_spot_reward_box.
+// answers the spot's drop box from m_live_spot_reward_box. The tuning's chart, which the tutorial's
+// first play asks for by its file name plt_music_json_tuning.json, is MusicJson/plt_music_json_tuning.json.json
+// (PublishCharts serves a chart under its name without the extension).
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
