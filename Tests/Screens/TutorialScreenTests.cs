@@ -15,7 +15,8 @@ using Xunit;
 /// gasha (step 21), rolled, its effect and result skipped and the items got closed (steps 22, 31),
 /// and the menu again to the unit page (TALENT_TOP, step 41), whose marked auto setting is sent as
 /// step 42; the menu to the song select (51), its song, its spot (52) and the unit's play, the
-/// live's start (54), which goes to the tuning game (OtoGame_Tuning).
+/// live's start (54), which goes to the tuning game (OtoGame_Tuning), ended at its end's dialog,
+/// then the live itself (OtoGame) to its result (55, LIVE_RESULT).
 /// </summary>
 [Collection("PlayerLoop")]
 public class TutorialScreenTests
@@ -49,6 +50,11 @@ public class TutorialScreenTests
 			Follow(() => user.tutorialStep == 55);
 			// The play starts the tuning first (its chart and stage set, the OtoGame_Tuning scene).
 			Follow(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame_Tuning");
+			// The tuning's chart played (no taps), its end asks to go again or end: ended.
+			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<OtoPauseMenu>() != null, 3000), "the tuning did not end");
+			Tap(GashaScreenTests.Field<ButtonComponent>(UnityEngine.Object.FindObjectOfType<OtoPauseMenu>(), "cancelButton"));
+			// Then the live itself (OtoGame), its result recorded (step 55) and shown.
+			Follow(() => Page("LIVE_RESULT") && user.tutorialStep == 57);
 		}, brandNew: true);
 	}
 
