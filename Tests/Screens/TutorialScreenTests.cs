@@ -16,7 +16,8 @@ using Xunit;
 /// and the menu again to the unit page (TALENT_TOP, step 41), whose marked auto setting is sent as
 /// step 42; the menu to the song select (51), its song, its spot (52) and the unit's play, the
 /// live's start (54), which goes to the tuning game (OtoGame_Tuning), ended at its end's dialog,
-/// then the live itself (OtoGame) to its result (55, LIVE_RESULT).
+/// then the live itself (OtoGame) to its result (55, LIVE_RESULT), read on (57) to the home, whose
+/// marked apartment leads to a room's assignment (APARTMENT_ROOM_ASSIGN, step 62).
 /// </summary>
 [Collection("PlayerLoop")]
 public class TutorialScreenTests
@@ -55,6 +56,8 @@ public class TutorialScreenTests
 			Tap(GashaScreenTests.Field<ButtonComponent>(UnityEngine.Object.FindObjectOfType<OtoPauseMenu>(), "cancelButton"));
 			// Then the live itself (OtoGame), its result recorded (step 55) and shown.
 			Follow(() => Page("LIVE_RESULT") && user.tutorialStep == 57);
+			// The result read on by its next button: the drops left behind bought (57), then the home's marked apartment, a room and its assignment (62).
+			Follow(() => Page("APARTMENT_ROOM_ASSIGN") && user.tutorialStep == 62, otherwise: () => Page("LIVE_RESULT") ? GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnNext") : null);
 		}, brandNew: true);
 	}
 
@@ -66,8 +69,8 @@ public class TutorialScreenTests
 		Player.Host.Tap(button);
 	}
 
-	/// <summary>As a player follows the tutorial until done: reads a story on, taps what the tutorial marks (the copy of a button it shows above its cover), and the top modal's decide button (a name typed first where it asks for one; the items got closed).</summary>
-	static void Follow(Func<bool> done, string name = null)
+	/// <summary>As a player follows the tutorial until done: reads a story on, taps what the tutorial marks (the copy of a button it shows above its cover), and the top modal's decide button (a name typed first where it asks for one; the items got closed); otherwise the page's button given, while the guide is not talking (its cover is over the page).</summary>
+	static void Follow(Func<bool> done, string name = null, Func<ButtonComponent> otherwise = null)
 	{
 		var copies = (List<GameObject>)typeof(TutorialManager).GetField("createdCopys", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TutorialManager.Instance);
 		var trail = new List<string>();
@@ -87,6 +90,7 @@ public class TutorialScreenTests
 				}
 				else if (copy != null) button = copy.GetComponentInChildren<ButtonComponent>();
 				else if (UnityEngine.Object.FindObjectOfType<AdventureViewer>() is AdventureViewer viewer) button = viewer.tapButtonComponent;
+				else if (otherwise != null && !TutorialManager.Instance.isPlayingNavi) button = otherwise();
 				if (button == null) continue;
 				trail.Add($"{PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName} step {TutorialManager.tutorialStep}: tap {modal?.GetType().Name ?? copy?.name} {button.name}");
 				Player.Host.Tap(button);
