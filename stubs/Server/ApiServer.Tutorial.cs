@@ -2,12 +2,16 @@
 // tutorial/step/done records that the step sent (step_no) is done and moves the user to the next
 // step of the tutorial (Steps; common.tutorial_step_no tells the client, which plays that step
 // next); the name input's step carries the user's name. A step that stands for one of the game's
-// actions (the unit edit, sent with step 42 by the auto setting, the live's start and result, the growth board's release) carries that
+// actions (the unit edit, sent with step 42 by the auto setting, the live's start and result, the drops left behind bought (57, purchase), the growth board's release) carries that
 // action's request and is answered as that action is (the group that answers the command), with
 // the new step. The tutorial's gasha (step 21, select_no: the group chosen, m_chara_group_member)
 // draws its rolls from the cards of the group's characters (m_card) for no stones; a card drawn
 // that the user holds already is turned into recycle points (m_item 601, response_param ITEM), which
 // the result lists as the items got. tutorial/home/top answers as the home does (an empty action).
+// live/spot/showBoxItems (the spot select's drop list, which the tutorial's spot step asks for)
+// answers the spot's drop box from m_live_spot_reward_box. The tuning's chart, which the tutorial's
+// first play asks for by its file name plt_music_json_tuning.json, is MusicJson/plt_music_json_tuning.json.json
+// (PublishCharts serves a chart under its name without the extension).
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -25,6 +29,7 @@ namespace Server
 			{ 42, "unit/edit/positionAll" },
 			{ 54, "live/start" },
 			{ 55, "live/result" },
+			{ 57, "live/salvage" },
 			{ 72, "growthBoard/Releasepanel" },
 		};
 
@@ -70,6 +75,16 @@ namespace Server
 			}
 			result["get_items"] = new Dictionary<string, object> { { "item", items } };
 			return Answer(user, result, true);
+		}
+
+		/// <summary>live/spot/showBoxItems (spot_id): what the spot's drop box holds, its m_live_spot_reward_box rows (item and number; a live's result draws nothing from it, so the box stays full).</summary>
+		[Answers("live/spot/showBoxItems")]
+		string SpotBoxItems(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int spot = Number(action, "spot_id");
+			result["items"] = MasterRows("m_live_spot_reward_box").Where(r => r["map_spot_id"].GetInt32() == spot)
+				.Select(r => (object)new Dictionary<string, object> { { "item_id", r["item_id"].GetInt32() }, { "num", r["num"].GetInt32() } }).ToList();
+			return Answer(user, result);
 		}
 
 		[Answers("tutorial/home/top")]
