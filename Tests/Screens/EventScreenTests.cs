@@ -7,7 +7,8 @@ using Xunit;
 /// The events group from the running program. EVENT_TOP picks the event running in the master data
 /// (event 1, a box event) and shows its top view (event/004/top): the user's points in the event (none yet),
 /// the name of the item the event's box takes (m_event_box, m_item), and the first visit's
-/// event/init. Its box gasha, reached by the top's button once the top's show clip has played:
+/// event/init. The live item event (event 3), chosen from the home's event list: its top (event/001/top) shows the
+/// event's token item and the user's points, and the first visit's help, closed by the player, ends with event/init. The box event's gasha, reached by the top's button once the top's show clip has played:
 /// a draw spends one of the new user's event balls and takes one lot out of the box (m_gacha_box
 /// 1001's first box: 10 lots), which the page counts once the player closes the draw's result.
 /// SUGOROKU_TOP's dice (event 2) spends the dice's AP and the piece on the map goes to the cell
@@ -28,6 +29,28 @@ public class EventScreenTests
 			Assert.Equal("0", RunningGame.TextOf("txtEventPtSum"));
 			Assert.Equal("イベントボール", RunningGame.TextOf("txtEventItemName"));
 			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("event/init"), 600), "event/init was not asked");
+		});
+	}
+
+	[Fact]
+	public void TheLiveItemEventsTopIsReachedFromTheHomesEventList()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(Field<ButtonComponent>(Field<EventTopButton>(Syrobex.PageManager.Instance.currentPanelCtrl, "createEventButton"), "btnEventTop"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<EventListDataView>().Any(v => Field<MstEventData>(v, "mdata")?.eventId == 3), 300), "the event list did not list the live item event");
+			PlayerLoop.RunFrames(30);
+			TapLater(Field<ButtonComponent>(Object.FindObjectsOfType<EventListDataView>().First(v => Field<MstEventData>(v, "mdata")?.eventId == 3), "button"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventTutrialModalController>() is EventTutrialModalController m && m.displayed, 1200), "the event's help did not open on the first visit");
+			PlayerLoop.RunFrames(30);
+			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<EventTutrialModalController>(), "cancelButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveItemEventBase>() is LiveItemEventBase top && !top.cantTransition, 1200), "the live item event's top did not open");
+			Assert.Equal("EVENT_TOP", Page());
+			Assert.Contains("event/001/top", server.Received);
+			Assert.Equal("イベントマカロン", RunningGame.TextOf("txtEventItemName"));
+			Assert.Contains(3, server.FindUser(LoginManager.GetUuid()).eventsInitialized);
+			Assert.Equal("0", RunningGame.TextOf("txtNowPt"));
 		});
 	}
 

@@ -1,6 +1,6 @@
 // The host's part of the Unity player, the events': what their prefabs hold, and the clip events
 // their animators call. A trigger starts a clip whose last event the host sends (the trigger is
-// then taken, as the animator's transition takes it): the box event's top shows on showTopTrigger
+// then taken, as the animator's transition takes it): the box event's and the live item event's tops show on showTopTrigger
 // (AnimationShowTopCallBack unlocks the top's buttons); a sugoroku die lands after its shake
 // (shakeType1Trigger..shakeType5Trigger: AnimationTargetDiceEnd) and the dice view's number shows
 // on showNumberTrigger (AnimationEnd hands the throw to the board). The piece's characters' animator
@@ -13,10 +13,15 @@ namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The box event's guide figure (Event/1/Naviusa1, loaded by the event gasha) and the reward page's (Prefabs/Event/Parts/RewardNaviusa) carry the guide's view; the sugoroku live result's points modal (Prefabs/Modal/Event/EventCollectResultGetModal) its controller, EventCollectGetModalController; the sugoroku page's difficulty buttons (one a difficulty, EASY to C_EXPERT, as the song select's); the exchange's two category buttons; the sugoroku dice view's number sprites (one for each total, DiceViewController.ShowValue indexes them) and its die (objDice, a DiceController); the clips above.</summary>
+		/// <summary>The live item event 3's top view (Event/3/LiveItemEvent3) is a LiveItemEventBase, its ranking button has an Image (greyed once the event ends); the event help's page (Prefabs/Event/Parts/EventTutrialDataView, spelled so) carries an EventTutorialDataView, and the help's CenterOnChild sits on its pages' scroll content (centring the last page lets it close), its pager's marker is a PagerMarker; the box event's guide figure (Event/1/Naviusa1, loaded by the event gasha) and the reward page's (Prefabs/Event/Parts/RewardNaviusa) carry the guide's view; the sugoroku live result's points modal (Prefabs/Modal/Event/EventCollectResultGetModal) its controller, EventCollectGetModalController; the sugoroku page's difficulty buttons (one a difficulty, EASY to C_EXPERT, as the song select's); the exchange's two category buttons; the sugoroku dice view's number sprites (one for each total, DiceViewController.ShowValue indexes them) and its die (objDice, a DiceController); the clips above.</summary>
 		[HostParts]
 		static void EventsParts()
 		{
+			PrefabParts["LiveItemEvent3"] = new[] { typeof(LiveItemEventBase) };
+			PrefabParts["EventTutrialDataView"] = new[] { typeof(EventTutorialDataView) };
+			PrefabSharedParts.Add(("Prefabs/Modal/Event/EventTutorialModal", "centerOnChild", "dataView._scrollRect.m_Content"));
+			PrefabParts["Pager.origin"] = new[] { typeof(PagerMarker) };
+			PrefabParts["LiveItemEventBase.btnRanking"] = new[] { typeof(UnityEngine.UI.Image) };
 			PrefabParts["Naviusa1"] = new[] { typeof(NaviusaView) };
 			PrefabParts["RewardNaviusa"] = new[] { typeof(NaviusaView) };
 			PrefabParts["EventCollectResultGetModal"] = new[] { typeof(EventCollectGetModalController) };
@@ -26,6 +31,7 @@ namespace Player
 			PrefabArrays.Add(("Prefabs/Panel/SUGOROKU/ExchangesPanelController", "categoryButtonArray", 2));
 			PrefabArrayValues.Add(("Prefabs/Page/SugorokuPageController", "liveGroupDisplayer.difficultButtonList", "difficulty", new object[] { AppDefine.LIVE_DIFFICULTY.EASY, AppDefine.LIVE_DIFFICULTY.NORMAL, AppDefine.LIVE_DIFFICULTY.HARD, AppDefine.LIVE_DIFFICULTY.EXPERT, AppDefine.LIVE_DIFFICULTY.C_HARD, AppDefine.LIVE_DIFFICULTY.C_EXPERT }));
 			ClipEnd<BoxGashaEventBase>("AnimationShowTopCallBack", "showTopTrigger");
+			ClipEnd<LiveItemEventBase>("AnimationShowTopCallBack", "showTopTrigger");
 			ClipEnd<DiceController>("AnimationTargetDiceEnd", "shakeType1Trigger", "shakeType2Trigger", "shakeType3Trigger", "shakeType4Trigger", "shakeType5Trigger");
 			ClipEnd<DiceViewController>("AnimationEnd", "showNumberTrigger");
 			var characters = FieldOf(typeof(SugorokuPieceView), "sdCharaList");

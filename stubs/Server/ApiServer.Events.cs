@@ -24,6 +24,9 @@
 //   m_event_exchange row of the event in its valid_from..valid_to: point medals each (exchange_point)
 //   and its m_event_exchange_cost rows (cost_id: item_id, num) of the user's consumable items, up to
 //   max trades unless is_infinity; gives item_id x num each and sends it (get_items).
+// Live item event (event type 1): event/001/top sends the user's points in the event, whether
+//   event/init was called for it, and how many of the event's token item (m_event_macaron
+//   token_item_id, the item its lives collect) the user holds.
 // Event items (user_data event_item) are the user's items of each event (EventItems).
 using System;
 using System.Collections.Generic;
@@ -70,6 +73,8 @@ namespace Server
 				int eventId = 0;
 				foreach (var box in MasterRows("m_event_box"))
 					if (box["gacha_item_id"].GetInt32() == item.Key) eventId = box["event_id"].GetInt32();
+				foreach (var macaron in MasterRows("m_event_macaron"))
+					if (macaron["token_item_id"].GetInt32() == item.Key) eventId = macaron["event_id"].GetInt32();
 				rows.Add(new Dictionary<string, object> { { "item_id", item.Key }, { "num", item.Value }, { "event_id", eventId } });
 			}
 			return rows;
@@ -129,6 +134,19 @@ namespace Server
 			if (command == "event/gacha/top") result["gacha_info_array"] = new object[] { info };
 			else result["gacha_info"] = info;
 			return Answer(user, result, true);
+		}
+
+		[Answers("event/001/top")]
+		string LiveItemEventTop(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int eventId = Number(action, "event_id");
+			var macaron = MasterRows("m_event_macaron").FirstOrDefault(r => r["event_id"].GetInt32() == eventId);
+			if (macaron == null) return Error(STATUS_ERROR, "EVENT_NOT_FOUND", "1");
+			var data = EventUserData(user, eventId);
+			data["token_item_num"] = user.eventItems.GetValueOrDefault(macaron["token_item_id"].GetInt32());
+			result["event_user_data"] = data;
+			result["event_item"] = EventItemRows(user);
+			return Answer(user, result);
 		}
 
 		[Answers("event/002/dice")]
