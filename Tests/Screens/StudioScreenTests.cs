@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static ApartmentScreenTests;
 
@@ -89,6 +90,33 @@ public class StudioScreenTests
 		});
 	}
 
+	[Fact]
+	public void AStudioPieceExchangedForRecyclePointsIsHeldInTheStorage()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = server.FindUser(LoginManager.GetUuid());
+			var studio = RoomEdit();
+			// The studio's shop lists the recycle shop's studio items: the round table (m_shop_recycle 2) for 40 of the new user's 100 recycle points.
+			TapField(studio, "btnShopInRoomEdit");
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureShopView>().Length == 1, 600));
+			TapField(Object.FindObjectsOfType<StudioFurnitureShopView>().Single(), "exchangeButton");
+			TapField(TopModal<StudioFurnitureExchangeModalConroller>(), "decideButton");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is PresentReciveModalController, 1200));
+			PlayerLoop.RunFrames(30);
+			Assert.Equal("アイテムを交換しました！", RunningGame.TextOf("txtTitle"));
+			Assert.Equal((60, 2), (user.consumableItems[601], user.furniture[10000102]));
+
+			// The storage lists the two tables held.
+			TapField(AppMgrs.modal.currentModalCtrl.Last(), "cancelButton");
+			PlayerLoop.RunFrames(60);
+			TapField(studio, "btnFurnitureStorage");
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureView>().Length == 2, 600));
+			var table = Object.FindObjectsOfType<StudioFurnitureView>().Single(v => ((MstStudioFurnitureData)Field(v, "furniture")).itemId == 10000102);
+			Assert.Equal("2", ((Text)Field(Field(table, "itemView"), "txtItemCount")).text);
+		});
+	}
+
 	/// <summary>Opens the character choice by a button of the studio, taps the character's icon (chosen or not) and decides.</summary>
 	static void ToggleChara(PanelController studio, string button, int charaId)
 	{
@@ -117,16 +145,23 @@ public class StudioScreenTests
 	/// <summary>STUDIO_TOP -> the room edit -> the storage, which lists what the user holds of the floor's pieces (the chair and the table); the chair taken is put at the middle of the floor's 11 by 5 cells and decided.</summary>
 	static PanelController PlaceTheChair()
 	{
-		var studio = RunningGame.Open("STUDIO_TOP");
-		PlayerLoop.RunFrames(60);
-		TapField(studio, "btnRoomChange");
-		Assert.True(PlayerLoop.RunUntil(() => Field(studio, "studioState").ToString() == "ROOM_EDIT", 300));
-		PlayerLoop.RunFrames(60);
+		var studio = RoomEdit();
 		TapField(studio, "btnFurnitureStorage");
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureView>().Length == 2, 600));
 		TapField(Object.FindObjectsOfType<StudioFurnitureView>().Single(v => ((MstStudioFurnitureData)Field(v, "furniture")).itemId == 10000101), "btnDecide");
 		Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "10000101@5,2", 600));
 		TapField(Field(studio, "studioEditRoom"), "btnEditDecide");
+		return studio;
+	}
+
+	/// <summary>STUDIO_TOP -> the room edit.</summary>
+	static PanelController RoomEdit()
+	{
+		var studio = RunningGame.Open("STUDIO_TOP");
+		PlayerLoop.RunFrames(60);
+		TapField(studio, "btnRoomChange");
+		Assert.True(PlayerLoop.RunUntil(() => Field(studio, "studioState").ToString() == "ROOM_EDIT", 300));
+		PlayerLoop.RunFrames(60);
 		return studio;
 	}
 

@@ -5,7 +5,9 @@
 // (Prefabs/Studio/Parts/Object/StudioItemImg_<surface>, as MstStudioFurnitureData names them) are
 // StudioObjectImageViews serialized with their surface (a table, FloorTable, also takes pieces on it),
 // standing on no other piece. The studio set list's capture (CaptureStudioIcon) is a prefab of its
-// own with its camera's render texture.
+// own with its camera's render texture. The studio shop's exchange modal (StudioFurnitureExchangeModal)
+// holds StudioFurnitureExchangeModalConroller, the exchanged piece's modal (StudioGetInteriorModal)
+// the present modal's controller.
 using UnityEngine;
 
 namespace Player
@@ -31,6 +33,9 @@ namespace Player
 				PrefabValues.Add(("Prefabs/Studio/Parts/Object/StudioItemImg_" + name, "parentObject", null));
 			}
 			PrefabValues.Add(("Prefabs/Studio/Parts/Object/StudioItemImg_FloorTable", "_isPlacableOn", true));
+			// The studio shop's exchange modal holds its controller (named StudioFurnitureExchangeModalConroller); the modal shown for what was exchanged is the present modal's controller.
+			PrefabParts["StudioFurnitureExchangeModal"] = new[] { typeof(StudioFurnitureExchangeModalConroller) };
+			PrefabParts["StudioGetInteriorModal"] = new[] { typeof(PresentReciveModalController) };
 			// The studio set list's capture (the set's icon) is a prefab of its own that the list instantiates, not a part of the list; its camera renders into a texture the capture reads.
 			var setList = Resources.Load<GameObject>("Prefabs/Modal/Studio/StudioFurnitureSetModal").GetComponent<StudioFurnitureSetModalController>();
 			var captureField = FieldOf(typeof(StudioFurnitureSetModalController), "capturePrefab");
