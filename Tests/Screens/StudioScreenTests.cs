@@ -34,6 +34,25 @@ public class StudioScreenTests
 	}
 
 	[Fact]
+	public void AStudioPieceDraggedToAnotherCellIsSavedThere()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var studio = PlaceTheChair();
+			// The chair dragged two cells (86 units each) to the right of the middle, decided and the edit confirmed.
+			var floor = (Transform)Field(studio, "trnFloorRoot");
+			var chair = floor.GetComponentsInChildren<StudioObjectImageView>().Single();
+			Player.Host.DragPiece(chair, floor.TransformPoint(chair.transform.localPosition + new Vector3(2 * 86, 0f, 0f)));
+			Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "10000101@7,2", 300));
+			TapField(Field(studio, "studioEditRoom"), "btnEditDecide");
+			TapField(Field(studio, "studioEditRoom"), "btnEditConfilm");
+			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("studio/layout/set/save"), 600));
+			var saved = server.FindUser(LoginManager.GetUuid()).studio.pieces.Single();
+			Assert.Equal((8, 3), (saved.x, saved.y));
+		});
+	}
+
+	[Fact]
 	public void AStudioSetSavedIsLoadedBackOntoTheStudio()
 	{
 		RunningGame.Run((server, lines) =>

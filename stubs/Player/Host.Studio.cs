@@ -7,8 +7,10 @@
 // standing on no other piece. The studio set list's capture (CaptureStudioIcon) is a prefab of its
 // own with its camera's render texture. The studio shop's exchange modal (StudioFurnitureExchangeModal)
 // holds StudioFurnitureExchangeModalConroller, the exchanged piece's modal (StudioGetInteriorModal)
-// the present modal's controller.
+// the present modal's controller. DragPiece drags a piece of the studio with a finger (pressed where
+// it stands on screen, moved, lifted), as the studio's pieces take it (pointer down, drags, pointer up).
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Player
 {
@@ -43,6 +45,23 @@ namespace Player
 			var capture = Resources.Load<GameObject>("Prefabs/Studio/CaptureStudioIcon").GetComponent<CaptureStudioIcon>();
 			FieldOf(typeof(CaptureView), "RenderTextureRef").SetValue(capture, new RenderTexture(720, 480, 24));
 			captureField.SetValue(setList, capture);
+		}
+
+		/// <summary>Drags a studio piece with a finger as a player does: pressed where it stands on screen (the main camera's view of it), moved over a few frames to the screen point of a place in the world, lifted there (its pointer down, drags, pointer up).</summary>
+		public static void DragPiece(Component piece, Vector3 to)
+		{
+			Vector2 from = Camera.main.WorldToScreenPoint(piece.transform.position), end = Camera.main.WorldToScreenPoint(to);
+			var data = new PointerEventData(EventSystem.current) { pointerId = 0, position = from, pointerPress = piece.gameObject };
+			ExecuteEvents.Execute(piece.gameObject, data, ExecuteEvents.pointerDownHandler);
+			PlayerLoop.RunFrames(1);
+			for (int i = 1; i <= 5; i++)
+			{
+				data.position = Vector2.Lerp(from, end, i / 5f);
+				ExecuteEvents.Execute(piece.gameObject, data, ExecuteEvents.dragHandler);
+				PlayerLoop.RunFrames(1);
+			}
+			ExecuteEvents.Execute(piece.gameObject, data, ExecuteEvents.pointerUpHandler);
+			PlayerLoop.RunFrames(1);
 		}
 	}
 }
