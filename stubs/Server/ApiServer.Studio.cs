@@ -23,6 +23,11 @@
 //   studio/chara/edit/costume and studio/chara/edit/motion change a character's costume or motion
 //   in the studio; studio/chara/top answers the studio's characters. No motion is released (no
 //   studio motion in the master data): common_motion_list and release_info_list are not sent.
+// shop/furniture/exchange (the studio's furniture shop): a studio item of the recycle shop
+//   (m_shop_recycle rows of category 10000001, which the recycle shop's own list leaves out)
+//   exchanged for recycle points (m_item 601) as the recycle shop's exchanges are (its limit, the
+//   points held), the pieces added to the studio items held (get_items: one row a piece); refused
+//   for a row that is not a studio item (m_furniture).
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
