@@ -23,6 +23,11 @@
 //   studio/chara/edit/costume and studio/chara/edit/motion change a character's costume or motion
 //   in the studio; studio/chara/top answers the studio's characters. No motion is released (no
 //   studio motion in the master data): common_motion_list and release_info_list are not sent.
+// shop/furniture/exchange (the studio's furniture shop): a studio item of the recycle shop
+//   (m_shop_recycle rows of category 10000001, which the recycle shop's own list leaves out)
+//   exchanged for recycle points (m_item 601) as the recycle shop's exchanges are (its limit, the
+//   points held), the pieces added to the studio items held (get_items: one row a piece); refused
+//   for a row that is not a studio item (m_furniture).
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -147,6 +152,26 @@ namespace Server
 			if (setNo == 0) user.studio = layout;
 			else user.studioSets[setNo] = layout;
 			return Answer(user, result);
+		}
+
+		[Answers("shop/furniture/exchange")]
+		string FurnitureExchange(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			Studio(user);
+			int id = Number(action, "shop_recycle_id"), num = System.Math.Max(Number(action, "num"), 1);
+			var row = MasterRows("m_shop_recycle").FirstOrDefault(r => r["shop_recycle_id"].GetInt32() == id && OnNow(r));
+			if (row == null || !MasterRows("m_furniture").Any(f => f["item_id"].GetInt32() == row["item_id"].GetInt32())) return Error(STATUS_ERROR, "SHOP_ITEM_NOT_FOUND", "1");
+			int max = row["exchange_count_max"].GetInt32(), price = row["recycle_point"].GetInt32() * num;
+			user.recycled.TryGetValue(id, out int done);
+			if (max > 0 && done + num > max) return Error(STATUS_ERROR, "SHOP_BUY_LIMIT", "1");
+			if (Held(user, RecyclePointItemId) < price) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
+			Spend(user, RecyclePointItemId, price, "リサイクル");
+			user.recycled[id] = done + num;
+			int itemId = row["item_id"].GetInt32(), count = row["num"].GetInt32() * num;
+			user.furniture[itemId] = user.furniture.GetValueOrDefault(itemId) + count;
+			result["exchange_data"] = RecycleRow(user, id);
+			result["get_items"] = new Dictionary<string, object> { { "item", Enumerable.Range(0, count).Select(_ => (object)new Dictionary<string, object> { { "item_id", itemId }, { "num", 1 } }).ToList() } };
+			return Answer(user, result, true);
 		}
 
 		/// <summary>Why the user may not save the layout (null: it may): see the file's head.</summary>
