@@ -17,7 +17,8 @@ using Xunit;
 /// step 42; the menu to the song select (51), its song, its spot (52) and the unit's play, the
 /// live's start (54), which goes to the tuning game (OtoGame_Tuning), ended at its end's dialog,
 /// then the live itself (OtoGame) to its result (55, LIVE_RESULT), read on (57) to the home, whose
-/// marked apartment leads to a room's assignment (APARTMENT_ROOM_ASSIGN, step 62).
+/// marked apartment leads to a room's assignment (APARTMENT_ROOM_ASSIGN, step 62): the marked character
+/// dragged onto the room and the marked decide tapped, the server keeps it in the room (step 63).
 /// </summary>
 [Collection("PlayerLoop")]
 public class TutorialScreenTests
@@ -58,6 +59,15 @@ public class TutorialScreenTests
 			Follow(() => Page("LIVE_RESULT") && user.tutorialStep == 57);
 			// The result read on by its next button: the drops left behind bought (57), then the home's marked apartment, a room and its assignment (62).
 			Follow(() => Page("APARTMENT_ROOM_ASSIGN") && user.tutorialStep == 62, otherwise: () => Page("LIVE_RESULT") ? GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnNext") : null);
+			// The marked character (the guide's choice) dragged from the list onto the room, then the marked decide (63).
+			var assign = PageManager.Instance.currentPanelCtrl;
+			Assert.True(PlayerLoop.RunUntil(() => GashaScreenTests.Field<UserCharaData>(assign, "tutorialTargetChara") != null, 1200), "no character marked");
+			var list = GashaScreenTests.Field<DataViewListScrollComponent>(assign, "itemDataViewList");
+			var chara = list.GetActiveObjects().OfType<CharaDataView>().Single(v => v.myData == GashaScreenTests.Field<UserCharaData>(assign, "tutorialTargetChara"));
+			var room = GashaScreenTests.Field<ApartmentRoomView>(assign, "roomView");
+			Player.Host.DragOnto(chara.gameObject, list.scrollRect, GashaScreenTests.Field<Component>(room, "selectButton").gameObject);
+			Follow(() => user.tutorialStep == 63);
+			Assert.Equal(GashaScreenTests.Field<UserCharaData>(assign, "tutorialTargetChara").charaId, user.rooms[room.RoomNumber]);
 		}, brandNew: true);
 	}
 

@@ -63,16 +63,22 @@ namespace Player
 			}
 		}
 	
-		/// <summary>Drags an item of a page's list out sideways and drops it on a target, as a player does: the list's scroll takes the drag (its begin with the item pressed, a move of a screen's width, its end), and the drop lands on what the pointer is over (the raycast the engine would make).</summary>
+		/// <summary>Drags an item of a page's list out sideways and drops it on a target, as a player does: the finger down on the item (a touch begun, a frame), the list's scroll takes the drag (its begin with the item pressed, a move of a screen's width, its end), and the drop lands on what the pointer is over (the raycast the engine would make), the finger lifted there.</summary>
 		public static void DragOnto(GameObject item, ScrollRect list, GameObject target)
 		{
 			var data = new PointerEventData(EventSystem.current) { pointerId = 0, pointerPress = item, position = Camera.main.WorldToScreenPoint(item.transform.position) };
+			Input.SetTouches(new Touch { position = data.position, phase = TouchPhase.Began });
+			PlayerLoop.RunFrames(1);
+			Input.SetTouches(new Touch { position = data.position, phase = TouchPhase.Moved });
 			ExecuteEvents.Execute(list.gameObject, data, ExecuteEvents.beginDragHandler);
 			data.position += new Vector2(Screen.width, 0f);
 			ExecuteEvents.Execute(list.gameObject, data, ExecuteEvents.dragHandler);
 			PlayerLoop.RunFrames(30);
 			data.pointerCurrentRaycast = new RaycastResult { gameObject = target };
+			Input.SetTouches(new Touch { position = data.position, phase = TouchPhase.Ended });
 			ExecuteEvents.Execute(list.gameObject, data, ExecuteEvents.endDragHandler);
+			PlayerLoop.RunFrames(1);
+			Input.SetTouches();
 		}
 	}
 }

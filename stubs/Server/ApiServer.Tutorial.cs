@@ -2,7 +2,7 @@
 // tutorial/step/done records that the step sent (step_no) is done and moves the user to the next
 // step of the tutorial (Steps; common.tutorial_step_no tells the client, which plays that step
 // next); the name input's step carries the user's name. A step that stands for one of the game's
-// actions (the unit edit, sent with step 42 by the auto setting, the live's start and result, the drops left behind bought (57, purchase), the growth board's release) carries that
+// actions (the unit edit, sent with step 42 by the auto setting, the live's start and result, the drops left behind bought (57, purchase), the room assigned (62, room_no and chara_id), the growth board's release) carries that
 // action's request and is answered as that action is (the group that answers the command), with
 // the new step. The tutorial's gasha (step 21, select_no: the group chosen, m_chara_group_member)
 // draws its rolls from the cards of the group's characters (m_card) for no stones; a card drawn
@@ -30,6 +30,7 @@ namespace Server
 			{ 54, "live/start" },
 			{ 55, "live/result" },
 			{ 57, "live/salvage" },
+			{ 62, "dormitory/room/enterLeaveRoom" },
 			{ 72, "growthBoard/Releasepanel" },
 		};
 

@@ -2,7 +2,8 @@
 // that the host or a test sets, and it holds for the frames that follow:
 //   Input.SetTouches(params Touch[])          the touches of the next frames (none: no touch)
 // A held touch (not yet Ended or Canceled) reads as mouse button 0 held, as Unity's default
-// simulateMouseWithTouches gives; no other mouse button or key is set: they read as not pressed.
+// simulateMouseWithTouches gives, and pressed down in the frames it is Began, released in those it is
+// Ended or Canceled; no other mouse button or key is set: they read as not pressed.
 
 namespace UnityEngine
 {
@@ -34,8 +35,8 @@ namespace UnityEngine
 		public static void SetTouches(params Touch[] touches) { s_Touches = touches ?? new Touch[0]; }
 
 		public static bool GetMouseButton(int button) { return button == 0 && s_Touches.Length > 0 && s_Touches[0].phase != TouchPhase.Ended && s_Touches[0].phase != TouchPhase.Canceled; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && s_Touches.Length > 0 && s_Touches[0].phase == TouchPhase.Began; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && s_Touches.Length > 0 && (s_Touches[0].phase == TouchPhase.Ended || s_Touches[0].phase == TouchPhase.Canceled); }
 		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
 		public static bool GetKeyUp(KeyCode key) { return false; }
