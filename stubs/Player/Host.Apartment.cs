@@ -4,7 +4,7 @@
 // its button tagged Room (what drags are dropped on); the rooms' interior art, the characters' SD
 // figures, the apartment's UniScrollRect and the drag lists' ones, the focus room's Animator (its
 // disappear transition ends in End, sent each frame), shortcut group and heart, the help view
-// linked into the costume and makeover pages. DragOnto drags a list's item onto a target as a
+// linked into the costume, makeover and use-item pages, the scene's manager with its effect managers. DragOnto drags a list's item onto a target as a
 // player does.
 using System.Linq;
 using UnityEngine;
@@ -36,6 +36,9 @@ namespace Player
 			// The help line of the costume and makeover pages is a linked view (their OnCreateLinkPrefab takes it).
 			PrefabLinks.Add(("Prefabs/Panel/APARTMENT/ApartmentCostumePanelController", "ApartmentCostumePanelController", "Prefabs/Apartment/Parts/ApartmentHelpView", 0));
 			PrefabLinks.Add(("Prefabs/Panel/APARTMENT/ApartmentMakeoverPanelController", "ApartmentMakeoverPanelController", "Prefabs/Apartment/Parts/ApartmentHelpView", 0));
+			PrefabLinks.Add(("Prefabs/Panel/APARTMENT/ApartmentUseItemPanelController", "ApartmentUseItemPanelController", "Prefabs/Apartment/Parts/ApartmentHelpView", 0));
+			// The apartment scene holds its ApartmentManager (ApartmentScene.Awake takes the one there), whose effect managers the use-item page's drop makes its effect with.
+			PrefabParts["ApartmentScene"] = new[] { typeof(ApartmentManager) };
 			// The focus room's own Animator: its disappear transition (bool "disappear") ends in the controller's End state, which the page waits for before it goes.
 			PrefabParts["ApartmentFocusRoomPanelController"] = new[] { typeof(Animator) };
 			EachFrame.Add(() =>

@@ -5,9 +5,11 @@
 // NewUserInteriors, NewUserCostumes; the land tickets are the run game's NewUserLandTickets). chara/physicalcontact raises the
 // touched character's closeness; dormitory/room/enterLeaveRoom moves a character into a room,
 // dormitory/get/interior and dormitory/room/setInterior list and set the rooms' interiors;
-// chara/costume and chara/costume/change list and change a character's costume.
+// chara/costume and chara/costume/change list and change a character's costume; item/commItem/spend
+// spends a communication item on a character and keeps the state its effect leaves it in.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json;
 
 namespace Server
@@ -41,6 +43,8 @@ namespace Server
 			public int closeness;
 			public int costume;
 			public int touches;
+			/// <summary>The state a communication item last left it in (a ResidentSetting state id; 0: none).</summary>
+			public int state;
 		}
 
 		User Apartment(User user)
@@ -81,6 +85,21 @@ namespace Server
 			chara.touches++;
 			result["result"] = true;
 			result["closeness_rewards"] = new object[0];
+			return Answer(user, result, true);
+		}
+
+		/// <summary>item/commItem/spend: num of a communication item held (item_id) used on the character (charaId) in its room; an item of a state effect (m_item_effect type 200) leaves the character in that state (effect_value, the ResidentSetting state id). Refused for a character not held or more than held.</summary>
+		[Answers("item/commItem/spend")]
+		string SpendCommunicationItem(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int itemId = Number(action, "item_id"), num = Number(action, "num");
+			if (!Apartment(user).charas.TryGetValue(Number(action, "charaId"), out Chara chara)) return Error(STATUS_ERROR, "CHARA_NOT_FOUND", "1");
+			CommunicationItems(user).TryGetValue(itemId, out int held);
+			if (num <= 0 || held < num) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
+			CommunicationItems(user)[itemId] = held - num;
+			var item = MasterRows("m_item").FirstOrDefault(r => r["item_id"].GetInt32() == itemId);
+			var effect = item == null ? null : MasterRows("m_item_effect").FirstOrDefault(e => e["item_effect_id"].GetInt32() == item["item_effect_id"].GetInt32());
+			if (effect != null && effect["effect_type"].GetInt32() == 200) chara.state = effect["effect_value"].GetInt32();
 			return Answer(user, result, true);
 		}
 
