@@ -370,19 +370,28 @@ namespace Server
 				result["exchange_data_array"] = MasterRows("m_shop_recycle").Where(OnNow).Select(r => (object)RecycleRow(user, r["shop_recycle_id"].GetInt32())).ToList();
 				return Answer(user, result, true);
 			}
+			return RecycleExchange(user, action, result, itemId => true, (itemId, count) =>
+			{
+				Give(user, itemId, count, "リサイクル");
+				return new List<object> { new Dictionary<string, object> { { "item_id", itemId }, { "num", count } } };
+			});
+		}
+
+		/// <summary>A recycle shop exchange (shop_recycle_id, num): refused for a row not on sale or not allowed (by its item id), past exchange_count_max or without the recycle points (m_item 601); else the points spent and give hands on the item id and count, answering the get_items rows.</summary>
+		string RecycleExchange(User user, JsonElement action, Dictionary<string, object> result, Func<int, bool> allowed, Func<int, int, List<object>> give)
+		{
 			int id = Number(action, "shop_recycle_id"), num = Math.Max(Number(action, "num"), 1);
 			var row = MasterRows("m_shop_recycle").FirstOrDefault(r => r["shop_recycle_id"].GetInt32() == id && OnNow(r));
-			if (row == null) return Error(STATUS_ERROR, "SHOP_ITEM_NOT_FOUND", "1");
+			if (row == null || !allowed(row["item_id"].GetInt32())) return Error(STATUS_ERROR, "SHOP_ITEM_NOT_FOUND", "1");
 			int max = row["exchange_count_max"].GetInt32(), price = row["recycle_point"].GetInt32() * num;
 			user.recycled.TryGetValue(id, out int done);
 			if (max > 0 && done + num > max) return Error(STATUS_ERROR, "SHOP_BUY_LIMIT", "1");
 			if (Held(user, RecyclePointItemId) < price) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
 			Spend(user, RecyclePointItemId, price, "リサイクル");
 			user.recycled[id] = done + num;
-			int itemId = row["item_id"].GetInt32(), count = row["num"].GetInt32() * num;
-			Give(user, itemId, count, "リサイクル");
+			var items = give(row["item_id"].GetInt32(), row["num"].GetInt32() * num);
 			result["exchange_data"] = RecycleRow(user, id);
-			result["get_items"] = new Dictionary<string, object> { { "item", new List<object> { new Dictionary<string, object> { { "item_id", itemId }, { "num", count } } } } };
+			result["get_items"] = new Dictionary<string, object> { { "item", items } };
 			return Answer(user, result, true);
 		}
 

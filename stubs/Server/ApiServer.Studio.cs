@@ -158,20 +158,11 @@ namespace Server
 		string FurnitureExchange(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
 			Studio(user);
-			int id = Number(action, "shop_recycle_id"), num = System.Math.Max(Number(action, "num"), 1);
-			var row = MasterRows("m_shop_recycle").FirstOrDefault(r => r["shop_recycle_id"].GetInt32() == id && OnNow(r));
-			if (row == null || !MasterRows("m_furniture").Any(f => f["item_id"].GetInt32() == row["item_id"].GetInt32())) return Error(STATUS_ERROR, "SHOP_ITEM_NOT_FOUND", "1");
-			int max = row["exchange_count_max"].GetInt32(), price = row["recycle_point"].GetInt32() * num;
-			user.recycled.TryGetValue(id, out int done);
-			if (max > 0 && done + num > max) return Error(STATUS_ERROR, "SHOP_BUY_LIMIT", "1");
-			if (Held(user, RecyclePointItemId) < price) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
-			Spend(user, RecyclePointItemId, price, "リサイクル");
-			user.recycled[id] = done + num;
-			int itemId = row["item_id"].GetInt32(), count = row["num"].GetInt32() * num;
-			user.furniture[itemId] = user.furniture.GetValueOrDefault(itemId) + count;
-			result["exchange_data"] = RecycleRow(user, id);
-			result["get_items"] = new Dictionary<string, object> { { "item", Enumerable.Range(0, count).Select(_ => (object)new Dictionary<string, object> { { "item_id", itemId }, { "num", 1 } }).ToList() } };
-			return Answer(user, result, true);
+			return RecycleExchange(user, action, result, itemId => MasterRows("m_furniture").Any(f => f["item_id"].GetInt32() == itemId), (itemId, count) =>
+			{
+				user.furniture[itemId] = user.furniture.GetValueOrDefault(itemId) + count;
+				return Enumerable.Range(0, count).Select(_ => (object)new Dictionary<string, object> { { "item_id", itemId }, { "num", 1 } }).ToList();
+			});
 		}
 
 		/// <summary>Why the user may not save the layout (null: it may): see the file's head.</summary>
