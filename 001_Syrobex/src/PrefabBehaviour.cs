@@ -53,7 +53,8 @@ public class PrefabBehaviour : ContentsBehaviour
 	/// <summary>読み込みや表示に失敗した. 段階を待っている側はここで待つのをやめる.</summary>
 	public bool isError { get; protected set; }
 
-	/// <summary>非表示し終えたらオブジェクトを非アクティブにする.</summary>
+	/// <summary>非表示し終えたらオブジェクトを非アクティブにする. プレハブの設定（ビューのコードも設定する）.</summary>
+	[field: SerializeField]
 	public bool isAutoInActive { get; protected set; } = true;
 
 	/// <summary>非表示し終えたらオブジェクトを破棄する.</summary>

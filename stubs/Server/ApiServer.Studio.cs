@@ -21,8 +21,9 @@
 //   studio/chara/set/list sends the sets (chara_set_list: their characters), studio/chara/set/load
 //   puts a set's characters in the studio and answers them, studio/chara/set/name renames a set;
 //   studio/chara/edit/costume and studio/chara/edit/motion change a character's costume or motion
-//   in the studio; studio/chara/top answers the studio's characters. No motion is released (no
-//   studio motion in the master data): common_motion_list and release_info_list are not sent.
+//   in the studio; studio/chara/top answers the studio's characters. The motions released
+//   (common_motion_list, release_info_list) are ApiServer.StudioChara.cs's; a motion not released
+//   for the costume worn is refused.
 // shop/furniture/exchange (the studio's furniture shop): a studio item of the recycle shop
 //   (m_shop_recycle rows of category 10000001, which the recycle shop's own list leaves out)
 //   exchanged for recycle points (m_item 601) as the recycle shop's exchanges are (its limit, the
@@ -121,6 +122,7 @@ namespace Server
 				result["chara_assign"] = CharaAssign(user.studioCharas, 0);
 				result["like_manage_data"] = new Dictionary<string, object> { { "send_count_day", 0 }, { "receive_count_total", 0 }, { "receive_count_day", 0 }, { "receive_count_yesterday", 0 } };
 				result["daily_like_reward"] = new object[0];
+				MotionRelease(user, result);
 				return Answer(user, result);
 			case "studio/layout/top":
 				result["furniture_list"] = FurnitureRows(user);
@@ -238,6 +240,7 @@ namespace Server
 				break;
 			}
 			result["chara_assign"] = CharaAssign(user.studioCharas, 0);
+			MotionRelease(user, result);
 			return Answer(user, result);
 		}
 
@@ -246,10 +249,11 @@ namespace Server
 		{
 			if (set.charas.Count > StudioCharaMax || set.charas.Select(c => c.chara).Distinct().Count() != set.charas.Count) return "STUDIO_CHARA_INVALID";
 			var costumes = MasterRows("ms_costume").ToDictionary(row => row["item_id"].GetInt32(), row => row["chara_id"].GetInt32());
-			foreach (var (chara, costume, _) in set.charas)
+			foreach (var (chara, costume, motion) in set.charas)
 			{
 				if (!user.charas.ContainsKey(chara)) return "CHARA_NOT_FOUND";
 				if (!user.costumes.Contains(costume) || costumes.GetValueOrDefault(costume) != chara) return "COSTUME_NOT_FOUND";
+				if (motion != 0 && !ReleasedMotions(user, chara, costume).Contains(motion)) return "MOTION_NOT_RELEASED";
 			}
 			return null;
 		}
