@@ -1,0 +1,72 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static ApartmentScreenTests;
+
+/// <summary>
+/// The character profile (APARTMENT_PROFILE) from the running program, opened from a room's focus
+/// as a new user (Host.StartServer: character 1 in room 1, a card of it held) does: its profile,
+/// its voice heard and a secret read, both kept by the server.
+/// </summary>
+[Collection("PlayerLoop")]
+public class CharaProfileTests
+{
+	[Fact]
+	public void AVoiceHeardAndASecretReadOnTheProfileAreKept()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			OpenRoom(1);
+			var page = OpenProfile();
+			// Character 1's profile rows (ms_chara_profile) on its first tab.
+			Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.name == "value" && t.text == "4月1日");
+			Assert.True(((GameObject)Field(page, "gmoVoiceNew")).activeSelf);
+			Assert.True(((GameObject)Field(page, "gmoSecretNew")).activeSelf);
+
+			// Its profile voice (ms_voice 1, released by its card), new, played.
+			TapField(page, "voiceButton");
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<CharaVoiceListView>().Length == 1, 600));
+			TapField(Object.FindObjectOfType<CharaVoiceListView>(), "button");
+
+			// Its secrets: one released from the start, one released by its card, new, read.
+			var secret = Secret(page);
+			Assert.True(((GameObject)Field(secret, "gmoNew")).activeSelf);
+			TapField(secret, "btnRead");
+			Assert.Equal("朝の発声練習は屋上で、と決めている", RunningGame.TextOf("txtContent"));
+
+			// Back closes the secret, back again (a moment later: two taps within 0.2 s are a double tap) leaves the page, which tells the server.
+			var header = Object.FindObjectOfType<AppHeaderController>();
+			TapField(header, "backButton");
+			PlayerLoop.RunFrames(30);
+			TapField(header, "backButton");
+			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("chara/profile/readvoice") && Page() == "APARTMENT_FOCUS_ROOM", 1200));
+			var user = server.FindUser(LoginManager.GetUuid());
+			Assert.Contains(10102, user.profilesRead);
+			Assert.Contains(1, user.voicesHeard);
+
+			// Opened again, nothing is new.
+			page = OpenProfile();
+			Assert.False(((GameObject)Field(page, "gmoVoiceNew")).activeSelf);
+			Assert.False(((GameObject)Field(page, "gmoSecretNew")).activeSelf);
+			Assert.False(((GameObject)Field(Secret(page), "gmoNew")).activeSelf);
+		});
+	}
+
+	/// <summary>From the focus room, the character's profile opened by its button.</summary>
+	static PanelController OpenProfile()
+	{
+		TapField(Syrobex.PageManager.Instance.currentPanelCtrl, "profileButton");
+		Assert.True(PlayerLoop.RunUntil(() => Page() == "APARTMENT_PROFILE", 1200));
+		PlayerLoop.RunFrames(60);
+		return Syrobex.PageManager.Instance.currentPanelCtrl;
+	}
+
+	/// <summary>The profile's secrets tab, and on it the secret released by the character's card.</summary>
+	static CharaSecretListView Secret(PanelController page)
+	{
+		TapField(page, "secretButton");
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<CharaSecretListView>().Length == 2, 600));
+		return Object.FindObjectsOfType<CharaSecretListView>().Single(v => ((Text)Field(v, "titleText")).text == "早起きの理由");
+	}
+}
