@@ -7,7 +7,8 @@ using static ApartmentScreenTests;
 /// <summary>
 /// The character profile (APARTMENT_PROFILE) from the running program, opened from a room's focus
 /// as a new user (Host.StartServer: character 1 in room 1, a card of it held) does: its profile,
-/// its voice heard and a secret read, both kept by the server.
+/// its voice heard and a secret read, both kept by the server and shown so when the other menu's
+/// group list opens it again.
 /// </summary>
 [Collection("PlayerLoop")]
 public class CharaProfileTests
@@ -18,7 +19,8 @@ public class CharaProfileTests
 		RunningGame.Run((server, lines) =>
 		{
 			OpenRoom(1);
-			var page = OpenProfile();
+			TapField(Syrobex.PageManager.Instance.currentPanelCtrl, "profileButton");
+			var page = Shown();
 			// Character 1's profile rows (ms_chara_profile) on its first tab.
 			Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.name == "value" && t.text == "4月1日");
 			Assert.True(((GameObject)Field(page, "gmoVoiceNew")).activeSelf);
@@ -45,18 +47,22 @@ public class CharaProfileTests
 			Assert.Contains(10102, user.profilesRead);
 			Assert.Contains(1, user.voicesHeard);
 
-			// Opened again, nothing is new.
-			page = OpenProfile();
+			// Opened again, from the other menu's group list (CHARA_PROFILE: group 1's members), nothing is new.
+			var top = RunningGame.Open("OTHER_TOP");
+			PlayerLoop.RunFrames(10);
+			Player.Host.Tap(((ButtonComponent[])Field(top, "menuButtonArray"))[11]); // its CharaProfile button
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "CHARA_PROFILE" && Object.FindObjectsOfType<GroupCharactorDataView>().Length == 3, 1200));
+			TapField(Object.FindObjectsOfType<GroupCharactorDataView>().Single(v => (int)Field(v, "charaId") == 1), "buttonComponent");
+			page = Shown();
 			Assert.False(((GameObject)Field(page, "gmoVoiceNew")).activeSelf);
 			Assert.False(((GameObject)Field(page, "gmoSecretNew")).activeSelf);
 			Assert.False(((GameObject)Field(Secret(page), "gmoNew")).activeSelf);
 		});
 	}
 
-	/// <summary>From the focus room, the character's profile opened by its button.</summary>
-	static PanelController OpenProfile()
+	/// <summary>The character's profile, once shown.</summary>
+	static PanelController Shown()
 	{
-		TapField(Syrobex.PageManager.Instance.currentPanelCtrl, "profileButton");
 		Assert.True(PlayerLoop.RunUntil(() => Page() == "APARTMENT_PROFILE", 1200));
 		PlayerLoop.RunFrames(60);
 		return Syrobex.PageManager.Instance.currentPanelCtrl;

@@ -1,15 +1,33 @@
 // The host's part for the character profile (APARTMENT_PROFILE, CmnCharaProfilePanelController):
 // the clip event of its Animator. A tab (profile, voices, secrets, affinity) sets the trigger
 // "switch", whose clip calls AnimationSwitchDetail to show that tab's view; the host takes the
-// trigger and sends the event, as the animator's transition and clip do.
+// trigger and sends the event, as the animator's transition and clip do. The group list that the
+// other menu opens (CHARA_PROFILE) shows a group's view (GroupDataView_<group id>, loaded as a
+// GroupDataView): group 1's holds its members' views (GroupCharactorDataView, each with its
+// serialized chara id), whose tap opens that character's profile.
+using UnityEngine;
+
 namespace Player
 {
 	public static partial class Host
 	{
+		/// <summary>The members that group 1's view shows, by their serialized chara ids.</summary>
+		static readonly int[] GroupMembers = { 1, 2, 3 };
+
 		[HostParts]
 		static void ProfileParts()
 		{
 			ClipEnd<CmnCharaProfilePanelController>("AnimationSwitchDetail", "switch");
+			PrefabParts["GroupDataView_000001"] = new[] { typeof(GroupDataView) };
+			Placeholder.Parts["GroupDataView_000001"] = PrefabParts["GroupDataView_000001"];
+			var group = Resources.Load<GameObject>("Prefabs/Other/Parts/CharaProfile/GroupDataView_000001");
+			FieldOf(typeof(GroupDataView), "groupId").SetValue(group.GetComponent<GroupDataView>(), 1);
+			foreach (int id in GroupMembers)
+			{
+				var member = Placeholder.Prefab("Chara" + id, typeof(GroupCharactorDataView));
+				member.transform.SetParent(group.transform, false);
+				FieldOf(typeof(GroupCharactorDataView), "charaId").SetValue(member.GetComponent<GroupCharactorDataView>(), id);
+			}
 		}
 	}
 }
