@@ -26,7 +26,8 @@ public class SkitManager
 
 	/// <summary>
 	/// 積んだコマンドを1つずつ終わるまで実行し、空になったら callback を呼ぶ。
-	/// 実行中に積まれたコマンドも続けて実行する
+	/// 実行中に積まれたコマンドも続けて実行する。
+	/// 終わるのは早くても次のフレーム（呼び出し側は isRun を立てて開始し、次のフレームから isRun を見て待つ）
 	/// </summary>
 	public IEnumerator Run(System.Action callback = null)
 	{
@@ -37,6 +38,7 @@ public class SkitManager
 			AppDebug.Log("Skit:" + command.GetType().Name, "Develop");
 			yield return command.Execute();
 		}
+		yield return null;
 		isRun = false;
 		if (null != callback)
 		{

@@ -179,7 +179,7 @@ namespace Server
 				rows.Add(new Dictionary<string, object>
 				{
 					{ "chara_id", c.Key }, { "chara_rank", 1 }, { "closeness", c.Value.closeness }, { "closeness_max", CharaClosenessMax },
-					{ "costume_item_id", c.Value.costume }, { "physical_contact_count", c.Value.touches }, { "wish_count", 0 },
+					{ "costume_item_id", c.Value.costume }, { "physical_contact_count", c.Value.touches }, { "wish_count", WishCount(user, c.Key) },
 					{ "created_at", user.created.ToString("yyyy-MM-dd HH:mm:ss") },
 				});
 			return rows;
