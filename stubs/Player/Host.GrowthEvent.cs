@@ -1,0 +1,36 @@
+// The host's parts of the growth event (event 6 of the master data, type 3): what its prefabs hold.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Player
+{
+	public static partial class Host
+	{
+		/// <summary>The growth event 6's top view (Event/6/GrowthEvent6) is an EventGrowthTopView, its stages a view each (EventGrowthStageView), the start (stage 0) and the event's three stages, each numbered as the view's place; the event card's modal (EventGrowthGetCardModal) hears its open clip's events: the card's SD figure made, then shown, its voice, and the end of the show (its decide button works from then).</summary>
+		[HostParts]
+		static void GrowthEventParts()
+		{
+			PrefabParts["GrowthEvent6"] = new[] { typeof(EventGrowthTopView) };
+			PrefabArrays.Add(("Event/6/GrowthEvent6", "stageArray", 4));
+			PrefabArrayValues.Add(("Event/6/GrowthEvent6", "stageArray", "stageNo", new object[] { 0, 1, 2, 3 }));
+			var created = new HashSet<EventGrowthGetCardModal>();
+			var shown = new HashSet<EventGrowthGetCardModal>();
+			var sd = FieldOf(typeof(EventGrowthGetCardModal), "sdCharaView");
+			EachFrame.Add(() =>
+			{
+				foreach (var modal in Object.FindObjectsOfType<EventGrowthGetCardModal>())
+				{
+					if (modal.animatorModal == null || modal.animatorModal.GetInteger("ModalFlg") != 1) continue;
+					if (created.Add(modal)) Call(modal, "AnimationCreateSD");
+					else if (sd.GetValue(modal) != null && shown.Add(modal))
+						foreach (string clipEvent in new[] { "AnimationCharaBgStart", "AnimationShowSD", "AnimationPlayVoice", "AnimationSetFinishState" }) Call(modal, clipEvent);
+				}
+			});
+		}
+
+		static void Call(object target, string method)
+		{
+			target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(target, null);
+		}
+	}
+}
