@@ -8,7 +8,11 @@ using Xunit;
 /// home's event list while it is in session. Its first top (event/003/top) gives the user the event's
 /// card, which the card's modal shows once event/init is done; the reward and item modals and the
 /// event's help follow, closed by the player. The user stands on stage 1, the first of the event's
-/// three stages, the others locked.
+/// three stages, the others locked. Stage 1 tapped: its missions (EventStageMissionModal), decided, lead
+/// to the event's song select, the final confirmation and the live (event/003/live/start, OtoGame,
+/// LIVE_RESULT with event/003/live/result, event/003/live/salvage); the server counts the stage's
+/// missions and gives the cleared one's reward, which EVENT_LIVE_RESULT shows with the missions' values,
+/// and its tap leads back to the song select.
 /// </summary>
 [Collection("PlayerLoop")]
 public class GrowthEventTests
@@ -27,6 +31,54 @@ public class GrowthEventTests
 			Assert.Equal(new[] { false, true, true }, stages.Skip(1).Select(s => Field<GameObject>(s, "gmoLock").activeSelf));
 		});
 	}
+
+	[Fact]
+	public void AStagesLiveCountsItsMissionsAndGivesTheClearedOnesReward()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var top = OpenGrowthTop();
+			PlayerLoop.RunFrames(120);
+			TapLater(Field<ButtonComponent>(Field<EventGrowthStageView[]>(top, "stageArray")[1], "stageButton"));
+			CloseModal<EventStageMissionModalController>("decideButton");
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+			PlayerLoop.RunFrames(120);
+			TapLater(PageButton("playButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_FINAL_CONFIRMATION" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+			PlayerLoop.RunFrames(120);
+			TapLater(PageButton("playButton"));
+			var play = new RhythmStage();
+			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame", 1800), Page());
+			Assert.True(play.PlayToResult());
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_RESULT", 1200), Page());
+			for (int i = 0; i < 15 && Page() == "LIVE_RESULT"; i++)
+			{
+				PlayerLoop.RunFrames(60);
+				System.Threading.Thread.Sleep(500);
+				if (Page() == "LIVE_RESULT") TapLater(PageButton("btnNext"));
+			}
+
+			// No note tapped: one play and one clear of stage 1's lives, score 0. The play mission (one play) is cleared,
+			// its reward (10 of the event's stage tickets) shown and given; the others count on.
+			var user = server.FindUser(LoginManager.GetUuid());
+			Assert.Equal(new[] { "event/003/live/start", "event/003/live/result", "event/003/live/salvage" }, server.Received.Where(c => c.StartsWith("event/003/live")));
+			Assert.Equal((40, 1, 1, 0), (user.ap, user.growth[6].values[601], user.growth[6].values[602], user.growth[6].values[603]));
+			Assert.Equal(new[] { 601 }, user.growth[6].cleared);
+			Assert.Equal(10, user.eventItems[810006]);
+			Assert.Equal(1, user.growth[6].stage);
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is EventRewardGetModalController m && m.displayed, 1200), Page());
+			Assert.Equal("10", RunningGame.TextOf("txtCompensationItemNum"));
+			Assert.Equal("EVENT_LIVE_RESULT", Page());
+			var rows = Field<EventStageMissionListDataView[]>(Object.FindObjectOfType<EventLiveResultGrowthView>(), "missionViewArray");
+			Assert.Equal(new[] { ("1", "1"), ("1", "2"), ("0", "30") }, rows.Select(r => (Field<UnityEngine.UI.Text>(r, "leftValueText").text, Field<UnityEngine.UI.Text>(r, "rigthValueText").text)));
+			CloseModal<EventRewardGetModalController>("cancelButton");
+			PlayerLoop.RunFrames(60);
+			TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "screenButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+		});
+	}
+
+	static ButtonComponent PageButton(string name) => Object.FindObjectsOfType<ButtonComponent>().Single(b => b.name == name && b.transform.parent == Syrobex.PageManager.Instance.currentPanelCtrl.transform);
 
 	/// <summary>From HOME_TOP, the event list's growth event, then the modals of the first visit closed as a player closes them: the event card's (once its show is over), the reward's, the items', the help's.</summary>
 	static EventGrowthTopView OpenGrowthTop()
