@@ -24,14 +24,14 @@ namespace Player
 				foreach (var modal in Object.FindObjectsOfType<EventGrowthGetCardModal>())
 				{
 					if (modal.animatorModal == null || modal.animatorModal.GetInteger("ModalFlg") != 1) continue;
-					if (created.Add(modal)) Call(modal, "AnimationCreateSD");
+					if (created.Add(modal)) CallGrowthClipEvent(modal, "AnimationCreateSD");
 					else if (sd.GetValue(modal) != null && shown.Add(modal))
-						foreach (string clipEvent in new[] { "AnimationCharaBgStart", "AnimationShowSD", "AnimationPlayVoice", "AnimationSetFinishState" }) Call(modal, clipEvent);
+						foreach (string clipEvent in new[] { "AnimationCharaBgStart", "AnimationShowSD", "AnimationPlayVoice", "AnimationSetFinishState" }) CallGrowthClipEvent(modal, clipEvent);
 				}
 			});
 		}
 
-		static void Call(object target, string method)
+		static void CallGrowthClipEvent(object target, string method)
 		{
 			target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(target, null);
 		}
