@@ -115,6 +115,7 @@ namespace Server
 		string LiveStart(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
 			if (action.TryGetProperty("park_atraction_id", out _)) return null;
+			if (command == "live/start" && LiveItemEventOf(action) != null) return null;   // a live item event's live: ApiServer.LiveItemEvent.cs
 			StartLive(user);
 			int liveId = Number(action, "live_id"), unitId = Number(action, "unit_id");
 			var live = MasterRows("m_live").FirstOrDefault(row => row["live_id"].GetInt32() == liveId);
@@ -137,6 +138,7 @@ namespace Server
 		string LiveResult(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
 			if (action.TryGetProperty("park_atraction_id", out _)) return null;
+			if (command == "live/result" && LiveItemEventOf(action) != null) return null;   // a live item event's live: ApiServer.LiveItemEvent.cs
 			LivePlay play = user.play;
 			if (play == null || play.token != Text(action, "token") || play.liveId != Number(action, "live_id"))
 				return Error(STATUS_ERROR, "LIVE_INVALID_TOKEN", "108610");

@@ -1,0 +1,22 @@
+// The host's part of the Unity player, the live item event's (event type 1): what its prefabs hold.
+// The event live's boost modal (Prefabs/Modal/Live/LiveEventItemBoostModal) holds a toggle and a
+// boost button for each boost (x1 to x3; SetEventItemData turns on the toggle of the boost kept).
+// The event live's result view (Prefabs/Event/Pages/EventLiveResultLiveItemView) holds a stand and a
+// spotlight for each of the unit's six seats; its start clip (startTrigger) ends with StartCountUp,
+// which counts the points got up and lets the screen's taps through.
+namespace Player
+{
+	public static partial class Host
+	{
+		/// <summary>The live item event's parts: the event live's boost modal's toggles and boost buttons; the event live's result view's seats and its start clip.</summary>
+		[HostParts]
+		static void LiveItemEventParts()
+		{
+			PrefabArrays.Add(("Prefabs/Modal/Live/LiveEventItemBoostModal", "toggleArray", 3));
+			PrefabArrays.Add(("Prefabs/Modal/Live/LiveEventItemBoostModal", "btnBoosts", 3));
+			PrefabArrays.Add(("Prefabs/Event/Pages/EventLiveResultLiveItemView", "tranSDCharaParentList", 6));
+			PrefabArrays.Add(("Prefabs/Event/Pages/EventLiveResultLiveItemView", "spotlightList", 6));
+			ClipEnd<EventLiveResultLiveItemView>("StartCountUp", "startTrigger");
+		}
+	}
+}
