@@ -1,48 +1,109 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
+/// <summary>
+/// The live item event (event 3, type 1) from the running program, reached from the home's event list. Its event
+/// live (the top's event live button: the song select of the event, the boost asked, the event's stage, the final
+/// confirmation, the play, LIVE_RESULT, EVENT_LIVE_RESULT) spends the new user's macarons (m_event_live's
+/// use_token_item_num, no AP) and gives the grade's event points, kept by the server: the top shows them and the
+/// ranking (EVENT_RANKING) ranks the user by them. The reward page (EVENT_REWARD) receives a point reward the
+/// points reached (m_event_point_reward, its m_event_reward_detail items given), once.
+/// </summary>
 [Collection("PlayerLoop")]
 public class LiveItemEventTests
 {
 	[Fact]
-	public void TheEventLiveSpendsMacaronsAndGivesTheGradesPointsKeptByTheServer()
+	public void TheEventLivesPointsAreKeptAndRankTheUser()
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			TapLater(Field<ButtonComponent>(OpenTop(), "btnEventLive"));
-			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 600), Page());
-			PlayerLoop.RunFrames(120);
-			TapLater(Button("playButton"));
-			// The boost asked (x1 kept), then the event's stage: the final confirmation.
-			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveEventItemBoostModalController>() is LiveEventItemBoostModalController m && m.displayed, 600), "the boost was not asked");
+			var user = PlayEventLive(server);
+			Assert.Equal((8, 50, 60), (user.eventItems[810003], user.ap, user.eventPoints[3]));
+			var top = BackToTop();
+			Assert.Equal("60", RunningGame.TextOf("txtNowPt"));
+			TapLater(Field<ButtonComponent>(top, "btnRanking"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_RANKING" && !Syrobex.PageManager.IsProcess(), 600), Page());
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventRankingDataView>() != null, 300), "no ranking row");
 			PlayerLoop.RunFrames(30);
-			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveEventItemBoostModalController>(), "decideButton"));
-			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_FINAL_CONFIRMATION" && !Syrobex.PageManager.IsProcess(), 600), Page());
-			var play = new RhythmStage();
-			PlayerLoop.RunFrames(120);
-			TapLater(Button("playButton"));
-			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame", 1800), Page());
-			var user = server.FindUser(LoginManager.GetUuid());
-			// m_event_live (3, 1001) takes 2 of the new user's 10 macarons, and no AP.
-			Assert.Equal((8, 50), (user.eventItems[810003], user.ap));
-			Assert.True(play.PlayToResult());
-			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_RESULT", 1200), Page());
-			for (int i = 0; i < 15 && Page() == "LIVE_RESULT"; i++)
-			{
-				PlayerLoop.RunFrames(60);
-				System.Threading.Thread.Sleep(500);
-				if (Page() == "LIVE_RESULT") TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "btnNext"));
-			}
-			// No note tapped: grade C, m_event_live's 60 points, kept by the server as the user's points in the event.
-			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_LIVE_RESULT" && !Syrobex.PageManager.IsProcess(), 600), Page());
-			Assert.Equal(60, user.eventPoints[3]);
-			PlayerLoop.RunFrames(120);
-			Assert.Equal(("60", "60"), (RunningGame.TextOf("txtEventGetPt"), RunningGame.TextOf("txtEventCumPt")));
-			TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "screenButton"));
-			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 600), Page());
+			// The one user with points in the event, first (the texts as Common 1006 formats them).
+			var row = Object.FindObjectsOfType<EventRankingDataView>().Single();
+			Assert.Equal(("1pt", "Player", "60pt"), (Field<UnityEngine.UI.Text>(row, "txtRanking").text, Field<UnityEngine.UI.Text>(row, "txtUserName").text, Field<UnityEngine.UI.Text>(row, "txtTotalPt").text));
+			Assert.Equal(("1pt", "60pt"), (RunningGame.TextOf("txtMyRank"), RunningGame.TextOf("txtMyPt")));
 		});
+	}
+
+	[Fact]
+	public void APointRewardReachedIsReceivedOnce()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = PlayEventLive(server);
+			var top = BackToTop();
+			Assert.Equal("60", RunningGame.TextOf("txtNowPt"));
+			TapLater(Field<ButtonComponent>(top, "btnPoint"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_REWARD" && !Syrobex.PageManager.IsProcess(), 600), Page());
+			// m_event_point_reward 301 (50 points: two AP drinks) is reached, 302 (150) is not.
+			Assert.True(PlayerLoop.RunUntil(() => Row(301) != null, 300));
+			PlayerLoop.RunFrames(60);
+			Assert.Equal((true, false), (GetButton(301).gameObject.activeInHierarchy, GetButton(302).gameObject.activeInHierarchy));
+			int drinks = user.consumableItems.GetValueOrDefault(101);
+			TapLater(GetButton(301));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventRewardGetModalController>() is EventRewardGetModalController m && m.displayed, 600), "the reward got was not shown");
+			Assert.Equal("2", Field<UnityEngine.UI.Text>(Object.FindObjectOfType<EventRewardGetModalController>(), "txtCompensationItemNum").text);
+			Assert.Equal(drinks + 2, user.consumableItems[101]);
+			Assert.Equal(new[] { 301 }, user.pointRewards[3]);
+			Assert.Equal("受取済み", Field<UnityEngine.UI.Text>(Row(301), "txtRewardGetAfter").text);
+		});
+	}
+
+	/// <summary>The reward page's row of a point reward (m_event_point_reward id).</summary>
+	static ButtonComponent GetButton(int id) => Field<ButtonComponent>(Row(id), "btnRewardGetButton");
+
+	static EventPtRewardDataView Row(int id) => Object.FindObjectsOfType<EventPtRewardDataView>().FirstOrDefault(v => Field<MstEventRewardData>(v, "reward")?.id == id);
+
+	/// <summary>From HOME_TOP, the live item event's top, its event live (boost x1, the event's stage) played with no note tapped, through LIVE_RESULT and EVENT_LIVE_RESULT (which shows the points got: grade C, m_event_live's 60) back to the song select; the user as the server keeps it.</summary>
+	static Server.ApiServer.User PlayEventLive(Server.ApiServer server)
+	{
+		TapLater(Field<ButtonComponent>(OpenTop(), "btnEventLive"));
+		Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 600), Page());
+		PlayerLoop.RunFrames(120);
+		TapLater(Button("playButton"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveEventItemBoostModalController>() is LiveEventItemBoostModalController m && m.displayed, 600), "the boost was not asked");
+		PlayerLoop.RunFrames(30);
+		TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveEventItemBoostModalController>(), "decideButton"));
+		Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_FINAL_CONFIRMATION" && !Syrobex.PageManager.IsProcess(), 600), Page());
+		var play = new RhythmStage();
+		PlayerLoop.RunFrames(120);
+		TapLater(Button("playButton"));
+		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame", 1800), Page());
+		Assert.True(play.PlayToResult());
+		Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_RESULT", 1200), Page());
+		for (int i = 0; i < 15 && Page() == "LIVE_RESULT"; i++)
+		{
+			PlayerLoop.RunFrames(60);
+			System.Threading.Thread.Sleep(500);
+			if (Page() == "LIVE_RESULT") TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "btnNext"));
+		}
+		Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_LIVE_RESULT" && !Syrobex.PageManager.IsProcess(), 600), Page());
+		PlayerLoop.RunFrames(120);
+		Assert.Equal(("60", "60"), (RunningGame.TextOf("txtEventGetPt"), RunningGame.TextOf("txtEventCumPt")));
+		TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "screenButton"));
+		Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 600), Page());
+		return server.FindUser(LoginManager.GetUuid());
+	}
+
+	/// <summary>From the event's song select, its event button back to the event's top.</summary>
+	static LiveItemEventBase BackToTop()
+	{
+		PlayerLoop.RunFrames(120);
+		var buttons = Field<System.Collections.Generic.Dictionary<int, EventTopButton>>(Syrobex.PageManager.Instance.currentPanelCtrl, "eventTopButtonDict");
+		TapLater(Field<ButtonComponent>(buttons[3], "btnEventTop"));
+		Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_TOP" && Object.FindObjectOfType<LiveItemEventBase>() is LiveItemEventBase t && !t.cantTransition, 1200), Page());
+		PlayerLoop.RunFrames(30);
+		return Object.FindObjectOfType<LiveItemEventBase>();
 	}
 
 	/// <summary>The live item event's top (event 3), from the home's event list, its first visit's help closed.</summary>
@@ -83,3 +144,4 @@ public class LiveItemEventTests
 		return default;
 	}
 }
+

@@ -3,12 +3,17 @@
 // boost button for each boost (x1 to x3; SetEventItemData turns on the toggle of the boost kept).
 // The event live's result view (Prefabs/Event/Pages/EventLiveResultLiveItemView) holds a stand and a
 // spotlight for each of the unit's six seats; its start clip (startTrigger) ends with StartCountUp,
-// which counts the points got up and lets the screen's taps through.
+// which counts the points got up and lets the screen's taps through. The reward page's receive-all
+// button has an Image (greyed while nothing is to be received); its rows
+// (Prefabs/Event/Parts/EventPtRewardListDataView) carry an EventPtRewardDataView, and the modal
+// showing a reward got (Prefabs/Modal/Event/EventRewardGetModal) its controller. The ranking's rows
+// (Prefabs/Event/Parts/EventRankingListDataView) carry an EventRankingDataView, and its previous and
+// next page buttons have an Image (greyed where there is no page).
 namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The live item event's parts: the event live's boost modal's toggles and boost buttons; the event live's result view's seats and its start clip.</summary>
+		/// <summary>The live item event's parts: the event live's boost modal's toggles and boost buttons; the event live's result view's seats and its start clip; the reward page's receive-all button's Image, its rows' view and the reward got's modal; the ranking's rows' view and its page buttons' Images.</summary>
 		[HostParts]
 		static void LiveItemEventParts()
 		{
@@ -17,6 +22,12 @@ namespace Player
 			PrefabArrays.Add(("Prefabs/Event/Pages/EventLiveResultLiveItemView", "tranSDCharaParentList", 6));
 			PrefabArrays.Add(("Prefabs/Event/Pages/EventLiveResultLiveItemView", "spotlightList", 6));
 			ClipEnd<EventLiveResultLiveItemView>("StartCountUp", "startTrigger");
+			PrefabParts["EventRewardPanelController.btnAllRewardGet"] = new[] { typeof(UnityEngine.UI.Image) };
+			PrefabParts["EventPtRewardListDataView"] = new[] { typeof(EventPtRewardDataView) };
+			PrefabParts["EventRewardGetModal"] = new[] { typeof(EventRewardGetModalController) };
+			PrefabParts["EventRankingListDataView"] = new[] { typeof(EventRankingDataView) };
+			PrefabParts["EventRankingPanelController.btnNextRank"] = new[] { typeof(UnityEngine.UI.Image) };
+			PrefabParts["EventRankingPanelController.btnPrevRank"] = new[] { typeof(UnityEngine.UI.Image) };
 		}
 	}
 }

@@ -26,7 +26,7 @@
 //   max trades unless is_infinity; gives item_id x num each and sends it (get_items).
 // Live item event (event type 1): event/001/top sends the user's points in the event, whether
 //   event/init was called for it, and how many of the event's token item (m_event_macaron
-//   token_item_id, the item its lives collect) the user holds.
+//   token_item_id, the item its lives collect) the user holds, and the point rewards it received (ApiServer.LiveItemEvent.cs).
 // Event items (user_data event_item) are the user's items of each event (EventItems).
 using System;
 using System.Collections.Generic;
@@ -146,6 +146,7 @@ namespace Server
 			data["token_item_num"] = user.eventItems.GetValueOrDefault(macaron["token_item_id"].GetInt32());
 			result["event_user_data"] = data;
 			result["event_item"] = EventItemRows(user);
+			result["recieved_point_reward_ids"] = PointRewardsOf(user, eventId).ToList();
 			return Answer(user, result);
 		}
 

@@ -8,6 +8,18 @@
 //   event's points of the grade (m_event_live event_point_grade_s (S and above), _a, _b, _c) times
 //   the boost to the user's points in the event (eventPoints), answered in event_user_data
 //   (event_point, event_point_before, token_item_num). live/salvage is the live group's.
+// Point rewards: event/receive/point (event_id, reward_ids: one id or a list) receives each
+//   m_event_point_reward row of the event whose event_point the user's points reached and that it has
+//   not received yet (else refused, nothing given): its m_event_reward_detail rows' items (reward_type
+//   1) go to the user; it answers them (reward.event_point[].item) and the ids received (receive_ids).
+//   The ids received are kept per event (pointRewards) and sent by event/001/top
+//   (recieved_point_reward_ids, spelled so). event/receive/totalPoint (the raid event's total point
+//   rewards) is not this event's.
+// Ranking (any event's): the users the server holds with points in the event, most points first
+//   (users without points are not ranked: rank 0), 20 ranks a page. event/ranking/list (event_id,
+//   page from 1) sends that page, event/ranking/around (event_id) the page holding the user's rank
+//   (the first when it is not ranked); both with the user's event data and its rank (rank), each
+//   row with the user's id, name, rank, points and favourite card (the talent group's favoriteCard).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +33,8 @@ namespace Server
 		{
 			/// <summary>The live item event's live that live/start began (its event and boost); null: none.</summary>
 			public (int eventId, int boost)? eventLive;
+			/// <summary>The point rewards received (event id to m_event_point_reward ids).</summary>
+			public readonly Dictionary<int, SortedSet<int>> pointRewards = new Dictionary<int, SortedSet<int>>();
 		}
 
 		/// <summary>The live item event (m_event event_type 1) that an action's event_id names, in session now; null: none (a live of no event or another event's).</summary>
@@ -83,6 +97,64 @@ namespace Server
 			result["event_user_data"] = data;
 			result["consume_times"] = times;
 			return Answer(user, result, true);
+		}
+
+		/// <summary>The point rewards of an event the user has received (m_event_point_reward ids).</summary>
+		SortedSet<int> PointRewardsOf(User user, int eventId)
+		{
+			if (!user.pointRewards.TryGetValue(eventId, out var ids)) user.pointRewards[eventId] = ids = new SortedSet<int>();
+			return ids;
+		}
+
+		[Answers("event/receive/point")]
+		string EventReceivePoint(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int eventId = Number(action, "event_id");
+			var asked = new List<int>();
+			if (action.TryGetProperty("reward_ids", out JsonElement ids))
+			{
+				if (ids.ValueKind == JsonValueKind.Array) foreach (var id in ids.EnumerateArray()) asked.Add(id.GetInt32());
+				else if (ids.ValueKind == JsonValueKind.Number) asked.Add(ids.GetInt32());
+			}
+			var received = PointRewardsOf(user, eventId);
+			int points = user.eventPoints.GetValueOrDefault(eventId);
+			var rows = asked.Select(id => MasterRows("m_event_point_reward").FirstOrDefault(r => r["event_id"].GetInt32() == eventId && r["point_reward_id"].GetInt32() == id)).ToList();
+			if (rows.Count == 0 || rows.Any(r => r == null || r["event_point"].GetInt32() > points || received.Contains(r["point_reward_id"].GetInt32())))
+				return Error(STATUS_ERROR, "EVENT_REWARD_NOT_RECEIVABLE", "1");
+			var got = new List<object>();
+			foreach (var row in rows)
+			{
+				received.Add(row["point_reward_id"].GetInt32());
+				var items = new List<object>();
+				foreach (var detail in MasterRows("m_event_reward_detail").Where(d => d["reward_detail_id"].GetInt32() == row["reward_detail_id"].GetInt32() && d["reward_type"].GetInt32() == 1))
+				{
+					int itemId = detail["target_id"].GetInt32(), num = detail["num"].GetInt32();
+					Give(user, itemId, num);
+					items.Add(new Dictionary<string, object> { { "item_id", itemId }, { "item_type", ItemType(itemId) }, { "num", num } });
+				}
+				got.Add(new Dictionary<string, object> { { "point_reward_id", row["point_reward_id"].GetInt32() }, { "item", items } });
+			}
+			result["reward"] = new Dictionary<string, object> { { "event_point", got } };
+			result["receive_ids"] = rows.Select(r => r["point_reward_id"].GetInt32()).ToList();
+			return Answer(user, result, true);
+		}
+
+		[Answers("event/ranking/list", "event/ranking/around")]
+		string EventRankingPage(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int eventId = Number(action, "event_id");
+			var ranked = users.Values.Where(u => u.eventPoints.GetValueOrDefault(eventId) > 0).OrderByDescending(u => u.eventPoints[eventId]).ToList();
+			int myRank = ranked.IndexOf(user) + 1;
+			int page = command == "event/ranking/around" ? Math.Max((myRank + 19) / 20, 1) : Math.Max(Number(action, "page"), 1);
+			result["ranking_list"] = ranked.Skip((page - 1) * 20).Take(20).Select((u, i) => (object)new Dictionary<string, object>
+			{
+				{ "user_id", int.Parse(u.userId) }, { "event_point", u.eventPoints[eventId] }, { "rank", (page - 1) * 20 + i + 1 }, { "user_name", u.name },
+				{ "user_rank", u.rank }, { "favorite_card_id", u.favoriteCard }, { "costume_item_id", 0 },
+			}).ToList();
+			var data = EventUserData(user, eventId);
+			data["rank"] = myRank;
+			result["event_user_data"] = data;
+			return Answer(user, result);
 		}
 	}
 }

@@ -25,8 +25,8 @@
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
 //   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); the dormitory sets (dormitory/deck/*) are
 //   ApiServer.Commu.cs's; the stories (story/*) are ApiServer.Drama.cs's; event/004/top (a box event's top) sends the user's points in the event
-//   (eventPoints) and whether event/init has been called for it; event/ranking/list ranks the users
-//   by their points in the event (users without points are not ranked: rank 0); event/002/top (a
+//   (eventPoints) and whether event/init has been called for it; the event ranking
+//   (event/ranking/*): ApiServer.LiveItemEvent.cs; event/002/top (a
 //   sugoroku event's top) sends the user's place on the board (sugoroku) and the event's stories of
 //   the published m_event_story, released by the lap, read ones received (ApiServer.Drama.cs's StoryState);
 //   its exchange and lives: ApiServer.Events.cs.
@@ -403,8 +403,6 @@ namespace Server
 					result["sugoroku_data"] = SugorokuData(current, Number(action, "event_id"));
 					result["released_story"] = ReleasedStories(current, Number(action, "event_id"));
 					return Answer(current, result);
-				case "event/ranking/list":
-					return Answer(current, EventRanking(current, Number(action, "event_id"), Number(action, "page")));
 				case "event/init":
 					current.eventsInitialized.Add(Number(action, "event_id"));
 					return Answer(current, result);
@@ -588,21 +586,6 @@ namespace Server
 			foreach (JsonElement r in data.GetProperty("data").EnumerateArray())
 				if (values.Contains(r[columns.IndexOf(column)].GetInt32())) rows.Add(r);
 			return new Dictionary<string, object> { { "table_name", table }, { "columns", columns }, { "data", rows } };
-		}
-
-		/// <summary>event/ranking/list: the user's event data with its rank, and one page (20 ranks from 1) of the users with points in the event, most points first.</summary>
-		Dictionary<string, object> EventRanking(User user, int eventId, int page)
-		{
-			var ranked = new List<User>();
-			foreach (User u in users.Values)
-				if (u.eventPoints.TryGetValue(eventId, out int p) && p > 0) ranked.Add(u);
-			ranked.Sort((a, b) => b.eventPoints[eventId].CompareTo(a.eventPoints[eventId]));
-			var list = new List<object>();
-			for (int i = Math.Max(page - 1, 0) * 20; i < ranked.Count && list.Count < 20; i++)
-				list.Add(new Dictionary<string, object> { { "user_id", int.Parse(ranked[i].userId) }, { "event_point", ranked[i].eventPoints[eventId] }, { "rank", i + 1 }, { "user_name", ranked[i].name }, { "user_rank", ranked[i].rank }, { "favorite_card_id", 0 }, { "costume_item_id", 0 } });
-			var data = EventUserData(user, eventId);
-			data["rank"] = ranked.IndexOf(user) + 1;
-			return new Dictionary<string, object> { { "event_user_data", data }, { "ranking_list", list } };
 		}
 
 		/// <summary>An item's type (m_item item_type; 0 when the master data has no such item).</summary>
