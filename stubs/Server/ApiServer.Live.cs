@@ -137,6 +137,7 @@ namespace Server
 		string LiveResult(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
 			if (action.TryGetProperty("park_atraction_id", out _)) return null;
+			if (command == "live/result" && RaidEvent(Number(action, "event_id")) != null) return null;   // a raid event's live: ApiServer.RaidEvent.cs
 			LivePlay play = user.play;
 			if (play == null || play.token != Text(action, "token") || play.liveId != Number(action, "live_id"))
 				return Error(STATUS_ERROR, "LIVE_INVALID_TOKEN", "108610");
