@@ -10,7 +10,9 @@ using Xunit;
 /// next total-point reward (m_event_total_point_reward) still needs. Its event live, from the top's
 /// event live button through the song select, the final confirmation and the play (live/start and
 /// live/result with the event's id), gives the grade's m_event_live points, kept by the server and
-/// counted up by the event's result (EVENT_LIVE_RESULT).
+/// counted up by the event's result (EVENT_LIVE_RESULT). Back on the top (the song select's back), the
+/// total-point reward that the new total released is shown once, and the reward page (EVENT_REWARD, on
+/// its total tab) receives it (event/receive/totalPoint): its item goes to the user.
 /// </summary>
 [Collection("PlayerLoop")]
 public class RaidEventTests
@@ -32,31 +34,78 @@ public class RaidEventTests
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			var top = OpenRaidTop();
-			TapLater(Field<ButtonComponent>(top, "btnEventLive"));
-			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 1200), Page());
-			PlayerLoop.RunFrames(120);
-			TapLater(PanelButton("playButton"));
-			Assert.True(PlayerLoop.RunUntil(() => Page() != "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 1200), Page());
-			Assert.Equal("LIVE_FINAL_CONFIRMATION", Page());
-			PlayerLoop.RunFrames(60);
-			var play = new RhythmStage();
-			TapLater(PanelButton("playButton"));
-			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame", 1800), Page());
-			Assert.True(play.PlayToResult());
-			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_RESULT", 1200), Page());
-			for (int i = 0; i < 15 && Page() == "LIVE_RESULT"; i++)
-			{
-				PlayerLoop.RunFrames(60);
-				System.Threading.Thread.Sleep(500);
-				if (Page() == "LIVE_RESULT") TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "btnNext"));
-			}
-			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_LIVE_RESULT" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+			PlayRaidLive();
 			// No note tapped: grade C, the raid's m_event_live 120 points, kept by the server as the user's and counted up by the event's result.
 			Assert.Equal(120, server.FindUser(LoginManager.GetUuid()).eventPoints[5]);
 			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("txtEventGetPt") == "120", 600));
 			Assert.Equal("120", RunningGame.TextOf("txtEventCumPt"));
 		});
+	}
+
+	[Fact]
+	public void TheTotalPointRewardTheRaidReleasesIsShownOnItsTopAndReceived()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			PlayRaidLive();
+			var result = Syrobex.PageManager.Instance.currentPanelCtrl;
+			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("txtEventGetPt") == "120", 600));
+			// The counted result tapped on leads to the event's song select, whose back leads to the raid's top.
+			PlayerLoop.RunFrames(60);
+			TapLater(Field<ButtonComponent>(result, "screenButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+			PlayerLoop.RunFrames(60);
+			TapLater(Field<ButtonComponent>(AppSceneManager.CurrentScene<AppScene>().headerCtrl, "backButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<GetItemListModalController>() is GetItemListModalController m && m.displayed, 1200), Page());
+			// The top again: the total (the user's 120 points alone) passed m_event_total_point_reward 501's 100, and the user's own its 50, so
+			// the reward is released and shown once (its AP drink); the next, 502, needs 1,000 in all and 200 of the user's own.
+			var released = Object.FindObjectOfType<GetItemListModalController>();
+			Assert.Contains(released.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == "APドリンク");
+			Assert.Equal(("120", "880", "個人pt200以上で獲得出来ます"), (RunningGame.TextOf("nowTotalEventPt"), RunningGame.TextOf("totalRewardNextPtText"), RunningGame.TextOf("unlockConditionText")));
+			PlayerLoop.RunFrames(60);
+			TapLater(Field<ButtonComponent>(released, "cancelButton"));
+			Assert.True(PlayerLoop.RunUntil(() => released == null, 600), "the released rewards did not close");
+			PlayerLoop.RunFrames(60);
+			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveRaidEvent>(), "btnPoint"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_REWARD" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+			PlayerLoop.RunFrames(60);
+			// EVENT_REWARD opens on the raid's total-point rewards: the released one received.
+			TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "btnAllRewardGet"));
+			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("event/receive/totalPoint"), 600), "the reward was not received");
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventRewardGetModalController>() is EventRewardGetModalController m && m.displayed, 600), "the reward got was not shown");
+			var got = Object.FindObjectOfType<EventRewardGetModalController>();
+			Assert.Contains(got.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == "APドリンク");
+			Assert.Equal("1", Field<UnityEngine.UI.Text>(got, "txtCompensationItemNum").text);
+			var row = Object.FindObjectsOfType<EventPtRewardDataView>().Single(v => Field<UnityEngine.UI.Text>(v, "txtEventPt").text == "100");
+			Assert.True(Field<GameObject>(row, "gmoRewardGetAfter").activeSelf);
+			var user = server.FindUser(LoginManager.GetUuid());
+			Assert.Equal((2, true), (user.consumableItems[101001], user.totalRewardsReceived.Contains(501)));
+		});
+	}
+
+	/// <summary>From HOME_TOP to the raid's top, its event live played (no note tapped) from the song select through the final confirmation to the result, whose next button (taps counted 0.7 s apart) leads to the event's result (EVENT_LIVE_RESULT).</summary>
+	static void PlayRaidLive()
+	{
+		var top = OpenRaidTop();
+		TapLater(Field<ButtonComponent>(top, "btnEventLive"));
+		Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+		PlayerLoop.RunFrames(120);
+		TapLater(PanelButton("playButton"));
+		Assert.True(PlayerLoop.RunUntil(() => Page() != "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+		Assert.Equal("LIVE_FINAL_CONFIRMATION", Page());
+		PlayerLoop.RunFrames(60);
+		var play = new RhythmStage();
+		TapLater(PanelButton("playButton"));
+		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame", 1800), Page());
+		Assert.True(play.PlayToResult());
+		Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_RESULT", 1200), Page());
+		for (int i = 0; i < 15 && Page() == "LIVE_RESULT"; i++)
+		{
+			PlayerLoop.RunFrames(60);
+			System.Threading.Thread.Sleep(500);
+			if (Page() == "LIVE_RESULT") TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "btnNext"));
+		}
+		Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_LIVE_RESULT" && !Syrobex.PageManager.IsProcess(), 1200), Page());
 	}
 
 	static ButtonComponent PanelButton(string name) => Object.FindObjectsOfType<ButtonComponent>().Single(b => b.name == name && b.transform.parent == Syrobex.PageManager.Instance.currentPanelCtrl.transform);

@@ -19,6 +19,8 @@ namespace Player
 			PrefabArrays.Add(("Prefabs/Event/Raid/EventRaidLiveResultLiveItemView", "tranSDCharaParentList", 6));
 			PrefabArrays.Add(("Prefabs/Event/Raid/EventRaidLiveResultLiveItemView", "spotlightList", 6));
 			ClipEnd<EventLiveResultLiveItemView>("StartCountUp", "startTrigger");
+			PrefabParts["EventRewardPanelController.btnAllRewardGet"] = new[] { typeof(UnityEngine.UI.Image) };
+			PrefabParts["EventPtRewardListDataView"] = new[] { typeof(EventPtRewardDataView) };
 			ClipEnd<LiveRaidEvent>("AnimationShowTopCallBack", "showTopTrigger", "showTopItemGet");
 		}
 	}
