@@ -12,7 +12,9 @@ using Xunit;
 /// live/result with the event's id), gives the grade's m_event_live points, kept by the server and
 /// counted up by the event's result (EVENT_LIVE_RESULT). Back on the top (the song select's back), the
 /// total-point reward that the new total released is shown once, and the reward page (EVENT_REWARD, on
-/// its total tab) receives it (event/receive/totalPoint): its item goes to the user.
+/// its total tab) receives it (event/receive/totalPoint): its item goes to the user. The top's drama
+/// button leads to EVENT_RAID_DRAMA, the event's stories (m_event_story) released by the user's points;
+/// the first is read to its end and kept read.
 /// </summary>
 [Collection("PlayerLoop")]
 public class RaidEventTests
@@ -80,6 +82,38 @@ public class RaidEventTests
 			Assert.True(Field<GameObject>(row, "gmoRewardGetAfter").activeSelf);
 			var user = server.FindUser(LoginManager.GetUuid());
 			Assert.Equal((2, true), (user.consumableItems[101001], user.totalRewardsReceived.Contains(501)));
+		});
+	}
+
+	[Fact]
+	public void TheRaidsDramaListsItsStoriesReleasedByTheUsersPoints()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			// The first story is released from the start (m_event_story event_point 0), the second at 100 of the user's points.
+			var top = OpenRaidTop();
+			Assert.Equal(("あと100pt", "2話解放まで"), (RunningGame.TextOf("nextDramaRemnantPtText"), RunningGame.TextOf("nextStoryRelease")));
+			TapLater(Field<ButtonComponent>(top, "dramaButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_RAID_DRAMA" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+			PlayerLoop.RunFrames(60);
+			System.Func<int, DramaEpisodeView> episode = id => Object.FindObjectsOfType<DramaEpisodeView>().Single(v => v.episodeData.mainStoryId == id);
+			Assert.Equal((true, false), (episode(50101).isRelease, episode(50102).isRelease));
+			Assert.Equal("みんなのボトル", RunningGame.TextOf("chapterTitle"));
+
+			// The first story read: its title card tapped away, its line, to its end (story/end/index), kept read.
+			TapLater(Field<ButtonComponent>(episode(50101), "btnViewTap"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<AdvEventTitleViewComponent>() is AdvEventTitleViewComponent t && t.GetComponent<Animator>().GetBool("isTitleView"), 600));
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<AdvEventTitleViewComponent>(), "btnTapTitle"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.name == "typeWriterNormal" && t.text == "みんなのライブでボトルを満たしましょう。"), 600));
+			var viewer = Object.FindObjectOfType<AdventureViewer>();
+			for (int taps = 0; taps < 4 && !(AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController); taps++)
+			{
+				PlayerLoop.RunFrames(60);
+				Player.Host.Tap(viewer.tapButtonComponent);
+			}
+			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("story/end/index"), 300));
+			Assert.Contains(50101, server.FindUser(LoginManager.GetUuid()).storiesRead);
 		});
 	}
 

@@ -175,6 +175,7 @@ namespace Server
 			{
 				var eventStory = MasterRows("m_event_story").Find(row => row["main_story_id"].GetInt32() == storyId);
 				if (eventStory == null) return true;
+				if (RaidEvent(eventStory["event_id"].GetInt32()) != null) return eventStory["event_point"].GetInt32() <= user.eventPoints.GetValueOrDefault(eventStory["event_id"].GetInt32());   // a raid's: by the user's points (ApiServer.RaidEvent.cs)
 				int lap = user.sugoroku.TryGetValue(eventStory["event_id"].GetInt32(), out Sugoroku board) ? board.lap : new Sugoroku().lap;
 				return eventStory["event_point"].GetInt32() <= lap;
 			}

@@ -6,7 +6,9 @@
 //   total_point and the user's own points its event_point.
 // event/005/top sends the user's points and rank in the event (event_user_data), the total, the
 //   total-point rewards received (recieved_total_point_reward_ids) and, once each, those released
-//   since the user's last top (released_total_point_reward_ids: the top shows them got).
+//   since the user's last top (released_total_point_reward_ids: the top shows them got), and the
+//   event's stories (released_story, m_event_story: released once the user's own points reach the
+//   row's event_point, read as the drama group's stories are), which EVENT_RAID_DRAMA lists.
 // The raid's live is a plain live (live/start with the event's id, as live/start answers it);
 //   live/result with a raid event's id counts it as live/result does and gives the grade's points
 //   (event_user_data with event_point_before, total_event_point), which EVENT_LIVE_RESULT shows;
@@ -71,6 +73,7 @@ namespace Server
 			var released = RaidRewardsReleased(user, eventId).Select(r => r["total_point_reward_id"].GetInt32()).Where(id => !user.totalRewardsShown.Contains(id)).ToList();
 			if (released.Count > 0) result["released_total_point_reward_ids"] = released;
 			foreach (int id in released) user.totalRewardsShown.Add(id);
+			result["released_story"] = ReleasedStories(user, eventId);
 			result["event_item"] = EventItemRows(user);
 			return Answer(user, result);
 		}
