@@ -84,7 +84,7 @@ namespace Server
 			int eventId = Number(action, "event_id");
 			if (RaidEvent(eventId) == null) return null;
 			int before = user.eventPoints.GetValueOrDefault(eventId);
-			string answer = LiveResult("raid live/result", user, action, result);
+			string answer = LiveResult("raid live/result", user, action, result);   // the live's count (LiveResult leaves a raid's live/result to this answer)
 			if (!result.TryGetValue("grade", out object grade)) return answer;
 			var eventLive = MasterRows("m_event_live").FirstOrDefault(r => r["event_id"].GetInt32() == eventId && r["live_id"].GetInt32() == Number(action, "live_id"));
 			string column = (string)grade == "A" || (string)grade == "B" || (string)grade == "C" ? ((string)grade).ToLower() : "s";
