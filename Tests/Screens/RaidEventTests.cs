@@ -1,0 +1,182 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The raid event (event 5, type 5) from the running program: its top, reached from the home's event
+/// button and the event list while it is in session (event/005/top; the first visit's help closed ends
+/// with event/init), shows the user's points, the event's total (every user's points) and what the
+/// next total-point reward (m_event_total_point_reward) still needs. Its event live, from the top's
+/// event live button through the song select, the final confirmation and the play (live/start and
+/// live/result with the event's id), gives the grade's m_event_live points, kept by the server and
+/// counted up by the event's result (EVENT_LIVE_RESULT). Back on the top (the song select's back), the
+/// total-point reward that the new total released is shown once, and the reward page (EVENT_REWARD, on
+/// its total tab) receives it (event/receive/totalPoint): its item goes to the user. The top's drama
+/// button leads to EVENT_RAID_DRAMA, the event's stories (m_event_story) released by the user's points;
+/// the first is read to its end and kept read.
+/// </summary>
+[Collection("PlayerLoop")]
+public class RaidEventTests
+{
+	[Fact]
+	public void TheRaidTopIsReachedFromTheHomesEventButton()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			OpenRaidTop();
+			Assert.Contains("event/005/top", server.Received);
+			Assert.Contains(5, server.FindUser(LoginManager.GetUuid()).eventsInitialized);
+			Assert.Equal(("0", "0", "100"), (RunningGame.TextOf("txtNowPt"), RunningGame.TextOf("nowTotalEventPt"), RunningGame.TextOf("totalRewardNextPtText")));
+		});
+	}
+
+	[Fact]
+	public void ARaidLivesPointsAreKeptAndShownByTheEventsResult()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			PlayRaidLive();
+			// No note tapped: grade C, the raid's m_event_live 120 points, kept by the server as the user's and counted up by the event's result.
+			Assert.Equal(120, server.FindUser(LoginManager.GetUuid()).eventPoints[5]);
+			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("txtEventGetPt") == "120", 600));
+			Assert.Equal("120", RunningGame.TextOf("txtEventCumPt"));
+		});
+	}
+
+	[Fact]
+	public void TheTotalPointRewardTheRaidReleasesIsShownOnItsTopAndReceived()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			PlayRaidLive();
+			var result = Syrobex.PageManager.Instance.currentPanelCtrl;
+			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("txtEventGetPt") == "120", 600));
+			// The counted result tapped on leads to the event's song select, whose back leads to the raid's top.
+			PlayerLoop.RunFrames(60);
+			TapLater(Field<ButtonComponent>(result, "screenButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+			PlayerLoop.RunFrames(60);
+			TapLater(Field<ButtonComponent>(AppSceneManager.CurrentScene<AppScene>().headerCtrl, "backButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<GetItemListModalController>() is GetItemListModalController m && m.displayed, 1200), Page());
+			// The top again: the total (the user's 120 points alone) passed m_event_total_point_reward 501's 100, and the user's own its 50, so
+			// the reward is released and shown once (its AP drink); the next, 502, needs 1,000 in all and 200 of the user's own.
+			var released = Object.FindObjectOfType<GetItemListModalController>();
+			Assert.Contains(released.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == "APドリンク");
+			Assert.Equal(("120", "880", "個人pt200以上で獲得出来ます"), (RunningGame.TextOf("nowTotalEventPt"), RunningGame.TextOf("totalRewardNextPtText"), RunningGame.TextOf("unlockConditionText")));
+			PlayerLoop.RunFrames(60);
+			TapLater(Field<ButtonComponent>(released, "cancelButton"));
+			Assert.True(PlayerLoop.RunUntil(() => released == null, 600), "the released rewards did not close");
+			PlayerLoop.RunFrames(60);
+			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveRaidEvent>(), "btnPoint"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_REWARD" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+			PlayerLoop.RunFrames(60);
+			// EVENT_REWARD opens on the raid's total-point rewards: the released one received.
+			TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "btnAllRewardGet"));
+			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("event/receive/totalPoint"), 600), "the reward was not received");
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventRewardGetModalController>() is EventRewardGetModalController m && m.displayed, 600), "the reward got was not shown");
+			var got = Object.FindObjectOfType<EventRewardGetModalController>();
+			Assert.Contains(got.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == "APドリンク");
+			Assert.Equal("1", Field<UnityEngine.UI.Text>(got, "txtCompensationItemNum").text);
+			var row = Object.FindObjectsOfType<EventPtRewardDataView>().Single(v => Field<UnityEngine.UI.Text>(v, "txtEventPt").text == "100");
+			Assert.True(Field<GameObject>(row, "gmoRewardGetAfter").activeSelf);
+			var user = server.FindUser(LoginManager.GetUuid());
+			Assert.Equal((2, true), (user.consumableItems[101001], user.totalRewardsReceived.Contains(501)));
+		});
+	}
+
+	[Fact]
+	public void TheRaidsDramaListsItsStoriesReleasedByTheUsersPoints()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			// The first story is released from the start (m_event_story event_point 0), the second at 100 of the user's points.
+			var top = OpenRaidTop();
+			Assert.Equal(("あと100pt", "2話解放まで"), (RunningGame.TextOf("nextDramaRemnantPtText"), RunningGame.TextOf("nextStoryRelease")));
+			TapLater(Field<ButtonComponent>(top, "dramaButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_RAID_DRAMA" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+			PlayerLoop.RunFrames(60);
+			System.Func<int, DramaEpisodeView> episode = id => Object.FindObjectsOfType<DramaEpisodeView>().Single(v => v.episodeData.mainStoryId == id);
+			Assert.Equal((true, false), (episode(50101).isRelease, episode(50102).isRelease));
+			Assert.Equal("みんなのボトル", RunningGame.TextOf("chapterTitle"));
+
+			// The first story read: its title card tapped away, its line, to its end (story/end/index), kept read.
+			TapLater(Field<ButtonComponent>(episode(50101), "btnViewTap"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<AdvEventTitleViewComponent>() is AdvEventTitleViewComponent t && t.GetComponent<Animator>().GetBool("isTitleView"), 600));
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<AdvEventTitleViewComponent>(), "btnTapTitle"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.name == "typeWriterNormal" && t.text == "みんなのライブでボトルを満たしましょう。"), 600));
+			var viewer = Object.FindObjectOfType<AdventureViewer>();
+			for (int taps = 0; taps < 4 && !(AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController); taps++)
+			{
+				PlayerLoop.RunFrames(60);
+				Player.Host.Tap(viewer.tapButtonComponent);
+			}
+			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("story/end/index"), 300));
+			Assert.Contains(50101, server.FindUser(LoginManager.GetUuid()).storiesRead);
+		});
+	}
+
+	/// <summary>From HOME_TOP to the raid's top, its event live played (no note tapped) from the song select through the final confirmation to the result, whose next button (taps counted 0.7 s apart) leads to the event's result (EVENT_LIVE_RESULT).</summary>
+	static void PlayRaidLive()
+	{
+		var top = OpenRaidTop();
+		TapLater(Field<ButtonComponent>(top, "btnEventLive"));
+		Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+		PlayerLoop.RunFrames(120);
+		TapLater(PanelButton("playButton"));
+		Assert.True(PlayerLoop.RunUntil(() => Page() != "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+		Assert.Equal("LIVE_FINAL_CONFIRMATION", Page());
+		PlayerLoop.RunFrames(60);
+		var play = new RhythmStage();
+		TapLater(PanelButton("playButton"));
+		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame", 1800), Page());
+		Assert.True(play.PlayToResult());
+		Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_RESULT", 1200), Page());
+		for (int i = 0; i < 15 && Page() == "LIVE_RESULT"; i++)
+		{
+			PlayerLoop.RunFrames(60);
+			System.Threading.Thread.Sleep(500);
+			if (Page() == "LIVE_RESULT") TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "btnNext"));
+		}
+		Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_LIVE_RESULT" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+	}
+
+	static ButtonComponent PanelButton(string name) => Object.FindObjectsOfType<ButtonComponent>().Single(b => b.name == name && b.transform.parent == Syrobex.PageManager.Instance.currentPanelCtrl.transform);
+
+	/// <summary>From HOME_TOP, the event button, the event list's raid event, its first visit's help closed, to its top shown.</summary>
+	static LiveRaidEvent OpenRaidTop()
+	{
+		PlayerLoop.RunFrames(30);
+		Player.Host.Tap(Field<ButtonComponent>(Field<EventTopButton>(Syrobex.PageManager.Instance.currentPanelCtrl, "createEventButton"), "btnEventTop"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<EventListDataView>().Any(v => Field<MstEventData>(v, "mdata")?.eventId == 5), 300), "the event list did not list the raid event");
+		PlayerLoop.RunFrames(30);
+		TapLater(Field<ButtonComponent>(Object.FindObjectsOfType<EventListDataView>().First(v => Field<MstEventData>(v, "mdata")?.eventId == 5), "button"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventTutrialModalController>() is EventTutrialModalController m && m.displayed, 1200), "the event's help did not open on the first visit");
+		PlayerLoop.RunFrames(30);
+		TapLater(Field<ButtonComponent>(Object.FindObjectOfType<EventTutrialModalController>(), "cancelButton"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveRaidEvent>() is LiveRaidEvent top && !top.cantTransition, 1200), "the raid event's top did not open");
+		PlayerLoop.RunFrames(30);
+		return Object.FindObjectOfType<LiveRaidEvent>();
+	}
+
+	/// <summary>A player's next tap, a moment after the last (ButtonComponent drops a tap within 0.1 s of real time after another).</summary>
+	static void TapLater(ButtonComponent button)
+	{
+		System.Threading.Thread.Sleep(250);
+		PlayerLoop.RunFrame();
+		Player.Host.Tap(button);
+	}
+
+	static string Page() => Syrobex.PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName;
+
+	static T Field<T>(object target, string name)
+	{
+		for (var t = target.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(target);
+		}
+		return default;
+	}
+}
