@@ -68,6 +68,9 @@ public class TutorialScreenTests
 			Player.Host.DragOnto(chara.gameObject, list.scrollRect, GashaScreenTests.Field<Component>(room, "selectButton").gameObject);
 			Follow(() => user.tutorialStep == 63);
 			Assert.Equal(GashaScreenTests.Field<UserCharaData>(assign, "tutorialTargetChara").charaId, user.rooms[room.RoomNumber]);
+			// The focus page's marked look-in (one of the new user's look-in items 1001 spent), its side story read on (64), then the growth board (71).
+			Follow(() => Page("TALENT_GROWTH_BOARD_DATA") && user.tutorialStep == 72);
+			Assert.Equal(2, user.communicationItems[1001]);
 		}, brandNew: true);
 	}
 

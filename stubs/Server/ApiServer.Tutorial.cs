@@ -2,7 +2,7 @@
 // tutorial/step/done records that the step sent (step_no) is done and moves the user to the next
 // step of the tutorial (Steps; common.tutorial_step_no tells the client, which plays that step
 // next); the name input's step carries the user's name. A step that stands for one of the game's
-// actions (the unit edit, sent with step 42 by the auto setting, the live's start and result, the drops left behind bought (57, purchase), the room assigned (62, room_no and chara_id), the growth board's release) carries that
+// actions (the unit edit, sent with step 42 by the auto setting, the live's start and result, the drops left behind bought (57, purchase), the room assigned (62, room_no and chara_id), the side story seen in it (64, sideStory/result with the look-in item), the growth board's release) carries that
 // action's request and is answered as that action is (the group that answers the command), with
 // the new step. The tutorial's gasha (step 21, select_no: the group chosen, m_chara_group_member)
 // draws its rolls from the cards of the group's characters (m_card) for no stones; a card drawn
@@ -31,6 +31,7 @@ namespace Server
 			{ 55, "live/result" },
 			{ 57, "live/salvage" },
 			{ 62, "dormitory/room/enterLeaveRoom" },
+			{ 64, "sideStory/result" },
 			{ 72, "growthBoard/Releasepanel" },
 		};
 
@@ -86,6 +87,18 @@ namespace Server
 			result["items"] = MasterRows("m_live_spot_reward_box").Where(r => r["map_spot_id"].GetInt32() == spot)
 				.Select(r => (object)new Dictionary<string, object> { { "item_id", r["item_id"].GetInt32() }, { "num", r["num"].GetInt32() } }).ToList();
 			return Answer(user, result);
+		}
+
+		/// <summary>sideStory/result of a story read with an item (the apartment's look into a room: item_id, num): the item is spent, then the read is recorded as a read without one.</summary>
+		[Answers("sideStory/result")]
+		string SideStoryWithItem(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int itemId = Number(action, "item_id"), num = Number(action, "num");
+			if (itemId == 0) return null;
+			CommunicationItems(user).TryGetValue(itemId, out int held);
+			if (num <= 0 || held < num) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
+			CommunicationItems(user)[itemId] = held - num;
+			return SideStory(command, user, JsonSerializer.SerializeToElement(new Dictionary<string, int> { { "side_story_id", Number(action, "side_story_id") }, { "adv_no", Number(action, "adv_no") } }), result);
 		}
 
 		[Answers("tutorial/home/top")]
