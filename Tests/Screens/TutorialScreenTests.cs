@@ -18,7 +18,10 @@ using Xunit;
 /// live's start (54), which goes to the tuning game (OtoGame_Tuning), ended at its end's dialog,
 /// then the live itself (OtoGame) to its result (55, LIVE_RESULT), read on (57) to the home, whose
 /// marked apartment leads to a room's assignment (APARTMENT_ROOM_ASSIGN, step 62): the marked character
-/// dragged onto the room and the marked decide tapped, the server keeps it in the room (step 63).
+/// dragged onto the room and the marked decide tapped, the server keeps it in the room (step 63);
+/// the room's marked look-in spends a look-in item and plays the tutorial's side story (64), the
+/// growth board's marked card and panel are released (72), and the home's last words end the
+/// tutorial (91): HOME_TOP, the server keeping step 99.
 /// </summary>
 [Collection("PlayerLoop")]
 public class TutorialScreenTests
@@ -71,6 +74,7 @@ public class TutorialScreenTests
 			// The focus page's marked look-in (one of the new user's look-in items 1001 spent), its side story read on (64), then the growth board (71).
 			Follow(() => Page("TALENT_GROWTH_BOARD_DATA") && user.tutorialStep == 72);
 			Assert.Equal(2, user.communicationItems[1001]);
+			Follow(() => Page("HOME_TOP") && user.tutorialStep == 99);
 		}, brandNew: true);
 	}
 

@@ -7,7 +7,7 @@ namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The tutorial guide's prefab carries its messenger (TutorialManager.ShowNavigation loads it as a NaviMessenger); the tutorial's tuning data (TutorialCaribrationData, a PlayCalibration) its default stage conf (Resources/OtoItems/Bpms/stageconf_tuning: the TUNING stage, one lane, one player char_tuning); the tuning's end dialog (OtoItems/Modal/ModalTuningContinueConfilm) carries its OtoPauseMenu, and ended there (give up) the runner's controller goes Playing -> Paused -> Fading Out; the apartment assignment's help (Prefabs/Tutorial/ApartmentAssignHelp) is a PrefabBehaviour with its Animator (the page sets its isTap while a character is pressed); the screen's tap mark (Prefabs/Tap/TapView, that ScreenTouchManager shows where a finger goes down) is a ScreenTouchComponent; the live's unit select's centring (CenterOnChild) sits on its unit list's scroll content, where the list puts the unit views (the tutorial's play takes the centred unit from it); the profile's name holds its edit button (the name input's marker copies it and takes its button); the message modal's decide button is tapped as the terms' agree; the gasha result's next clip (nextTrigger: the next card, or all after a skip) ends with its event AnimationCheckNextStatus, which shows the cards got and ends the result (the tutorial goes on from there).</summary>
+		/// <summary>The tutorial guide's prefab carries its messenger (TutorialManager.ShowNavigation loads it as a NaviMessenger); the tutorial's tuning data (TutorialCaribrationData, a PlayCalibration) its default stage conf (Resources/OtoItems/Bpms/stageconf_tuning: the TUNING stage, one lane, one player char_tuning); the tuning's end dialog (OtoItems/Modal/ModalTuningContinueConfilm) carries its OtoPauseMenu, and ended there (give up) the runner's controller goes Playing -> Paused -> Fading Out; the apartment assignment's help (Prefabs/Tutorial/ApartmentAssignHelp) is a PrefabBehaviour with its Animator (the page sets its isTap while a character is pressed); the screen's tap mark (Prefabs/Tap/TapView, that ScreenTouchManager shows where a finger goes down) is a ScreenTouchComponent; the live's unit select's centring (CenterOnChild) sits on its unit list's scroll content, where the list puts the unit views (the tutorial's play takes the centred unit from it); the profile's name holds its edit button (the name input's marker copies it and takes its button); the message modal's decide button is tapped as the terms' agree; the home's page button to the achievements (pageButtonArray, a PageButtonParam with its button), which the tutorial's last words mark; the gasha result's next clip (nextTrigger: the next card, or all after a skip) ends with its event AnimationCheckNextStatus, which shows the cards got and ends the result (the tutorial goes on from there).</summary>
 		[HostParts]
 		static void TutorialParts()
 		{
@@ -18,6 +18,10 @@ namespace Player
 			PrefabSharedParts.Add(("Prefabs/Panel/LIVE/LiveUnitSelectPanelController", "centerOnChild", "dataViewList._scrollRect.m_Content"));
 			PrefabParts["UserProfilePanelController.gmoUserName"] = new[] { typeof(ButtonComponent) };
 			Taps[typeof(ButtonStandardModalController)] = "decideButton";
+			// The home's page buttons: the achievements' (the tutorial's last words point at it).
+			PrefabArrays.Add(("Prefabs/Panel/HOME/HomeTopPanelController", "pageButtonArray", 1));
+			PrefabArrayValues.Add(("Prefabs/Panel/HOME/HomeTopPanelController", "pageButtonArray", "pageName", new object[] { "ACHIEVEMENTS" }));
+			PrefabParts["pageButtonArray0"] = new[] { typeof(PageButtonParam), typeof(ButtonComponent) };
 			// The tuning's data (Prefabs/Live/Parts/TutorialCaribrationData, loaded as its PlayCalibration) holds the tuning stage's conf, given once the host's parts are known (the conf loads the stage's prefabs).
 			EachFrame.Add(() =>
 			{
