@@ -51,6 +51,7 @@ public class TutorialScreenTests
 			Tap(GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnSkip"));
 			Follow(() => Page("TALENT_TOP") && TutorialManager.tutorialStep == 41);
 			Assert.Equal(41, user.tutorialStep);
+			Assert.Equal(1, user.tutorialSelectNo);
 			// The unit's auto setting (step 42), the menu to the song select (51), the song and its spot (52), the unit's play (the live's start, 54).
 			Follow(() => user.tutorialStep == 55);
 			// The play starts the tuning first (its chart and stage set, the OtoGame_Tuning scene).

@@ -4,7 +4,7 @@
 // next); the name input's step carries the user's name. A step that stands for one of the game's
 // actions (the unit edit, sent with step 42 by the auto setting, the live's start and result, the drops left behind bought (57, purchase), the room assigned (62, room_no and chara_id), the side story seen in it (64, sideStory/result with the look-in item), the growth board's release) carries that
 // action's request and is answered as that action is (the group that answers the command), with
-// the new step. The tutorial's gasha (step 21, select_no: the group chosen, m_chara_group_member)
+// the new step. The tutorial's gasha (step 21, select_no: the group chosen, m_chara_group_member, kept and sent back in every answer's common.tutorial_select_no, which the client's tutorial reads its group by)
 // draws its rolls from the cards of the group's characters (m_card) for no stones; a card drawn
 // that the user holds already is turned into recycle points (m_item 601, response_param ITEM), which
 // the result lists as the items got. tutorial/home/top answers as the home does (an empty action).
@@ -20,6 +20,12 @@ namespace Server
 {
 	public partial class ApiServer
 	{
+		public partial class User
+		{
+			/// <summary>The tutorial gasha's group the user chose (step 21's select_no; 0 before), sent back as common.tutorial_select_no.</summary>
+			public int tutorialSelectNo;
+		}
+
 		/// <summary>The tutorial's steps in their order (AppDefine.TUTORIAL_STEP), 99 its end.</summary>
 		static readonly int[] Steps = { 0, 1, 2, 11, 12, 13, 21, 22, 31, 41, 42, 51, 52, 53, 54, 55, 57, 61, 62, 63, 64, 71, 72, 91, 99 };
 
@@ -42,6 +48,7 @@ namespace Server
 			int next = System.Array.Find(Steps, step => step > done);
 			if (next > user.tutorialStep) user.tutorialStep = next;
 			if (done == 11 && Text(action, "name") != null) user.name = Text(action, "name");
+			if (done == 21) user.tutorialSelectNo = Number(action, "select_no");
 			if (done == 21) return TutorialGacha(user, Number(action, "select_no"), result);
 			if (StepActions.TryGetValue(done, out string actionCommand) && commands.TryGetValue(actionCommand, out var handlers))
 			{

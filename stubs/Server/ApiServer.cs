@@ -511,6 +511,7 @@ namespace Server
 				{ "maintenance", new object[0] },
 			};
 			if (user != null) common["tutorial_step_no"] = user.tutorialStep;
+			if (user != null && user.tutorialSelectNo != 0) common["tutorial_select_no"] = user.tutorialSelectNo;
 			if (userData) common["user_data"] = new Dictionary<string, object> { { "user_param", new Dictionary<string, object> { { "user_id", int.Parse(user.userId) }, { "name", user.name }, { "rank", user.rank }, { "ap", user.ap }, { "ap_max", user.apMax } } } };
 			if (userData) Dormitory((Dictionary<string, object>)((Dictionary<string, object>)common["user_data"])["user_param"], user);
 			if (userData) Units((Dictionary<string, object>)common["user_data"], user);
