@@ -70,7 +70,7 @@ public class TutorialScreenTests
 			var chara = list.GetActiveObjects().OfType<CharaDataView>().Single(v => v.myData == GashaScreenTests.Field<UserCharaData>(assign, "tutorialTargetChara"));
 			var room = GashaScreenTests.Field<ApartmentRoomView>(assign, "roomView");
 			Player.Host.DragOnto(chara.gameObject, list.scrollRect, GashaScreenTests.Field<Component>(room, "selectButton").gameObject);
-			Follow(() => user.tutorialStep == 63);
+			Follow(() => TutorialManager.tutorialStep == 63);
 			Assert.Equal(GashaScreenTests.Field<UserCharaData>(assign, "tutorialTargetChara").charaId, user.rooms[room.RoomNumber]);
 			// The focus page's marked look-in (one of the new user's look-in items 1001 spent), its side story read on (64), then the growth board (71).
 			Follow(() => Page("TALENT_GROWTH_BOARD_DATA") && user.tutorialStep == 72);
