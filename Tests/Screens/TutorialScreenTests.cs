@@ -18,7 +18,10 @@ using Xunit;
 /// live's start (54), which goes to the tuning game (OtoGame_Tuning), ended at its end's dialog,
 /// then the live itself (OtoGame) to its result (55, LIVE_RESULT), read on (57) to the home, whose
 /// marked apartment leads to a room's assignment (APARTMENT_ROOM_ASSIGN, step 62): the marked character
-/// dragged onto the room and the marked decide tapped, the server keeps it in the room (step 63).
+/// dragged onto the room and the marked decide tapped, the server keeps it in the room (step 63);
+/// the room's marked look-in spends a look-in item and plays the tutorial's side story (64), the
+/// growth board's marked card and panel are released (72), and the home's last words end the
+/// tutorial (91): HOME_TOP, the server keeping step 99.
 /// </summary>
 [Collection("PlayerLoop")]
 public class TutorialScreenTests
@@ -48,6 +51,7 @@ public class TutorialScreenTests
 			Tap(GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnSkip"));
 			Follow(() => Page("TALENT_TOP") && TutorialManager.tutorialStep == 41);
 			Assert.Equal(41, user.tutorialStep);
+			Assert.Equal(1, user.tutorialSelectNo);
 			// The unit's auto setting (step 42), the menu to the song select (51), the song and its spot (52), the unit's play (the live's start, 54).
 			Follow(() => user.tutorialStep == 55);
 			// The play starts the tuning first (its chart and stage set, the OtoGame_Tuning scene).
@@ -66,8 +70,12 @@ public class TutorialScreenTests
 			var chara = list.GetActiveObjects().OfType<CharaDataView>().Single(v => v.myData == GashaScreenTests.Field<UserCharaData>(assign, "tutorialTargetChara"));
 			var room = GashaScreenTests.Field<ApartmentRoomView>(assign, "roomView");
 			Player.Host.DragOnto(chara.gameObject, list.scrollRect, GashaScreenTests.Field<Component>(room, "selectButton").gameObject);
-			Follow(() => user.tutorialStep == 63);
+			Follow(() => TutorialManager.tutorialStep == 63);
 			Assert.Equal(GashaScreenTests.Field<UserCharaData>(assign, "tutorialTargetChara").charaId, user.rooms[room.RoomNumber]);
+			// The focus page's marked look-in (one of the new user's look-in items 1001 spent), its side story read on (64), then the growth board (71).
+			Follow(() => Page("TALENT_GROWTH_BOARD_DATA") && user.tutorialStep == 72);
+			Assert.Equal(2, user.communicationItems[1001]);
+			Follow(() => Page("HOME_TOP") && user.tutorialStep == 99);
 		}, brandNew: true);
 	}
 
