@@ -235,22 +235,10 @@ namespace Server
 			var got = new List<object>();
 			if (command == "event/002/reward/exchange")
 			{
-				int id = Number(action, "exchange_id"), num = Number(action, "num");
-				var row = MasterRows("m_event_exchange").FirstOrDefault(r => r["exchange_id"].GetInt32() == id && r["event_id"].GetInt32() == eventId);
 				var place = user.sugoroku.GetValueOrDefault(eventId);
-				if (row == null || place == null || num < 1 || DateTime.Now < DateTime.Parse(row["valid_from"].GetString()) || DateTime.Now > DateTime.Parse(row["valid_to"].GetString()))
-					return Error(STATUS_ERROR, "EXCHANGE_NOT_FOUND", "1");
-				int made = user.exchanges.GetValueOrDefault(id);
-				if (!row["is_infinity"].GetBoolean() && made + num > row["max"].GetInt32()) return Error(STATUS_ERROR, "EXCHANGE_COUNT_OVER", "1");
-				var costs = MasterRows("m_event_exchange_cost").Where(r => r["cost_id"].GetInt32() == row["cost_id"].GetInt32()).ToList();
-				if (place.point < row["point"].GetInt32() * num || costs.Any(c => user.consumableItems.GetValueOrDefault(c["item_id"].GetInt32()) < c["num"].GetInt32() * num))
-					return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
-				place.point -= row["point"].GetInt32() * num;
-				foreach (var c in costs) user.consumableItems[c["item_id"].GetInt32()] -= c["num"].GetInt32() * num;
-				user.exchanges[id] = made + num;
-				int itemId = row["item_id"].GetInt32();
-				Give(user, itemId, row["num"].GetInt32() * num);
-				got.Add(new Dictionary<string, object> { { "item_id", itemId }, { "item_type", ItemType(itemId) }, { "num", row["num"].GetInt32() * num } });
+				if (place == null) return Error(STATUS_ERROR, "EXCHANGE_NOT_FOUND", "1");
+				string refused = TradeExchange(user, eventId, action, place.point, user.consumableItems, paid => place.point -= paid, got);
+				if (refused != null) return refused;
 				result["get_items"] = new Dictionary<string, object> { { "item", got } };
 			}
 			result["event_user_data"] = EventUserData(user, eventId);
@@ -258,6 +246,27 @@ namespace Server
 			result["exchange_list"] = user.exchanges.Select(e => (object)new Dictionary<string, object> { { "exchange_id", e.Key }, { "exchange_count", e.Value } }).ToList();
 			result["event_item"] = EventItemRows(user);
 			return Answer(user, result, true);
+		}
+
+		/// <summary>An exchange of the event (m_event_exchange row exchange_id of the action, in its valid_from..valid_to) traded num times: point each paid from the points given (pay takes them) and its m_event_exchange_cost rows (cost_id: item_id, num each) from the items held, up to max trades unless is_infinity (user.exchanges keeps them); gives item_id x num each and adds it to got. An error answer when refused (nothing taken), else null.</summary>
+		string TradeExchange(User user, int eventId, JsonElement action, int points, SortedDictionary<int, int> held, Action<int> pay, List<object> got)
+		{
+			int id = Number(action, "exchange_id"), num = Number(action, "num");
+			var row = MasterRows("m_event_exchange").FirstOrDefault(r => r["exchange_id"].GetInt32() == id && r["event_id"].GetInt32() == eventId);
+			if (row == null || num < 1 || DateTime.Now < DateTime.Parse(row["valid_from"].GetString()) || DateTime.Now > DateTime.Parse(row["valid_to"].GetString()))
+				return Error(STATUS_ERROR, "EXCHANGE_NOT_FOUND", "1");
+			int made = user.exchanges.GetValueOrDefault(id);
+			if (!row["is_infinity"].GetBoolean() && made + num > row["max"].GetInt32()) return Error(STATUS_ERROR, "EXCHANGE_COUNT_OVER", "1");
+			var costs = MasterRows("m_event_exchange_cost").Where(r => r["cost_id"].GetInt32() == row["cost_id"].GetInt32()).ToList();
+			if (points < row["point"].GetInt32() * num || costs.Any(c => held.GetValueOrDefault(c["item_id"].GetInt32()) < c["num"].GetInt32() * num))
+				return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
+			pay(row["point"].GetInt32() * num);
+			foreach (var c in costs) held[c["item_id"].GetInt32()] -= c["num"].GetInt32() * num;
+			user.exchanges[id] = made + num;
+			int itemId = row["item_id"].GetInt32();
+			Give(user, itemId, row["num"].GetInt32() * num);
+			got.Add(new Dictionary<string, object> { { "item_id", itemId }, { "item_type", ItemType(itemId) }, { "num", row["num"].GetInt32() * num } });
+			return null;
 		}
 
 		/// <summary>The box gasha paid with the item, and its payment (id, number of items a draw).</summary>
