@@ -23,7 +23,8 @@
 //   exchange_id, exchange_count); event/002/reward/exchange (exchange_id, num) trades num times an
 //   m_event_exchange row of the event in its valid_from..valid_to: point medals each (exchange_point)
 //   and its m_event_exchange_cost rows (cost_id: item_id, num) of the user's consumable items, up to
-//   max trades unless is_infinity; gives item_id x num each and sends it (get_items).
+//   max trades unless is_infinity; gives item_id x num each and sends it (get_items). These rules
+//   (TradeExchange) are the live item event's exchange's too (ApiServer.LiveItemExchange.cs).
 // Live item event (event type 1): event/001/top sends the user's points in the event, whether
 //   event/init was called for it, and how many of the event's token item (m_event_macaron
 //   token_item_id, the item its lives collect) the user holds, and the point rewards it received (ApiServer.LiveItemEvent.cs).
