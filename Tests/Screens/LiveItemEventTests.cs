@@ -107,7 +107,7 @@ public class LiveItemEventTests
 	}
 
 	/// <summary>The live item event's top (event 3), from the home's event list, its first visit's help closed.</summary>
-	static LiveItemEventBase OpenTop()
+	internal static LiveItemEventBase OpenTop()
 	{
 		PlayerLoop.RunFrames(30);
 		Player.Host.Tap(Field<ButtonComponent>(Field<EventTopButton>(Syrobex.PageManager.Instance.currentPanelCtrl, "createEventButton"), "btnEventTop"));
@@ -123,7 +123,7 @@ public class LiveItemEventTests
 	}
 
 	/// <summary>A player's next tap, a moment after the last (ButtonComponent drops a tap within 0.1 s of real time after another).</summary>
-	static void TapLater(ButtonComponent button)
+	internal static void TapLater(ButtonComponent button)
 	{
 		System.Threading.Thread.Sleep(250);
 		PlayerLoop.RunFrame();
@@ -132,9 +132,9 @@ public class LiveItemEventTests
 
 	static ButtonComponent Button(string name) => Object.FindObjectsOfType<ButtonComponent>().Single(b => b.name == name && b.transform.parent == Syrobex.PageManager.Instance.currentPanelCtrl.transform);
 
-	static string Page() => Syrobex.PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName;
+	internal static string Page() => Syrobex.PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName;
 
-	static T Field<T>(object target, string name)
+	internal static T Field<T>(object target, string name)
 	{
 		for (var t = target.GetType(); t != null; t = t.BaseType)
 		{

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static LiveItemEventTests;
 
 /// <summary>
 /// The live item event's exchange (EVENT_EXCHANGE of event 3) from the running program, reached by the event top's
@@ -43,40 +43,4 @@ public class LiveItemExchangeTests
 	static LiveItemEventExchangeListDataView Row(int id) => Object.FindObjectsOfType<LiveItemEventExchangeListDataView>().FirstOrDefault(v => v.myData?.exchangeId == id && v.GetComponentInParent<ModalController>() == null);
 
 	static string HeldText(LiveItemEventExchangeListDataView row) => Field<UnityEngine.UI.Text>(Field<PriceDataView[]>(row, "price")[0], "haveText").text;
-
-	/// <summary>The live item event's top (event 3), from the home's event list, its first visit's help closed.</summary>
-	static LiveItemEventBase OpenTop()
-	{
-		PlayerLoop.RunFrames(30);
-		Player.Host.Tap(Field<ButtonComponent>(Field<EventTopButton>(Syrobex.PageManager.Instance.currentPanelCtrl, "createEventButton"), "btnEventTop"));
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<EventListDataView>().Any(v => Field<MstEventData>(v, "mdata")?.eventId == 3), 300), "the event list did not list the live item event");
-		PlayerLoop.RunFrames(30);
-		TapLater(Field<ButtonComponent>(Object.FindObjectsOfType<EventListDataView>().First(v => Field<MstEventData>(v, "mdata")?.eventId == 3), "button"));
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventTutrialModalController>() is EventTutrialModalController m && m.displayed, 1200), "the event's help did not open");
-		PlayerLoop.RunFrames(30);
-		TapLater(Field<ButtonComponent>(Object.FindObjectOfType<EventTutrialModalController>(), "cancelButton"));
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveItemEventBase>() is LiveItemEventBase t && !t.cantTransition, 1200), "the live item event's top did not open");
-		PlayerLoop.RunFrames(30);
-		return Object.FindObjectOfType<LiveItemEventBase>();
-	}
-
-	/// <summary>A player's next tap, a moment after the last (ButtonComponent drops a tap within 0.1 s of real time after another).</summary>
-	static void TapLater(ButtonComponent button)
-	{
-		System.Threading.Thread.Sleep(250);
-		PlayerLoop.RunFrame();
-		Player.Host.Tap(button);
-	}
-
-	static string Page() => Syrobex.PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName;
-
-	static T Field<T>(object target, string name)
-	{
-		for (var t = target.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) return (T)f.GetValue(target);
-		}
-		return default;
-	}
 }
