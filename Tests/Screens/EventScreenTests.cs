@@ -2,6 +2,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static RunningGame;
 
 /// <summary>
 /// The events group from the running program. EVENT_TOP picks the event running in the master data
@@ -170,20 +171,5 @@ public class EventScreenTests
 		Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess(), 600));
 		PlayerLoop.RunFrames(300);
 		return place;
-	}
-
-	/// <summary>A player's next tap, a moment after the last (ButtonComponent drops a tap within 0.1 s of real time after another).</summary>
-	static void TapLater(ButtonComponent button)
-	{
-		System.Threading.Thread.Sleep(250);
-		PlayerLoop.RunFrame();
-		Player.Host.Tap(button);
-	}
-
-	static string Page() => Syrobex.PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName;
-
-	static T Field<T>(object target, string name)
-	{
-		return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 	}
 }

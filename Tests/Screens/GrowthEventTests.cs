@@ -2,6 +2,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static RunningGame;
 
 /// <summary>
 /// The growth event (event 6 of the master data, type 3) from the running program, chosen from the
@@ -44,19 +45,7 @@ public class GrowthEventTests
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 1200), Page());
 			PlayerLoop.RunFrames(120);
 			TapLater(PageButton("playButton"));
-			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_FINAL_CONFIRMATION" && !Syrobex.PageManager.IsProcess(), 1200), Page());
-			PlayerLoop.RunFrames(120);
-			TapLater(PageButton("playButton"));
-			var play = new RhythmStage();
-			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame", 1800), Page());
-			Assert.True(play.PlayToResult());
-			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_RESULT", 1200), Page());
-			for (int i = 0; i < 15 && Page() == "LIVE_RESULT"; i++)
-			{
-				PlayerLoop.RunFrames(60);
-				System.Threading.Thread.Sleep(500);
-				if (Page() == "LIVE_RESULT") TapLater(PageButton("btnNext"));
-			}
+			RunningGame.PlayEventLive();
 
 			// No note tapped: one play and one clear of stage 1's lives, score 0. The play mission (one play) is cleared,
 			// its reward (10 of the event's stage tickets) shown and given; the others count on.
@@ -78,16 +67,10 @@ public class GrowthEventTests
 		});
 	}
 
-	static ButtonComponent PageButton(string name) => Object.FindObjectsOfType<ButtonComponent>().Single(b => b.name == name && b.transform.parent == Syrobex.PageManager.Instance.currentPanelCtrl.transform);
-
 	/// <summary>From HOME_TOP, the event list's growth event, then the modals of the first visit closed as a player closes them: the event card's (once its show is over), the reward's, the items', the help's.</summary>
 	static EventGrowthTopView OpenGrowthTop()
 	{
-		PlayerLoop.RunFrames(30);
-		Player.Host.Tap(Field<ButtonComponent>(Field<EventTopButton>(Syrobex.PageManager.Instance.currentPanelCtrl, "createEventButton"), "btnEventTop"));
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<EventListDataView>().Any(v => Field<MstEventData>(v, "mdata")?.eventId == 6), 300), "the event list did not list the growth event");
-		PlayerLoop.RunFrames(30);
-		TapLater(Field<ButtonComponent>(Object.FindObjectsOfType<EventListDataView>().First(v => Field<MstEventData>(v, "mdata")?.eventId == 6), "button"));
+		RunningGame.TapEventInList(6);
 		CloseModal<EventGrowthGetCardModal>("decideButton");
 		CloseModal<EventRewardGetModalController>("cancelButton");
 		CloseModal<GetItemListModalController>("cancelButton");
@@ -102,25 +85,5 @@ public class GrowthEventTests
 		PlayerLoop.RunFrames(60);
 		TapLater(Field<ButtonComponent>(modal, button));
 		Assert.True(PlayerLoop.RunUntil(() => modal == null, 600), typeof(T).Name + " did not close");
-	}
-
-	/// <summary>A player's next tap, a moment after the last (ButtonComponent drops a tap within 0.1 s of real time after another).</summary>
-	static void TapLater(ButtonComponent button)
-	{
-		System.Threading.Thread.Sleep(250);
-		PlayerLoop.RunFrame();
-		Player.Host.Tap(button);
-	}
-
-	static string Page() => Syrobex.PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName;
-
-	static T Field<T>(object target, string name)
-	{
-		for (var t = target.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) return (T)f.GetValue(target);
-		}
-		return default;
 	}
 }

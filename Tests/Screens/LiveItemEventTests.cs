@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static RunningGame;
 
 /// <summary>
 /// The live item event (event 3, type 1) from the running program, reached from the home's event list. Its event
@@ -70,23 +71,12 @@ public class LiveItemEventTests
 		TapLater(Field<ButtonComponent>(OpenTop(), "btnEventLive"));
 		Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 600), Page());
 		PlayerLoop.RunFrames(120);
-		TapLater(Button("playButton"));
+		TapLater(PageButton("playButton"));
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveEventItemBoostModalController>() is LiveEventItemBoostModalController m && m.displayed, 600), "the boost was not asked");
 		PlayerLoop.RunFrames(30);
 		TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveEventItemBoostModalController>(), "decideButton"));
 		Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_FINAL_CONFIRMATION" && !Syrobex.PageManager.IsProcess(), 600), Page());
-		var play = new RhythmStage();
-		PlayerLoop.RunFrames(120);
-		TapLater(Button("playButton"));
-		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame", 1800), Page());
-		Assert.True(play.PlayToResult());
-		Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_RESULT", 1200), Page());
-		for (int i = 0; i < 15 && Page() == "LIVE_RESULT"; i++)
-		{
-			PlayerLoop.RunFrames(60);
-			System.Threading.Thread.Sleep(500);
-			if (Page() == "LIVE_RESULT") TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "btnNext"));
-		}
+		RunningGame.PlayEventLive();
 		Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_LIVE_RESULT" && !Syrobex.PageManager.IsProcess(), 600), Page());
 		PlayerLoop.RunFrames(120);
 		Assert.Equal(("60", "60"), (RunningGame.TextOf("txtEventGetPt"), RunningGame.TextOf("txtEventCumPt")));
@@ -109,11 +99,7 @@ public class LiveItemEventTests
 	/// <summary>The live item event's top (event 3), from the home's event list, its first visit's help closed.</summary>
 	internal static LiveItemEventBase OpenTop()
 	{
-		PlayerLoop.RunFrames(30);
-		Player.Host.Tap(Field<ButtonComponent>(Field<EventTopButton>(Syrobex.PageManager.Instance.currentPanelCtrl, "createEventButton"), "btnEventTop"));
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<EventListDataView>().Any(v => Field<MstEventData>(v, "mdata")?.eventId == 3), 300), "the event list did not list the live item event");
-		PlayerLoop.RunFrames(30);
-		TapLater(Field<ButtonComponent>(Object.FindObjectsOfType<EventListDataView>().First(v => Field<MstEventData>(v, "mdata")?.eventId == 3), "button"));
+		RunningGame.TapEventInList(3);
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventTutrialModalController>() is EventTutrialModalController m && m.displayed, 1200), "the event's help did not open");
 		PlayerLoop.RunFrames(30);
 		TapLater(Field<ButtonComponent>(Object.FindObjectOfType<EventTutrialModalController>(), "cancelButton"));
@@ -121,27 +107,4 @@ public class LiveItemEventTests
 		PlayerLoop.RunFrames(30);
 		return Object.FindObjectOfType<LiveItemEventBase>();
 	}
-
-	/// <summary>A player's next tap, a moment after the last (ButtonComponent drops a tap within 0.1 s of real time after another).</summary>
-	internal static void TapLater(ButtonComponent button)
-	{
-		System.Threading.Thread.Sleep(250);
-		PlayerLoop.RunFrame();
-		Player.Host.Tap(button);
-	}
-
-	static ButtonComponent Button(string name) => Object.FindObjectsOfType<ButtonComponent>().Single(b => b.name == name && b.transform.parent == Syrobex.PageManager.Instance.currentPanelCtrl.transform);
-
-	internal static string Page() => Syrobex.PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName;
-
-	internal static T Field<T>(object target, string name)
-	{
-		for (var t = target.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) return (T)f.GetValue(target);
-		}
-		return default;
-	}
 }
-

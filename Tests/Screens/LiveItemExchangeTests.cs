@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using static LiveItemEventTests;
+using static RunningGame;
 
 /// <summary>
 /// The live item event's exchange (EVENT_EXCHANGE of event 3) from the running program, reached by the event top's
@@ -18,7 +18,7 @@ public class LiveItemExchangeTests
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			TapLater(Field<ButtonComponent>(OpenTop(), "exchangeButton"));
+			TapLater(Field<ButtonComponent>(LiveItemEventTests.OpenTop(), "exchangeButton"));
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_EXCHANGE" && !Syrobex.PageManager.IsProcess() && Row(4) != null, 600), Page());
 			PlayerLoop.RunFrames(30);
 			// m_event_exchange 4: an AP drink for 3 macarons, 3 times; the new user holds 10 macarons.
