@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Server;
 using Syrobex;
 using UnityEngine;
 using UnityEngine.UI;
@@ -31,26 +32,7 @@ public class TutorialScreenTests
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			var user = server.FindUser(LoginManager.GetUuid());
-			Assert.Contains("  tap ButtonStandardModalController.decideButton", lines);
-			// The first page records step 1: the server and the game go on at step 2 (the first story).
-			Assert.True(PlayerLoop.RunUntil(() => TutorialManager.tutorialStep == 2, 600), "step 1 was not recorded");
-			Assert.Equal(2, user.tutorialStep);
-
-			Follow(() => Page("USER_PROFILE"));
-			Assert.Equal(11, user.tutorialStep);
-			Follow(() => Page("GASHA_TOP") && TutorialManager.tutorialStep == 21, "はるか");
-			Assert.Equal("はるか", user.name);
-
-			// The tutorial's gasha: its one button, the jewels' confirmation (none asked), the effect and the result skipped.
-			PlayerLoop.RunFrames(120);
-			Tap(GashaScreenTests.Field<GashaButton[]>(PageManager.Instance.currentPanelCtrl, "normalGashaButtonList")[0].Button);
-			Follow(() => Page("GASHA_EFFECT"));
-			Tap(GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnSkip"));
-			Follow(() => Page("GASHA_RESULT"));
-			Tap(GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnSkip"));
-			Follow(() => Page("TALENT_TOP") && TutorialManager.tutorialStep == 41);
-			Assert.Equal(41, user.tutorialStep);
+			var user = ToTheUnitPage(server, lines);
 			Assert.Equal(1, user.tutorialSelectNo);
 			// The unit's auto setting (step 42), the menu to the song select (51), the song and its spot (52), the unit's play (the live's start, 54).
 			Follow(() => user.tutorialStep == 55);
@@ -77,6 +59,41 @@ public class TutorialScreenTests
 			Assert.Equal(2, user.communicationItems[1001]);
 			Follow(() => Page("HOME_TOP") && user.tutorialStep == 99);
 		}, brandNew: true);
+	}
+
+	[Fact]
+	public void ARestartGoesOnFromTheStepTheServerKept()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			var user = ToTheUnitPage(server, lines);
+			// The game started again: past the title it opens the unit page (step 41's first page) with the group the server kept, and the tutorial goes on (the auto setting, 42).
+			RunningGame.Restart(server, "TALENT_TOP");
+			Assert.Equal((41, user.tutorialSelectNo), (TutorialManager.tutorialStep, TutorialManager.tutorialSelectGasha));
+			Follow(() => user.tutorialStep == 51);
+		}, brandNew: true);
+	}
+
+	/// <summary>A brand-new user from the title: the terms agreed, the first page records step 1 (the server and the game go on at step 2, the first story), the story read to the name input (step 11), a name typed, the tutorial's gasha (its one button, the jewels' confirmation (none asked), the effect and the result skipped) to the unit page (step 41).</summary>
+	static ApiServer.User ToTheUnitPage(ApiServer server, List<string> lines)
+	{
+		var user = server.FindUser(LoginManager.GetUuid());
+		Assert.Contains("  tap ButtonStandardModalController.decideButton", lines);
+		Assert.True(PlayerLoop.RunUntil(() => TutorialManager.tutorialStep == 2, 600), "step 1 was not recorded");
+		Assert.Equal(2, user.tutorialStep);
+		Follow(() => Page("USER_PROFILE"));
+		Assert.Equal(11, user.tutorialStep);
+		Follow(() => Page("GASHA_TOP") && TutorialManager.tutorialStep == 21, "はるか");
+		Assert.Equal("はるか", user.name);
+		PlayerLoop.RunFrames(120);
+		Tap(GashaScreenTests.Field<GashaButton[]>(PageManager.Instance.currentPanelCtrl, "normalGashaButtonList")[0].Button);
+		Follow(() => Page("GASHA_EFFECT"));
+		Tap(GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnSkip"));
+		Follow(() => Page("GASHA_RESULT"));
+		Tap(GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnSkip"));
+		Follow(() => Page("TALENT_TOP") && TutorialManager.tutorialStep == 41);
+		Assert.Equal(41, user.tutorialStep);
+		return user;
 	}
 
 	static bool Page(string name) => PageManager.Instance != null && !PageManager.IsProcess() && PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName == name;
