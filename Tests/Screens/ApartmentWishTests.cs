@@ -19,10 +19,11 @@ public class ApartmentWishTests
 		{
 			RunningGame.Open("APARTMENT_TOP");
 			// Each game hour a resident may start wishing (its chance grows by 1/16 an hour): the player waits
-			// until the wish's mark shows over one of them, as long as the residents' hours take on the real clock.
+			// until the wish's mark shows over one of them, as long as the residents' hours take on the real clock
+			// (15 s a game hour; the residents sleep through the game's night, so up to a game day and more).
 			var clock = System.Diagnostics.Stopwatch.StartNew();
 			EmoticonView mark = null;
-			while (mark == null && clock.Elapsed.TotalMinutes < 5)
+			while (mark == null && clock.Elapsed.TotalMinutes < 8)
 			{
 				PlayerLoop.RunFrame();
 				mark = Object.FindObjectsOfType<EmoticonView>().FirstOrDefault(e => e.gameObject.activeInHierarchy);
