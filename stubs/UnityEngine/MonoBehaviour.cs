@@ -65,7 +65,8 @@ namespace UnityEngine
 			}
 			var co = new Coroutine(this, routine);
 			PlayerLoop.StartCoroutine(co);
-			return co;
+			// As in Unity, a coroutine that ended in its first step (before any yield) gives no handle.
+			return co.done ? null : co;
 		}
 
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -76,7 +77,7 @@ namespace UnityEngine
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
 			var co = StartCoroutine(routine);
-			co.methodName = methodName;
+			if (co != null) co.methodName = methodName;
 			return co;
 		}
 
