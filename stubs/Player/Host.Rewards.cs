@@ -8,7 +8,7 @@ namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The login bonus modal's stamps (Prefabs/LoginBonus/LoginStampView holds a LoginBonusStampDataView) and its talk window, hidden until the stamp's line is played (TalkWindowView types a line as it is shown); the news modal that follows it, a badge for each news category (NotificationTopModalController.TabCategory None to Bug); the item list's rows (Prefabs/Other/Parts/ItemListView holds an OtherItemListView); the panel mission exchange's confirmation (Prefabs/Modal/Other/PanelMissionExchangeConfilmModal holds a PanelMissionExchangeConfirmModalController); the achievements' panel missions (Prefabs/Other/Parts/PanelMission holds a PanelMissionController, with its not-released message in a box of its own, which PanelMissionController.SetNotReleaseMessage shows and hides: the host boxes it as the prefab is loaded for a run), a mission panel's receive clip, whose event OnAnimationFinish ends it once its animator's "Recive" trigger is set, and the panel missions' complete clip (trigger "Complete"), whose last event OnCompleteAnimationFinish shows the complete reward's button.</summary>
+		/// <summary>The login bonus modal's stamps (Prefabs/LoginBonus/LoginStampView holds a LoginBonusStampDataView) and its talk window, hidden until the stamp's line is played (TalkWindowView types a line as it is shown); the news modal that follows it, a badge for each news category (NotificationTopModalController.TabCategory None to Bug); the item list's rows (Prefabs/Other/Parts/ItemListView holds an OtherItemListView); the panel mission exchange's confirmation (Prefabs/Modal/Other/PanelMissionExchangeConfilmModal holds a PanelMissionExchangeConfirmModalController); the achievements' birthday tabs (Prefabs/Other/Parts/AchievementTabButton holds an AchievementsTabButton); the achievements' panel missions (Prefabs/Other/Parts/PanelMission holds a PanelMissionController, with its not-released message in a box of its own, which PanelMissionController.SetNotReleaseMessage shows and hides: the host boxes it as the prefab is loaded for a run), a mission panel's receive clip, whose event OnAnimationFinish ends it once its animator's "Recive" trigger is set, and the panel missions' complete clip (trigger "Complete"), whose last event OnCompleteAnimationFinish shows the complete reward's button.</summary>
 		[HostParts]
 		static void RewardsParts()
 		{
@@ -17,6 +17,7 @@ namespace Player
 			PrefabArrays.Add(("Prefabs/Modal/Home/NotificationTopModal", "gmoBadgeArray", 6));
 			PrefabParts["ItemListView"] = new[] { typeof(OtherItemListView) };
 			PrefabParts["PanelMission"] = new[] { typeof(PanelMissionController) };
+			PrefabParts["AchievementTabButton"] = new[] { typeof(AchievementsTabButton) };
 			PrefabParts["PanelMissionExchangeConfilmModal"] = new[] { typeof(PanelMissionExchangeConfirmModalController) };
 			EachFrame.Add(() =>
 			{

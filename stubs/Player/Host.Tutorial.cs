@@ -19,9 +19,9 @@ namespace Player
 			PrefabParts["UserProfilePanelController.gmoUserName"] = new[] { typeof(ButtonComponent) };
 			Taps[typeof(ButtonStandardModalController)] = "decideButton";
 			// The home's page buttons: the achievements' (the tutorial's last words point at it).
-			PrefabArrays.Add(("Prefabs/Panel/HOME/HomeTopPanelController", "pageButtonArray", 1));
-			PrefabArrayValues.Add(("Prefabs/Panel/HOME/HomeTopPanelController", "pageButtonArray", "pageName", new object[] { "ACHIEVEMENTS" }));
-			PrefabParts["pageButtonArray0"] = new[] { typeof(PageButtonParam), typeof(ButtonComponent) };
+			PrefabArrays.Add(("Prefabs/Panel/HOME/HomeTopPanelController", "pageButtonArray", 2));
+			PrefabArrayValues.Add(("Prefabs/Panel/HOME/HomeTopPanelController", "pageButtonArray", "pageName", new object[] { "ACHIEVEMENTS", "HOME_PRESENT" })); // and the present box's
+			PrefabParts["pageButtonArray0"] = PrefabParts["pageButtonArray1"] = new[] { typeof(PageButtonParam), typeof(ButtonComponent) };
 			// The tuning's data (Prefabs/Live/Parts/TutorialCaribrationData, loaded as its PlayCalibration) holds the tuning stage's conf, given once the host's parts are known (the conf loads the stage's prefabs).
 			EachFrame.Add(() =>
 			{
