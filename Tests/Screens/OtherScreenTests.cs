@@ -73,6 +73,15 @@ public class OtherScreenTests
 		OpenMenu(15, "USER_PROFILE");
 	}
 
+	/// <summary>Taps a drum's row of that value once the drum shows it, and waits until the drum has it centred.</summary>
+	static void TapDrum(DrumRollView drum, string value)
+	{
+		Assert.True(PlayerLoop.RunUntil(() => drum.GetComponentsInChildren<DrumRollDataView>().Any(v => v.txtOfView == value), 300));
+		Frames(30);
+		Tap(RunningGame.Field<ButtonComponent>(drum.GetComponentsInChildren<DrumRollDataView>().Single(v => v.txtOfView == value), "btnViewTap"));
+		Assert.True(PlayerLoop.RunUntil(() => drum.selectedStr == value, 300), "the drum stays at " + drum.selectedStr);
+	}
+
 	[Fact]
 	public void TheProfilesEditsAreKeptAndShownAgain()
 	{
@@ -83,8 +92,11 @@ public class OtherScreenTests
 			Enter("Mika");
 			Tap("btnEditComment");
 			Enter("Hello there");
-			// The birthday modal's drums start at the month and day kept on the device (1/1 at first).
+			// The birthday modal's drums (at 1/1 at first): the month's 3 tapped, then the day's 14, each centred, and decided.
 			Tap("btnEditBirthday");
+			var birthday = Modal<DayMonthInputModalController>();
+			TapDrum(RunningGame.Field<DrumRollView>(birthday, "monthScrollView"), "3");
+			TapDrum(RunningGame.Field<DrumRollView>(birthday, "dayScrollView"), "14");
 			Decide<DayMonthInputModalController>();
 			// The favourite: the card list of the cards the user holds, tap the start's sample card and agree.
 			Tap("btnCard");
@@ -96,10 +108,10 @@ public class OtherScreenTests
 
 			OpenProfile();
 			var user = server.FindUser(LoginManager.GetUuid());
-			Assert.Equal(("Mika", "Hello there", 1, 1, 1010101), (user.name, user.comment, user.birthMonth, user.birthDay, user.favoriteCard));
+			Assert.Equal(("Mika", "Hello there", 3, 14, 1010101), (user.name, user.comment, user.birthMonth, user.birthDay, user.favoriteCard));
 			Assert.Equal("Mika", RunningGame.TextOf("txtPlayerName"));
 			Assert.Equal("Hello there", RunningGame.TextOf("txtComment"));
-			Assert.Equal("1月1日", RunningGame.TextOf("txtPlayerBirthDay"));
+			Assert.Equal("3月14日", RunningGame.TextOf("txtPlayerBirthDay"));
 			Assert.Equal(1010101, Cache.user.param.favoriteCardId);
 		});
 	}
@@ -137,13 +149,19 @@ public class OtherScreenTests
 		});
 	}
 
+	/// <summary>Types into a modal's input field that shows the text in the Text of that name.</summary>
+	static void Type(ModalController modal, string text, string typed)
+	{
+		modal.GetComponentsInChildren<InputField>().Single(f => f.textComponent?.name == text).text = typed;
+	}
+
 	/// <summary>On the pass code page: types the code and password into the input modal, decides and agrees to the confirmation.</summary>
 	static void EnterPassCode(string code, string password)
 	{
 		Tap("btnInputPassCode");
 		var input = Modal<PassCodeInputModalController>();
-		input.GetComponentsInChildren<Text>().Single(t => t.name == "txtPassCode").text = code;
-		input.GetComponentsInChildren<Text>().Single(t => t.name == "txtPassword").text = password;
+		Type(input, "txtPassCode", code);
+		Type(input, "txtPassword", password);
 		Decide<PassCodeInputModalController>();
 		Assert.Equal(AppTextData.GetText("OtherPage", 1304).Replace("\n", ""), Modal<ButtonStandardModalController>().message.Replace("\n", ""));
 		Decide<ButtonStandardModalController>();
@@ -154,14 +172,14 @@ public class OtherScreenTests
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			// On the player's device: a pass code issued (OTHER_TOP's 19: PassCode) and its password set.
+			// On the player's device: a pass code issued (OTHER_TOP's 19: PassCode) and its password typed.
 			var account = server.FindUser(LoginManager.GetUuid());
 			OpenMenu(19, "PASS_CODE");
 			Tap("btnGeneratePassCode");
 			Decide<ButtonStandardModalController>();
 			var generate = Modal<PassCodeGenerateModalController>();
 			string code = generate.GetComponentsInChildren<Text>().Single(t => t.name == "txtPassCode").text;
-			generate.GetComponentsInChildren<Text>().Single(t => t.name == "txtPassword").text = "pass1234";
+			Type(generate, "txtPassword", "pass1234");
 			Decide<PassCodeGenerateModalController>();
 			Assert.Equal(AppTextData.GetText("OtherPage", 1309), generate.GetComponentsInChildren<Text>().Single(t => t.name == "txtWarning").text);
 
@@ -207,10 +225,12 @@ public class OtherScreenTests
 			var b = server.FindUser(LoginManager.GetUuid());
 			OpenMenu(6, "FRIEND_TOP");
 			Tap("btnSearch");
-			ModalText<FriendSerchModalController>("txtUserCodeInput").text = a.userCode;
+			Type(Modal<FriendSerchModalController>(), "txtUserCodeInput", a.userCode);
 			Tap("btnSearchButton");
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<FriendListDataView>().Any(), 300));
 			Tap(Object.FindObjectsOfType<FriendListDataView>().Single().GetComponentsInChildren<ButtonComponent>().Single(x => x.name == "btnFriendRequest"));
+			// The request's modal shows the player asked (its row).
+			Assert.True(PlayerLoop.RunUntil(() => Modal<FriendActionModalController>().GetComponentsInChildren<Text>().Any(t => t.name == "txtPlayerName" && t.text == a.name), 300));
 			Decide<FriendActionModalController>();
 			Decide<ButtonStandardModalController>("cancelButton");
 			Assert.Contains(a.userId, b.requestsSent);
@@ -296,16 +316,19 @@ public class OtherScreenTests
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			// The home's notices: the topics tab lists the server's topic notice; opened, it shows its body.
+			// The home's notices: the topics tab lists the server's topic notice, the event tab its event notice; opened, that shows its body.
 			Tap("notificationButton");
 			Modal<NotificationTopModalController>();
 			Frames(30);
+			Assert.Equal("サービス開始のお知らせ", Object.FindObjectsOfType<NotificationItemDataView>().Single().GetComponentsInChildren<Text>().Single(t => t.name == "titleText").text);
+			Tap("3_Event");
+			Frames(30);
 			var row = Object.FindObjectsOfType<NotificationItemDataView>().Single();
-			Assert.Equal("サービス開始のお知らせ", row.GetComponentsInChildren<Text>().Single(t => t.name == "titleText").text);
+			Assert.Equal("はじめてイベント開催中", row.GetComponentsInChildren<Text>().Single(t => t.name == "titleText").text);
 			Tap(row.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "button"));
-			Assert.Equal("サービス開始のお知らせ", ModalText<NotificationModalController>("txtTitle").text);
-			Assert.Equal("サービスを開始しました。|これからよろしくお願いします。", Body());
-			Assert.Contains(1, server.FindUser(LoginManager.GetUuid()).newsRead);
+			Assert.Equal("はじめてイベント開催中", ModalText<NotificationModalController>("txtTitle").text);
+			Assert.Equal("はじめてのイベントを開催しています。", Body());
+			Assert.Contains(2, server.FindUser(LoginManager.GetUuid()).newsRead);
 
 			// The help (OTHER_TOP's 18): the topics of each title of the master data; a topic opens its page.
 			OpenMenu(18, "HELP");

@@ -1,6 +1,7 @@
 // The host's parts of the other menu's prefabs: what the real prefabs hold that a blank placeholder
-// lacks (the input modals' controllers, the option page's toggles and links, the title views' images,
-// the notice and help lists' rows, a debug build's debug menu in the Main scene).
+// lacks (the input modals' controllers and their input fields, the option page's toggles and links, the title views'
+// images, the notice and help lists' rows and the notices' tabs, the friend action's row, the birthday's drums, a debug
+// build's debug menu in the Main scene).
 using System.Linq;
 using Syrobex;
 using UnityEngine;
@@ -35,21 +36,25 @@ namespace Player
 		{
 			// The comment's input modal carries the text input modal's controller (a prefab named otherwise than its class).
 			PrefabParts["TextInputWideModal"] = new[] { typeof(TextInputModalController) };
-			// The friend search modal carries FriendSerchModalController (spelled so).
+			// The friend search modal carries FriendSerchModalController (spelled so); the friend action modal's row (FriendSmallDataView) a FriendListDataView.
 			PrefabParts["FriendSearchModal"] = new[] { typeof(FriendSerchModalController) };
+			PrefabParts["FriendSmallDataView"] = new[] { typeof(FriendListDataView) };
+			// The birthday's drums centre their rows in their list (CenterOnChild on drumListContent, where the rows go).
+			PrefabSharedParts.Add(("Prefabs/Common/Parts/DrumRollView", "centerOn", "drumListContent"));
 			foreach (var (group, names, on, handler) in OptionToggles)
 				PrefabChildren.Add((OptionPage, group, typeof(Toggle), names));
 			// The notice list's row (NotificationItemDataView), the help lists' rows (HelpListView, FunctionTopicView) with the layout element they size, and the text an HTML body's paragraph copies (UIBuilder.gmoText).
 			PrefabParts["NotificationItemView"] = new[] { typeof(NotificationItemDataView) };
-			// The notice list's badges, one a tab (TabCategory below Max).
+			// The notice list's badges, one a tab (TabCategory below Max), and its tab buttons, named "<category>_..." (Topis to Bug).
 			PrefabArrays.Add(("Prefabs/Modal/Home/NotificationTopModal", "gmoBadgeArray", 6));
+			EachFrame.Add(() => AddChildren(((GameObject)Field(Resources.Load<GameObject>("Prefabs/Modal/Home/NotificationTopModal").GetComponent<PrefabBehaviour>(), "gmoTabButton")).transform, typeof(ButtonComponent), new[] { "1_Topics", "2_Important", "3_Event", "4_Gasha", "5_Bug" }));
 			PrefabParts["FunctionListView"] = new[] { typeof(HelpListView), typeof(LayoutElement) };
 			PrefabParts["QuestionListView"] = new[] { typeof(HelpListView), typeof(LayoutElement) };
 			PrefabParts["FunctionDetailListView"] = new[] { typeof(FunctionTopicView), typeof(LayoutElement) };
 			PrefabParts["AnswerView"] = new[] { typeof(FunctionTopicView), typeof(LayoutElement) };
 			PrefabParts["UIBuilder.gmoText"] = new[] { typeof(Text) };
 			// The title views show two titles (DegreeView's images, the title page's colours).
-			foreach (var prefab in new[] { "Prefabs/Panel/OTHER/UserProfilePanelController", "Prefabs/Panel/FRIEND/UserProfilePanelController", "Prefabs/Panel/OTHER/ChangeDegreePanelController", "Prefabs/Friend/Parts/FriendListDataView" })
+			foreach (var prefab in new[] { "Prefabs/Panel/OTHER/UserProfilePanelController", "Prefabs/Panel/FRIEND/UserProfilePanelController", "Prefabs/Panel/OTHER/ChangeDegreePanelController", "Prefabs/Friend/Parts/FriendListDataView", "Prefabs/Friend/Parts/FriendSmallDataView" })
 				PrefabArrays.Add((prefab, "degreeView.imgDegrees", 2));
 			PrefabArrays.Add(("Prefabs/Panel/OTHER/ChangeDegreePanelController", "imgDegrees", 2));
 			// A debug build's Main scene holds the debug menu (Syrobex.DebugMenu), as the scene file does.
@@ -59,6 +64,44 @@ namespace Player
 			};
 			// The links are set once the run has given the page its toggles (the prefab is loaded once a process).
 			EachFrame.Add(LinkOptionPage);
+			EachFrame.Add(LinkInputs);
+			// A drum's rows stand one under another in its list, as the list's layout group places them.
+			EachFrame.Add(() =>
+			{
+				foreach (var drum in Object.FindObjectsOfType<DrumRollView>())
+				{
+					int row = 0;
+					foreach (Transform child in (Transform)Field(drum, "drumListContent"))
+						if (child.gameObject.activeSelf) child.localPosition = new Vector3(0f, -DrumRowHeight * row++, 0f);
+				}
+			});
+		}
+
+		/// <summary>The height of a drum's row (DrumRollDataView).</summary>
+		const float DrumRowHeight = 60f;
+
+		/// <summary>The Texts that modals read what is typed from, each the text component of an input field around it (prefab path, the Text's field, the modal's field holding that input field, else null: a field of the prefab's own): the pass code's password when issued, its code and password when entered, the friend search's user code.</summary>
+		static readonly (string prefab, string text, string input)[] InputTexts =
+		{
+			("Prefabs/Modal/Other/PassCodeGenerateModal", "txtPassword", "inputPassword"),
+			("Prefabs/Modal/Other/PassCodeInputModal", "txtPassCode", null),
+			("Prefabs/Modal/Other/PassCodeInputModal", "txtPassword", null),
+			("Prefabs/Modal/Friend/FriendSearchModal", "txtUserCodeInput", null),
+		};
+
+		/// <summary>Puts each of those Texts in its input field, which shows there what is typed (its textComponent), as the prefab holds them.</summary>
+		static void LinkInputs()
+		{
+			foreach (var (prefab, text, input) in InputTexts)
+			{
+				var modal = Resources.Load<GameObject>(prefab).GetComponent<PrefabBehaviour>();
+				var shown = (Text)Field(modal, text);
+				if (shown.transform.parent.GetComponent<InputField>() != null) continue;
+				var field = input != null ? (InputField)Field(modal, input) : Placeholder.Prefab(text.Replace("txt", "input"), typeof(InputField)).GetComponent<InputField>();
+				field.transform.SetParent(shown.transform.parent, false);
+				shown.transform.SetParent(field.transform, false);
+				field.textComponent = shown;
+			}
 		}
 
 		static Component linkedOptionPage;

@@ -2,7 +2,7 @@
 // events as Unity does: a Button's click event on a pointer click while interactable, Toggle.isOn notifies
 // onValueChanged and its ToggleGroup turns the others off, Slider.value is clamped to min/max (and
 // whole numbers) and notifies when it changes, InputField.text keeps at most characterLimit characters
-// (a limit set later does not cut the text, as in Unity).
+// (a limit set later does not cut the text, as in Unity) and shows in its textComponent.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -167,13 +167,22 @@ namespace UnityEngine.UI
 		[SerializeField] string m_Text = "";
 		[SerializeField] int m_CharacterLimit;
 		[SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
+		[SerializeField] Text m_TextComponent;
 
 		public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
+
+		/// <summary>The Text that shows what is typed (Unity's textComponent): it takes the field's text when that changes.</summary>
+		public Text textComponent { get => m_TextComponent; set => m_TextComponent = value; }
 
 		public string text
 		{
 			get => m_Text;
-			set { value = value ?? ""; m_Text = m_CharacterLimit > 0 && value.Length > m_CharacterLimit ? value.Substring(0, m_CharacterLimit) : value; }
+			set
+			{
+				value = value ?? "";
+				m_Text = m_CharacterLimit > 0 && value.Length > m_CharacterLimit ? value.Substring(0, m_CharacterLimit) : value;
+				if (m_TextComponent != null) m_TextComponent.text = m_Text;
+			}
 		}
 
 		public int characterLimit { get => m_CharacterLimit; set => m_CharacterLimit = Math.Max(0, value); }
