@@ -250,7 +250,7 @@ public class LoginManager : ContentsBehaviour
 
 		if((string)appData["common"]["message"] == "AUTH_UUID_INVALID")
 		{
-			access.AccessCancel();		//retryのカウンタ側調整
+			access.AccessCancel(false);		//retryのカウンタ側調整
 			CreateUser();
 			return;
 		}

@@ -173,6 +173,7 @@ public class OtherScreenTests
 		RunningGame.Run((server, lines) =>
 		{
 			// On the player's device: a pass code issued (OTHER_TOP's 19: PassCode) and its password typed.
+			string oldDevice = System.Environment.GetEnvironmentVariable("UNITY_RUN_DIR");
 			var account = server.FindUser(LoginManager.GetUuid());
 			OpenMenu(19, "PASS_CODE");
 			Tap("btnGeneratePassCode");
@@ -203,6 +204,12 @@ public class OtherScreenTests
 			Assert.Equal(account.userId, LoginManager.GetUserid());
 			Assert.Same(account, server.FindUser(LoginManager.GetUuid()));
 			Assert.Equal(int.Parse(account.userId), Cache.user.param.userId);
+
+			// The old install, whose user was taken over, starts as a new user.
+			System.Environment.SetEnvironmentVariable("UNITY_RUN_DIR", oldDevice);
+			RunningGame.Restart(server);
+			Assert.NotEqual(account.userId, LoginManager.GetUserid());
+			Assert.NotNull(server.FindUser(LoginManager.GetUuid()));
 		});
 	}
 
