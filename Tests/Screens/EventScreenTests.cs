@@ -91,6 +91,8 @@ public class EventScreenTests
 
 			var user = server.FindUser(LoginManager.GetUuid());
 			Assert.Equal(49, user.ap);
+			// The header counts the AP spent (ap_update_time sent): its point comes back in time.
+			Assert.NotEqual("00:00", RunningGame.TextOf("txtActionPtRepairTime"));
 			Assert.Equal(user.sugoroku[2].cell, Field<int>(Object.FindObjectOfType<SugorokuMapView>(), "pos"));
 			Assert.InRange(user.sugoroku[2].cell, 1, 6);
 		});

@@ -157,6 +157,7 @@ namespace Server
 			int eventId = Number(action, "event_id");
 			var define = MasterRows("m_define").FirstOrDefault(r => r["name"].GetString() == "dice_ap");
 			int cost = define == null ? 1 : int.Parse(define["value"].GetString());
+			RecoverAp(user);
 			if (user.ap < cost) return Error(STATUS_ERROR, "AP_NOT_ENOUGH", "1");
 			var board = (Dictionary<string, object>)SugorokuData(user, eventId);
 			Sugoroku place = user.sugoroku[eventId];
@@ -164,7 +165,7 @@ namespace Server
 				?? MasterRows("m_event_sugoroku_lap").LastOrDefault(r => r["event_id"].GetInt32() == eventId);
 			if (lap == null) return Error(STATUS_ERROR, "EVENT_NOT_FOUND", "1");
 			var cells = MasterRows("m_event_sugoroku_cell").Where(r => r["event_id"].GetInt32() == eventId && r["group"].GetInt32() == lap["mass_group"].GetInt32()).ToDictionary(r => r["no"].GetInt32());
-			user.ap -= cost;
+			SpendAp(user, cost);
 			int roll = draws.Next(1, 7);
 			place.cell += roll;
 			place.status = null;

@@ -9,8 +9,9 @@
 // live/start (live_id, unit_id, spot_id, consume_times) spends the live's AP (m_live consume_ap
 //   times consume_times; short: an error, nothing spent) and answers a play token, no drops and no
 //   bonus groups, with user_data (the AP left, and ap_update_time: AP comes back a point each 90 s,
-//   the client's default interval, up to ap_max). A live the user cannot play, or a unit without both
-//   centre seats, is refused.
+//   the client's default interval, up to ap_max; every answer that spends AP sends it so: SpendAp, without
+//   which the client counts the AP full). A live the user cannot play, or a unit without both centre
+//   seats, is refused.
 // live/result (the token, score, combo, perfect ... ) counts the play: the live's grade from its
 //   m_live grade borders (SSS, SS, S, A, B; below: C, as the game grades a play), the player's exp
 //   (m_live player_exp times the spot's player_exp_percent) to the user, whose rank becomes the highest of m_user_rank whose
@@ -189,6 +190,13 @@ namespace Server
 			if (points <= 0) return;
 			user.ap = Math.Min(user.apMax, user.ap + points);
 			user.apUpdated = user.apUpdated.Value.AddSeconds(points * ApRecoverSeconds);
+		}
+
+		/// <summary>Takes AP the user holds (the caller checked it after RecoverAp): a spending from full starts the recovery, whose time user_data sends (ap_update_time), as live/start does.</summary>
+		static void SpendAp(User user, int cost)
+		{
+			if (user.ap >= user.apMax) user.apUpdated = DateTime.Now;
+			user.ap -= cost;
 		}
 
 		/// <summary>The grade of a score by the live's borders (m_live sss/ss/s/a/b_grade_min_score); below B: C, the lowest grade the game gives a play (as OtoGame grades it).</summary>

@@ -49,8 +49,9 @@ namespace Server
 			case "outing/shortening":
 				int ap = Number(action, "spend_ap_num");
 				if (!out_ || ap <= 0) return Error(STATUS_ERROR, "OUTING_NOT_FOUND", "1");
+				RecoverAp(user);
 				if (ap > user.ap) return Error(STATUS_ERROR, "AP_SHORTAGE", "1");
-				user.ap -= ap;
+				SpendAp(user, ap);
 				outing.end = outing.end.AddMinutes(-ap * OutingMinutesAnAp);
 				break;
 			case "outing/result":
