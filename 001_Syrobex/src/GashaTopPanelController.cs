@@ -927,7 +927,7 @@ public class GashaTopPanelController : PanelController, ITutorial
 		AppData action = data["action"];
 
 		//ステップガシャ進めたらここが入ってくる
-		if ( action.ContainsKey("gasha_id") ) {
+		if ( action.ContainsKey("gacha_id") ) {
 			// A step pull can move this entry to another gasha id, so later requests and the
 			// refreshed buttons use the id the server returned.
 			targetGashaData.UpdateGashaId((int)action["gacha_id"]);

@@ -8,7 +8,8 @@ using Xunit;
 /// The gasha group from the running program, as a new user plays it: GASHA_TOP offers the master
 /// data's gasha (m_gacha 1, open by its m_gacha_schedule row); a roll of 10 (m_gacha_roll, paid with
 /// m_gacha_payment 2: 450 jewels) confirmed in the jewel modal goes through GASHA_EFFECT to
-/// GASHA_RESULT, and the cards drawn from the gasha's lineup are the user's. The limited gasha
+/// GASHA_RESULT, and the cards drawn from the gasha's lineup are the user's; the result's point modal
+/// shows the rolled gasha's point, and the result rolls again. The limited gasha
 /// point's exchange (GASHA_EXCHANGE_TOP, LIST, DETAIL) spends the new user's 300 points for a card,
 /// shown the same way. The gasha top's and the exchange top's history modals list what was drawn and
 /// exchanged. The host sends a closing modal's close-clip event, as it does while it runs.
@@ -37,10 +38,24 @@ public class GashaScreenTests
 			Assert.Contains(user.cards, c => c == 1030101 || c == 1030201);
 			Assert.Equal("Aki Beniya", RunningGame.TextOf("txtCharaName"));
 			Assert.Equal("2550", RunningGame.TextOf("txtStone"));
+			// The rolled gasha's point (m_gacha_point 1: the new user's 300) is shown up by ten.
+			Assert.Equal(("10pt", "310pt"), ThePointModal());
 
-			// Back on the gasha top, its history lists the ten cards drawn.
+			// Twice more from the result (the second's effect played to its end); a repeat of the new user's card 1030101 raises its luck (raised_luck_point 1) up to its luck_max.
+			for (int roll = 2; roll <= 3; roll++)
+			{
+				PlayerLoop.RunFrames(30);
+				Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnGasha10"));
+				Decide<StoneConsumptionModalController>();
+				ThroughTheEffect(roll == 2);
+				Assert.Equal(("10pt", 300 + 10 * roll + "pt"), ThePointModal());
+			}
+			Assert.Equal(1650, user.stone);
+			Assert.Equal(10, user.cardStates[1030101].luck);
+
+			// Back on the gasha top, its history lists the thirty cards drawn.
 			Player.Host.Tap(Field<ButtonComponent>(RunningGame.Open("GASHA_TOP"), "btnGashaHistory"));
-			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<GashaHistoryDataView>().Length == 10, 1200));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<GashaHistoryDataView>().Length == 30, 1200));
 			Assert.All(Object.FindObjectsOfType<GashaHistoryDataView>(), row => Assert.Equal("見本ガシャ", Field<Text>(row, "txtGashaName").text));
 			Assert.Equal("紅谷 秋", Field<Text>(Object.FindObjectsOfType<GashaHistoryDataView>()[0], "txtCardName").text);
 		});
@@ -91,13 +106,30 @@ public class GashaScreenTests
 		Player.Host.Tap(Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
 	}
 
-	/// <summary>GASHA_EFFECT, skipped as a player may, to GASHA_RESULT.</summary>
-	internal static void ThroughTheEffect()
+	/// <summary>GASHA_EFFECT, skipped as a player may (or played: its tap screen tapped), to GASHA_RESULT.</summary>
+	internal static void ThroughTheEffect(bool played = false)
 	{
 		Assert.True(Shown("GASHA_EFFECT"));
 		PlayerLoop.RunFrames(60);
-		Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnSkip"));
+		Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, played ? "btnTapScreen" : "btnSkip"));
 		Assert.True(Shown("GASHA_RESULT"));
+	}
+
+	/// <summary>GASHA_RESULT's cards skipped, its notice closed; the point modal's point got and total, read and closed.</summary>
+	static (string, string) ThePointModal()
+	{
+		PlayerLoop.RunFrames(30);
+		Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnSkip"));
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ButtonStandardModalController m && m.displayed, 600));
+		PlayerLoop.RunFrames(30);
+		Player.Host.Tap(Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "cancelButton"));
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is GashaGetPointModalController m && m.displayed, 600));
+		var modal = AppMgrs.modal.currentModalCtrl.Last();
+		var shown = (Field<Text>(modal, "getEventItemNumText").text, Field<Text>(modal, "totalEventItemNumText").text);
+		PlayerLoop.RunFrames(30);
+		Player.Host.Tap(Field<ButtonComponent>(modal, "cancelButton"));
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));
+		return shown;
 	}
 
 	internal static T Field<T>(object target, string name)

@@ -9,7 +9,7 @@ using Xunit;
 /// gacha/exchange/top and shows its manager (chara 102 of the master data set), who says one of the
 /// master data's shop lines (voice type 1303) in the talk window. The billing stand-in answers
 /// unpaid: a jewel purchase for money ends with nothing added. The jewel shop (JEWEL_SHOP) sells the
-/// master data's item packs (m_shop_item of shop type 3) for jewels, listed in the jewel use history.
+/// master data's item packs (m_shop_item of shop type 3) for jewels, listed in its purchase history and the jewel use history.
 /// The recycle shop (RECYCLE_SHOP, reached from the shop top's exchange tab) exchanges recycle points
 /// (m_item 601) for items and turns communication items into recycle points, which the card detail's
 /// training view gives a card as exp. The shop tab's AP recovery uses an AP drink. The exchange tab's TSUKI_TUNES sells a song for a music ticket,
@@ -50,6 +50,15 @@ public class ShopScreenTests
 			// The row's purchases left (buy_count_max 5), as the answer's lineup row tells.
 			Assert.Equal("4", GashaScreenTests.Field<Text>(Row(2), "txtRestNum").text);
 
+			// The result closed, the shop's purchase history lists the pack bought.
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "cancelButton"));
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<JewelShopList>(PageManager.Instance.currentPanelCtrl, "listViewer"), "btnHistory"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<JewelShopHistoryDataView>().Length == 1, 600));
+			Assert.Equal(GashaScreenTests.Field<Text>(Row(2), "txtItemName").text, GashaScreenTests.Field<Text>(GashaScreenTests.Field<JewelShopListDataView>(Object.FindObjectOfType<JewelShopHistoryDataView>(), "shopInfo"), "txtItemName").text);
+
 			// The shop top's jewel use history lists the spending.
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopView>(RunningGame.Open("SHOP_TOP"), "shopViewer"), "useHistoryButton"));
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<ShopStoneHistoryDataView>().Length == 1, 600));
@@ -86,8 +95,9 @@ public class ShopScreenTests
 		RunningGame.Run((server, lines) =>
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
-			OpenFromTheExchangeTab("tsukiTunesButton", "TSUKI_TUNES");
-			// m_shop_music 1: song 901 for the new user's music ticket (m_item 501001).
+			// The exchange tab counts the new user's ticket.
+			OpenFromTheExchangeTab("tsukiTunesButton", "TSUKI_TUNES", shop => Assert.Equal("1", GashaScreenTests.Field<Text>(shop, "txtItemNum").text));
+			// m_shop_music 1: song 901 for the new user's music ticket (m_item 501).
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<TsukiTunesMusicDataView>().Single(), "buyButton"));
 			GashaScreenTests.Decide<TsukiTunesBuyModalController>();
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is TsukiTunesResultModalController, 600));
@@ -95,7 +105,7 @@ public class ShopScreenTests
 
 			Assert.StartsWith("<color=#ED003EFF>ショップの歌</color>を解放しました", RunningGame.TextOf("txtDescription"));
 			Assert.Contains(90101, user.lives);
-			Assert.Equal(0, user.consumableItems[501001]);
+			Assert.Equal(0, user.consumableItems[501]);
 		});
 	}
 
@@ -185,6 +195,10 @@ public class ShopScreenTests
 			PlayerLoop.RunFrames(60);
 			var sale = GashaScreenTests.Field<GameObject>(shop, "gmoSale").GetComponent<RecycleShopSaleDataView>();
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(sale, "saleButton"));
+			// The confirmation lists the three bouquets for 30 points.
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<SaleItemListView>().Length == 2, 600));
+			var row = Object.FindObjectsOfType<SaleItemListView>().Single(v => v.GetComponentInParent<SaleItemListModalController>() != null);
+			Assert.Equal(("3", "30"), (GashaScreenTests.Field<Text>(row, "saleNumText").text, GashaScreenTests.Field<Text>(row, "pointText").text));
 			GashaScreenTests.Decide<SaleItemListModalController>();
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is GetItemModalController, 1200));
 			PlayerLoop.RunFrames(30);
@@ -221,14 +235,15 @@ public class ShopScreenTests
 		});
 	}
 
-	/// <summary>The shop top's exchange tab, its shop button (an ItemExchangeShopView field); the page it opens.</summary>
-	static PanelController OpenFromTheExchangeTab(string button, string page)
+	/// <summary>The shop top's exchange tab, its shop button (an ItemExchangeShopView field, looked at first when a look is given); the page it opens.</summary>
+	static PanelController OpenFromTheExchangeTab(string button, string page, System.Action<ShopTransitionButton> look = null)
 	{
 		var top = RunningGame.Open("SHOP_TOP");
 		Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(top, "tabExchange"));
 		PlayerLoop.RunFrames(30);
-		var exchange = GashaScreenTests.Field<ItemExchangeShopView>(top, "itemExchageShopViewer");
-		Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopTransitionButton>(exchange, button), "btn"));
+		var shop = GashaScreenTests.Field<ShopTransitionButton>(GashaScreenTests.Field<ItemExchangeShopView>(top, "itemExchageShopViewer"), button);
+		look?.Invoke(shop);
+		Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(shop, "btn"));
 		Assert.True(GashaScreenTests.Shown(page));
 		PlayerLoop.RunFrames(30);
 		return PageManager.Instance.currentPanelCtrl;

@@ -1,6 +1,8 @@
 // The host's parts of the gasha and shop screens (and the card detail's training view, which spends the
 // recycle shop's points): what their prefabs hold besides the component
-// named like them.
+// named like them, and the gasha effect's clip events.
+using UnityEngine;
+
 namespace Player
 {
 	public static partial class Host
@@ -23,6 +25,16 @@ namespace Player
 			PrefabParts["TsukiTunesMusicView"] = new[] { typeof(TsukiTunesMusicDataView) };
 			PrefabParts["TsukiTunesBuyModal"] = new[] { typeof(TsukiTunesBuyModalController) };
 			PrefabParts["TsukiTunesResultModal"] = new[] { typeof(TsukiTunesResultModalController) };
+			// The gasha top's schedule (a help page), the result's bonus got (GetItemModalController).
+			PrefabParts["GashaScheduleModal"] = new[] { typeof(HelpContentModalController) };
+			PrefabParts["GashaGetBonusModal"] = new[] { typeof(GetItemModalController) };
+			// The jewel shop's pack contents (JewelShopItemListModalController) with its rows.
+			PrefabParts["JewelShopRewardListModal"] = new[] { typeof(JewelShopItemListModalController) };
+			PrefabParts["JewelShopRewardListDataView"] = new[] { typeof(RewardListBaseDataView) };
+			// The music shop's sort and filter.
+			PrefabParts["MusicShopSortFilterModal"] = new[] { typeof(MusicSortFilterModalController) };
+			// The recycle shop's sale confirmation's rows.
+			PrefabParts["SaleItemListView2"] = new[] { typeof(SaleItemListView) };
 			// The recycle shop's exchange and conversion views on its Buy and Sale roots (the panel takes them from those objects).
 			PrefabParts["RecycleShopPanelController.gmoBuy"] = new[] { typeof(RecycleShopBuyDataView) };
 			PrefabParts["RecycleShopPanelController.gmoSale"] = new[] { typeof(RecycleShopSaleDataView) };
@@ -44,6 +56,35 @@ namespace Player
 			PrefabArrays.Add(("Prefabs/Shop/Parts/ContinuePointItemListView", "listRareStar", 4));
 			PrefabArrays.Add(("Prefabs/Modal/Gasha/GashaHistoryDataView", "gmoRarity", 4));
 			PrefabArrays.Add(("Prefabs/Modal/Gasha/GashaHistoryDataView", "statusImageList", 3));
+			// GASHA_EFFECT's clips, from the tap screen's trigger "start": the first stage ends with AnimationStageCheck (one card: the result; more: the trigger
+			// "stageTrigger"), whose stage turns each card's silhouette (AnimationCharaChangeFirstCheck, AnimationCharaChangeCheck by index) and ends with AnimationFinished.
+			var effectAnimator = FieldOf(typeof(GashaEffectPanelController), "myAnimator");
+			var effectViews = FieldOf(typeof(GashaEffectPanelController), "charaEffectDataViewList");
+			EachFrame.Add(() =>
+			{
+				foreach (var effect in Object.FindObjectsOfType<GashaEffectPanelController>())
+				{
+					var animator = (Animator)effectAnimator.GetValue(effect);
+					if (animator == null) continue;
+					if (animator.GetBool("start"))
+					{
+						animator.SetBool("start", false);
+						CallGashaClipEvent(effect, "AnimationStageCheck");
+					}
+					else if (animator.GetBool("stageTrigger"))
+					{
+						animator.SetBool("stageTrigger", false);
+						CallGashaClipEvent(effect, "AnimationCharaChangeFirstCheck");
+						for (int i = 0; i < ((System.Collections.ICollection)effectViews.GetValue(effect)).Count; i++) CallGashaClipEvent(effect, "AnimationCharaChangeCheck", i);
+						CallGashaClipEvent(effect, "AnimationFinished");
+					}
+				}
+			});
+		}
+
+		static void CallGashaClipEvent(object target, string method, params object[] args)
+		{
+			target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(target, args);
 		}
 	}
 }

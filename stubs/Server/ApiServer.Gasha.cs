@@ -9,13 +9,16 @@
 //   and the user's gasha points (m_gacha_point). gacha/result takes the payment (m_gacha_payment: item and
 //   number; jewels or a consumable item), draws roll_count cards from the gasha's m_gacha_lineup (weights),
 //   adds them to the user's cards (response_param NEW for a card not held before), adds one point a card
-//   to the schedule's gasha point and keeps each card drawn for gacha/history (newest first, 100 a page).
+//   to the schedule's gasha point, answers the gacha rolled (gacha_id) and that point (point_before: before
+//   the roll) and keeps each card drawn for gacha/history (newest first, 100 a page; a card held: the luck
+//   it raised, real item 21).
 //   gacha/exchange/top and gacha/exchange/pointlist send the user's points; gacha/exchange spends an
 //   m_gacha_exchange_item's points (its exchange's point), num times, and gives its item, kept for
 //   gacha/exchange/history. The new user's points are NewUserGachaPoints.
 // Shop: shop/lineup lists the m_shop_item rows of the shop type asked for (type, else the jewel shop's
 //   item packs) that are on sale now, with the user's bought count; shop/buy spends the row's payment
-//   item and gives its m_shop_item_pack items (refused past buy_count_max or without enough to pay).
+//   item and gives its m_shop_item_pack items (refused past buy_count_max or without enough to pay);
+//   shop/history lists the purchases of that shop type (newest first).
 // Songs: shop/music/top lists the m_shop_music rows on sale now, bought or not; shop/music/buy spends the
 //   row's cost item (a music ticket, m_item type 501, sold in the jewel shop) once and gives the user the
 //   song's lives (m_live rows of its music).
@@ -33,8 +36,8 @@
 //   (m_item type 101); shop/ap/purchase fills the user's AP for that price (refused when full).
 //   item/apitem/use spends use_count AP items held for their m_item_effect effect_value each, up to 999
 //   past ap_max.
-// Items a user gets: a card (m_card) joins its cards (nothing more for a card held), jewels (m_item 3 or 1)
-//   its stone, a communication item (m_item type 1001) its communication items, anything else its
+// Items a user gets: a card (m_card) joins its cards (a card held: its luck goes up by its m_card
+//   raised_luck_point, up to luck_max), jewels (m_item 3 or 1) its stone (kept for money/record/get), a communication item (m_item type 1001) its communication items, anything else its
 //   consumable items.
 using System;
 using System.Collections.Generic;
@@ -66,8 +69,9 @@ namespace Server
 			/// <summary>The rolls (gacha/history rows) and exchanges (gacha/exchange/history rows) made, newest first.</summary>
 			public readonly List<Dictionary<string, object>> gachaHistory = new List<Dictionary<string, object>>();
 			public readonly List<Dictionary<string, object>> exchangeHistory = new List<Dictionary<string, object>>();
-			/// <summary>How many of each m_shop_item the user has bought.</summary>
+			/// <summary>How many of each m_shop_item the user has bought, and each purchase (shop/history rows with the shop type), newest first.</summary>
 			public readonly Dictionary<int, int> shopBought = new Dictionary<int, int>();
+			public readonly List<(int type, Dictionary<string, object> row)> shopHistory = new List<(int type, Dictionary<string, object> row)>();
 			/// <summary>The m_shop_music songs the user has bought.</summary>
 			public readonly HashSet<int> musicBought = new HashSet<int>();
 			/// <summary>How many times the user has made each m_shop_recycle exchange.</summary>
@@ -130,19 +134,35 @@ namespace Server
 			user.moneySpent.Insert(0, new Dictionary<string, object> { { "datetime", Now() }, { "reason", why }, { "num", num } });
 		}
 
-		/// <summary>Gives an item to the user: a card joins its cards, jewels its stone, anything else its consumables. True when it is a card not held before.</summary>
+		/// <summary>Jewels gained, kept for the money record (money/record/get).</summary>
+		static void Gained(User user, int num, string why)
+		{
+			user.moneyGained.Insert(0, new Dictionary<string, object> { { "datetime", Now() }, { "reason", why }, { "num", num } });
+		}
+
+		/// <summary>A card the user holds got again, num times: its luck raised by its m_card raised_luck_point each, up to luck_max (the result's luck-up badge); the luck raised.</summary>
+		int RaiseLuck(User user, int cardId, int num)
+		{
+			var mst = CardRow(cardId);
+			CardState state = user.Card(cardId);
+			int raised = Math.Max(0, Math.Min(mst["raised_luck_point"].GetInt32() * num, mst["luck_max"].GetInt32() - mst["luck_value"].GetInt32() - state.luck));
+			state.luck += raised;
+			return raised;
+		}
+
+		/// <summary>Gives an item to the user: a card joins its cards (a card held: its luck raised), jewels its stone, anything else its consumables. True when it is a card not held before.</summary>
 		bool Give(User user, int itemId, int num, string why)
 		{
 			if (MasterRows("m_card").Any(c => c["item_id"].GetInt32() == itemId))
 			{
-				if (user.cards.Contains(itemId)) return false;
+				if (user.cards.Contains(itemId)) { RaiseLuck(user, itemId, num); return false; }
 				user.cards.Add(itemId);
 				return true;
 			}
 			if (IsStone(itemId))
 			{
 				user.stone += num;
-				user.moneyGained.Insert(0, new Dictionary<string, object> { { "datetime", Now() }, { "reason", why }, { "num", num } });
+				Gained(user, num, why);
 			}
 			else if (ItemType(itemId) == CommunicationItemType) CommunicationItems(user)[itemId] = CommunicationItems(user).GetValueOrDefault(itemId) + num;
 			else user.consumableItems[itemId] = Held(user, itemId) + num;
@@ -232,17 +252,19 @@ namespace Server
 				int pick = random.Next(total), card = 0;
 				foreach (var l in lineup)
 					if ((pick -= l["weight"].GetInt32()) < 0) { card = l["card_item_id"].GetInt32(); break; }
+				int luck = user.Card(card).luck;
 				bool isNew = Give(user, card, 1, "ガシャ");
 				items.Add(new Dictionary<string, object> { { "item_id", card }, { "card_item_id", card }, { "num", 1 }, { "response_param", isNew ? 1 : 0 } });
-				user.gachaHistory.Insert(0, new Dictionary<string, object> { { "gasha_id", gachaId }, { "roll_count", count }, { "date", Now() }, { "item_id", card }, { "item_num", 1 }, { "real_item_id", card }, { "real_item_num", 1 } });
+				user.gachaHistory.Insert(0, new Dictionary<string, object> { { "gasha_id", gachaId }, { "roll_count", count }, { "date", Now() }, { "item_id", card }, { "item_num", 1 }, { "real_item_id", isNew ? card : 21 }, { "real_item_num", isNew ? 1 : user.Card(card).luck - luck } });
 			}
 			var before = new Dictionary<int, int>(GachaPoints(user));
 			var schedule = MasterRows("m_gacha_schedule").First(s => s["gacha_id"].GetInt32() == gachaId);
 			int pointId = schedule["gacha_point_id"].GetInt32();
 			GachaPoints(user)[pointId] = (before.TryGetValue(pointId, out int had) ? had : 0) + count;
+			result["gacha_id"] = gachaId;
 			result["get_items"] = new Dictionary<string, object> { { "item", items } };
 			result["gacha_roll_info"] = GachaRolls(gacha).Select(r => (object)new Dictionary<string, object> { { "roll_count", r.Key }, { "payment_id", r.Value } }).ToList();
-			result["gacha_points"] = GachaPointRows(user, before);
+			result["gacha_points"] = GachaPointRows(user, before).Where(r => (int)((Dictionary<string, object>)r)["gacha_point_id"] == pointId).ToList();
 			return Answer(user, result, true);
 		}
 
@@ -279,7 +301,7 @@ namespace Server
 			return new Dictionary<string, object> { { "shop_item_id", id }, { "bought_count", bought }, { "is_available", max <= 0 || bought < max } };
 		}
 
-		[Answers("shop/lineup", "shop/buy")]
+		[Answers("shop/lineup", "shop/buy", "shop/history")]
 		string Shop(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
 			// The jewel shop asks without a type: its item packs (shop type 3).
@@ -287,6 +309,11 @@ namespace Server
 			if (command == "shop/lineup")
 			{
 				result["lineup"] = ShopItems(type).Select(r => (object)ShopRow(user, r)).ToList();
+				return Answer(user, result);
+			}
+			if (command == "shop/history")
+			{
+				result["historys"] = user.shopHistory.Where(h => h.type == type).Select(h => (object)h.row).ToList();
 				return Answer(user, result);
 			}
 			int shopId = Number(action, "shop_id") != 0 ? Number(action, "shop_id") : Number(action, "shop_item_id");
@@ -299,6 +326,7 @@ namespace Server
 			if (Held(user, payItem) < price) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
 			Spend(user, payItem, price, "ショップ");
 			user.shopBought[shopId] = bought + count;
+			user.shopHistory.Insert(0, (shop["shop_type"].GetInt32(), new Dictionary<string, object> { { "shop_id", shopId }, { "buy_count", count }, { "created_at", Now() } }));
 			var items = new List<object>();
 			foreach (var pack in MasterRows("m_shop_item_pack").Where(p => p["shop_item_pack_id"].GetInt32() == shop["shop_item_pack_id"].GetInt32()))
 			{

@@ -74,8 +74,9 @@ namespace Server
 			for (int i = 0; i < TutorialGachaRolls; i++)
 			{
 				int card = cards[random.Next(cards.Count)];
-				if (Give(user, card, 1, "ガシャ"))
+				if (!user.cards.Contains(card))
 				{
+					Give(user, card, 1, "ガシャ");
 					items.Add(new Dictionary<string, object> { { "item_id", card }, { "card_item_id", card }, { "num", 1 }, { "response_param", 1 } });
 					continue;
 				}
