@@ -601,7 +601,7 @@ namespace Server
 		void Give(User user, int itemId, int num)
 		{
 			int type = ItemType(itemId);
-			if (type >= 1 && type <= 3) user.stone += num;
+			if (type >= 1 && type <= 3) { user.stone += num; Gained(user, num, "報酬"); }
 			else if (MasterRows("m_card").Exists(r => r["item_id"].GetInt32() == itemId)) { if (!user.cards.Contains(itemId)) user.cards.Add(itemId); }
 			else if (MasterRows("m_event_box").Exists(r => r["gacha_item_id"].GetInt32() == itemId)) user.eventItems[itemId] = user.eventItems.GetValueOrDefault(itemId) + num;
 			else user.consumableItems[itemId] = user.consumableItems.GetValueOrDefault(itemId) + num;
