@@ -22,7 +22,8 @@ using Xunit;
 /// dragged onto the room and the marked decide tapped, the server keeps it in the room (step 63);
 /// the room's marked look-in spends a look-in item and plays the tutorial's side story (64), the
 /// growth board's marked card and panel are released (72), and the home's last words end the
-/// tutorial (91): HOME_TOP, the server keeping step 99.
+/// tutorial (91): HOME_TOP, the server keeping step 99; the end modal's download choice reloads the
+/// master data and opens HOME_TOP anew, whose header's story button opens the story menu (DRAMA_TOP).
 /// </summary>
 [Collection("PlayerLoop")]
 public class TutorialScreenTests
@@ -58,6 +59,24 @@ public class TutorialScreenTests
 			Follow(() => Page("TALENT_GROWTH_BOARD_DATA") && user.tutorialStep == 72);
 			Assert.Equal(2, user.communicationItems[1001]);
 			Follow(() => Page("HOME_TOP") && user.tutorialStep == 99);
+			// The tutorial's end modal asks how to download; all at once (its decide) downloads the master data again and opens HOME_TOP anew.
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal?.currentModalCtrl.LastOrDefault() is ButtonStandardModalController, 600), "no end modal");
+			var end = AppMgrs.modal.currentModalCtrl.Last();
+			var decide = GashaScreenTests.Field<ButtonComponent>(end, "decideButton");
+			Assert.Equal("一括でDLする", decide.txtName.text);
+			Assert.Contains("ダウンロード", end.message);
+			Tap(decide);
+			// Then the download's confirmation (the master tables asked for all: the tutorial downloaded a few), decided: HOME_TOP opens anew (home/top, past the tutorial), the day's login bonus closed.
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DownloadCheckModalController, 600), "no download confirmation");
+			Assert.Contains("system/master/getTables", server.Received);
+			Tap(GashaScreenTests.Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
+			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("home/top") && Page("HOME_TOP"), 1800), RunningGame.Page());
+			RunningGame.CloseLoginBonus();
+			// The header's menu, its story button: the story menu lists the user's released work.
+			Tap(GashaScreenTests.Field<ButtonComponent>(UnityEngine.Object.FindObjectOfType<AppHeaderController>(), "menuButton"));
+			Tap(GashaScreenTests.Field<ButtonComponent[]>(UnityEngine.Object.FindObjectOfType<AppHeaderController>(), "buttonArray")[4]);
+			Assert.True(PlayerLoop.RunUntil(() => Page("DRAMA_TOP"), 1200), RunningGame.Page());
+			Assert.Equal("はじまりの物語", GashaScreenTests.Field<DramaWorkView[]>(PageManager.Instance.currentPanelCtrl, "workArray")[0].workData.mainStoryWorkName);
 		}, brandNew: true);
 	}
 

@@ -13,6 +13,8 @@ namespace Player
 		{
 			PrefabParts["Naviusa"] = new[] { typeof(NaviMessenger) };
 			PrefabParts["ModalTuningContinueConfilm"] = new[] { typeof(OtoPauseMenu) };
+			// The tutorial's end modal (Prefabs/Modal/Tutorial/TutorialCompleteModal: a message and two buttons, button_type 3) carries the message modal's controller.
+			PrefabParts["TutorialCompleteModal"] = new[] { typeof(ButtonStandardModalController) };
 			PrefabParts["ApartmentAssignHelp"] = new[] { typeof(PrefabBehaviour), typeof(Animator) };
 			PrefabParts["TapView"] = new[] { typeof(ScreenTouchComponent) };
 			PrefabSharedParts.Add(("Prefabs/Panel/LIVE/LiveUnitSelectPanelController", "centerOnChild", "dataViewList._scrollRect.m_Content"));
