@@ -24,6 +24,7 @@ using Xunit;
 /// growth board's marked card and panel are released (72), and the home's last words end the
 /// tutorial (91): HOME_TOP, the server keeping step 99; the end modal's download choice reloads the
 /// master data and opens HOME_TOP anew, whose header's story button opens the story menu (DRAMA_TOP).
+/// A restart goes on from the step the server kept (41, then 57 at the live's result).
 /// </summary>
 [Collection("PlayerLoop")]
 public class TutorialScreenTests
@@ -35,17 +36,8 @@ public class TutorialScreenTests
 		{
 			var user = ToTheUnitPage(server, lines);
 			Assert.Equal(1, user.tutorialSelectNo);
-			// The unit's auto setting (step 42), the menu to the song select (51), the song and its spot (52), the unit's play (the live's start, 54).
-			Follow(() => user.tutorialStep == 55);
-			// The play starts the tuning first (its chart and stage set, the OtoGame_Tuning scene).
-			Follow(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame_Tuning");
-			// The tuning's chart played (no taps), its end asks to go again or end: ended.
-			Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<OtoPauseMenu>() != null, 3000), "the tuning did not end");
-			Tap(GashaScreenTests.Field<ButtonComponent>(UnityEngine.Object.FindObjectOfType<OtoPauseMenu>(), "cancelButton"));
-			// Then the live itself (OtoGame), its result recorded (step 55) and shown.
-			Follow(() => Page("LIVE_RESULT") && user.tutorialStep == 57);
-			// The result read on by its next button: the drops left behind bought (57), then the home's marked apartment, a room and its assignment (62).
-			Follow(() => Page("APARTMENT_ROOM_ASSIGN") && user.tutorialStep == 62, otherwise: () => Page("LIVE_RESULT") ? GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnNext") : null);
+			ToTheLiveResult(user);
+			ReadOnToTheRoomAssignment(user);
 			// The marked character (the guide's choice) dragged from the list onto the room, then the marked decide (63).
 			var assign = PageManager.Instance.currentPanelCtrl;
 			Assert.True(PlayerLoop.RunUntil(() => GashaScreenTests.Field<UserCharaData>(assign, "tutorialTargetChara") != null, 1200), "no character marked");
@@ -90,7 +82,31 @@ public class TutorialScreenTests
 			RunningGame.Restart(server, "TALENT_TOP");
 			Assert.Equal((41, user.tutorialSelectNo), (TutorialManager.tutorialStep, TutorialManager.tutorialSelectGasha));
 			Follow(() => user.tutorialStep == 51);
+			// Started again at the live's result (step 57, the tutorial's live played): it opens the result page (57's first page), which the player reads on.
+			ToTheLiveResult(user);
+			RunningGame.Restart(server, "LIVE_RESULT");
+			Assert.Equal(57, TutorialManager.tutorialStep);
+			ReadOnToTheRoomAssignment(user);
 		}, brandNew: true);
+	}
+
+	/// <summary>From the unit page (step 41): the unit's auto setting (step 42), the menu to the song select (51), the song and its spot (52), the unit's play (the live's start, 54), the tuning game ended at its end's dialog, then the live itself to its result (LIVE_RESULT, the server at step 57).</summary>
+	static void ToTheLiveResult(ApiServer.User user)
+	{
+		Follow(() => user.tutorialStep == 55);
+		// The play starts the tuning first (its chart and stage set, the OtoGame_Tuning scene).
+		Follow(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame_Tuning");
+		// The tuning's chart played (no taps), its end asks to go again or end: ended.
+		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<OtoPauseMenu>() != null, 3000), "the tuning did not end");
+		Tap(GashaScreenTests.Field<ButtonComponent>(UnityEngine.Object.FindObjectOfType<OtoPauseMenu>(), "cancelButton"));
+		// Then the live itself (OtoGame), its result recorded (step 55) and shown.
+		Follow(() => Page("LIVE_RESULT") && user.tutorialStep == 57);
+	}
+
+	/// <summary>The live's result read on by its next button: the drops left behind bought (57), then the home's marked apartment, a room and its assignment (62).</summary>
+	static void ReadOnToTheRoomAssignment(ApiServer.User user)
+	{
+		Follow(() => Page("APARTMENT_ROOM_ASSIGN") && user.tutorialStep == 62, otherwise: () => Page("LIVE_RESULT") ? GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnNext") : null);
 	}
 
 	/// <summary>A brand-new user from the title: the terms agreed, the first page records step 1 (the server and the game go on at step 2, the first story), the story read to the name input (step 11), a name typed, the tutorial's gasha (its one button, the jewels' confirmation (none asked), the effect and the result skipped) to the unit page (step 41).</summary>
