@@ -80,7 +80,7 @@ namespace Server
 		[Answers("chara/physicalcontact")]
 		string Touch(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
-			if (!Apartment(user).charas.TryGetValue(Number(action, "chara_id"), out Chara chara)) return Error(STATUS_ERROR, "CHARA_NOT_FOUND", "1");
+			if (!Apartment(user).charas.TryGetValue(Number(action, "chara_id"), out Chara chara)) return Error(STATUS_ERROR, "CHARA_NOT_FOUND", "109301");
 			chara.closeness = Math.Min(chara.closeness + TouchCloseness, CharaClosenessMax);
 			chara.touches++;
 			result["result"] = true;
@@ -93,7 +93,7 @@ namespace Server
 		string SpendCommunicationItem(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
 			int itemId = Number(action, "item_id"), num = Number(action, "num");
-			if (!Apartment(user).charas.TryGetValue(Number(action, "charaId"), out Chara chara)) return Error(STATUS_ERROR, "CHARA_NOT_FOUND", "1");
+			if (!Apartment(user).charas.TryGetValue(Number(action, "charaId"), out Chara chara)) return Error(STATUS_ERROR, "CHARA_NOT_FOUND", "109301");
 			CommunicationItems(user).TryGetValue(itemId, out int held);
 			if (num <= 0 || held < num) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
 			CommunicationItems(user)[itemId] = held - num;
@@ -116,7 +116,7 @@ namespace Server
 				return Answer(user, result);
 			case "dormitory/room/enterLeaveRoom":
 				int charaId = Number(action, "chara_id");
-				if (!user.rooms.ContainsKey(roomNo) || (charaId != 0 && !user.charas.ContainsKey(charaId))) return Error(STATUS_ERROR, "ROOM_INVALID", "1");
+				if (!user.rooms.ContainsKey(roomNo) || (charaId != 0 && !user.charas.ContainsKey(charaId))) return Error(STATUS_ERROR, "ROOM_INVALID", "109009");
 				foreach (int no in new List<int>(user.rooms.Keys))
 					if (charaId != 0 && user.rooms[no] == charaId) user.rooms[no] = 0;
 				user.rooms[roomNo] = charaId;

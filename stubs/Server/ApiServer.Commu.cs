@@ -110,22 +110,22 @@ namespace Server
 					{
 						int no = Number(room, "room_no"), chara = Number(room, "chara_id"), interior = Number(room, "interior_item_id");
 						if (!user.rooms.ContainsKey(no) || (chara != 0 && (!user.charas.ContainsKey(chara) || rooms.ContainsValue(chara))) || (interior != 0 && !user.interiorItems.Contains(interior)))
-							return Error(STATUS_ERROR, "DECK_INVALID", "1");
+							return Error(STATUS_ERROR, "DECK_INVALID", "109009");
 						rooms[no] = chara;
 						interiors[no] = interior;
 					}
-				if (string.IsNullOrEmpty(name) || name.Length > DeckNameMax) return Error(STATUS_ERROR, "DECK_NAME_INVALID", "1");
+				if (string.IsNullOrEmpty(name) || name.Length > DeckNameMax) return Error(STATUS_ERROR, "DECK_NAME_INVALID", string.IsNullOrEmpty(name) ? "3001" : "3003");
 				deck.name = name;
 				deck.rooms.Clear();
 				deck.interiors.Clear();
 				foreach (var room in rooms) { deck.rooms[room.Key] = room.Value; deck.interiors[room.Key] = interiors[room.Key]; }
 				break;
 			case "dormitory/deck/rename":
-				if (string.IsNullOrEmpty(name) || name.Length > DeckNameMax) return Error(STATUS_ERROR, "DECK_NAME_INVALID", "1");
+				if (string.IsNullOrEmpty(name) || name.Length > DeckNameMax) return Error(STATUS_ERROR, "DECK_NAME_INVALID", string.IsNullOrEmpty(name) ? "3001" : "3003");
 				deck.name = name;
 				break;
 			case "dormitory/deck/apply":
-				if (user.outing != null && !user.outing.finished) return Error(STATUS_ERROR, "DECK_OUTING", "1");
+				if (user.outing != null && !user.outing.finished) return Error(STATUS_ERROR, "DECK_OUTING", "110002");
 				foreach (var room in deck.rooms)
 				{
 					foreach (int no in user.rooms.Keys.ToList())
@@ -172,7 +172,7 @@ namespace Server
 		[Answers("glitter/collect")]
 		string CollectGlitter(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
-			if (!Glitter(user).TryGetValue(Number(action, "room_no"), out int chara)) return Error(STATUS_ERROR, "GLITTER_NOT_FOUND", "1");
+			if (!Glitter(user).TryGetValue(Number(action, "room_no"), out int chara)) return Error(STATUS_ERROR, "GLITTER_NOT_FOUND", "111002");
 			user.glitterCollected.Add((user.outing.start, chara));
 			if (GrowthItem(GlitterItem.item) != null) user.growthItems[GlitterItem.item] = user.growthItems.GetValueOrDefault(GlitterItem.item) + GlitterItem.num;
 			else Give(user, GlitterItem.item, GlitterItem.num);
@@ -249,7 +249,7 @@ namespace Server
 				return Answer(user, result);
 			case "scrounge/send":
 				var asked = GrowthItem(Number(action, "item_id"));
-				if (asked == null || (user.askItem != 0 && user.askEnd > DateTime.Now)) return Error(STATUS_ERROR, "SCROUNGE_INVALID", "1");
+				if (asked == null || (user.askItem != 0 && user.askEnd > DateTime.Now)) return Error(STATUS_ERROR, "SCROUNGE_INVALID", asked == null ? "1" : "122012");
 				user.askItem = Number(action, "item_id");
 				user.askNum = ReceiveMax(user, asked);
 				user.askReceived = 0;
@@ -261,7 +261,7 @@ namespace Server
 				User asker = UserById(Number(action, "user_id"));
 				int itemId = Number(action, "item_id"), num = Number(action, "num");
 				if (asker == null || asker == user || !AskOpen(asker) || asker.askItem != itemId || num < 1 || num > asker.askNum - asker.askReceived || user.growthItems.GetValueOrDefault(itemId) < num)
-					return Error(STATUS_ERROR, "SCROUNGE_SHARING_INVALID", "1");
+					return Error(STATUS_ERROR, "SCROUNGE_SHARING_INVALID", user.growthItems.GetValueOrDefault(itemId) < num ? "122021" : "1");
 				ScroungeInfo(user);
 				user.growthItems[itemId] -= num;
 				asker.growthItems[itemId] = asker.growthItems.GetValueOrDefault(itemId) + num;

@@ -337,7 +337,7 @@ namespace Server
 			}
 			// shop/ap/purchase: the AP filled to its maximum for the price; refused when full or without the jewels.
 			int price = shop["virtual_money_num"].GetInt32();
-			if (user.ap >= user.apMax) return Error(STATUS_ERROR, "AP_FULL", "1");
+			if (user.ap >= user.apMax) return Error(STATUS_ERROR, "AP_FULL", "101205");
 			if (user.stone < price) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
 			Spend(user, StoneItemId, price, "AP回復");
 			user.ap = user.apMax;
@@ -353,7 +353,7 @@ namespace Server
 			var effect = item == null ? null : MasterRows("m_item_effect").FirstOrDefault(e => e["item_effect_id"].GetInt32() == item["item_effect_id"].GetInt32());
 			if (effect == null || count <= 0 || Held(user, itemId) < count) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
 			int ap = effect["effect_value"].GetInt32() * count;
-			if (user.ap + ap > user.apMax + 999) return Error(STATUS_ERROR, "AP_LIMIT_OVER", "1");
+			if (user.ap + ap > user.apMax + 999) return Error(STATUS_ERROR, "AP_LIMIT_OVER", "101205");
 			Spend(user, itemId, count, "AP回復");
 			user.ap += ap;
 			return Answer(user, result, true);

@@ -87,7 +87,7 @@ namespace Server
 				User account = null;
 				foreach (User u in users.Values)
 					if (u != user && u.transferCode != null && u.transferCode == code && u.transferPassword != null && u.transferPassword == Text(action, "transfer_password")) account = u;
-				if (account == null) return Error(STATUS_ERROR, "TRANSFER_CODE_INVALID", "1");
+				if (account == null) return Error(STATUS_ERROR, "TRANSFER_CODE_INVALID", "100201");
 				users.Remove(user.uuid);
 				users.Remove(account.uuid);
 				account.uuid = user.uuid;
@@ -151,31 +151,31 @@ namespace Server
 				return Answer(user, result);
 			}
 			User friend = UserById(Number(action, "friend_id"));
-			if (friend == null || friend == user) return Error(STATUS_ERROR, "USER_NOT_FOUND", "1");
+			if (friend == null || friend == user) return Error(STATUS_ERROR, "USER_NOT_FOUND", "121001");
 			string status = FriendStatus(user, friend);
 			switch (command)
 			{
 			case "friend/request/send":
 				if (status == "request") goto case "friend/request/approve";
-				if (status != "none") return Error(STATUS_ERROR, "FRIEND_STATE_INVALID", "1");
+				if (status != "none") return Error(STATUS_ERROR, "FRIEND_STATE_INVALID", status == "friend" ? "121003" : status == "wait" ? "121004" : "121002");
 				user.requestsSent.Add(friend.userId);
 				break;
 			case "friend/request/approve":
-				if (status != "request") return Error(STATUS_ERROR, "FRIEND_STATE_INVALID", "1");
+				if (status != "request") return Error(STATUS_ERROR, "FRIEND_STATE_INVALID", "121005");
 				friend.requestsSent.Remove(user.userId);
 				user.friends.Add(friend.userId);
 				friend.friends.Add(user.userId);
 				break;
 			case "friend/request/reject":
-				if (status != "request") return Error(STATUS_ERROR, "FRIEND_STATE_INVALID", "1");
+				if (status != "request") return Error(STATUS_ERROR, "FRIEND_STATE_INVALID", "121005");
 				friend.requestsSent.Remove(user.userId);
 				break;
 			case "friend/request/cancel":
-				if (status != "wait") return Error(STATUS_ERROR, "FRIEND_STATE_INVALID", "1");
+				if (status != "wait") return Error(STATUS_ERROR, "FRIEND_STATE_INVALID", "121005");
 				user.requestsSent.Remove(friend.userId);
 				break;
 			case "friend/delete":
-				if (status != "friend") return Error(STATUS_ERROR, "FRIEND_STATE_INVALID", "1");
+				if (status != "friend") return Error(STATUS_ERROR, "FRIEND_STATE_INVALID", "121002");
 				user.friends.Remove(friend.userId);
 				friend.friends.Remove(user.userId);
 				break;
@@ -320,12 +320,12 @@ namespace Server
 					{
 						int id = item.GetInt32();
 						var row = AvatarItem(id);
-						if (!user.avatarItems.Contains(id) || row == null || parts.Contains(id)) return Error(STATUS_ERROR, "AVATAR_ITEM_NOT_HELD", "1");
+						if (!user.avatarItems.Contains(id) || row == null || parts.Contains(id)) return Error(STATUS_ERROR, "AVATAR_ITEM_NOT_HELD", "107002");
 						if (row["category_id"].GetInt32() == 200) bodies++;
 						if (row["category_id"].GetInt32() == 100) backgrounds++;
 						parts.Add(id);
 					}
-				if (bodies > 1 || backgrounds > 1) return Error(STATUS_ERROR, "AVATAR_ITEM_INVALID", "1");
+				if (bodies > 1 || backgrounds > 1) return Error(STATUS_ERROR, "AVATAR_ITEM_INVALID", bodies > 1 ? "107004" : "1");
 				user.avatarWorn.Clear();
 				user.avatarWorn.AddRange(parts);
 				result["avatar"] = Worn(user);
@@ -387,12 +387,12 @@ namespace Server
 				return Answer(user, result);
 			case "user/edit/name":
 				string name = Text(action, "name");
-				if (string.IsNullOrEmpty(name) || name.Length > 10) return Error(STATUS_ERROR, "USER_NAME_INVALID", "1");
+				if (string.IsNullOrEmpty(name) || name.Length > 10) return Error(STATUS_ERROR, "USER_NAME_INVALID", string.IsNullOrEmpty(name) ? "3001" : "101203");
 				user.name = name;
 				return Answer(user, result, true);
 			case "user/edit/comment":
 				string comment = Text(action, "comment");
-				if (comment == null || comment.Length > 100) return Error(STATUS_ERROR, "USER_COMMENT_INVALID", "1");
+				if (comment == null || comment.Length > 100) return Error(STATUS_ERROR, "USER_COMMENT_INVALID", comment == null ? "3001" : "101204");
 				user.comment = comment;
 				return Answer(user, result, true);
 			case "user/edit/birthday":

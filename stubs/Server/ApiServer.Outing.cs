@@ -40,16 +40,16 @@ namespace Server
 			case "outing/go":
 				int c1 = Number(action, "chara_id_1"), c2 = Number(action, "chara_id_2"), spot = Number(action, "spot_id");
 				Dictionary<string, JsonElement> spotRow = MasterRows("m_outing_spot").Find(r => r["map_spot_id"].GetInt32() == spot);
-				if (out_) return Error(STATUS_ERROR, "OUTING_ALREADY", "1");
-				if (spotRow == null || c1 == c2 || !Apartment(user).charas.ContainsKey(c1) || !user.charas.ContainsKey(c2)) return Error(STATUS_ERROR, "OUTING_INVALID", "1");
+				if (out_) return Error(STATUS_ERROR, "OUTING_ALREADY", "110002");
+				if (spotRow == null || c1 == c2 || !Apartment(user).charas.ContainsKey(c1) || !user.charas.ContainsKey(c2)) return Error(STATUS_ERROR, "OUTING_INVALID", "110003");
 				var time = MasterRows("m_outing_time").Find(r => r["outing_time_id"].GetInt32() == spotRow["outing_time_id"].GetInt32() && r["outing_time_level"].GetInt32() == 1);
 				user.outing = outing = new Outing { spot = spot, chara1 = c1, chara2 = c2, start = DateTime.Now };
 				outing.end = outing.start.AddMinutes(time != null ? time["outing_minute"].GetInt32() : 0);
 				break;
 			case "outing/shortening":
 				int ap = Number(action, "spend_ap_num");
-				if (!out_ || ap <= 0) return Error(STATUS_ERROR, "OUTING_NOT_FOUND", "1");
-				if (ap > user.ap) return Error(STATUS_ERROR, "AP_SHORTAGE", "1");
+				if (!out_ || ap <= 0) return Error(STATUS_ERROR, "OUTING_NOT_FOUND", "110001");
+				if (ap > user.ap) return Error(STATUS_ERROR, "AP_SHORTAGE", "110009");
 				user.ap -= ap;
 				outing.end = outing.end.AddMinutes(-ap * OutingMinutesAnAp);
 				break;

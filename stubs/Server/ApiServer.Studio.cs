@@ -117,7 +117,7 @@ namespace Server
 			switch (command)
 			{
 			case "studio/top":
-				if (action.TryGetProperty("user_id", out JsonElement other) && other.ToString() != user.userId) return Error(STATUS_ERROR, "USER_NOT_FOUND", "1");
+				if (action.TryGetProperty("user_id", out JsonElement other) && other.ToString() != user.userId) return Error(STATUS_ERROR, "USER_NOT_FOUND", "101102");
 				result["furniture_layout"] = LayoutData(user.studio, 0);
 				result["chara_assign"] = CharaAssign(user.studioCharas, 0);
 				result["like_manage_data"] = new Dictionary<string, object> { { "send_count_day", 0 }, { "receive_count_total", 0 }, { "receive_count_day", 0 }, { "receive_count_yesterday", 0 } };
@@ -141,7 +141,7 @@ namespace Server
 			if (command == "studio/layout/set/name")
 			{
 				string name = Text(action, "name");
-				if (string.IsNullOrEmpty(name) || name.Length > 10) return Error(STATUS_ERROR, "NAME_INVALID", "1");
+				if (string.IsNullOrEmpty(name) || name.Length > 10) return Error(STATUS_ERROR, "NAME_INVALID", string.IsNullOrEmpty(name) ? "3001" : "3003");
 				user.studioSets[setNo].name = name;
 				return Answer(user, result);
 			}
@@ -201,7 +201,7 @@ namespace Server
 				return Answer(user, result);
 			case "studio/chara/set/name":
 				string name = Text(action, "name");
-				if (string.IsNullOrEmpty(name) || name.Length > 10) return Error(STATUS_ERROR, "NAME_INVALID", "1");
+				if (string.IsNullOrEmpty(name) || name.Length > 10) return Error(STATUS_ERROR, "NAME_INVALID", string.IsNullOrEmpty(name) ? "3001" : "3003");
 				set.name = name;
 				return Answer(user, result);
 			case "studio/chara/set/load":

@@ -141,25 +141,25 @@ namespace Server
 					foreach (JsonElement p in positions.EnumerateArray()) wanted[Number(p, "position_no")] = Number(p, "item_id");
 				break;
 			case "unit/edit/breakup":
-				if (unitId == user.mainUnit) return Error(STATUS_ERROR, "UNIT_MAIN_BREAKUP", "1");
+				if (unitId == user.mainUnit) return Error(STATUS_ERROR, "UNIT_MAIN_BREAKUP", "108932");
 				wanted.Clear();
 				break;
 			case "unit/edit/name":
 				string name = Text(action, "unit_name");
-				if (string.IsNullOrEmpty(name)) return Error(STATUS_ERROR, "UNIT_NAME_EMPTY", "1");
+				if (string.IsNullOrEmpty(name)) return Error(STATUS_ERROR, "UNIT_NAME_EMPTY", "3001");
 				user.units[unitId - 1] = name;
 				return Answer(user, result, true);
 			case "unit/edit/main":
-				if (!placed.ContainsKey(3) || placed[3] == 0 || !placed.ContainsKey(4) || placed[4] == 0) return Error(STATUS_ERROR, "UNIT_CENTER_NOT_SET", "1");
+				if (!placed.ContainsKey(3) || placed[3] == 0 || !placed.ContainsKey(4) || placed[4] == 0) return Error(STATUS_ERROR, "UNIT_CENTER_NOT_SET", "108933");
 				user.mainUnit = unitId;
 				return Answer(user, result, true);
 			}
 			// Each position 1-6, each card one the user holds and in one position only; the main unit keeps both centres.
 			var cards = wanted.Values.Where(c => c != 0).ToList();
 			if (wanted.Keys.Any(k => k < 1 || k > 6) || cards.Any(c => !user.cards.Contains(c)) || cards.Distinct().Count() != cards.Count)
-				return Error(STATUS_ERROR, "UNIT_POSITION_INVALID", "1");
+				return Error(STATUS_ERROR, "UNIT_POSITION_INVALID", "108931");
 			if (unitId == user.mainUnit && new[] { 3, 4 }.Any(no => placed.ContainsKey(no) && wanted.GetValueOrDefault(no) == 0))
-				return Error(STATUS_ERROR, "UNIT_CENTER_NOT_SET", "1");
+				return Error(STATUS_ERROR, "UNIT_CENTER_NOT_SET", "108937");
 			placed.Clear();
 			foreach (var p in wanted) if (p.Value != 0) placed[p.Key] = p.Value;
 			return Answer(user, result, true);
@@ -240,7 +240,7 @@ namespace Server
 			if (!state.panels.TryGetValue(boardId, out var released)) state.panels[boardId] = released = new SortedSet<int>();
 			int prev = panel["prev_panel_id"].GetInt32();
 			if (board["release_order_num"].GetInt32() > state.boards || released.Contains(panelId) || (prev > 0 && !released.Contains(prev)))
-				return Error(STATUS_ERROR, "GROWTH_BOARD_PANEL_CANNOT_RELEASE", "1");
+				return Error(STATUS_ERROR, "GROWTH_BOARD_PANEL_CANNOT_RELEASE", released.Contains(panelId) ? "106101" : "1");
 			// The cost: its jewels, else its items (the panel's cost groups' rows of m_growth_board_release_cost).
 			if (stone)
 			{
@@ -254,7 +254,7 @@ namespace Server
 				foreach (var group in MasterRows("m_growth_panel_cost").Where(c => c["cost_group_id"].GetInt32() == panel["release_cost_id"].GetInt32()))
 					foreach (var cost in MasterRows("m_growth_board_release_cost").Where(c => c["cost_group_id"].GetInt32() == group["cost_group_id"].GetInt32()))
 						costs[cost["item_id"].GetInt32()] = costs.GetValueOrDefault(cost["item_id"].GetInt32()) + cost["num"].GetInt32();
-				if (costs.Any(c => user.growthItems.GetValueOrDefault(c.Key) < c.Value)) return Error(STATUS_ERROR, "GROWTH_ITEM_SHORTAGE", "1");
+				if (costs.Any(c => user.growthItems.GetValueOrDefault(c.Key) < c.Value)) return Error(STATUS_ERROR, "GROWTH_ITEM_SHORTAGE", "106100");
 				foreach (var c in costs) user.growthItems[c.Key] -= c.Value;
 			}
 			released.Add(panelId);

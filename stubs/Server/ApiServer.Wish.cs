@@ -40,7 +40,7 @@ namespace Server
 			var wish = MasterRows("m_wish").FirstOrDefault(r => r["wish_id"].GetInt32() == Number(action, "wish_id"));
 			if (wish == null) return Error(STATUS_ERROR, "WISH_NOT_FOUND", "1");
 			int charaId = wish["chara_id"].GetInt32();
-			if (!Apartment(user).charas.TryGetValue(charaId, out Chara chara)) return Error(STATUS_ERROR, "CHARA_NOT_FOUND", "1");
+			if (!Apartment(user).charas.TryGetValue(charaId, out Chara chara)) return Error(STATUS_ERROR, "CHARA_NOT_FOUND", "109301");
 			var max = MasterRows("m_define").FirstOrDefault(r => r["name"].GetString() == "wish_count_max");
 			if (max == null || WishCount(user, charaId) >= int.Parse(max["value"].GetString())) return Error(STATUS_ERROR, "WISH_COUNT_OVER", "1");
 			bool vmoney = action.TryGetProperty("vmoney", out JsonElement paid) && paid.ValueKind == JsonValueKind.True;
