@@ -1,7 +1,7 @@
 // Stand-in for the game's server, the tutorial's part: the step a user has reached.
 // tutorial/step/done records that the step sent (step_no) is done and moves the user to the next
 // step of the tutorial (Steps; common.tutorial_step_no tells the client, which plays that step
-// next); the name input's step carries the user's name. A step that stands for one of the game's
+// next); the name input's step carries the user's name (an empty or too long one refused, as user/edit/name refuses it). A step that stands for one of the game's
 // actions (the unit edit, sent with step 42 by the auto setting, the live's start and result, the drops left behind bought (57, purchase), the room assigned (62, room_no and chara_id), the side story seen in it (64, sideStory/result with the look-in item), the growth board's release) carries that
 // action's request and is answered as that action is (the group that answers the command), with
 // the new step. The tutorial's gasha (step 21, select_no: the group chosen, m_chara_group_member, kept and sent back in every answer's common.tutorial_select_no, which the client's tutorial reads its group by)
@@ -45,6 +45,7 @@ namespace Server
 		string TutorialStepDone(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
 			int done = Number(action, "step_no");
+			if (done == 11 && Text(action, "name") is string name && (name.Length == 0 || name.Length > 10)) return Error(STATUS_ERROR, "USER_NAME_INVALID", name.Length == 0 ? "3001" : "101203");
 			int next = System.Array.Find(Steps, step => step > done);
 			if (next > user.tutorialStep) user.tutorialStep = next;
 			if (done == 11 && Text(action, "name") != null) user.name = Text(action, "name");
