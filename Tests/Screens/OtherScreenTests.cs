@@ -79,6 +79,11 @@ public class OtherScreenTests
 		RunningGame.Run((server, lines) =>
 		{
 			OpenProfile();
+			// An empty name is refused with the server's STRING_EMPTY code, whose own message (m_text Error 3001) shows.
+			Tap("btnEditUserName");
+			Enter("");
+			Assert.Equal("文字が入力されていません。", Modal<ButtonStandardModalController>().message.Replace("\n", ""));
+			Decide<ButtonStandardModalController>("cancelButton");
 			Tap("btnEditUserName");
 			Enter("Mika");
 			Tap("btnEditComment");
