@@ -3,9 +3,10 @@
 // serialized room number (ApartmentView.GetRoomListArray takes them from under the building) and
 // its button tagged Room (what drags are dropped on); the rooms' interior art, the characters' SD
 // figures, the apartment's UniScrollRect and the drag lists' ones, the focus room's Animator (its
-// disappear transition ends in End, sent each frame), shortcut group and heart, the help view
-// linked into the costume, makeover and use-item pages, the scene's manager with its effect managers. DragOnto drags a list's item onto a target as a
-// player does.
+// disappear transition ends in End, sent each frame), shortcut group and heart, the costume change
+// and makeover effects (their clips end in End, sent each frame), the help view linked into the
+// costume, makeover and use-item pages, the scene's manager with its effect managers. DragOnto drags
+// a list's item onto a target as a player does.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -39,6 +40,17 @@ namespace Player
 			PrefabLinks.Add(("Prefabs/Panel/APARTMENT/ApartmentUseItemPanelController", "ApartmentUseItemPanelController", "Prefabs/Apartment/Parts/ApartmentHelpView", 0));
 			// The apartment scene holds its ApartmentManager (ApartmentScene.Awake takes the one there), whose effect managers the use-item page's drop makes its effect with.
 			PrefabParts["ApartmentScene"] = new[] { typeof(ApartmentManager) };
+			// A room's costume change and makeover effects carry their view; each clip plays once and ends in its End state (sent each frame), where the view removes itself.
+			PrefabParts["ChangeClothesEffect"] = new[] { typeof(SDRoomEffectView) };
+			PrefabParts["ReformEffect"] = new[] { typeof(SDRoomEffectView) };
+			EachFrame.Add(() =>
+			{
+				foreach (var effect in Object.FindObjectsOfType<SDRoomEffectView>())
+				{
+					var animator = (Animator)FieldOf(typeof(SDRoomEffectView), "mAnimator").GetValue(effect);
+					if (animator != null && !animator.GetCurrentAnimatorStateInfo(0).IsName("End")) animator.Play("End");
+				}
+			});
 			// The focus room's own Animator: its disappear transition (bool "disappear") ends in the controller's End state, which the page waits for before it goes.
 			PrefabParts["ApartmentFocusRoomPanelController"] = new[] { typeof(Animator) };
 			EachFrame.Add(() =>
