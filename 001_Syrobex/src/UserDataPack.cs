@@ -447,7 +447,7 @@ public class UserDataPack
 	}
 
 	/// <summary>
-	/// 部屋に住めるキャラ（teamId が 0 以外ならそのチームのキャラだけ、isContainOuting でなければおでかけ中を除く）.
+	/// 部屋に住めるキャラ（まだどの部屋にも住んでいないキャラ. teamId が 0 以外ならそのチームのキャラだけ、isContainOuting でなければおでかけ中を除く）.
 	/// </summary>
 	public List<UserCharaData> GetLivingUserCharaList(bool isContainOuting, int teamId = 0)
 	{
@@ -463,7 +463,7 @@ public class UserDataPack
 		var list = new List<UserCharaData>();
 		foreach (UserCharaData userChara in chara.Values)
 		{
-			if ((teamCharaIds == null || teamCharaIds.Contains(userChara.charaId)) && (isContainOuting || !IsOuting(userChara.charaId)))
+			if ((teamCharaIds == null || teamCharaIds.Contains(userChara.charaId)) && (isContainOuting || !IsOuting(userChara.charaId)) && !userChara.isLiving)
 			{
 				list.Add(userChara);
 			}

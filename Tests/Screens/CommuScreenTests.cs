@@ -67,13 +67,21 @@ public class CommuScreenTests
 			((InputField)Field(rename, "inpName")).text = "いつもの";
 			TapField(rename, "decideButton");
 			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("txtRoomSetName") == "いつもの", 600));
+			// Saving over it warns first; a swipe to the left centres the second set, still empty.
+			TapField(list, "btnSaveRoomSet");
+			var warning = TopModal<ButtonStandardModalController>();
+			Assert.Contains("上書き", warning.message);
+			TapField(warning, "cancelButton");
+			Player.Host.Swipe(((Transform)Field(list, "trnRoomMapList")).parent, new Vector2(-Screen.width * 0.7f, 0f));
+			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("txtNum") == "2/3" && RunningGame.TextOf("txtRoomSetName") == "セット2", 600));
+			Assert.True(((ButtonComponent)Field(list, "btnSaveRoomSet")).State);
 
 			// Back to the apartment; character 3 moved into room 3 (the room page's assignment), then the set applied: the rooms are as saved, room 3 empty again.
 			TapField(list, "btnBack");
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "APARTMENT_SETTING_ROOM", 1200));
 			TapField(Syrobex.PageManager.Instance.currentPanelCtrl, "btnBack");
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "APARTMENT_TOP", 1200));
-			Assign(OpenRoom(3), 3);
+			TapField(Assign(OpenRoom(3), 3), "decideButton");
 			Assert.True(PlayerLoop.RunUntil(() => user.rooms[3] == 3 && Page() == "APARTMENT_FOCUS_ROOM", 1200));
 			list = OpenSetList();
 			Assert.Equal("いつもの", RunningGame.TextOf("txtRoomSetName"));

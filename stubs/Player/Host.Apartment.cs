@@ -76,6 +76,33 @@ namespace Player
 				// What a drag is dropped on in the room (the pages that drag characters, costumes and interiors take "Room").
 				((Component)FieldOf(typeof(ApartmentRoomView), "selectButton").GetValue(room.GetComponent<ApartmentRoomView>())).gameObject.tag = "Room";
 			}
+			// The room settings' map and the room map modal hold a link to a room's view for each room of the building, numbered by the room (their OnCreateLinkPrefab keys the views by it); a cell of the modal has its three backgrounds (empty, lived in, selected).
+			foreach (var (map, view) in new[] { ("Prefabs/Apartment/Parts/ApartmentRoomMapDataView", "Prefabs/Apartment/Parts/MapRoomDataView"), ("Prefabs/Modal/Apartment/RoomSimpleMapModal", "Prefabs/Apartment/Parts/RoomSimpleMapView") })
+			{
+				var prefab = Resources.Load<GameObject>(map);
+				foreach (int no in BuildingRooms)
+				{
+					var holder = Placeholder.Prefab("Room" + no, typeof(Syrobex.LinkPrefab));
+					holder.transform.SetParent(prefab.transform, false);
+					SetLink(holder, view, no);
+				}
+			}
+			PrefabArrays.Add(("Prefabs/Apartment/Parts/RoomSimpleMapView", "bgSprits", 3));
+			// The auto-assign filter's team buttons are work logos.
+			PrefabParts["TeamLogoButton"] = new[] { typeof(WorkLogoView) };
+			// The room settings' own Animator: each of its transitions (triggers Reform, AutoAssign, SelectRemove, Cancel) ends with a clip event that calls ChangePlayAnimationState, which frees the page's buttons again.
+			var roomSettingAnimator = FieldOf(typeof(ApartmentSettingRoomPanelController), "topAnimator");
+			EachFrame.Add(() =>
+			{
+				foreach (var setting in Object.FindObjectsOfType<ApartmentSettingRoomPanelController>())
+				{
+					var animator = (Animator)roomSettingAnimator.GetValue(setting);
+					string trigger = animator == null ? null : new[] { "Reform", "AutoAssign", "SelectRemove", "Cancel" }.FirstOrDefault(animator.GetBool);
+					if (trigger == null) continue;
+					animator.SetBool(trigger, false);
+					setting.ChangePlayAnimationState();
+				}
+			});
 		}
 	
 		/// <summary>Drags an item of a page's list out sideways and drops it on a target, as a player does: the finger down on the item (a touch begun, a frame), the list's scroll takes the drag (its begin with the item pressed, a move of a screen's width, its end), and the drop lands on what the pointer is over (the raycast the engine would make), the finger lifted there.</summary>

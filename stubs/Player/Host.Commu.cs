@@ -3,9 +3,12 @@
 // the components named like them. The sharing history row's friend button is drawn by its own Image
 // (HistoryListDataView greys it through that Image). The dormitory set list's centring (CenterOnChild)
 // sits on the list's parent, where the list puts a view for each set (so a set is centred and the
-// page shows it). The header's back part is a button (HeaderController takes the ButtonComponent on
-// gmoBack and makes it go back a page), as a player leaves a room's focus. A room's glitter
-// (GlitterView) holds its Animator, whose pick-up clip ends in its End state once played (sent each frame).
+// page shows it); that parent is the content of a sideways scroll view (a UniScrollRect), the sets
+// laid out side by side as its layout group does. The header's back part is a button (HeaderController
+// takes the ButtonComponent on gmoBack and makes it go back a page), as a player leaves a room's focus.
+// A room's glitter (GlitterView) holds its Animator, whose pick-up clip ends in its End state once
+// played (sent each frame).
+using UnityEngine;
 using UnityEngine.UI;
 
 namespace Player
@@ -27,6 +30,22 @@ namespace Player
 				}
 			});
 			PrefabSharedParts.Add(("Prefabs/Panel/APARTMENT/ApartmentRoomMapListPanelController", "centerOn", "trnRoomMapList"));
+			// The set list's content lies in its scroll view, a UniScrollRect scrolling sideways (the centring takes the scroll above it and centres a set once a swipe ends).
+			var setListContent = FieldOf(typeof(ApartmentRoomMapListPanelController), "trnRoomMapList");
+			var content = (RectTransform)setListContent.GetValue(Resources.Load<GameObject>("Prefabs/Panel/APARTMENT/ApartmentRoomMapListPanelController").GetComponent<ApartmentRoomMapListPanelController>());
+			var scroll = Placeholder.Prefab("RoomMapScrollView", null).AddComponent<UniScrollRect>();
+			scroll.transform.SetParent(content.parent, false);
+			content.SetParent(scroll.transform, false);
+			scroll.content = content;
+			scroll.viewport = (RectTransform)scroll.transform;
+			scroll.vertical = false;
+			// Its layout group lays the sets out side by side in their order, a screen's width apart (the engine stand-in computes no layout; a set's place is taken from its number, as the list adds them in order, so the sets being replaced on a rebuild do not count).
+			EachFrame.Add(() =>
+			{
+				foreach (var list in Object.FindObjectsOfType<ApartmentRoomMapListPanelController>())
+					foreach (var map in ((Transform)setListContent.GetValue(list)).GetComponentsInChildren<ApartmentRoomMapDataView>())
+						if (map.listData != null) map.transform.localPosition = new Vector3((map.listData.deckNo - 1) * Screen.width, 0f, 0f);
+			});
 		}
 	}
 }

@@ -5,6 +5,7 @@
 // NewUserInteriors, NewUserCostumes; the land tickets are the run game's NewUserLandTickets). chara/physicalcontact raises the
 // touched character's closeness; dormitory/room/enterLeaveRoom moves a character into a room,
 // dormitory/get/interior and dormitory/room/setInterior list and set the rooms' interiors;
+// dormitory/room/enterLeaveRoomMulti and dormitory/room/change set the whole floor at once;
 // chara/costume and chara/costume/change list and change a character's costume; item/commItem/spend
 // spends a communication item on a character and keeps the state its effect leaves it in.
 using System;
@@ -128,6 +129,31 @@ namespace Server
 				break;
 			}
 			result["dormitory"] = new Dictionary<string, object> { { "user_apartment_room", Rooms(user) } };
+			return Answer(user, result);
+		}
+
+		/// <summary>dormitory/room/enterLeaveRoomMulti (rooms: room_no, chara_id) and dormitory/room/change (each also its interior_item_id): the room settings' whole floor at once; each character sent moves into its room (out of any other, chara_id 0 empties it), and room/change gives each room its interior. Refused for a room not the user's, a character not held or sent twice, or an interior not held. The answer's dormitory is read two ways: the room settings take it as the dormitory's row with its rooms, the apartment's manager as user_data tables, so it holds both.</summary>
+		[Answers("dormitory/room/enterLeaveRoomMulti", "dormitory/room/change")]
+		string DormitoryRooms(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			Apartment(user);
+			var sent = new List<(int no, int chara, int interior)>();
+			if (action.TryGetProperty("rooms", out JsonElement rooms) && rooms.ValueKind == JsonValueKind.Array)
+				foreach (JsonElement room in rooms.EnumerateArray())
+				{
+					bool change = command == "dormitory/room/change";
+					int no = Number(room, "room_no"), chara = Number(room, "chara_id"), interior = change ? Number(room, "interior_item_id") : user.interiors.GetValueOrDefault(no);
+					if (!user.rooms.ContainsKey(no) || (chara != 0 && (!user.charas.ContainsKey(chara) || sent.Any(r => r.chara == chara))) || (change && !user.interiorItems.Contains(interior)))
+						return Error(STATUS_ERROR, "ROOM_INVALID", "1");
+					sent.Add((no, chara, interior));
+				}
+			foreach (var room in sent)
+			{
+				foreach (int no in new List<int>(user.rooms.Keys))
+					if (room.chara != 0 && user.rooms[no] == room.chara) user.rooms[no] = 0;
+			}
+			foreach (var room in sent) { user.rooms[room.no] = room.chara; user.interiors[room.no] = room.interior; }
+			result["dormitory"] = new Dictionary<string, object> { { "name", string.Empty }, { "dormitory_id", 1 }, { "exterior_item_id", 0 }, { "rooms", Rooms(user) }, { "user_apartment_room", Rooms(user) } };
 			return Answer(user, result);
 		}
 

@@ -13,7 +13,8 @@
 //   with the user's user_data; scrounge/record/receive and scrounge/record/sharing list the shares the
 //   user received and gave, latest first.
 // Dormitory sets (APARTMENT_SETTING_ROOM_LIST): each user has DormitoryDeckSlots sets (deck_no from 1,
-//   empty and named セット<n> at first), each who lives in which room with its interior;
+//   empty and named セット<n> at first: each room no one's, with the rooms' first interior), each who
+//   lives in which room with its interior;
 //   dormitory/deck/top lists them; dormitory/deck/set saves the rooms sent (characters and interiors
 //   the user holds, each character in one room) under a set and its name, dormitory/deck/rename renames
 //   one (both answer it as update_deck); dormitory/deck/apply moves the user's characters and interiors
@@ -90,7 +91,13 @@ namespace Server
 		string Decks(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
 			Apartment(user);
-			while (user.decks.Count < DormitoryDeckSlots) user.decks.Add(new Deck { name = "セット" + (user.decks.Count + 1) });
+			while (user.decks.Count < DormitoryDeckSlots)
+			{
+				// An empty set lists each of the user's rooms, no one in it, with the rooms' first interior (the set list shows every room of a set).
+				var empty = new Deck { name = "セット" + (user.decks.Count + 1) };
+				foreach (int no in user.rooms.Keys) { empty.rooms[no] = 0; empty.interiors[no] = NewUserInteriors.FirstOrDefault(); }
+				user.decks.Add(empty);
+			}
 			if (command == "dormitory/deck/top")
 			{
 				result["deck_list"] = Enumerable.Range(1, user.decks.Count).Select(no => (object)DeckRow(user, no)).ToList();

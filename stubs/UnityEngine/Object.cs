@@ -199,6 +199,8 @@ namespace UnityEngine
 		{
 			foreach (var f in SerializedFields(from.GetType()))
 			{
+				// Unity serializes no generic collection but List<T>: a Dictionary or HashSet field keeps the copy's own (not the original's, shared).
+				if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() != typeof(List<>)) continue;
 				f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
 			}
 		}

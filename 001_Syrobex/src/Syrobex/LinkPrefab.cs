@@ -34,6 +34,7 @@ namespace Syrobex
 			{
 				listener.OnAwakeLinkPrefab(this);
 			}
+			Create(createCallback);
 		}
 
 		/// <summary>
