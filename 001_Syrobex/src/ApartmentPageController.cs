@@ -6,7 +6,8 @@ using UnityEngine.UI;
 /// skit or a request runs (with a message, and with the face of the character who acts), the scale
 /// button that zooms the apartment (ApartmentManager.OnScaleButton) and the speed button that plays
 /// a running skit fast; the panel that shows the speed button puts the time scale back after the
-/// skit. The top panel gets the scale button as its panorama button.
+/// skit. The top panel gets the scale button as its panorama button. It makes the apartment scene
+/// again when none is left.
 /// </summary>
 public class ApartmentPageController : PageController
 {
@@ -33,6 +34,24 @@ public class ApartmentPageController : PageController
 		base.Initialize();
 		btnScale.SetBtnInit(ApartmentManager.OnScaleButton);
 		btnSpeed.SetBtnInit(OnSpeedButton);
+	}
+
+	/// <summary>
+	/// The apartment scene is made by the home (CreateApartmentMnitor) and kept across pages; the
+	/// studio destroys it when it opens. Coming back to the apartment's pages without it (the
+	/// studio's back to APARTMENT_TOP), the page makes it again as the home does, before its
+	/// panels, which read the apartment's manager, prepare.
+	/// </summary>
+	protected override void ViewActionPrep()
+	{
+		ApartmentScene apartmentScene = (null == ContentsBehaviour<ApartmentManager>.Instance) ? ApartmentManager.Create() : null;
+		if (null == apartmentScene)
+		{
+			base.ViewActionPrep();
+			return;
+		}
+		apartmentScene.ViewPrep();
+		apartmentScene.ViewWillInstantiate((PrefabBehaviour component) => base.ViewActionPrep());
 	}
 
 	/// <summary>

@@ -7,7 +7,7 @@ using static ApartmentScreenTests;
 /// <summary>
 /// The studio from the running program, as a new user (Host.StartServer: two wooden chairs and a
 /// round table to place, the plain background) plays it by taps: a piece placed and the layout
-/// saved, answered by studio/top on coming back; a layout registered as a studio set and loaded back;
+/// saved, answered by studio/top on coming back from the apartment it was left for; a layout registered as a studio set and loaded back;
 /// a character set in the studio, registered as a character set and loaded back. The taps, fields
 /// and modals are read as the apartment's tests read them.
 /// </summary>
@@ -19,16 +19,22 @@ public class StudioScreenTests
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			var studio = PlaceTheChair();
+			var studio = PlaceTheChair(fromApartment: true);
 			// The edit confirmed: the layout is saved.
 			TapField(Field(studio, "studioEditRoom"), "btnEditConfilm");
 			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("studio/layout/set/save"), 600));
 			var saved = server.FindUser(LoginManager.GetUuid()).studio.pieces.Single();
 			Assert.Equal((10000101, 0, 6, 3), (saved.itemId, saved.baseLayoutNo, saved.x, saved.y));
 
-			// Left and opened again, studio/top answers the saved layout: the chair stands where it was put.
-			RunningGame.Open("HOME_TOP");
-			studio = RunningGame.Open("STUDIO_TOP");
+			// Left by the header's back for the apartment it was opened from (its scene made again), and opened again from there: studio/top answers the saved layout, the chair stands where it was put.
+			PlayerLoop.RunFrames(30);
+			RunningGame.TapLater(RunningGame.Field<ButtonComponent>(AppSceneManager.CurrentScene<AppScene>().headerCtrl, "backButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "APARTMENT_TOP", 1200));
+			Assert.Equal("Lv.1", RunningGame.TextOf("levelText"));
+			PlayerLoop.RunFrames(60);
+			TapField(Syrobex.PageManager.Instance.currentPanelCtrl, "studioButton");
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "STUDIO_TOP", 1200));
+			studio = Syrobex.PageManager.Instance.currentPanelCtrl;
 			Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "10000101@5,2", 600));
 		});
 	}
@@ -39,16 +45,18 @@ public class StudioScreenTests
 		RunningGame.Run((server, lines) =>
 		{
 			var studio = PlaceTheChair();
-			// The chair dragged two cells (86 units each) to the right of the middle, decided and the edit confirmed.
+			// The chair dragged two cells (86 units each) to the right of the middle, then a row (40 units) towards the front, decided and the edit confirmed.
 			var floor = (Transform)Field(studio, "trnFloorRoot");
 			var chair = floor.GetComponentsInChildren<StudioObjectImageView>().Single();
 			Player.Host.DragPiece(chair, floor.TransformPoint(chair.transform.localPosition + new Vector3(2 * 86, 0f, 0f)));
 			Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "10000101@7,2", 300));
+			Player.Host.DragPiece(chair, floor.TransformPoint(chair.transform.localPosition + new Vector3(0f, -40f, 0f)));
+			Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "10000101@7,1", 300));
 			TapField(Field(studio, "studioEditRoom"), "btnEditDecide");
 			TapField(Field(studio, "studioEditRoom"), "btnEditConfilm");
 			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("studio/layout/set/save"), 600));
 			var saved = server.FindUser(LoginManager.GetUuid()).studio.pieces.Single();
-			Assert.Equal((8, 3), (saved.x, saved.y));
+			Assert.Equal((8, 2), (saved.x, saved.y));
 		});
 	}
 
@@ -161,10 +169,10 @@ public class StudioScreenTests
 		return Object.FindObjectsOfType<StudioCharaSetView>().Single(v => ((StudioCharaSetView.Data)Field(v, "charaSetData")).setNo == setNo);
 	}
 
-	/// <summary>STUDIO_TOP -> the room edit -> the storage, which lists what the user holds of the floor's pieces (the chair and the table); the chair taken is put at the middle of the floor's 11 by 5 cells and decided.</summary>
-	static PanelController PlaceTheChair()
+	/// <summary>STUDIO_TOP (fromApartment: opened by APARTMENT_TOP's studio button) -> the room edit -> the storage, which lists what the user holds of the floor's pieces (the chair and the table); the chair taken is put at the middle of the floor's 11 by 5 cells and decided.</summary>
+	static PanelController PlaceTheChair(bool fromApartment = false)
 	{
-		var studio = RoomEdit();
+		var studio = RoomEdit(fromApartment);
 		TapField(studio, "btnFurnitureStorage");
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureView>().Length == 2, 600));
 		TapField(Object.FindObjectsOfType<StudioFurnitureView>().Single(v => ((MstStudioFurnitureData)Field(v, "furniture")).itemId == 10000101), "btnDecide");
@@ -173,10 +181,15 @@ public class StudioScreenTests
 		return studio;
 	}
 
-	/// <summary>STUDIO_TOP -> the room edit.</summary>
-	static PanelController RoomEdit()
+	/// <summary>STUDIO_TOP (fromApartment: opened by APARTMENT_TOP's studio button) -> the room edit.</summary>
+	static PanelController RoomEdit(bool fromApartment = false)
 	{
-		var studio = RunningGame.Open("STUDIO_TOP");
+		if (fromApartment)
+		{
+			TapField(RunningGame.Open("APARTMENT_TOP"), "studioButton");
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "STUDIO_TOP", 1200));
+		}
+		var studio = fromApartment ? Syrobex.PageManager.Instance.currentPanelCtrl : RunningGame.Open("STUDIO_TOP");
 		PlayerLoop.RunFrames(60);
 		TapField(studio, "btnRoomChange");
 		Assert.True(PlayerLoop.RunUntil(() => Field(studio, "studioState").ToString() == "ROOM_EDIT", 300));
