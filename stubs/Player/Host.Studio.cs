@@ -8,7 +8,8 @@
 // own with its camera's render texture. The studio shop's exchange modal (StudioFurnitureExchangeModal)
 // holds StudioFurnitureExchangeModalConroller, the exchanged piece's modal (StudioGetInteriorModal)
 // the present modal's controller. DragPiece drags a piece of the studio with a finger (pressed where
-// it stands on screen, moved, lifted), as the studio's pieces take it (pointer down, drags, pointer up).
+// it stands on screen, moved until the piece, drawn aside of the finger, stands at the place, lifted),
+// as the studio's pieces take it (pointer down, drags, pointer up).
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -47,16 +48,16 @@ namespace Player
 			captureField.SetValue(setList, capture);
 		}
 
-		/// <summary>Drags a studio piece with a finger as a player does: pressed where it stands on screen (the main camera's view of it), moved over a few frames to the screen point of a place in the world, lifted there (its pointer down, drags, pointer up).</summary>
+		/// <summary>Drags a studio piece with a finger as a player does: pressed where it stands on screen (the main camera's view of it), moved over a few frames to the screen point of a place in the world, then on by what the piece still lacks of that place (the studio draws a dragged piece a little aside of the finger, and a floor piece stays where it is dropped: the player watches the piece), lifted there (its pointer down, drags, pointer up).</summary>
 		public static void DragPiece(Component piece, Vector3 to)
 		{
 			Vector2 from = Camera.main.WorldToScreenPoint(piece.transform.position), end = Camera.main.WorldToScreenPoint(to);
 			var data = new PointerEventData(EventSystem.current) { pointerId = 0, position = from, pointerPress = piece.gameObject };
 			ExecuteEvents.Execute(piece.gameObject, data, ExecuteEvents.pointerDownHandler);
 			PlayerLoop.RunFrames(1);
-			for (int i = 1; i <= 5; i++)
+			for (int i = 1; i <= 6; i++)
 			{
-				data.position = Vector2.Lerp(from, end, i / 5f);
+				data.position = i <= 5 ? Vector2.Lerp(from, end, i / 5f) : data.position + end - (Vector2)Camera.main.WorldToScreenPoint(piece.transform.position);
 				ExecuteEvents.Execute(piece.gameObject, data, ExecuteEvents.dragHandler);
 				PlayerLoop.RunFrames(1);
 			}
