@@ -16,16 +16,20 @@ public class GrowthBoardReleaseEffect : MonoBehaviour
 	{
 		isPlaying = true;
 		gameObject.SafeActive(true);
-		if (null == charaMgr)
+		if (null != charaMgr)
 		{
-			StartCoroutine(PlayEffect(panelView, isEffect));
-			return;
+			charaMgr.MoveChara(panelData);
 		}
-		charaMgr.MoveChara(panelData, () => StartCoroutine(PlayEffect(panelView, isEffect)));
+		StartCoroutine(PlayEffect(charaMgr, panelView, isEffect));
 	}
 
-	private IEnumerator PlayEffect(GrowthBoardPanelDataView panelView, bool isEffect)
+	private IEnumerator PlayEffect(GrowthBoardCharaManager charaMgr, GrowthBoardPanelDataView panelView, bool isEffect)
 	{
+		// キャラが歩き終わるまで（キャラ管理の移動状態）待つ.
+		while (null != charaMgr && charaMgr.GetMoveState())
+		{
+			yield return null;
+		}
 		if (isEffect && null != panelView)
 		{
 			panelView.ReleaseParticleAction();

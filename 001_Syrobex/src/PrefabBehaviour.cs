@@ -162,8 +162,12 @@ public class PrefabBehaviour : ContentsBehaviour
 		if (null != tutorial) tutorial.TutorialViewActionPrep(); else ViewActionPrep();
 	}
 
+	/// <summary>
+	/// 生成する. 非アクティブなら先にアクティブにする（生成で作る部品の Awake が走るように）.
+	/// </summary>
 	public void ViewWillInstantiate(Action<PrefabBehaviour> callback = null)
 	{
+		gameObject.SafeActive(true);
 		BeginStep(BASE_STATUS.VIEW_WILL_INSTANTIATE, callback);
 		if (null != tutorial) tutorial.TutorialViewActionInstantiate(); else ViewActionInstantiate();
 	}

@@ -147,7 +147,7 @@ public class TalentScreenTests
 		RunningGame.Run((server, lines) =>
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
-			RunningGame.Open("TALENT_GROWTH_BOARD", 1010101);
+			var board = RunningGame.Open("TALENT_GROWTH_BOARD", 1010101);
 			PlayerLoop.RunFrames(60);
 			var check = TapPanel(1);
 			Assert.Equal("1月の誕生石（SS） 3/2", check.GetComponentsInChildren<Text>().Single(t => t.name == "txtCost").text);
@@ -155,8 +155,13 @@ public class TalentScreenTests
 			PlayerLoop.RunFrames(300);
 			Assert.Equal(1, user.growthItems[401001]);
 			Assert.Contains(1, user.cardStates[1010101].panels[1]);
+			// The release's show over, the board list opens.
+			Assert.NotNull(BoardRelease(board, 2));
 
 			// Back on the board later: the panel is released (nothing left to decide), its items spent.
+			var list = Object.FindObjectOfType<ReleaseBoardListModalController>();
+			Player.Host.Tap((Component)Field(list, "cancelButton"));
+			Assert.True(PlayerLoop.RunUntil(() => list == null, 300));
 			RunningGame.Open("TALENT_TOP");
 			RunningGame.Open("TALENT_GROWTH_BOARD", 1010101);
 			PlayerLoop.RunFrames(60);
@@ -348,7 +353,8 @@ public class TalentScreenTests
 
 	static string SlotText(int no, int unitId = 1)
 	{
-		return Slot(no, unitId).GetComponentsInChildren<Text>().Single(t => t.name == "txtCharaName").text ?? "";
+		var name = Slot(no, unitId).GetComponentsInChildren<Text>(true).Single(t => t.name == "txtCharaName");
+		return name.gameObject.activeInHierarchy ? name.text ?? "" : "";
 	}
 
 	/// <summary>Taps the main unit's slot, then the spare card (1030101) in the card list, and waits for the unit top again.</summary>
