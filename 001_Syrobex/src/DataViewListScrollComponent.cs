@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// データのリストをプレハブのビューで並べるスクロールリスト.
 /// InitData でデータのリスト、ビューのプレハブのパス、ビューにデータを入れる処理を受け取り、
 /// プレハブを読み込んだらデータ一件ごとにビューをスクロールの中身(content)の下に作り、並べて、処理に (ビュー, データ) を渡す.
-/// ビューは使い回す: ResetData や次の InitData で外れたビューはプールに戻し（OnPool を呼んで非表示）、同じプレハブの次のビューに使う.
+/// ビューは使い回す: ResetData や次の InitData で外れたビューはプールに戻し（OnPool を呼んで非表示）、外れた順に同じプレハブの次のビューに使う（数が同じならビューは元の並びのまま）.
 /// 並びは cellSize と spacing の格子で、縦スクロールなら constraintCount 列、横スクロールなら constraintCount 行で折り返す.
 /// </summary>
 public class DataViewListScrollComponent : MonoBehaviour
@@ -285,14 +285,14 @@ public class DataViewListScrollComponent : MonoBehaviour
 	}
 
 	/// <summary>
-	/// プールのビューか、プレハブから作ったビュー.
+	/// プールのビュー（先に戻したもの）か、プレハブから作ったビュー.
 	/// </summary>
 	private PrefabBehaviour TakeView(Transform parent)
 	{
 		if (0 < pool.Count)
 		{
-			var pooled = pool[pool.Count - 1];
-			pool.RemoveAt(pool.Count - 1);
+			var pooled = pool[0];
+			pool.RemoveAt(0);
 			pooled.gameObject.SafeActive(true);
 			return pooled;
 		}

@@ -61,6 +61,13 @@ public class TalentScreenTests
 
 			Assert.Equal("一軍", server.FindUser(LoginManager.GetUuid()).units[0]);
 			Assert.Equal("一軍", top.txtUnitName.text);
+			// Right after the edit (the unit list rebuilt) the arrows page one unit at a time.
+			Player.Host.Tap(Arrow(top, "RightButton"));
+			PlayerLoop.RunFrames(60);
+			Assert.Equal("2/3", RunningGame.TextOf("txtPageNo"));
+			Player.Host.Tap(Arrow(top, "LeftButton"));
+			PlayerLoop.RunFrames(60);
+			Assert.Equal("1/3", RunningGame.TextOf("txtPageNo"));
 			RunningGame.Open("HOME_TOP");
 			top = (TalentTopPanelController)RunningGame.Open("TALENT_TOP");
 			PlayerLoop.RunFrames(30);
