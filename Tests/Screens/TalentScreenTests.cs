@@ -234,6 +234,13 @@ public class TalentScreenTests
 			Assert.Equal("2/10", RunningGame.TextOf("txtNowFashionable"));
 			Assert.Equal(2, user.cardStates[1010101].luck);
 			Assert.Equal(3, user.consumableItems[4001001]);
+
+			// Another card's luck tab (1020101, its own luck item in m_card) shows its luck.
+			RunningGame.Open("TALENT_TOP");
+			detail = OpenCardDetail(1020101);
+			Player.Host.Tap((Component)Field(detail, "btnFashionable"));
+			PlayerLoop.RunFrames(10);
+			Assert.Equal("0/10", RunningGame.TextOf("txtNowFashionable"));
 		});
 	}
 
@@ -307,6 +314,8 @@ public class TalentScreenTests
 
 			Assert.Equal(1030101, server.FindUser(LoginManager.GetUuid()).welcomeLeft);
 			Assert.True(((Component)Field(PageManager.Instance.currentPanelCtrl, "welcomeCharaView")).gameObject.activeSelf);
+			// Home's option view, back from the talent list, lists the user's home background (m_background_item 700101).
+			Assert.Equal("白い部屋", ((Text)Field(Object.FindObjectsOfType<HomeOptionBackgroundDataView>().Single(), "txtItemName")).text);
 		});
 	}
 
