@@ -61,6 +61,13 @@ public class TalentScreenTests
 
 			Assert.Equal("一軍", server.FindUser(LoginManager.GetUuid()).units[0]);
 			Assert.Equal("一軍", top.txtUnitName.text);
+			// Right after the edit (the unit list rebuilt) the arrows page one unit at a time.
+			Player.Host.Tap(Arrow(top, "RightButton"));
+			PlayerLoop.RunFrames(60);
+			Assert.Equal("2/3", RunningGame.TextOf("txtPageNo"));
+			Player.Host.Tap(Arrow(top, "LeftButton"));
+			PlayerLoop.RunFrames(60);
+			Assert.Equal("1/3", RunningGame.TextOf("txtPageNo"));
 			RunningGame.Open("HOME_TOP");
 			top = (TalentTopPanelController)RunningGame.Open("TALENT_TOP");
 			PlayerLoop.RunFrames(30);
@@ -147,7 +154,7 @@ public class TalentScreenTests
 		RunningGame.Run((server, lines) =>
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
-			RunningGame.Open("TALENT_GROWTH_BOARD", 1010101);
+			var board = RunningGame.Open("TALENT_GROWTH_BOARD", 1010101);
 			PlayerLoop.RunFrames(60);
 			var check = TapPanel(1);
 			Assert.Equal("1月の誕生石（SS） 3/2", check.GetComponentsInChildren<Text>().Single(t => t.name == "txtCost").text);
@@ -155,8 +162,13 @@ public class TalentScreenTests
 			PlayerLoop.RunFrames(300);
 			Assert.Equal(1, user.growthItems[401001]);
 			Assert.Contains(1, user.cardStates[1010101].panels[1]);
+			// The release's show over, the board list opens.
+			Assert.NotNull(BoardRelease(board, 2));
 
 			// Back on the board later: the panel is released (nothing left to decide), its items spent.
+			var list = Object.FindObjectOfType<ReleaseBoardListModalController>();
+			Player.Host.Tap((Component)Field(list, "cancelButton"));
+			Assert.True(PlayerLoop.RunUntil(() => list == null, 300));
 			RunningGame.Open("TALENT_TOP");
 			RunningGame.Open("TALENT_GROWTH_BOARD", 1010101);
 			PlayerLoop.RunFrames(60);
@@ -222,6 +234,13 @@ public class TalentScreenTests
 			Assert.Equal("2/10", RunningGame.TextOf("txtNowFashionable"));
 			Assert.Equal(2, user.cardStates[1010101].luck);
 			Assert.Equal(3, user.consumableItems[4001001]);
+
+			// Another card's luck tab (1020101, its own luck item in m_card) shows its luck.
+			RunningGame.Open("TALENT_TOP");
+			detail = OpenCardDetail(1020101);
+			Player.Host.Tap((Component)Field(detail, "btnFashionable"));
+			PlayerLoop.RunFrames(10);
+			Assert.Equal("0/10", RunningGame.TextOf("txtNowFashionable"));
 		});
 	}
 
@@ -295,6 +314,8 @@ public class TalentScreenTests
 
 			Assert.Equal(1030101, server.FindUser(LoginManager.GetUuid()).welcomeLeft);
 			Assert.True(((Component)Field(PageManager.Instance.currentPanelCtrl, "welcomeCharaView")).gameObject.activeSelf);
+			// Home's option view, back from the talent list, lists the user's home background (m_background_item 700101).
+			Assert.Equal("白い部屋", ((Text)Field(Object.FindObjectsOfType<HomeOptionBackgroundDataView>().Single(), "txtItemName")).text);
 		});
 	}
 
@@ -348,7 +369,8 @@ public class TalentScreenTests
 
 	static string SlotText(int no, int unitId = 1)
 	{
-		return Slot(no, unitId).GetComponentsInChildren<Text>().Single(t => t.name == "txtCharaName").text ?? "";
+		var name = Slot(no, unitId).GetComponentsInChildren<Text>(true).Single(t => t.name == "txtCharaName");
+		return name.gameObject.activeInHierarchy ? name.text ?? "" : "";
 	}
 
 	/// <summary>Taps the main unit's slot, then the spare card (1030101) in the card list, and waits for the unit top again.</summary>
