@@ -122,11 +122,11 @@ public class OtoAudioPlayer
 	}
 
 	/// <summary>
-	/// 曲を鳴らしている間だけ一時停止できる
+	/// 曲を鳴らしている間（一時停止中も）だけ一時停止・再開できる
 	/// </summary>
 	public bool IsEnablePause()
 	{
-		return _bgm != null && _bgm.playStatus == OtoCriAudoSource.PLAY_STATUS.PLAY;
+		return _bgm != null && _bgm.playStatus != OtoCriAudoSource.PLAY_STATUS.STOP;
 	}
 
 	public void Pause()

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using Syrobex;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -10,10 +11,12 @@ using Xunit;
 /// button, RUNGAME_MUSIC_SELECT (the new user's park song, live 9001) and its decide button (a land ticket held),
 /// RUNGAME_UNIT_SELECT (the new user's park unit, both centre seats set) and its next button: live/start spends a ticket,
 /// the host's RunGameLauncher scene plays the served chart (music002_normal: taps on beats 10 to 13 at 120 BPM: up, down, up,
-/// down), a finger on the up or down button at each note; live/result counts the play (all great: rank S by m_live 9001's
+/// down), paused before the first note (the pause menu, its give-up's confirmation, back to the menu, resumed), a finger on
+/// the up or down button at each note; live/result counts the play (all great: rank S by m_live 9001's
 /// borders, a land point a note): RUNGAME_RESULT_TOP shows its score and rank, and its next button steps to
 /// RUNGAME_RESULT_LAST, which shows the score and the land points; its next button goes back to the song select, which
-/// offers the auto play once the song's best score (park/atraction/top) reaches the S border.
+/// offers the auto play once the song's best score (park/atraction/top) reaches the S border. A second play given up from
+/// the pause goes back to the song select; then the header's ticket button buys a land ticket (shop/buy/parkPlayTicket).
 /// </summary>
 [Collection("PlayerLoop")]
 public class RunGameScreenTests
@@ -42,6 +45,15 @@ public class RunGameScreenTests
 			// The chart's notes (samples of the game's clock: 24000 a beat): line 0 runs on the upper lane, line 2 on the lower.
 			var taps = new List<(string button, int at)> { ("up", 240000), ("down", 264000), ("up", 288000), ("down", 312000) };
 			var now = typeof(RunGame).GetField("now", BindingFlags.NonPublic | BindingFlags.Instance);
+			// Paused before the first note: the menu's give-up asks first, whose return leads back to the menu, whose decide
+			// resumes the play after the countdown.
+			Assert.True(PlayerLoop.RunUntil(() => RunGame.instance != null && (int)now.GetValue(RunGame.instance) > 48000, 3000), "the play did not start");
+			TapLater(Field<ButtonComponent>(RunGame.instance, "pauseButton"));
+			TapLater(Field<ButtonComponent>(Shown<RungameModalPauseMenu>(), "cancelButton"));
+			TapLater(Field<ButtonComponent>(Shown<RungameGiveUpConfirmModal>(), "returnLiveBtn"));
+			TapLater(Field<ButtonComponent>(Shown<RungameModalPauseMenu>(), "decideButton"));
+			int paused = (int)now.GetValue(RunGame.instance);
+			Assert.True(PlayerLoop.RunUntil(() => (int)now.GetValue(RunGame.instance) > paused, 600), "the play did not resume");
 			Assert.True(PlayerLoop.RunUntil(() =>
 			{
 				var game = RunGame.instance;
@@ -70,6 +82,32 @@ public class RunGameScreenTests
 			TapUntilShown("nextButton", "RUNGAME_MUSIC_SELECT");
 			// park/atraction/top sends the song's best score: it reached the S border, so the auto play is offered.
 			Assert.True(AutoPlayOffered());
+
+			// Played again and given up from the pause (confirmed): back to the song select, the ticket spent and nothing counted.
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "decisionButton"));
+			Shown("RUNGAME_UNIT_SELECT");
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "nextButton"));
+			Assert.True(PlayerLoop.RunUntil(() => RunGame.instance != null && (int)now.GetValue(RunGame.instance) > 48000, 3000), "the play did not start");
+			TapLater(Field<ButtonComponent>(RunGame.instance, "pauseButton"));
+			TapLater(Field<ButtonComponent>(Shown<RungameModalPauseMenu>(), "cancelButton"));
+			TapLater(Field<ButtonComponent>(Shown<RungameGiveUpConfirmModal>(), "giveUpBtn"));
+			Assert.True(PlayerLoop.RunUntil(() => IsShown("RUNGAME_MUSIC_SELECT"), 3000), "the song select did not open");
+			var user = server.FindUser(LoginManager.GetUuid());
+			Assert.Equal((3, 1, 1), (user.consumableItems[110001], user.parkRecords[9001].playCount, user.parkRecords[9001].clearCount));
+
+			// The header's ticket button: the modal offers a ticket (m_shop_item 4: 50 jewels) up to the 5 a user may hold; decided,
+			// the server sells it, and the modal opened again counts it held and bought.
+			var header = Object.FindObjectOfType<AppHeaderController>();
+			TapLater(Field<ButtonComponent>(header, "meltaniaTicketButton"));
+			var buy = Shown<StoneMultipleConsumptionModalController>();
+			Assert.Equal(("4", "2950", "0"), (Field<Text>(buy, "txtAfterItemNum").text, Field<Text>(buy, "txtAfterpaymentItemNum").text, Field<Text>(buy, "txtBoughtNum").text));
+			TapLater(Field<ButtonComponent>(buy, "decideButton"));
+			Assert.True(PlayerLoop.RunUntil(() => buy == null && server.Received.Last() == "shop/buy/parkPlayTicket", 600), "the ticket was not bought");
+			Assert.Equal((4, 2950, 1), (user.consumableItems[110001], user.stone, user.shopBought[4]));
+			TapLater(Field<ButtonComponent>(header, "meltaniaTicketButton"));
+			buy = Shown<StoneMultipleConsumptionModalController>();
+			Assert.Equal(("5", "2900", "1"), (Field<Text>(buy, "txtAfterItemNum").text, Field<Text>(buy, "txtAfterpaymentItemNum").text, Field<Text>(buy, "txtBoughtNum").text));
+			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
 		});
 	}
 
@@ -102,6 +140,20 @@ public class RunGameScreenTests
 	static void Shown(string page)
 	{
 		Assert.True(PlayerLoop.RunUntil(() => IsShown(page), 1200), page + " did not open");
+	}
+
+	/// <summary>A player's next tap, a moment (20 frames) after the last: a button drops a tap within 0.1 s of the last.</summary>
+	static void TapLater(ButtonComponent button)
+	{
+		PlayerLoop.RunFrames(20);
+		Player.Host.Tap(button);
+	}
+
+	/// <summary>The modal of that class once it is shown.</summary>
+	static T Shown<T>() where T : ModalController
+	{
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<T>()?.displayed == true, 600), typeof(T).Name + " did not open");
+		return Object.FindObjectOfType<T>();
 	}
 
 	static T Field<T>(object target, string name)

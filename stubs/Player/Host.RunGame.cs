@@ -4,7 +4,11 @@
 // no tail: only the long note's has one); the SD figure of the park unit's second centre card (card
 // 1020101, costume 201) carries SDCharaView; the result's rank figures
 // (Prefabs/Live/Parts/ResultRank_<grade>) are PrefabBehaviours and its cards' exp view
-// (Prefabs/Live/Parts/CardExpView) carries CardExpDataView; the result top's song view holds its group
+// (Prefabs/Live/Parts/CardExpView) carries CardExpDataView; RunGame's pause menu
+// (RunItem/Modal/RungameModalPause) carries RungameModalPauseMenu (its song view the group tags'
+// sprites, as the result top's) and its give-up confirmation
+// (RunItem/Modal/RungameGiveUpConfilmModal) RungameGiveUpConfirmModal; the land tickets' buying modal
+// (Prefabs/Modal/Common/StoneMultipleConsumptionModal) StoneMultipleConsumptionModalController; the result top's song view holds its group
 // tags' sprites (solo, duet, group: MusicDataView.Init indexes them), the last result's score view its
 // clear and failed marks (CLEAR_JUDGE indexes them). Each frame, the clip events: RunGame's screen
 // cover's clips end with DidFadeIn / DidFadeOut; its countdown's clips (started by its Animator's
@@ -28,9 +32,13 @@ namespace Player
 			PrefabParts["ItemObject"] = new[] { typeof(RungameItemObject) };
 			PrefabParts["sd_chara_c02_0001"] = new[] { typeof(SDCharaView) };
 			PrefabParts["CardExpView"] = new[] { typeof(CardExpDataView) };
+			PrefabParts["RungameModalPause"] = new[] { typeof(RungameModalPauseMenu) };
+			PrefabParts["RungameGiveUpConfilmModal"] = new[] { typeof(RungameGiveUpConfirmModal) };
+			PrefabParts["StoneMultipleConsumptionModal"] = new[] { typeof(StoneMultipleConsumptionModalController) };
 			foreach (string grade in new[] { "S", "A", "B", "C" }) PrefabParts["ResultRank_" + grade] = new[] { typeof(PrefabBehaviour) };
 			PrefabArrays.Add(("Prefabs/Panel/RUNGAME_RESULT/RungameTopResultPanelController", "playedLiveDataView.musicDataView.tagSpList", 3));
 			PrefabArrays.Add(("Prefabs/Panel/RUNGAME_RESULT/RungameLastResultPanelController", "scoreView.resultMarkSprites", 2));
+			PrefabArrays.Add(("RunItem/Modal/RungameModalPause", "liveDataView.musicDataView.tagSpList", 3));
 			foreach (var part in PrefabParts) Placeholder.Parts[part.Key] = part.Value;
 			foreach (string note in new[] { "NormalTopObject", "NormalBotObject" })
 				FieldOf(typeof(ObstacleObjectBase), "tailObj").SetValue(Resources.Load<GameObject>("RunItem/Objects/" + note).GetComponent<ObstacleObjectBase>(), null);

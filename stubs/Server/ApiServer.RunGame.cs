@@ -17,10 +17,17 @@
 //   counts as text) counts the play: the grade by the live's m_live borders (S, A, B; below: C, as
 //   the run game's result knows no D), the score as sent (score_base; no bonus: score_add 0), land
 //   points to the user (park_point_base: a point for each note caught, great or good; no reward),
-//   the song's record; it answers the grade, the score and points, the song's record (live_data),
-//   no exp and no items, with user_data. A token that is not the one live/start gave is refused; a
+//   the song's record (a clear only at the S border or above, where the result shows its clear
+//   mark); it answers the grade, the score and points, the song's record (live_data), no exp and
+//   no items, with user_data. A token that is not the one live/start gave is refused; a
 //   token is used once.
 // Without park_atraction_id both commands are the live's (another group's).
+// The land tickets' shop: the m_shop_item row of shop type 6 (LAND_TICKET) on sale now, sent with the
+//   user's bought count as shop_park_play_ticket by park/top (LAND_TOP keeps it for the ticket modal).
+//   shop/buy/parkPlayTicket (shop_item_id, count) buys count times: spends the row's payment (jewels)
+//   and gives its m_shop_item_pack items, refused past buy_count_max, without enough to pay, or past
+//   the tickets a user may hold (m_define park_play_ticket_distribute_max_num, else 3, as the client
+//   counts); it answers shop_park_play_ticket with user_data (the tickets, the jewels).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,6 +46,8 @@ namespace Server
 
 		const int LandTicket = 110001;
 		const int LandPoint = 120001;
+		/// <summary>AppDefine.SHOP_TYPE.LAND_TICKET: the land tickets' shop rows of m_shop_item.</summary>
+		const int LandTicketShopType = 6;
 		/// <summary>AppDefine.UNIT_ID_MELTANIALAND_BASE: park unit ids are this plus 1, 2 ...</summary>
 		const int ParkUnitBase = 1000;
 
@@ -147,7 +156,8 @@ namespace Server
 			record.maxScore = Math.Max(record.maxScore, score);
 			record.maxCombo = Math.Max(record.maxCombo, combo);
 			record.playCount++;
-			record.clearCount++;
+			// A clear is a score at the S border or above (the result's clear mark: RungameResultScoreView).
+			if (score >= live["s_grade_min_score"].GetInt32()) record.clearCount++;
 			int points = Count(action, "perfect") + Count(action, "good");
 			Give(user, LandPoint, points);
 			string grade = "C";
@@ -161,6 +171,37 @@ namespace Server
 			result["virtual_money_num"] = 0;
 			result["get_items"] = new Dictionary<string, object> { { "item", new object[0] }, { "closeness", new object[0] }, { "friendship", new object[0] } };
 			result["live_data"] = ParkLiveData(user, liveId);
+			return Answer(user, result, true);
+		}
+
+		/// <summary>The land tickets' shop row on sale now with the user's bought count (shop_park_play_ticket); empty when none is on sale.</summary>
+		Dictionary<string, object> ParkTicketShop(User user)
+		{
+			var row = ShopItems(LandTicketShopType).FirstOrDefault();
+			if (row == null) return new Dictionary<string, object>();
+			int id = row["shop_item_id"].GetInt32();
+			return new Dictionary<string, object> { { "shop_item_id", id }, { "bought_count", user.shopBought.GetValueOrDefault(id) } };
+		}
+
+		[Answers("shop/buy/parkPlayTicket")]
+		string BuyParkTickets(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			StartPark(user);
+			int id = Number(action, "shop_item_id"), count = Number(action, "count");
+			var row = ShopItems(LandTicketShopType).FirstOrDefault(r => r["shop_item_id"].GetInt32() == id);
+			if (row == null || count < 1) return Error(STATUS_ERROR, "SHOP_ITEM_NOT_FOUND", "1");
+			int max = row["buy_count_max"].GetInt32(), bought = user.shopBought.GetValueOrDefault(id);
+			int payItem = row["payment_item_id"].GetInt32(), price = row["payment_item_num"].GetInt32() * count;
+			var packs = MasterRows("m_shop_item_pack").Where(p => p["shop_item_pack_id"].GetInt32() == row["shop_item_pack_id"].GetInt32()).ToList();
+			var define = MasterRows("m_define").FirstOrDefault(r => r["name"].GetString() == "park_play_ticket_distribute_max_num");
+			int tickets = packs.Where(p => p["item_id"].GetInt32() == LandTicket).Sum(p => p["num"].GetInt32()) * count;
+			if (max > 0 && bought + count > max) return Error(STATUS_ERROR, "SHOP_BUY_LIMIT", "1");
+			if (Held(user, payItem) < price) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
+			if (user.consumableItems.GetValueOrDefault(LandTicket) + tickets > (define != null ? int.Parse(define["value"].GetString()) : 3)) return Error(STATUS_ERROR, "ITEM_OVER", "1");
+			Spend(user, payItem, price, "ショップ");
+			user.shopBought[id] = bought + count;
+			foreach (var pack in packs) Give(user, pack["item_id"].GetInt32(), pack["num"].GetInt32() * count);
+			result["shop_park_play_ticket"] = ParkTicketShop(user);
 			return Answer(user, result, true);
 		}
 
