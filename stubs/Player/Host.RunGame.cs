@@ -7,8 +7,7 @@
 // (Prefabs/Live/Parts/CardExpView) carries CardExpDataView; RunGame's pause menu
 // (RunItem/Modal/RungameModalPause) carries RungameModalPauseMenu (its song view the group tags'
 // sprites, as the result top's) and its give-up confirmation
-// (RunItem/Modal/RungameGiveUpConfilmModal) RungameGiveUpConfirmModal; the land tickets' buying modal
-// (Prefabs/Modal/Common/StoneMultipleConsumptionModal) StoneMultipleConsumptionModalController; the result top's song view holds its group
+// (RunItem/Modal/RungameGiveUpConfilmModal) RungameGiveUpConfirmModal; the result top's song view holds its group
 // tags' sprites (solo, duet, group: MusicDataView.Init indexes them), the last result's score view its
 // clear and failed marks (CLEAR_JUDGE indexes them). Each frame, the clip events: RunGame's screen
 // cover's clips end with DidFadeIn / DidFadeOut; its countdown's clips (started by its Animator's
@@ -34,7 +33,6 @@ namespace Player
 			PrefabParts["CardExpView"] = new[] { typeof(CardExpDataView) };
 			PrefabParts["RungameModalPause"] = new[] { typeof(RungameModalPauseMenu) };
 			PrefabParts["RungameGiveUpConfilmModal"] = new[] { typeof(RungameGiveUpConfirmModal) };
-			PrefabParts["StoneMultipleConsumptionModal"] = new[] { typeof(StoneMultipleConsumptionModalController) };
 			foreach (string grade in new[] { "S", "A", "B", "C" }) PrefabParts["ResultRank_" + grade] = new[] { typeof(PrefabBehaviour) };
 			PrefabArrays.Add(("Prefabs/Panel/RUNGAME_RESULT/RungameTopResultPanelController", "playedLiveDataView.musicDataView.tagSpList", 3));
 			PrefabArrays.Add(("Prefabs/Panel/RUNGAME_RESULT/RungameLastResultPanelController", "scoreView.resultMarkSprites", 2));

@@ -2,14 +2,15 @@
 // the prefabs that the stage conf asset (Resources/OtoItems/Bpms/stageconf_exec_type4) names carry
 // their components, and each frame what the runner's assets do: the screen cover's clips end with
 // their animation events (DidFadeIn, DidFadeOut) and the runner's Animator controller takes its
-// transitions (Initial -> Fading In -> Playing -> Fading Out -> Fin).
+// transitions (Initial -> Fading In -> Playing -> Fading Out -> Fin; out of a pause, Paused ->
+// Resuming -> Playing).
 using UnityEngine;
 
 namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The rhythm game's prefabs: the note markers (tap, long, jump), the judgement banners, the result displays (OtoGameRunner instantiates OtoItems/Objects/dispResultGrade and dispResultChain), the stage conf's UI set and stage set; the SD characters' shadow on the stage (SDCharaView.SetShadow makes the prop item Prefabs/PropItem/Shadow (OtoGame)).</summary>
+		/// <summary>The rhythm game's prefabs: the note markers (tap, long, jump), the judgement banners, the result displays (OtoGameRunner instantiates OtoItems/Objects/dispResultGrade and dispResultChain), the stage conf's UI set and stage set; the SD characters' shadow on the stage (SDCharaView.SetShadow makes the prop item Prefabs/PropItem/Shadow (OtoGame)); the pause menu and its give-up's confirmation (OtoItems/Modal/ModalPause, ModalGiveUpConfilm: OtoGameRunner takes each as its OtoPauseMenu; their song views hold the group tags' sprites).</summary>
 		[HostParts]
 		static void StageParts()
 		{
@@ -22,6 +23,9 @@ namespace Player
 			PrefabParts["Type4_UI Set Full_VCJ"] = new[] { typeof(OtoStageUI) };
 			PrefabParts["Type4_Stage Set Empty"] = new[] { typeof(OtoStageSet) };
 			PrefabParts["Shadow (OtoGame)"] = new[] { typeof(PropItemView) };
+			PrefabParts["ModalPause"] = new[] { typeof(OtoPauseMenu) };
+			PrefabParts["ModalGiveUpConfilm"] = new[] { typeof(OtoPauseMenu) };
+			foreach (string modal in new[] { "ModalPause", "ModalGiveUpConfilm" }) PrefabArrays.Add(("OtoItems/Modal/" + modal, "liveDataView.musicDataView.tagSpList", 3));
 			EachFrame.Add(RunnerClips);
 		}
 
@@ -29,7 +33,8 @@ namespace Player
 		/// What the engine's assets do for the rhythm game's runner in a frame: the screen cover's clips call DidFadeIn /
 		/// DidFadeOut at their end (animation events), and the runner's Animator controller takes its transitions: Initial
 		/// to Fading In once Initialized, Fading In to Playing when the screen is uncovered, Playing to Fading Out once
-		/// GameFinished, Fading Out to Fin when the screen is covered. The stand-in Animator changes state only through
+		/// GameFinished, Fading Out to Fin when the screen is covered; Paused to Resuming once OkClicked (the pause menu's
+		/// resume), Resuming to Playing once CountdownEnded (Playing to Paused and Paused to Fading Out: Host.Tutorial). The stand-in Animator changes state only through
 		/// Play, so the host plays the state the controller goes to.
 		/// </summary>
 		static void RunnerClips()
@@ -48,6 +53,8 @@ namespace Player
 			else if (state == runner.StateFadingIn && cover.Uncovered) animator.Play("Base.Playing");
 			else if (state == runner.StatePlaying && animator.GetBool("GameFinished")) animator.Play("Base.Fading Out");
 			else if (state == runner.StateFadingOut && cover.Covered) animator.Play("Base.Fin");
+			else if (state == runner.StatePaused && animator.GetBool("OkClicked")) animator.Play("Base.Resuming");
+			else if (state == runner.StateResuming && animator.GetBool("CountdownEnded")) animator.Play("Base.Playing");
 		}
 	}
 }

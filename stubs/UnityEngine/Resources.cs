@@ -76,6 +76,8 @@ namespace UnityEngine
 				var file = FindFile(path, TextExtensions);
 				if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
 				if (type == typeof(TextAsset)) return null;
+				// A prefab loaded without a type is the one asset that a load as a GameObject gives.
+				return Load(path, typeof(GameObject));
 			}
 			return Placeholder.Asset(Path.GetFileName(path), type);
 		}
