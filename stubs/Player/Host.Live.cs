@@ -11,7 +11,8 @@
 // difficulty and takes them so ordered; the carnival mode's lives use the same displayer).
 // musicChangeAnimator's "musicChanged" state calls AnimUpdateStageInfo (the centred song's info and
 // difficulties shown): the host sends it when the panel sets the trigger, and the transition
-// consumes the trigger. The spot select's row (Prefabs/Map/Parts/SpotDataView_Live) holds its view,
+// consumes the trigger; its "decideRandom" clip (a random pick played) calls AnimConfilmRandomMusic
+// (the song drawn shown) and ends with AnimDecideRandomMusic (on to the spot select). The spot select's row (Prefabs/Map/Parts/SpotDataView_Live) holds its view,
 // LiveSpotDataView (the live spot select takes its rows as that SpotDataView).
 // The result page (LiveResultPanelController): the played song's view holds the group tags' sprites
 // as the song select's do; the grade's figure (Prefabs/Live/Parts/ResultRank_<grade>, one a grade
@@ -60,12 +61,18 @@ namespace Player
 				loop.GetComponent<InfiniteScroll>().itemBase = (RectTransform)item.transform;
 			}
 
-			// The change clip's event: the song's info follows the centred song.
+			// The change clip's event: the song's info follows the centred song; the random pick's clip shows the song drawn (AnimConfilmRandomMusic), then ends with AnimDecideRandomMusic (on to the spot select).
 			EachFrame.Add(() =>
 			{
 				foreach (var select in Object.FindObjectsOfType<LiveMusicSelectPanelController>())
 				{
 					var animator = (Animator)Field(select, "musicChangeAnimator");
+					if (animator != null && animator.GetBool("decideRandom"))
+					{
+						animator.SetBool("decideRandom", false);
+						select.AnimConfilmRandomMusic();
+						select.AnimDecideRandomMusic();
+					}
 					if (animator == null || !animator.GetBool("musicChanged")) continue;
 					animator.SetBool("musicChanged", false);
 					select.AnimUpdateStageInfo();
