@@ -40,6 +40,8 @@ public class RunGameScreenTests
 			Assert.False(AutoPlayOffered());
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "decisionButton"));
 			Shown("RUNGAME_UNIT_SELECT");
+			// The park's main unit's cell shows its six slots, its centre cards in positions 3 and 4.
+			Assert.Equal(new[] { 0, 0, 1010101, 1020101, 0, 0 }, Object.FindObjectsOfType<MeltaniaLandUnitCardDataView>().Where(c => c.posData.unitId == 1001).OrderBy(c => c.posData.positionNo).Select(c => c.posData.cardId));
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "nextButton"));
 
 			// The chart's notes (samples of the game's clock: 24000 a beat): line 0 runs on the upper lane, line 2 on the lower.

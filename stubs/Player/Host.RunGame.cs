@@ -7,13 +7,19 @@
 // (Prefabs/Live/Parts/CardExpView) carries CardExpDataView; RunGame's pause menu
 // (RunItem/Modal/RungameModalPause) carries RungameModalPauseMenu (its song view the group tags'
 // sprites, as the result top's) and its give-up confirmation
-// (RunItem/Modal/RungameGiveUpConfilmModal) RungameGiveUpConfirmModal; the result top's song view holds its group
+// (RunItem/Modal/RungameGiveUpConfilmModal) RungameGiveUpConfirmModal; a park unit's cell
+// (Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitDataView) holds its six card slots' holders, a slot's
+// card view (MeltaniaLandUnitCardDataView) the attribute backs (5) and SD backgrounds' colours (5);
+// the park's card list (Prefabs/MeltaniaLand/Parts/MeltanialandCardListDataView) carries
+// MeltaniaLandCardListDataView; LAND_UNIT_TOP and RUNGAME_UNIT_SELECT have their centring on their
+// unit list's scroll content, which scrolls sideways (as the unit top's); the result top's song view holds its group
 // tags' sprites (solo, duet, group: MusicDataView.Init indexes them), the last result's score view its
 // clear and failed marks (CLEAR_JUDGE indexes them). Each frame, the clip events: RunGame's screen
 // cover's clips end with DidFadeIn / DidFadeOut; its countdown's clips (started by its Animator's
 // triggers "check", "count", "start") call AnimationCheckCountStatus at each count and
 // AnimationCallback at the end of START; the result top's opening clip ends with AnimOpenEnd.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Player
@@ -33,10 +39,19 @@ namespace Player
 			PrefabParts["CardExpView"] = new[] { typeof(CardExpDataView) };
 			PrefabParts["RungameModalPause"] = new[] { typeof(RungameModalPauseMenu) };
 			PrefabParts["RungameGiveUpConfilmModal"] = new[] { typeof(RungameGiveUpConfirmModal) };
+			PrefabParts["MeltanialandCardListDataView"] = new[] { typeof(MeltaniaLandCardListDataView) };
 			foreach (string grade in new[] { "S", "A", "B", "C" }) PrefabParts["ResultRank_" + grade] = new[] { typeof(PrefabBehaviour) };
 			PrefabArrays.Add(("Prefabs/Panel/RUNGAME_RESULT/RungameTopResultPanelController", "playedLiveDataView.musicDataView.tagSpList", 3));
 			PrefabArrays.Add(("Prefabs/Panel/RUNGAME_RESULT/RungameLastResultPanelController", "scoreView.resultMarkSprites", 2));
 			PrefabArrays.Add(("RunItem/Modal/RungameModalPause", "liveDataView.musicDataView.tagSpList", 3));
+			PrefabArrays.Add(("Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitDataView", "unitCardDataViewParentList", 6));
+			foreach (string units in new[] { "Prefabs/Panel/LAND/MeltaniaLandUnitPanelController", "Prefabs/Panel/RUNGAME/RungameUnitSelectPanelController" })
+			{
+				PrefabSharedParts.Add((units, "centerOn", "dataViewList._scrollRect.m_Content"));
+				PrefabValues.Add((units, "dataViewList._scrollRect.m_Vertical", false));
+			}
+			PrefabArrays.Add(("Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitCardDataView", "paramBackSpriteArray", 5));
+			PrefabValues.Add(("Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitCardDataView", "bgColorList", Enumerable.Repeat(Color.white, 5).ToList()));
 			foreach (var part in PrefabParts) Placeholder.Parts[part.Key] = part.Value;
 			foreach (string note in new[] { "NormalTopObject", "NormalBotObject" })
 				FieldOf(typeof(ObstacleObjectBase), "tailObj").SetValue(Resources.Load<GameObject>("RunItem/Objects/" + note).GetComponent<ObstacleObjectBase>(), null);

@@ -3,9 +3,14 @@
 // records, its land tickets (consumable 110001) and land points (consumable 120001)) and the
 // published master data (m_live).
 // A new user holds NewUserLandTickets tickets, can play NewUserParkLives in the run game and holds
-// one park unit (unit id UNIT_ID_MELTANIALAND_BASE + 1, the park's main unit) with
-// NewUserParkUnitCards placed in it (the cards given to the user when it does not hold them);
-// Host.StartServer sets these. The park units are sent with the main units in user_data (user_unit).
+// NewUserParkUnits park units (unit ids UNIT_ID_MELTANIALAND_BASE + 1, 2 ...; the first the park's
+// main unit) with NewUserParkUnitCards placed in the first (the cards given to the user when it does
+// not hold them); Host.StartServer sets these. The park units are sent with the main units in
+// user_data (user_unit); park/top and park/atraction/top send the park's main unit (park_user_data).
+// unit/edit/positionSingle, positionAll, breakup, name and main with a park unit's id edit the park
+//   units as the talent group's answers edit the main units (a held card in one position of a unit, the
+//   park's main unit keeps both centres and is not broken up; main: a unit with both centres becomes
+//   the park's main unit, answered as main_unit_id); other unit ids are the talent group's.
 // park/atraction/top (park_atraction_id) sends the park's songs as the run game's lives (playable,
 //   or played with their best score, combo, plays and clears), the park's main unit
 //   (park_user_data), the user's last fortune (last_fortune_result, empty when none was drawn; the
@@ -41,6 +46,8 @@ namespace Server
 		public int NewUserLandTickets;
 		/// <summary>The lives (m_live ids) a new user can play in the park's run game.</summary>
 		public readonly List<int> NewUserParkLives = new List<int>();
+		/// <summary>How many park units a new user holds (the first the park's main unit).</summary>
+		public int NewUserParkUnits = 1;
 		/// <summary>The cards in a new user's park unit: position no (1-6) to card id.</summary>
 		public readonly Dictionary<int, int> NewUserParkUnitCards = new Dictionary<int, int>();
 
@@ -59,6 +66,10 @@ namespace Server
 			public readonly List<int> parkLives = new List<int>();
 			/// <summary>The park units: unit id (from ParkUnitBase + 1) to position no to card id.</summary>
 			public readonly SortedDictionary<int, Dictionary<int, int>> parkUnits = new SortedDictionary<int, Dictionary<int, int>>();
+			/// <summary>The park's main unit (a park unit id).</summary>
+			public int parkMainUnit;
+			/// <summary>The park units' names given (unit id to name).</summary>
+			public readonly Dictionary<int, string> parkUnitNames = new Dictionary<int, string>();
 			/// <summary>The park's records of the lives played (m_live id to it).</summary>
 			public readonly Dictionary<int, ParkRecord> parkRecords = new Dictionary<int, ParkRecord>();
 			/// <summary>The run game's play that live/start began and live/result has not counted yet; null: none.</summary>
@@ -95,6 +106,8 @@ namespace Server
 				unit[placed.Key] = placed.Value;
 			}
 			user.parkUnits[ParkUnitBase + 1] = unit;
+			for (int id = ParkUnitBase + 2; id <= ParkUnitBase + NewUserParkUnits; id++) user.parkUnits[id] = new Dictionary<int, int>();
+			user.parkMainUnit = ParkUnitBase + 1;
 			return true;
 		}
 
@@ -112,7 +125,7 @@ namespace Server
 			{
 				var positions = new List<object>();
 				for (int no = 1; no <= 6; no++) positions.Add(new Dictionary<string, object> { { "position_no", no }, { "item_id", unit.Value.TryGetValue(no, out int card) ? card : 0 } });
-				units.Add(new Dictionary<string, object> { { "unit_id", unit.Key }, { "unit_name", string.Empty }, { "position", positions } });
+				units.Add(new Dictionary<string, object> { { "unit_id", unit.Key }, { "unit_name", user.parkUnitNames.GetValueOrDefault(unit.Key, string.Empty) }, { "position", positions } });
 			}
 		}
 
@@ -121,7 +134,7 @@ namespace Server
 		{
 			StartPark(user);
 			result["runner_live"] = new Dictionary<string, object> { { "live_user_data", user.parkLives.Select(id => ParkLiveData(user, id)).ToList() } };
-			result["park_user_data"] = new Dictionary<string, object> { { "park_main_unit_id", user.parkUnits.Count > 0 ? user.parkUnits.Keys.First() : 0 } };
+			result["park_user_data"] = ParkUserData(user);
 			var last = MasterRows("m_park_fortune").FirstOrDefault(row => row["fortune_id"].GetInt32() == user.lastFortune);
 			result["last_fortune_result"] = last != null ? Fortune(last) : new Dictionary<string, object>();
 			result["get_main_story_ids"] = new object[0];
@@ -171,6 +184,64 @@ namespace Server
 			result["virtual_money_num"] = 0;
 			result["get_items"] = new Dictionary<string, object> { { "item", new object[0] }, { "closeness", new object[0] }, { "friendship", new object[0] } };
 			result["live_data"] = ParkLiveData(user, liveId);
+			return Answer(user, result, true);
+		}
+
+		/// <summary>What park/top sends of the park: the land tickets' shop and the park's main unit.</summary>
+		void ParkTop(User user, Dictionary<string, object> result)
+		{
+			StartPark(user);
+			result["shop_park_play_ticket"] = ParkTicketShop(user);
+			result["park_user_data"] = ParkUserData(user);
+		}
+
+		static Dictionary<string, object> ParkUserData(User user)
+		{
+			return new Dictionary<string, object> { { "park_main_unit_id", user.parkMainUnit } };
+		}
+
+		[Answers("unit/edit/positionSingle", "unit/edit/positionAll", "unit/edit/breakup", "unit/edit/name", "unit/edit/main")]
+		string ParkUnitEdit(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int unitId = command == "unit/edit/main" ? Number(action, "main_unit_id") : Number(action, "unit_id");
+			if (unitId <= ParkUnitBase) return null;
+			StartPark(user);
+			if (!user.parkUnits.TryGetValue(unitId, out var placed)) return Error(STATUS_ERROR, "UNIT_NOT_FOUND", "1");
+			var wanted = new Dictionary<int, int>(placed);
+			switch (command)
+			{
+			case "unit/edit/positionSingle":
+				int card = Number(action, "item_id"), no = Number(action, "position_no");
+				if (card != 0) foreach (var p in wanted.Where(p => p.Value == card).ToList()) wanted.Remove(p.Key);
+				wanted[no] = card;
+				break;
+			case "unit/edit/positionAll":
+				wanted.Clear();
+				if (action.TryGetProperty("position", out JsonElement positions) && positions.ValueKind == JsonValueKind.Array)
+					foreach (JsonElement p in positions.EnumerateArray()) wanted[Number(p, "position_no")] = Number(p, "item_id");
+				break;
+			case "unit/edit/breakup":
+				if (unitId == user.parkMainUnit) return Error(STATUS_ERROR, "UNIT_MAIN_BREAKUP", "1");
+				wanted.Clear();
+				break;
+			case "unit/edit/name":
+				string name = Text(action, "unit_name");
+				if (string.IsNullOrEmpty(name)) return Error(STATUS_ERROR, "UNIT_NAME_EMPTY", "1");
+				user.parkUnitNames[unitId] = name;
+				return Answer(user, result, true);
+			case "unit/edit/main":
+				if (placed.GetValueOrDefault(3) == 0 || placed.GetValueOrDefault(4) == 0) return Error(STATUS_ERROR, "UNIT_CENTER_NOT_SET", "1");
+				user.parkMainUnit = unitId;
+				result["main_unit_id"] = unitId;
+				return Answer(user, result, true);
+			}
+			var cards = wanted.Values.Where(c => c != 0).ToList();
+			if (wanted.Keys.Any(k => k < 1 || k > 6) || cards.Any(c => !user.cards.Contains(c)) || cards.Distinct().Count() != cards.Count)
+				return Error(STATUS_ERROR, "UNIT_POSITION_INVALID", "1");
+			if (unitId == user.parkMainUnit && new[] { 3, 4 }.Any(no => placed.ContainsKey(no) && wanted.GetValueOrDefault(no) == 0))
+				return Error(STATUS_ERROR, "UNIT_CENTER_NOT_SET", "1");
+			placed.Clear();
+			foreach (var p in wanted) if (p.Value != 0) placed[p.Key] = p.Value;
 			return Answer(user, result, true);
 		}
 

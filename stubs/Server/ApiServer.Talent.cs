@@ -124,6 +124,7 @@ namespace Server
 		string UnitEdit(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
 			int unitId = command == "unit/edit/main" ? Number(action, "main_unit_id") : Number(action, "unit_id");
+			if (unitId > ParkUnitBase) return null;   // a park unit: the run game's (ApiServer.RunGame.cs)
 			if (unitId < 1 || unitId > user.units.Count) return Error(STATUS_ERROR, "UNIT_NOT_FOUND", "1");
 			Dictionary<int, int> placed;
 			if (!user.unitCards.TryGetValue(unitId, out placed)) user.unitCards[unitId] = placed = new Dictionary<int, int>();

@@ -417,7 +417,7 @@ namespace Server
 				case "park/top":
 					result["is_first_enter"] = !current.parkEntered;
 					current.parkEntered = true;
-					result["shop_park_play_ticket"] = ParkTicketShop(current);
+					ParkTop(current, result);
 					return Answer(current, result);
 				}
 				if (commands.TryGetValue(apiName.TrimEnd('/'), out var handlers))
