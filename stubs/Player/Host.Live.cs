@@ -14,6 +14,14 @@
 // consumes the trigger; its "decideRandom" clip (a random pick played) calls AnimConfilmRandomMusic
 // (the song drawn shown) and ends with AnimDecideRandomMusic (on to the spot select). The spot select's row (Prefabs/Map/Parts/SpotDataView_Live) holds its view,
 // LiveSpotDataView (the live spot select takes its rows as that SpotDataView).
+// The prefabs named otherwise than the class their loader casts to: the song select's ranking
+// (Prefabs/Modal/Live/RankingModal: LiveRankingModalController), the option's timing check (TuningModal:
+// OtoTimingCheckModal), the spot select's reward list and refresh (SpotItemListModal:
+// SpotRewardListModalController, SpotItemRefreshConsumeModal: SpotRefreshCheckModalController) and drop
+// rows (Prefabs/Map/Parts/DropItemView: LiveSpotDropItemView), the result's item rows (LiveGetItemDataView:
+// LiveResultGetItemDataView), event item and special drama modals (EventItemResultGetModal:
+// EventItemGetModalController, SpDramaReleaseModal: LiveSpDramaReleaseModal), the song shop's sort and
+// filter (MusicShopSortFilterModal: MusicSortFilterModalController).
 // The result page (LiveResultPanelController): the played song's view holds the group tags' sprites
 // as the song select's do; the grade's figure (Prefabs/Live/Parts/ResultRank_<grade>, one a grade
 // the server sends) is a PrefabBehaviour; the cards' exp gauge (Prefabs/Live/Parts/CardExpView)
@@ -36,6 +44,15 @@ namespace Player
 		{
 			PrefabParts["SpotDataView_Live"] = new[] { typeof(LiveSpotDataView) };
 			PrefabParts["CardExpView"] = new[] { typeof(CardExpDataView) };
+			PrefabParts["RankingModal"] = new[] { typeof(LiveRankingModalController) };
+			PrefabParts["TuningModal"] = new[] { typeof(OtoTimingCheckModal) };
+			PrefabParts["SpotItemListModal"] = new[] { typeof(SpotRewardListModalController) };
+			PrefabParts["SpotItemRefreshConsumeModal"] = new[] { typeof(SpotRefreshCheckModalController) };
+			PrefabParts["DropItemView"] = new[] { typeof(LiveSpotDropItemView) };
+			PrefabParts["LiveGetItemDataView"] = new[] { typeof(LiveResultGetItemDataView) };
+			PrefabParts["EventItemResultGetModal"] = new[] { typeof(EventItemGetModalController) };
+			PrefabParts["SpDramaReleaseModal"] = new[] { typeof(LiveSpDramaReleaseModal) };
+			PrefabParts["MusicShopSortFilterModal"] = new[] { typeof(MusicSortFilterModalController) };
 			foreach (string grade in AppDefine.SERVER_LIVE_RANK.Values.Select(rank => rank.ToString())) PrefabParts["ResultRank_" + grade] = new[] { typeof(PrefabBehaviour) };
 			HiddenParts[LiveMusicSelect] = "loopComponent";
 			PrefabArrays.Add((LiveMusicSelect, "detailMusicView.tagSpList", 3));

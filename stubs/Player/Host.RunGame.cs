@@ -11,7 +11,9 @@
 // (Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitDataView) holds its six card slots' holders, a slot's
 // card view (MeltaniaLandUnitCardDataView) the attribute backs (5) and SD backgrounds' colours (5);
 // the park's card list (Prefabs/MeltaniaLand/Parts/MeltanialandCardListDataView) carries
-// MeltaniaLandCardListDataView; LAND_UNIT_TOP and RUNGAME_UNIT_SELECT have their centring on their
+// MeltaniaLandCardListDataView; the park's bonus list (Prefabs/Modal/MeltaniaLand/MeltaniaLandSpecificListModal)
+// MeltaniaLandSpecifiListcModalController, its rows (MeltaniaLandSpecificTopGroupDataView,
+// MeltaniaLandSpecificTopIconDataView, MeltaniaLanfSpecificGroupDataView) their views; LAND_UNIT_TOP and RUNGAME_UNIT_SELECT have their centring on their
 // unit list's scroll content, which scrolls sideways (as the unit top's); the result top's song view holds its group
 // tags' sprites (solo, duet, group: MusicDataView.Init indexes them), the last result's score view its
 // clear and failed marks (CLEAR_JUDGE indexes them). Each frame, the clip events: RunGame's screen
@@ -40,6 +42,10 @@ namespace Player
 			PrefabParts["RungameModalPause"] = new[] { typeof(RungameModalPauseMenu) };
 			PrefabParts["RungameGiveUpConfilmModal"] = new[] { typeof(RungameGiveUpConfirmModal) };
 			PrefabParts["MeltanialandCardListDataView"] = new[] { typeof(MeltaniaLandCardListDataView) };
+			PrefabParts["MeltaniaLandSpecificListModal"] = new[] { typeof(MeltaniaLandSpecifiListcModalController) };
+			PrefabParts["MeltaniaLandSpecificTopGroupDataView"] = new[] { typeof(SpecificTopGroupDataView) };
+			PrefabParts["MeltaniaLandSpecificTopIconDataView"] = new[] { typeof(SpecificGroupDataView) };
+			PrefabParts["MeltaniaLanfSpecificGroupDataView"] = new[] { typeof(SpecificGroupDataView) };
 			foreach (string grade in new[] { "S", "A", "B", "C" }) PrefabParts["ResultRank_" + grade] = new[] { typeof(PrefabBehaviour) };
 			PrefabArrays.Add(("Prefabs/Panel/RUNGAME_RESULT/RungameTopResultPanelController", "playedLiveDataView.musicDataView.tagSpList", 3));
 			PrefabArrays.Add(("Prefabs/Panel/RUNGAME_RESULT/RungameLastResultPanelController", "scoreView.resultMarkSprites", 2));
