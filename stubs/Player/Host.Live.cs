@@ -11,8 +11,17 @@
 // difficulty and takes them so ordered; the carnival mode's lives use the same displayer).
 // musicChangeAnimator's "musicChanged" state calls AnimUpdateStageInfo (the centred song's info and
 // difficulties shown): the host sends it when the panel sets the trigger, and the transition
-// consumes the trigger. The spot select's row (Prefabs/Map/Parts/SpotDataView_Live) holds its view,
+// consumes the trigger; its "decideRandom" clip (a random pick played) calls AnimConfilmRandomMusic
+// (the song drawn shown) and ends with AnimDecideRandomMusic (on to the spot select). The spot select's row (Prefabs/Map/Parts/SpotDataView_Live) holds its view,
 // LiveSpotDataView (the live spot select takes its rows as that SpotDataView).
+// The prefabs named otherwise than the class their loader casts to: the song select's ranking
+// (Prefabs/Modal/Live/RankingModal: LiveRankingModalController), the option's timing check (TuningModal:
+// OtoTimingCheckModal), the spot select's reward list and refresh (SpotItemListModal:
+// SpotRewardListModalController, SpotItemRefreshConsumeModal: SpotRefreshCheckModalController) and drop
+// rows (Prefabs/Map/Parts/DropItemView: LiveSpotDropItemView), the result's item rows (LiveGetItemDataView:
+// LiveResultGetItemDataView), event item and special drama modals (EventItemResultGetModal:
+// EventItemGetModalController, SpDramaReleaseModal: LiveSpDramaReleaseModal), the song shop's sort and
+// filter (MusicShopSortFilterModal: MusicSortFilterModalController).
 // The result page (LiveResultPanelController): the played song's view holds the group tags' sprites
 // as the song select's do; the grade's figure (Prefabs/Live/Parts/ResultRank_<grade>, one a grade
 // the server sends) is a PrefabBehaviour; the cards' exp gauge (Prefabs/Live/Parts/CardExpView)
@@ -35,6 +44,15 @@ namespace Player
 		{
 			PrefabParts["SpotDataView_Live"] = new[] { typeof(LiveSpotDataView) };
 			PrefabParts["CardExpView"] = new[] { typeof(CardExpDataView) };
+			PrefabParts["RankingModal"] = new[] { typeof(LiveRankingModalController) };
+			PrefabParts["TuningModal"] = new[] { typeof(OtoTimingCheckModal) };
+			PrefabParts["SpotItemListModal"] = new[] { typeof(SpotRewardListModalController) };
+			PrefabParts["SpotItemRefreshConsumeModal"] = new[] { typeof(SpotRefreshCheckModalController) };
+			PrefabParts["DropItemView"] = new[] { typeof(LiveSpotDropItemView) };
+			PrefabParts["LiveGetItemDataView"] = new[] { typeof(LiveResultGetItemDataView) };
+			PrefabParts["EventItemResultGetModal"] = new[] { typeof(EventItemGetModalController) };
+			PrefabParts["SpDramaReleaseModal"] = new[] { typeof(LiveSpDramaReleaseModal) };
+			PrefabParts["MusicShopSortFilterModal"] = new[] { typeof(MusicSortFilterModalController) };
 			foreach (string grade in AppDefine.SERVER_LIVE_RANK.Values.Select(rank => rank.ToString())) PrefabParts["ResultRank_" + grade] = new[] { typeof(PrefabBehaviour) };
 			HiddenParts[LiveMusicSelect] = "loopComponent";
 			PrefabArrays.Add((LiveMusicSelect, "detailMusicView.tagSpList", 3));
@@ -60,12 +78,18 @@ namespace Player
 				loop.GetComponent<InfiniteScroll>().itemBase = (RectTransform)item.transform;
 			}
 
-			// The change clip's event: the song's info follows the centred song.
+			// The change clip's event: the song's info follows the centred song; the random pick's clip shows the song drawn (AnimConfilmRandomMusic), then ends with AnimDecideRandomMusic (on to the spot select).
 			EachFrame.Add(() =>
 			{
 				foreach (var select in Object.FindObjectsOfType<LiveMusicSelectPanelController>())
 				{
 					var animator = (Animator)Field(select, "musicChangeAnimator");
+					if (animator != null && animator.GetBool("decideRandom"))
+					{
+						animator.SetBool("decideRandom", false);
+						select.AnimConfilmRandomMusic();
+						select.AnimDecideRandomMusic();
+					}
 					if (animator == null || !animator.GetBool("musicChanged")) continue;
 					animator.SetBool("musicChanged", false);
 					select.AnimUpdateStageInfo();

@@ -3,9 +3,14 @@
 // records, its land tickets (consumable 110001) and land points (consumable 120001)) and the
 // published master data (m_live).
 // A new user holds NewUserLandTickets tickets, can play NewUserParkLives in the run game and holds
-// one park unit (unit id UNIT_ID_MELTANIALAND_BASE + 1, the park's main unit) with
-// NewUserParkUnitCards placed in it (the cards given to the user when it does not hold them);
-// Host.StartServer sets these. The park units are sent with the main units in user_data (user_unit).
+// NewUserParkUnits park units (unit ids UNIT_ID_MELTANIALAND_BASE + 1, 2 ...; the first the park's
+// main unit) with NewUserParkUnitCards placed in the first (the cards given to the user when it does
+// not hold them); Host.StartServer sets these. The park units are sent with the main units in
+// user_data (user_unit); park/top and park/atraction/top send the park's main unit (park_user_data).
+// unit/edit/positionSingle, positionAll, breakup, name and main with a park unit's id edit the park
+//   units as the talent group's answers edit the main units (a held card in one position of a unit, the
+//   park's main unit keeps both centres and is not broken up; main: a unit with both centres becomes
+//   the park's main unit, answered as main_unit_id); other unit ids are the talent group's.
 // park/atraction/top (park_atraction_id) sends the park's songs as the run game's lives (playable,
 //   or played with their best score, combo, plays and clears), the park's main unit
 //   (park_user_data), the user's last fortune (last_fortune_result, empty when none was drawn; the
@@ -17,10 +22,17 @@
 //   counts as text) counts the play: the grade by the live's m_live borders (S, A, B; below: C, as
 //   the run game's result knows no D), the score as sent (score_base; no bonus: score_add 0), land
 //   points to the user (park_point_base: a point for each note caught, great or good; no reward),
-//   the song's record; it answers the grade, the score and points, the song's record (live_data),
-//   no exp and no items, with user_data. A token that is not the one live/start gave is refused; a
+//   the song's record (a clear only at the S border or above, where the result shows its clear
+//   mark); it answers the grade, the score and points, the song's record (live_data), no exp and
+//   no items, with user_data. A token that is not the one live/start gave is refused; a
 //   token is used once.
 // Without park_atraction_id both commands are the live's (another group's).
+// The land tickets' shop: the m_shop_item row of shop type 6 (LAND_TICKET) on sale now, sent with the
+//   user's bought count as shop_park_play_ticket by park/top (LAND_TOP keeps it for the ticket modal).
+//   shop/buy/parkPlayTicket (shop_item_id, count) buys count times: spends the row's payment (jewels)
+//   and gives its m_shop_item_pack items, refused past buy_count_max, without enough to pay, or past
+//   the tickets a user may hold (m_define park_play_ticket_distribute_max_num, else 3, as the client
+//   counts); it answers shop_park_play_ticket with user_data (the tickets, the jewels).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,11 +46,15 @@ namespace Server
 		public int NewUserLandTickets;
 		/// <summary>The lives (m_live ids) a new user can play in the park's run game.</summary>
 		public readonly List<int> NewUserParkLives = new List<int>();
+		/// <summary>How many park units a new user holds (the first the park's main unit).</summary>
+		public int NewUserParkUnits = 1;
 		/// <summary>The cards in a new user's park unit: position no (1-6) to card id.</summary>
 		public readonly Dictionary<int, int> NewUserParkUnitCards = new Dictionary<int, int>();
 
 		const int LandTicket = 110001;
 		const int LandPoint = 120001;
+		/// <summary>AppDefine.SHOP_TYPE.LAND_TICKET: the land tickets' shop rows of m_shop_item.</summary>
+		const int LandTicketShopType = 6;
 		/// <summary>AppDefine.UNIT_ID_MELTANIALAND_BASE: park unit ids are this plus 1, 2 ...</summary>
 		const int ParkUnitBase = 1000;
 
@@ -50,6 +66,10 @@ namespace Server
 			public readonly List<int> parkLives = new List<int>();
 			/// <summary>The park units: unit id (from ParkUnitBase + 1) to position no to card id.</summary>
 			public readonly SortedDictionary<int, Dictionary<int, int>> parkUnits = new SortedDictionary<int, Dictionary<int, int>>();
+			/// <summary>The park's main unit (a park unit id).</summary>
+			public int parkMainUnit;
+			/// <summary>The park units' names given (unit id to name).</summary>
+			public readonly Dictionary<int, string> parkUnitNames = new Dictionary<int, string>();
 			/// <summary>The park's records of the lives played (m_live id to it).</summary>
 			public readonly Dictionary<int, ParkRecord> parkRecords = new Dictionary<int, ParkRecord>();
 			/// <summary>The run game's play that live/start began and live/result has not counted yet; null: none.</summary>
@@ -86,6 +106,8 @@ namespace Server
 				unit[placed.Key] = placed.Value;
 			}
 			user.parkUnits[ParkUnitBase + 1] = unit;
+			for (int id = ParkUnitBase + 2; id <= ParkUnitBase + NewUserParkUnits; id++) user.parkUnits[id] = new Dictionary<int, int>();
+			user.parkMainUnit = ParkUnitBase + 1;
 			return true;
 		}
 
@@ -103,7 +125,7 @@ namespace Server
 			{
 				var positions = new List<object>();
 				for (int no = 1; no <= 6; no++) positions.Add(new Dictionary<string, object> { { "position_no", no }, { "item_id", unit.Value.TryGetValue(no, out int card) ? card : 0 } });
-				units.Add(new Dictionary<string, object> { { "unit_id", unit.Key }, { "unit_name", string.Empty }, { "position", positions } });
+				units.Add(new Dictionary<string, object> { { "unit_id", unit.Key }, { "unit_name", user.parkUnitNames.GetValueOrDefault(unit.Key, string.Empty) }, { "position", positions } });
 			}
 		}
 
@@ -112,7 +134,7 @@ namespace Server
 		{
 			StartPark(user);
 			result["runner_live"] = new Dictionary<string, object> { { "live_user_data", user.parkLives.Select(id => ParkLiveData(user, id)).ToList() } };
-			result["park_user_data"] = new Dictionary<string, object> { { "park_main_unit_id", user.parkUnits.Count > 0 ? user.parkUnits.Keys.First() : 0 } };
+			result["park_user_data"] = ParkUserData(user);
 			var last = MasterRows("m_park_fortune").FirstOrDefault(row => row["fortune_id"].GetInt32() == user.lastFortune);
 			result["last_fortune_result"] = last != null ? Fortune(last) : new Dictionary<string, object>();
 			result["get_main_story_ids"] = new object[0];
@@ -147,7 +169,8 @@ namespace Server
 			record.maxScore = Math.Max(record.maxScore, score);
 			record.maxCombo = Math.Max(record.maxCombo, combo);
 			record.playCount++;
-			record.clearCount++;
+			// A clear is a score at the S border or above (the result's clear mark: RungameResultScoreView).
+			if (score >= live["s_grade_min_score"].GetInt32()) record.clearCount++;
 			int points = Count(action, "perfect") + Count(action, "good");
 			Give(user, LandPoint, points);
 			string grade = "C";
@@ -161,6 +184,95 @@ namespace Server
 			result["virtual_money_num"] = 0;
 			result["get_items"] = new Dictionary<string, object> { { "item", new object[0] }, { "closeness", new object[0] }, { "friendship", new object[0] } };
 			result["live_data"] = ParkLiveData(user, liveId);
+			return Answer(user, result, true);
+		}
+
+		/// <summary>What park/top sends of the park: the land tickets' shop and the park's main unit.</summary>
+		void ParkTop(User user, Dictionary<string, object> result)
+		{
+			StartPark(user);
+			result["shop_park_play_ticket"] = ParkTicketShop(user);
+			result["park_user_data"] = ParkUserData(user);
+		}
+
+		static Dictionary<string, object> ParkUserData(User user)
+		{
+			return new Dictionary<string, object> { { "park_main_unit_id", user.parkMainUnit } };
+		}
+
+		[Answers("unit/edit/positionSingle", "unit/edit/positionAll", "unit/edit/breakup", "unit/edit/name", "unit/edit/main")]
+		string ParkUnitEdit(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int unitId = command == "unit/edit/main" ? Number(action, "main_unit_id") : Number(action, "unit_id");
+			if (unitId <= ParkUnitBase) return null;
+			StartPark(user);
+			if (!user.parkUnits.TryGetValue(unitId, out var placed)) return Error(STATUS_ERROR, "UNIT_NOT_FOUND", "1");
+			var wanted = new Dictionary<int, int>(placed);
+			switch (command)
+			{
+			case "unit/edit/positionSingle":
+				int card = Number(action, "item_id"), no = Number(action, "position_no");
+				if (card != 0) foreach (var p in wanted.Where(p => p.Value == card).ToList()) wanted.Remove(p.Key);
+				wanted[no] = card;
+				break;
+			case "unit/edit/positionAll":
+				wanted.Clear();
+				if (action.TryGetProperty("position", out JsonElement positions) && positions.ValueKind == JsonValueKind.Array)
+					foreach (JsonElement p in positions.EnumerateArray()) wanted[Number(p, "position_no")] = Number(p, "item_id");
+				break;
+			case "unit/edit/breakup":
+				if (unitId == user.parkMainUnit) return Error(STATUS_ERROR, "UNIT_MAIN_BREAKUP", "1");
+				wanted.Clear();
+				break;
+			case "unit/edit/name":
+				string name = Text(action, "unit_name");
+				if (string.IsNullOrEmpty(name)) return Error(STATUS_ERROR, "UNIT_NAME_EMPTY", "1");
+				user.parkUnitNames[unitId] = name;
+				return Answer(user, result, true);
+			case "unit/edit/main":
+				if (placed.GetValueOrDefault(3) == 0 || placed.GetValueOrDefault(4) == 0) return Error(STATUS_ERROR, "UNIT_CENTER_NOT_SET", "1");
+				user.parkMainUnit = unitId;
+				result["main_unit_id"] = unitId;
+				return Answer(user, result, true);
+			}
+			var cards = wanted.Values.Where(c => c != 0).ToList();
+			if (wanted.Keys.Any(k => k < 1 || k > 6) || cards.Any(c => !user.cards.Contains(c)) || cards.Distinct().Count() != cards.Count)
+				return Error(STATUS_ERROR, "UNIT_POSITION_INVALID", "1");
+			if (unitId == user.parkMainUnit && new[] { 3, 4 }.Any(no => placed.ContainsKey(no) && wanted.GetValueOrDefault(no) == 0))
+				return Error(STATUS_ERROR, "UNIT_CENTER_NOT_SET", "1");
+			placed.Clear();
+			foreach (var p in wanted) if (p.Value != 0) placed[p.Key] = p.Value;
+			return Answer(user, result, true);
+		}
+
+		/// <summary>The land tickets' shop row on sale now with the user's bought count (shop_park_play_ticket); empty when none is on sale.</summary>
+		Dictionary<string, object> ParkTicketShop(User user)
+		{
+			var row = ShopItems(LandTicketShopType).FirstOrDefault();
+			if (row == null) return new Dictionary<string, object>();
+			int id = row["shop_item_id"].GetInt32();
+			return new Dictionary<string, object> { { "shop_item_id", id }, { "bought_count", user.shopBought.GetValueOrDefault(id) } };
+		}
+
+		[Answers("shop/buy/parkPlayTicket")]
+		string BuyParkTickets(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			StartPark(user);
+			int id = Number(action, "shop_item_id"), count = Number(action, "count");
+			var row = ShopItems(LandTicketShopType).FirstOrDefault(r => r["shop_item_id"].GetInt32() == id);
+			if (row == null || count < 1) return Error(STATUS_ERROR, "SHOP_ITEM_NOT_FOUND", "1");
+			int max = row["buy_count_max"].GetInt32(), bought = user.shopBought.GetValueOrDefault(id);
+			int payItem = row["payment_item_id"].GetInt32(), price = row["payment_item_num"].GetInt32() * count;
+			var packs = MasterRows("m_shop_item_pack").Where(p => p["shop_item_pack_id"].GetInt32() == row["shop_item_pack_id"].GetInt32()).ToList();
+			var define = MasterRows("m_define").FirstOrDefault(r => r["name"].GetString() == "park_play_ticket_distribute_max_num");
+			int tickets = packs.Where(p => p["item_id"].GetInt32() == LandTicket).Sum(p => p["num"].GetInt32()) * count;
+			if (max > 0 && bought + count > max) return Error(STATUS_ERROR, "SHOP_BUY_LIMIT", "1");
+			if (Held(user, payItem) < price) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
+			if (user.consumableItems.GetValueOrDefault(LandTicket) + tickets > (define != null ? int.Parse(define["value"].GetString()) : 3)) return Error(STATUS_ERROR, "ITEM_OVER", "1");
+			Spend(user, payItem, price, "ショップ");
+			user.shopBought[id] = bought + count;
+			foreach (var pack in packs) Give(user, pack["item_id"].GetInt32(), pack["num"].GetInt32() * count);
+			result["shop_park_play_ticket"] = ParkTicketShop(user);
 			return Answer(user, result, true);
 		}
 

@@ -417,6 +417,7 @@ namespace Server
 				case "park/top":
 					result["is_first_enter"] = !current.parkEntered;
 					current.parkEntered = true;
+					ParkTop(current, result);
 					return Answer(current, result);
 				}
 				if (commands.TryGetValue(apiName.TrimEnd('/'), out var handlers))
