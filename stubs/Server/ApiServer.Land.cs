@@ -23,7 +23,7 @@ namespace Server
 		string FortuneDraw(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
 			StartApartment(user);
-			if (user.consumableItems.GetValueOrDefault(FortuneTicket) < 1) return Error(STATUS_ERROR, "ITEM_SHORTAGE", "101201");
+			if (user.consumableItems.GetValueOrDefault(FortuneTicket) < 1) return Error(STATUS_ERROR, "ITEM_SHORTAGE", "1");
 			var fortunes = MasterRows("m_park_fortune");
 			int total = 0;
 			foreach (var row in fortunes) total += row["rate"].GetInt32();

@@ -125,7 +125,7 @@ namespace Server
 				return Error(STATUS_ERROR, "LIVE_UNIT_CENTER_NOT_SET", "108937");
 			int cost = live["consume_ap"].GetInt32() * Math.Max(Number(action, "consume_times"), 1);
 			RecoverAp(user);
-			if (user.ap < cost) return Error(STATUS_ERROR, "USER_AP_SHORTAGE", "101202");
+			if (user.ap < cost) return Error(STATUS_ERROR, "USER_AP_SHORTAGE", "1");
 			if (user.ap >= user.apMax) user.apUpdated = DateTime.Now;
 			user.ap -= cost;
 			user.play = new LivePlay { token = Guid.NewGuid().ToString("N"), liveId = liveId, unitId = unitId, spotId = Number(action, "spot_id") };

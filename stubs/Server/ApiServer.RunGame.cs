@@ -154,7 +154,7 @@ namespace Server
 				int unitId = Number(action, "unit_id");
 				if (!user.parkUnits.TryGetValue(unitId, out var placed) || !placed.ContainsKey(3) || !placed.ContainsKey(4))
 					return Error(STATUS_ERROR, "LIVE_UNIT_CENTER_NOT_SET", "108937");
-				if (user.consumableItems.GetValueOrDefault(LandTicket) < 1) return Error(STATUS_ERROR, "ITEM_SHORTAGE", "101201");
+				if (user.consumableItems.GetValueOrDefault(LandTicket) < 1) return Error(STATUS_ERROR, "ITEM_SHORTAGE", "1");
 				user.consumableItems[LandTicket]--;
 				user.parkPlay = new ParkPlay { token = Guid.NewGuid().ToString("N"), liveId = liveId, unitId = unitId };
 				result["token"] = user.parkPlay.token;
