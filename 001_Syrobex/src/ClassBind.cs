@@ -304,7 +304,7 @@ public class LiveBonusGroupApiData
 		this.bonusGroupIds = new List<int>();
 		if (appData.ContainsKey("bonus_group"))
 		{
-			foreach (var bonusGroup in appData["bonus_group"].getArray)
+			foreach (AppData bonusGroup in appData["bonus_group"].getArray)
 				this.bonusGroupIds.Add((int)bonusGroup);
 		}
 		appData.GetData("bonus_luck_point", val => this.bonusLuckPoint = (int) val);
@@ -577,13 +577,13 @@ public class LiveResultApiData
 			if (appData["missions"].ContainsKey("newClearMission"))
 			{
 				// New クリアしたミッションを格納
-				foreach (var it in appData["missions"]["newClearMission"].getArray)
+				foreach (AppData it in appData["missions"]["newClearMission"].getArray)
 					this.newClearedMissionIds.Add((int)it);
 			}
 			// ミッションクリアしている状態のミッションIdをすべて格納
 			if (appData["missions"].ContainsKey("cleardMission"))
 			{
-				foreach (var it in appData["missions"]["cleardMission"].getArray)
+				foreach (AppData it in appData["missions"]["cleardMission"].getArray)
 					this.clearedMissionIds.Add((int)it);
 			}
 		}
@@ -592,7 +592,7 @@ public class LiveResultApiData
 		this.getMainStoryIds = new List<int>();
 		if (appData.ContainsKey("get_main_story_ids"))
 		{
-			foreach (var it in appData["get_main_story_ids"].getArray)
+			foreach (AppData it in appData["get_main_story_ids"].getArray)
 			{
 				this.getMainStoryIds.Add((int)it);
 			}

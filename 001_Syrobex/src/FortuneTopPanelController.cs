@@ -141,7 +141,7 @@ public class FortuneTopPanelController : PanelController {
                 this.lastFortuneData = new FortuneData(apiAction["last_fortune_result"]);
             }
             if (apiAction.ContainsKey("get_main_story_ids")) {
-                foreach (var storyId in apiAction["get_main_story_ids"].getArray) {
+                foreach (AppData storyId in apiAction["get_main_story_ids"].getArray) {
                     storyIdList.Add((int)storyId);
                 }
             }

@@ -276,7 +276,7 @@ public class MissionModalController : ModalController
     {
         var nos = new List<int>();
 
-        foreach(var no in missionNos["mission_nos"].getArray) {
+        foreach(AppData no in missionNos["mission_nos"].getArray) {
             nos.Add((int)no);
         }
 

@@ -79,7 +79,7 @@ public class UserEventData : BaseUserData
             // Cleared only when the key is present, so a response without it keeps the previously
             // received ids.
             this.recievedPointRewardIds.Clear();
-            foreach(var wk in appData["recieved_point_reward_ids"].getArray)
+            foreach(AppData wk in appData["recieved_point_reward_ids"].getArray)
             {
                 this.recievedPointRewardIds.Add((int)wk);
             }
@@ -87,7 +87,7 @@ public class UserEventData : BaseUserData
         if (appData.ContainsKey("recieved_total_point_reward_ids"))
         {
             this.recievedTotalPointRewradIds.Clear();
-            foreach (var wk in appData["recieved_total_point_reward_ids"].getArray)
+            foreach (AppData wk in appData["recieved_total_point_reward_ids"].getArray)
             {
                 this.recievedTotalPointRewradIds.Add((int)wk);
             }
@@ -97,7 +97,7 @@ public class UserEventData : BaseUserData
         this.clearPointRewardIds = new List<int>();
         if (appData.ContainsKey("clear_point_reward"))
         {
-            foreach (var wk in appData["clear_point_reward"].getArray)
+            foreach (AppData wk in appData["clear_point_reward"].getArray)
             {
                 this.clearPointRewardIds.Add((int)wk);
             }
@@ -106,7 +106,7 @@ public class UserEventData : BaseUserData
         this.getMainStoryIds = new List<int>();
         if (appData.ContainsKey("get_main_story_ids"))
         {
-            foreach (var wk in appData["get_main_story_ids"].getArray)
+            foreach (AppData wk in appData["get_main_story_ids"].getArray)
             {
                 this.getMainStoryIds.Add((int)wk);
             }

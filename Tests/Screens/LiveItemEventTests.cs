@@ -57,6 +57,15 @@ public class LiveItemEventTests
 			Assert.Equal(drinks + 2, user.consumableItems[101]);
 			Assert.Equal(new[] { 301 }, user.pointRewards[3]);
 			Assert.Equal("受取済み", Field<UnityEngine.UI.Text>(Row(301), "txtRewardGetAfter").text);
+			// The top again (event/001/top sends the reward received): it opens.
+			var got = Object.FindObjectOfType<EventRewardGetModalController>();
+			PlayerLoop.RunFrames(30);
+			TapLater(Field<ButtonComponent>(got, "cancelButton"));
+			Assert.True(PlayerLoop.RunUntil(() => got == null, 600), "the reward got did not close");
+			PlayerLoop.RunFrames(30);
+			TapLater(Field<ButtonComponent>(AppSceneManager.CurrentScene<AppScene>().headerCtrl, "backButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_TOP" && Object.FindObjectOfType<LiveItemEventBase>() is LiveItemEventBase t && !t.cantTransition, 1200), Page());
+			Assert.Equal("60", RunningGame.TextOf("txtNowPt"));
 		});
 	}
 

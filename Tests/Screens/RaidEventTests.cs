@@ -83,6 +83,14 @@ public class RaidEventTests
 			Assert.True(Field<GameObject>(row, "gmoRewardGetAfter").activeSelf);
 			var user = server.FindUser(LoginManager.GetUuid());
 			Assert.Equal((2, true), (user.consumableItems[101001], user.totalRewardsReceived.Contains(501)));
+			// The top again (event/005/top sends the reward received): it opens.
+			PlayerLoop.RunFrames(30);
+			TapLater(Field<ButtonComponent>(got, "cancelButton"));
+			Assert.True(PlayerLoop.RunUntil(() => got == null, 600), "the reward got did not close");
+			PlayerLoop.RunFrames(30);
+			TapLater(Field<ButtonComponent>(AppSceneManager.CurrentScene<AppScene>().headerCtrl, "backButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_TOP" && Object.FindObjectOfType<LiveRaidEvent>() is LiveRaidEvent top && !top.cantTransition, 1200), Page());
+			Assert.Equal("120", RunningGame.TextOf("nowTotalEventPt"));
 		});
 	}
 
