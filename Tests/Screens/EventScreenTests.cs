@@ -93,6 +93,23 @@ public class EventScreenTests
 			Assert.Equal(49, user.ap);
 			Assert.Equal(user.sugoroku[2].cell, Field<int>(Object.FindObjectOfType<SugorokuMapView>(), "pos"));
 			Assert.InRange(user.sugoroku[2].cell, 1, 6);
+
+			// On past the goal (the last of m_event_sugoroku_cell's ten cells): its effect's tap screen tapped, the board starts lap 2 and gives back the header and the dice.
+			for (int throws = 2; user.sugoroku[2].lap == 1 && throws <= 10; throws++)
+			{
+				Player.Host.Tap(Field<ButtonComponent>(panel, "diceButton"));
+				Assert.True(PlayerLoop.RunUntil(() => server.Received.Count(c => c == "event/002/dice") == throws && !panel.isProcess, 900), "the dice was not thrown");
+				PlayerLoop.RunFrames(30);
+			}
+			Assert.Equal((2, 0), (user.sugoroku[2].lap, user.sugoroku[2].cell));
+			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<SugorokuPanelEffectController>(), "btnTapscreen"));
+			Assert.True(PlayerLoop.RunUntil(() => Field<GameObject>(panel, "gmoDice").activeSelf && Field<HeaderController>(panel, "header").gameObject.activeSelf, 600), "the board did not start its next lap");
+			Assert.Equal("2", RunningGame.TextOf("lapCountText"));
+			int thrown = server.Received.Count(c => c == "event/002/dice");
+			TapLater(Field<ButtonComponent>(panel, "diceButton"));
+			Assert.True(PlayerLoop.RunUntil(() => server.Received.Count(c => c == "event/002/dice") == thrown + 1, 600), "the dice was not thrown on the next lap");
+			PlayerLoop.RunFrames(600);
+			Assert.Equal(user.sugoroku[2].cell, Field<int>(Object.FindObjectOfType<SugorokuMapView>(), "pos"));
 		});
 	}
 

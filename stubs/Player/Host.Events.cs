@@ -3,7 +3,9 @@
 // then taken, as the animator's transition takes it): the box event's and the live item event's tops show on showTopTrigger
 // (AnimationShowTopCallBack unlocks the top's buttons); a sugoroku die lands after its shake
 // (shakeType1Trigger..shakeType5Trigger: AnimationTargetDiceEnd) and the dice view's number shows
-// on showNumberTrigger (AnimationEnd hands the throw to the board). The piece's characters' animator
+// on showNumberTrigger (AnimationEnd hands the throw to the board); the board's lap effects end on
+// StartTrigger (AnimationStartEffectFinished: the header and the dice come back) and, the goal's
+// tap screen tapped, on GoalEndTrigger (AnimationGoalEffectFinished: the board starts the next lap). The piece's characters' animator
 // controller goes to its Walk or Run state while the piece sets that motion, else Idle.
 using System.Linq;
 using System.Reflection;
@@ -34,6 +36,8 @@ namespace Player
 			ClipEnd<LiveItemEventBase>("AnimationShowTopCallBack", "showTopTrigger");
 			ClipEnd<DiceController>("AnimationTargetDiceEnd", "shakeType1Trigger", "shakeType2Trigger", "shakeType3Trigger", "shakeType4Trigger", "shakeType5Trigger");
 			ClipEnd<DiceViewController>("AnimationEnd", "showNumberTrigger");
+			ClipEnd<SugorokuPanelEffectController>("AnimationStartEffectFinished", "StartTrigger");
+			ClipEnd<SugorokuPanelEffectController>("AnimationGoalEffectFinished", "GoalEndTrigger");
 			var characters = FieldOf(typeof(SugorokuPieceView), "sdCharaList");
 			EachFrame.Add(() =>
 			{
