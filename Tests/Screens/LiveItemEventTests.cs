@@ -9,9 +9,10 @@ using static RunningGame;
 /// The live item event (event 3, type 1) from the running program, reached from the home's event list. Its event
 /// live (the top's event live button: the song select of the event, the boost asked, the event's stage, the final
 /// confirmation, the play, LIVE_RESULT, EVENT_LIVE_RESULT) spends the new user's macarons (m_event_live's
-/// use_token_item_num, no AP) and gives the grade's event points, kept by the server: the top shows them and the
-/// ranking (EVENT_RANKING) ranks the user by them. The reward page (EVENT_REWARD) receives a point reward the
-/// points reached (m_event_point_reward, its m_event_reward_detail items given), once.
+/// use_token_item_num times the boost chosen, no AP) and gives the grade's event points times the boost, kept by the
+/// server: the top shows them and the ranking (EVENT_RANKING) ranks the user by them. The reward page (EVENT_REWARD)
+/// receives a point reward the points reached (m_event_point_reward, its m_event_reward_detail items given), once,
+/// and the top opens again after it.
 /// </summary>
 [Collection("PlayerLoop")]
 public class LiveItemEventTests
@@ -22,17 +23,17 @@ public class LiveItemEventTests
 		RunningGame.Run((server, lines) =>
 		{
 			var user = PlayEventLive(server);
-			Assert.Equal((8, 50, 60), (user.eventItems[810003], user.ap, user.eventPoints[3]));
+			Assert.Equal((6, 50, 120), (user.eventItems[810003], user.ap, user.eventPoints[3]));
 			var top = BackToTop();
-			Assert.Equal("60", RunningGame.TextOf("txtNowPt"));
+			Assert.Equal("120", RunningGame.TextOf("txtNowPt"));
 			TapLater(Field<ButtonComponent>(top, "btnRanking"));
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_RANKING" && !Syrobex.PageManager.IsProcess(), 600), Page());
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventRankingDataView>() != null, 300), "no ranking row");
 			PlayerLoop.RunFrames(30);
 			// The one user with points in the event, first (the texts as Common 1006 formats them).
 			var row = Object.FindObjectsOfType<EventRankingDataView>().Single();
-			Assert.Equal(("1pt", "Player", "60pt"), (Field<UnityEngine.UI.Text>(row, "txtRanking").text, Field<UnityEngine.UI.Text>(row, "txtUserName").text, Field<UnityEngine.UI.Text>(row, "txtTotalPt").text));
-			Assert.Equal(("1pt", "60pt"), (RunningGame.TextOf("txtMyRank"), RunningGame.TextOf("txtMyPt")));
+			Assert.Equal(("1pt", "Player", "120pt"), (Field<UnityEngine.UI.Text>(row, "txtRanking").text, Field<UnityEngine.UI.Text>(row, "txtUserName").text, Field<UnityEngine.UI.Text>(row, "txtTotalPt").text));
+			Assert.Equal(("1pt", "120pt"), (RunningGame.TextOf("txtMyRank"), RunningGame.TextOf("txtMyPt")));
 		});
 	}
 
@@ -43,7 +44,7 @@ public class LiveItemEventTests
 		{
 			var user = PlayEventLive(server);
 			var top = BackToTop();
-			Assert.Equal("60", RunningGame.TextOf("txtNowPt"));
+			Assert.Equal("120", RunningGame.TextOf("txtNowPt"));
 			TapLater(Field<ButtonComponent>(top, "btnPoint"));
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_REWARD" && !Syrobex.PageManager.IsProcess(), 600), Page());
 			// m_event_point_reward 301 (50 points: two AP drinks) is reached, 302 (150) is not.
@@ -65,7 +66,7 @@ public class LiveItemEventTests
 			PlayerLoop.RunFrames(30);
 			TapLater(Field<ButtonComponent>(AppSceneManager.CurrentScene<AppScene>().headerCtrl, "backButton"));
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_TOP" && Object.FindObjectOfType<LiveItemEventBase>() is LiveItemEventBase t && !t.cantTransition, 1200), Page());
-			Assert.Equal("60", RunningGame.TextOf("txtNowPt"));
+			Assert.Equal("120", RunningGame.TextOf("txtNowPt"));
 		});
 	}
 
@@ -74,7 +75,7 @@ public class LiveItemEventTests
 
 	static EventPtRewardDataView Row(int id) => Object.FindObjectsOfType<EventPtRewardDataView>().FirstOrDefault(v => Field<MstEventRewardData>(v, "reward")?.id == id);
 
-	/// <summary>From HOME_TOP, the live item event's top, its event live (boost x1, the event's stage) played with no note tapped, through LIVE_RESULT and EVENT_LIVE_RESULT (which shows the points got: grade C, m_event_live's 60) back to the song select; the user as the server keeps it.</summary>
+	/// <summary>From HOME_TOP, the live item event's top, its event live (boost x2 chosen: twice m_event_live's 2 macarons, the event's stage) played with no note tapped, through LIVE_RESULT and EVENT_LIVE_RESULT (which shows the points got: grade C, m_event_live's 60 twice) back to the song select; the user as the server keeps it.</summary>
 	static Server.ApiServer.User PlayEventLive(Server.ApiServer server)
 	{
 		TapLater(Field<ButtonComponent>(OpenTop(), "btnEventLive"));
@@ -83,12 +84,17 @@ public class LiveItemEventTests
 		TapLater(PageButton("playButton"));
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveEventItemBoostModalController>() is LiveEventItemBoostModalController m && m.displayed, 600), "the boost was not asked");
 		PlayerLoop.RunFrames(30);
-		TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveEventItemBoostModalController>(), "decideButton"));
+		// Boost x2: its toggle on, x1's off, the macarons it takes shown.
+		var boost = Object.FindObjectOfType<LiveEventItemBoostModalController>();
+		TapLater(Field<ButtonComponent[]>(boost, "btnBoosts")[1]);
+		Assert.Equal((false, true, "4"), (Field<UnityEngine.UI.Toggle[]>(boost, "toggleArray")[0].isOn, Field<UnityEngine.UI.Toggle[]>(boost, "toggleArray")[1].isOn, Field<UnityEngine.UI.Text>(boost, "useText").text));
+		PlayerLoop.RunFrames(30);
+		TapLater(Field<ButtonComponent>(boost, "decideButton"));
 		Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_FINAL_CONFIRMATION" && !Syrobex.PageManager.IsProcess(), 600), Page());
 		RunningGame.PlayEventLive();
 		Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_LIVE_RESULT" && !Syrobex.PageManager.IsProcess(), 600), Page());
 		PlayerLoop.RunFrames(120);
-		Assert.Equal(("60", "60"), (RunningGame.TextOf("txtEventGetPt"), RunningGame.TextOf("txtEventCumPt")));
+		Assert.Equal(("120", "120"), (RunningGame.TextOf("txtEventGetPt"), RunningGame.TextOf("txtEventCumPt")));
 		TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "screenButton"));
 		Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 600), Page());
 		return server.FindUser(LoginManager.GetUuid());

@@ -1,6 +1,7 @@
 // The host's part of the Unity player, the live item event's (event type 1): what its prefabs hold.
-// The event live's boost modal (Prefabs/Modal/Live/LiveEventItemBoostModal) holds a toggle and a
-// boost button for each boost (x1 to x3; SetEventItemData turns on the toggle of the boost kept).
+// The event live's boost modal (Prefabs/Modal/Live/LiveEventItemBoostModal) holds a toggle group of a
+// toggle for each boost (x1 to x3; SetEventItemData turns on the toggle of the boost kept), each toggle
+// the boost's button (a tap turns its boost on and the others off, and shows the macarons it takes).
 // The event live's result view (Prefabs/Event/Pages/EventLiveResultLiveItemView) holds a stand and a
 // spotlight for each of the unit's six seats; its start clip (startTrigger) ends with StartCountUp,
 // which counts the points got up and lets the screen's taps through. The reward page's receive-all
@@ -13,12 +14,13 @@ namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The live item event's parts: the event live's boost modal's toggles and boost buttons; the event live's result view's seats and its start clip; the reward page's receive-all button's Image, its rows' view and the reward got's modal; the ranking's rows' view and its page buttons' Images.</summary>
+		/// <summary>The live item event's parts: the event live's boost modal's toggle group, its toggles and their boost buttons; the event live's result view's seats and its start clip; the reward page's receive-all button's Image, its rows' view and the reward got's modal; the ranking's rows' view and its page buttons' Images.</summary>
 		[HostParts]
 		static void LiveItemEventParts()
 		{
+			PrefabParts["LiveEventItemBoostModal"] = new[] { typeof(UnityEngine.UI.ToggleGroup) };
 			PrefabArrays.Add(("Prefabs/Modal/Live/LiveEventItemBoostModal", "toggleArray", 3));
-			PrefabArrays.Add(("Prefabs/Modal/Live/LiveEventItemBoostModal", "btnBoosts", 3));
+			PrefabSharedParts.Add(("Prefabs/Modal/Live/LiveEventItemBoostModal", "btnBoosts", "toggleArray"));
 			PrefabArrays.Add(("Prefabs/Event/Pages/EventLiveResultLiveItemView", "tranSDCharaParentList", 6));
 			PrefabArrays.Add(("Prefabs/Event/Pages/EventLiveResultLiveItemView", "spotlightList", 6));
 			ClipEnd<EventLiveResultLiveItemView>("StartCountUp", "startTrigger");
