@@ -7,8 +7,8 @@ using static RunningGame;
 /// <summary>
 /// The live item event's exchange (EVENT_EXCHANGE of event 3) from the running program, reached by the event top's
 /// exchange button: its rows are the event's m_event_exchange rows, paid with the event's macarons (m_event_exchange_cost);
-/// an exchange confirmed and its effect tapped through gives the row's item, takes the macarons and counts the trade,
-/// kept by the server and shown by the row.
+/// an exchange confirmed and its effect tapped through gives the row's item (a growth item to the user's growth items),
+/// takes the macarons and counts the trade, kept by the server and shown by the row.
 /// </summary>
 [Collection("PlayerLoop")]
 public class LiveItemExchangeTests
@@ -19,13 +19,13 @@ public class LiveItemExchangeTests
 		RunningGame.Run((server, lines) =>
 		{
 			TapLater(Field<ButtonComponent>(LiveItemEventTests.OpenTop(), "exchangeButton"));
-			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_EXCHANGE" && !Syrobex.PageManager.IsProcess() && Row(4) != null, 600), Page());
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_EXCHANGE" && !Syrobex.PageManager.IsProcess() && Row(5) != null, 600), Page());
 			PlayerLoop.RunFrames(30);
-			// m_event_exchange 4: an AP drink for 3 macarons, 3 times; the new user holds 10 macarons.
-			Assert.Equal(("残り3回", "所持：10"), (Field<UnityEngine.UI.Text>(Row(4), "txtremnantNum").text, HeldText(Row(4))));
+			// m_event_exchange 5: a birthstone (a growth item) for 5 macarons, once; the new user holds 10 macarons.
+			Assert.Equal(("残り1回", "所持：10"), (Field<UnityEngine.UI.Text>(Row(5), "txtremnantNum").text, HeldText(Row(5))));
 			var user = server.FindUser(LoginManager.GetUuid());
-			int drinks = user.consumableItems.GetValueOrDefault(101);
-			TapLater(Field<ButtonComponent>(Row(4), "button"));
+			int stones = user.growthItems.GetValueOrDefault(401001);
+			TapLater(Field<ButtonComponent>(Row(5), "button"));
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveItemEventExchangeConfirmModalController>() is LiveItemEventExchangeConfirmModalController m && m.displayed, 600), "the exchange was not confirmed");
 			PlayerLoop.RunFrames(30);
 			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveItemEventExchangeConfirmModalController>(), "decideButton"));
@@ -34,9 +34,10 @@ public class LiveItemExchangeTests
 			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveItemEventExchangeEffectView>(), "tapButton"));
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveItemEventExchangeResultModalController>() is LiveItemEventExchangeResultModalController m && m.displayed, 600), "the item got was not shown");
 			var got = Field<ItemDataView>(Object.FindObjectOfType<LiveItemEventExchangeResultModalController>(), "itemDataView");
-			Assert.Equal(("APドリンク", "1"), (Field<UnityEngine.UI.Text>(got, "txtItemName").text, Field<UnityEngine.UI.Text>(got, "txtItemCount").text));
-			Assert.Equal((drinks + 1, 7, 1), (user.consumableItems[101], user.eventItems[810003], user.exchanges[4]));
-			Assert.Equal(("残り2回", "所持：7"), (Field<UnityEngine.UI.Text>(Row(4), "txtremnantNum").text, HeldText(Row(4))));
+			Assert.Equal(("1月の誕生石（SS）", "1"), (Field<UnityEngine.UI.Text>(got, "txtItemName").text, Field<UnityEngine.UI.Text>(got, "txtItemCount").text));
+			// The birthstone goes to the growth items (where the growth board reads them), not the consumables.
+			Assert.Equal((stones + 1, false, 5, 1), (user.growthItems[401001], user.consumableItems.ContainsKey(401001), user.eventItems[810003], user.exchanges[5]));
+			Assert.Equal(("残り0回", "所持：5"), (Field<UnityEngine.UI.Text>(Row(5), "txtremnantNum").text, HeldText(Row(5))));
 		});
 	}
 

@@ -1,7 +1,7 @@
 // Stand-in for the game's server, the outing's part: two of the user's characters go out to a spot
 // of m_outing_spot for the minutes of its m_outing_time (level 1); the user may shorten it with AP
 // (10 minutes an AP, as the client counts them); once it is over its result gives the spot's
-// rewards (m_outing_reward, drawn by rate, reward_num_min..max of them) into the user's items.
+// rewards (m_outing_reward, drawn by rate, reward_num_min..max of them) into the user's items (Give).
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -79,8 +79,7 @@ namespace Server
 				{
 					if ((roll -= lot["rate"].GetInt32()) >= 0) continue;
 					int id = lot["item_id"].GetInt32(), num = lot["num"].GetInt32();
-					user.consumableItems.TryGetValue(id, out int held);
-					user.consumableItems[id] = held + num;
+					Give(user, id, num);
 					items.Add(new Dictionary<string, object> { { "item_id", id }, { "num", num } });
 					break;
 				}
