@@ -18,7 +18,8 @@ using Q = OtoJudge.QUALITY;
 /// (MusicInterface.ExecMusicGame): LoadingMusic, then the rhythm game in OtoGame with the chart the
 /// server serves, whose notes the player taps on their lanes; when the song ends, live/result counts
 /// the play and the result page (LIVE_RESULT) shows its score, grade and combo, then, tapped on, the
-/// exp the server gave; the last tap ends the result (live/salvage) and leads back to the song select.
+/// exp the server gave, then the live item event's macarons that the tapped notes held (event 3 is in session);
+/// the last tap ends the result (live/salvage) and leads back to the song select.
 /// </summary>
 [Collection("PlayerLoop")]
 public class LiveScreenTests
@@ -75,7 +76,15 @@ public class LiveScreenTests
 			// Next, as a player taps it: the exp the server gave (m_live player_exp 20, the spot's 100 %) fills the gauge.
 			Assert.True(TapNextUntil(() => ResultText("playerExpGauge", "txtNowExp")?.text == "20"));
 			Assert.Equal("20", ResultText("getUserRecourceView", "txtGetExp").text);
-			// Then the cards' exp and the end of the result: back to the song select.
+			// Then the cards' exp, and the live item event's macarons that the three notes held (m_live event_token_item_num 3), collected
+			// times grade A's 2 (m_define mul_macaron_by_grade): shown, and kept by the server with the new user's 10.
+			Assert.True(TapNextUntil(() => Object.FindObjectOfType<EventItemGetModalController>() is EventItemGetModalController m && m.displayed));
+			var macarons = Object.FindObjectOfType<EventItemGetModalController>();
+			Assert.Equal((AppTextData.GetText("Common", 1006, 6), AppTextData.GetText("Common", 1006, 16)), (RunningGame.Field<Text>(macarons, "txtGetEventItemNum").text, RunningGame.Field<Text>(macarons, "txtTotalEventItemNum").text));
+			Assert.Equal(16, user.eventItems[810003]);
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(RunningGame.Field<ButtonComponent>(macarons, "cancelButton"));
+			// The end of the result: back to the song select.
 			Assert.True(TapNextUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess()), Page());
 			Assert.Equal(0, user.resultLive);
 			Assert.Equal("20", HeaderObject("txtNowExp").GetComponent<Text>().text);

@@ -9,12 +9,14 @@
 // (Prefabs/Event/Parts/EventPtRewardListDataView) carry an EventPtRewardDataView, and the modal
 // showing a reward got (Prefabs/Modal/Event/EventRewardGetModal) its controller. The ranking's rows
 // (Prefabs/Event/Parts/EventRankingListDataView) carry an EventRankingDataView, and its previous and
-// next page buttons have an Image (greyed where there is no page).
+// next page buttons have an Image (greyed where there is no page). The modal showing the macarons a
+// normal live collected (Prefabs/Modal/Event/EventItemResultGetModal) carries its controller,
+// EventItemGetModalController.
 namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The live item event's parts: the event live's boost modal's toggle group, its toggles and their boost buttons; the event live's result view's seats and its start clip; the reward page's receive-all button's Image, its rows' view and the reward got's modal; the ranking's rows' view and its page buttons' Images.</summary>
+		/// <summary>The live item event's parts: the event live's boost modal's toggle group, its toggles and their boost buttons; the event live's result view's seats and its start clip; the reward page's receive-all button's Image, its rows' view and the reward got's modal; the ranking's rows' view and its page buttons' Images; the macarons got's modal.</summary>
 		[HostParts]
 		static void LiveItemEventParts()
 		{
@@ -28,6 +30,7 @@ namespace Player
 			PrefabParts["EventPtRewardListDataView"] = new[] { typeof(EventPtRewardDataView) };
 			PrefabParts["EventRewardGetModal"] = new[] { typeof(EventRewardGetModalController) };
 			PrefabParts["EventRankingListDataView"] = new[] { typeof(EventRankingDataView) };
+			PrefabParts["EventItemResultGetModal"] = new[] { typeof(EventItemGetModalController) };
 			PrefabParts["EventRankingPanelController.btnNextRank"] = new[] { typeof(UnityEngine.UI.Image) };
 			PrefabParts["EventRankingPanelController.btnPrevRank"] = new[] { typeof(UnityEngine.UI.Image) };
 		}

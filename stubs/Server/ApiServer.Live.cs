@@ -21,7 +21,8 @@
 // live/salvage (purchase 1: buy the drops the play left behind, for live/result's virtual_money_num
 //   stones; 0: leave them) ends the counted play's result: no drops are left behind (live/result
 //   drops none), so it gets nothing and spends nothing; without a counted result it is refused.
-// Both commands sent by the park's runner game (park_atraction_id) are another group's.
+// Both commands sent by the park's runner game (park_atraction_id) are another group's; a live item
+// event's macarons that a live collects are its part (ApiServer.LiveItemEvent.cs, NormalLiveMacarons).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -131,6 +132,7 @@ namespace Server
 			result["token"] = user.play.token;
 			result["drop_items"] = new object[0];
 			result["bonus_group_data"] = new Dictionary<string, object> { { "bonus_group", new object[0] }, { "bonus_luck_point", 0 } };
+			NormalLiveMacarons(user, action, result);
 			return Answer(user, result, true);
 		}
 
@@ -169,6 +171,7 @@ namespace Server
 			result["get_items"] = new Dictionary<string, object> { { "item", new object[0] }, { "closeness", new object[0] }, { "friendship", new object[0] } };
 			result["live_data"] = LiveData(user, play.liveId);
 			user.resultLive = play.liveId;
+			NormalLiveMacarons(user, action, result);
 			return Answer(user, result, true);
 		}
 

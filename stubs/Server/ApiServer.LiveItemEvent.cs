@@ -8,6 +8,8 @@
 //   event's points of the grade (m_event_live event_point_grade_s (S and above), _a, _b, _c) times
 //   the boost to the user's points in the event (eventPoints), answered in event_user_data
 //   (event_point, event_point_before, token_item_num). live/salvage is the live group's.
+// Normal lives (live/start and live/result without an event_id) while a live item event is in session
+//   collect its macarons (NormalLiveMacarons).
 // Point rewards: event/receive/point (event_id, reward_ids: one id or a list) receives each
 //   m_event_point_reward row of the event whose event_point the user's points reached and that it has
 //   not received yet (else refused, nothing given): its m_event_reward_detail rows' items (reward_type
@@ -33,6 +35,8 @@ namespace Server
 		{
 			/// <summary>The live item event's live that live/start began (its event and boost); null: none.</summary>
 			public (int eventId, int boost)? eventLive;
+			/// <summary>The macarons a normal live that live/start began holds (the live item event, how many the live places, the boost); null: none.</summary>
+			public (int eventId, int placed, int boost)? macaronLive;
 			/// <summary>The point rewards received (event id to m_event_point_reward ids).</summary>
 			public readonly Dictionary<int, SortedSet<int>> pointRewards = new Dictionary<int, SortedSet<int>>();
 		}
@@ -97,6 +101,37 @@ namespace Server
 			result["event_user_data"] = data;
 			result["consume_times"] = times;
 			return Answer(user, result, true);
+		}
+
+		/// <summary>A normal live (no event's) while a live item event is in session collects the event's macarons: live/start places the live's m_live event_token_item_num of them (event_info); live/result gives those collected (event_token_item_num, up to those placed) times the grade's m_define mul_macaron_by_grade (C, B, A, S, SS, SSS) and the boost (consume_times), answered in event_user_data (token_item_num, token_item_num_before) and event_item.</summary>
+		void NormalLiveMacarons(User user, JsonElement action, Dictionary<string, object> result)
+		{
+			if (Number(action, "event_id") != 0) return;
+			var ev = MasterRows("m_event").FirstOrDefault(r => r["event_type"].GetInt32() == 1 && DateTime.Parse(r["start_from"].GetString()) <= DateTime.Now && DateTime.Now < DateTime.Parse(r["end_from"].GetString()));
+			var macaron = ev == null ? null : MasterRows("m_event_macaron").FirstOrDefault(r => r["event_id"].GetInt32() == ev["event_id"].GetInt32());
+			if (macaron == null) return;
+			int eventId = ev["event_id"].GetInt32(), tokenId = macaron["token_item_id"].GetInt32();
+			if (!result.TryGetValue("grade", out object grade))
+			{
+				int placed = MasterRows("m_live").First(r => r["live_id"].GetInt32() == Number(action, "live_id"))["event_token_item_num"].GetInt32();
+				user.macaronLive = placed > 0 ? (eventId, placed, Math.Max(Number(action, "consume_times"), 1)) : null;
+				if (placed > 0) result["event_info"] = new Dictionary<string, object> { { "event_id", eventId }, { "event_type", 1 }, { "event_token_item_id", tokenId }, { "event_token_item_num", placed } };
+				return;
+			}
+			var live = user.macaronLive;
+			user.macaronLive = null;
+			int collected = live?.eventId != eventId ? 0 : Math.Min(Number(action, "event_token_item_num"), live.Value.placed);
+			if (collected <= 0) return;
+			var define = MasterRows("m_define").FirstOrDefault(r => r["name"].GetString() == "mul_macaron_by_grade");
+			var multiples = define == null ? new[] { "1" } : define["value"].GetString().Split(',');
+			int multiple = int.Parse(multiples[Math.Clamp(Array.IndexOf(new[] { "C", "B", "A", "S", "SS", "SSS" }, (string)grade), 0, multiples.Length - 1)]);
+			int before = user.eventItems.GetValueOrDefault(tokenId);
+			user.eventItems[tokenId] = before + collected * multiple * live.Value.boost;
+			var data = LiveItemEventUserData(user, eventId);
+			data["token_item_num_before"] = before;
+			result["event_user_data"] = data;
+			result["event_item"] = EventItemRows(user);
+			result["consume_times"] = live.Value.boost;
 		}
 
 		/// <summary>The point rewards of an event the user has received (m_event_point_reward ids).</summary>
