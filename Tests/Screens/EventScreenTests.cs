@@ -13,7 +13,8 @@ using static RunningGame;
 /// a draw spends one of the new user's event balls and takes one lot out of the box (m_gacha_box
 /// 1001's first box: 10 lots), which the page counts once the player closes the draw's result.
 /// SUGOROKU_TOP's dice (event 2) spends the dice's AP and the piece on the map goes to the cell
-/// the server moved the user to. On a song's cell, its live (SUGOROKU_FINAL_CONFILM, event/002/live/start,
+/// the server moved the user to; a treasure cell's chest shows the medal got; past the goal, its tap
+/// screen tapped, the board starts the next lap and the dice throws on. On a song's cell, its live (SUGOROKU_FINAL_CONFILM, event/002/live/start,
 /// OtoGame, LIVE_RESULT with event/002/live/result) gives the grade's event points, kept by the server
 /// as the user's points and as medals, which the board shows; the exchange (EXCHANGE) trades them for
 /// an m_event_exchange row's item.
@@ -97,15 +98,25 @@ public class EventScreenTests
 			// On past the goal (the last of m_event_sugoroku_cell's ten cells): its effect's tap screen tapped, the board starts lap 2 and gives back the header and the dice.
 			for (int throws = 2; user.sugoroku[2].lap == 1 && throws <= 10; throws++)
 			{
+				PlayerLoop.RunFrames(30);
 				Player.Host.Tap(Field<ButtonComponent>(panel, "diceButton"));
 				Assert.True(PlayerLoop.RunUntil(() => server.Received.Count(c => c == "event/002/dice") == throws && !panel.isProcess, 900), "the dice was not thrown");
+				// A treasure cell (m_event_sugoroku_cell 3, 7): its chest opens and shows the medal got, closed by the player.
+				if (user.sugoroku[2].cell != 3 && user.sugoroku[2].cell != 7) continue;
+				Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<GetItemListModalController>() is GetItemListModalController m && m.displayed, 300), "the treasure was not opened");
+				var got = Object.FindObjectOfType<GetItemListModalController>();
 				PlayerLoop.RunFrames(30);
+				TapLater(Field<ButtonComponent>(got, "cancelButton"));
+				Assert.True(PlayerLoop.RunUntil(() => got == null, 300), "the medal got did not close");
 			}
 			Assert.Equal((2, 0), (user.sugoroku[2].lap, user.sugoroku[2].cell));
+			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("txtGoalNum") == "1", 600), "the goal was not shown");
+			PlayerLoop.RunFrames(30);
 			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<SugorokuPanelEffectController>(), "btnTapscreen"));
 			Assert.True(PlayerLoop.RunUntil(() => Field<GameObject>(panel, "gmoDice").activeSelf && Field<HeaderController>(panel, "header").gameObject.activeSelf, 600), "the board did not start its next lap");
 			Assert.Equal("2", RunningGame.TextOf("lapCountText"));
 			int thrown = server.Received.Count(c => c == "event/002/dice");
+			PlayerLoop.RunFrames(30);
 			TapLater(Field<ButtonComponent>(panel, "diceButton"));
 			Assert.True(PlayerLoop.RunUntil(() => server.Received.Count(c => c == "event/002/dice") == thrown + 1, 600), "the dice was not thrown on the next lap");
 			PlayerLoop.RunFrames(600);
@@ -155,7 +166,7 @@ public class EventScreenTests
 		});
 	}
 
-	/// <summary>From SUGOROKU_TOP, the dice until the piece stands on a song's cell (a treasure cell holds none), its live played (no note tapped) from the final confirmation to the result, whose next button (taps counted 0.7 s apart) leads through the play, the exp and the points got (EventCollectResultGetModal, closed) back to the board.</summary>
+	/// <summary>From SUGOROKU_TOP, the dice until the piece stands on a song's cell (a treasure cell holds none: its medal got is closed), its live played (no note tapped) from the final confirmation to the result, whose next button (taps counted 0.7 s apart) leads through the play, the exp and the points got (EventCollectResultGetModal, closed) back to the board.</summary>
 	static Server.ApiServer.Sugoroku PlaySugorokuLive(Server.ApiServer server)
 	{
 		var panel = RunningGame.Open("SUGOROKU_TOP");
@@ -166,6 +177,7 @@ public class EventScreenTests
 			Player.Host.Tap(Field<ButtonComponent>(panel, "diceButton"));
 			Assert.True(PlayerLoop.RunUntil(() => server.Received.Count(c => c == "event/002/dice") == throws, 600), "the dice was not thrown");
 			PlayerLoop.RunFrames(600);
+			if (Object.FindObjectOfType<GetItemListModalController>() is GetItemListModalController got && got.displayed) TapLater(Field<ButtonComponent>(got, "cancelButton"));   // a treasure's medal shown
 		}
 		Assert.Equal(("live", 1001), (place.status, place.liveId));
 

@@ -5,7 +5,8 @@
 // (shakeType1Trigger..shakeType5Trigger: AnimationTargetDiceEnd) and the dice view's number shows
 // on showNumberTrigger (AnimationEnd hands the throw to the board); the board's lap effects end on
 // StartTrigger (AnimationStartEffectFinished: the header and the dice come back) and, the goal's
-// tap screen tapped, on GoalEndTrigger (AnimationGoalEffectFinished: the board starts the next lap). The piece's characters' animator
+// tap screen tapped, on GoalEndTrigger (AnimationGoalEffectFinished: the board starts the next lap); a
+// treasure cell's chest opens on TreasureOpenTrigger (AnimationTreasureOpenFinished: the item got shows). The piece's characters' animator
 // controller goes to its Walk or Run state while the piece sets that motion, else Idle.
 using System.Linq;
 using System.Reflection;
@@ -38,6 +39,7 @@ namespace Player
 			ClipEnd<DiceViewController>("AnimationEnd", "showNumberTrigger");
 			ClipEnd<SugorokuPanelEffectController>("AnimationStartEffectFinished", "StartTrigger");
 			ClipEnd<SugorokuPanelEffectController>("AnimationGoalEffectFinished", "GoalEndTrigger");
+			ClipEnd<SugorokuMassView>("AnimationTreasureOpenFinished", "TreasureOpenTrigger");
 			var characters = FieldOf(typeof(SugorokuPieceView), "sdCharaList");
 			EachFrame.Add(() =>
 			{
