@@ -12,8 +12,9 @@ using static RunningGame;
 /// event live button through the song select, the final confirmation and the play (live/start and
 /// live/result with the event's id), gives the grade's m_event_live points, kept by the server and
 /// counted up by the event's result (EVENT_LIVE_RESULT). Back on the top (the song select's back), the
-/// total-point reward that the new total released is shown once, and the reward page (EVENT_REWARD, on
-/// its total tab) receives it (event/receive/totalPoint): its item goes to the user. The top's drama
+/// total-point reward that the new total released is shown once, the pot holds its bottles, which the pot
+/// button pushes, and the reward page (EVENT_REWARD, on its total tab) receives it (event/receive/totalPoint):
+/// its item goes to the user, and the top opens again. The top's drama
 /// button leads to EVENT_RAID_DRAMA, the event's stories (m_event_story) released by the user's points;
 /// the first is read to its end and kept read.
 /// </summary>
@@ -68,6 +69,12 @@ public class RaidEventTests
 			PlayerLoop.RunFrames(60);
 			TapLater(Field<ButtonComponent>(released, "cancelButton"));
 			Assert.True(PlayerLoop.RunUntil(() => released == null, 600), "the released rewards did not close");
+			// The top shows the pot with its 20 bottles (the reward released); the pot button pushes them up.
+			var bottles = Object.FindObjectsOfType<LivelyGimmickObject>();
+			Assert.Equal(20, bottles.Length);
+			PlayerLoop.RunFrames(30);
+			TapLater(Field<ButtonComponent>(Field<LivelyGimmickController>(Object.FindObjectOfType<LiveRaidEvent>(), "livelyGimmickController"), "potButton"));
+			Assert.All(bottles, b => Assert.True(Field<Rigidbody2D>(b, "objRigidBody2D").velocity.y > 0));
 			PlayerLoop.RunFrames(60);
 			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveRaidEvent>(), "btnPoint"));
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_REWARD" && !Syrobex.PageManager.IsProcess(), 1200), Page());

@@ -55,7 +55,13 @@ namespace Player
 		/// <summary>Each frame, a view of type T whose animator (its field "animator") has one of the triggers set has it taken and hears the clip's event.</summary>
 		static void ClipEnd<T>(string clipEvent, params string[] triggers) where T : Component
 		{
-			var method = typeof(T).GetMethod(clipEvent, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			ClipEnd<T>(new[] { clipEvent }, triggers);
+		}
+
+		/// <summary>As above, for a clip with several events: the view hears each in order.</summary>
+		static void ClipEnd<T>(string[] clipEvents, params string[] triggers) where T : Component
+		{
+			var methods = clipEvents.Select(e => typeof(T).GetMethod(e, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)).ToArray();
 			var field = FieldOf(typeof(T), "animator");
 			EachFrame.Add(() =>
 			{
@@ -65,7 +71,7 @@ namespace Player
 					string trigger = animator == null ? null : triggers.FirstOrDefault(animator.GetBool);
 					if (trigger == null) continue;
 					animator.SetBool(trigger, false);
-					method.Invoke(view, null);
+					foreach (var method in methods) method.Invoke(view, null);
 				}
 			});
 		}

@@ -1,14 +1,18 @@
 // The host's part of the Unity player, the raid event's: what its prefabs hold and the clip events
 // its animators call. The raid top shows on showTopTrigger, or on showTopItemGet when total-point
-// rewards were released since the last visit (AnimationShowTopCallBack unlocks its buttons); the
-// event live's result view starts counting the points up on startTrigger (StartCountUp).
+// rewards were released since the last visit: its clip sets up the pot's bottles (OnLivelyGimmickInitialize:
+// all of them at once after a release) and ends unlocking its buttons (AnimationShowTopCallBack); the
+// change button's swap to the pot lets the bottles fall in (swapLivelyGimmick: OnShowLivelyGimmickObject),
+// its swap back takes them out (swapCharaImage: OnDeleteGimmickObject); the pot button pushes the bottles
+// once they are all in and still. The event live's result view starts counting the points up on
+// startTrigger (StartCountUp).
 using UnityEngine;
 
 namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The raid event 5's top view (Event/5/LiveRaidEvent5) is a LiveRaidEvent: its ranking button has an Image (greyed once the event ends), its mini bottle and its gimmick controller hold a sprite for each fill stage (0-4), two parents for the welcome characters; the raid's live result view (Prefabs/Event/Raid/EventRaidLiveResultLiveItemView) is an EventLiveResultLiveItemView with a parent and a spotlight for each unit position; the reward page's all-get button has an Image, its rows (Prefabs/Event/Parts/EventPtRewardListDataView) carry an EventPtRewardDataView; the clips above.</summary>
+		/// <summary>The raid event 5's top view (Event/5/LiveRaidEvent5) is a LiveRaidEvent: its ranking button has an Image (greyed once the event ends), its mini bottle and its gimmick controller hold a sprite for each fill stage (0-4), two parents for the welcome characters; the raid's live result view (Prefabs/Event/Raid/EventRaidLiveResultLiveItemView) is an EventLiveResultLiveItemView with a parent and a spotlight for each unit position; the reward page's all-get button has an Image, its rows (Prefabs/Event/Parts/EventPtRewardListDataView) carry an EventPtRewardDataView; the clips above (the top's: its show, the swaps to the pot and back).</summary>
 		[HostParts]
 		static void RaidEventParts()
 		{
@@ -23,7 +27,9 @@ namespace Player
 			ClipEnd<EventLiveResultLiveItemView>("StartCountUp", "startTrigger");
 			PrefabParts["EventRewardPanelController.btnAllRewardGet"] = new[] { typeof(UnityEngine.UI.Image) };
 			PrefabParts["EventPtRewardListDataView"] = new[] { typeof(EventPtRewardDataView) };
-			ClipEnd<LiveRaidEvent>("AnimationShowTopCallBack", "showTopTrigger", "showTopItemGet");
+			ClipEnd<LiveRaidEvent>(new[] { "OnLivelyGimmickInitialize", "AnimationShowTopCallBack" }, "showTopTrigger", "showTopItemGet");
+			ClipEnd<LiveRaidEvent>("OnShowLivelyGimmickObject", "swapLivelyGimmick");
+			ClipEnd<LiveRaidEvent>("OnDeleteGimmickObject", "swapCharaImage");
 		}
 	}
 }
