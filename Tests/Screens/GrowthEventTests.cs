@@ -30,6 +30,11 @@ public class GrowthEventTests
 			Assert.True(Field<ButtonComponent>(top, "boardButton").gameObject.activeSelf);   // the card's board: shown once the card is held
 			var stages = Field<EventGrowthStageView[]>(top, "stageArray");
 			Assert.Equal(new[] { false, true, true }, stages.Skip(1).Select(s => Field<GameObject>(s, "gmoLock").activeSelf));
+			// The character change button: its change played, it takes the next tap.
+			var change = Field<EventTopCharaChangeController>(top, "charaChangeController");
+			PlayerLoop.RunFrames(30);
+			TapLater(Field<ButtonComponent>(top, "charaImgChangeButton"));
+			Assert.True(PlayerLoop.RunUntil(() => !change.isProcess, 300), "the character change did not end");
 		});
 	}
 

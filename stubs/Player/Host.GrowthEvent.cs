@@ -6,7 +6,7 @@ namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The growth event 6's top view (Event/6/GrowthEvent6) is an EventGrowthTopView, its stages a view each (EventGrowthStageView), the start (stage 0) and the event's three stages, each numbered as the view's place; the event card's modal (EventGrowthGetCardModal) hears its open clip's events: the card's SD figure made, then shown, its voice, and the end of the show (its decide button works from then); a stage's missions modal (EventStageMissionModal) and the event live's result view (EventLiveResultGrowthView) a row for each of the stage's three missions; the result view's start clip ends with AnimCheckMissionStart (the missions cleared by the play are stamped, their rewards shown).</summary>
+		/// <summary>The growth event 6's top view (Event/6/GrowthEvent6) is an EventGrowthTopView, its stages a view each (EventGrowthStageView), the start (stage 0) and the event's three stages, each numbered as the view's place; the event card's modal (EventGrowthGetCardModal) hears its open clip's events: the card's SD figure made, then shown, its voice, and the end of the show (its decide button works from then); a stage's missions modal (EventStageMissionModal) and the event live's result view (EventLiveResultGrowthView) a row for each of the stage's three missions; the result view's start clip ends with AnimCheckMissionStart (the missions cleared by the play are stamped, their rewards shown); the top's character change clip (nextTrigger) ends in its wait state (AnimationChangeFinished, AnimationWaitState: the change button takes the next tap).</summary>
 		[HostParts]
 		static void GrowthEventParts()
 		{
@@ -16,6 +16,7 @@ namespace Player
 			PrefabArrays.Add((EventStageMissionModalController.PREFAB_PATH, "missionViewArray", 3));
 			PrefabArrays.Add(("Prefabs/Event/Pages/EventLiveResultGrowthView", "missionViewArray", 3));
 			ClipEnd<EventLiveResultGrowthView>("AnimCheckMissionStart", "startTrigger");
+			ClipEnd<EventTopCharaChangeController>(new[] { "AnimationChangeFinished", "AnimationWaitState" }, "nextTrigger");
 			var created = new HashSet<EventGrowthGetCardModal>();
 			var shown = new HashSet<EventGrowthGetCardModal>();
 			var sd = FieldOf(typeof(EventGrowthGetCardModal), "sdCharaView");
