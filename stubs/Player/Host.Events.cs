@@ -3,7 +3,10 @@
 // then taken, as the animator's transition takes it): the box event's and the live item event's tops show on showTopTrigger
 // (AnimationShowTopCallBack unlocks the top's buttons); a sugoroku die lands after its shake
 // (shakeType1Trigger..shakeType5Trigger: AnimationTargetDiceEnd) and the dice view's number shows
-// on showNumberTrigger (AnimationEnd hands the throw to the board). The piece's characters' animator
+// on showNumberTrigger (AnimationEnd hands the throw to the board); the board's lap effects end on
+// StartTrigger (AnimationStartEffectFinished: the header and the dice come back) and, the goal's
+// tap screen tapped, on GoalEndTrigger (AnimationGoalEffectFinished: the board starts the next lap); a
+// treasure cell's chest opens on TreasureOpenTrigger (AnimationTreasureOpenFinished: the item got shows). The piece's characters' animator
 // controller goes to its Walk or Run state while the piece sets that motion, else Idle.
 using System.Linq;
 using System.Reflection;
@@ -34,6 +37,9 @@ namespace Player
 			ClipEnd<LiveItemEventBase>("AnimationShowTopCallBack", "showTopTrigger");
 			ClipEnd<DiceController>("AnimationTargetDiceEnd", "shakeType1Trigger", "shakeType2Trigger", "shakeType3Trigger", "shakeType4Trigger", "shakeType5Trigger");
 			ClipEnd<DiceViewController>("AnimationEnd", "showNumberTrigger");
+			ClipEnd<SugorokuPanelEffectController>("AnimationStartEffectFinished", "StartTrigger");
+			ClipEnd<SugorokuPanelEffectController>("AnimationGoalEffectFinished", "GoalEndTrigger");
+			ClipEnd<SugorokuMassView>("AnimationTreasureOpenFinished", "TreasureOpenTrigger");
 			var characters = FieldOf(typeof(SugorokuPieceView), "sdCharaList");
 			EachFrame.Add(() =>
 			{
@@ -49,7 +55,13 @@ namespace Player
 		/// <summary>Each frame, a view of type T whose animator (its field "animator") has one of the triggers set has it taken and hears the clip's event.</summary>
 		static void ClipEnd<T>(string clipEvent, params string[] triggers) where T : Component
 		{
-			var method = typeof(T).GetMethod(clipEvent, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			ClipEnd<T>(new[] { clipEvent }, triggers);
+		}
+
+		/// <summary>As above, for a clip with several events: the view hears each in order.</summary>
+		static void ClipEnd<T>(string[] clipEvents, params string[] triggers) where T : Component
+		{
+			var methods = clipEvents.Select(e => typeof(T).GetMethod(e, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)).ToArray();
 			var field = FieldOf(typeof(T), "animator");
 			EachFrame.Add(() =>
 			{
@@ -59,7 +71,7 @@ namespace Player
 					string trigger = animator == null ? null : triggers.FirstOrDefault(animator.GetBool);
 					if (trigger == null) continue;
 					animator.SetBool(trigger, false);
-					method.Invoke(view, null);
+					foreach (var method in methods) method.Invoke(view, null);
 				}
 			});
 		}
