@@ -150,7 +150,7 @@ namespace Server
 			return raised;
 		}
 
-		/// <summary>Gives an item to the user: a card joins its cards (a card held: its luck raised), jewels its stone, anything else its consumables. True when it is a card not held before.</summary>
+		/// <summary>Gives an item to the user: a card joins its cards (a card held: its luck raised), jewels (item types 1-3) its stone, a look-in item its communication items, an event's gasha item (m_event_box) its event items, a growth item (m_growth_item) its growth items, anything else its consumables. True when it is a card not held before.</summary>
 		bool Give(User user, int itemId, int num, string why)
 		{
 			if (MasterRows("m_card").Any(c => c["item_id"].GetInt32() == itemId))
@@ -159,12 +159,15 @@ namespace Server
 				user.cards.Add(itemId);
 				return true;
 			}
-			if (IsStone(itemId))
+			int type = ItemType(itemId);
+			if (IsStone(itemId) || (type >= 1 && type <= 3))
 			{
 				user.stone += num;
 				Gained(user, num, why);
 			}
-			else if (ItemType(itemId) == CommunicationItemType) CommunicationItems(user)[itemId] = CommunicationItems(user).GetValueOrDefault(itemId) + num;
+			else if (type == CommunicationItemType) CommunicationItems(user)[itemId] = CommunicationItems(user).GetValueOrDefault(itemId) + num;
+			else if (MasterRows("m_event_box").Exists(r => r["gacha_item_id"].GetInt32() == itemId)) user.eventItems[itemId] = user.eventItems.GetValueOrDefault(itemId) + num;
+			else if (GrowthItem(itemId) != null) user.growthItems[itemId] = user.growthItems.GetValueOrDefault(itemId) + num;
 			else user.consumableItems[itemId] = Held(user, itemId) + num;
 			return false;
 		}

@@ -598,15 +598,10 @@ namespace Server
 			return 0;
 		}
 
-		/// <summary>Adds an item to the user's holdings: jewels (item types 1-3) to its stones, a card (an m_card row) to its cards (once), an event's gasha item (m_event_box) to its event items, a growth item (m_growth_item) to its growth items, anything else to its consumable items.</summary>
+		/// <summary>Adds an item to the user's holdings as a reward (ApiServer.Gasha.cs's Give).</summary>
 		void Give(User user, int itemId, int num)
 		{
-			int type = ItemType(itemId);
-			if (type >= 1 && type <= 3) { user.stone += num; Gained(user, num, "報酬"); }
-			else if (MasterRows("m_card").Exists(r => r["item_id"].GetInt32() == itemId)) { if (!user.cards.Contains(itemId)) user.cards.Add(itemId); }
-			else if (MasterRows("m_event_box").Exists(r => r["gacha_item_id"].GetInt32() == itemId)) user.eventItems[itemId] = user.eventItems.GetValueOrDefault(itemId) + num;
-			else if (GrowthItem(itemId) != null) user.growthItems[itemId] = user.growthItems.GetValueOrDefault(itemId) + num;
-			else user.consumableItems[itemId] = user.consumableItems.GetValueOrDefault(itemId) + num;
+			Give(user, itemId, num, "報酬");
 		}
 
 		static List<object> ConsumableItems(User user)
