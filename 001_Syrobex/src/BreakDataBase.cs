@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 public abstract class BreakDataBase
 {
     protected TreeData treeData;
@@ -33,10 +35,6 @@ public abstract class BreakDataBase
     {
         treeData = TreeData.Map;
         Save();
-        playedLive = null;
-        resultSendParam = null;
-        preUserParam = null;
-        preCardList = null;
     }
 
     public enum BREAK_STATE
@@ -80,10 +78,71 @@ public abstract class BreakDataBase
         get { return GetAppData("result_app_data"); }
     }
 
-    public MstLiveData playedLive;
-    public System.Collections.Generic.IDictionary<object, object> resultSendParam;
-    public UserParamData preUserParam;
-    public System.Collections.Generic.List<UserCardData> preCardList;
+    /// <summary>遊んだライブ。ID を保存し、マスターから引き直す</summary>
+    public MstLiveData playedLive
+    {
+        get { return Cache.mst.GetLiveData(GetInt("live_id")); }
+        set { SetValue("live_id", value != null ? value.liveId : 0); }
+    }
+
+    /// <summary>送ったリザルト API のパラメータ。JSON で保存する</summary>
+    public IDictionary<object, object> resultSendParam
+    {
+        get
+        {
+            string json = GetString("result_send_param");
+            if (string.IsNullOrEmpty(json))
+            {
+                return null;
+            }
+            IDictionary<object, object> param = new Dictionary<object, object>();
+            foreach (KeyValuePair<string, object> pair in (Dictionary<string, object>)MiniJSON.Json.Deserialize(json))
+            {
+                param.Add(pair.Key, pair.Value);
+            }
+            return param;
+        }
+        set { SetValue("result_send_param", MiniJSON.Json.Serialize(value)); Save(); }
+    }
+
+    /// <summary>リザルト前のユーザーの値</summary>
+    public UserParamData preUserParam
+    {
+        get
+        {
+            AppData data = GetAppData("pre_user_param");
+            return data != null ? new UserParamData(data) : null;
+        }
+        set { SetAppData("pre_user_param", value.appData); }
+    }
+
+    /// <summary>リザルト前のユニットのカード</summary>
+    public List<UserCardData> preCardList
+    {
+        get
+        {
+            AppData data = GetAppData("pre_card_list");
+            if (data == null)
+            {
+                return null;
+            }
+            List<UserCardData> list = new List<UserCardData>();
+            foreach (AppData card in data)
+            {
+                list.Add(new UserCardData(card));
+            }
+            return list;
+        }
+        set
+        {
+            TreeData data = TreeData.Array;
+            foreach (UserCardData card in value)
+            {
+                data.AddArray(card.appData);
+            }
+            SetAppData("pre_card_list", data);
+        }
+    }
 
     /// <summary>ゲームの途中で終わっている</summary>
     public bool isMoveToGame

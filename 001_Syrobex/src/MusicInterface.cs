@@ -74,8 +74,8 @@ public class MusicInterface
 			this.mstMusicData		= null;
 			this.liveBonusData		= null;
 			this.unitData			= null;
-			// The list is cleared in place. SetPlayData stores the caller's list and SaveLiveData
-			// hands that same list to MusicBreakData, so every holder sees it emptied.
+			// The list is cleared in place. SetPlayData stores the caller's list, so the caller sees
+			// it emptied.
 			if(this.dropItems != null) {
 				this.dropItems.Clear();
 			}

@@ -98,4 +98,57 @@ public class OtoStageResult
 			getItemList.Add(index);
 		}
 	}
+
+	/// <summary>
+	/// 中断データに保存する内容（リザルトが表示する値）。LoadAppData と同じキー
+	/// </summary>
+	public AppData GetAppData()
+	{
+		TreeData td = TreeData.Map;
+		td["is_auto_play_mode"] = isAutoPlayMode;
+		td["result_grade"] = (int)resultGrade;
+		td["score_base"] = ScoreBase;
+		td["add_score"] = AddScore;
+		td["result_add_score"] = ResultAddScore;
+		td["bonus_score_by_event_skill"] = BonusScoreByEventSkill;
+		td["is_full_combo"] = IsFullCombo;
+		td["num_max_combo"] = NumMaxCombo;
+		td["num_great_performance"] = NumGreatPerformance;
+		td["num_good_performance"] = NumGoodPerformance;
+		td["num_bad_performance"] = NumBadPerformance;
+		td["num_missed"] = NumMissed;
+		TreeData items = TreeData.Array;
+		foreach (ObscuredInt item in getItemList)
+		{
+			items.AddArray((int)item);
+		}
+		td["get_item_list"] = items;
+		td["num_event_item"] = NumEventItem;
+		return td;
+	}
+
+	/// <summary>
+	/// 中断データに保存した内容から戻す
+	/// </summary>
+	public void LoadAppData(AppData data)
+	{
+		isAutoPlayMode = (bool)data["is_auto_play_mode"];
+		resultGrade = (AppDefine.LIVE_RANK)(int)data["result_grade"];
+		ScoreBase = (int)data["score_base"];
+		AddScore = (int)data["add_score"];
+		ResultAddScore = (int)data["result_add_score"];
+		BonusScoreByEventSkill = (int)data["bonus_score_by_event_skill"];
+		IsFullCombo = (bool)data["is_full_combo"];
+		NumMaxCombo = (int)data["num_max_combo"];
+		NumGreatPerformance = (int)data["num_great_performance"];
+		NumGoodPerformance = (int)data["num_good_performance"];
+		NumBadPerformance = (int)data["num_bad_performance"];
+		NumMissed = (int)data["num_missed"];
+		getItemList = new List<ObscuredInt>();
+		foreach (AppData item in data["get_item_list"])
+		{
+			getItemList.Add((int)item);
+		}
+		NumEventItem = (int)data["num_event_item"];
+	}
 }

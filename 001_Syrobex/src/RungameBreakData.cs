@@ -2,8 +2,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// ランゲームが途中で終わったときに、続きから戻るための情報。
-/// 状態・ユニット・トークンなどの値、結果（RungameContext）、リザルト API の応答は端末に保存し、
-/// 曲のマスターや送信内容はアプリが動いている間だけ持つ。
+/// すべて端末に保存する：状態・ユニット・トークンなどの値、ライブの ID（マスターから引き直す）、
+/// 結果（RungameContext）、リザルト API のパラメータと応答、リザルト前のユーザーとカードの値。
 /// </summary>
 public class RungameBreakData : BreakDataBase
 {

@@ -333,8 +333,7 @@ public class RungameTopResultPanelController : PanelController
 			// snapshot.
 			this.preUserCardList.Add( new UserCardData( card.appData ) );
 		}
-		// The break data stores Cache.user.param itself, while the local field keeps a copy built
-		// from appData.
+		// The break data keeps a copy of Cache.user.param's values on the device, as the local field does.
 		RungameBreakData.instance.preUserParam = Cache.user.param;
 		RungameBreakData.instance.preCardList = this.preUserCardList;
 	}
