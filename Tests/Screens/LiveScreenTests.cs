@@ -18,7 +18,8 @@ using Q = OtoJudge.QUALITY;
 /// (MusicInterface.ExecMusicGame): LoadingMusic, then the rhythm game in OtoGame with the chart the
 /// server serves, whose notes the player taps on their lanes; when the song ends, live/result counts
 /// the play and the result page (LIVE_RESULT) shows its score, grade and combo, then, tapped on, the
-/// exp the server gave; the last tap ends the result (live/salvage) and leads back to the song select.
+/// exp the server gave; the last tap ends the result (live/salvage) and leads back to the song select,
+/// whose ranking (live/ranking/list) shows the player first with its best score.
 /// </summary>
 [Collection("PlayerLoop")]
 public class LiveScreenTests
@@ -81,6 +82,14 @@ public class LiveScreenTests
 			Assert.True(TapNextUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess()), Page());
 			Assert.Equal(0, user.resultLive);
 			Assert.Equal("20", HeaderObject("txtNowExp").GetComponent<Text>().text);
+
+			// The song's ranking (live/ranking/list): the server's users that played it, by best score; the player is first, its row shows its name and score.
+			Tap("rankingButton");
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveRankingModalController>() is LiveRankingModalController m && m.displayed, 600), "the ranking did not open");
+			var ranking = Object.FindObjectOfType<LiveRankingModalController>();
+			Func<LiveRankingDataView, string> row = v => string.Join(" ", new[] { "txtRanking", "txtUserName", "txtScore" }.Select(n => v.GetComponentsInChildren<Text>().Single(t => t.name == n && t.transform.parent == v.transform).text));
+			Assert.Equal("1 Player " + scores[2], row(GashaScreenTests.Field<LiveRankingDataView>(ranking, "myRankView")));
+			Assert.Equal(new[] { "1 Player " + scores[2] }, ranking.GetComponentsInChildren<LiveRankingDataView>().Where(v => v.name == "0000000000").Select(row));   // the list's rows
 		});
 	}
 

@@ -22,6 +22,8 @@
 // LiveResultGetItemDataView), event item and special drama modals (EventItemResultGetModal:
 // EventItemGetModalController, SpDramaReleaseModal: LiveSpDramaReleaseModal), the song shop's sort and
 // filter (MusicShopSortFilterModal: MusicSortFilterModalController).
+// The ranking modal's song view holds the group tags' sprites as the song select's do; its own row (myRankView) sits in a
+// holder in its list's scroll content.
 // The result page (LiveResultPanelController): the played song's view holds the group tags' sprites
 // as the song select's do; the grade's figure (Prefabs/Live/Parts/ResultRank_<grade>, one a grade
 // the server sends) is a PrefabBehaviour; the cards' exp gauge (Prefabs/Live/Parts/CardExpView)
@@ -38,6 +40,7 @@ namespace Player
 	{
 		const string LiveMusicSelect = "Prefabs/Panel/LIVE/LiveMusicSelectPanelController";
 		const string LiveResult = "Prefabs/Panel/LIVE_RESULT_TOP/LiveResultPanelController";
+		const string LiveRanking = "Prefabs/Modal/Live/RankingModal";
 
 		[HostParts]
 		static void LiveParts()
@@ -59,6 +62,7 @@ namespace Player
 			PrefabArrays.Add((LiveMusicSelect, "liveGroupDisplayer.difficultButtonList", 6));
 			PrefabArrayValues.Add((LiveMusicSelect, "liveGroupDisplayer.difficultButtonList", "difficulty", new object[] { AppDefine.LIVE_DIFFICULTY.EASY, AppDefine.LIVE_DIFFICULTY.NORMAL, AppDefine.LIVE_DIFFICULTY.HARD, AppDefine.LIVE_DIFFICULTY.EXPERT, AppDefine.LIVE_DIFFICULTY.C_HARD, AppDefine.LIVE_DIFFICULTY.C_EXPERT }));
 			PrefabArrays.Add((LiveResult, "playedLiveDataView.musicDataView.tagSpList", 3));
+			PrefabArrays.Add((LiveRanking, "liveDataView.musicDataView.tagSpList", 3));
 
 			// The panel is loaded as the game loads it (with the parts known so far), then its carousel is put together.
 			foreach (var part in PrefabParts) Placeholder.Parts[part.Key] = part.Value;
@@ -76,6 +80,16 @@ namespace Player
 				FillArray(item.GetComponent<MusicDataView>(), "tagSpList", 3);
 				item.transform.SetParent(loop.transform, false);
 				loop.GetComponent<InfiniteScroll>().itemBase = (RectTransform)item.transform;
+			}
+
+			// The ranking's own row (myRankView) sits in a holder in its list's scroll content (the modal lifts that holder out while it clears the list).
+			var ranking = Resources.Load<GameObject>(LiveRanking).GetComponent<LiveRankingModalController>();
+			var mine = ((Component)Field(ranking, "myRankView")).transform;
+			if (mine.parent == ranking.transform)
+			{
+				var holder = new GameObject("myRankViewParent", typeof(RectTransform));
+				holder.transform.SetParent(((DataViewListScrollComponent)Field(ranking, "topRankDataListComponent")).scrollRect.content, false);
+				mine.SetParent(holder.transform, false);
 			}
 
 			// The change clip's event: the song's info follows the centred song; the random pick's clip shows the song drawn (AnimConfilmRandomMusic), then ends with AnimDecideRandomMusic (on to the spot select).

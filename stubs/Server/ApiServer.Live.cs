@@ -22,6 +22,10 @@
 // live/salvage (purchase 1: buy the drops the play left behind, for live/result's virtual_money_num
 //   stones; 0: leave them) ends the counted play's result: no drops are left behind (live/result
 //   drops none), so it gets nothing and spends nothing; without a counted result it is refused.
+// live/ranking/list (live_id, start, end: an inclusive range of places from 1) ranks the users the
+//   server holds that played the live by their best score on it (their live records), and sends the
+//   places in that range (the event ranking's rows, RankingRow, with the score) and the user's own
+//   place (user: rank, 0 when it has not played it, and its worn avatar, avartar as the client reads it).
 // Both commands sent by the park's runner game (park_atraction_id) are another group's.
 using System;
 using System.Collections.Generic;
@@ -179,6 +183,16 @@ namespace Server
 			if (user.resultLive == 0) return Error(STATUS_ERROR, "LIVE_INVALID_TOKEN", "108610");
 			user.resultLive = 0;
 			result["get_items"] = new Dictionary<string, object> { { "item", new object[0] }, { "closeness", new object[0] }, { "friendship", new object[0] } };
+			return Answer(user, result);
+		}
+
+		[Answers("live/ranking/list")]
+		string LiveRanking(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int liveId = Number(action, "live_id"), start = Math.Max(Number(action, "start"), 1), end = Number(action, "end");
+			var ranked = users.Values.Where(u => u.liveRecords.ContainsKey(liveId)).OrderByDescending(u => u.liveRecords[liveId].maxScore).ToList();
+			result["user"] = new Dictionary<string, object> { { "rank", ranked.IndexOf(user) + 1 }, { "avartar", Worn(user) } };
+			result["ranking_list"] = ranked.Skip(start - 1).Take(Math.Max(end - start + 1, 0)).Select((u, i) => (object)RankingRow(u, start + i, "score", u.liveRecords[liveId].maxScore)).ToList();
 			return Answer(user, result);
 		}
 

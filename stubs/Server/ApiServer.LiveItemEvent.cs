@@ -19,7 +19,8 @@
 //   (users without points are not ranked: rank 0), 20 ranks a page. event/ranking/list (event_id,
 //   page from 1) sends that page, event/ranking/around (event_id) the page holding the user's rank
 //   (the first when it is not ranked); both with the user's event data and its rank (rank), each
-//   row with the user's id, name, rank, points and favourite card (the talent group's favoriteCard).
+//   row with the user's id, name, rank, points, favourite card (the talent group's favoriteCard), titles
+//   and avatar (RankingRow, which the live ranking shares).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -146,15 +147,18 @@ namespace Server
 			var ranked = users.Values.Where(u => u.eventPoints.GetValueOrDefault(eventId) > 0).OrderByDescending(u => u.eventPoints[eventId]).ToList();
 			int myRank = ranked.IndexOf(user) + 1;
 			int page = command == "event/ranking/around" ? Math.Max((myRank + 19) / 20, 1) : Math.Max(Number(action, "page"), 1);
-			result["ranking_list"] = ranked.Skip((page - 1) * 20).Take(20).Select((u, i) => (object)new Dictionary<string, object>
-			{
-				{ "user_id", int.Parse(u.userId) }, { "event_point", u.eventPoints[eventId] }, { "rank", (page - 1) * 20 + i + 1 }, { "user_name", u.name },
-				{ "user_rank", u.rank }, { "favorite_card_id", u.favoriteCard }, { "costume_item_id", 0 },
-			}).ToList();
+			result["ranking_list"] = ranked.Skip((page - 1) * 20).Take(20).Select((u, i) => (object)RankingRow(u, (page - 1) * 20 + i + 1, "event_point", u.eventPoints[eventId])).ToList();
 			var data = EventUserData(user, eventId);
 			data["rank"] = myRank;
 			result["event_user_data"] = data;
 			return Answer(user, result);
 		}
+
+		/// <summary>A ranking's row (the event's, the live's): the user's place, its score under the ranking's name, and the user as a ranking shows it (id, name, rank, favourite card, costume, titles shown, worn avatar).</summary>
+		static Dictionary<string, object> RankingRow(User u, int rank, string scoreName, int score) => new Dictionary<string, object>
+		{
+			{ "user_id", int.Parse(u.userId) }, { scoreName, score }, { "rank", rank }, { "user_name", u.name }, { "user_rank", u.rank },
+			{ "favorite_card_id", u.favoriteCard }, { "costume_item_id", 0 }, { "title_item_id_1", u.titlesShown[0] }, { "title_item_id_2", u.titlesShown[1] }, { "avatar_data", Worn(u) },
+		};
 	}
 }
