@@ -289,10 +289,14 @@ public class DataViewListScrollComponent : MonoBehaviour
 	/// </summary>
 	private PrefabBehaviour TakeView(Transform parent)
 	{
-		if (0 < pool.Count)
+		while (0 < pool.Count)
 		{
 			var pooled = pool[0];
 			pool.RemoveAt(0);
+			if (null == pooled)
+			{
+				continue;	// 戻した後で壊されたビュー
+			}
 			pooled.gameObject.SafeActive(true);
 			return pooled;
 		}
