@@ -75,6 +75,10 @@ public class RaidEventTests
 			PlayerLoop.RunFrames(30);
 			TapLater(Field<ButtonComponent>(Field<LivelyGimmickController>(Object.FindObjectOfType<LiveRaidEvent>(), "livelyGimmickController"), "potButton"));
 			Assert.All(bottles, b => Assert.True(Field<Rigidbody2D>(b, "objRigidBody2D").velocity.y > 0));
+			// Once they rest again, the change button swaps back to the characters.
+			PlayerLoop.RunFrames(90);
+			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveRaidEvent>(), "changeButton"));
+			Assert.True(PlayerLoop.RunUntil(() => !Field<bool>(Object.FindObjectOfType<LiveRaidEvent>(), "showGimmick"), 300), "the change button did not swap back from the pot");
 			PlayerLoop.RunFrames(60);
 			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveRaidEvent>(), "btnPoint"));
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_REWARD" && !Syrobex.PageManager.IsProcess(), 1200), Page());

@@ -4,7 +4,7 @@
 // all of them at once after a release) and ends unlocking its buttons (AnimationShowTopCallBack); the
 // change button's swap to the pot lets the bottles fall in (swapLivelyGimmick: OnShowLivelyGimmickObject),
 // its swap back takes them out (swapCharaImage: OnDeleteGimmickObject); the pot button pushes the bottles
-// once they are all in and still. The event live's result view starts counting the points up on
+// once they are all in and still, and they come to rest again (the host stands for the pot's physics). The event live's result view starts counting the points up on
 // startTrigger (StartCountUp).
 using UnityEngine;
 
@@ -30,6 +30,15 @@ namespace Player
 			ClipEnd<LiveRaidEvent>(new[] { "OnLivelyGimmickInitialize", "AnimationShowTopCallBack" }, "showTopTrigger", "showTopItemGet");
 			ClipEnd<LiveRaidEvent>("OnShowLivelyGimmickObject", "swapLivelyGimmick");
 			ClipEnd<LiveRaidEvent>("OnDeleteGimmickObject", "swapCharaImage");
+			// The pot's physics: a pushed bottle falls back and comes to rest on the pot's floor (gravity and its collider), so the change button's swap back goes on.
+			EachFrame.Add(() =>
+			{
+				foreach (var bottle in Object.FindObjectsOfType<LivelyGimmickObject>())
+				{
+					var body = (Rigidbody2D)FieldOf(typeof(LivelyGimmickObject), "objRigidBody2D").GetValue(bottle);
+					if (body != null) body.velocity = body.velocity.magnitude < 0.05f ? Vector2.zero : body.velocity * 0.9f;
+				}
+			});
 		}
 	}
 }
