@@ -102,7 +102,7 @@ namespace Server
 			var unit = new Dictionary<int, int>();
 			foreach (var placed in NewUserParkUnitCards)
 			{
-				Give(user, placed.Value, 1);
+				if (!user.cards.Contains(placed.Value)) user.cards.Add(placed.Value);
 				unit[placed.Key] = placed.Value;
 			}
 			user.parkUnits[ParkUnitBase + 1] = unit;
