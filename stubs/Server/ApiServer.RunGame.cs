@@ -8,9 +8,8 @@
 // not hold them); Host.StartServer sets these. The park units are sent with the main units in
 // user_data (user_unit); park/top and park/atraction/top send the park's main unit (park_user_data).
 // unit/edit/positionSingle, positionAll, breakup, name and main with a park unit's id edit the park
-//   units as the talent group's answers edit the main units (a held card in one position of a unit, the
-//   park's main unit keeps both centres and is not broken up; main: a unit with both centres becomes
-//   the park's main unit, answered as main_unit_id); other unit ids are the talent group's.
+//   units through the talent group's answer (ApiServer.Talent.cs, UnitEdit), with the park's own main
+//   unit (main: answered as main_unit_id) and names.
 // park/atraction/top (park_atraction_id) sends the park's songs as the run game's lives (playable,
 //   or played with their best score, combo, plays and clears), the park's main unit
 //   (park_user_data), the user's last fortune (last_fortune_result, empty when none was drawn; the
@@ -198,51 +197,6 @@ namespace Server
 		static Dictionary<string, object> ParkUserData(User user)
 		{
 			return new Dictionary<string, object> { { "park_main_unit_id", user.parkMainUnit } };
-		}
-
-		[Answers("unit/edit/positionSingle", "unit/edit/positionAll", "unit/edit/breakup", "unit/edit/name", "unit/edit/main")]
-		string ParkUnitEdit(string command, User user, JsonElement action, Dictionary<string, object> result)
-		{
-			int unitId = command == "unit/edit/main" ? Number(action, "main_unit_id") : Number(action, "unit_id");
-			if (unitId <= ParkUnitBase) return null;
-			StartPark(user);
-			if (!user.parkUnits.TryGetValue(unitId, out var placed)) return Error(STATUS_ERROR, "UNIT_NOT_FOUND", "1");
-			var wanted = new Dictionary<int, int>(placed);
-			switch (command)
-			{
-			case "unit/edit/positionSingle":
-				int card = Number(action, "item_id"), no = Number(action, "position_no");
-				if (card != 0) foreach (var p in wanted.Where(p => p.Value == card).ToList()) wanted.Remove(p.Key);
-				wanted[no] = card;
-				break;
-			case "unit/edit/positionAll":
-				wanted.Clear();
-				if (action.TryGetProperty("position", out JsonElement positions) && positions.ValueKind == JsonValueKind.Array)
-					foreach (JsonElement p in positions.EnumerateArray()) wanted[Number(p, "position_no")] = Number(p, "item_id");
-				break;
-			case "unit/edit/breakup":
-				if (unitId == user.parkMainUnit) return Error(STATUS_ERROR, "UNIT_MAIN_BREAKUP", "1");
-				wanted.Clear();
-				break;
-			case "unit/edit/name":
-				string name = Text(action, "unit_name");
-				if (string.IsNullOrEmpty(name)) return Error(STATUS_ERROR, "UNIT_NAME_EMPTY", "1");
-				user.parkUnitNames[unitId] = name;
-				return Answer(user, result, true);
-			case "unit/edit/main":
-				if (placed.GetValueOrDefault(3) == 0 || placed.GetValueOrDefault(4) == 0) return Error(STATUS_ERROR, "UNIT_CENTER_NOT_SET", "1");
-				user.parkMainUnit = unitId;
-				result["main_unit_id"] = unitId;
-				return Answer(user, result, true);
-			}
-			var cards = wanted.Values.Where(c => c != 0).ToList();
-			if (wanted.Keys.Any(k => k < 1 || k > 6) || cards.Any(c => !user.cards.Contains(c)) || cards.Distinct().Count() != cards.Count)
-				return Error(STATUS_ERROR, "UNIT_POSITION_INVALID", "1");
-			if (unitId == user.parkMainUnit && new[] { 3, 4 }.Any(no => placed.ContainsKey(no) && wanted.GetValueOrDefault(no) == 0))
-				return Error(STATUS_ERROR, "UNIT_CENTER_NOT_SET", "1");
-			placed.Clear();
-			foreach (var p in wanted) if (p.Value != 0) placed[p.Key] = p.Value;
-			return Answer(user, result, true);
 		}
 
 		/// <summary>The land tickets' shop row on sale now with the user's bought count (shop_park_play_ticket); empty when none is on sale.</summary>

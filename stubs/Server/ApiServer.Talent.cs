@@ -124,10 +124,20 @@ namespace Server
 		string UnitEdit(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
 			int unitId = command == "unit/edit/main" ? Number(action, "main_unit_id") : Number(action, "unit_id");
-			if (unitId > ParkUnitBase) return null;   // a park unit: the run game's (ApiServer.RunGame.cs)
-			if (unitId < 1 || unitId > user.units.Count) return Error(STATUS_ERROR, "UNIT_NOT_FOUND", "1");
+			// A park unit (above ParkUnitBase): the run game's units (ApiServer.RunGame.cs), its own main unit and names.
+			bool park = unitId > ParkUnitBase;
 			Dictionary<int, int> placed;
-			if (!user.unitCards.TryGetValue(unitId, out placed)) user.unitCards[unitId] = placed = new Dictionary<int, int>();
+			if (park)
+			{
+				StartPark(user);
+				if (!user.parkUnits.TryGetValue(unitId, out placed)) return Error(STATUS_ERROR, "UNIT_NOT_FOUND", "1");
+			}
+			else
+			{
+				if (unitId < 1 || unitId > user.units.Count) return Error(STATUS_ERROR, "UNIT_NOT_FOUND", "1");
+				if (!user.unitCards.TryGetValue(unitId, out placed)) user.unitCards[unitId] = placed = new Dictionary<int, int>();
+			}
+			int mainUnit = park ? user.parkMainUnit : user.mainUnit;
 			var wanted = new Dictionary<int, int>(placed);
 			switch (command)
 			{
@@ -142,16 +152,22 @@ namespace Server
 					foreach (JsonElement p in positions.EnumerateArray()) wanted[Number(p, "position_no")] = Number(p, "item_id");
 				break;
 			case "unit/edit/breakup":
-				if (unitId == user.mainUnit) return Error(STATUS_ERROR, "UNIT_MAIN_BREAKUP", "108932");
+				if (unitId == mainUnit) return Error(STATUS_ERROR, "UNIT_MAIN_BREAKUP", "108932");
 				wanted.Clear();
 				break;
 			case "unit/edit/name":
 				string name = Text(action, "unit_name");
 				if (string.IsNullOrEmpty(name)) return Error(STATUS_ERROR, "UNIT_NAME_EMPTY", "3001");
-				user.units[unitId - 1] = name;
+				if (park) user.parkUnitNames[unitId] = name; else user.units[unitId - 1] = name;
 				return Answer(user, result, true);
 			case "unit/edit/main":
 				if (!placed.ContainsKey(3) || placed[3] == 0 || !placed.ContainsKey(4) || placed[4] == 0) return Error(STATUS_ERROR, "UNIT_CENTER_NOT_SET", "108933");
+				if (park)
+				{
+					user.parkMainUnit = unitId;
+					result["main_unit_id"] = unitId;
+					return Answer(user, result);
+				}
 				user.mainUnit = unitId;
 				return Answer(user, result, true);
 			}
@@ -159,7 +175,7 @@ namespace Server
 			var cards = wanted.Values.Where(c => c != 0).ToList();
 			if (wanted.Keys.Any(k => k < 1 || k > 6) || cards.Any(c => !user.cards.Contains(c)) || cards.Distinct().Count() != cards.Count)
 				return Error(STATUS_ERROR, "UNIT_POSITION_INVALID", "108931");
-			if (unitId == user.mainUnit && new[] { 3, 4 }.Any(no => placed.ContainsKey(no) && wanted.GetValueOrDefault(no) == 0))
+			if (unitId == mainUnit && new[] { 3, 4 }.Any(no => placed.ContainsKey(no) && wanted.GetValueOrDefault(no) == 0))
 				return Error(STATUS_ERROR, "UNIT_CENTER_NOT_SET", "108937");
 			placed.Clear();
 			foreach (var p in wanted) if (p.Value != 0) placed[p.Key] = p.Value;
