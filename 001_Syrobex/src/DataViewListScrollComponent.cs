@@ -37,6 +37,9 @@ public class DataViewListScrollComponent : MonoBehaviour
 	private GameObject prefab;
 	private Action<PrefabBehaviour, object> initAction;
 
+	/// <summary>プールのビューを使い直したフレーム（-1: なし）.</summary>
+	private int reusedFrame = -1;
+
 	/// <summary>InitData / ResetData のたびに進め、古い読み込みの結果を捨てる.</summary>
 	private int requestNo;
 
@@ -131,6 +134,40 @@ public class DataViewListScrollComponent : MonoBehaviour
 		views.Clear();
 		dataList.Clear();
 		isAllChecked = false;
+	}
+
+	/// <summary>
+	/// 使い直したビューを呼び出し側がそのフレームに壊していたら（Destroy はフレームの終わりに効く）、次のフレームに作り直す.
+	/// </summary>
+	private void Update()
+	{
+		if (reusedFrame < 0 || reusedFrame == Time.frameCount)
+		{
+			return;
+		}
+		reusedFrame = -1;
+		if (!views.Exists(view => null == view))
+		{
+			return;
+		}
+		for (int i = 0; i < views.Count; i++)
+		{
+			if (null == views[i])
+			{
+				views[i] = TakeView(GetContent());
+				if (null == views[i])
+				{
+					views.RemoveRange(i, views.Count - i);
+					break;
+				}
+				views[i].name = string.Format("{0:D10}", i);
+				if (null != initAction)
+				{
+					initAction(views[i], dataList[i]);
+				}
+			}
+		}
+		ReLayout();
 	}
 
 	/// <summary>
@@ -298,6 +335,7 @@ public class DataViewListScrollComponent : MonoBehaviour
 				continue;	// 戻した後で壊されたビュー
 			}
 			pooled.gameObject.SafeActive(true);
+			reusedFrame = Time.frameCount;
 			return pooled;
 		}
 		var obj = Instantiate(prefab, parent, false);

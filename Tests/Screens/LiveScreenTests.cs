@@ -99,6 +99,11 @@ public class LiveScreenTests
 			Func<LiveRankingDataView, string> row = v => string.Join(" ", new[] { "txtRanking", "txtUserName", "txtScore" }.Select(n => v.GetComponentsInChildren<Text>().Single(t => t.name == n && t.transform.parent == v.transform).text));
 			Assert.Equal("1 Player " + scores[2], row(GashaScreenTests.Field<LiveRankingDataView>(ranking, "myRankView")));
 			Assert.Equal(new[] { "1 Player " + scores[2] }, ranking.GetComponentsInChildren<LiveRankingDataView>().Where(v => v.name == "0000000000").Select(row));   // the list's rows
+			// Its tab tapped again asks again: the modal destroys the rows it built as the list builds the new ones, which stand.
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(ranking, "btnNormal"));
+			PlayerLoop.RunFrames(30);
+			Assert.Equal(new[] { "1 Player " + scores[2] }, ranking.GetComponentsInChildren<LiveRankingDataView>().Where(v => v.name == "0000000000").Select(row));
 		});
 	}
 
