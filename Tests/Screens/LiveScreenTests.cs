@@ -20,7 +20,8 @@ using Q = OtoJudge.QUALITY;
 /// the play and the result page (LIVE_RESULT) shows its score, grade and combo, then, tapped on, the
 /// exp the server gave, then the live item event's macarons that the tapped notes held (event 3 is in session);
 /// the last tap ends the result (live/salvage) and leads back to the song select,
-/// whose ranking (live/ranking/list) shows the player first with its best score.
+/// whose ranking (live/ranking/list) shows the player first with its best score, and its row, tapped,
+/// the unit's cards of that play (live/ranking/showUserData).
 /// </summary>
 [Collection("PlayerLoop")]
 public class LiveScreenTests
@@ -46,6 +47,7 @@ public class LiveScreenTests
 			var user = server.FindUser(LoginManager.GetUuid());
 			Assert.Equal(40, user.ap);
 			Assert.Equal(user.play.token, MusicInterface.Instance.liveToken);
+			var played = new System.Collections.Generic.Dictionary<int, int>(user.unitCards[user.play.unitId]);
 
 			// The served chart (music001_normal): taps on beats 6, 7 and 8 (samples 144000, 168000, 192000), chart
 			// line 0 on lane 2, line 2 on lane 3. The first two are tapped on time, the third 3000 samples late; a tap on
@@ -104,6 +106,13 @@ public class LiveScreenTests
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(ranking, "btnNormal"));
 			PlayerLoop.RunFrames(30);
 			Assert.Equal(new[] { "1 Player " + scores[2] }, ranking.GetComponentsInChildren<LiveRankingDataView>().Where(v => v.name == "0000000000").Select(row));
+			// The row tapped (live/ranking/showUserData): the ranker's profile shows the unit's cards of its best play, by position.
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(ranking.GetComponentsInChildren<LiveRankingDataView>().Single(v => v.name == "0000000000"), "buttonSelect"));
+			var profile = GashaScreenTests.Field<LiveRankingUserProfDataView>(ranking, "rankingProfileView");
+			Assert.True(PlayerLoop.RunUntil(() => GashaScreenTests.Field<Animator>(profile, "mAnimator").GetBool("Open"), 600), "the ranker's profile did not open");
+			PlayerLoop.RunFrames(30);
+			Assert.Equal(Enumerable.Range(1, 6).Select(position => played.TryGetValue(position, out int card) ? card : 0),
+				GashaScreenTests.Field<Transform[]>(profile, "cardParents").Select(slot => slot.GetComponentInChildren<CardListDataView>()?.myData.cardId ?? 0));
 		});
 	}
 

@@ -23,7 +23,7 @@
 // EventItemGetModalController, SpDramaReleaseModal: LiveSpDramaReleaseModal), the song shop's sort and
 // filter (MusicShopSortFilterModal: MusicSortFilterModalController).
 // The ranking modal's song view holds the group tags' sprites as the song select's do; its own row (myRankView) sits in a
-// holder in its list's scroll content.
+// holder in its list's scroll content; the ranker profile (rankingProfileView) holds its six card slots (cardParents).
 // The result page (LiveResultPanelController): the played song's view holds the group tags' sprites
 // as the song select's do; the grade's figure (Prefabs/Live/Parts/ResultRank_<grade>, one a grade
 // the server sends) is a PrefabBehaviour; the cards' exp gauge (Prefabs/Live/Parts/CardExpView)
@@ -63,6 +63,7 @@ namespace Player
 			PrefabArrayValues.Add((LiveMusicSelect, "liveGroupDisplayer.difficultButtonList", "difficulty", new object[] { AppDefine.LIVE_DIFFICULTY.EASY, AppDefine.LIVE_DIFFICULTY.NORMAL, AppDefine.LIVE_DIFFICULTY.HARD, AppDefine.LIVE_DIFFICULTY.EXPERT, AppDefine.LIVE_DIFFICULTY.C_HARD, AppDefine.LIVE_DIFFICULTY.C_EXPERT }));
 			PrefabArrays.Add((LiveResult, "playedLiveDataView.musicDataView.tagSpList", 3));
 			PrefabArrays.Add((LiveRanking, "liveDataView.musicDataView.tagSpList", 3));
+			PrefabArrays.Add((LiveRanking, "rankingProfileView.cardParents", 6));
 
 			// The panel is loaded as the game loads it (with the parts known so far), then its carousel is put together.
 			foreach (var part in PrefabParts) Placeholder.Parts[part.Key] = part.Value;

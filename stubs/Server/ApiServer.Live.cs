@@ -26,6 +26,9 @@
 //   server holds that played the live by their best score on it (their live records), and sends the
 //   places in that range (the event ranking's rows, RankingRow, with the score) and the user's own
 //   place (user: rank, 0 when it has not played it, and its worn avatar, avartar as the client reads it).
+// live/ranking/showUserData (live_id, user_id) answers a ranked user's place, best score, comment and
+//   the unit's cards (position_1..6_item_id, 0 for an empty position) of the play that gave that score;
+//   a user that has not played the live is refused (LIVE_RANKING_GET_FAILD).
 // Both commands sent by the park's runner game (park_atraction_id) are another group's; a live item
 // event's macarons that a live collects are its part (ApiServer.LiveItemEvent.cs, NormalLiveMacarons).
 using System;
@@ -70,6 +73,8 @@ namespace Server
 			public int maxCombo;
 			public int playCount;
 			public int clearCount;
+			/// <summary>The unit's cards by position (1-6) in the play that gave the best score.</summary>
+			public Dictionary<int, int> bestUnit = new Dictionary<int, int>();
 		}
 
 		public class LivePlay
@@ -165,6 +170,7 @@ namespace Server
 				user.cardExp[card] = exp + cardExp;
 			}
 			if (!user.liveRecords.TryGetValue(play.liveId, out var record)) user.liveRecords[play.liveId] = record = new LiveRecord();
+			if (score >= record.maxScore) record.bestUnit = new Dictionary<int, int>(user.unitCards[play.unitId]);
 			record.maxScore = Math.Max(record.maxScore, score);
 			record.maxCombo = Math.Max(record.maxCombo, combo);
 			record.playCount++;
@@ -193,11 +199,33 @@ namespace Server
 		string LiveRanking(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
 			int liveId = Number(action, "live_id"), start = Math.Max(Number(action, "start"), 1), end = Number(action, "end");
-			var ranked = users.Values.Where(u => u.liveRecords.ContainsKey(liveId)).OrderByDescending(u => u.liveRecords[liveId].maxScore).ToList();
+			var ranked = RankedOn(liveId);
 			result["user"] = new Dictionary<string, object> { { "rank", ranked.IndexOf(user) + 1 }, { "avartar", Worn(user) } };
 			result["ranking_list"] = ranked.Skip(start - 1).Take(Math.Max(end - start + 1, 0)).Select((u, i) => (object)RankingRow(u, start + i, "score", u.liveRecords[liveId].maxScore)).ToList();
 			return Answer(user, result);
 		}
+
+		[Answers("live/ranking/showUserData")]
+		string LiveRanker(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int liveId = Number(action, "live_id");
+			var ranked = RankedOn(liveId);
+			User ranker = UserById(Number(action, "user_id"));
+			if (ranker == null || !ranked.Contains(ranker)) return Error(STATUS_ERROR, "LIVE_RANKING_GET_FAILD", "108005");
+			var record = ranker.liveRecords[liveId];
+			result["rank"] = ranked.IndexOf(ranker) + 1;
+			result["score"] = record.maxScore;
+			for (int position = 1; position <= 6; position++)
+			{
+				record.bestUnit.TryGetValue(position, out int card);
+				result["position_" + position + "_item_id"] = card;
+			}
+			result["comment"] = ranker.comment;
+			return Answer(user, result);
+		}
+
+		/// <summary>The users that played the live, by their best score on it.</summary>
+		List<User> RankedOn(int liveId) => users.Values.Where(u => u.liveRecords.ContainsKey(liveId)).OrderByDescending(u => u.liveRecords[liveId].maxScore).ToList();
 
 		/// <summary>The AP come back since it was spent: a point each ApRecoverSeconds up to ap_max (the time of the last point kept).</summary>
 		static void RecoverAp(User user)
