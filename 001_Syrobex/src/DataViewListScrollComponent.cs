@@ -154,12 +154,7 @@ public class DataViewListScrollComponent : MonoBehaviour
 		{
 			if (null == views[i])
 			{
-				views[i] = TakeView(GetContent());
-				if (null == views[i])
-				{
-					views.RemoveRange(i, views.Count - i);
-					break;
-				}
+				views[i] = TakeView(GetContent());	// 壊されたビューと同じプレハブ
 				views[i].name = string.Format("{0:D10}", i);
 				if (null != initAction)
 				{
