@@ -110,6 +110,7 @@ public class LifeRecoverManager
 	private void Done(Action endAction)
 	{
 		AppDebug.Log("LifeRecover:" + Cache.user.param.nowActionPt, "Develop");
+		AppSceneManager.CurrentScene<AppScene>().headerCtrl.UpdateHeader(Cache.user.param);
 		if (endAction != null)
 		{
 			endAction();

@@ -743,11 +743,11 @@ public class LiveUnitSelectPanelController : PanelController, ITutorial
 
         MusicInterface.Instance.DownloadResource(liveData, sendUnitData, spotData, () =>
         {
-            startPlaying = true;
             // Event lives skip the AP shortage check and start after the transitioner closes;
             // input is unlocked here so the closing animation can run.
             if(eventData != null)
             {
+                startPlaying = true;
                 AppManager.LockInput(false);
                 transitioner.SetMoveUnActive(ExecPlayButton);
 
@@ -1028,6 +1028,7 @@ public class LiveUnitSelectPanelController : PanelController, ITutorial
 
     private void ExecPlayButton()
     {
+        startPlaying = true;
         // Input stays locked until the start API answers; the success path launches the game and
         // the failure path shows an error and returns home.
         AppManager.LockInput(true);

@@ -39,6 +39,7 @@ public class TsikinolandTicketRecoverManager
 			{
 				Cache.user.param.UpdataMeltaniaTicketShopData(action["shop_park_play_ticket"]);
 			}
+			AppSceneManager.CurrentScene<AppScene>().headerCtrl.UpdateHeader(Cache.user.param);
 		});
 	}
 }

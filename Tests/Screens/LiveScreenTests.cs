@@ -21,7 +21,8 @@ using Q = OtoJudge.QUALITY;
 /// exp the server gave, then the live item event's macarons that the tapped notes held (event 3 is in session);
 /// the last tap ends the result (live/salvage) and leads back to the song select,
 /// whose ranking (live/ranking/list) shows the player first with its best score, and its row, tapped,
-/// the unit's cards of that play (live/ranking/showUserData).
+/// the unit's cards of that play (live/ranking/showUserData). Four more plays spend the AP; play then asks to recover it:
+/// いいえ leaves play working, はい recovers it with jewels (the header refreshed) and play starts the live.
 /// </summary>
 [Collection("PlayerLoop")]
 public class LiveScreenTests
@@ -113,6 +114,41 @@ public class LiveScreenTests
 			PlayerLoop.RunFrames(30);
 			Assert.Equal(Enumerable.Range(1, 6).Select(position => played.TryGetValue(position, out int card) ? card : 0),
 				GashaScreenTests.Field<Transform[]>(profile, "cardParents").Select(slot => slot.GetComponentInChildren<CardListDataView>()?.myData.cardId ?? 0));
+
+			// Four more plays (no note tapped) spend the AP left; then play asks to recover it. いいえ, and play asks again;
+			// はい, the jewels' recovery (m_shop 1: 50), which the header shows paid, and play starts the live.
+			TapModal<LiveRankingModalController>("cancelButton");   // the profile closes, then the ranking
+			TapModal<LiveRankingModalController>("cancelButton");
+			for (int i = 0; i < 5; i++)
+			{
+				Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess() && !ModalMonoManager.IsExist, 600), Page());
+				foreach (var (button, page) in new[] { ("playButton", "LIVE_SPOT"), ("decideButton", "LIVE_FINAL_CONFIRMATION") })
+				{
+					PlayerLoop.RunFrames(30);
+					Tap(button);
+					Assert.True(PlayerLoop.RunUntil(() => Page() == page && !Syrobex.PageManager.IsProcess(), 600), Page());
+				}
+				if (i == 4) break;
+				PlayerLoop.RunFrames(30);
+				Tap("playButton");
+				Assert.True(new RhythmStage().PlayToResult());
+				Assert.True(TapNextUntil(() => Page() == "LIVE_MUSIC_SELECT"), Page());
+			}
+			Assert.InRange(user.ap, 0, 9);
+			foreach (string answer in new[] { "cancelButton", "decideButton" })
+			{
+				PlayerLoop.RunFrames(30);
+				Tap("playButton");
+				TapModal<ButtonStandardModalController>(answer);
+				Assert.StartsWith("APが足りません", GashaScreenTests.Field<Text>(AppMgrs.modal.currentModalCtrl.Last(), "txtMessage").text);
+			}
+			TapModal<ShopLifeRecoverModal>("useMoneyButton");
+			TapModal<ShopLifeRecoverConfilmModal>("decideButton");
+			Assert.True(PlayerLoop.RunUntil(() => HeaderObject("txtStone").GetComponent<Text>().text == "2950", 600), "the header's jewels");
+			Assert.Equal((50, 2950), (user.ap, user.stone));
+			PlayerLoop.RunFrames(30);
+			Tap("playButton");
+			Assert.True(PlayerLoop.RunUntil(() => user.ap == 40 && MusicInterface.Instance.liveToken == user.play.token, 600), "the live did not start");
 		});
 	}
 
@@ -133,6 +169,14 @@ public class LiveScreenTests
 
 	/// <summary>A text of the result page's view (its parent's name), null while the page is not open.</summary>
 	static Text ResultText(string view, string name) => Object.FindObjectOfType<LiveResultPanelController>()?.GetComponentsInChildren<Text>(true).SingleOrDefault(t => t.name == name && t.transform.parent.name == view);
+
+	/// <summary>A button of the modal of that class, tapped once it is shown on top.</summary>
+	static void TapModal<T>(string button) where T : ModalController
+	{
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T m && m.displayed, 600), typeof(T).Name + " did not open");
+		PlayerLoop.RunFrames(30);
+		Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), button));
+	}
 
 	static GameObject HeaderObject(string name) => Object.FindObjectOfType<HeaderDataView>()?.GetComponentsInChildren<Transform>(true).Single(t => t.name == name).gameObject;
 }

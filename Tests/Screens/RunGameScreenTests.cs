@@ -16,7 +16,8 @@ using Xunit;
 /// borders, a land point a note): RUNGAME_RESULT_TOP shows its score and rank, and its next button steps to
 /// RUNGAME_RESULT_LAST, which shows the score and the land points; its next button goes back to the song select, which
 /// offers the auto play once the song's best score (park/atraction/top) reaches the S border. A second play given up from
-/// the pause goes back to the song select; then the header's ticket button buys a land ticket (shop/buy/parkPlayTicket).
+/// the pause goes back to the song select; then the header's ticket button buys a land ticket (shop/buy/parkPlayTicket),
+/// which the header shows with the jewels left; LAND_TOP's shop exchanges a piece for land points (shop type 5).
 /// </summary>
 [Collection("PlayerLoop")]
 public class RunGameScreenTests
@@ -106,9 +107,25 @@ public class RunGameScreenTests
 			TapLater(Field<ButtonComponent>(buy, "decideButton"));
 			Assert.True(PlayerLoop.RunUntil(() => buy == null && server.Received.Last() == "shop/buy/parkPlayTicket", 600), "the ticket was not bought");
 			Assert.Equal((4, 2950, 1), (user.consumableItems[110001], user.stone, user.shopBought[4]));
+			// The header shows the jewels left and the tickets held (an image a ticket).
+			var shown = Field<HeaderDataView>(header, "headerDataView");
+			Assert.True(PlayerLoop.RunUntil(() => Field<Text>(shown, "txtStone").text == "2950" && Field<Image[]>(Field<ListCountView>(shown, "meltaniaApCounter"), "listItems").Count(i => i.gameObject.activeSelf) == 4, 300), "the header was not refreshed");
 			TapLater(Field<ButtonComponent>(header, "meltaniaTicketButton"));
 			buy = Shown<StoneMultipleConsumptionModalController>();
 			Assert.Equal(("5", "2900", "1"), (Field<Text>(buy, "txtAfterItemNum").text, Field<Text>(buy, "txtAfterpaymentItemNum").text, Field<Text>(buy, "txtBoughtNum").text));
+
+			// The land point shop (LAND_TOP's shop button, shop type 5): its piece (m_shop_item 5: 2 land points) exchanged.
+			TapLater(Field<ButtonComponent>(buy, "cancelButton"));
+			TapLater(Field<ButtonComponent>(header, "backButton"));
+			Shown("LAND_TOP");
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnShop"));
+			Shown("LAND_SHOP_TOP");
+			var row = Object.FindObjectsOfType<MeltaniaLandExchangesListDataView>().Single();
+			Assert.Equal(("見本のピース", "2", "10"), (Field<Text>(Field<ItemDataView>(row, "itemDataView"), "txtItemName").text, Field<Text>(row, "txtNeedPoint").text, Field<Text>(row, "txtRemainingNum").text));
+			TapLater(row.btnExchange);
+			TapLater(Field<ButtonComponent>(Shown<ContinuePointItemExchangeModalController>(), "decideButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.name == "txtRemainingNum" && t.text == "9"), 600), "the piece was not exchanged");
+			Assert.Equal((2, 6), (user.consumableItems[120001], user.consumableItems[4001001]));
 			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
 		});
 	}

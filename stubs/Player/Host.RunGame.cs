@@ -19,7 +19,8 @@
 // clear and failed marks (CLEAR_JUDGE indexes them). Each frame, the clip events: RunGame's screen
 // cover's clips end with DidFadeIn / DidFadeOut; its countdown's clips (started by its Animator's
 // triggers "check", "count", "start") call AnimationCheckCountStatus at each count and
-// AnimationCallback at the end of START; the result top's opening clip ends with AnimOpenEnd.
+// AnimationCallback at the end of START; the result top's opening clip ends with AnimOpenEnd. The Main
+// scene's header holds the land ticket counter's images (LandTicketCounter).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -46,6 +47,7 @@ namespace Player
 			PrefabParts["MeltaniaLandSpecificTopGroupDataView"] = new[] { typeof(SpecificTopGroupDataView) };
 			PrefabParts["MeltaniaLandSpecificTopIconDataView"] = new[] { typeof(SpecificGroupDataView) };
 			PrefabParts["MeltaniaLanfSpecificGroupDataView"] = new[] { typeof(SpecificGroupDataView) };
+			PrefabParts["MeltaniaLandExchangeListDataView"] = new[] { typeof(MeltaniaLandExchangesListDataView) };
 			foreach (string grade in new[] { "S", "A", "B", "C" }) PrefabParts["ResultRank_" + grade] = new[] { typeof(PrefabBehaviour) };
 			PrefabArrays.Add(("Prefabs/Panel/RUNGAME_RESULT/RungameTopResultPanelController", "playedLiveDataView.musicDataView.tagSpList", 3));
 			PrefabArrays.Add(("Prefabs/Panel/RUNGAME_RESULT/RungameLastResultPanelController", "scoreView.resultMarkSprites", 2));
@@ -69,6 +71,14 @@ namespace Player
 				var top = Syrobex.PageManager.Instance?.currentPanelCtrl as RungameTopResultPanelController;
 				if (top != null && !Syrobex.PageManager.IsProcess() && opened.Add(top)) top.AnimOpenEnd();
 			});
+		}
+
+		/// <summary>The header's land ticket counter (HeaderDataView.meltaniaApCounter, Scenes.BuildMain): an image for each ticket a user is given up to (m_define park_play_ticket_distribute_max_num, 5), shown for the tickets held (those past them read "+n").</summary>
+		internal static void LandTicketCounter(AppHeaderController header)
+		{
+			var counter = (ListCountView)Field(header, "headerDataView.meltaniaApCounter");
+			FillArray(counter, "listItems", 5);
+			FieldOf(typeof(ListCountView), "hideOffItem").SetValue(counter, true);
 		}
 
 		static void RunGameClips()
