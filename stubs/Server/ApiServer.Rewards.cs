@@ -17,7 +17,8 @@
 // Login bonus: home/top gives, once a day (the server's date), the next stamp of each login bonus of
 //   m_login_bonus valid now (after the last stamp: the first again when repeat_flg, else none), its
 //   m_login_bonus_item rows into the present box, and sends those stamps (login_bonus: login_bonus_id,
-//   stamp_no) with the present box's counts (mail_manage); the home then opens the news
+//   stamp_no) with the present box's counts (mail_manage) and the home's banners (banner: the events in
+//   session to their top page, the open gashas to GASHA_TOP); the home then opens the news
 //   (news/list: ApiServer.Other.cs).
 // Panel missions: the user's level (m_panel_mission_group level, from 1) with its m_panel_mission panels and
 //   the count reached on each (a new user's: NewUserPanelMissions); panelMission/top receives the
@@ -239,7 +240,27 @@ namespace Server
 			}
 			result["login_bonus"] = stamps;
 			result["mail_manage"] = MailManage(user);
+			result["banner"] = HomeBanners();
 			return Answer(user, result);
+		}
+
+		/// <summary>The home's banners (display_place 1): each m_event row in session (its top page, event_id), then each gacha open now (GASHA_TOP, gacha_id).</summary>
+		List<object> HomeBanners()
+		{
+			var banners = new List<object>();
+			foreach (var ev in MasterRows("m_event").Where(e => DateTime.Parse(e["start_from"].GetString()) <= DateTime.Now && DateTime.Now < DateTime.Parse(e["close_from"].GetString())))
+				banners.Add(Banner(ev["event_id"].GetInt32(), ev["event_id"].GetInt32(), ev["name"].GetString(), "event_" + ev["event_id"].GetInt32(), ev["event_type"].GetInt32() == 2 ? "SUGOROKU_TOP" : "EVENT_TOP", "event_id", ev["order_no"].GetInt32(), ev["start_from"].GetString(), ev["close_from"].GetString()));
+			foreach (var gacha in OpenGachas())
+			{
+				var schedule = MasterRows("m_gacha_schedule").First(s => s["gacha_id"].GetInt32() == gacha["gacha_id"].GetInt32() && OnNow(s));
+				banners.Add(Banner(100000 + gacha["gacha_id"].GetInt32(), gacha["gacha_id"].GetInt32(), gacha["name"].GetString(), gacha["resource"].GetString(), "GASHA_TOP", "gacha_id", 100 + banners.Count, schedule["valid_from"].GetString(), schedule["valid_to"].GetString()));
+			}
+			return banners;
+		}
+
+		static Dictionary<string, object> Banner(int id, int target, string title, string resource, string page, string key, int order, string from, string to)
+		{
+			return new Dictionary<string, object> { { "banner_id", id }, { "title", title }, { "resource", resource }, { "transition", page }, { "transition_param", new Dictionary<string, object> { { key, target } } }, { "display_place", 1 }, { "order_no", order }, { "valid_from", from }, { "valid_to", to } };
 		}
 
 		[Answers("item/consumable/all")]
