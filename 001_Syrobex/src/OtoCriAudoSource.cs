@@ -135,6 +135,8 @@ public class OtoCriAudoSource : OtoAudioSource {
         this.nowPlayingTime = this.criClipPos - (long)(startTime * 1000);
         this.criEndTime = (long)(endTime * 1000);
         this.playStatus = PLAY_STATUS.PLAY;
+        // Without a lead-in the count never crosses the start in UpdateStatus: the source plays now.
+        if (!this.isWaitingStartTime) this.Play();
 
         AppDebug.Log(string.Format("OtoCriAudoSource:\t{0}\t:\t{1}\t:\t{2}", this.criStartTime, this.criEndTime, this.nowPlayingTime), AppDebug.DEVELOP_TAG);
     }

@@ -29,6 +29,8 @@ sealed class RhythmStage
 	public readonly Dictionary<int, int> Shown = new Dictionary<int, int>();
 	/// <summary>The judgement windows of the stage's marker manager (samples around a note's time).</summary>
 	public OtoTimeSpan TargetInner, TargetOuter, NormalInner, NormalOuter;
+	/// <summary>The game's time from which the pause button is tapped, then the pause menu's resume; and the game's time the pause held.</summary>
+	public int PauseAt = int.MaxValue, Paused;
 	readonly List<(int lane, int at)> taps = new List<(int, int)>();
 	readonly int exceptionsBefore = PlayerLoop.Exceptions.Count;
 
@@ -127,12 +129,22 @@ sealed class RhythmStage
 					if (m.Note != null && !Shown.ContainsKey(m.Note.Spans.From)) Shown[m.Note.Spans.From] = Now;
 				}
 			}
+			if (running && Now >= PauseAt)
+			{
+				PauseAt = int.MaxValue;
+				Player.Host.Tap(UnityEngine.Object.FindObjectOfType<OtoPauseButton>());
+				if (!PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<OtoPauseMenu>() != null, 600)) throw new InvalidOperationException("the pause menu did not open");
+				Paused = Now;
+				RunningGame.TapLater(RunningGame.Field<ButtonComponent>(UnityEngine.Object.FindObjectOfType<OtoPauseMenu>(), "decideButton"));
+			}
 			int tap = running ? taps.FindIndex(t => Now + 800 >= t.at) : -1;
 			tapping = tap >= 0;
 			if (tapping)
 			{
-				var target = OtoStage.Instance.TargetMarkerSub[taps[tap].lane].transform.position;
-				Input.SetTouches(new Touch { position = Camera.main.WorldToScreenPoint(target), phase = TouchPhase.Began });
+				var target = Camera.main.WorldToScreenPoint(OtoStage.Instance.TargetMarkerSub[taps[tap].lane].transform.position);
+				// A finger touches the screen only.
+				if (!new Rect(0, 0, Screen.width, Screen.height).Contains(target)) throw new InvalidOperationException("lane " + taps[tap].lane + " is off the screen");
+				Input.SetTouches(new Touch { position = target, phase = TouchPhase.Began });
 				taps.RemoveAt(tap);
 			}
 			else

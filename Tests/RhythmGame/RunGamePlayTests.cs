@@ -61,8 +61,6 @@ sealed class RunStage
 	{
 		RungameInterface.ResetRungameInstance();
 		MstLiveData live = Cache.mst.live[9001];
-		// The song's ACB is a blank file: its length (16 beats at 120 BPM) is the test's.
-		CriAtomSource.CueLengths[live.music.audioFileName + "/" + live.music.audioFileName] = 8f;
 		RungameInterface.Instance.AtractionId = 1;
 		RungameInterface.Instance.SetRungameInfo(live, Cache.user.unit[AppDefine.UNIT_ID_MELTANIALAND_BASE + 1], "token", 1001, 100);
 		RungameInterface.Instance.ExecRungame(1);

@@ -50,9 +50,12 @@ public class LiveScreenTests
 			var played = new System.Collections.Generic.Dictionary<int, int>(user.unitCards[user.play.unitId]);
 
 			// The served chart (music001_normal): taps on beats 6, 7 and 8 (samples 144000, 168000, 192000), chart
-			// line 0 on lane 2, line 2 on lane 3. The first two are tapped on time, the third 3000 samples late; a tap on
-			// the wrong lane (3) just before the first scores nothing.
-			var play = new RhythmStage();
+			// line 0 on lane 2, line 2 on lane 3. The first two are tapped on time, the third 3000 samples late; taps on
+			// the far lanes (0, 5: on the screen) and the wrong lane (3) just before the first score nothing. Paused after
+			// the first, the play resumes from there.
+			var play = new RhythmStage { PauseAt = 150000 };
+			play.Tap(0, 144000 - 6000);
+			play.Tap(5, 144000 - 4000);
 			play.Tap(3, 144000 - 2000);
 			play.Tap(2, 144000 - 400);
 			play.Tap(3, 168000 - 400);
@@ -64,7 +67,8 @@ public class LiveScreenTests
 			// A marker comes in 6 beats (144000 samples, the option's default marker speed) before its note.
 			foreach (int note in new[] { 144000, 168000, 192000 }) Assert.InRange(play.Shown[note] - (note - 144000), 0, 880);
 			Assert.Equal(new[] { (Q.GREAT, 1), (Q.GREAT, 2), (Q.GOOD, 3) }, play.Judged.Select(j => (j.grade, j.combo)));
-			Assert.Equal(play.Tapped.Skip(1), play.Judged.Select(j => j.time));
+			Assert.Equal(play.Tapped.Skip(3), play.Judged.Select(j => j.time));
+			Assert.InRange(play.Paused, 150000, 168000);
 			int[] scores = play.Judged.Select(j => j.score).ToArray();
 			Assert.True(0 < scores[0] && scores[0] < scores[1] && scores[1] < scores[2]);
 			OtoStageResult result = OtoGameLauncher.Instance.StageResult;

@@ -55,7 +55,9 @@ public class RunGameScreenTests
 			TapLater(Field<ButtonComponent>(Shown<RungameGiveUpConfirmModal>(), "returnLiveBtn"));
 			TapLater(Field<ButtonComponent>(Shown<RungameModalPauseMenu>(), "decideButton"));
 			int paused = (int)now.GetValue(RunGame.instance);
-			Assert.True(PlayerLoop.RunUntil(() => (int)now.GetValue(RunGame.instance) > paused, 600), "the play did not resume");
+			// It goes on from where it was paused (within a frame or two).
+			Assert.True(PlayerLoop.RunUntil(() => (int)now.GetValue(RunGame.instance) != paused, 600), "the play did not resume");
+			Assert.InRange((int)now.GetValue(RunGame.instance), paused, paused + 2400);
 			Assert.True(PlayerLoop.RunUntil(() =>
 			{
 				var game = RunGame.instance;

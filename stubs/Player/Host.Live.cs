@@ -29,7 +29,12 @@
 // the server sends) is a PrefabBehaviour; the cards' exp gauge (Prefabs/Live/Parts/CardExpView)
 // holds CardExpDataView; the page's open clip ends with AnimOpenEnd (the play's result shown): the
 // host sends it once the page is shown.
+// Every song's cue (sheet and cue named by m_live_music's music_resource) has its length, as its ACB
+// would give it: its lives' charts' last event (by their tempo maps) and 2 s more (the CRI stand-in
+// ends a cue at its length).
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -41,6 +46,34 @@ namespace Player
 		const string LiveMusicSelect = "Prefabs/Panel/LIVE/LiveMusicSelectPanelController";
 		const string LiveResult = "Prefabs/Panel/LIVE_RESULT_TOP/LiveResultPanelController";
 		const string LiveRanking = "Prefabs/Modal/Live/RankingModal";
+
+		[HostParts]
+		static void SongCueLengths()
+		{
+			string data = Path.Combine(Path.GetDirectoryName(Resources.RootFolder), "stubs", "Server");
+			var music = Rows("m_live_music").ToDictionary(r => r["music_id"].GetInt32(), r => Path.GetFileNameWithoutExtension(r["music_resource"].GetString()));
+			foreach (var live in Rows("m_live"))
+			{
+				var chart = JsonDocument.Parse(File.ReadAllBytes(Path.Combine(data, "MusicJson", live["notes_resource"].GetString() + ".json"))).RootElement;
+				var tempos = chart.GetProperty("tempoMap").EnumerateArray().ToList();
+				int last = chart.GetProperty("events").EnumerateArray().Max(e => e.GetProperty("spans").GetProperty("to").GetInt32());
+				double seconds = 2;
+				for (int i = 0; i < tempos.Count; i++)
+				{
+					int from = Tick(tempos[i]), to = System.Math.Min(i + 1 < tempos.Count ? Tick(tempos[i + 1]) : last, last);
+					seconds += System.Math.Max(0, to - from) / 1e6 * tempos[i].GetProperty("microsecPerQuarterNote").GetInt32() / tempos[i].GetProperty("ticksPerQuarterNote").GetInt32();
+				}
+				string cue = music[live["music_id"].GetInt32()] + "/" + music[live["music_id"].GetInt32()];
+				CriAtomSource.CueLengths[cue] = System.Math.Max(CriAtomSource.CueLengths.GetValueOrDefault(cue), (float)seconds);
+			}
+			int Tick(JsonElement tempo) => tempo.GetProperty("spans").GetProperty("from").GetInt32();
+			IEnumerable<Dictionary<string, JsonElement>> Rows(string table)
+			{
+				var root = JsonDocument.Parse(File.ReadAllBytes(Path.Combine(data, "MasterData", table + ".json"))).RootElement;
+				var columns = root.GetProperty("columns").EnumerateArray().Select(c => c.GetString()).ToList();
+				return root.GetProperty("data").EnumerateArray().Select(r => columns.Zip(r.EnumerateArray()).ToDictionary(p => p.First, p => p.Second));
+			}
+		}
 
 		[HostParts]
 		static void LiveParts()
