@@ -88,12 +88,15 @@ public class TalentScreenTests
 			PlayerLoop.RunFrames(60);
 			Assert.Equal("2/3", RunningGame.TextOf("txtPageNo"));
 
-			// The empty unit filled by the auto setting (strongest first: both centres), then made the main unit.
-			Player.Host.Tap(top.btnAutoSettingButton);
-			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<AutoSettingModalController>() != null, 300));
-			PlayerLoop.RunFrames(30);
-			Player.Host.Tap(Object.FindObjectOfType<AutoSettingModalController>().GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
-			PlayerLoop.RunFrames(120);
+			// By a group none of whose cards the user holds: refused with its notice, nothing sent.
+			AutoSetBy("2");
+			Assert.Equal("ユニットに入れられるカードが\nありません。", RunningGame.TextOf("txtMessage"));
+			Assert.DoesNotContain(server.Received, r => r.StartsWith("unit/edit/position"));
+			Player.Host.Tap(AppMgrs.modal.currentModalCtrl.Last().GetComponentsInChildren<ButtonComponent>().Single(b => b.gameObject.activeInHierarchy));
+			PlayerLoop.RunFrames(60);
+
+			// The empty unit filled by the auto setting by group 1 (strongest first: both centres), then made the main unit.
+			AutoSetBy("1");
 			Assert.True(user.unitCards[2].ContainsKey(3) && user.unitCards[2].ContainsKey(4));
 			Assert.NotEqual("", SlotText(4, 2));
 			Player.Host.Tap(top.btnMainChangeButton);
@@ -291,6 +294,11 @@ public class TalentScreenTests
 			var listed = Object.FindObjectsOfType<CardListDataView>().Select(v => v.myData.cardId).ToList();
 			Assert.Contains(1010101, listed);
 			Assert.Contains(1030101, listed);
+			// Sorted by the sort/filter modal's キュート順: the held cards by their red parameter first.
+			Assert.Equal("レア順", RunningGame.TextOf("txtSort"));
+			SortBy(AppDefine.CARD_SORT.LOVE);
+			Assert.Equal("キュート順", RunningGame.TextOf("txtSort"));
+			Assert.Equal(new[] { 1030101, 1010101, 1020101 }, ListedCards().Take(3));
 		});
 	}
 
@@ -371,6 +379,36 @@ public class TalentScreenTests
 	{
 		var name = Slot(no, unitId).GetComponentsInChildren<Text>(true).Single(t => t.name == "txtCharaName");
 		return name.gameObject.activeInHierarchy ? name.text ?? "" : "";
+	}
+
+	/// <summary>Opens the unit top's auto setting, taps the group's toggle and decides.</summary>
+	static void AutoSetBy(string group)
+	{
+		Player.Host.Tap(Object.FindObjectOfType<TalentTopPanelController>().btnAutoSettingButton);
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<AutoSettingModalController>() != null, 300));
+		PlayerLoop.RunFrames(30);
+		var modal = Object.FindObjectOfType<AutoSettingModalController>();
+		Player.Host.Tap(modal.GetComponentsInChildren<Toggle>().Single(t => t.name == group && t.transform.parent.name == "groupToggles"));
+		Player.Host.Tap(modal.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
+		PlayerLoop.RunFrames(120);
+	}
+
+	static int[] ListedCards()
+	{
+		return Object.FindObjectsOfType<CardListDataView>().Where(v => v.myData != null && v.gameObject.activeInHierarchy).OrderByDescending(v => v.transform.position.y).ThenBy(v => v.transform.position.x).Select(v => v.myData.cardId).ToArray();
+	}
+
+	/// <summary>Opens the card list's sort/filter modal, taps the sort's button and decides.</summary>
+	static void SortBy(AppDefine.CARD_SORT sort)
+	{
+		Player.Host.Tap((Component)Field(Object.FindObjectOfType<TalentListDataView>(), "btnSortFilterButton"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<CardSortFilterModalController>() != null, 300));
+		PlayerLoop.RunFrames(30);
+		var modal = Object.FindObjectOfType<CardSortFilterModalController>();
+		Player.Host.Tap((Component)typeof(SortButton).GetField("button", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(modal.GetComponentsInChildren<CardSortButton>().Single(b => b.cardSortId == sort)));
+		PlayerLoop.RunFrames(30);
+		Player.Host.Tap(modal.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
+		PlayerLoop.RunFrames(60);
 	}
 
 	/// <summary>Taps the main unit's slot, then the spare card (1030101) in the card list, and waits for the unit top again.</summary>

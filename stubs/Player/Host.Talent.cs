@@ -24,6 +24,15 @@ namespace Player
 			PrefabParts["sd_chara_c03_0002"] = new[] { typeof(SDCharaView) };
 			foreach (var button in new[] { "decideButton", "btnMax", "btnMin" }) PrefabDeepParts.Add(("Prefabs/Panel/TALENT/TalentCardDetailPanelController", "dataview.fashionableView." + button));
 			PrefabValues.Add(("Prefabs/Talent/Parts/ReleaseBoardItemView", "releaseItemId", 401001));
+			// The auto setting's toggles, each named after its value (AutoSettingModalController): the character groups (m_chara_group), the sorts it offers (the three parameters and the total), the event with specific cards (5) and the park's attraction (1); a group, event or attraction may be left unchosen.
+			foreach (var (field, names) in new[] { ("groupToggles", new[] { "1", "2" }), ("sortToggles", new[] { "4", "5", "6", "7" }), ("eventToggles", new[] { "5" }), ("attractionToggles", new[] { "1" }) })
+			{
+				PrefabChildren.Add(("Prefabs/Modal/Talent/AutoSettingModal", field, typeof(Toggle), names));
+				if (field != "sortToggles") PrefabValues.Add(("Prefabs/Modal/Talent/AutoSettingModal", field + ".m_AllowSwitchOff", true));
+			}
+			PrefabParts["SortFilterModal"] = new[] { typeof(CardSortFilterModalController) };
+			Placeholder.NotByName.Add("SortFilterModal");
+			PrefabParts["CardSortFilterModalController.groupToggle"] = new[] { typeof(CharaGroupDataView) };
 			// A board's release clip ends with AnimationReleaceEffectFinished; a board's roll out and roll in (its animator's isActive with useEffect) with AnimationRollOutFinished and AnimationRollInFinished.
 			ClipEnd<GrowthBoardEffectView>("AnimationReleaceEffectFinished", "releace");
 			var rolled = new Dictionary<GrowthBoardDataView, (bool active, bool effect)>();
@@ -74,6 +83,42 @@ namespace Player
 				views[i].moveTime = 0.5f;
 			}
 			layout.viewRect.sizeDelta = new Vector2(PositionWidth, layout.viewRect.sizeDelta.y);
+			SortFilterParts(Resources.Load<GameObject>("Prefabs/Modal/Common/SortFilterModal").GetComponent<CardSortFilterModalController>());
+		}
+
+		/// <summary>The card sort/filter modal (SortFilterModal, its callers' CardSortFilterModalController) holds a sort button for each card sort under its sort header and a filter group for each filter element under its filter header, each group holding its toggles and buttons (ButtonSetting shows those its caller names); its all-select button sets the attribute and rarity toggles (togAllList).</summary>
+		static void SortFilterParts(CardSortFilterModalController modal)
+		{
+			if (((SortButton[])Field(modal, "arraySortButton"))?.Length > 0) return;
+			var header = ((GameObject)Field(modal, "gmoSortHeader")).transform;
+			FieldOf(modal.GetType(), "arraySortButton").SetValue(modal, System.Enum.GetValues(typeof(AppDefine.CARD_SORT)).Cast<AppDefine.CARD_SORT>().Skip(1).Select(sort =>
+			{
+				var button = Placeholder.Prefab(sort.ToString(), typeof(CardSortButton)).GetComponent<CardSortButton>();
+				button.transform.SetParent(header, false);
+				FieldOf(typeof(CardSortButton), "id").SetValue(button, sort);
+				return (SortButton)button;
+			}).ToArray());
+			var parts = new Dictionary<CardFilterGroup.Element, string[]>
+			{
+				{ CardFilterGroup.Element.Gallery, new[] { "togAllCard", "togGetCard", "btnAllCard", "btnGetCard" } },
+				{ CardFilterGroup.Element.Event, new[] { "gmoEventGroup" } },
+				{ CardFilterGroup.Element.Attribute, new[] { "togLove", "togPower", "togCool" } },
+				{ CardFilterGroup.Element.Rarity, new[] { "togRare1", "togRare2", "togRare3", "togRare4", "togArousal", "togRare4Sr" } },
+				{ CardFilterGroup.Element.Group, new[] { "rootGroupList" } },
+				{ CardFilterGroup.Element.Chara, new[] { "gmoCharaViewParent" } },
+				{ CardFilterGroup.Element.Attraction, new[] { "gmoAttractionGroup" } },
+			};
+			var filters = ((GameObject)Field(modal, "gmoFilterHeader")).transform;
+			FieldOf(modal.GetType(), "arrayFilterGroup").SetValue(modal, parts.Select(part =>
+			{
+				var group = Placeholder.Prefab(part.Key.ToString(), typeof(CardFilterGroup)).GetComponent<CardFilterGroup>();
+				group.transform.SetParent(filters, false);
+				FieldOf(typeof(CardFilterGroup), "element").SetValue(group, part.Key);
+				foreach (var name in part.Value) (Field(modal, name) is GameObject go ? go.transform : ((Component)Field(modal, name)).transform).SetParent(group.transform, false);
+				return (FilterGroup)group;
+			}).ToArray());
+			((Toggle)Field(modal, "togAttractionRunGame")).transform.SetParent(((GameObject)Field(modal, "gmoAttractionGroup")).transform, false);
+			FieldOf(modal.GetType(), "togAllList").SetValue(modal, parts[CardFilterGroup.Element.Attribute].Concat(parts[CardFilterGroup.Element.Rarity]).Select(name => (Toggle)Field(modal, name)).ToList());
 		}
 
 		/// <summary>Drags with one finger as a player does: the finger down on the target (its pointer down), moved over a few frames to a point of the world, lifted there (its pointer up). The touches are the engine stand-in's (Input.SetTouches): the first reads as the mouse button while held.</summary>
