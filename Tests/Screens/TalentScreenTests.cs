@@ -31,6 +31,7 @@ public class TalentScreenTests
 			PlaceInSlot(1);
 			Assert.False(user.unitCards[1].ContainsKey(1));
 			Assert.Equal("", SlotText(1));
+			Assert.Empty(Slot(1).GetComponentsInChildren<Text>().Where(t => !string.IsNullOrEmpty(t.text)).Select(t => t.name + ": " + t.text));
 
 			// The main unit's centre card is not taken out: a notice, nothing sent.
 			Player.Host.Tap(Slot(3).btnView);

@@ -57,7 +57,7 @@ namespace Player
 		/// <summary>The width of a unit position on the layout change page (its view's reach, viewRect).</summary>
 		const float PositionWidth = 150f;
 
-		/// <summary>The unit top is saved hidden (shown as the page is instantiated, ViewWillInstantiate: its first Update, which centres the main unit, comes once talent/top has built the unit views), and so is the growth board page (its Update reads the board that growthBoard/top builds; shown as it is instantiated, it makes its SD figure awake); the card view (CardListView) hides what shows a card's data when its slot is empty (gmoNoDataEscapeList: the character's name, the attribute icon and ring, the rarity stars); the unit top holds the paging arrows, Buttons whose click the prefab links to the page's OnLeftButton and OnRightButton; the layout change page's six position views stand side by side in position order, each a position's width apart about the page's middle (the reach GetPositionNo measures against viewRect's width), and walk to a new position in half a second (moveTime).</summary>
+		/// <summary>The unit top is saved hidden (shown as the page is instantiated, ViewWillInstantiate: its first Update, which centres the main unit, comes once talent/top has built the unit views), and so is the growth board page (its Update reads the board that growthBoard/top builds; shown as it is instantiated, it makes its SD figure awake); the card views (CardListView, the park unit's MeltaniaLandUnitCardDataView) hide what shows a card's data when its slot is empty (gmoNoDataEscapeList: the character's name, the attribute icon and ring, the rarity stars, the level, the parameters, and the card's character names (romanised, awakened) in one holder, which their own showing leaves to the card); the unit top holds the paging arrows, Buttons whose click the prefab links to the page's OnLeftButton and OnRightButton; the layout change page's six position views stand side by side in position order, each a position's width apart about the page's middle (the reach GetPositionNo measures against viewRect's width), and walk to a new position in half a second (moveTime).</summary>
 		static void TalentPrefabs()
 		{
 			var top = Resources.Load<GameObject>(TalentTop);
@@ -72,9 +72,17 @@ namespace Player
 				top.SetActive(false);
 			}
 			Resources.Load<GameObject>(GrowthBoardPage).SetActive(false);
-			var card = Resources.Load<GameObject>("Prefabs/Card/CardListView").GetComponent<CardListDataView>();
-			var escape = (List<GameObject>)Field(card, "gmoNoDataEscapeList");
-			if (escape.Count == 0) foreach (var part in new[] { "txtCharaName", "imgAttribute", "imgAttributeRing", "gmoRarityGroup" }) escape.Add(Field(card, part) as GameObject ?? ((Component)Field(card, part)).gameObject);
+			foreach (var path in new[] { "Prefabs/Card/CardListView", "Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitCardDataView" })
+			{
+				var card = Resources.Load<GameObject>(path).GetComponent<CardListDataView>();
+				var escape = (List<GameObject>)Field(card, "gmoNoDataEscapeList");
+				if (escape.Count > 0) continue;
+				foreach (var part in new[] { "txtCharaName", "imgAttribute", "imgAttributeRing", "gmoRarityGroup", "txtNo", "txtRedParam", "txtYellowParam", "txtBlueParam", "txtFashonableParam", "txtMatureParam" }) escape.Add(Field(card, part) as GameObject ?? ((Component)Field(card, part)).gameObject);
+				var names = Placeholder.Prefab("cardCharaNames", null);
+				names.transform.SetParent(card.transform, false);
+				foreach (var part in new[] { "txtCardCharaName", "txtArousalCardCharaName", "txtSrArousalCoolCardCharaName", "txtSrArousalPowerCardCharaName", "txtSrArousalLoveCardCharaName" }) ((Component)Field(card, part)).transform.SetParent(names.transform, false);
+				escape.Add(names);
+			}
 			var layout = Resources.Load<GameObject>("Prefabs/Panel/TALENT/TalentPositionChangePanelController").GetComponent<TalentPositionChangePanelController>();
 			var views = (List<PositionChangeDataView>)Field(layout, "posChangeDataViewList");
 			for (int i = 0; i < views.Count; i++)
