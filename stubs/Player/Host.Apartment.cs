@@ -88,6 +88,9 @@ namespace Player
 				}
 			}
 			PrefabArrays.Add(("Prefabs/Apartment/Parts/RoomSimpleMapView", "bgSprits", 3));
+			// The character picker's ribbon text sits in its ribbon, shown and hidden with it.
+			var icon = Resources.Load<GameObject>("Prefabs/Apartment/Parts/ApartmentSettingCharaIconView").GetComponent<ApartmentSettingCharaIconView>();
+			((Component)Field(icon, "txtRibbon")).transform.SetParent(((Component)Field(icon, "imgRibbon")).transform, false);
 			// The auto-assign filter's team buttons are work logos.
 			PrefabParts["TeamLogoButton"] = new[] { typeof(WorkLogoView) };
 			// The room settings' own Animator: each of its transitions (triggers Reform, AutoAssign, SelectRemove, Cancel) ends with a clip event that calls ChangePlayAnimationState, which frees the page's buttons again.
