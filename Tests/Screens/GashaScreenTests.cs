@@ -53,6 +53,14 @@ public class GashaScreenTests
 			Assert.Equal(1650, user.stone);
 			Assert.Equal(10, user.cardStates[1030101].luck);
 
+			// The shop's gasha point tab: the rolled gasha's point (m_gacha_point 1, item 701) is on, with its points.
+			var shop = RunningGame.Open("SHOP_TOP");
+			Player.Host.Tap(Field<ButtonComponent>(shop, "tabGashaExchange"));
+			PlayerLoop.RunFrames(60);
+			var point = Field<ShopTransitionButton>(Field<GashaExchangeView>(shop, "gashaExchangeViewer"), "kurodaPointButton");
+			Assert.False(Field<GameObject>(point, "gmoGrayOut").activeInHierarchy);
+			Assert.Equal("330", Field<Text>(point, "txtItemNum").text);
+
 			// Back on the gasha top, its history lists the thirty cards drawn.
 			Player.Host.Tap(Field<ButtonComponent>(RunningGame.Open("GASHA_TOP"), "btnGashaHistory"));
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<GashaHistoryDataView>().Length == 30, 1200));
