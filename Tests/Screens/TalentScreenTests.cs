@@ -390,6 +390,7 @@ public class TalentScreenTests
 		PlayerLoop.RunFrames(30);
 		var modal = Object.FindObjectOfType<AutoSettingModalController>();
 		Player.Host.Tap(modal.GetComponentsInChildren<Toggle>().Single(t => t.name == group && t.transform.parent.name == "groupToggles"));
+		System.Threading.Thread.Sleep(150);
 		Player.Host.Tap(modal.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
 		PlayerLoop.RunFrames(120);
 	}
@@ -408,6 +409,8 @@ public class TalentScreenTests
 		var modal = Object.FindObjectOfType<CardSortFilterModalController>();
 		Player.Host.Tap((Component)typeof(SortButton).GetField("button", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(modal.GetComponentsInChildren<CardSortButton>().Single(b => b.cardSortId == sort)));
 		PlayerLoop.RunFrames(30);
+		// A moment after the last tap: ButtonComponent drops a tap within 0.1 s of real time of another.
+		System.Threading.Thread.Sleep(150);
 		Player.Host.Tap(modal.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
 		PlayerLoop.RunFrames(60);
 	}
