@@ -14,7 +14,7 @@ using static RunningGame;
 /// 1001's first box: 10 lots), which the page counts once the player closes the draw's result.
 /// SUGOROKU_TOP's dice (event 2) spends the dice's AP and the piece on the map goes to the cell
 /// the server moved the user to; a treasure cell's chest shows the medal got; past the goal, its tap
-/// screen tapped, the board starts the next lap and the dice throws on. On a song's cell, its live (SUGOROKU_FINAL_CONFILM, event/002/live/start,
+/// screen tapped, the board starts the next lap and the dice throws on; the lap that releases the event's last story plays it past the goal, and the board then tells every story released, its buttons there after a relaunch. On a song's cell, its live (SUGOROKU_FINAL_CONFILM, event/002/live/start,
 /// OtoGame, LIVE_RESULT with event/002/live/result) gives the grade's event points, kept by the server
 /// as the user's points and as medals, which the board shows; the exchange (EXCHANGE) trades them for
 /// an m_event_exchange row's item.
@@ -97,33 +97,58 @@ public class EventScreenTests
 			Assert.Equal(user.sugoroku[2].cell, Field<int>(Object.FindObjectOfType<SugorokuMapView>(), "pos"));
 			Assert.InRange(user.sugoroku[2].cell, 1, 6);
 
-			// On past the goal (the last of m_event_sugoroku_cell's ten cells): its effect's tap screen tapped, the board starts lap 2 and gives back the header and the dice.
-			for (int throws = 2; user.sugoroku[2].lap == 1 && throws <= 10; throws++)
+			// On past the goal (the last of m_event_sugoroku_cell's ten cells), lap after lap: its effect's tap screen tapped, the board starts the next lap and gives back the header and the dice.
+			for (int lap = 1; lap <= 2; lap++)
 			{
+				for (int throws = 0; user.sugoroku[2].lap == lap && throws < 10; throws++)
+				{
+					int thrown = server.Received.Count(c => c == "event/002/dice");
+					PlayerLoop.RunFrames(30);
+					TapLater(Field<ButtonComponent>(panel, "diceButton"));
+					Assert.True(PlayerLoop.RunUntil(() => server.Received.Count(c => c == "event/002/dice") == thrown + 1 && !panel.isProcess, 900), "the dice was not thrown");
+					// A treasure cell (m_event_sugoroku_cell 3, 7): its chest opens and shows the medal got, closed by the player.
+					if (user.sugoroku[2].cell != 3 && user.sugoroku[2].cell != 7) continue;
+					Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<GetItemListModalController>() is GetItemListModalController m && m.displayed, 300), "the treasure was not opened");
+					var got = Object.FindObjectOfType<GetItemListModalController>();
+					PlayerLoop.RunFrames(30);
+					TapLater(Field<ButtonComponent>(got, "cancelButton"));
+					Assert.True(PlayerLoop.RunUntil(() => got == null, 300), "the medal got did not close");
+				}
+				Assert.Equal((lap + 1, 0), (user.sugoroku[2].lap, user.sugoroku[2].cell));
+				Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("txtGoalNum") == lap.ToString(), 600), "the goal was not shown");
 				PlayerLoop.RunFrames(30);
-				Player.Host.Tap(Field<ButtonComponent>(panel, "diceButton"));
-				Assert.True(PlayerLoop.RunUntil(() => server.Received.Count(c => c == "event/002/dice") == throws && !panel.isProcess, 900), "the dice was not thrown");
-				// A treasure cell (m_event_sugoroku_cell 3, 7): its chest opens and shows the medal got, closed by the player.
-				if (user.sugoroku[2].cell != 3 && user.sugoroku[2].cell != 7) continue;
-				Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<GetItemListModalController>() is GetItemListModalController m && m.displayed, 300), "the treasure was not opened");
-				var got = Object.FindObjectOfType<GetItemListModalController>();
-				PlayerLoop.RunFrames(30);
-				TapLater(Field<ButtonComponent>(got, "cancelButton"));
-				Assert.True(PlayerLoop.RunUntil(() => got == null, 300), "the medal got did not close");
+				TapLater(Field<ButtonComponent>(Object.FindObjectOfType<SugorokuPanelEffectController>(), "btnTapscreen"));
+				// Lap 3 releases the event's second story (m_event_story 20102): the board plays it, its title card and its line tapped through, then the result.
+				if (lap == 2) ReadTheReleasedStory(server);
+				Assert.True(PlayerLoop.RunUntil(() => Field<GameObject>(panel, "gmoDice").activeSelf && Field<HeaderController>(panel, "header").gameObject.activeSelf, 600), "the board did not start its next lap");
+				Assert.Equal((lap + 1).ToString(), RunningGame.TextOf("lapCountText"));
 			}
-			Assert.Equal((2, 0), (user.sugoroku[2].lap, user.sugoroku[2].cell));
-			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("txtGoalNum") == "1", 600), "the goal was not shown");
-			PlayerLoop.RunFrames(30);
-			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<SugorokuPanelEffectController>(), "btnTapscreen"));
-			Assert.True(PlayerLoop.RunUntil(() => Field<GameObject>(panel, "gmoDice").activeSelf && Field<HeaderController>(panel, "header").gameObject.activeSelf, 600), "the board did not start its next lap");
-			Assert.Equal("2", RunningGame.TextOf("lapCountText"));
-			int thrown = server.Received.Count(c => c == "event/002/dice");
-			PlayerLoop.RunFrames(30);
-			TapLater(Field<ButtonComponent>(panel, "diceButton"));
-			Assert.True(PlayerLoop.RunUntil(() => server.Received.Count(c => c == "event/002/dice") == thrown + 1, 600), "the dice was not thrown on the next lap");
-			PlayerLoop.RunFrames(600);
-			Assert.Equal(user.sugoroku[2].cell, Field<int>(Object.FindObjectOfType<SugorokuMapView>(), "pos"));
+			// Every story released: the board says so and keeps its buttons, after a relaunch too.
+			Assert.Equal("全話解放済", RunningGame.TextOf("dramaReleaseText"));
+			RunningGame.Restart(server);
+			panel = RunningGame.Open("SUGOROKU_TOP");
+			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("dramaReleaseText") == "全話解放済", 300));
+			Assert.True(Field<ButtonComponent>(panel, "diceButton").gameObject.activeInHierarchy && Field<ButtonComponent>(panel, "dramaButton").gameObject.activeInHierarchy);
 		});
+	}
+
+	/// <summary>The story the board plays after a goal (20102): its title card tapped away, its line tapped through, its result's decide tapped; the server keeps it read.</summary>
+	static void ReadTheReleasedStory(Server.ApiServer server)
+	{
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<AdvEventTitleViewComponent>() is AdvEventTitleViewComponent t && t.GetComponent<Animator>().GetBool("isTitleView"), 600), "the story did not play");
+		PlayerLoop.RunFrames(60);
+		TapLater(Field<ButtonComponent>(Object.FindObjectOfType<AdvEventTitleViewComponent>(), "btnTapTitle"));
+		var viewer = Object.FindObjectOfType<AdventureViewer>();
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.name == "typeWriterNormal" && t.text == "ゴールの向こうにも、まだ道は続いています。"), 600), "the story's line was not shown");
+		for (int taps = 0; taps < 4 && !(AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController); taps++)
+		{
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(viewer.tapButtonComponent);
+		}
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController, 300), "the story's result did not show");
+		PlayerLoop.RunFrames(60);
+		TapLater(Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
+		Assert.True(PlayerLoop.RunUntil(() => server.FindUser(LoginManager.GetUuid()).storiesRead.Contains(20102), 300), "the story was not kept read");
 	}
 
 	[Fact]

@@ -16,7 +16,7 @@ namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The live item event 3's top view (Event/3/LiveItemEvent3) is a LiveItemEventBase, its ranking button has an Image (greyed once the event ends); the event help's page (Prefabs/Event/Parts/EventTutrialDataView, spelled so) carries an EventTutorialDataView, and the help's CenterOnChild sits on its pages' scroll content (centring the last page lets it close), its pager's marker is a PagerMarker; the box event's guide figure (Event/1/Naviusa1, loaded by the event gasha) and the reward page's (Prefabs/Event/Parts/RewardNaviusa) carry the guide's view; the sugoroku live result's points modal (Prefabs/Modal/Event/EventCollectResultGetModal) its controller, EventCollectGetModalController; the sugoroku page's difficulty buttons (one a difficulty, EASY to C_EXPERT, as the song select's); the exchange's two category buttons; the sugoroku dice view's number sprites (one for each total, DiceViewController.ShowValue indexes them) and its die (objDice, a DiceController); the clips above.</summary>
+		/// <summary>The live item event 3's top view (Event/3/LiveItemEvent3) is a LiveItemEventBase, its ranking button has an Image (greyed once the event ends); the event help's page (Prefabs/Event/Parts/EventTutrialDataView, spelled so) carries an EventTutorialDataView, and the help's CenterOnChild sits on its pages' scroll content (centring the last page lets it close), its pager's marker is a PagerMarker; the box event's guide figure (Event/1/Naviusa1, loaded by the event gasha) and the reward page's (Prefabs/Event/Parts/RewardNaviusa) carry the guide's view; the sugoroku live result's points modal (Prefabs/Modal/Event/EventCollectResultGetModal) its controller, EventCollectGetModalController; the sugoroku page's difficulty buttons (one a difficulty, EASY to C_EXPERT, as the song select's); the exchange's two category buttons; the sugoroku dice view's number sprites (one for each total, DiceViewController.ShowValue indexes them) and its die (objDice, a DiceController); the board's laps-left text (dramaRemnantText) in its own holder, which the board hides once every story is released; the clips above.</summary>
 		[HostParts]
 		static void EventsParts()
 		{
@@ -40,6 +40,15 @@ namespace Player
 			ClipEnd<SugorokuPanelEffectController>("AnimationStartEffectFinished", "StartTrigger");
 			ClipEnd<SugorokuPanelEffectController>("AnimationGoalEffectFinished", "GoalEndTrigger");
 			ClipEnd<SugorokuMassView>("AnimationTreasureOpenFinished", "TreasureOpenTrigger");
+			EachFrame.Add(() =>
+			{
+				var board = Resources.Load<GameObject>("Prefabs/Panel/SUGOROKU/SugorokuPanelController").GetComponent<SugorokuPanelController>();
+				var remnant = ((Component)Field(board, "dramaRemnantText")).transform;
+				if (remnant.parent != board.transform) return;
+				var box = new GameObject("DramaRemnant");
+				box.transform.SetParent(board.transform, false);
+				remnant.SetParent(box.transform, false);
+			});
 			var characters = FieldOf(typeof(SugorokuPieceView), "sdCharaList");
 			EachFrame.Add(() =>
 			{

@@ -12,7 +12,8 @@
 //   mass_group, its cells m_event_sugoroku_cell): on or past the last cell the lap ends (the
 //   client counts the last cell as the goal; the next lap from the start cell); a treasure cell gives one of the event's sugoroku items
 //   (m_event_sugoroku item_id, the medal the exchange is paid with: the board's exchange_point); a
-//   cell that is neither holds the event's live (m_event_live, its song: sugoroku_status "live").
+//   cell that is neither holds the event's live (m_event_live, its song: sugoroku_status "live"); the
+//   event's stories that the lap reached releases (m_event_story event_point) are sent (get_main_story_ids).
 // The sugoroku live: event/002/live/start takes the live of the cell the user stands on (another
 //   live, or none: refused) and starts it as live/start does (AP, unit, token); event/002/live/result
 //   counts it as live/result does and gives the event's points of the grade (m_event_live
@@ -166,6 +167,8 @@ namespace Server
 			if (lap == null) return Error(STATUS_ERROR, "EVENT_NOT_FOUND", "1");
 			var cells = MasterRows("m_event_sugoroku_cell").Where(r => r["event_id"].GetInt32() == eventId && r["group"].GetInt32() == lap["mass_group"].GetInt32()).ToDictionary(r => r["no"].GetInt32());
 			SpendAp(user, cost);
+			var stories = MasterRows("m_event_story").Where(r => r["event_id"].GetInt32() == eventId).Select(r => r["main_story_id"].GetInt32()).ToList();
+			var released = stories.Where(id => StoryReleased(user, id)).ToList();
 			int roll = draws.Next(1, 7);
 			place.cell += roll;
 			place.status = null;
@@ -197,7 +200,7 @@ namespace Server
 			result["sugoroku_data"] = SugorokuData(user, eventId);
 			result["event_item"] = EventItemRows(user);
 			result["get_items"] = new Dictionary<string, object> { { "item", got } };
-			result["get_main_story_ids"] = new object[0];
+			result["get_main_story_ids"] = stories.Where(id => !released.Contains(id) && StoryReleased(user, id)).ToList();
 			return Answer(user, result, true);
 		}
 
