@@ -55,6 +55,18 @@ public class TalentScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<UnitNameChangeModalController>() != null, 300));
 			PlayerLoop.RunFrames(30);
 			var modal = Object.FindObjectOfType<UnitNameChangeModalController>();
+			// A name over ten characters is refused as a set's name is (m_text Error 3003).
+			modal.inpUnitName.text = "とても長い名前のユニットです";
+			Player.Host.Tap(modal.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ButtonStandardModalController m && m.displayed, 300));
+			Assert.Equal("文字数が上限を超えています。", ((ButtonStandardModalController)AppMgrs.modal.currentModalCtrl.Last()).message.Replace("\n", ""));
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(AppMgrs.modal.currentModalCtrl.Last().GetComponentsInChildren<ButtonComponent>().First(b => b.gameObject.activeInHierarchy));
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(top.btnUnitNameButton);
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<UnitNameChangeModalController>() != null, 300));
+			PlayerLoop.RunFrames(30);
+			modal = Object.FindObjectOfType<UnitNameChangeModalController>();
 			modal.inpUnitName.text = "一軍";
 			Player.Host.Tap(modal.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
 			PlayerLoop.RunFrames(120);

@@ -4,7 +4,7 @@
 //   until badge/clear/card); unit/edit/positionSingle places a held card in a unit's position (it
 //   leaves any other position of that unit; item_id 0 empties the position), unit/edit/positionAll
 //   sets all six (neither takes a centre card of the main unit away), unit/edit/breakup empties a
-//   unit other than the main, unit/edit/name renames it, unit/edit/main makes a unit with both
+//   unit other than the main, unit/edit/name renames it (an empty name or one over ten characters refused), unit/edit/main makes a unit with both
 //   centres set the main unit (user_param main_unit_id); each answers the user's data.
 // Cards: each held card keeps its luck (raised by card/luck/up, which spends luck_cost_item_num of
 //   its m_card row's luck_cost_item_id a point, up to luck_max, and answers the items left), its
@@ -158,6 +158,7 @@ namespace Server
 			case "unit/edit/name":
 				string name = Text(action, "unit_name");
 				if (string.IsNullOrEmpty(name)) return Error(STATUS_ERROR, "UNIT_NAME_EMPTY", "3001");
+				if (name.Length > DeckNameMax) return Error(STATUS_ERROR, "STRING_OVER_MAX_LENGTH", "3003");
 				if (park) user.parkUnitNames[unitId] = name; else user.units[unitId - 1] = name;
 				return Answer(user, result, true);
 			case "unit/edit/main":
