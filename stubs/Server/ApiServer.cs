@@ -275,6 +275,7 @@ namespace Server
 				try { Handle(context); }
 				catch (Exception e)
 				{
+					if (listener?.IsListening != true) return;   // stopped while answering: no one waits for the answer
 					Console.Error.WriteLine("[ApiServer] " + e);
 					try { context.Response.StatusCode = 500; } catch (Exception) { }
 				}
