@@ -12,7 +12,7 @@ namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The raid event 5's top view (Event/5/LiveRaidEvent5) is a LiveRaidEvent: its ranking button has an Image (greyed once the event ends), its mini bottle and its gimmick controller hold a sprite for each fill stage (0-4), two parents for the welcome characters; the raid's live result view (Prefabs/Event/Raid/EventRaidLiveResultLiveItemView) is an EventLiveResultLiveItemView with a parent and a spotlight for each unit position; the reward page's all-get button has an Image, its rows (Prefabs/Event/Parts/EventPtRewardListDataView) carry an EventPtRewardDataView; the clips above (the top's: its show, the swaps to the pot and back).</summary>
+		/// <summary>The raid event 5's top view (Event/5/LiveRaidEvent5) is a LiveRaidEvent: its ranking button has an Image (greyed once the event ends), its mini bottle and its gimmick controller hold a sprite for each fill stage (0-4), two parents for the welcome characters, and no event item's image or name (a raid has no event item: the live item event's top shows one); the raid's live result view (Prefabs/Event/Raid/EventRaidLiveResultLiveItemView) is an EventLiveResultLiveItemView with a parent and a spotlight for each unit position; the reward page's all-get button has an Image, its rows (Prefabs/Event/Parts/EventPtRewardListDataView) carry an EventPtRewardDataView; the clips above (the top's: its show, the swaps to the pot and back).</summary>
 		[HostParts]
 		static void RaidEventParts()
 		{
@@ -21,6 +21,8 @@ namespace Player
 			PrefabArrays.Add(("Event/5/LiveRaidEvent5", "miniBottle.bottlePercentImages", 5));
 			PrefabArrays.Add(("Event/5/LiveRaidEvent5", "livelyGimmickController.percentSprites", 5));
 			PrefabArrays.Add(("Event/5/LiveRaidEvent5", "welcomeCharacterParents", 2));
+			PrefabValues.Add(("Event/5/LiveRaidEvent5", "imgEventItem", null));
+			PrefabValues.Add(("Event/5/LiveRaidEvent5", "txtEventItemName", null));
 			PrefabParts["EventRaidLiveResultLiveItemView"] = new[] { typeof(EventLiveResultLiveItemView) };
 			PrefabArrays.Add(("Prefabs/Event/Raid/EventRaidLiveResultLiveItemView", "tranSDCharaParentList", 6));
 			PrefabArrays.Add(("Prefabs/Event/Raid/EventRaidLiveResultLiveItemView", "spotlightList", 6));
