@@ -109,6 +109,12 @@ public class RunGameScreenTests
 			TapLater(Field<ButtonComponent>(header, "meltaniaTicketButton"));
 			buy = Shown<StoneMultipleConsumptionModalController>();
 			Assert.Equal(("5", "2900", "1"), (Field<Text>(buy, "txtAfterItemNum").text, Field<Text>(buy, "txtAfterpaymentItemNum").text, Field<Text>(buy, "txtBoughtNum").text));
+			// Bought up to 5, one more is refused (ITEM_OVER, code 1): its sentence shows.
+			TapLater(Field<ButtonComponent>(buy, "decideButton"));
+			Assert.True(PlayerLoop.RunUntil(() => buy == null && user.consumableItems[110001] == 5, 600), "the ticket was not bought");
+			TapLater(Field<ButtonComponent>(header, "meltaniaTicketButton"));
+			TapLater(Field<ButtonComponent>(Shown<StoneMultipleConsumptionModalController>(), "decideButton"));
+			Assert.Equal("これ以上持てません。\n（エラーコード：1）", Shown<ButtonStandardModalController>().message);
 			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
 		});
 	}

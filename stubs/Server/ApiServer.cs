@@ -10,7 +10,8 @@
 //   download_files, an empty maintenance list). Errors keep that shape with another status, a
 //   message and a code string: 220 (NO_AUTH: no or unknown X-AuthKey, the client reboots) and 500
 //   (ERROR: the client hands it to the caller's status callback, e.g. AUTH_UUID_INVALID makes
-//   LoginManager register anew). Codes are Access.SERVER_CODE values.
+//   LoginManager register anew). Codes are Access.SERVER_CODE values; a refusal of code 1, which no
+//   m_text Error row names, sends as its message the sentence a player reads (Refusals).
 // Users: createUser makes one at NewUserTutorialStep with NewUserName, rank 1, holding one unnamed
 //   unit (its main unit: the tutorial's unit edit fills a unit the user holds) and NewUserCard (the
 //   tutorial's gacha drew it) placed in that unit's centre-left; home/data/get sends its user_param
@@ -623,10 +624,28 @@ namespace Server
 			return JsonSerializer.Serialize(new Dictionary<string, object> { { "common", Common(STATUS_OK, user, userData) }, { "action", action } });
 		}
 
+		/// <summary>The sentence a player reads for each refusal of code 1, sent as its message (no m_text Error row names that code, so the client shows the server's message with it); the name stays in the code that refuses.</summary>
+		static readonly Dictionary<string, string> Refusals = new Dictionary<string, string>
+		{
+			{ "ITEM_NOT_ENOUGH", "アイテムが足りません。" }, { "ITEM_SHORTAGE", "チケットが足りません。" }, { "ITEM_NOT_FOUND", "アイテムが見つかりません。" }, { "ITEM_OVER", "これ以上持てません。" }, { "ITEM_LIMIT_OVER", "所持数の上限を超えてしまいます。" },
+			{ "POINT_NOT_ENOUGH", "ポイントが足りません。" }, { "STONE_SHORTAGE", "ジュエルが足りません。" }, { "STONE_NOT_ENOUGH", "ジュエルが足りません。" }, { "AP_NOT_ENOUGH", "APが足りません。" }, { "USER_AP_SHORTAGE", "APが足りません。" },
+			{ "EVENT_NOT_FOUND", "イベントが見つかりません。" }, { "EVENT_STAGE_LOCKED", "このステージはまだ解放されていません。" }, { "EVENT_REWARD_NOT_RECEIVABLE", "受け取れる報酬がありません。" }, { "ACHIEVEMENT_NOT_RECEIVABLE", "受け取れる報酬がありません。" },
+			{ "PANEL_MISSION_NOT_COMPLETED", "パネルミッションがまだ達成されていません。" }, { "PANEL_MISSION_REWARD_NOT_FOUND", "受け取れる報酬がありません。" },
+			{ "GACHA_NOT_FOUND", "ガシャが見つかりません。" }, { "GACHA_NOT_AVAILABLE", "このガシャは引けません。" }, { "GACHA_BOX_NOT_RESETTABLE", "ボックスはまだリセットできません。" },
+			{ "EXCHANGE_NOT_FOUND", "交換できるものが見つかりません。" }, { "EXCHANGE_COUNT_OVER", "交換できる回数の上限に達しています。" }, { "SHOP_ITEM_NOT_FOUND", "商品が見つかりません。" }, { "SHOP_BUY_LIMIT", "購入できる回数の上限に達しています。" },
+			{ "STORY_NOT_RELEASED", "このストーリーはまだ解放されていません。" }, { "SIDE_STORY_NOT_FOUND", "ストーリーが見つかりません。" }, { "OUTING_NOT_FINISHED", "おでかけはまだ終わっていません。" }, { "FORTUNE_NOT_FOUND", "占いの結果が見つかりません。" },
+			{ "CHARA_NOT_FOUND", "キャラクターが見つかりません。" }, { "COSTUME_NOT_FOUND", "衣装が見つかりません。" }, { "MOTION_NOT_RELEASED", "このモーションはまだ解放されていません。" }, { "TITLE_NOT_HELD", "この称号は持っていません。" }, { "USER_BIRTHDAY_INVALID", "誕生日が正しくありません。" },
+			{ "ROOM_INVALID", "部屋が正しくありません。" }, { "INTERIOR_INVALID", "この内装は使えません。" }, { "DECK_NOT_FOUND", "セットが見つかりません。" }, { "CATEGORY_INVALID", "カテゴリーが正しくありません。" }, { "WISH_NOT_FOUND", "おねだりが見つかりません。" }, { "WISH_COUNT_OVER", "おねだりできる回数の上限に達しています。" },
+			{ "UNIT_NOT_FOUND", "ユニットが見つかりません。" }, { "CARD_NOT_FOUND", "カードが見つかりません。" }, { "CARD_LEVEL_MAX", "これ以上レベルを上げられません。" }, { "CARD_LUCK_UP_FAILURE", "これ以上運気を上げられません。" }, { "CARD_COSTUME_INVALID", "この衣装には着替えられません。" },
+			{ "GROWTH_BOARD_NOT_FOUND", "成長ボードが見つかりません。" }, { "GROWTH_BOARD_CANNOT_RELEASE", "このパネルは解放できません。" },
+			{ "STUDIO_SET_NOT_FOUND", "スタジオのセットが見つかりません。" }, { "STUDIO_BACKGROUND_NOT_HELD", "この背景は持っていません。" }, { "STUDIO_ITEM_SHORTAGE", "家具が足りません。" }, { "STUDIO_LAYOUT_INVALID", "置けない場所に家具があります。" }, { "STUDIO_CHARA_INVALID", "キャラクターの配置が正しくありません。" },
+			{ "API_NOT_FOUND", "この操作は受け付けられません。" },
+		};
+
 		string Error(int status, string message, string code)
 		{
 			var common = Common(status, null);
-			common["message"] = message;
+			common["message"] = Refusals.GetValueOrDefault(message, message);
 			common["code"] = code;
 			return JsonSerializer.Serialize(new Dictionary<string, object> { { "common", common }, { "action", new Dictionary<string, object>() } });
 		}
