@@ -120,7 +120,8 @@ public class OtherScreenTests
 			Assert.Equal(1010101, Cache.user.param.favoriteCardId);
 			// The install started again from the profile reaches the home (the device kept the birthday check's date "00010101" as text).
 			RunningGame.Restart(server);
-			Assert.Equal("3月14日", (RunningGame.Open("USER_PROFILE") != null ? RunningGame.TextOf("txtPlayerBirthDay") : null));
+			OpenProfile();
+			Assert.Equal("3月14日", RunningGame.TextOf("txtPlayerBirthDay"));
 		});
 	}
 
