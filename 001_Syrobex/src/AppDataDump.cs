@@ -25,7 +25,7 @@ public static class AppDataDump
 
 	/// <summary>
 	/// AppData を Dictionary&lt;string, object&gt; / List&lt;object&gt; / 値 の木に戻す。
-	/// 値は文字列から読み戻すので、整数・小数・真偽値に見えるものはその型になる。
+	/// TreeData の値は与えられたままの型で返す。ほかの値は文字列から読み戻すので、整数・小数・真偽値に見えるものはその型になる。
 	/// </summary>
 	public static object GetObject(AppData data)
 	{
@@ -50,6 +50,10 @@ public static class AppDataDump
 				list.Add(GetObject(item as AppData));
 			}
 			return list;
+		}
+		if (data is TreeData)
+		{
+			return ((TreeData)data).holdingObject;
 		}
 		string text = (string)data;
 		long l;

@@ -187,7 +187,7 @@ public class AppSqlite
 	/// </summary>
 	public bool SetKVS(string kvsKey, AppData data, string tag = "")
 	{
-		string json = MiniJSON.Json.Serialize(new TreeData(data).holdingObject);
+		string json = MiniJSON.Json.Serialize(AppDataDump.GetObject(data));
 		lock (lockObject)
 		{
 			PrepareKvs();
