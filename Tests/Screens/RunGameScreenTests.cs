@@ -7,8 +7,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The park's run game from the running program: HOME's event button, the event list's land banner, LAND_TOP's run game
-/// button, RUNGAME_MUSIC_SELECT (the new user's park song, live 9001) and its decide button (a land ticket held),
+/// The park's run game from the running program: HOME's event button, the event list's land banner, LAND_TOP's unit
+/// button (LAND_UNIT_TOP: a non-main park unit auto set, then dissolved) and back, LAND_TOP's run game button,
+/// RUNGAME_MUSIC_SELECT (the new user's park song, live 9001) and its decide button (a land ticket held),
 /// RUNGAME_UNIT_SELECT (the new user's park unit, both centre seats set) and its next button: live/start spends a ticket,
 /// the host's RunGameLauncher scene plays the served chart (music002_normal: taps on beats 10 to 13 at 120 BPM: up, down, up,
 /// down), paused before the first note (the pause menu, its give-up's confirmation, back to the menu, resumed), a finger on
@@ -34,6 +35,23 @@ public class RunGameScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventListModalController>() != null, 300), "the event list did not open");
 			PlayerLoop.RunFrames(30);
 			Player.Host.Tap(Field<ButtonComponent>(Field<EventListDataView>(Object.FindObjectOfType<EventListModalController>(), "meltaniaLandDataView"), "button"));
+			Shown("LAND_TOP");
+			// LAND_UNIT_TOP (the land's help closed): the second park unit, filled by the auto setting, then dissolved: no error, its slots empty.
+			TapLater(Field<ButtonComponent>(Shown<EventTutrialModalController>(), "cancelButton"));
+			TapLater(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnUnit"));
+			Shown("LAND_UNIT_TOP");
+			var units = (MeltaniaLandUnitPanelController)PageManager.Instance.currentPanelCtrl;
+			Player.Host.Swipe(units.dataViewList.scrollRect, new Vector2(-150, 0));
+			TapLater(units.btnAutoSettingButton);
+			TapLater(Shown<AutoSettingModalController>().GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
+			Assert.True(PlayerLoop.RunUntil(() => server.FindUser(LoginManager.GetUuid()).parkUnits[1002].Count > 0, 600), "the unit was not filled");
+			TapLater(units.btnDissolutionButton);
+			TapLater(Shown<ButtonStandardModalController>().GetComponentsInChildren<ButtonComponent>().Single(b => b.GetComponentInChildren<Text>()?.text == "解散する"));
+			Assert.True(PlayerLoop.RunUntil(() => server.FindUser(LoginManager.GetUuid()).parkUnits[1002].Count == 0, 600), "the unit was not dissolved");
+			PlayerLoop.RunFrames(60);
+			Assert.DoesNotContain("通信エラー", Object.FindObjectsOfType<Text>().Select(t => t.text));
+			Assert.Empty(Object.FindObjectsOfType<MeltaniaLandUnitCardDataView>().Where(c => c.posData.unitId == 1002).SelectMany(c => c.GetComponentsInChildren<Text>()).Where(t => !string.IsNullOrEmpty(t.text)).Select(t => t.name + ": " + t.text));
+			TapLater(Field<ButtonComponent>(AppSceneManager.CurrentScene<AppScene>().headerCtrl, "backButton"));
 			Shown("LAND_TOP");
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnRunGame"));
 			Shown("RUNGAME_MUSIC_SELECT");
