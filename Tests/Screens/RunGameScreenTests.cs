@@ -16,7 +16,7 @@ using Xunit;
 /// borders, a land point a note): RUNGAME_RESULT_TOP shows its score and rank, and its next button steps to
 /// RUNGAME_RESULT_LAST, which shows the score and the land points; its next button goes back to the song select, which
 /// offers the auto play once the song's best score (park/atraction/top) reaches the S border. A second play given up from
-/// the pause goes back to the song select; then the header's ticket button buys a land ticket (shop/buy/parkPlayTicket).
+/// the pause (the confirmation's リタイア) goes back to the song select; then the header's ticket button buys a land ticket (shop/buy/parkPlayTicket).
 /// </summary>
 [Collection("PlayerLoop")]
 public class RunGameScreenTests
@@ -92,7 +92,10 @@ public class RunGameScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => RunGame.instance != null && (int)now.GetValue(RunGame.instance) > 48000, 3000), "the play did not start");
 			TapLater(Field<ButtonComponent>(RunGame.instance, "pauseButton"));
 			TapLater(Field<ButtonComponent>(Shown<RungameModalPauseMenu>(), "cancelButton"));
-			TapLater(Field<ButtonComponent>(Shown<RungameGiveUpConfirmModal>(), "giveUpBtn"));
+			// The confirmation shows its give-up and its return, labelled, and no base はい / いいえ: its give-up tapped.
+			var buttons = RunningGame.Buttons(Shown<RungameGiveUpConfirmModal>());
+			Assert.Equal(new[] { "ライブに戻る", "リタイア" }, buttons.Keys.OrderBy(k => k));
+			TapLater(buttons["リタイア"]);
 			Assert.True(PlayerLoop.RunUntil(() => IsShown("RUNGAME_MUSIC_SELECT"), 3000), "the song select did not open");
 			var user = server.FindUser(LoginManager.GetUuid());
 			Assert.Equal((3, 1, 1), (user.consumableItems[110001], user.parkRecords[9001].playCount, user.parkRecords[9001].clearCount));

@@ -139,7 +139,7 @@ public class TutorialScreenTests
 		Player.Host.Tap(button);
 	}
 
-	/// <summary>As a player follows the tutorial until done: reads a story on, taps what the tutorial marks (the copy of a button it shows above its cover), and the top modal's decide button (a name typed first where it asks for one; the items got closed); otherwise the page's button given, while the guide is not talking (its cover is over the page).</summary>
+	/// <summary>As a player follows the tutorial until done: reads a story on, taps what the tutorial marks (the copy of a button it shows above its cover), and the top modal's decide button, else its close (a name typed first where it asks for one); otherwise the page's button given, while the guide is not talking (its cover is over the page).</summary>
 	static void Follow(Func<bool> done, string name = null, Func<ButtonComponent> otherwise = null)
 	{
 		var copies = (List<GameObject>)typeof(TutorialManager).GetField("createdCopys", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TutorialManager.Instance);
@@ -156,7 +156,7 @@ public class TutorialScreenTests
 				if (modal != null)
 				{
 					if (modal is TextInputModalController && name != null) modal.GetComponentInChildren<InputField>(true).text = name;
-					button = modal.GetComponentsInChildren<ButtonComponent>().FirstOrDefault(b => b.name == (modal is GetItemListModalController ? "cancelButton" : "decideButton"));
+					button = modal.GetComponentsInChildren<ButtonComponent>().Where(b => b.name == "decideButton" || b.name == "cancelButton").OrderBy(b => b.name != "decideButton").FirstOrDefault();
 				}
 				else if (copy != null) button = copy.GetComponentInChildren<ButtonComponent>();
 				else if (UnityEngine.Object.FindObjectOfType<AdventureViewer>() is AdventureViewer viewer) button = viewer.tapButtonComponent;

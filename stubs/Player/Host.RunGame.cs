@@ -7,7 +7,7 @@
 // (Prefabs/Live/Parts/CardExpView) carries CardExpDataView; RunGame's pause menu
 // (RunItem/Modal/RungameModalPause) carries RungameModalPauseMenu (its song view the group tags'
 // sprites, as the result top's) and its give-up confirmation
-// (RunItem/Modal/RungameGiveUpConfilmModal) RungameGiveUpConfirmModal; a park unit's cell
+// (RunItem/Modal/RungameGiveUpConfilmModal) RungameGiveUpConfirmModal, with its give-up and return buttons labelled and no base buttons; a park unit's cell
 // (Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitDataView) holds its six card slots' holders, a slot's
 // card view (MeltaniaLandUnitCardDataView) the attribute backs (5) and SD backgrounds' colours (5);
 // the park's card list (Prefabs/MeltaniaLand/Parts/MeltanialandCardListDataView) carries
@@ -59,6 +59,13 @@ namespace Player
 			PrefabArrays.Add(("Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitCardDataView", "paramBackSpriteArray", 5));
 			PrefabValues.Add(("Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitCardDataView", "bgColorList", Enumerable.Repeat(Color.white, 5).ToList()));
 			foreach (var part in PrefabParts) Placeholder.Parts[part.Key] = part.Value;
+			// The give-up confirmation holds its own two buttons, their labels on the prefab (SetModalButton gives them none), and not the base はい / いいえ.
+			var giveUp = Resources.Load<GameObject>("RunItem/Modal/RungameGiveUpConfilmModal").GetComponent<ModalController>();
+			foreach (var (field, label) in new[] { ("giveUpBtn", "リタイア"), ("returnLiveBtn", "ライブに戻る"), ("decideButton", null), ("cancelButton", null) })
+			{
+				var button = (ButtonComponent)Field(giveUp, field);
+				if (label == null) button.gameObject.SetActive(false); else { button.txtName.text = label; button.txtName = null; }
+			}
 			foreach (string note in new[] { "NormalTopObject", "NormalBotObject" })
 				FieldOf(typeof(ObstacleObjectBase), "tailObj").SetValue(Resources.Load<GameObject>("RunItem/Objects/" + note).GetComponent<ObstacleObjectBase>(), null);
 			EachFrame.Add(RunGameClips);
