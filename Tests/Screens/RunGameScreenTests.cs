@@ -7,8 +7,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The park's run game from the running program: HOME's event button, the event list's land banner, LAND_TOP's run game
-/// button, RUNGAME_MUSIC_SELECT (the new user's park song, live 9001) and its decide button (a land ticket held),
+/// The park's run game from the running program: HOME's event button, the event list's land banner, LAND_TOP's unit
+/// button (LAND_UNIT_TOP: a non-main park unit auto set, then dissolved) and back, LAND_TOP's run game button,
+/// RUNGAME_MUSIC_SELECT (the new user's park song, live 9001) and its decide button (a land ticket held),
 /// RUNGAME_UNIT_SELECT (the new user's park unit, both centre seats set) and its next button: live/start spends a ticket,
 /// the host's RunGameLauncher scene plays the served chart (music002_normal: taps on beats 10 to 13 at 120 BPM: up, down, up,
 /// down), paused before the first note (the pause menu, its give-up's confirmation, back to the menu, resumed), a finger on
@@ -16,8 +17,9 @@ using Xunit;
 /// borders, a land point a note): RUNGAME_RESULT_TOP shows its score and rank, and its next button steps to
 /// RUNGAME_RESULT_LAST, which shows the score and the land points; its next button goes back to the song select, which
 /// offers the auto play once the song's best score (park/atraction/top) reaches the S border. A second play given up from
-/// the pause goes back to the song select; then the header's ticket button buys a land ticket (shop/buy/parkPlayTicket),
-/// which the header shows with the jewels left; LAND_TOP's shop exchanges a piece for land points (shop type 5).
+/// the pause (the confirmation's リタイア) goes back to the song select; then the header's ticket button buys a land ticket
+/// (shop/buy/parkPlayTicket), which the header shows with the jewels left, up to 5 (one more is refused with its sentence);
+/// LAND_TOP's shop exchanges a piece for land points (shop type 5).
 /// </summary>
 [Collection("PlayerLoop")]
 public class RunGameScreenTests
@@ -35,6 +37,23 @@ public class RunGameScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventListModalController>() != null, 300), "the event list did not open");
 			PlayerLoop.RunFrames(30);
 			Player.Host.Tap(Field<ButtonComponent>(Field<EventListDataView>(Object.FindObjectOfType<EventListModalController>(), "meltaniaLandDataView"), "button"));
+			Shown("LAND_TOP");
+			// LAND_UNIT_TOP (the land's help closed): the second park unit, filled by the auto setting, then dissolved: no error, its slots empty.
+			TapLater(Field<ButtonComponent>(Shown<EventTutrialModalController>(), "cancelButton"));
+			TapLater(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnUnit"));
+			Shown("LAND_UNIT_TOP");
+			var units = (MeltaniaLandUnitPanelController)PageManager.Instance.currentPanelCtrl;
+			Player.Host.Swipe(units.dataViewList.scrollRect, new Vector2(-150, 0));
+			TapLater(units.btnAutoSettingButton);
+			TapLater(Shown<AutoSettingModalController>().GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
+			Assert.True(PlayerLoop.RunUntil(() => server.FindUser(LoginManager.GetUuid()).parkUnits[1002].Count > 0, 600), "the unit was not filled");
+			TapLater(units.btnDissolutionButton);
+			TapLater(Shown<ButtonStandardModalController>().GetComponentsInChildren<ButtonComponent>().Single(b => b.GetComponentInChildren<Text>()?.text == "解散する"));
+			Assert.True(PlayerLoop.RunUntil(() => server.FindUser(LoginManager.GetUuid()).parkUnits[1002].Count == 0, 600), "the unit was not dissolved");
+			PlayerLoop.RunFrames(60);
+			Assert.DoesNotContain("通信エラー", Object.FindObjectsOfType<Text>().Select(t => t.text));
+			Assert.Empty(Object.FindObjectsOfType<MeltaniaLandUnitCardDataView>().Where(c => c.posData.unitId == 1002).SelectMany(c => c.GetComponentsInChildren<Text>()).Where(t => !string.IsNullOrEmpty(t.text)).Select(t => t.name + ": " + t.text));
+			TapLater(Field<ButtonComponent>(AppSceneManager.CurrentScene<AppScene>().headerCtrl, "backButton"));
 			Shown("LAND_TOP");
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnRunGame"));
 			Shown("RUNGAME_MUSIC_SELECT");
@@ -56,7 +75,9 @@ public class RunGameScreenTests
 			TapLater(Field<ButtonComponent>(Shown<RungameGiveUpConfirmModal>(), "returnLiveBtn"));
 			TapLater(Field<ButtonComponent>(Shown<RungameModalPauseMenu>(), "decideButton"));
 			int paused = (int)now.GetValue(RunGame.instance);
-			Assert.True(PlayerLoop.RunUntil(() => (int)now.GetValue(RunGame.instance) > paused, 600), "the play did not resume");
+			// It goes on from where it was paused (within a frame or two).
+			Assert.True(PlayerLoop.RunUntil(() => (int)now.GetValue(RunGame.instance) != paused, 600), "the play did not resume");
+			Assert.InRange((int)now.GetValue(RunGame.instance), paused, paused + 2400);
 			Assert.True(PlayerLoop.RunUntil(() =>
 			{
 				var game = RunGame.instance;
@@ -93,7 +114,10 @@ public class RunGameScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => RunGame.instance != null && (int)now.GetValue(RunGame.instance) > 48000, 3000), "the play did not start");
 			TapLater(Field<ButtonComponent>(RunGame.instance, "pauseButton"));
 			TapLater(Field<ButtonComponent>(Shown<RungameModalPauseMenu>(), "cancelButton"));
-			TapLater(Field<ButtonComponent>(Shown<RungameGiveUpConfirmModal>(), "giveUpBtn"));
+			// The confirmation shows its give-up and its return, labelled, and no base はい / いいえ: its give-up tapped.
+			var buttons = RunningGame.Buttons(Shown<RungameGiveUpConfirmModal>());
+			Assert.Equal(new[] { "ライブに戻る", "リタイア" }, buttons.Keys.OrderBy(k => k));
+			TapLater(buttons["リタイア"]);
 			Assert.True(PlayerLoop.RunUntil(() => IsShown("RUNGAME_MUSIC_SELECT"), 3000), "the song select did not open");
 			var user = server.FindUser(LoginManager.GetUuid());
 			Assert.Equal((3, 1, 1), (user.consumableItems[110001], user.parkRecords[9001].playCount, user.parkRecords[9001].clearCount));
@@ -113,9 +137,16 @@ public class RunGameScreenTests
 			TapLater(Field<ButtonComponent>(header, "meltaniaTicketButton"));
 			buy = Shown<StoneMultipleConsumptionModalController>();
 			Assert.Equal(("5", "2900", "1"), (Field<Text>(buy, "txtAfterItemNum").text, Field<Text>(buy, "txtAfterpaymentItemNum").text, Field<Text>(buy, "txtBoughtNum").text));
+			// Bought up to 5, one more is refused (ITEM_OVER, code 1): its sentence shows.
+			TapLater(Field<ButtonComponent>(buy, "decideButton"));
+			Assert.True(PlayerLoop.RunUntil(() => buy == null && user.consumableItems[110001] == 5, 600), "the ticket was not bought");
+			TapLater(Field<ButtonComponent>(header, "meltaniaTicketButton"));
+			TapLater(Field<ButtonComponent>(Shown<StoneMultipleConsumptionModalController>(), "decideButton"));
+			var refusal = Shown<ButtonStandardModalController>();
+			Assert.Equal("これ以上持てません。\n（エラーコード：1）", refusal.message);
 
 			// The land point shop (LAND_TOP's shop button, shop type 5): its piece (m_shop_item 5: 2 land points) exchanged.
-			TapLater(Field<ButtonComponent>(buy, "cancelButton"));
+			TapLater(Field<ButtonComponent>(refusal, "decideButton"));
 			TapLater(Field<ButtonComponent>(header, "backButton"));
 			Shown("LAND_TOP");
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnShop"));
