@@ -141,12 +141,14 @@ public class RunGameScreenTests
 			TapLater(Field<ButtonComponent>(buy, "decideButton"));
 			Assert.True(PlayerLoop.RunUntil(() => buy == null && user.consumableItems[110001] == 5, 600), "the ticket was not bought");
 			TapLater(Field<ButtonComponent>(header, "meltaniaTicketButton"));
-			TapLater(Field<ButtonComponent>(Shown<StoneMultipleConsumptionModalController>(), "decideButton"));
+			buy = Shown<StoneMultipleConsumptionModalController>();
+			TapLater(Field<ButtonComponent>(buy, "decideButton"));
 			var refusal = Shown<ButtonStandardModalController>();
 			Assert.Equal("これ以上持てません。\n（エラーコード：1）", refusal.message);
 
 			// The land point shop (LAND_TOP's shop button, shop type 5): its piece (m_shop_item 5: 2 land points) exchanged.
-			TapLater(Field<ButtonComponent>(refusal, "decideButton"));
+			TapLater(RunningGame.Buttons(refusal)["閉じる"]);
+			TapLater(Field<ButtonComponent>(buy, "cancelButton"));
 			TapLater(Field<ButtonComponent>(header, "backButton"));
 			Shown("LAND_TOP");
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnShop"));
