@@ -40,15 +40,7 @@ namespace Player
 			ClipEnd<SugorokuPanelEffectController>("AnimationStartEffectFinished", "StartTrigger");
 			ClipEnd<SugorokuPanelEffectController>("AnimationGoalEffectFinished", "GoalEndTrigger");
 			ClipEnd<SugorokuMassView>("AnimationTreasureOpenFinished", "TreasureOpenTrigger");
-			EachFrame.Add(() =>
-			{
-				var board = Resources.Load<GameObject>("Prefabs/Panel/SUGOROKU/SugorokuPanelController").GetComponent<SugorokuPanelController>();
-				var remnant = ((Component)Field(board, "dramaRemnantText")).transform;
-				if (remnant.parent != board.transform) return;
-				var box = new GameObject("DramaRemnant");
-				box.transform.SetParent(board.transform, false);
-				remnant.SetParent(box.transform, false);
-			});
+			InOwnHolder<SugorokuPanelController>("Prefabs/Panel/SUGOROKU/SugorokuPanelController", "dramaRemnantText");
 			var characters = FieldOf(typeof(SugorokuPieceView), "sdCharaList");
 			EachFrame.Add(() =>
 			{

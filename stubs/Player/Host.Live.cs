@@ -47,14 +47,13 @@ namespace Player
 		const string LiveResult = "Prefabs/Panel/LIVE_RESULT_TOP/LiveResultPanelController";
 		const string LiveRanking = "Prefabs/Modal/Live/RankingModal";
 
-		[HostParts]
-		static void SongCueLengths()
+		/// <summary>Gives each song's cue its length from the server's published master data and its charts (StartServer).</summary>
+		static void SongCueLengths(Server.ApiServer server, string charts)
 		{
-			string data = Path.Combine(Path.GetDirectoryName(Resources.RootFolder), "stubs", "Server");
-			var music = Rows("m_live_music").ToDictionary(r => r["music_id"].GetInt32(), r => Path.GetFileNameWithoutExtension(r["music_resource"].GetString()));
-			foreach (var live in Rows("m_live"))
+			var music = server.MasterRows("m_live_music").ToDictionary(r => r["music_id"].GetInt32(), r => Path.GetFileNameWithoutExtension(r["music_resource"].GetString()));
+			foreach (var live in server.MasterRows("m_live"))
 			{
-				var chart = JsonDocument.Parse(File.ReadAllBytes(Path.Combine(data, "MusicJson", live["notes_resource"].GetString() + ".json"))).RootElement;
+				var chart = JsonDocument.Parse(File.ReadAllBytes(Path.Combine(charts, live["notes_resource"].GetString() + ".json"))).RootElement;
 				var tempos = chart.GetProperty("tempoMap").EnumerateArray().ToList();
 				int last = chart.GetProperty("events").EnumerateArray().Max(e => e.GetProperty("spans").GetProperty("to").GetInt32());
 				double seconds = 2;
@@ -67,12 +66,6 @@ namespace Player
 				CriAtomSource.CueLengths[cue] = System.Math.Max(CriAtomSource.CueLengths.GetValueOrDefault(cue), (float)seconds);
 			}
 			int Tick(JsonElement tempo) => tempo.GetProperty("spans").GetProperty("from").GetInt32();
-			IEnumerable<Dictionary<string, JsonElement>> Rows(string table)
-			{
-				var root = JsonDocument.Parse(File.ReadAllBytes(Path.Combine(data, "MasterData", table + ".json"))).RootElement;
-				var columns = root.GetProperty("columns").EnumerateArray().Select(c => c.GetString()).ToList();
-				return root.GetProperty("data").EnumerateArray().Select(r => columns.Zip(r.EnumerateArray()).ToDictionary(p => p.First, p => p.Second));
-			}
 		}
 
 		[HostParts]

@@ -19,15 +19,7 @@ namespace Player
 			PrefabParts["PanelMission"] = new[] { typeof(PanelMissionController) };
 			PrefabParts["AchievementTabButton"] = new[] { typeof(AchievementsTabButton) };
 			PrefabParts["PanelMissionExchangeConfilmModal"] = new[] { typeof(PanelMissionExchangeConfirmModalController) };
-			EachFrame.Add(() =>
-			{
-				var mission = Resources.Load<GameObject>("Prefabs/Other/Parts/PanelMission").GetComponent<PanelMissionController>();
-				var message = ((Component)Field(mission, "txtNotReleaseMessage")).transform;
-				if (message.parent != mission.transform) return;
-				var box = new GameObject("NotReleaseMessage");
-				box.transform.SetParent(mission.transform, false);
-				message.SetParent(box.transform, false);
-			});
+			InOwnHolder<PanelMissionController>("Prefabs/Other/Parts/PanelMission", "txtNotReleaseMessage");
 			ClipEnd<PanelMissionController>("OnCompleteAnimationFinish", "Complete");
 			EachFrame.Add(() =>
 			{

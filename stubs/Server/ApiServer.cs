@@ -563,7 +563,7 @@ namespace Server
 		}
 
 		/// <summary>The rows of a published master table, by column name (none if it was not published).</summary>
-		List<Dictionary<string, JsonElement>> MasterRows(string table)
+		public List<Dictionary<string, JsonElement>> MasterRows(string table)
 		{
 			var rows = new List<Dictionary<string, JsonElement>>();
 			JsonElement data;
