@@ -121,8 +121,8 @@ public class LiveScreenTests
 
 			// Four more plays (no note tapped) spend the AP left; then play asks to recover it. いいえ, and play asks again;
 			// はい, the jewels' recovery (m_shop 1: 50), which the header shows paid, and play starts the live.
-			TapModal<LiveRankingModalController>("cancelButton");   // the profile closes, then the ranking
-			TapModal<LiveRankingModalController>("cancelButton");
+			TapModal<LiveRankingModalController>("閉じる");   // the profile closes, then the ranking
+			TapModal<LiveRankingModalController>("閉じる");
 			for (int i = 0; i < 5; i++)
 			{
 				Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess() && !ModalMonoManager.IsExist, 600), Page());
@@ -139,15 +139,15 @@ public class LiveScreenTests
 				Assert.True(TapNextUntil(() => Page() == "LIVE_MUSIC_SELECT"), Page());
 			}
 			Assert.InRange(user.ap, 0, 9);
-			foreach (string answer in new[] { "cancelButton", "decideButton" })
+			foreach (string answer in new[] { "いいえ", "はい" })
 			{
 				PlayerLoop.RunFrames(30);
 				Tap("playButton");
 				TapModal<ButtonStandardModalController>(answer);
 				Assert.StartsWith("APが足りません", GashaScreenTests.Field<Text>(AppMgrs.modal.currentModalCtrl.Last(), "txtMessage").text);
 			}
-			TapModal<ShopLifeRecoverModal>("useMoneyButton");
-			TapModal<ShopLifeRecoverConfilmModal>("decideButton");
+			TapModal<ShopLifeRecoverModal>("ジュエルで回復");
+			TapModal<ShopLifeRecoverConfilmModal>("決定");
 			Assert.True(PlayerLoop.RunUntil(() => HeaderObject("txtStone").GetComponent<Text>().text == "2950", 600), "the header's jewels");
 			Assert.Equal((50, 2950), (user.ap, user.stone));
 			PlayerLoop.RunFrames(30);
@@ -174,12 +174,12 @@ public class LiveScreenTests
 	/// <summary>A text of the result page's view (its parent's name), null while the page is not open.</summary>
 	static Text ResultText(string view, string name) => Object.FindObjectOfType<LiveResultPanelController>()?.GetComponentsInChildren<Text>(true).SingleOrDefault(t => t.name == name && t.transform.parent.name == view);
 
-	/// <summary>A button of the modal of that class, tapped once it is shown on top.</summary>
-	static void TapModal<T>(string button) where T : ModalController
+	/// <summary>A button a player sees on the modal of that class (by its label), tapped once the modal is shown on top.</summary>
+	static void TapModal<T>(string label) where T : ModalController
 	{
 		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T m && m.displayed, 600), typeof(T).Name + " did not open");
 		PlayerLoop.RunFrames(30);
-		Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), button));
+		Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())[label]);
 	}
 
 	static GameObject HeaderObject(string name) => Object.FindObjectOfType<HeaderDataView>()?.GetComponentsInChildren<Transform>(true).Single(t => t.name == name).gameObject;

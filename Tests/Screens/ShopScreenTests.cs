@@ -141,7 +141,7 @@ public class ShopScreenTests
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopView>(top, "shopViewer"), "lifeCureButton"));
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeRecoverModal, 600));
 			PlayerLoop.RunFrames(30);
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "useItemButton"));
+			Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())["アイテムで回復"]);
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeRecoverSelectItemModal, 600));
 			PlayerLoop.RunFrames(30);
 			// The new user's AP drink (m_item 101001: m_item_effect 1, 30 AP), past the full 50.

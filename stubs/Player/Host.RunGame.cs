@@ -61,13 +61,7 @@ namespace Player
 			PrefabArrays.Add(("Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitCardDataView", "paramBackSpriteArray", 5));
 			PrefabValues.Add(("Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitCardDataView", "bgColorList", Enumerable.Repeat(Color.white, 5).ToList()));
 			foreach (var part in PrefabParts) Placeholder.Parts[part.Key] = part.Value;
-			// The give-up confirmation holds its own two buttons, their labels on the prefab (SetModalButton gives them none), and not the base はい / いいえ.
-			var giveUp = Resources.Load<GameObject>("RunItem/Modal/RungameGiveUpConfilmModal").GetComponent<ModalController>();
-			foreach (var (field, label) in new[] { ("giveUpBtn", "リタイア"), ("returnLiveBtn", "ライブに戻る"), ("decideButton", null), ("cancelButton", null) })
-			{
-				var button = (ButtonComponent)Field(giveUp, field);
-				if (label == null) button.gameObject.SetActive(false); else { button.txtName.text = label; button.txtName = null; }
-			}
+			ModalButtons("RunItem/Modal/RungameGiveUpConfilmModal", ("giveUpBtn", "リタイア"), ("returnLiveBtn", "ライブに戻る"), ("decideButton", null), ("cancelButton", null));
 			foreach (string note in new[] { "NormalTopObject", "NormalBotObject" })
 				FieldOf(typeof(ObstacleObjectBase), "tailObj").SetValue(Resources.Load<GameObject>("RunItem/Objects/" + note).GetComponent<ObstacleObjectBase>(), null);
 			EachFrame.Add(RunGameClips);
