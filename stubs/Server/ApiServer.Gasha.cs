@@ -16,8 +16,9 @@
 //   m_gacha_exchange_item's points (its exchange's point), num times, and gives its item, kept for
 //   gacha/exchange/history. The new user's points are NewUserGachaPoints.
 // Shop: shop/lineup lists the m_shop_item rows of the shop type asked for (type, else the jewel shop's
-//   item packs) that are on sale now, with the user's bought count; shop/buy spends the row's payment
-//   item and gives its m_shop_item_pack items (refused past buy_count_max or without enough to pay);
+//   item packs) that are on sale now, with the user's bought count and how many of its pack's items the
+//   user holds (has_items); shop/buy spends the row's payment item and gives its m_shop_item_pack items
+//   (refused past buy_count_max or without enough to pay);
 //   shop/history lists the purchases of that shop type (newest first).
 // Songs: shop/music/top lists the m_shop_music rows on sale now, bought or not; shop/music/buy spends the
 //   row's cost item (a music ticket, m_item type 501, sold in the jewel shop) once and gives the user the
@@ -301,7 +302,8 @@ namespace Server
 		{
 			int id = row["shop_item_id"].GetInt32(), max = row["buy_count_max"].GetInt32();
 			user.shopBought.TryGetValue(id, out int bought);
-			return new Dictionary<string, object> { { "shop_item_id", id }, { "bought_count", bought }, { "is_available", max <= 0 || bought < max } };
+			var held = MasterRows("m_shop_item_pack").Where(p => p["shop_item_pack_id"].GetInt32() == row["shop_item_pack_id"].GetInt32()).Select(p => (object)new Dictionary<string, object> { { "item_id", p["item_id"].GetInt32() }, { "num", Held(user, p["item_id"].GetInt32()) } }).ToList();
+			return new Dictionary<string, object> { { "shop_item_id", id }, { "bought_count", bought }, { "is_available", max <= 0 || bought < max }, { "has_items", held } };
 		}
 
 		[Answers("shop/lineup", "shop/buy", "shop/history")]
