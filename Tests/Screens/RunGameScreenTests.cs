@@ -7,8 +7,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The park's run game from the running program: HOME's event button, the event list's land banner, LAND_TOP's unit
-/// button (LAND_UNIT_TOP: a non-main park unit auto set, then dissolved) and back, LAND_TOP's run game button,
+/// The park's run game from the running program: HOME's event button, the event list's land banner; LAND_TOP's header shows
+/// the land points (none yet), its shop's piece row the pieces held, whose exchange is refused without the points; back, LAND_TOP's
+/// unit button (LAND_UNIT_TOP: a non-main park unit auto set, then dissolved) and back, LAND_TOP's run game button,
 /// RUNGAME_MUSIC_SELECT (the new user's park song, live 9001) and its decide button (a land ticket held),
 /// RUNGAME_UNIT_SELECT (the new user's park unit, both centre seats set) and its next button: live/start spends a ticket,
 /// the host's RunGameLauncher scene plays the served chart (music002_normal: taps on beats 10 to 13 at 120 BPM: up, down, up,
@@ -19,7 +20,7 @@ using Xunit;
 /// offers the auto play once the song's best score (park/atraction/top) reaches the S border. A second play given up from
 /// the pause (the confirmation's リタイア) goes back to the song select; then the header's ticket button buys a land ticket
 /// (shop/buy/parkPlayTicket), which the header shows with the jewels left, up to 5 (one more is refused with its sentence);
-/// LAND_TOP's shop exchanges a piece for land points (shop type 5).
+/// LAND_TOP's shop exchanges a piece for land points (shop type 5), its row then showing the piece got.
 /// </summary>
 [Collection("PlayerLoop")]
 public class RunGameScreenTests
@@ -40,6 +41,22 @@ public class RunGameScreenTests
 			Shown("LAND_TOP");
 			// LAND_UNIT_TOP (the land's help closed): the second park unit, filled by the auto setting, then dissolved: no error, its slots empty.
 			TapLater(Field<ButtonComponent>(Shown<EventTutrialModalController>(), "cancelButton"));
+			// The header shows the land points (none yet); in the land shop the piece's row shows the 5 held, and its exchange
+			// is refused (shop/buy: not enough land points) with its sentence.
+			var header = Object.FindObjectOfType<AppHeaderController>();
+			Assert.Equal("0", Field<Text>(Field<ItemDataView>(header, "landExchangePt"), "txtItemCount").text);
+			TapLater(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnShop"));
+			Shown("LAND_SHOP_TOP");
+			var row = Object.FindObjectsOfType<MeltaniaLandExchangesListDataView>().Single();
+			Assert.Equal("5", Field<Text>(row, "txthaveItemNum").text);
+			TapLater(row.btnExchange);
+			TapLater(Field<ButtonComponent>(Shown<ContinuePointItemExchangeModalController>(), "decideButton"));
+			var refusal = Shown<ButtonStandardModalController>();
+			Assert.Equal("アイテムが足りません。\n（エラーコード：1）", refusal.message);
+			TapLater(RunningGame.Buttons(refusal)["閉じる"]);
+			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
+			TapLater(Field<ButtonComponent>(header, "backButton"));
+			Shown("LAND_TOP");
 			TapLater(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnUnit"));
 			Shown("LAND_UNIT_TOP");
 			var units = (MeltaniaLandUnitPanelController)PageManager.Instance.currentPanelCtrl;
@@ -124,7 +141,7 @@ public class RunGameScreenTests
 
 			// The header's ticket button: the modal offers a ticket (m_shop_item 4: 50 jewels) up to the 5 a user may hold; decided,
 			// the server sells it, and the modal opened again counts it held and bought.
-			var header = Object.FindObjectOfType<AppHeaderController>();
+			header = Object.FindObjectOfType<AppHeaderController>();
 			TapLater(Field<ButtonComponent>(header, "meltaniaTicketButton"));
 			var buy = Shown<StoneMultipleConsumptionModalController>();
 			Assert.Equal(("4", "2950", "0"), (Field<Text>(buy, "txtAfterItemNum").text, Field<Text>(buy, "txtAfterpaymentItemNum").text, Field<Text>(buy, "txtBoughtNum").text));
@@ -143,7 +160,7 @@ public class RunGameScreenTests
 			TapLater(Field<ButtonComponent>(header, "meltaniaTicketButton"));
 			buy = Shown<StoneMultipleConsumptionModalController>();
 			TapLater(Field<ButtonComponent>(buy, "decideButton"));
-			var refusal = Shown<ButtonStandardModalController>();
+			refusal = Shown<ButtonStandardModalController>();
 			Assert.Equal("これ以上持てません。\n（エラーコード：1）", refusal.message);
 
 			// The land point shop (LAND_TOP's shop button, shop type 5): its piece (m_shop_item 5: 2 land points) exchanged.
@@ -153,11 +170,14 @@ public class RunGameScreenTests
 			Shown("LAND_TOP");
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnShop"));
 			Shown("LAND_SHOP_TOP");
-			var row = Object.FindObjectsOfType<MeltaniaLandExchangesListDataView>().Single();
+			row = Object.FindObjectsOfType<MeltaniaLandExchangesListDataView>().Single();
 			Assert.Equal(("見本のピース", "2", "10"), (Field<Text>(Field<ItemDataView>(row, "itemDataView"), "txtItemName").text, Field<Text>(row, "txtNeedPoint").text, Field<Text>(row, "txtRemainingNum").text));
 			TapLater(row.btnExchange);
-			TapLater(Field<ButtonComponent>(Shown<ContinuePointItemExchangeModalController>(), "decideButton"));
+			var exchange = Shown<ContinuePointItemExchangeModalController>();
+			Assert.Equal("5", Field<Text>(exchange, "txtHavingItemNum").text);
+			TapLater(Field<ButtonComponent>(exchange, "decideButton"));
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.name == "txtRemainingNum" && t.text == "9"), 600), "the piece was not exchanged");
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.name == "txthaveItemNum" && t.text == "6"), 600), "the row did not show the piece got");
 			Assert.Equal((2, 6), (user.consumableItems[120001], user.consumableItems[4001001]));
 			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
 		});
