@@ -29,7 +29,7 @@ sealed class RhythmStage
 	public readonly Dictionary<int, int> Shown = new Dictionary<int, int>();
 	/// <summary>The judgement windows of the stage's marker manager (samples around a note's time).</summary>
 	public OtoTimeSpan TargetInner, TargetOuter, NormalInner, NormalOuter;
-	/// <summary>The game's time from which the pause button is tapped, then the pause menu's resume; and the game's time the pause held.</summary>
+	/// <summary>The game's time from which the pause button is tapped, then the pause menu's give-up, its confirmation's return and the menu's resume; and the game's time the pause held.</summary>
 	public int PauseAt = int.MaxValue, Paused;
 	readonly List<(int lane, int at)> taps = new List<(int, int)>();
 	readonly int exceptionsBefore = PlayerLoop.Exceptions.Count;
@@ -135,7 +135,15 @@ sealed class RhythmStage
 				Player.Host.Tap(UnityEngine.Object.FindObjectOfType<OtoPauseButton>());
 				if (!PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<OtoPauseMenu>() != null, 600)) throw new InvalidOperationException("the pause menu did not open");
 				Paused = Now;
-				RunningGame.TapLater(RunningGame.Field<ButtonComponent>(UnityEngine.Object.FindObjectOfType<OtoPauseMenu>(), "decideButton"));
+				// Its give-up asks first, whose return leads back to the menu, whose resume goes on; each tapped by its label.
+				var menu = UnityEngine.Object.FindObjectOfType<OtoPauseMenu>();
+				foreach (var (label, next) in new[] { ("リタイア", "ライブに戻る"), ("ライブに戻る", "再開"), ("再開", null) })
+				{
+					var tapped = menu;
+					PlayerLoop.RunFrames(30);
+					RunningGame.TapLater(RunningGame.Buttons(tapped)[label]);
+					if (next != null && !PlayerLoop.RunUntil(() => (menu = UnityEngine.Object.FindObjectsOfType<OtoPauseMenu>().FirstOrDefault(m => m != tapped && RunningGame.Buttons(m).ContainsKey(next))) != null, 600)) throw new InvalidOperationException("no " + next + " after " + label);
+				}
 			}
 			int tap = running ? taps.FindIndex(t => Now + 800 >= t.at) : -1;
 			tapping = tap >= 0;

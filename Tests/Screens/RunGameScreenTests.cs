@@ -71,9 +71,9 @@ public class RunGameScreenTests
 			// resumes the play after the countdown.
 			Assert.True(PlayerLoop.RunUntil(() => RunGame.instance != null && (int)now.GetValue(RunGame.instance) > 48000, 3000), "the play did not start");
 			TapLater(Field<ButtonComponent>(RunGame.instance, "pauseButton"));
-			TapLater(Field<ButtonComponent>(Shown<RungameModalPauseMenu>(), "cancelButton"));
+			TapLater(RunningGame.Buttons(Shown<RungameModalPauseMenu>())["リタイア"]);
 			TapLater(Field<ButtonComponent>(Shown<RungameGiveUpConfirmModal>(), "returnLiveBtn"));
-			TapLater(Field<ButtonComponent>(Shown<RungameModalPauseMenu>(), "decideButton"));
+			TapLater(RunningGame.Buttons(Shown<RungameModalPauseMenu>())["再開"]);
 			int paused = (int)now.GetValue(RunGame.instance);
 			// It goes on from where it was paused (within a frame or two).
 			Assert.True(PlayerLoop.RunUntil(() => (int)now.GetValue(RunGame.instance) != paused, 600), "the play did not resume");
@@ -113,7 +113,7 @@ public class RunGameScreenTests
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "nextButton"));
 			Assert.True(PlayerLoop.RunUntil(() => RunGame.instance != null && (int)now.GetValue(RunGame.instance) > 48000, 3000), "the play did not start");
 			TapLater(Field<ButtonComponent>(RunGame.instance, "pauseButton"));
-			TapLater(Field<ButtonComponent>(Shown<RungameModalPauseMenu>(), "cancelButton"));
+			TapLater(RunningGame.Buttons(Shown<RungameModalPauseMenu>())["リタイア"]);
 			// The confirmation shows its give-up and its return, labelled, and no base はい / いいえ: its give-up tapped.
 			var buttons = RunningGame.Buttons(Shown<RungameGiveUpConfirmModal>());
 			Assert.Equal(new[] { "ライブに戻る", "リタイア" }, buttons.Keys.OrderBy(k => k));

@@ -6,7 +6,7 @@
 // (Prefabs/Live/Parts/ResultRank_<grade>) are PrefabBehaviours and its cards' exp view
 // (Prefabs/Live/Parts/CardExpView) carries CardExpDataView; RunGame's pause menu
 // (RunItem/Modal/RungameModalPause) carries RungameModalPauseMenu (its song view the group tags'
-// sprites, as the result top's) and its give-up confirmation
+// sprites, as the result top's; its resume, give-up and tap sound buttons labelled) and its give-up confirmation
 // (RunItem/Modal/RungameGiveUpConfilmModal) RungameGiveUpConfirmModal, with its give-up and return buttons labelled and no base buttons; a park unit's cell
 // (Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitDataView) holds its six card slots' holders, a slot's
 // card view (MeltaniaLandUnitCardDataView) the attribute backs (5) and SD backgrounds' colours (5);
@@ -61,6 +61,7 @@ namespace Player
 			PrefabArrays.Add(("Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitCardDataView", "paramBackSpriteArray", 5));
 			PrefabValues.Add(("Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitCardDataView", "bgColorList", Enumerable.Repeat(Color.white, 5).ToList()));
 			foreach (var part in PrefabParts) Placeholder.Parts[part.Key] = part.Value;
+			ModalButtons("RunItem/Modal/RungameModalPause", ("decideButton", "再開"), ("cancelButton", "リタイア"), ("playTapButton", "TAP音再生"));
 			ModalButtons("RunItem/Modal/RungameGiveUpConfilmModal", ("giveUpBtn", "リタイア"), ("returnLiveBtn", "ライブに戻る"), ("decideButton", null), ("cancelButton", null));
 			foreach (string note in new[] { "NormalTopObject", "NormalBotObject" })
 				FieldOf(typeof(ObstacleObjectBase), "tailObj").SetValue(Resources.Load<GameObject>("RunItem/Objects/" + note).GetComponent<ObstacleObjectBase>(), null);

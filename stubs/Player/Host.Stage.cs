@@ -10,7 +10,7 @@ namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The rhythm game's prefabs: the note markers (tap, long, jump), the judgement banners, the result displays (OtoGameRunner instantiates OtoItems/Objects/dispResultGrade and dispResultChain), the stage conf's UI set and stage set; the SD characters' shadow on the stage (SDCharaView.SetShadow makes the prop item Prefabs/PropItem/Shadow (OtoGame)); the pause menu and its give-up's confirmation (OtoItems/Modal/ModalPause, ModalGiveUpConfilm: OtoGameRunner takes each as its OtoPauseMenu; their song views hold the group tags' sprites).</summary>
+		/// <summary>The rhythm game's prefabs: the note markers (tap, long, jump), the judgement banners, the result displays (OtoGameRunner instantiates OtoItems/Objects/dispResultGrade and dispResultChain), the stage conf's UI set and stage set; the SD characters' shadow on the stage (SDCharaView.SetShadow makes the prop item Prefabs/PropItem/Shadow (OtoGame)); the pause menu and its give-up's confirmation (OtoItems/Modal/ModalPause, ModalGiveUpConfilm: OtoGameRunner takes each as its OtoPauseMenu; their song views hold the group tags' sprites; their buttons labelled: the menu's resume, give-up and tap sound, the confirmation's return and give-up).</summary>
 		[HostParts]
 		static void StageParts()
 		{
@@ -26,6 +26,9 @@ namespace Player
 			PrefabParts["ModalPause"] = new[] { typeof(OtoPauseMenu) };
 			PrefabParts["ModalGiveUpConfilm"] = new[] { typeof(OtoPauseMenu) };
 			foreach (string modal in new[] { "ModalPause", "ModalGiveUpConfilm" }) PrefabArrays.Add(("OtoItems/Modal/" + modal, "liveDataView.musicDataView.tagSpList", 3));
+			foreach (var part in PrefabParts) Placeholder.Parts[part.Key] = part.Value;
+			ModalButtons("OtoItems/Modal/ModalPause", ("decideButton", "再開"), ("cancelButton", "リタイア"), ("playTapButton", "TAP音再生"));
+			ModalButtons("OtoItems/Modal/ModalGiveUpConfilm", ("decideButton", "ライブに戻る"), ("cancelButton", "リタイア"), ("playTapButton", "TAP音再生"));
 			EachFrame.Add(RunnerClips);
 		}
 
