@@ -34,6 +34,16 @@ public class LiveScreenTests
 		{
 			RunningGame.Open("LIVE_MUSIC_SELECT");
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.name == "musicName" && t.transform.parent.name == "detailMusicView" && t.text == "はじまりの歌"), 300));
+			// The locked song (901) tapped in the carousel shows its lock and release condition; はじまりの歌 tapped again, neither.
+			foreach (var (song, release) in new[] { ("ショップの歌", "ツキノチューンズで楽曲解放チケットと交換すると解放"), ("はじまりの歌", null) })
+			{
+				PlayerLoop.RunFrames(30);
+				var view = Object.FindObjectsOfType<MusicDataView>().First(v => v.mstMusicData?.musicName == song && v.GetComponentInParent<InfiniteLoopList>() != null);
+				Player.Host.Tap(view.btnComp);
+				Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.name == "musicName" && t.transform.parent.name == "detailMusicView" && t.text == song), 300), song);
+				PlayerLoop.RunFrames(30);
+				Assert.Equal((release, release != null), (Object.FindObjectsOfType<Text>().Where(t => t.name == "txtReleaseCondition" && t.text != "").Select(t => t.text).Distinct().SingleOrDefault(), RunningGame.Field<GameObject[]>(view, "lockedObjects")[0].activeSelf));
+			}
 			var spot = Object.FindObjectOfType<SpotDataView>();
 			Assert.Equal("川辺の舞台", spot.GetComponentsInChildren<Text>().Single(t => t.name == "txtName" && t.transform.parent == spot.transform).text);
 
@@ -53,7 +63,7 @@ public class LiveScreenTests
 			// The served chart (music001_normal): taps on beats 6, 7 and 8 (samples 144000, 168000, 192000), chart
 			// line 0 on lane 2, line 2 on lane 3. The first two are tapped on time, the third 3000 samples late; taps on
 			// the far lanes (0, 5: on the screen) and the wrong lane (3) just before the first score nothing. Paused after
-			// the first, the play resumes from there.
+			// the first (the menu's リタイア, its confirmation's ライブに戻る, the menu's 再開), the play resumes from there.
 			var play = new RhythmStage { PauseAt = 150000 };
 			play.Tap(0, 144000 - 6000);
 			play.Tap(5, 144000 - 4000);

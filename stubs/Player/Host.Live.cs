@@ -4,7 +4,8 @@
 // one object holding the loop list (InfiniteLoopList, its InfiniteScroll) and the centring
 // (CenterOnChild, the panel's centerOn), with a song view (MusicDataView) as the item the scroll
 // copies (InfiniteScroll.itemBase); it is hidden until the panel has its song list
-// (MakeScrollMusicView shows it, so the scroll makes its items from that list); the song views and
+// (MakeScrollMusicView shows it, so the scroll makes its items from that list), its lock (MusicDataView.lockedObjects,
+// shown for a locked song); the song views and
 // the page's detail view hold the group tags' sprites (solo, duet, group: MusicDataView.Init
 // indexes them); the difficulty buttons, one a
 // difficulty from EASY to C_EXPERT, the easiest first (LiveGroupDisplayController keys them by
@@ -13,7 +14,9 @@
 // difficulties shown): the host sends it when the panel sets the trigger, and the transition
 // consumes the trigger; its "decideRandom" clip (a random pick played) calls AnimConfilmRandomMusic
 // (the song drawn shown) and ends with AnimDecideRandomMusic (on to the spot select). The spot select's row (Prefabs/Map/Parts/SpotDataView_Live) holds its view,
-// LiveSpotDataView (the live spot select takes its rows as that SpotDataView).
+// LiveSpotDataView (the live spot select takes its rows as that SpotDataView). The song's views (the panel's
+// LiveDataView and its page's) hold their release condition's text in the group shown for a locked song only
+// (onlyUnReleasedObjects).
 // The prefabs named otherwise than the class their loader casts to: the song select's ranking
 // (Prefabs/Modal/Live/RankingModal: LiveRankingModalController), the option's timing check (TuningModal:
 // OtoTimingCheckModal), the spot select's reward list and refresh (SpotItemListModal:
@@ -107,9 +110,14 @@ namespace Player
 				FieldOf(panel.GetType(), "centerOn").SetValue(panel, loop.gameObject.AddComponent<CenterOnChild>());
 				var item = Placeholder.Prefab("MusicDataView", typeof(MusicDataView));
 				FillArray(item.GetComponent<MusicDataView>(), "tagSpList", 3);
+				FillArray(item.GetComponent<MusicDataView>(), "lockedObjects", 1);
 				item.transform.SetParent(loop.transform, false);
 				loop.GetComponent<InfiniteScroll>().itemBase = (RectTransform)item.transform;
 			}
+
+			// The song's views (the panel's and its page's) show the release condition's text for a locked song only.
+			foreach (var live in new[] { (LiveDataView)Field(panel, "liveGroupDisplayer.selectLiveDataView"), (LiveDataView)Field(Resources.Load<GameObject>("Prefabs/Page/LivePageController").GetComponent<LivePageController>(), "liveDataView") })
+				FieldOf(typeof(LiveDataView), "onlyUnReleasedObjects").SetValue(live, new[] { ((Component)Field(live, "txtReleaseCondition")).gameObject });
 
 			// The ranking's own row (myRankView) sits in a holder in its list's scroll content (the modal lifts that holder out while it clears the list).
 			var ranking = Resources.Load<GameObject>(LiveRanking).GetComponent<LiveRankingModalController>();
