@@ -7,7 +7,8 @@ using Xunit;
 /// The apartment's wishes from the running program, as a new user (Host.StartServer: characters 1 and 2
 /// living in rooms 1 and 2, 5 bouquets) plays it: a character wishes on its own as the game's hours pass
 /// (GameTimeManager counts them on the real clock: 15 s of real time a game hour, m_define time_range x
-/// update_elapsed_time), the player opens its room and grants the wish, which the server keeps.
+/// update_elapsed_time), the player opens its room, goes back without granting, opens it again and grants
+/// the wish, which the server keeps.
 /// </summary>
 [Collection("PlayerLoop")]
 public class ApartmentWishTests
@@ -33,6 +34,14 @@ public class ApartmentWishTests
 			var room = ApartmentScreenTests.OpenRoom(Object.FindObjectsOfType<ApartmentRoomView>().Single(r => r.CurrentResident?.sdChara == wisher).RoomNumber);
 			var focus = Syrobex.PageManager.Instance.currentPanelCtrl;
 			// The wished item flies from the character's balloon to the focus page's wish button.
+			Assert.True(PlayerLoop.RunUntil(() => ((ButtonComponent)ApartmentScreenTests.Field(focus, "requestButton")).State, 1200));
+
+			// Back without granting: the top shows the wish over the room, and the room opens again on it.
+			RunningGame.TapLater(RunningGame.Field<ButtonComponent>(AppSceneManager.CurrentScene<AppScene>().headerCtrl, "backButton"));
+			Assert.True(PlayerLoop.RunUntil(() => ApartmentScreenTests.Page() == "APARTMENT_TOP", 1200));
+			Assert.True(PlayerLoop.RunUntil(() => room.GetComponentsInChildren<ApartmentWishView>().Any(v => v.gameObject.activeInHierarchy), 600));
+			ApartmentScreenTests.OpenRoom(room.RoomNumber);
+			focus = Syrobex.PageManager.Instance.currentPanelCtrl;
 			Assert.True(PlayerLoop.RunUntil(() => ((ButtonComponent)ApartmentScreenTests.Field(focus, "requestButton")).State, 1200));
 			ApartmentScreenTests.TapField(focus, "requestButton");
 

@@ -2,7 +2,7 @@
 // building (Building001, the default exterior) holds its rooms, each an ApartmentRoomView with its
 // serialized room number (ApartmentView.GetRoomListArray takes them from under the building) and
 // its button tagged Room (what drags are dropped on); the rooms' interior art, the characters' SD
-// figures, the apartment's UniScrollRect and the drag lists' ones, the focus room's Animator (its
+// figures, the apartment's UniScrollRect and the drag lists' ones, the wish balloon's view, the focus room's Animator (its
 // disappear transition ends in End, sent each frame), shortcut group and heart, the costume change
 // and makeover effects (their clips end in End, sent each frame), the help view linked into the
 // costume, makeover and use-item pages, the scene's manager with its effect managers. DragOnto drags
@@ -28,6 +28,8 @@ namespace Player
 			// The SD figures of the new user's other characters (their costumes 201, 301) as the first's.
 			PrefabParts["sd_chara_c02_0001"] = new[] { typeof(SDCharaView) };
 			PrefabParts["sd_chara_c03_0001"] = new[] { typeof(SDCharaView) };
+			// A room's wish balloon (shown once its wish has been seen) holds its view.
+			PrefabParts["WishView"] = new[] { typeof(ApartmentWishView) };
 			// The apartment's scroll view is the game's UniScrollRect (the focus room takes it back as one).
 			PrefabParts["ApartmentView.scroll"] = new[] { typeof(UniScrollRect) };
 			// The lists that a page drags its items from onto a room scroll on the game's UniScrollRect (DragListItemPanelController takes its drag events).
