@@ -29,6 +29,8 @@ public class ShopScreenTests
 			const string line = "いらっしゃい、ゆっくり見ていってね";
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.name == "messageText" && t.text.Replace("\n", "") == line), 600));
 			Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.name == "nameText" && t.text == "灰原 雫");
+			// Her figure (chara_m02_0001) stands beside the line.
+			Assert.Contains(Object.FindObjectsOfType<CharaImageView>(), v => v.name.StartsWith("chara_m02_0001") && v.gameObject.activeInHierarchy);
 		});
 	}
 

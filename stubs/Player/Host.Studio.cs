@@ -20,8 +20,8 @@ namespace Player
 		[HostParts]
 		static void StudioParts()
 		{
-			// The standing figures of the new user's characters in their uniforms (costumes 101, 201, 301).
-			foreach (string actor in new[] { "chara_c01_0001", "chara_c02_0001", "chara_c03_0001" })
+			// The standing figures of the new user's characters in their uniforms (costumes 101, 201, 301) and of the managers (m_chara 101, 102).
+			foreach (string actor in new[] { "chara_c01_0001", "chara_c02_0001", "chara_c03_0001", "chara_m01_0001", "chara_m02_0001" })
 			{
 				PrefabParts[actor] = new[] { typeof(CharaImageView) };
 				Placeholder.Parts[actor] = PrefabParts[actor];
