@@ -49,6 +49,8 @@ public class DramaScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaConditionModalController && Shown("txtDramaTitle") != null, 300));
 			Assert.Equal("はじまりの物語1章2話\n「二人の約束」", RunningGame.TextOf("txtDramaTitle"));
 			Assert.False(((GameObject)Field(AppMgrs.modal.currentModalCtrl.Last(), "episodeCheck")).activeSelf);
+			// Its condition has no live: no 決定 to the song select.
+			Assert.DoesNotContain("決定", UnityEngine.Object.FindObjectsOfType<ButtonComponent>().Where(b => b.gameObject.activeInHierarchy).Select(b => b.txtName?.text));
 			Assert.DoesNotContain("story/start/index", server.Received);
 		});
 	}

@@ -1,6 +1,7 @@
 // The host's parts of the drama screens (DRAMA_TOP, _CHAPTER, _EPISODE, EVENT_DRAMA, EVENT_RAID_DRAMA,
 // the ADV player, a side story's result): what their prefabs hold and the clip events that end their steps.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -14,7 +15,7 @@ namespace Player
 		/// <summary>The story title cards seen shown ("isTitleView" true).</summary>
 		static readonly HashSet<AdvTitleViewComponent> dramaTitlesShown = new HashSet<AdvTitleViewComponent>();
 
-		/// <summary>The drama top's work views (the main works it shows, in order); a page of the still gallery, its eight still views (StillGalleryPanelController.onePageStillCount); the message window's two typewriters (normal and loud lines), each on the Text it writes; the ADV player's story title cards (AdvTitleView, AdvEventTitleView for an event's story) with the Animator they play; a side story's result panel (ApartmentResultPanel: its controller, the two places of its pair of figures) and its reward rows (SideStoryResultItem). Clip events: the drama panels' list hide clip, whose event AnimationEnd ends the panel's disappearing once the animator's "show" turns false after being true; the title card's close clip, whose event SecondAnimationEndCallbak hands the story on once "isTitleView" turns false after being true.</summary>
+		/// <summary>The drama top's work views (the main works it shows, in order); a page of the still gallery, its eight still views (StillGalleryPanelController.onePageStillCount); the message window's two typewriters (normal and loud lines), each on the Text it writes; the ADV player's story title cards (AdvTitleView, AdvEventTitleView for an event's story) with the Animator they play; a side story's result panel (ApartmentResultPanel: its controller, the two places of its pair of figures) and its reward rows (SideStoryResultItem); the condition modal's parts hidden for a story with no live condition (its music, difficulty, stars and live button). Clip events: the drama panels' list hide clip, whose event AnimationEnd ends the panel's disappearing once the animator's "show" turns false after being true; the title card's close clip, whose event SecondAnimationEndCallbak hands the story on once "isTitleView" turns false after being true.</summary>
 		[HostParts]
 		static void DramaParts()
 		{
@@ -32,6 +33,9 @@ namespace Player
 			PrefabParts["ApartmentResultPanel"] = new[] { typeof(ApartmentResultPanelController) };
 			PrefabArrays.Add(("Prefabs/Apartment/Pages/ApartmentResultPanel", "pairCharaPosition", 2));
 			PrefabParts["SideStoryResultItem"] = new[] { typeof(SideStoryResultItemView) };
+			// The condition modal hides the music part and its live button for a story whose condition has no live.
+			var condition = Resources.Load<GameObject>("Prefabs/Modal/Drama/DramaConditionModal").GetComponent<DramaConditionModalController>();
+			FieldOf(typeof(DramaConditionModalController), "displayGmo").SetValue(condition, new[] { "txtMusic", "liveDifficult", "stageLvCounter", "btnToLive" }.Select(f => ((Component)Field(condition, f)).gameObject).ToArray());
 			EachFrame.Add(() =>
 			{
 				foreach (var panel in Object.FindObjectsOfType<DramaCommonPanelController>())
