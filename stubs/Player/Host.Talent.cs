@@ -33,6 +33,19 @@ namespace Player
 			PrefabParts["SortFilterModal"] = new[] { typeof(CardSortFilterModalController) };
 			Placeholder.NotByName.Add("SortFilterModal");
 			PrefabParts["CardSortFilterModalController.groupToggle"] = new[] { typeof(CharaGroupDataView) };
+			// The labels these modals show from the game's data, loaded after their prefabs are made: a sort its name (AppUtility.GetSortString), a group its logo, read as its name (m_chara_group).
+			EachFrame.Add(() =>
+			{
+				foreach (var modal in Object.FindObjectsOfType<CardSortFilterModalController>())
+				{
+					foreach (var sort in modal.GetComponentsInChildren<CardSortButton>(true)) Label((Component)Field(sort, "button"), AppUtility.GetSortString(sort.sortId));
+					foreach (var group in modal.GetComponentsInChildren<CharaGroupDataView>(true)) if (group.data != null) Label(group.image, group.data.groupName);
+				}
+				foreach (var modal in Object.FindObjectsOfType<AutoSettingModalController>())
+					foreach (var toggle in modal.GetComponentsInChildren<Toggle>(true))
+						if (toggle.transform.parent.name == "groupToggles") Label(toggle, Cache.mst.GetCharaGroup(int.Parse(toggle.name)).groupName);
+						else if (toggle.transform.parent.name == "sortToggles") Label(toggle, AppUtility.GetSortString(int.Parse(toggle.name)));
+			});
 			// A board's release clip ends with AnimationReleaceEffectFinished; a board's roll out and roll in (its animator's isActive with useEffect) with AnimationRollOutFinished and AnimationRollInFinished.
 			ClipEnd<GrowthBoardEffectView>("AnimationReleaceEffectFinished", "releace");
 			var rolled = new Dictionary<GrowthBoardDataView, (bool active, bool effect)>();
@@ -94,7 +107,7 @@ namespace Player
 			SortFilterParts(Resources.Load<GameObject>("Prefabs/Modal/Common/SortFilterModal").GetComponent<CardSortFilterModalController>());
 		}
 
-		/// <summary>The card sort/filter modal (SortFilterModal, its callers' CardSortFilterModalController) holds a sort button for each card sort under its sort header and a filter group for each filter element under its filter header, each group holding its toggles and buttons (ButtonSetting shows those its caller names); its all-select button sets the attribute and rarity toggles (togAllList).</summary>
+		/// <summary>The card sort/filter modal (SortFilterModal, its callers' CardSortFilterModalController) holds a sort button for each card sort under its sort header and a filter group for each filter element under its filter header, each group holding its toggles and buttons (ButtonSetting shows those its caller names); its all-select button sets the attribute and rarity toggles (togAllList), labelled with the attributes' names (ATTRIBUTE_NO), the stars (as the gasha shows a rarity), 覚醒 and SR覚醒; its group toggle template (a group's toggle calls its view's OnButton) is kept hidden, outside the group list it is copied into.</summary>
 		static void SortFilterParts(CardSortFilterModalController modal)
 		{
 			if (((SortButton[])Field(modal, "arraySortButton"))?.Length > 0) return;
@@ -127,6 +140,25 @@ namespace Player
 			}).ToArray());
 			((Toggle)Field(modal, "togAttractionRunGame")).transform.SetParent(((GameObject)Field(modal, "gmoAttractionGroup")).transform, false);
 			FieldOf(modal.GetType(), "togAllList").SetValue(modal, parts[CardFilterGroup.Element.Attribute].Concat(parts[CardFilterGroup.Element.Rarity]).Select(name => (Toggle)Field(modal, name)).ToList());
+			foreach (var (name, label) in new[] { ("togLove", "キュート"), ("togPower", "パワー"), ("togCool", "クール"), ("togRare1", "★1"), ("togRare2", "★2"), ("togRare3", "★3"), ("togRare4", "★4"), ("togArousal", "覚醒"), ("togRare4Sr", "SR覚醒") }) Label((Toggle)Field(modal, name), label);
+			var template = ((GameObject)Field(modal, "groupToggle")).GetComponent<CharaGroupDataView>();
+			template.toggle.onValueChanged.AddPersistentListener(template, "OnButton");
+			var holder = Placeholder.Prefab("groupToggleHolder", null);
+			holder.transform.SetParent(modal.transform, false);
+			holder.SetActive(false);
+			template.transform.SetParent(holder.transform, false);
+		}
+
+		/// <summary>Gives a part its label, a text under it (Label).</summary>
+		static void Label(Component part, string label)
+		{
+			var text = part.transform.Find("Label")?.GetComponent<Text>();
+			if (text == null)
+			{
+				text = Placeholder.Prefab("Label", typeof(Text)).GetComponent<Text>();
+				text.transform.SetParent(part.transform, false);
+			}
+			text.text = label;
 		}
 
 		/// <summary>Drags with one finger as a player does: the finger down on the target (its pointer down), moved over a few frames to a point of the world, lifted there (its pointer up). The touches are the engine stand-in's (Input.SetTouches): the first reads as the mouse button while held.</summary>
