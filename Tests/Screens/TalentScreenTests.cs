@@ -101,15 +101,15 @@ public class TalentScreenTests
 			PlayerLoop.RunFrames(60);
 			Assert.Equal("2/3", RunningGame.TextOf("txtPageNo"));
 
-			// By a group none of whose cards the user holds: refused with its notice, nothing sent.
-			AutoSetBy("2");
+			// By a group (its toggle, by its label) none of whose cards the user holds: refused with its notice, nothing sent.
+			AutoSetBy("見本組二");
 			Assert.Equal("ユニットに入れられるカードが\nありません。", RunningGame.TextOf("txtMessage"));
 			Assert.DoesNotContain(server.Received, r => r.StartsWith("unit/edit/position"));
 			Player.Host.Tap(AppMgrs.modal.currentModalCtrl.Last().GetComponentsInChildren<ButtonComponent>().Single(b => b.gameObject.activeInHierarchy));
 			PlayerLoop.RunFrames(60);
 
 			// The empty unit filled by the auto setting by group 1 (strongest first: both centres), then made the main unit.
-			AutoSetBy("1");
+			AutoSetBy("見本組");
 			Assert.True(user.unitCards[2].ContainsKey(3) && user.unitCards[2].ContainsKey(4));
 			Assert.NotEqual("", SlotText(4, 2));
 			Player.Host.Tap(top.btnMainChangeButton);
@@ -309,9 +309,12 @@ public class TalentScreenTests
 			Assert.Contains(1030101, listed);
 			// Sorted by the sort/filter modal's キュート順: the held cards by their red parameter first.
 			Assert.Equal("レア順", RunningGame.TextOf("txtSort"));
-			SortBy(AppDefine.CARD_SORT.LOVE);
+			SortFilterBy("キュート順");
 			Assert.Equal("キュート順", RunningGame.TextOf("txtSort"));
 			Assert.Equal(new[] { 1030101, 1010101, 1020101 }, ListedCards().Take(3));
+			// Filtered by group: the group of the three characters (見本組) left out, none of their cards is listed.
+			SortFilterBy("見本組");
+			Assert.Empty(ListedCards());
 		});
 	}
 
@@ -394,14 +397,14 @@ public class TalentScreenTests
 		return name.gameObject.activeInHierarchy ? name.text ?? "" : "";
 	}
 
-	/// <summary>Opens the unit top's auto setting, taps the group's toggle and decides.</summary>
+	/// <summary>Opens the unit top's auto setting, taps the group's toggle by its label and decides.</summary>
 	static void AutoSetBy(string group)
 	{
 		Player.Host.Tap(Object.FindObjectOfType<TalentTopPanelController>().btnAutoSettingButton);
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<AutoSettingModalController>() != null, 300));
 		PlayerLoop.RunFrames(30);
 		var modal = Object.FindObjectOfType<AutoSettingModalController>();
-		Player.Host.Tap(modal.GetComponentsInChildren<Toggle>().Single(t => t.name == group && t.transform.parent.name == "groupToggles"));
+		Player.Host.Tap(modal.GetComponentsInChildren<Text>().Single(t => t.text == group).GetComponentInParent<Toggle>());
 		System.Threading.Thread.Sleep(150);
 		Player.Host.Tap(modal.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
 		PlayerLoop.RunFrames(120);
@@ -412,14 +415,15 @@ public class TalentScreenTests
 		return Object.FindObjectsOfType<CardListDataView>().Where(v => v.myData != null && v.gameObject.activeInHierarchy).OrderByDescending(v => v.transform.position.y).ThenBy(v => v.transform.position.x).Select(v => v.myData.cardId).ToArray();
 	}
 
-	/// <summary>Opens the card list's sort/filter modal, taps the sort's button and decides.</summary>
-	static void SortBy(AppDefine.CARD_SORT sort)
+	/// <summary>Opens the card list's sort/filter modal, taps what is labelled so (a sort's button, a group's toggle) and decides.</summary>
+	static void SortFilterBy(string label)
 	{
 		Player.Host.Tap((Component)Field(Object.FindObjectOfType<TalentListDataView>(), "btnSortFilterButton"));
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<CardSortFilterModalController>() != null, 300));
 		PlayerLoop.RunFrames(30);
 		var modal = Object.FindObjectOfType<CardSortFilterModalController>();
-		Player.Host.Tap((Component)typeof(SortButton).GetField("button", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(modal.GetComponentsInChildren<CardSortButton>().Single(b => b.cardSortId == sort)));
+		var labelled = modal.GetComponentsInChildren<Text>().Single(t => t.text == label);
+		Player.Host.Tap(labelled.GetComponentInParent<CharaGroupDataView>()?.toggle ?? (Component)labelled.GetComponentInParent<ButtonComponent>());
 		PlayerLoop.RunFrames(30);
 		// A moment after the last tap: ButtonComponent drops a tap within 0.1 s of real time of another.
 		System.Threading.Thread.Sleep(150);
