@@ -9,8 +9,8 @@ using static RunningGame;
 /// (event 1, a box event) and shows its top view (event/004/top): the user's points in the event (none yet),
 /// the name of the item the event's box takes (m_event_box, m_item), and the first visit's
 /// event/init. The live item event (event 3), chosen from the home's event list: its top (event/001/top) shows the
-/// event's token item and the user's points, and the first visit's help, closed by the player, ends with event/init. The box event's gasha, reached by the top's button once the top's show clip has played:
-/// a draw spends one of the new user's event balls and takes one lot out of the box (m_gacha_box
+/// event's token item and the user's points, and the first visit's help, closed by the player, ends with event/init. The box event's gasha, reached by the top's button once the top's show clip has played and the first
+/// visit's help (its page shown) has been closed by its button: a draw spends one of the new user's event balls and takes one lot out of the box (m_gacha_box
 /// 1001's first box: 10 lots), which the page counts once the player closes the draw's result.
 /// SUGOROKU_TOP's dice (event 2) spends the dice's AP and the piece on the map goes to the cell
 /// the server moved the user to; a treasure cell's chest shows the medal got; past the goal, its tap
@@ -64,6 +64,14 @@ public class EventScreenTests
 			RunningGame.Open("EVENT_TOP");
 			var top = Object.FindObjectOfType<BoxGashaEventBase>();
 			Assert.True(PlayerLoop.RunUntil(() => !top.cantTransition, 600), "the box event's top stayed locked");
+			// The first visit's help (m_event_description of event 1): its page shown, closed by its 閉じる.
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventTutrialModalController>() is EventTutrialModalController m && m.displayed, 600), "the event's help did not open on the first visit");
+			var help = Object.FindObjectOfType<EventTutrialModalController>();
+			Assert.Contains(help.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == "イベントボールでボックスガシャを引いて報酬を手に入れよう");
+			PlayerLoop.RunFrames(30);
+			TapLater(Buttons(help)["閉じる"]);
+			Assert.True(PlayerLoop.RunUntil(() => help == null, 600), "the event's help did not close");
+			PlayerLoop.RunFrames(30);
 			Player.Host.Tap(Field<ButtonComponent>(top, "boxGashaButton"));
 			Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "EVENT_GASHA", 1200), "EVENT_GASHA did not open");
 			Assert.Equal("10/10", RunningGame.TextOf("totalStockText"));
