@@ -11,7 +11,7 @@ using Xunit;
 /// GASHA_RESULT, and the cards drawn from the gasha's lineup are the user's; the result's point modal
 /// shows the rolled gasha's point, and the result rolls again. The limited gasha
 /// point's exchange (GASHA_EXCHANGE_TOP, LIST, DETAIL) spends the new user's 300 points for a card,
-/// shown the same way. The gasha top's and the exchange top's history modals list what was drawn and
+/// shown the same way; the unlimited point's list, shown in the exchange top, hides its point buttons. The gasha top's and the exchange top's history modals list what was drawn and
 /// exchanged. The host sends a closing modal's close-clip event, as it does while it runs.
 /// </summary>
 [Collection("PlayerLoop")]
@@ -75,8 +75,15 @@ public class GashaScreenTests
 		RunningGame.Run((server, lines) =>
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
-			RunningGame.Open("GASHA_EXCHANGE_TOP");
+			var top = RunningGame.Open("GASHA_EXCHANGE_TOP");
 			PlayerLoop.RunFrames(60);
+			// The unlimited point's button shows the list in the page, without the point buttons; back shows them again.
+			Player.Host.Tap(Field<ButtonComponent>(Field<GashaExchangePointButton>(top, "noLimitPointButton"), "button"));
+			PlayerLoop.RunFrames(30);
+			Assert.True(Field<GashaExchangeTopListDataView>(top, "listView").gameObject.activeInHierarchy);
+			Assert.Empty(Object.FindObjectsOfType<GashaExchangePointButton>());
+			Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<AppHeaderController>(), "backButton"));
+			PlayerLoop.RunFrames(30);
 			// The limited point's button (m_gacha_point 1: the new user holds 300 of it).
 			var point = Object.FindObjectsOfType<GashaExchangePointButton>().Single(b => b.name.EndsWith("(Clone)"));
 			Player.Host.Tap(Field<ButtonComponent>(point, "button"));

@@ -9,7 +9,7 @@ using Xunit;
 /// gacha/exchange/top and shows its manager (chara 102 of the master data set), who says one of the
 /// master data's shop lines (voice type 1303) in the talk window. The billing stand-in answers
 /// unpaid: a jewel purchase for money ends with nothing added. The jewel shop (JEWEL_SHOP) sells the
-/// master data's item packs (m_shop_item of shop type 3) for jewels, listed in its purchase history and the jewel use history.
+/// master data's item packs (m_shop_item of shop type 3) for jewels, listed in its purchase history and the jewel use history (its rows, and no "no data" text beside them).
 /// The recycle shop (RECYCLE_SHOP, reached from the shop top's exchange tab) exchanges recycle points
 /// (m_item 601) for items and turns communication items into recycle points, which the card detail's
 /// training view gives a card as exp. The shop tab's AP recovery uses an AP drink. The exchange tab's TSUKI_TUNES sells a song for a music ticket,
@@ -63,6 +63,7 @@ public class ShopScreenTests
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopView>(RunningGame.Open("SHOP_TOP"), "shopViewer"), "useHistoryButton"));
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<ShopStoneHistoryDataView>().Length == 1, 600));
 			Assert.Equal("100", GashaScreenTests.Field<Text>(Object.FindObjectOfType<ShopStoneHistoryDataView>(), "txtGetItemNum").text);
+			Assert.DoesNotContain(Object.FindObjectsOfType<Text>(), t => t.text == "利用履歴はまだありません。");
 		});
 	}
 

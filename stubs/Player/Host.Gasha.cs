@@ -48,6 +48,9 @@ namespace Player
 			PrefabParts["ShopItemView"] = new[] { typeof(ShopPurchaseDataView) };
 			// The jewel history's rows.
 			PrefabParts["ShopStoneHistoryView"] = new[] { typeof(ShopStoneHistoryDataView) };
+			// The jewel history's no-data text in its no-data root (hidden with it when the history has rows); the exchange top's point buttons, their root and their template in its top view (hidden with it in list mode).
+			Inside<ShopStoneHistoryModal>("Prefabs/Modal/Shop/ShopStoneHistoryModal", "noDataObjRoot", "noDataText");
+			Inside<GashaExchangeTopPanelController>("Prefabs/Panel/GASHA/GashaExchangeTopPanelController", "gmoTop", "limitPointButtonPrefab", "trnLimitPoint", "noLimitPointButton");
 			PrefabArrays.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList", 2));
 			PrefabLinks.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList0", "Prefabs/Gasha/Parts/RarityView", 0));
 			PrefabLinks.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList1", "Prefabs/Gasha/Parts/RarityView", 1));
@@ -78,6 +81,21 @@ namespace Player
 						for (int i = 0; i < ((System.Collections.ICollection)effectViews.GetValue(effect)).Count; i++) CallGashaClipEvent(effect, "AnimationCharaChangeCheck", i);
 						CallGashaClipEvent(effect, "AnimationFinished");
 					}
+				}
+			});
+		}
+
+		/// <summary>Puts a prefab's parts under another part of it (each frame: a run loads the prefab anew), so that the game's hiding of that part hides them too.</summary>
+		static void Inside<T>(string prefab, string holder, params string[] parts) where T : Component
+		{
+			EachFrame.Add(() =>
+			{
+				var view = Resources.Load<GameObject>(prefab).GetComponent<T>();
+				var box = ((GameObject)Field(view, holder)).transform;
+				foreach (var part in parts)
+				{
+					var child = ((Component)Field(view, part)).transform;
+					if (child.parent != box) child.SetParent(box, false);
 				}
 			});
 		}
