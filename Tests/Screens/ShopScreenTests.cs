@@ -52,7 +52,7 @@ public class ShopScreenTests
 
 			// The result closed, the shop's purchase history lists the pack bought.
 			PlayerLoop.RunFrames(30);
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "cancelButton"));
+			Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())["閉じる"]);
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));
 			PlayerLoop.RunFrames(30);
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<JewelShopList>(PageManager.Instance.currentPanelCtrl, "listViewer"), "btnHistory"));

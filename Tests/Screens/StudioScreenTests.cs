@@ -72,7 +72,8 @@ public class StudioScreenTests
 			TapField(TopModal<StudioFurnitureSetConfilmModalController>(), "decideButton");
 			TapField(TopModal<ButtonStandardModalController>(), "cancelButton");
 			Assert.Equal(10000101, server.FindUser(LoginManager.GetUuid()).studioSets[1].pieces.Single().itemId);
-			TapField(TopModal<StudioFurnitureSetModalController>(), "cancelButton");
+			RunningGame.TapLater(RunningGame.Buttons(TopModal<StudioFurnitureSetModalController>())["閉じる"]);
+			PlayerLoop.RunFrames(10);
 			TapField(studio, "btnRemoveAll");
 			TapField(TopModal<ButtonStandardModalController>(), "decideButton");
 			Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "", 300));
@@ -105,7 +106,8 @@ public class StudioScreenTests
 			TapField(TopModal<StudioCharaSetConfilmModalController>(), "decideButton");
 			TapField(TopModal<ButtonStandardModalController>(), "cancelButton");
 			Assert.Equal(1, user.studioCharaSets[1].charas.Single().chara);
-			TapField(TopModal<StudioCharaSetModalController>(), "cancelButton");
+			RunningGame.TapLater(RunningGame.Buttons(TopModal<StudioCharaSetModalController>())["閉じる"]);
+			PlayerLoop.RunFrames(10);
 			ToggleChara(studio, "btnCharaSelect", 1);
 			Assert.True(PlayerLoop.RunUntil(() => StudioCharas() == "" && user.studioCharas.charas.Count == 0, 600));
 

@@ -71,7 +71,7 @@ namespace Player
 		[HostParts]
 		static void LiveParts()
 		{
-			// The AP recovery's choice (LifeRecoverManager): its own jewel and item buttons and いいえ, not the base はい (it would close without a recovery).
+			// The AP recovery's choice (LifeRecoverManager): its own jewel and item buttons and 閉じる, not the base はい (it would close without a recovery).
 			ModalButtons(DEFINE_PREFAB.MODAL.SHOP.SHOP_LIFE_RECOVER_MODAL, ("useMoneyButton", "ジュエルで回復"), ("useItemButton", "アイテムで回復"), ("decideButton", null));
 			PrefabParts["SpotDataView_Live"] = new[] { typeof(LiveSpotDataView) };
 			PrefabParts["CardExpView"] = new[] { typeof(CardExpDataView) };
