@@ -46,7 +46,7 @@ public class EventScreenTests
 			TapLater(Field<ButtonComponent>(Object.FindObjectsOfType<EventListDataView>().First(v => Field<MstEventData>(v, "mdata")?.eventId == 3), "button"));
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventTutrialModalController>() is EventTutrialModalController m && m.displayed, 1200), "the event's help did not open on the first visit");
 			PlayerLoop.RunFrames(30);
-			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<EventTutrialModalController>(), "cancelButton"));
+			TapLater(Buttons(Object.FindObjectOfType<EventTutrialModalController>())["閉じる"]);
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveItemEventBase>() is LiveItemEventBase top && !top.cantTransition, 1200), "the live item event's top did not open");
 			Assert.Equal("EVENT_TOP", Page());
 			Assert.Contains("event/001/top", server.Received);

@@ -84,7 +84,8 @@ public class GashaScreenTests
 			Assert.Empty(Object.FindObjectsOfType<GashaExchangePointButton>());
 			Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<AppHeaderController>(), "backButton"));
 			PlayerLoop.RunFrames(30);
-			// The limited point's button (m_gacha_point 1: the new user holds 300 of it).
+			// The limited point's button (m_gacha_point 1: the new user holds 300 of it) beside the unlimited one's, no blank template.
+			Assert.Equal(2, Object.FindObjectsOfType<GashaExchangePointButton>().Length);
 			var point = Object.FindObjectsOfType<GashaExchangePointButton>().Single(b => b.name.EndsWith("(Clone)"));
 			Player.Host.Tap(Field<ButtonComponent>(point, "button"));
 			Assert.True(Shown("GASHA_EXCHANGE_LIST"));

@@ -117,7 +117,7 @@ public class LiveItemEventTests
 		RunningGame.TapEventInList(3);
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventTutrialModalController>() is EventTutrialModalController m && m.displayed, 1200), "the event's help did not open");
 		PlayerLoop.RunFrames(30);
-		TapLater(Field<ButtonComponent>(Object.FindObjectOfType<EventTutrialModalController>(), "cancelButton"));
+		TapLater(RunningGame.Buttons(Object.FindObjectOfType<EventTutrialModalController>())["閉じる"]);
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveItemEventBase>() is LiveItemEventBase t && !t.cantTransition, 1200), "the live item event's top did not open");
 		PlayerLoop.RunFrames(30);
 		return Object.FindObjectOfType<LiveItemEventBase>();

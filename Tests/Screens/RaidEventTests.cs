@@ -155,7 +155,7 @@ public class RaidEventTests
 		RunningGame.TapEventInList(5);
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventTutrialModalController>() is EventTutrialModalController m && m.displayed, 1200), "the event's help did not open on the first visit");
 		PlayerLoop.RunFrames(30);
-		TapLater(Field<ButtonComponent>(Object.FindObjectOfType<EventTutrialModalController>(), "cancelButton"));
+		TapLater(RunningGame.Buttons(Object.FindObjectOfType<EventTutrialModalController>())["閉じる"]);
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveRaidEvent>() is LiveRaidEvent top && !top.cantTransition, 1200), "the raid event's top did not open");
 		PlayerLoop.RunFrames(30);
 		return Object.FindObjectOfType<LiveRaidEvent>();

@@ -40,7 +40,7 @@ public class RunGameScreenTests
 			Player.Host.Tap(Field<ButtonComponent>(Field<EventListDataView>(Object.FindObjectOfType<EventListModalController>(), "meltaniaLandDataView"), "button"));
 			Shown("LAND_TOP");
 			// LAND_UNIT_TOP (the land's help closed): the second park unit, filled by the auto setting, then dissolved: no error, its slots empty.
-			TapLater(Field<ButtonComponent>(Shown<EventTutrialModalController>(), "cancelButton"));
+			TapLater(RunningGame.Buttons(Shown<EventTutrialModalController>())["閉じる"]);
 			// The header shows the land points (none yet); in the land shop the piece's row shows the 5 held, and its exchange
 			// is refused (shop/buy: not enough land points) with its sentence.
 			var header = Object.FindObjectOfType<AppHeaderController>();
@@ -165,7 +165,6 @@ public class RunGameScreenTests
 
 			// The land point shop (LAND_TOP's shop button, shop type 5): its piece (m_shop_item 5: 2 land points) exchanged.
 			TapLater(RunningGame.Buttons(refusal)["閉じる"]);
-			TapLater(Field<ButtonComponent>(buy, "cancelButton"));
 			TapLater(Field<ButtonComponent>(header, "backButton"));
 			Shown("LAND_TOP");
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnShop"));

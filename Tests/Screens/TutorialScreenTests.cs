@@ -98,7 +98,7 @@ public class TutorialScreenTests
 		Follow(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame_Tuning");
 		// The tuning's chart played (no taps), its end asks to go again or end: ended.
 		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<OtoPauseMenu>() != null, 3000), "the tuning did not end");
-		Tap(GashaScreenTests.Field<ButtonComponent>(UnityEngine.Object.FindObjectOfType<OtoPauseMenu>(), "cancelButton"));
+		Tap(RunningGame.Buttons(UnityEngine.Object.FindObjectOfType<OtoPauseMenu>())["終了"]);
 		// Then the live itself (OtoGame), its result recorded (step 55) and shown.
 		Follow(() => Page("LIVE_RESULT") && user.tutorialStep == 57);
 	}

@@ -48,9 +48,18 @@ namespace Player
 			PrefabParts["ShopItemView"] = new[] { typeof(ShopPurchaseDataView) };
 			// The jewel history's rows.
 			PrefabParts["ShopStoneHistoryView"] = new[] { typeof(ShopStoneHistoryDataView) };
-			// The jewel history's no-data text in its no-data root (hidden with it when the history has rows); the exchange top's point buttons, their root and their template in its top view (hidden with it in list mode).
+			// The jewel history's no-data text in its no-data root (hidden with it when the history has rows); the exchange top's point buttons and their root in its top view (hidden with it in list mode), their template in a hidden holder (the copies show).
 			Inside<ShopStoneHistoryModal>("Prefabs/Modal/Shop/ShopStoneHistoryModal", "noDataObjRoot", "noDataText");
-			Inside<GashaExchangeTopPanelController>("Prefabs/Panel/GASHA/GashaExchangeTopPanelController", "gmoTop", "limitPointButtonPrefab", "trnLimitPoint", "noLimitPointButton");
+			Inside<GashaExchangeTopPanelController>("Prefabs/Panel/GASHA/GashaExchangeTopPanelController", "gmoTop", "trnLimitPoint", "noLimitPointButton");
+			EachFrame.Add(() =>
+			{
+				var template = ((Component)Field(Resources.Load<GameObject>("Prefabs/Panel/GASHA/GashaExchangeTopPanelController").GetComponent<GashaExchangeTopPanelController>(), "limitPointButtonPrefab")).transform;
+				if (!template.parent.gameObject.activeSelf) return;
+				var holder = new GameObject("limitPointButtonHolder");
+				holder.SetActive(false);
+				holder.transform.SetParent(template.parent, false);
+				template.SetParent(holder.transform, false);
+			});
 			PrefabArrays.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList", 2));
 			PrefabLinks.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList0", "Prefabs/Gasha/Parts/RarityView", 0));
 			PrefabLinks.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList1", "Prefabs/Gasha/Parts/RarityView", 1));

@@ -14,7 +14,7 @@
 // MeltaniaLandCardListDataView; the park's bonus list (Prefabs/Modal/MeltaniaLand/MeltaniaLandSpecificListModal)
 // MeltaniaLandSpecifiListcModalController, its rows (MeltaniaLandSpecificTopGroupDataView,
 // MeltaniaLandSpecificTopIconDataView, MeltaniaLanfSpecificGroupDataView) their views; LAND_UNIT_TOP and RUNGAME_UNIT_SELECT have their centring on their
-// unit list's scroll content, which scrolls sideways (as the unit top's); LAND_TOP and LAND_SHOP_TOP have the land's header
+// unit list's scroll content, which scrolls sideways (as the unit top's); LAND_TOP, LAND_SHOP_TOP, LAND_UNIT_TOP and RUNGAME_UNIT_SELECT have the land's header
 // (LAND_PANEL: its land points and ticket button); the result top's song view holds its group
 // tags' sprites (solo, duet, group: MusicDataView.Init indexes them), the last result's score view its
 // clear and failed marks (CLEAR_JUDGE indexes them). Each frame, the clip events: RunGame's screen
@@ -59,7 +59,7 @@ namespace Player
 				PrefabSharedParts.Add((units, "centerOn", "dataViewList._scrollRect.m_Content"));
 				PrefabValues.Add((units, "dataViewList._scrollRect.m_Vertical", false));
 			}
-			foreach (string land in new[] { "Prefabs/Panel/LAND/MeltaniaLandTopPanelController", "Prefabs/Panel/LAND/MeltaniaLandExchangesPanelController" })
+			foreach (string land in new[] { "Prefabs/Panel/LAND/MeltaniaLandTopPanelController", "Prefabs/Panel/LAND/MeltaniaLandExchangesPanelController", "Prefabs/Panel/LAND/MeltaniaLandUnitPanelController", "Prefabs/Panel/RUNGAME/RungameUnitSelectPanelController" })
 				PrefabValues.Add((land, "headerType", AppDefine.HEADER_TYPE.LAND_PANEL));
 			PrefabArrays.Add(("Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitCardDataView", "paramBackSpriteArray", 5));
 			PrefabValues.Add(("Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitCardDataView", "bgColorList", Enumerable.Repeat(Color.white, 5).ToList()));

@@ -10,7 +10,7 @@ namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The rhythm game's prefabs: the note markers (tap, long, jump), the judgement banners, the result displays (OtoGameRunner instantiates OtoItems/Objects/dispResultGrade and dispResultChain), the stage conf's UI set and stage set; the SD characters' shadow on the stage (SDCharaView.SetShadow makes the prop item Prefabs/PropItem/Shadow (OtoGame)); the pause menu and its give-up's confirmation (OtoItems/Modal/ModalPause, ModalGiveUpConfilm: OtoGameRunner takes each as its OtoPauseMenu; their song views hold the group tags' sprites; their buttons labelled: the menu's resume, give-up and tap sound, the confirmation's return and give-up).</summary>
+		/// <summary>The rhythm game's prefabs: the note markers (tap, long, jump), the judgement banners, the result displays (OtoGameRunner instantiates OtoItems/Objects/dispResultGrade and dispResultChain), the stage conf's UI set and stage set; the SD characters' shadow on the stage (SDCharaView.SetShadow makes the prop item Prefabs/PropItem/Shadow (OtoGame)); the pause menu and its give-up's confirmation (OtoItems/Modal/ModalPause, ModalGiveUpConfilm: OtoGameRunner takes each as its OtoPauseMenu; their song views hold the group tags' sprites; their buttons labelled: the menu's resume, give-up and tap sound, the confirmation's return and give-up); the tutorial's tuning's end dialog (ModalTuningContinueConfilm, its OtoPauseMenu) its go-on and end.</summary>
 		[HostParts]
 		static void StageParts()
 		{
@@ -29,6 +29,8 @@ namespace Player
 			foreach (var part in PrefabParts) Placeholder.Parts[part.Key] = part.Value;
 			ModalButtons("OtoItems/Modal/ModalPause", ("decideButton", "再開"), ("cancelButton", "リタイア"), ("playTapButton", "TAP音再生"));
 			ModalButtons("OtoItems/Modal/ModalGiveUpConfilm", ("decideButton", "ライブに戻る"), ("cancelButton", "リタイア"), ("playTapButton", "TAP音再生"));
+			PrefabParts["ModalTuningContinueConfilm"] = Placeholder.Parts["ModalTuningContinueConfilm"] = new[] { typeof(OtoPauseMenu) };
+			ModalButtons("OtoItems/Modal/ModalTuningContinueConfilm", ("decideButton", "続ける"), ("cancelButton", "終了"), ("playTapButton", "TAP音再生"));
 			EachFrame.Add(RunnerClips);
 		}
 

@@ -107,7 +107,7 @@ namespace Player
 			SortFilterParts(Resources.Load<GameObject>("Prefabs/Modal/Common/SortFilterModal").GetComponent<CardSortFilterModalController>());
 		}
 
-		/// <summary>The card sort/filter modal (SortFilterModal, its callers' CardSortFilterModalController) holds a sort button for each card sort under its sort header and a filter group for each filter element under its filter header, each group holding its toggles and buttons (ButtonSetting shows those its caller names); its all-select button sets the attribute and rarity toggles (togAllList), labelled with the attributes' names (ATTRIBUTE_NO), the stars (as the gasha shows a rarity), 覚醒 and SR覚醒; its group toggle template (a group's toggle calls its view's OnButton) is kept hidden, outside the group list it is copied into.</summary>
+		/// <summary>The card sort/filter modal (SortFilterModal, its callers' CardSortFilterModalController) holds a sort button for each card sort under its sort header and a filter group for each filter element under its filter header, each group holding its toggles and buttons (ButtonSetting shows those its caller names); its all-select button sets the attribute and rarity toggles (togAllList), labelled with the attributes' names (ATTRIBUTE_NO) and the rarities' (as the modal's filter names them); its group toggle template (a group's toggle calls its view's OnButton) is kept hidden, outside the group list it is copied into.</summary>
 		static void SortFilterParts(CardSortFilterModalController modal)
 		{
 			if (((SortButton[])Field(modal, "arraySortButton"))?.Length > 0) return;
@@ -140,7 +140,7 @@ namespace Player
 			}).ToArray());
 			((Toggle)Field(modal, "togAttractionRunGame")).transform.SetParent(((GameObject)Field(modal, "gmoAttractionGroup")).transform, false);
 			FieldOf(modal.GetType(), "togAllList").SetValue(modal, parts[CardFilterGroup.Element.Attribute].Concat(parts[CardFilterGroup.Element.Rarity]).Select(name => (Toggle)Field(modal, name)).ToList());
-			foreach (var (name, label) in new[] { ("togLove", "キュート"), ("togPower", "パワー"), ("togCool", "クール"), ("togRare1", "★1"), ("togRare2", "★2"), ("togRare3", "★3"), ("togRare4", "★4"), ("togArousal", "覚醒"), ("togRare4Sr", "SR覚醒") }) Label((Toggle)Field(modal, name), label);
+			foreach (var (name, label) in new[] { ("togLove", "キュート"), ("togPower", "パワー"), ("togCool", "クール"), ("togRare1", "R"), ("togRare2", "SR"), ("togRare3", "SSR"), ("togRare4", "UR"), ("togArousal", "極値"), ("togRare4Sr", "URS") }) Label((Toggle)Field(modal, name), label);
 			var template = ((GameObject)Field(modal, "groupToggle")).GetComponent<CharaGroupDataView>();
 			template.toggle.onValueChanged.AddPersistentListener(template, "OnButton");
 			var holder = Placeholder.Prefab("groupToggleHolder", null);
