@@ -131,14 +131,14 @@ public class GashaScreenTests
 		Assert.True(Shown("GASHA_RESULT"));
 	}
 
-	/// <summary>GASHA_RESULT's cards skipped, its notice closed; the point modal's point got and total, read and closed.</summary>
+	/// <summary>GASHA_RESULT's cards skipped, its notice closed by itself; the point modal's point got and total, read and closed.</summary>
 	static (string, string) ThePointModal()
 	{
 		PlayerLoop.RunFrames(30);
 		Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnSkip"));
 		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ButtonStandardModalController m && m.displayed, 600));
-		PlayerLoop.RunFrames(30);
-		Player.Host.Tap(Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "cancelButton"));
+		// The notice has no buttons: it closes itself after 1.5 s (ButtonStandardModalController.waitSeconds).
+		System.Threading.Thread.Sleep(1600);
 		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is GashaGetPointModalController m && m.displayed, 600));
 		var modal = AppMgrs.modal.currentModalCtrl.Last();
 		var shown = (Field<Text>(modal, "getEventItemNumText").text, Field<Text>(modal, "totalEventItemNumText").text);
