@@ -50,7 +50,9 @@ public class ApartmentWishTests
 			string name = Cache.mst.GetCharaData(room.CurrentResident.charaId).charaNameFirst;
 			Assert.Equal(name + "は花束がほしいみたい", ((Text)ApartmentScreenTests.Field(wish, "txtMessage")).text);
 			Assert.Equal("5", ((Text)ApartmentScreenTests.Field(wish, "haveText")).text);
-			ApartmentScreenTests.TapField(wish, "decideButton");
+			Assert.Contains("あげない", RunningGame.Buttons(wish).Keys);
+			System.Threading.Thread.Sleep(250);
+			Player.Host.Tap(RunningGame.Buttons(wish)["あげる"]);
 
 			// The character thanks the user with 10 ツキノスナ (601), which the server added to the 100 it held.
 			var thanks = ApartmentScreenTests.TopModal<WishRewardModalController>();

@@ -191,7 +191,7 @@ public class EventScreenTests
 			var modal = Object.FindObjectOfType<ExchangeModalController>();
 			Assert.Equal("APドリンク", Field<UnityEngine.UI.Text>(modal, "itemNameText").text);
 			PlayerLoop.RunFrames(120);   // as a player looks at the count before deciding
-			TapLater(Field<ButtonComponent>(modal, "decideButton"));
+			TapLater(RunningGame.Buttons(modal)["交換する"]);
 			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("event/002/reward/exchange"), 600), "the exchange was not sent");
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<PresentReciveModalController>() is PresentReciveModalController r && r.displayed, 600), "the item got was not shown");
 

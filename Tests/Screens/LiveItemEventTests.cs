@@ -89,7 +89,7 @@ public class LiveItemEventTests
 		TapLater(Field<ButtonComponent[]>(boost, "btnBoosts")[1]);
 		Assert.Equal((false, true, "4"), (Field<UnityEngine.UI.Toggle[]>(boost, "toggleArray")[0].isOn, Field<UnityEngine.UI.Toggle[]>(boost, "toggleArray")[1].isOn, Field<UnityEngine.UI.Text>(boost, "useText").text));
 		PlayerLoop.RunFrames(30);
-		TapLater(Field<ButtonComponent>(boost, "decideButton"));
+		TapLater(RunningGame.Buttons(boost)["決定"]);
 		Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_FINAL_CONFIRMATION" && !Syrobex.PageManager.IsProcess(), 600), Page());
 		RunningGame.PlayEventLive();
 		Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_LIVE_RESULT" && !Syrobex.PageManager.IsProcess(), 600), Page());

@@ -125,10 +125,10 @@ public class OtherScreenTests
 		});
 	}
 
-	/// <summary>The option page's toggle of that name in that group.</summary>
+	/// <summary>The option page's toggle labelled so in that group.</summary>
 	static Toggle ToggleOf(string group, string name)
 	{
-		return Object.FindObjectsOfType<Toggle>().Single(t => t.name == name && t.transform.parent.name == group);
+		return Object.FindObjectsOfType<Toggle>().Single(t => t.transform.parent.name == group && t.GetComponentsInChildren<Text>().Any(l => l.text == name));
 	}
 
 	[Fact]
@@ -190,8 +190,11 @@ public class OtherScreenTests
 			var generate = Modal<PassCodeGenerateModalController>();
 			string code = generate.GetComponentsInChildren<Text>().Single(t => t.name == "txtPassCode").text;
 			Type(generate, "txtPassword", "pass1234");
-			Decide<PassCodeGenerateModalController>();
+			Tap(RunningGame.Buttons(generate)["決定"]);
+			Frames(60);
 			Assert.Equal(AppTextData.GetText("OtherPage", 1309), generate.GetComponentsInChildren<Text>().Single(t => t.name == "txtWarning").text);
+			// The password set, the modal is left with its 閉じる.
+			Assert.Equal(new[] { "閉じる" }, RunningGame.Buttons(generate).Keys);
 
 			// Another install: a new user, who enters the code and password and agrees.
 			string device = System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory().FullName, "game");

@@ -149,7 +149,9 @@ public class ShopScreenTests
 			PlayerLoop.RunFrames(30);
 			// The new user's AP drink (m_item 101001: m_item_effect 1, 30 AP), past the full 50.
 			Player.Host.Tap(Object.FindObjectsOfType<ItemDataView>().Single(v => v.userItem?.itemId == 101001).buttonComponent);
-			GashaScreenTests.Decide<ShopLifeSelectNumberModalController>();
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeSelectNumberModalController, 600));
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())["使用する"]);
 			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("txtActionPtOver") == "+30", 600));
 
 			Assert.Equal(80, user.ap);
@@ -192,9 +194,9 @@ public class ShopScreenTests
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<SaleItemListView>().Single(), "btnUse"));
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ItemExchangeModalController, 600));
 			PlayerLoop.RunFrames(30);
-			var count = GashaScreenTests.Field<CommonSlider>(AppMgrs.modal.currentModalCtrl.Last(), "slider");
-			for (int i = 0; i < 3; i++) { Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(count, "btnMax")); PlayerLoop.RunFrames(20); }
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
+			var count = RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last());
+			for (int i = 0; i < 3; i++) { Player.Host.Tap(count["＋"]); PlayerLoop.RunFrames(20); }
+			Player.Host.Tap(count["決定"]);
 			PlayerLoop.RunFrames(60);
 			var sale = GashaScreenTests.Field<GameObject>(shop, "gmoSale").GetComponent<RecycleShopSaleDataView>();
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(sale, "saleButton"));

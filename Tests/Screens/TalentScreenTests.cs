@@ -174,7 +174,7 @@ public class TalentScreenTests
 			PlayerLoop.RunFrames(60);
 			var check = TapPanel(1);
 			Assert.Equal("1月の誕生石（SS） 3/2", check.GetComponentsInChildren<Text>().Single(t => t.name == "txtCost").text);
-			Player.Host.Tap(check.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
+			Player.Host.Tap(RunningGame.Buttons(check)["アイテムで解放"]);
 			PlayerLoop.RunFrames(300);
 			Assert.Equal(1, user.growthItems[401001]);
 			Assert.Contains(1, user.cardStates[1010101].panels[1]);
@@ -190,7 +190,7 @@ public class TalentScreenTests
 			PlayerLoop.RunFrames(60);
 			check = TapPanel(1);
 			Assert.Equal("1月の誕生石（SS） 1/2", check.GetComponentsInChildren<Text>().Single(t => t.name == "txtCost").text);
-			Assert.False(check.GetComponentsInChildren<ButtonComponent>(true).Single(b => b.name == "decideButton").gameObject.activeSelf);
+			Assert.DoesNotContain("アイテムで解放", RunningGame.Buttons(check).Keys);
 		});
 	}
 
@@ -207,7 +207,7 @@ public class TalentScreenTests
 			PlayerLoop.RunFrames(30);
 			var check = Object.FindObjectOfType<GrowthBoardReleaseModalController>();
 			Assert.Equal("1月の誕生石（SS） 3/1", check.GetComponentsInChildren<Text>().Single(t => t.name == "txtCost").text);
-			Player.Host.Tap(check.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "decideButton"));
+			Player.Host.Tap(RunningGame.Buttons(check)["解放する"]);
 			PlayerLoop.RunFrames(300);
 			Assert.Equal(2, user.cardStates[1010101].boards);
 			Assert.Equal(2, user.growthItems[401001]);
@@ -220,14 +220,14 @@ public class TalentScreenTests
 		});
 	}
 
-	/// <summary>Opens the growth board's board list; the release button of the row of the board released in that order.</summary>
+	/// <summary>Opens the growth board's board list; the release button (解放) of the row of the board released in that order.</summary>
 	static ButtonComponent BoardRelease(PanelController board, int order)
 	{
 		Player.Host.Tap((Component)Field(board, "btnReleaseBoardList"));
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<ReleaseBoardListModalController>() != null, 300));
 		PlayerLoop.RunFrames(30);
 		var row = Object.FindObjectsOfType<ReleaseBoardItemView>().Single(r => ((Text)Field(r, "txtOrder")).text == order.ToString());
-		return (ButtonComponent)Field(row, "btnRelease");
+		return row.GetComponentsInChildren<ButtonComponent>(true).Single(b => b.GetComponentsInChildren<Text>(true).Any(t => t.text == "解放"));
 	}
 
 	[Fact]

@@ -11,6 +11,8 @@ namespace Player
 		[HostParts]
 		static void GashaParts()
 		{
+			// The item exchange's buttons (the gasha points', the recycle shop's), labelled on the prefab (the class names them m_text Apartment 0, ""), and its slider's step buttons.
+			foreach (var (field, label) in new[] { ("decideButton", "決定"), ("cancelButton", "キャンセル"), ("slider.btnMax", "＋"), ("slider.btnMin", "－") }) PrefabButtons.Add(("Prefabs/Modal/Common/ItemExchangeModal", field, label));
 			// The prefabs whose controller is named otherwise than the prefab: the exchange's confirmation (BuyItemModalController) and its history (GashaExchageHistoryModalController, spelled so, and its rows' GashaExchageHistoryDataView).
 			PrefabParts["GashaExchangeConfilmModal"] = new[] { typeof(BuyItemModalController) };
 			PrefabParts["GashaExchangeHistoryModal"] = new[] { typeof(GashaExchageHistoryModalController) };

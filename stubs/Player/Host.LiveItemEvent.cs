@@ -20,6 +20,8 @@ namespace Player
 		[HostParts]
 		static void LiveItemEventParts()
 		{
+			// The boost's buttons, labelled on the prefab (the class names them m_text Apartment 0, "").
+			PrefabButtons.AddRange(new[] { (DEFINE_PREFAB.MODAL.LIVE.EVENT_ITEM_BOST_MODAL, "decideButton", "決定"), (DEFINE_PREFAB.MODAL.LIVE.EVENT_ITEM_BOST_MODAL, "cancelButton", "キャンセル") });
 			PrefabParts["LiveEventItemBoostModal"] = new[] { typeof(UnityEngine.UI.ToggleGroup) };
 			PrefabArrays.Add(("Prefabs/Modal/Live/LiveEventItemBoostModal", "toggleArray", 3));
 			PrefabSharedParts.Add(("Prefabs/Modal/Live/LiveEventItemBoostModal", "btnBoosts", "toggleArray"));

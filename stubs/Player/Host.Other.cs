@@ -39,6 +39,8 @@ namespace Player
 			// The friend search modal carries FriendSerchModalController (spelled so); the friend action modal's row (FriendSmallDataView) a FriendListDataView.
 			PrefabParts["FriendSearchModal"] = new[] { typeof(FriendSerchModalController) };
 			PrefabParts["FriendSmallDataView"] = new[] { typeof(FriendListDataView) };
+			// The take-over code's buttons, labelled on the prefab: its password's decide and 閉じる (left alone once the password is set, PassCodeGenerateModalController hides the decide).
+			PrefabButtons.AddRange(new[] { ("Prefabs/Modal/Other/PassCodeGenerateModal", "decideButton", "決定"), ("Prefabs/Modal/Other/PassCodeGenerateModal", "cancelButton", "閉じる") });
 			// The birthday's drums centre their rows in their list (CenterOnChild on drumListContent, where the rows go).
 			PrefabSharedParts.Add(("Prefabs/Common/Parts/DrumRollView", "centerOn", "drumListContent"));
 			foreach (var (group, names, on, handler) in OptionToggles)
@@ -106,7 +108,7 @@ namespace Player
 
 		static Component linkedOptionPage;
 
-		/// <summary>The option page's links, as the prefab holds them: each toggle of its groups and each slider calls its view's handler when it changes.</summary>
+		/// <summary>The option page's links, as the prefab holds them: each toggle of its groups (labelled by its name: a text speed, ON or OFF) and each slider calls its view's handler when it changes.</summary>
 		static void LinkOptionPage()
 		{
 			var page = Resources.Load<GameObject>(OptionPage).GetComponent<PrefabBehaviour>();
@@ -119,6 +121,7 @@ namespace Player
 				foreach (var toggle in toggleGroup.GetComponentsInChildren<Toggle>(true))
 				{
 					FieldOf(typeof(Toggle), "m_IsOn").SetValue(toggle, toggle.name == on);
+					Label(toggle, toggle.name);
 					toggle.onValueChanged.AddPersistentListener(view, handler);
 				}
 			}

@@ -24,6 +24,8 @@ namespace Player
 			PrefabParts["sd_chara_c03_0002"] = new[] { typeof(SDCharaView) };
 			foreach (var button in new[] { "decideButton", "btnMax", "btnMin" }) PrefabDeepParts.Add(("Prefabs/Panel/TALENT/TalentCardDetailPanelController", "dataview.fashionableView." + button));
 			PrefabValues.Add(("Prefabs/Talent/Parts/ReleaseBoardItemView", "releaseItemId", 401001));
+			// The buttons labelled on the prefabs (their classes set them up by a handler, which names none): the release check's release for items and for jewels, the board list row's move and release.
+			foreach (var (prefab, field, label) in new[] { ("Prefabs/Modal/Talent/GrowthBoardReleaseCheckModal", "decideButton", "アイテムで解放"), ("Prefabs/Modal/Talent/GrowthBoardReleaseCheckModal", "stoneButton", "ジュエルで解放"), ("Prefabs/Talent/Parts/ReleaseBoardItemView", "btnMove", "移動"), ("Prefabs/Talent/Parts/ReleaseBoardItemView", "btnRelease", "解放") }) PrefabButtons.Add((prefab, field, label));
 			// The auto setting's toggles, each named after its value (AutoSettingModalController): the character groups (m_chara_group), the sorts it offers (the three parameters and the total), the event with specific cards (5) and the park's attraction (1); a group, event or attraction may be left unchosen.
 			foreach (var (field, names) in new[] { ("groupToggles", new[] { "1", "2" }), ("sortToggles", new[] { "4", "5", "6", "7" }), ("eventToggles", new[] { "5" }), ("attractionToggles", new[] { "1" }) })
 			{
@@ -33,7 +35,7 @@ namespace Player
 			PrefabParts["SortFilterModal"] = new[] { typeof(CardSortFilterModalController) };
 			Placeholder.NotByName.Add("SortFilterModal");
 			PrefabParts["CardSortFilterModalController.groupToggle"] = new[] { typeof(CharaGroupDataView) };
-			// The labels these modals show from the game's data, loaded after their prefabs are made: a sort its name (AppUtility.GetSortString), a group its logo, read as its name (m_chara_group).
+			// The labels these modals show from the game's data, loaded after their prefabs are made: a sort its name (AppUtility.GetSortString), a group its logo, read as its name (m_chara_group), an event its name (m_event).
 			EachFrame.Add(() =>
 			{
 				foreach (var modal in Object.FindObjectsOfType<CardSortFilterModalController>())
@@ -45,6 +47,7 @@ namespace Player
 					foreach (var toggle in modal.GetComponentsInChildren<Toggle>(true))
 						if (toggle.transform.parent.name == "groupToggles") Label(toggle, Cache.mst.GetCharaGroup(int.Parse(toggle.name)).groupName);
 						else if (toggle.transform.parent.name == "sortToggles") Label(toggle, AppUtility.GetSortString(int.Parse(toggle.name)));
+						else if (toggle.transform.parent.name == "eventToggles") Label(toggle, Cache.mst.GetEventData(int.Parse(toggle.name))?.name);
 			});
 			// A board's release clip ends with AnimationReleaceEffectFinished; a board's roll out and roll in (its animator's isActive with useEffect) with AnimationRollOutFinished and AnimationRollInFinished.
 			ClipEnd<GrowthBoardEffectView>("AnimationReleaceEffectFinished", "releace");
@@ -107,7 +110,7 @@ namespace Player
 			SortFilterParts(Resources.Load<GameObject>("Prefabs/Modal/Common/SortFilterModal").GetComponent<CardSortFilterModalController>());
 		}
 
-		/// <summary>The card sort/filter modal (SortFilterModal, its callers' CardSortFilterModalController) holds a sort button for each card sort under its sort header and a filter group for each filter element under its filter header, each group holding its toggles and buttons (ButtonSetting shows those its caller names); its all-select button sets the attribute and rarity toggles (togAllList), labelled with the attributes' names (ATTRIBUTE_NO) and the rarities' (as the modal's filter names them); its group toggle template (a group's toggle calls its view's OnButton) is kept hidden, outside the group list it is copied into.</summary>
+		/// <summary>The card sort/filter modal (SortFilterModal, its callers' CardSortFilterModalController) holds a sort button for each card sort under its sort header and a filter group for each filter element under its filter header, each group holding its toggles and buttons (ButtonSetting shows those its caller names); the gallery's all / held toggles and buttons are labelled so; its all-select button sets the attribute and rarity toggles (togAllList), labelled with the attributes' names (ATTRIBUTE_NO) and the rarities' (as the modal's filter names them); its group toggle template (a group's toggle calls its view's OnButton) is kept hidden, outside the group list it is copied into.</summary>
 		static void SortFilterParts(CardSortFilterModalController modal)
 		{
 			if (((SortButton[])Field(modal, "arraySortButton"))?.Length > 0) return;
@@ -140,7 +143,7 @@ namespace Player
 			}).ToArray());
 			((Toggle)Field(modal, "togAttractionRunGame")).transform.SetParent(((GameObject)Field(modal, "gmoAttractionGroup")).transform, false);
 			FieldOf(modal.GetType(), "togAllList").SetValue(modal, parts[CardFilterGroup.Element.Attribute].Concat(parts[CardFilterGroup.Element.Rarity]).Select(name => (Toggle)Field(modal, name)).ToList());
-			foreach (var (name, label) in new[] { ("togLove", "キュート"), ("togPower", "パワー"), ("togCool", "クール"), ("togRare1", "R"), ("togRare2", "SR"), ("togRare3", "SSR"), ("togRare4", "UR"), ("togArousal", "極値"), ("togRare4Sr", "URS") }) Label((Toggle)Field(modal, name), label);
+			foreach (var (name, label) in new[] { ("togAllCard", "すべて"), ("btnAllCard", "すべて"), ("togGetCard", "所持"), ("btnGetCard", "所持"), ("togLove", "キュート"), ("togPower", "パワー"), ("togCool", "クール"), ("togRare1", "R"), ("togRare2", "SR"), ("togRare3", "SSR"), ("togRare4", "UR"), ("togArousal", "極値"), ("togRare4Sr", "URS") }) Label((Component)Field(modal, name), label);
 			var template = ((GameObject)Field(modal, "groupToggle")).GetComponent<CharaGroupDataView>();
 			template.toggle.onValueChanged.AddPersistentListener(template, "OnButton");
 			var holder = Placeholder.Prefab("groupToggleHolder", null);

@@ -13,6 +13,8 @@ namespace Player
 		[HostParts]
 		static void WishParts()
 		{
+			// The wish's buttons, labelled on the prefab (the class names them m_text Apartment 0, ""): grant, decline, grant for jewels.
+			PrefabButtons.AddRange(new[] { ("Prefabs/Modal/Apartment/WishModal", "decideButton", "あげる"), ("Prefabs/Modal/Apartment/WishModal", "cancelButton", "あげない"), ("Prefabs/Modal/Apartment/WishModal", "paymentButton", "ジュエルであげる") });
 			EachFrame.Add(() =>
 			{
 				var manager = ContentsBehaviour<ApartmentManager>.Instance;
