@@ -16,7 +16,7 @@ using static RunningGame;
 /// button pushes, and the reward page (EVENT_REWARD, on its total tab) receives it (event/receive/totalPoint):
 /// its item goes to the user, and the top opens again. The top's drama
 /// button leads to EVENT_RAID_DRAMA, the event's stories (m_event_story) released by the user's points;
-/// the first is read to its end and kept read.
+/// the first is read to its end and kept read, and the second, once the live's points release it.
 /// </summary>
 [Collection("PlayerLoop")]
 public class RaidEventTests
@@ -102,6 +102,13 @@ public class RaidEventTests
 			TapLater(Field<ButtonComponent>(AppSceneManager.CurrentScene<AppScene>().headerCtrl, "backButton"));
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_TOP" && Object.FindObjectOfType<LiveRaidEvent>() is LiveRaidEvent top && !top.cantTransition, 1200), Page());
 			Assert.Equal("120", RunningGame.TextOf("nowTotalEventPt"));
+			// The drama button: the second story, released by the user's 120 points, read to its end (scenario_50102), back on the list.
+			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveRaidEvent>(), "dramaButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_RAID_DRAMA" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+			PlayerLoop.RunFrames(60);
+			var second = Object.FindObjectsOfType<DramaEpisodeView>().Single(v => v.episodeData.mainStoryId == 50102);
+			Assert.True(second.isRelease);
+			ReadStory(server, second, "ボトルがみんなの声で満ちました。");
 		});
 	}
 
@@ -121,20 +128,30 @@ public class RaidEventTests
 			Assert.Equal("みんなのボトル", RunningGame.TextOf("chapterTitle"));
 
 			// The first story read: its title card tapped away, its line, to its end (story/end/index), kept read.
-			TapLater(Field<ButtonComponent>(episode(50101), "btnViewTap"));
-			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<AdvEventTitleViewComponent>() is AdvEventTitleViewComponent t && t.GetComponent<Animator>().GetBool("isTitleView"), 600));
-			PlayerLoop.RunFrames(60);
-			Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<AdvEventTitleViewComponent>(), "btnTapTitle"));
-			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.name == "typeWriterNormal" && t.text == "みんなのライブでボトルを満たしましょう。"), 600));
-			var viewer = Object.FindObjectOfType<AdventureViewer>();
-			for (int taps = 0; taps < 4 && !(AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController); taps++)
-			{
-				PlayerLoop.RunFrames(60);
-				Player.Host.Tap(viewer.tapButtonComponent);
-			}
-			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("story/end/index"), 300));
-			Assert.Contains(50101, server.FindUser(LoginManager.GetUuid()).storiesRead);
+			ReadStory(server, episode(50101), "みんなのライブでボトルを満たしましょう。");
 		});
+	}
+
+	/// <summary>An event story tapped on the raid's drama list, its title card tapped away, its first line shown, tapped on to its end (story/end/index) and kept read; the result's button closes it, back on the list.</summary>
+	static void ReadStory(Server.ApiServer server, DramaEpisodeView episode, string firstLine)
+	{
+		int id = episode.episodeData.mainStoryId;
+		TapLater(Field<ButtonComponent>(episode, "btnViewTap"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<AdvEventTitleViewComponent>() is AdvEventTitleViewComponent t && t.GetComponent<Animator>().GetBool("isTitleView"), 600));
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<AdvEventTitleViewComponent>(), "btnTapTitle"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.name == "typeWriterNormal" && t.text == firstLine), 600));
+		var viewer = Object.FindObjectOfType<AdventureViewer>();
+		for (int taps = 0; taps < 5 && !(AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController); taps++)
+		{
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(viewer.tapButtonComponent);
+		}
+		Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("story/end/index") && AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController, 300));
+		Assert.Contains(id, server.FindUser(LoginManager.GetUuid()).storiesRead);
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap(Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<AdventureViewer>() == null && AppMgrs.modal.currentModalCtrl.Count == 0 && Page() == "EVENT_RAID_DRAMA", 300), Page());
 	}
 
 	/// <summary>From HOME_TOP to the raid's top, its event live played (no note tapped) from the song select through the final confirmation to the result, whose next button (taps counted 0.7 s apart) leads to the event's result (EVENT_LIVE_RESULT).</summary>
