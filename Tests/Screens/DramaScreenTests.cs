@@ -13,7 +13,9 @@ using Xunit;
 /// released (before that it is locked: tapped, the condition modal names it, unchecked); the special
 /// work's story released by a mission, tapped while locked, shows its release mission (story/mission:
 /// its text, the user's count 0 of 1); once the user has played its live, DRAMA_TOP shows the mission
-/// cleared (1 of 1) and the server sent its reward to the present box; after a read, the gallery shows the story's still new, and
+/// cleared (1 of 1) and the server sent its reward to the present box; a main story with a live
+/// condition, locked, shows that live in its condition modal, whose 決定 leads to the song select, and
+/// is released once the live is cleared; after a read, the gallery shows the story's still new, and
 /// leaving it after a look tells the server (gallery/still/read); the side story that the tutorial
 /// showed is read again from SIDE_STORY_TOP (a character, sideStory/list/chara); a closeness story read
 /// there for the first time sends sideStory/result, whose reward the result shows, and is then read;
@@ -78,6 +80,14 @@ public class DramaScreenTests
 	{
 		RunningGame.Run((server, lines) =>
 		{
+			// The story with a live condition (m_main_story condition_live_id), locked: its condition modal shows the live, whose 決定 leads to the song select.
+			OpenEpisodes(top => ((DramaWorkView[])Field(top, "workArray"))[0]);
+			Assert.True(((GameObject)Field(Episode("はじまりのステージ"), "lockedIcon")).activeSelf);
+			Player.Host.Tap((Component)Field(Episode("はじまりのステージ"), "btnViewTap"));
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaConditionModalController && Shown("txtMusic") == "はじまりの歌", 300));
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())["決定"]);
+			Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl.panelDispOpt.panelName == "LIVE_MUSIC_SELECT" && AppMgrs.modal.currentModalCtrl.Count == 0, 600));
 			PlayTheSong();
 			RunningGame.Open("DRAMA_TOP");
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaReleaseMissionModalController && Shown("txtNowValue") != null, 300));
@@ -88,6 +98,10 @@ public class DramaScreenTests
 			PlayerLoop.RunFrames(120);
 			Player.Host.Tap((Component)Field(AppMgrs.modal.currentModalCtrl.Last(), "cancelButton"));
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 300));
+			// The live cleared, the story is released.
+			OpenEpisodes(top => ((DramaWorkView[])Field(top, "workArray"))[0]);
+			Assert.False(((GameObject)Field(Episode("はじまりのステージ"), "lockedIcon")).activeSelf);
+			Assert.True(((GameObject)Field(Episode("はじまりのステージ"), "newIcon")).activeSelf);
 		});
 	}
 
@@ -186,12 +200,11 @@ public class DramaScreenTests
 		PlayerLoop.RunFrames(60);
 	}
 
-	/// <summary>Plays the new user's song (m_live 1001) once, from the song select through live/start and the rhythm game, its notes let pass, to the result's end (live/result counts it).</summary>
+	/// <summary>On the song select, plays the new user's song (m_live 1001) once, through live/start and the rhythm game, its notes let pass, to the result's end (live/result counts it).</summary>
 	static void PlayTheSong()
 	{
 		Func<string> page = () => Syrobex.PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName;
 		Action<string> tap = button => Player.Host.Tap(UnityEngine.Object.FindObjectsOfType<ButtonComponent>().Single(b => b.name == button && b.transform.parent == Syrobex.PageManager.Instance.currentPanelCtrl.transform));
-		RunningGame.Open("LIVE_MUSIC_SELECT");
 		Assert.True(PlayerLoop.RunUntil(() => Shown("musicName") == "はじまりの歌", 300));
 		tap("playButton");
 		Assert.True(PlayerLoop.RunUntil(() => page() == "LIVE_SPOT", 600));

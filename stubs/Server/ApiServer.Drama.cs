@@ -1,7 +1,8 @@
 // The drama group's part of the server stand-in: the stories a user has read and what reading releases.
 // story/top/index lists the main stories (m_main_story, not those of another condition, such as an
 // event's) whose condition story is released, each released once the user's rank reaches it, its
-// condition story is read and its release missions (m_main_story_release_mission) are cleared; read
+// condition story is read, its release missions (m_main_story_release_mission) are cleared and its
+// condition live (m_main_story condition_live_id, sent with the story) is cleared (liveRecords); read
 // ones are received (not new), and the user's story release missions (storyMissions, a reward
 // received since the last report as new). Each story command first brings the release missions up to
 // the user's live clears (the live group's liveRecords): a mission that reaches its count is cleared
@@ -166,7 +167,7 @@ namespace Server
 			return null;
 		}
 
-		/// <summary>Whether a main story is released to the user: within its rank, its condition story read, its release missions cleared; a story of another condition by its own rules: a sugoroku event's (m_event_story) once the user's lap on the event's board reaches its event_point.</summary>
+		/// <summary>Whether a main story is released to the user: within its rank, its condition story read, its release missions cleared, its condition live (condition_live_id) cleared; a story of another condition by its own rules: a sugoroku event's (m_event_story) once the user's lap on the event's board reaches its event_point.</summary>
 		bool StoryReleased(User user, int storyId)
 		{
 			var story = MainStory(storyId);
@@ -183,14 +184,18 @@ namespace Server
 			if (story["condition_user_rank"].GetInt32() > user.rank || (condition != 0 && !user.storiesRead.Contains(condition))) return false;
 			foreach (var mission in MasterRows("m_main_story_release_mission"))
 				if (mission["main_story_id"].GetInt32() == storyId && !(bool)MissionState(user, mission)["is_cleared"]) return false;
-			return true;
+			int live = story["condition_live_id"].GetInt32();
+			return live == 0 || (user.liveRecords.TryGetValue(live, out LiveRecord record) && record.clearCount > 0);
 		}
 
-		/// <summary>A story as main_story_list sends it: released, received (read) and new (released, not read).</summary>
+		/// <summary>A story as main_story_list sends it: released, received (read) and new (released, not read), and its live condition if it has one.</summary>
 		Dictionary<string, object> StoryState(User user, int storyId)
 		{
 			bool released = StoryReleased(user, storyId), read = user.storiesRead.Contains(storyId);
-			return new Dictionary<string, object> { { "main_story_id", storyId }, { "released", released }, { "received", read }, { "new_flg", released && !read } };
+			var state = new Dictionary<string, object> { { "main_story_id", storyId }, { "released", released }, { "received", read }, { "new_flg", released && !read } };
+			int live = MainStory(storyId)?["condition_live_id"].GetInt32() ?? 0;
+			if (live != 0) state["condition_live_id"] = live;
+			return state;
 		}
 
 		/// <summary>A release mission's text: clear a live (type 1: m_live's song and difficulty) or a song (type 2) so many times.</summary>
