@@ -11,7 +11,7 @@ using Xunit;
 /// GASHA_RESULT, and the cards drawn from the gasha's lineup are the user's; the result's point modal
 /// shows the rolled gasha's point, and the result rolls again. The limited gasha
 /// point's exchange (GASHA_EXCHANGE_TOP, LIST, DETAIL) spends the new user's 300 points for a card,
-/// shown the same way; the unlimited point's list, shown in the exchange top, hides its point buttons. The gasha top's and the exchange top's history modals list what was drawn and
+/// shown the same way; the unlimited point's list, shown in the exchange top, hides its point buttons and exchanges its 150 points for jewels (too few: refused). The gasha top's and the exchange top's history modals list what was drawn and
 /// exchanged. The host sends a closing modal's close-clip event, as it does while it runs.
 /// </summary>
 [Collection("PlayerLoop")]
@@ -82,6 +82,23 @@ public class GashaScreenTests
 			PlayerLoop.RunFrames(30);
 			Assert.True(Field<GashaExchangeTopListDataView>(top, "listView").gameObject.activeInHierarchy);
 			Assert.Empty(Object.FindObjectsOfType<GashaExchangePointButton>());
+			// Its row of jewels ×10 for 100 of the new user's 150 unlimited points (m_gacha_exchange 1): exchanged, the points left and the jewels held shown; again, 50 points short, refused in words.
+			for (int i = 0; i < 2; i++)
+			{
+				Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));
+				PlayerLoop.RunFrames(30);
+				Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectsOfType<GashaExchangeItemListView>().Single(v => Field<Text>(Field<ItemDataView>(v, "itemView"), "txtItemName").text == "ジュエル×10"), "button"));
+				Decide<ItemExchangeModalController>();
+				TapModal<BuyItemModalController>("はい");
+				if (i == 0) TapModal<GetItemListModalController>("閉じる");
+			}
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ButtonStandardModalController m && m.displayed, 1200));
+			Assert.StartsWith("ポイントが足りません。", Field<Text>(AppMgrs.modal.currentModalCtrl.Last(), "txtMessage").text);
+			Assert.Equal((3010, 50), (user.stone, user.gachaPoints[0]));
+			TapModal<ButtonStandardModalController>("閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));
+			Assert.Equal("50", Field<Text>(Field<ItemDataView>(Field<GashaExchangeTopListDataView>(top, "listView"), "itemView"), "txtItemCount").text);
+			PlayerLoop.RunFrames(30);
 			Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<AppHeaderController>(), "backButton"));
 			PlayerLoop.RunFrames(30);
 			// The limited point's button (m_gacha_point 1: the new user holds 300 of it) beside the unlimited one's, no blank template.
@@ -90,6 +107,8 @@ public class GashaScreenTests
 			Player.Host.Tap(Field<ButtonComponent>(point, "button"));
 			Assert.True(Shown("GASHA_EXCHANGE_LIST"));
 			PlayerLoop.RunFrames(60);
+			// The header shows the jewels got (3000 + 10).
+			Assert.Equal("3010", RunningGame.TextOf("txtStone"));
 			var row = Object.FindObjectsOfType<GashaExchangeListDataView>().Single(v => Field<MstGashaExchangeItemData>(v, "mstData").itemId == 1030201);
 			Player.Host.Tap(Field<ButtonComponent>(row, "button"));
 			Assert.True(Shown("GASHA_EXCHANGE_DETAIL"));
@@ -107,6 +126,14 @@ public class GashaScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<GashaExchageHistoryDataView>().Length == 1, 1200));
 			Assert.Equal("紅谷 秋", Field<Text>(Object.FindObjectOfType<GashaExchageHistoryDataView>(), "txtCardName").text);
 		});
+	}
+
+	/// <summary>Waits for the modal, looks at it half a second and taps its button of that label.</summary>
+	static void TapModal<T>(string label) where T : ModalController
+	{
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T m && m.displayed, 1200), typeof(T).Name + " did not open");
+		PlayerLoop.RunFrames(30);
+		Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())[label]);
 	}
 
 	internal static bool Shown(string page)

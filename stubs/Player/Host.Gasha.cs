@@ -13,6 +13,8 @@ namespace Player
 		{
 			// The prefabs whose controller is named otherwise than the prefab: the exchange's confirmation (BuyItemModalController) and its history (GashaExchageHistoryModalController, spelled so, and its rows' GashaExchageHistoryDataView).
 			PrefabParts["GashaExchangeConfilmModal"] = new[] { typeof(BuyItemModalController) };
+			// The item exchange's confirmation (the unlimited point's list, the recycle shop) shows an item and holds no card view (SetData fills the card view where one is, the card confirmation's above).
+			PrefabValues.Add(("Prefabs/Modal/Shop/BuyItemModal", "cardView", null));
 			PrefabParts["GashaExchangeHistoryModal"] = new[] { typeof(GashaExchageHistoryModalController) };
 			PrefabParts["GashaExchangeHistoryDataView"] = new[] { typeof(GashaExchageHistoryDataView) };
 			// The jewel shop's rows, its confirmation (the jewel spending modal in its own layout) with the pack's rows, and its result list with its rows.

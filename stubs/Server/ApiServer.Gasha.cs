@@ -13,8 +13,9 @@
 //   the roll) and keeps each card drawn for gacha/history (newest first, 100 a page; a card held: the luck
 //   it raised, real item 21).
 //   gacha/exchange/top and gacha/exchange/pointlist send the user's points; gacha/exchange spends an
-//   m_gacha_exchange_item's points (its exchange's point), num times, and gives its item, kept for
-//   gacha/exchange/history. The new user's points are NewUserGachaPoints.
+//   m_gacha_exchange_item's points (its exchange's point), num times (too few: refused), and gives its item;
+//   gacha/exchange/history lists the exchanges of cards (its rows show a card). The new user's points are
+//   NewUserGachaPoints.
 // Shop: shop/lineup lists the m_shop_item rows of the shop type asked for (type, else the jewel shop's
 //   item packs) that are on sale now, with the user's bought count and how many of its pack's items the
 //   user holds (has_items); shop/buy spends the row's payment item and gives its m_shop_item_pack items
@@ -230,7 +231,7 @@ namespace Server
 				result["gacha_history"] = user.gachaHistory.Skip(Math.Max(Number(action, "page_no") - 1, 0) * 100).Take(100).ToList();
 				return Answer(user, result);
 			case "gacha/exchange/history":
-				result["history"] = user.exchangeHistory;
+				result["history"] = user.exchangeHistory.Where(h => MasterRows("m_card").Any(c => c["item_id"].GetInt32() == (int)h["item_id"])).ToList();
 				return Answer(user, result);
 			}
 			return null;
