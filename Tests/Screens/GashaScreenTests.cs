@@ -88,7 +88,7 @@ public class GashaScreenTests
 				Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));
 				PlayerLoop.RunFrames(30);
 				Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectsOfType<GashaExchangeItemListView>().Single(v => Field<Text>(Field<ItemDataView>(v, "itemView"), "txtItemName").text == "ジュエル×10"), "button"));
-				Decide<ItemExchangeModalController>();
+				TapModal<ItemExchangeModalController>("決定");
 				TapModal<BuyItemModalController>("はい");
 				if (i == 0) TapModal<GetItemListModalController>("閉じる");
 			}
