@@ -12,7 +12,8 @@ using Xunit;
 /// unit button (LAND_UNIT_TOP: a non-main park unit auto set, then dissolved) and back, LAND_TOP's run game button,
 /// RUNGAME_MUSIC_SELECT (the new user's park song, live 9001) and its decide button (a land ticket held),
 /// RUNGAME_UNIT_SELECT (the new user's park unit, both centre seats set) and its next button: live/start spends a ticket,
-/// the host's RunGameLauncher scene plays the served chart (music002_normal: taps on beats 10 to 13 at 120 BPM: up, down, up,
+/// the story of the unit's two centres (m_park_side_story) plays, read to its end (before the second play it is left by the
+/// menu's end; it plays again after the last result), the host's RunGameLauncher scene plays the served chart (music002_normal: taps on beats 10 to 13 at 120 BPM: up, down, up,
 /// down), paused before the first note (the pause menu, its give-up's confirmation, back to the menu, resumed), a finger on
 /// the up or down button at each note; live/result counts the play (all great: rank S by m_live 9001's
 /// borders, a land point a note): RUNGAME_RESULT_TOP shows its score and rank, and its next button steps to
@@ -80,6 +81,7 @@ public class RunGameScreenTests
 			// The park's main unit's cell shows its six slots, its centre cards in positions 3 and 4.
 			Assert.Equal(new[] { 0, 0, 1010101, 1020101, 0, 0 }, Object.FindObjectsOfType<MeltaniaLandUnitCardDataView>().Where(c => c.posData.unitId == 1001).OrderBy(c => c.posData.positionNo).Select(c => c.posData.cardId));
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "nextButton"));
+			ReadPairStory();
 
 			// The chart's notes (samples of the game's clock: 24000 a beat): line 0 runs on the upper lane, line 2 on the lower.
 			var taps = new List<(string button, int at)> { ("up", 240000), ("down", 264000), ("up", 288000), ("down", 312000) };
@@ -121,6 +123,8 @@ public class RunGameScreenTests
 			Assert.Equal(("34", "4", "4"), (RunningGame.TextOf("liveScore"), RunningGame.TextOf("getLandPoint"), RunningGame.TextOf("totalParkPoint")));
 			Assert.Equal(4, server.FindUser(LoginManager.GetUuid()).consumableItems[110001]);
 			TapUntilShown("nextButton", "RUNGAME_MUSIC_SELECT");
+			ReadPairStory();
+			Shown("RUNGAME_MUSIC_SELECT");
 			// park/atraction/top sends the song's best score: it reached the S border, so the auto play is offered.
 			Assert.True(AutoPlayOffered());
 
@@ -128,6 +132,7 @@ public class RunGameScreenTests
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "decisionButton"));
 			Shown("RUNGAME_UNIT_SELECT");
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "nextButton"));
+			ReadPairStory(skip: true);
 			Assert.True(PlayerLoop.RunUntil(() => RunGame.instance != null && (int)now.GetValue(RunGame.instance) > 48000, 3000), "the play did not start");
 			TapLater(Field<ButtonComponent>(RunGame.instance, "pauseButton"));
 			TapLater(RunningGame.Buttons(Shown<RungameModalPauseMenu>())["リタイア"]);
@@ -187,13 +192,43 @@ public class RunGameScreenTests
 		return Field<ButtonComponent>(PageManager.GetCurrentPage<RungamePageController>(), "autoPlayButton").gameObject.activeSelf;
 	}
 
-	/// <summary>Taps the page's next button as a player does (a result page takes a press 0.7 s after the last) until the page opens.</summary>
+	/// <summary>
+	/// The pair's story (m_park_side_story: the park unit's centres, characters 1 and 2; scenario 60101, served), which plays
+	/// before each run and after its last result: its lines read by taps, each spoken by one of the pair, to its end; or left
+	/// after its first line by the menu's end button (its confirmation's はい).
+	/// </summary>
+	static void ReadPairStory(bool skip = false)
+	{
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<AdventureViewer>() != null, 1200), "the pair's story did not play");
+		var viewer = Object.FindObjectOfType<AdventureViewer>();
+		foreach (var (name, line) in new[] { ("青葉", "次のコース、一緒に走ろうよ。"), ("黄木", "いいよ。どっちが先に着くか競争だね。") }.Take(skip ? 1 : 2))
+		{
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<Text>().FirstOrDefault(t => t.name == "typeWriterNormal")?.text == line, 600), line);
+			Assert.Equal(name, RunningGame.TextOf("lblName"));
+			TapLater(viewer.tapButtonComponent);
+		}
+		if (skip)
+		{
+			TapLater(Field<ButtonComponent>(viewer.advMenuButton, "buttonMenu"));
+			TapLater(Field<ButtonComponent>(viewer.advMenuButton, "buttonEnd"));
+			var end = Shown<ButtonStandardModalController>();
+			Assert.Equal("ストーリーを終了してランドに\n戻りますか？", end.message);
+			TapLater(RunningGame.Buttons(end)["はい"]);
+		}
+		// Past its last line a tap ends it, and the viewer closes.
+		for (int taps = 0; taps < 3 && !skip && viewer != null; taps++) { PlayerLoop.RunFrames(60); if (viewer != null) Player.Host.Tap(viewer.tapButtonComponent); }
+		Assert.True(PlayerLoop.RunUntil(() => viewer == null, 600), "the pair's story did not end");
+	}
+
+	/// <summary>Taps the page's next button as a player does (a result page takes a press 0.7 s after the last) until the page
+	/// opens, or a story plays over it (then the story is left to the caller).</summary>
 	static void TapUntilShown(string button, string page)
 	{
 		var panel = PageManager.Instance.currentPanelCtrl;
 		float tapped = 0f;
 		Assert.True(PlayerLoop.RunUntil(() =>
 		{
+			if (Object.FindObjectOfType<AdventureViewer>() != null) return true;
 			if (PageManager.Instance.currentPanelCtrl == panel && Time.realtimeSinceStartup - tapped > 0.8f)
 			{
 				tapped = Time.realtimeSinceStartup;
