@@ -95,9 +95,9 @@ public class MstLiveMissionData
 		switch (missionType)
 		{
 		case AppDefine.MISSION_TYPE.GRADE:
-			// The comparison uses the rank enum's integer order: the required rank's number must
-			// be at least the user's best grade number.
-			return (int)liveRank >= (int)userLive.maxScoreGrade;
+			// The comparison uses the rank enum's integer order: the user's best grade number must
+			// be at least the required rank's number.
+			return (int)userLive.maxScoreGrade >= (int)liveRank;
 		case AppDefine.MISSION_TYPE.COMBO:
 			return value <= userLive.maxCombo;
 		case AppDefine.MISSION_TYPE.PLAY_COUNT:

@@ -18,9 +18,10 @@ using Q = OtoJudge.QUALITY;
 /// (MusicInterface.ExecMusicGame): LoadingMusic, then the rhythm game in OtoGame with the chart the
 /// server serves, whose notes the player taps on their lanes; when the song ends, live/result counts
 /// the play and the result page (LIVE_RESULT) shows its score, grade and combo, then, tapped on, the
+/// missions the play cleared (m_live_mission grade B and combo 3, their rewards given once) stamped new, the
 /// exp the server gave, then the live item event's macarons that the tapped notes held (event 3 is in session);
 /// the last tap ends the result (live/salvage) and leads back to the song select,
-/// whose ranking (live/ranking/list) shows the player first with its best score, and its row, tapped,
+/// whose missions (live/mission/getAchived) show them cleared, whose ranking (live/ranking/list) shows the player first with its best score, and its row, tapped,
 /// the unit's cards of that play (live/ranking/showUserData). Four more plays spend the AP; play then asks to recover it:
 /// いいえ leaves play working, はい recovers it with jewels (the header refreshed) and play starts the live.
 /// </summary>
@@ -93,6 +94,13 @@ public class LiveScreenTests
 			Assert.Equal(("ResultRank_A(Clone)", "tranRankGmoRoot"), (grade.name, grade.parent.name));
 			Assert.Equal((20, 1, scores[2]), (user.exp, user.liveRecords[1001].playCount, user.liveRecords[1001].maxScore));
 
+			// The play reaches live 1001's missions grade B (score 15) and combo 3, not grade S (30) nor 10 clears: the mission modal
+			// stamps them newly cleared, and the server gives their rewards (m_live_mission_reward: two 401001, one 401002) once.
+			Assert.True(TapNextUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is MissionModalController m && m.displayed));
+			Assert.True(PlayerLoop.RunUntil(() => Stamped("isNew").SequenceEqual(new[] { "15", "3" }), 600), string.Join(",", Stamped("isNew")));
+			Assert.Equal((5, 1), (user.growthItems[401001], user.growthItems[401002]));
+			PlayerLoop.RunFrames(240);   // the stamps' effect played out: 閉じる then closes the modal
+			TapModal<MissionModalController>("閉じる");
 			// Next, as a player taps it: the exp the server gave (m_live player_exp 20, the spot's 100 %) fills the gauge.
 			Assert.True(TapNextUntil(() => ResultText("playerExpGauge", "txtNowExp")?.text == "20"));
 			Assert.Equal("20", ResultText("getUserRecourceView", "txtGetExp").text);
@@ -108,6 +116,13 @@ public class LiveScreenTests
 			Assert.True(TapNextUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess()), Page());
 			Assert.Equal(0, user.resultLive);
 			Assert.Equal("20", HeaderObject("txtNowExp").GetComponent<Text>().text);
+
+			// The song's missions (live/mission/getAchived) show the two cleared.
+			Tap("missionButton");
+			Assert.True(PlayerLoop.RunUntil(() => Stamped("isClear").SequenceEqual(new[] { "15", "3" }), 600), string.Join(",", Stamped("isClear")));
+			TapModal<MissionModalController>("閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => !ModalMonoManager.IsExist, 600), "the missions did not close");
+			PlayerLoop.RunFrames(30);
 
 			// The song's ranking (live/ranking/list): the server's users that played it, by best score; the player is first, its row shows its name and score.
 			Tap("rankingButton");
@@ -163,6 +178,7 @@ public class LiveScreenTests
 			PlayerLoop.RunFrames(30);
 			Tap("playButton");
 			Assert.True(PlayerLoop.RunUntil(() => user.ap == 40 && MusicInterface.Instance.liveToken == user.play.token, 600), "the live did not start");
+			Assert.Equal((5, 1), (user.growthItems[401001], user.growthItems[401002]));   // the missions' rewards given once
 		});
 	}
 
@@ -191,6 +207,10 @@ public class LiveScreenTests
 		PlayerLoop.RunFrames(30);
 		Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())[label]);
 	}
+
+	/// <summary>The mission modal's rows stamped so (isNew: newly cleared, isClear: cleared), by the score, combo or clears they need.</summary>
+	static string[] Stamped(string stamp) => Object.FindObjectsOfType<MissionDataView>().Where(v => RunningGame.Field<Animator>(v, "stumpAnimator").GetBool(stamp))
+		.SelectMany(v => v.GetComponentsInChildren<Text>().Where(t => t.name.StartsWith("txtNeed") && t.text != "").Select(t => t.text)).OrderBy(t => t, StringComparer.Ordinal).ToArray();
 
 	static GameObject HeaderObject(string name) => Object.FindObjectOfType<HeaderDataView>()?.GetComponentsInChildren<Transform>(true).Single(t => t.name == name).gameObject;
 }

@@ -24,7 +24,9 @@
 // rows (Prefabs/Map/Parts/DropItemView: LiveSpotDropItemView), the result's item rows (LiveGetItemDataView:
 // LiveResultGetItemDataView), event item and special drama modals (EventItemResultGetModal:
 // EventItemGetModalController, SpDramaReleaseModal: LiveSpDramaReleaseModal), the song shop's sort and
-// filter (MusicShopSortFilterModal: MusicSortFilterModalController).
+// filter (MusicShopSortFilterModal: MusicSortFilterModalController), the live's missions (MissionModal:
+// MissionModalController), whose mission rows hold a back sprite a mission type and a grade sprite a grade
+// from C to SSS (MissionDataView indexes them by the rank less 2), and their groups a title sprite a type.
 // The ranking modal's song view holds the group tags' sprites as the song select's do; its own row (myRankView) sits in a
 // holder in its list's scroll content; the ranker profile (rankingProfileView) holds its six card slots (cardParents).
 // The result page (LiveResultPanelController): the played song's view holds the group tags' sprites
@@ -87,6 +89,10 @@ namespace Player
 			PrefabParts["EventItemResultGetModal"] = new[] { typeof(EventItemGetModalController) };
 			PrefabParts["SpDramaReleaseModal"] = new[] { typeof(LiveSpDramaReleaseModal) };
 			PrefabParts["MusicShopSortFilterModal"] = new[] { typeof(MusicSortFilterModalController) };
+			PrefabParts["MissionModal"] = new[] { typeof(MissionModalController) };
+			PrefabArrays.Add(("Prefabs/Live/Parts/MissionDataView", "spBacks", 3));
+			PrefabArrays.Add(("Prefabs/Live/Parts/MissionDataView", "spRanks", 6));
+			PrefabArrays.Add(("Prefabs/Live/Parts/MissionGroupView", "spTitles", 3));
 			foreach (string grade in AppDefine.SERVER_LIVE_RANK.Values.Select(rank => rank.ToString())) PrefabParts["ResultRank_" + grade] = new[] { typeof(PrefabBehaviour) };
 			HiddenParts[LiveMusicSelect] = "loopComponent";
 			PrefabArrays.Add((LiveMusicSelect, "detailMusicView.tagSpList", 3));

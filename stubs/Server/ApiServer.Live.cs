@@ -1,6 +1,6 @@
 // Stand-in for the game's server, live group: the song list, a live's start and its result, from
 // what the server keeps of each user (its lives with their records, its exp, its cards' exp) and
-// the published master data (m_live, m_live_spot, m_user_rank).
+// the published master data (m_live, m_live_spot, m_user_rank, m_live_mission, m_live_mission_reward).
 // A new user can play NewUserLives and holds NewUserUnitCards (card ids by position in its main
 // unit, besides NewUserCard in the centre-left) from the start (Host.StartServer sets both).
 // live/list/top sends the user's lives: playable (status 1), played (2) once a result came, with
@@ -19,6 +19,13 @@
 //   the live's best score and combo, a play and a clear; it answers the grade, the exp given, the
 //   live's record (live_data), no items, with user_data (user_param exp and rank, user_card
 //   card_exp). A token that is not the one live/start gave is refused; a token is used once.
+//   It clears the live's missions (m_live_mission) the live's record reaches (as
+//   MstLiveMissionData.CheckCleared: grade, the best score's grade at least the mission's; combo,
+//   the best combo; clear_count, the plays), gives each newly cleared mission's rewards (m_live_mission_reward
+//   of its group, reward type 1: an item) once, and sends the new and all cleared missions' numbers
+//   (missions newClearMission, cleardMission) with the live's missions as master_data.
+// live/mission/getAchived (live_id) answers the numbers of the live's missions the user cleared
+//   (mission_nos) and the live's missions and their rewards (master_data).
 // live/salvage (purchase 1: buy the drops the play left behind, for live/result's virtual_money_num
 //   stones; 0: leave them) ends the counted play's result: no drops are left behind (live/result
 //   drops none), so it gets nothing and spends nothing; without a counted result it is refused.
@@ -62,6 +69,8 @@ namespace Server
 			public DateTime? apUpdated;
 			/// <summary>The live whose result live/result counted and live/salvage has not ended yet; 0: none.</summary>
 			public int resultLive;
+			/// <summary>The live missions cleared (m_live id to its mission numbers).</summary>
+			public readonly Dictionary<int, SortedSet<int>> liveMissions = new Dictionary<int, SortedSet<int>>();
 			/// <summary>The play that live/start began and live/result has not counted yet (its token, live, unit and spot); null: none.</summary>
 			public LivePlay play;
 		}
@@ -181,6 +190,23 @@ namespace Server
 			result["virtual_money_num"] = 0;
 			result["get_items"] = new Dictionary<string, object> { { "item", new object[0] }, { "closeness", new object[0] }, { "friendship", new object[0] } };
 			result["live_data"] = LiveData(user, play.liveId);
+			if (!user.liveMissions.ContainsKey(play.liveId)) user.liveMissions[play.liveId] = new SortedSet<int>();
+			var cleared = user.liveMissions[play.liveId];
+			var newCleared = new List<int>();
+			foreach (var mission in MasterRows("m_live_mission").Where(m => m["live_id"].GetInt32() == play.liveId))
+			{
+				string type = mission["mission_type"].GetString();
+				bool reached = type == "grade" ? Grades.IndexOf(Grade(live, record.maxScore)) >= Grades.IndexOf(mission["value"].GetString())
+					: type == "combo" ? mission["value"].GetInt32() <= record.maxCombo
+					: type == "clear_count" && mission["value"].GetInt32() <= record.playCount;
+				if (!reached || !cleared.Add(mission["mission_no"].GetInt32())) continue;
+				newCleared.Add(mission["mission_no"].GetInt32());
+				foreach (var reward in MasterRows("m_live_mission_reward"))
+					if (reward["live_mission_reward_group_id"].GetInt32() == mission["live_mission_reward_group_id"].GetInt32() && reward["reward_type"].GetInt32() == 1)
+						Give(user, reward["target_id"].GetInt32(), reward["num"].GetInt32());
+			}
+			result["missions"] = new Dictionary<string, object> { { "newClearMission", newCleared }, { "cleardMission", cleared.ToList() } };
+			result["master_data"] = LiveMissionTables(play.liveId);
 			user.resultLive = play.liveId;
 			NormalLiveMacarons(user, action, result);
 			return Answer(user, result, true);
@@ -193,6 +219,22 @@ namespace Server
 			user.resultLive = 0;
 			result["get_items"] = new Dictionary<string, object> { { "item", new object[0] }, { "closeness", new object[0] }, { "friendship", new object[0] } };
 			return Answer(user, result);
+		}
+
+		[Answers("live/mission/getAchived")]
+		string LiveMissions(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int liveId = Number(action, "live_id");
+			result["mission_nos"] = user.liveMissions.TryGetValue(liveId, out var cleared) ? cleared.ToList() : new List<int>();
+			result["master_data"] = LiveMissionTables(liveId);
+			return Answer(user, result);
+		}
+
+		/// <summary>A live's missions and their rewards as master_data (m_live_mission, m_live_mission_reward).</summary>
+		object[] LiveMissionTables(int liveId)
+		{
+			var groups = MasterRows("m_live_mission").Where(m => m["live_id"].GetInt32() == liveId).Select(m => (object)m["live_mission_reward_group_id"].GetInt32()).ToList();
+			return new object[] { MasterTable("m_live_mission", "live_id", new List<object> { liveId }), MasterTable("m_live_mission_reward", "live_mission_reward_group_id", groups) };
 		}
 
 		[Answers("live/ranking/list")]
@@ -243,6 +285,9 @@ namespace Server
 			if (user.ap >= user.apMax) user.apUpdated = DateTime.Now;
 			user.ap -= cost;
 		}
+
+		/// <summary>The grades a play gets, the lowest first.</summary>
+		static readonly List<string> Grades = new List<string> { "C", "B", "A", "S", "SS", "SSS" };
 
 		/// <summary>The grade of a score by the live's borders (m_live sss/ss/s/a/b_grade_min_score); below B: C, the lowest grade the game gives a play (as OtoGame grades it).</summary>
 		static string Grade(Dictionary<string, JsonElement> live, int score)
