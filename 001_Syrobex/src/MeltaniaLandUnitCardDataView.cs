@@ -139,9 +139,9 @@ public class MeltaniaLandUnitCardDataView : CardListDataView
 			// The daily bonus id is read on every call, so the text follows a bonus change on the
 			// next SetData.
 			specificData = Cache.mst.GetParkTotalSpecificNum(uCardData, specificId, AppDefine.MELTANIALAND_ATRACTION_ID.RUNGAME);
-
-			InitSpecificData();
 		}
+		// An empty slot shows no bonus (not the bonus of the card it held before).
+		InitSpecificData();
 	}
 
 	/// <summary>

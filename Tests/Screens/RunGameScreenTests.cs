@@ -79,6 +79,7 @@ public class RunGameScreenTests
 			Shown("RUNGAME_UNIT_SELECT");
 			// The park's main unit's cell shows its six slots, its centre cards in positions 3 and 4.
 			Assert.Equal(new[] { 0, 0, 1010101, 1020101, 0, 0 }, Object.FindObjectsOfType<MeltaniaLandUnitCardDataView>().Where(c => c.posData.unitId == 1001).OrderBy(c => c.posData.positionNo).Select(c => c.posData.cardId));
+			TheDaysBonusIsShown();
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "nextButton"));
 
 			// The chart's notes (samples of the game's clock: 24000 a beat): line 0 runs on the upper lane, line 2 on the lower.
@@ -112,13 +113,15 @@ public class RunGameScreenTests
 			PlayerLoop.RunFrames(300);
 
 			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
-			Assert.Equal(("34", "4", "4", "0"), (RunningGame.TextOf("txtScore"), RunningGame.TextOf("txtCombo"), RunningGame.TextOf("txtPerfect"), RunningGame.TextOf("txtMiss")));
+			// The four greats score 34, as they do with no bonus card in the unit; the unit's bonus (its card 1010101, the day's
+			// character: 20%) adds 7 (6.8 rounded up).
+			Assert.Equal(("41", "4", "4", "0"), (RunningGame.TextOf("txtScore"), RunningGame.TextOf("txtCombo"), RunningGame.TextOf("txtPerfect"), RunningGame.TextOf("txtMiss")));
 			Assert.Contains(Object.FindObjectsOfType<PrefabBehaviour>(), p => p.name.StartsWith("ResultRank_S"));
 
 			TapUntilShown("btnNext", "RUNGAME_RESULT_LAST");
 			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
 			// The land points the play gave (a point a note) and the user's total, and the ticket spent.
-			Assert.Equal(("34", "4", "4"), (RunningGame.TextOf("liveScore"), RunningGame.TextOf("getLandPoint"), RunningGame.TextOf("totalParkPoint")));
+			Assert.Equal(("41", "+7", "4", "4"), (RunningGame.TextOf("liveScore"), RunningGame.TextOf("getSpecificScoreText"), RunningGame.TextOf("getLandPoint"), RunningGame.TextOf("totalParkPoint")));
 			Assert.Equal(4, server.FindUser(LoginManager.GetUuid()).consumableItems[110001]);
 			TapUntilShown("nextButton", "RUNGAME_MUSIC_SELECT");
 			// park/atraction/top sends the song's best score: it reached the S border, so the auto play is offered.
@@ -180,6 +183,25 @@ public class RunGameScreenTests
 			Assert.Equal((2, 6), (user.consumableItems[120001], user.consumableItems[4001001]));
 			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
 		});
+	}
+
+	/// <summary>RUNGAME_UNIT_SELECT: the day's character bonus (m_park_specific 1, 青葉 春: 20%) marks the unit's card 1010101 and
+	/// names the unit's bonus; its bonus list button lists the day's bonus and the card bonus in term (2, 10%), then 閉じる.</summary>
+	static void TheDaysBonusIsShown()
+	{
+		// The bonus view of the unit's cards (its button): the centre cards' bonuses, or their no-bonus mark.
+		TapLater(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "specificButton"));
+		var cards = Object.FindObjectsOfType<MeltaniaLandUnitCardDataView>().Where(c => c.posData.unitId == 1001 && c.posData.cardId != 0).OrderBy(c => c.posData.positionNo);
+		Assert.Equal(new[] { "青葉 春の日 20%UP", "-" }, cards.Select(c => Field<GameObject>(c, "gmoSpecificNodata").activeInHierarchy ? "-" : Field<Text>(c, "txtSpecificText").text + " " + Field<Text>(c, "txtSpecificParam").text));
+		var unitBonus = Field<SpecificListSwitcingView>(PageManager.Instance.currentPanelCtrl, "specificListView");
+		Assert.Equal(("青葉 春の日", "20%UP"), (Field<Text>(unitBonus, "txtSpesificText").text, Field<Text>(unitBonus, "txtSpesificValue").text));
+		TapLater(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "specificListButton"));
+		var list = Shown<MeltaniaLandSpecifiListcModalController>();
+		PlayerLoop.RunFrames(30);
+		Assert.Equal(new[] { ("青葉 春の日", "20%UP"), ("紅谷 秋の特効カード", "10%UP") }, list.GetComponentsInChildren<SpecificGroupDataView>().Select(r => (Field<Text>(r, "txtSpecific").text, Field<Text>(r, "txtSpecificValue").text)));
+		TapLater(RunningGame.Buttons(list)["閉じる"]);
+		Assert.True(PlayerLoop.RunUntil(() => list == null, 600), "the bonus list did not close");
+		PlayerLoop.RunFrames(20);
 	}
 
 	static bool AutoPlayOffered()

@@ -9,11 +9,13 @@
 // sprites, as the result top's; its resume, give-up and tap sound buttons labelled) and its give-up confirmation
 // (RunItem/Modal/RungameGiveUpConfilmModal) RungameGiveUpConfirmModal, with its give-up and return buttons labelled and no base buttons; a park unit's cell
 // (Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitDataView) holds its six card slots' holders, a slot's
-// card view (MeltaniaLandUnitCardDataView) the attribute backs (5) and SD backgrounds' colours (5);
+// card view (MeltaniaLandUnitCardDataView) the attribute backs (5) and SD backgrounds' colours (5), its bonus's
+// parts in its bonus view's group (gmoEventInfoGroup);
 // the park's card list (Prefabs/MeltaniaLand/Parts/MeltanialandCardListDataView) carries
 // MeltaniaLandCardListDataView; the park's bonus list (Prefabs/Modal/MeltaniaLand/MeltaniaLandSpecificListModal)
 // MeltaniaLandSpecifiListcModalController, its rows (MeltaniaLandSpecificTopGroupDataView,
-// MeltaniaLandSpecificTopIconDataView, MeltaniaLanfSpecificGroupDataView) their views; LAND_UNIT_TOP and RUNGAME_UNIT_SELECT have their centring on their
+// MeltaniaLandSpecificTopIconDataView, MeltaniaLanfSpecificGroupDataView) their views, the day's characters' row
+// (MeltaniaLandSpecificCharaDataView) its characters' views and images (5); LAND_UNIT_TOP and RUNGAME_UNIT_SELECT have their centring on their
 // unit list's scroll content, which scrolls sideways (as the unit top's); LAND_TOP, LAND_SHOP_TOP, LAND_UNIT_TOP and RUNGAME_UNIT_SELECT have the land's header
 // (LAND_PANEL: its land points and ticket button); the result top's song view holds its group
 // tags' sprites (solo, duet, group: MusicDataView.Init indexes them), the last result's score view its
@@ -54,6 +56,8 @@ namespace Player
 			PrefabArrays.Add(("Prefabs/Panel/RUNGAME_RESULT/RungameLastResultPanelController", "scoreView.resultMarkSprites", 2));
 			PrefabArrays.Add(("RunItem/Modal/RungameModalPause", "liveDataView.musicDataView.tagSpList", 3));
 			PrefabArrays.Add(("Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitDataView", "unitCardDataViewParentList", 6));
+			PrefabArrays.Add(("Prefabs/MeltaniaLand/Parts/MeltaniaLandSpecificCharaDataView", "gmoCharaViewList", 5));
+			PrefabArrays.Add(("Prefabs/MeltaniaLand/Parts/MeltaniaLandSpecificCharaDataView", "imageCharaList", 5));
 			foreach (string units in new[] { "Prefabs/Panel/LAND/MeltaniaLandUnitPanelController", "Prefabs/Panel/RUNGAME/RungameUnitSelectPanelController" })
 			{
 				PrefabSharedParts.Add((units, "centerOn", "dataViewList._scrollRect.m_Content"));
@@ -66,6 +70,10 @@ namespace Player
 			foreach (var part in PrefabParts) Placeholder.Parts[part.Key] = part.Value;
 			ModalButtons("RunItem/Modal/RungameModalPause", ("decideButton", "再開"), ("cancelButton", "リタイア"), ("playTapButton", "TAP音再生"));
 			ModalButtons("RunItem/Modal/RungameGiveUpConfilmModal", ("giveUpBtn", "リタイア"), ("returnLiveBtn", "ライブに戻る"), ("decideButton", null), ("cancelButton", null));
+			// A park card's bonus (its attraction's logo, the bonus's name and percent, the luck boost, or the no-bonus mark) shows in its bonus view only.
+			var parkCard = Resources.Load<GameObject>("Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitCardDataView").GetComponent<MeltaniaLandUnitCardDataView>();
+			foreach (string part in new[] { "imgEventLogo", "txtSpecificText", "txtSpecificParam", "gmoSpecificNodata", "gmoLuckInfoGroup" })
+				(Field(parkCard, part) as GameObject ?? ((Component)Field(parkCard, part)).gameObject).transform.SetParent(((GameObject)Field(parkCard, "gmoEventInfoGroup")).transform, false);
 			foreach (string note in new[] { "NormalTopObject", "NormalBotObject" })
 				FieldOf(typeof(ObstacleObjectBase), "tailObj").SetValue(Resources.Load<GameObject>("RunItem/Objects/" + note).GetComponent<ObstacleObjectBase>(), null);
 			EachFrame.Add(RunGameClips);

@@ -6,7 +6,9 @@
 // NewUserParkUnits park units (unit ids UNIT_ID_MELTANIALAND_BASE + 1, 2 ...; the first the park's
 // main unit) with NewUserParkUnitCards placed in the first (the cards given to the user when it does
 // not hold them); Host.StartServer sets these. The park units are sent with the main units in
-// user_data (user_unit); park/top and park/atraction/top send the park's main unit (park_user_data).
+// user_data (user_unit); park/top and park/atraction/top send the park's main unit and the day's
+// character bonus, today's and yesterday's (park_user_data: daily_specific_id, daily_specific_id_before;
+// the m_park_specific row of type 1 in term that day).
 // unit/edit/positionSingle, positionAll, breakup, name and main with a park unit's id edit the park
 //   units through the talent group's answer (ApiServer.Talent.cs, UnitEdit), with the park's own main
 //   unit (main: answered as main_unit_id) and names.
@@ -19,7 +21,9 @@
 //   is not the user's park unit or lacks a centre seat, or no ticket: refused, nothing spent.
 // live/result with park_atraction_id (the token, score, combo, counts; the client sends its guarded
 //   counts as text) counts the play: the grade by the live's m_live borders (S, A, B; below: C, as
-//   the run game's result knows no D), the score as sent (score_base; no bonus: score_add 0), land
+//   the run game's result knows no D), the score as sent (score_base) and the unit's bonus on it (score_add: the
+//   percent of the day's character bonus and the card bonuses in term its cards fall in, with their luck boost;
+//   grade and record by the two together), land
 //   points to the user (park_point_base: a point for each note caught, great or good; no reward),
 //   the song's record (a clear only at the S border or above, where the result shows its clear
 //   mark); it answers the grade, the score and points, the song's record (live_data), no exp and
@@ -163,7 +167,9 @@ namespace Server
 			if (play == null || play.token != Text(action, "token") || play.liveId != liveId)
 				return Error(STATUS_ERROR, "LIVE_INVALID_TOKEN", "108610");
 			user.parkPlay = null;
-			int score = Count(action, "score"), combo = Count(action, "combo");
+			int combo = Count(action, "combo");
+			// The client sends the notes' score; the unit's bonus of the day is added to it, rounded up (RungameContext.Score).
+			int scoreBase = Count(action, "score"), scoreAdd = (int)Math.Ceiling(scoreBase * ParkBonusPercent(user, play.unitId) / 100m), score = scoreBase + scoreAdd;
 			if (!user.parkRecords.TryGetValue(liveId, out var record)) user.parkRecords[liveId] = record = new ParkRecord();
 			record.maxScore = Math.Max(record.maxScore, score);
 			record.maxCombo = Math.Max(record.maxCombo, combo);
@@ -176,7 +182,7 @@ namespace Server
 			foreach (string g in new[] { "b", "a", "s" })
 				if (score >= live[g + "_grade_min_score"].GetInt32()) grade = g.ToUpper();
 			result["grade"] = grade;
-			result["score_result"] = new Dictionary<string, object> { { "score_base", score }, { "score_add", 0 } };
+			result["score_result"] = new Dictionary<string, object> { { "score_base", scoreBase }, { "score_add", scoreAdd } };
 			result["park_point_result"] = new Dictionary<string, object> { { "park_point_base", points }, { "park_point_reward", 0 } };
 			result["player_exp"] = 0;
 			result["card_exp_single"] = 0;
@@ -194,9 +200,36 @@ namespace Server
 			result["park_user_data"] = ParkUserData(user);
 		}
 
-		static Dictionary<string, object> ParkUserData(User user)
+		Dictionary<string, object> ParkUserData(User user)
 		{
-			return new Dictionary<string, object> { { "park_main_unit_id", user.parkMainUnit } };
+			return new Dictionary<string, object> { { "park_main_unit_id", user.parkMainUnit }, { "daily_specific_id", DailyParkBonus(DateTime.Now) }, { "daily_specific_id_before", DailyParkBonus(DateTime.Now.AddDays(-1)) } };
+		}
+
+		/// <summary>The day's character bonus: the m_park_specific row of type 1 (characters) whose term holds that day (the first by id); 0 none.</summary>
+		int DailyParkBonus(DateTime day)
+		{
+			return MasterRows("m_park_specific").Where(r => r["type"].GetInt32() == 1 && DateTime.Parse(r["valid_from"].GetString()) <= day && day <= DateTime.Parse(r["valid_to"].GetString()))
+				.Select(r => r["park_specific_id"].GetInt32()).DefaultIfEmpty(0).Min();
+		}
+
+		/// <summary>The park unit's bonus for the run game (attraction 1), in percent: for each card, the score_percent of the bonuses it falls in
+		/// (the day's character bonus for its character, a card bonus in term for it), with the luck boost of its luck (m_park_specific_effect_boost) once it falls in one.</summary>
+		int ParkBonusPercent(User user, int unitId)
+		{
+			int day = DailyParkBonus(DateTime.Now), total = 0;
+			int type = MasterRows("m_park_atraction").Where(r => r["park_atraction_id"].GetInt32() == 1).Select(r => r["attraction_type"].GetInt32()).FirstOrDefault();
+			foreach (int card in user.parkUnits[unitId].Values)
+			{
+				var mst = MasterRows("m_card").First(r => r["item_id"].GetInt32() == card);
+				var bonuses = MasterRows("m_park_specific").Where(r => r["type"].GetInt32() == 1
+					? r["park_specific_id"].GetInt32() == day && MasterRows("m_park_specific_chara_group").Any(g => g["chara_group_id"].GetInt32() == r["target_group_id"].GetInt32() && g["chara_id"].GetInt32() == mst["chara_id"].GetInt32())
+					: OnNow(r) && MasterRows("m_park_specific_card_group").Any(g => g["card_group_id"].GetInt32() == r["target_group_id"].GetInt32() && g["card_item_id"].GetInt32() == card && g["card_extra_rarity"].GetInt32() == 0)).ToList();
+				if (bonuses.Count == 0) continue;
+				total += MasterRows("m_park_specific_effect_group").Where(e => e["park_atraction_id"].GetInt32() == 1 && bonuses.Any(b => b["effect_group_id"].GetInt32() == e["effect_group_id"].GetInt32())).Sum(e => e["score_percent"].GetInt32());
+				int luck = mst["luck_value"].GetInt32() + user.Card(card).luck;
+				total += MasterRows("m_park_specific_effect_boost").Where(b => b["attraction_type"].GetInt32() == type && b["luck"].GetInt32() <= luck).OrderBy(b => b["luck"].GetInt32()).Select(b => b["add_score_percent"].GetInt32()).LastOrDefault();
+			}
+			return total;
 		}
 
 		/// <summary>The land tickets' shop row on sale now with the user's bought count (shop_park_play_ticket); empty when none is on sale.</summary>
