@@ -11,10 +11,11 @@ using Xunit;
 /// the land points (none yet), its shop's piece row the pieces held, whose exchange is refused without the points; back, LAND_TOP's
 /// unit button (LAND_UNIT_TOP: a non-main park unit auto set, then dissolved) and back, LAND_TOP's run game button,
 /// RUNGAME_MUSIC_SELECT (the new user's park song, live 9001) and its decide button (a land ticket held),
-/// RUNGAME_UNIT_SELECT (the new user's park unit, both centre seats set) and its next button: live/start spends a ticket,
+/// RUNGAME_UNIT_SELECT (the new user's park unit, both centre seats set; the day's bonus on its card, the unit's bonus and the
+/// bonus list: TheDaysBonusIsShown) and its next button: live/start spends a ticket,
 /// the host's RunGameLauncher scene plays the served chart (music002_normal: taps on beats 10 to 13 at 120 BPM: up, down, up,
 /// down), paused before the first note (the pause menu, its give-up's confirmation, back to the menu, resumed), a finger on
-/// the up or down button at each note; live/result counts the play (all great: rank S by m_live 9001's
+/// the up or down button at each note; live/result counts the play (all great: 34, and the unit's bonus 7; rank S by m_live 9001's
 /// borders, a land point a note): RUNGAME_RESULT_TOP shows its score and rank, and its next button steps to
 /// RUNGAME_RESULT_LAST, which shows the score and the land points; its next button goes back to the song select, which
 /// offers the auto play once the song's best score (park/atraction/top) reaches the S border. A second play given up from
