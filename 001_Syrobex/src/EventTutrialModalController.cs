@@ -91,7 +91,7 @@ public class EventTutrialModalController : ModalController {
 
 		foreach (var item in option.versionSubTutorialList) {
 			imageList.AddRange(item.imageList);
-			descriptionList.AddRange(item.imageList);
+			descriptionList.AddRange(item.descriptionList);
 		}
 
 		var viewList = new List<SubTutorialData>();

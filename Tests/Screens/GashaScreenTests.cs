@@ -10,7 +10,7 @@ using Xunit;
 /// m_gacha_payment 2: 450 jewels) confirmed in the jewel modal goes through GASHA_EFFECT to
 /// GASHA_RESULT, and the cards drawn from the gasha's lineup are the user's; the result's point modal
 /// shows the rolled gasha's point, and the result rolls again. The limited gasha
-/// point's exchange (GASHA_EXCHANGE_TOP, LIST, DETAIL) spends the new user's 300 points for a card,
+/// point's exchange (GASHA_EXCHANGE_TOP, its first visit's help closed, LIST, DETAIL) spends the new user's 300 points for a card,
 /// shown the same way; the unlimited point's list, shown in the exchange top, hides its point buttons. The gasha top's and the exchange top's history modals list what was drawn and
 /// exchanged. The host sends a closing modal's close-clip event, as it does while it runs.
 /// </summary>
@@ -76,6 +76,13 @@ public class GashaScreenTests
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
 			var top = RunningGame.Open("GASHA_EXCHANGE_TOP");
+			// The first visit's help (SubTutorialModal: the page's help, one page) closed by its 閉じる.
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<SubTutorialModalController>()?.displayed == true, 600), "the exchange top's help did not open");
+			var help = Object.FindObjectOfType<SubTutorialModalController>();
+			Assert.Single(help.GetComponentsInChildren<SubTutorialImageView>());
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap(RunningGame.Buttons(help)["閉じる"]);
+			Assert.True(PlayerLoop.RunUntil(() => help == null, 600), "the exchange top's help did not close");
 			PlayerLoop.RunFrames(60);
 			// The unlimited point's button shows the list in the page, without the point buttons; back shows them again.
 			Player.Host.Tap(Field<ButtonComponent>(Field<GashaExchangePointButton>(top, "noLimitPointButton"), "button"));

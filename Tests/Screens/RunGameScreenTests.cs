@@ -7,10 +7,11 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The park's run game from the running program: HOME's event button, the event list's land banner; LAND_TOP's header shows
+/// The park's run game from the running program: HOME's event button, the event list's land banner; LAND_TOP's first help
+/// (LAND_TOP_HELP) read through its two pages and closed; its header shows
 /// the land points (none yet), its shop's piece row the pieces held, whose exchange is refused without the points; back, LAND_TOP's
 /// unit button (LAND_UNIT_TOP: a non-main park unit auto set, then dissolved) and back, LAND_TOP's run game button,
-/// RUNGAME_MUSIC_SELECT (the new user's park song, live 9001) and its decide button (a land ticket held),
+/// RUNGAME_MUSIC_SELECT (its first help closed; the new user's park song, live 9001) and its decide button (a land ticket held),
 /// RUNGAME_UNIT_SELECT (the new user's park unit, both centre seats set) and its next button: live/start spends a ticket,
 /// the host's RunGameLauncher scene plays the served chart (music002_normal: taps on beats 10 to 13 at 120 BPM: up, down, up,
 /// down), paused before the first note (the pause menu, its give-up's confirmation, back to the menu, resumed), a finger on
@@ -39,8 +40,8 @@ public class RunGameScreenTests
 			PlayerLoop.RunFrames(30);
 			Player.Host.Tap(Field<ButtonComponent>(Field<EventListDataView>(Object.FindObjectOfType<EventListModalController>(), "meltaniaLandDataView"), "button"));
 			Shown("LAND_TOP");
-			// LAND_UNIT_TOP (the land's help closed): the second park unit, filled by the auto setting, then dissolved: no error, its slots empty.
-			TapLater(RunningGame.Buttons(Shown<EventTutrialModalController>())["閉じる"]);
+			// LAND_UNIT_TOP (the land's help gone through and closed): the second park unit, filled by the auto setting, then dissolved: no error, its slots empty.
+			ThroughTheHelp("ランドではアトラクションで遊んでランドポイントを集めよう", "集めたランドポイントはショップでアイテムと交換できるよ");
 			// The header shows the land points (none yet); in the land shop the piece's row shows the 5 held, and its exchange
 			// is refused (shop/buy: not enough land points) with its sentence.
 			var header = Object.FindObjectOfType<AppHeaderController>();
@@ -74,6 +75,8 @@ public class RunGameScreenTests
 			Shown("LAND_TOP");
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnRunGame"));
 			Shown("RUNGAME_MUSIC_SELECT");
+			// Its first visit's help (RUNGAME_HELP), one page.
+			ThroughTheHelp("ノーツに合わせて上下のボタンをタップしてゴールを目指そう");
 			Assert.False(AutoPlayOffered());
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "decisionButton"));
 			Shown("RUNGAME_UNIT_SELECT");
@@ -180,6 +183,23 @@ public class RunGameScreenTests
 			Assert.Equal((2, 6), (user.consumableItems[120001], user.consumableItems[4001001]));
 			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
 		});
+	}
+
+	/// <summary>A land's help on its first visit (EventTutorialModal: LAND_TOP_HELP, RUNGAME_HELP): its pages swiped through sideways, each page's words read as it is centred, then closed by its 閉じる.</summary>
+	static void ThroughTheHelp(params string[] pages)
+	{
+		var help = Shown<EventTutrialModalController>();
+		var centre = Field<CenterOnChild>(help, "centerOnChild");
+		for (int i = 0; i < pages.Length; i++)
+		{
+			if (i > 0) Player.Host.Swipe(Field<DataViewListScrollComponent>(help, "dataView").scrollRect, new Vector2(-70f, 0f));
+			Assert.True(PlayerLoop.RunUntil(() => centre.centerIdx == i && !centre.isMoving, 300), "the help's page " + (i + 1) + " was not centred");
+			Assert.Equal(pages[i], Field<Text>(centre.centeredObject.GetComponent<EventTutorialDataView>(), "txtDescription").text);
+		}
+		TapLater(RunningGame.Buttons(help)["閉じる"]);
+		Assert.True(PlayerLoop.RunUntil(() => help == null, 600), "the help did not close");
+		// The player's next tap comes a moment later (a button drops a tap within 0.1 s of the last).
+		PlayerLoop.RunFrames(20);
 	}
 
 	static bool AutoPlayOffered()

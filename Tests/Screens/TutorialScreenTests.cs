@@ -13,11 +13,11 @@ using Xunit;
 /// and plays the first story (scenario 1010001); read to its end by taps, it records step 2 and the
 /// tutorial goes on to the name input (USER_PROFILE, step 11), whose marked name is tapped and a
 /// name typed (the user's name on the server); the header's menu, marked, leads to the tutorial's
-/// gasha (step 21), rolled, its effect and result skipped and the items got closed (steps 22, 31),
+/// gasha (step 21), its help's pages gone through and closed, rolled, its effect and result skipped and the items got closed (steps 22, 31),
 /// and the menu again to the unit page (TALENT_TOP, step 41), whose marked auto setting is sent as
 /// step 42; the menu to the song select (51), its song, its spot (52) and the unit's play, the
-/// live's start (54), which goes to the tuning game (OtoGame_Tuning), ended at its end's dialog,
-/// then the live itself (OtoGame) to its result (55, LIVE_RESULT), read on (57) to the home, whose
+/// live's start (54), which goes to the tuning game (OtoGame_Tuning: its help closed), ended at its end's dialog,
+/// then the live itself (OtoGame, its help's pages gone through) to its result (55, LIVE_RESULT), read on (57) to the home, whose
 /// marked apartment leads to a room's assignment (APARTMENT_ROOM_ASSIGN, step 62): the marked character
 /// dragged onto the room and the marked decide tapped, the server keeps it in the room (step 63);
 /// the room's marked look-in spends a look-in item and plays the tutorial's side story (64), the
@@ -51,6 +51,8 @@ public class TutorialScreenTests
 			Follow(() => Page("TALENT_GROWTH_BOARD_DATA") && user.tutorialStep == 72);
 			Assert.Equal(2, user.communicationItems[1001]);
 			Follow(() => Page("HOME_TOP") && user.tutorialStep == 99);
+			// The page helps gone through on the way, each by its pages to its 閉じる: the gasha's (TUTORIAL_GASHA, two pages), the tuning's (LIVE_TUNING), the live's (TUTORIAL_LIVE, two) and the last words' (TUTORIAL_LAST).
+			Assert.Equal(new[] { 2, 1, 2, 1 }, HelpPages);
 			// The tutorial's end modal asks how to download; all at once (its decide) downloads the master data again and opens HOME_TOP anew.
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal?.currentModalCtrl.LastOrDefault() is ButtonStandardModalController, 600), "no end modal");
 			var end = AppMgrs.modal.currentModalCtrl.Last();
@@ -96,6 +98,9 @@ public class TutorialScreenTests
 		Follow(() => user.tutorialStep == 55);
 		// The play starts the tuning first (its chart and stage set, the OtoGame_Tuning scene).
 		Follow(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame_Tuning");
+		// Its help (LIVE_TUNING, a page) first.
+		int helps = HelpPages.Count;
+		Follow(() => HelpPages.Count > helps);
 		// The tuning's chart played (no taps), its end asks to go again or end: ended.
 		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<OtoPauseMenu>() != null, 3000), "the tuning did not end");
 		Tap(RunningGame.Buttons(UnityEngine.Object.FindObjectOfType<OtoPauseMenu>())["終了"]);
@@ -113,6 +118,7 @@ public class TutorialScreenTests
 	static ApiServer.User ToTheUnitPage(ApiServer server, List<string> lines)
 	{
 		var user = server.FindUser(LoginManager.GetUuid());
+		HelpPages.Clear();
 		Assert.Contains("  tap ButtonStandardModalController.decideButton", lines);
 		Assert.True(PlayerLoop.RunUntil(() => TutorialManager.tutorialStep == 2, 600), "step 1 was not recorded");
 		Assert.Equal(2, user.tutorialStep);
@@ -130,6 +136,10 @@ public class TutorialScreenTests
 		Assert.Equal(41, user.tutorialStep);
 		return user;
 	}
+
+	/// <summary>The page helps (SubTutorialModal) the tutorial showed, their pages' counts in order.</summary>
+	static readonly List<int> HelpPages = new List<int>();
+	static readonly HashSet<ModalController> helpsClosed = new HashSet<ModalController>();
 
 	static bool Page(string name) => PageManager.Instance != null && !PageManager.IsProcess() && PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName == name;
 
@@ -153,7 +163,17 @@ public class TutorialScreenTests
 				var modal = AppMgrs.modal?.currentModalCtrl.LastOrDefault();
 				var copy = copies.LastOrDefault(c => c != null && c.activeInHierarchy);
 				ButtonComponent button = null;
-				if (modal != null)
+				if (modal is SubTutorialModalController help)
+				{
+					// A page help: swiped on until its last page shows its 閉じる, which closes it (its pages counted once).
+					if (!RunningGame.Buttons(help).TryGetValue("閉じる", out button))
+					{
+						Player.Host.Swipe(help.GetComponentInChildren<UniScrollRect>(), new Vector2(-Screen.width * 0.7f, 0f));
+						continue;
+					}
+					if (helpsClosed.Add(help)) HelpPages.Add(help.GetComponentsInChildren<SubTutorialImageView>().Length);
+				}
+				else if (modal != null)
 				{
 					if (modal is TextInputModalController && name != null) modal.GetComponentInChildren<InputField>(true).text = name;
 					button = modal.GetComponentsInChildren<ButtonComponent>().Where(b => b.name == "decideButton" || b.name == "cancelButton").OrderBy(b => b.name != "decideButton").FirstOrDefault();

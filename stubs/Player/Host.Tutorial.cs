@@ -39,6 +39,28 @@ namespace Player
 				if (state == runner.StatePlaying && animator.GetBool("PauseClicked")) animator.Play("Base.Paused");
 				else if (state == runner.StatePaused && animator.GetBool("GiveUpClicked")) animator.Play("Base.Fading Out");
 			});
+			// The page help (Prefabs/Modal/Tutorial/SubTutorialModal): its pages' root (trRoot) is the content of a sideways scroll view (a UniScrollRect) and holds the centring (centerDataView), its close (objCloseButton) is its cancel button (hidden until the last page where the help asks it), and its layout group lays the pages out side by side, a screen's width apart (the engine stand-in computes no layout).
+			EachFrame.Add(() =>
+			{
+				var help = Resources.Load<GameObject>("Prefabs/Modal/Tutorial/SubTutorialModal").GetComponent<SubTutorialModalController>();
+				var root = (RectTransform)Field(help, "trRoot");
+				if (root.parent.GetComponent<UniScrollRect>() == null)
+				{
+					var scroll = Placeholder.Prefab("PageScrollView", null).AddComponent<UniScrollRect>();
+					scroll.transform.SetParent(root.parent, false);
+					root.SetParent(scroll.transform, false);
+					scroll.content = root;
+					scroll.viewport = (RectTransform)scroll.transform;
+					scroll.vertical = false;
+					FieldOf(typeof(SubTutorialModalController), "centerDataView").SetValue(help, root.gameObject.AddComponent<CenterOnChild>());
+					FieldOf(typeof(SubTutorialModalController), "objCloseButton").SetValue(help, ((Component)Field(help, "cancelButton")).gameObject);
+				}
+				foreach (var shown in Object.FindObjectsOfType<SubTutorialModalController>())
+				{
+					int page = 0;
+					foreach (Transform view in (Transform)Field(shown, "trRoot")) view.localPosition = new Vector3(page++ * Screen.width, 0f, 0f);
+				}
+			});
 			var next = typeof(GashaResultPanelController).GetMethod("AnimationCheckNextStatus", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 			EachFrame.Add(() =>
 			{
