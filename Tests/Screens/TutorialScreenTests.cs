@@ -51,8 +51,8 @@ public class TutorialScreenTests
 			Follow(() => Page("TALENT_GROWTH_BOARD_DATA") && user.tutorialStep == 72);
 			Assert.Equal(2, user.communicationItems[1001]);
 			Follow(() => Page("HOME_TOP") && user.tutorialStep == 99);
-			// The page helps gone through on the way, each by its pages to its 閉じる: the gasha's (TUTORIAL_GASHA, two pages), the tuning's (LIVE_TUNING), the live's (TUTORIAL_LIVE, two) and the last words' (TUTORIAL_LAST).
-			Assert.Equal(new[] { 2, 1, 2, 1 }, HelpPages);
+			// The page helps gone through on the way, each by its pages to its 閉じる: the gasha's (TUTORIAL_GASHA, two pages), the tuning's (LIVE_TUNING, at its start and by its help button), the live's (TUTORIAL_LIVE, two) and the last words' (TUTORIAL_LAST).
+			Assert.Equal(new[] { 2, 1, 1, 2, 1 }, HelpPages);
 			// The tutorial's end modal asks how to download; all at once (its decide) downloads the master data again and opens HOME_TOP anew.
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal?.currentModalCtrl.LastOrDefault() is ButtonStandardModalController, 600), "no end modal");
 			var end = AppMgrs.modal.currentModalCtrl.Last();
@@ -101,6 +101,9 @@ public class TutorialScreenTests
 		// Its help (LIVE_TUNING, a page) first.
 		int helps = HelpPages.Count;
 		Follow(() => HelpPages.Count > helps);
+		// Its help button shows the help again (the tuning paused), closed by its 閉じる.
+		Player.Host.Tap(GameObject.Find("HelpButton").transform);
+		Follow(() => HelpPages.Count > helps + 1);
 		// The tuning's chart played (no taps), its end asks to go again or end: ended.
 		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<OtoPauseMenu>() != null, 3000), "the tuning did not end");
 		Tap(RunningGame.Buttons(UnityEngine.Object.FindObjectOfType<OtoPauseMenu>())["終了"]);
