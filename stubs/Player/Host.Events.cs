@@ -20,8 +20,8 @@ namespace Player
 		[HostParts]
 		static void EventsParts()
 		{
-			// The sugoroku's exchange modal's buttons, labelled on the prefab (the class names them m_text Apartment 0, "").
-			PrefabButtons.AddRange(new[] { ("Prefabs/Modal/Event/ExchangeModal", "decideButton", "交換する"), ("Prefabs/Modal/Event/ExchangeModal", "cancelButton", "キャンセル") });
+			// The sugoroku's exchange modal's buttons, labelled on the prefab (the class names them m_text Apartment 0, ""), and its count's step buttons.
+			foreach (var (field, label) in new[] { ("decideButton", "交換する"), ("cancelButton", "キャンセル"), ("maxButton.button", "＋"), ("minButton.button", "－") }) PrefabButtons.Add(("Prefabs/Modal/Event/ExchangeModal", field, label));
 			PrefabParts["LiveItemEvent3"] = new[] { typeof(LiveItemEventBase) };
 			PrefabParts["EventTutrialDataView"] = new[] { typeof(EventTutorialDataView) };
 			PrefabSharedParts.Add(("Prefabs/Modal/Event/EventTutorialModal", "centerOnChild", "dataView._scrollRect.m_Content"));

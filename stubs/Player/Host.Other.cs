@@ -108,7 +108,7 @@ namespace Player
 
 		static Component linkedOptionPage;
 
-		/// <summary>The option page's links, as the prefab holds them: each toggle of its groups (labelled by its name: a text speed, ON or OFF) and each slider calls its view's handler when it changes.</summary>
+		/// <summary>The option page's links, as the prefab holds them: each toggle of its groups (labelled by its name: a text speed, ON or OFF; the live's spec toggles too) and each slider calls its view's handler when it changes.</summary>
 		static void LinkOptionPage()
 		{
 			var page = Resources.Load<GameObject>(OptionPage).GetComponent<PrefabBehaviour>();
@@ -125,6 +125,7 @@ namespace Player
 					toggle.onValueChanged.AddPersistentListener(view, handler);
 				}
 			}
+			foreach (var toggle in ((Component)Field(page, "liveOptionView.specGroup")).GetComponentsInChildren<Toggle>(true)) Label(toggle, toggle.name);
 			foreach (var (slider, handler) in OptionSliders)
 			{
 				var control = (Slider)Field(page, slider);
