@@ -95,14 +95,14 @@ public class GashaScreenTests
 				Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));
 				PlayerLoop.RunFrames(30);
 				Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectsOfType<GashaExchangeItemListView>().Single(v => Field<Text>(Field<ItemDataView>(v, "itemView"), "txtItemName").text == "ジュエル×10"), "button"));
-				TapModal<ItemExchangeModalController>("決定");
-				TapModal<BuyItemModalController>("はい");
-				if (i == 0) TapModal<GetItemListModalController>("閉じる");
+				LiveScreenTests.TapModal<ItemExchangeModalController>("決定");
+				LiveScreenTests.TapModal<BuyItemModalController>("はい");
+				if (i == 0) LiveScreenTests.TapModal<GetItemListModalController>("閉じる");
 			}
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ButtonStandardModalController m && m.displayed, 1200));
 			Assert.StartsWith("ポイントが足りません。", Field<Text>(AppMgrs.modal.currentModalCtrl.Last(), "txtMessage").text);
 			Assert.Equal((3010, 50), (user.stone, user.gachaPoints[0]));
-			TapModal<ButtonStandardModalController>("閉じる");
+			LiveScreenTests.TapModal<ButtonStandardModalController>("閉じる");
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));
 			Assert.Equal("50", Field<Text>(Field<ItemDataView>(Field<GashaExchangeTopListDataView>(top, "listView"), "itemView"), "txtItemCount").text);
 			PlayerLoop.RunFrames(30);
@@ -133,14 +133,6 @@ public class GashaScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<GashaExchageHistoryDataView>().Length == 1, 1200));
 			Assert.Equal("紅谷 秋", Field<Text>(Object.FindObjectOfType<GashaExchageHistoryDataView>(), "txtCardName").text);
 		});
-	}
-
-	/// <summary>Waits for the modal, looks at it half a second and taps its button of that label.</summary>
-	static void TapModal<T>(string label) where T : ModalController
-	{
-		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T m && m.displayed, 1200), typeof(T).Name + " did not open");
-		PlayerLoop.RunFrames(30);
-		Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())[label]);
 	}
 
 	internal static bool Shown(string page)

@@ -201,9 +201,9 @@ public class LiveScreenTests
 	static Text ResultText(string view, string name) => Object.FindObjectOfType<LiveResultPanelController>()?.GetComponentsInChildren<Text>(true).SingleOrDefault(t => t.name == name && t.transform.parent.name == view);
 
 	/// <summary>A button a player sees on the modal of that class (by its label), tapped once the modal is shown on top.</summary>
-	static void TapModal<T>(string label) where T : ModalController
+	internal static void TapModal<T>(string label) where T : ModalController
 	{
-		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T m && m.displayed, 600), typeof(T).Name + " did not open");
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T m && m.displayed, 1200), typeof(T).Name + " did not open");
 		PlayerLoop.RunFrames(30);
 		Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())[label]);
 	}

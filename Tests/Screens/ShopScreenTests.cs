@@ -149,9 +149,7 @@ public class ShopScreenTests
 			PlayerLoop.RunFrames(30);
 			// The new user's AP drink (m_item 101001: m_item_effect 1, 30 AP), past the full 50.
 			Player.Host.Tap(Object.FindObjectsOfType<ItemDataView>().Single(v => v.userItem?.itemId == 101001).buttonComponent);
-			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeSelectNumberModalController, 600));
-			PlayerLoop.RunFrames(60);
-			Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())["使用する"]);
+			LiveScreenTests.TapModal<ShopLifeSelectNumberModalController>("使用する");
 			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("txtActionPtOver") == "+30", 600));
 
 			Assert.Equal(80, user.ap);

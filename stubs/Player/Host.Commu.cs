@@ -33,12 +33,7 @@ namespace Player
 			// The set list's content lies in its scroll view, a UniScrollRect scrolling sideways (the centring takes the scroll above it and centres a set once a swipe ends).
 			var setListContent = FieldOf(typeof(ApartmentRoomMapListPanelController), "trnRoomMapList");
 			var content = (RectTransform)setListContent.GetValue(Resources.Load<GameObject>("Prefabs/Panel/APARTMENT/ApartmentRoomMapListPanelController").GetComponent<ApartmentRoomMapListPanelController>());
-			var scroll = Placeholder.Prefab("RoomMapScrollView", null).AddComponent<UniScrollRect>();
-			scroll.transform.SetParent(content.parent, false);
-			content.SetParent(scroll.transform, false);
-			scroll.content = content;
-			scroll.viewport = (RectTransform)scroll.transform;
-			scroll.vertical = false;
+			InSidewaysScroll(content, "RoomMapScrollView");
 			// Its layout group lays the sets out side by side in their order, a screen's width apart (the engine stand-in computes no layout; a set's place is taken from its number, as the list adds them in order, so the sets being replaced on a rebuild do not count).
 			EachFrame.Add(() =>
 			{

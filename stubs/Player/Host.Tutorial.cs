@@ -46,12 +46,7 @@ namespace Player
 				var root = (RectTransform)Field(help, "trRoot");
 				if (root.parent.GetComponent<UniScrollRect>() == null)
 				{
-					var scroll = Placeholder.Prefab("PageScrollView", null).AddComponent<UniScrollRect>();
-					scroll.transform.SetParent(root.parent, false);
-					root.SetParent(scroll.transform, false);
-					scroll.content = root;
-					scroll.viewport = (RectTransform)scroll.transform;
-					scroll.vertical = false;
+					InSidewaysScroll(root, "PageScrollView");
 					FieldOf(typeof(SubTutorialModalController), "centerDataView").SetValue(help, root.gameObject.AddComponent<CenterOnChild>());
 					FieldOf(typeof(SubTutorialModalController), "objCloseButton").SetValue(help, ((Component)Field(help, "cancelButton")).gameObject);
 				}
