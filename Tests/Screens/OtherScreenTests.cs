@@ -253,6 +253,7 @@ public class OtherScreenTests
 			Decide<FriendActionModalController>();
 			Decide<ButtonStandardModalController>("cancelButton");
 			Assert.Contains(a.userId, b.requestsSent);
+			SearchedRowStaysInTheSearch(a.userCode, a.name);
 
 			// The player's device: the request waits in the approval tab; approved, they are friends.
 			System.Environment.SetEnvironmentVariable("UNITY_RUN_DIR", deviceA);
@@ -274,6 +275,20 @@ public class OtherScreenTests
 			Assert.True(Shown("FRIEND_PLAYER_INFO"));
 			Assert.Equal(b.name, RunningGame.TextOf("txtPlayerName"));
 		});
+	}
+
+	/// <summary>Asked, the page lands on its applying tab: its list's one row (the player asked), not the searched row besides; searched again, the page shows the new search's row only.</summary>
+	static void SearchedRowStaysInTheSearch(string code, string name)
+	{
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<FriendListDataView>().Any(), 300));
+		Frames(30);
+		Assert.Equal(new[] { name }, Object.FindObjectsOfType<FriendListDataView>().Select(v => v.GetComponentsInChildren<Text>().Single(t => t.name == "txtPlayerName").text));
+		Tap("btnSearch");
+		Type(Modal<FriendSerchModalController>(), "txtUserCodeInput", code);
+		Tap("btnSearchButton");
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<FriendListDataView>().Any(v => v.transform.parent.name == "friendSearchParent"), 300));
+		Frames(30);
+		Assert.Equal("friendSearchParent", Object.FindObjectsOfType<FriendListDataView>().Single().transform.parent.name);
 	}
 
 	/// <summary>The rows of a list (a view's field, its placeholder child of that name), in their order.</summary>

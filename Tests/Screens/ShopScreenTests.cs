@@ -202,6 +202,7 @@ public class ShopScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<SaleItemListView>().Length == 2, 600));
 			var row = Object.FindObjectsOfType<SaleItemListView>().Single(v => v.GetComponentInParent<SaleItemListModalController>() != null);
 			Assert.Equal(("3", "30"), (GashaScreenTests.Field<Text>(row, "saleNumText").text, GashaScreenTests.Field<Text>(row, "pointText").text));
+			NoEmptyTextBesideARow();
 			GashaScreenTests.Decide<SaleItemListModalController>();
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is GetItemModalController, 1200));
 			PlayerLoop.RunFrames(30);
@@ -211,6 +212,12 @@ public class ShopScreenTests
 			Assert.Equal(130, user.consumableItems[601]);
 			Assert.Equal(2, user.communicationItems[1001001]);
 		});
+	}
+
+	/// <summary>The sale list modal with a row shows no empty list text.</summary>
+	static void NoEmptyTextBesideARow()
+	{
+		Assert.DoesNotContain(AppMgrs.modal.currentModalCtrl.Last().GetComponentsInChildren<Text>(), t => t.text == "変換アイテムがありません。");
 	}
 
 	[Fact]

@@ -52,8 +52,9 @@ namespace Player
 			PrefabParts["ShopItemView"] = new[] { typeof(ShopPurchaseDataView) };
 			// The jewel history's rows.
 			PrefabParts["ShopStoneHistoryView"] = new[] { typeof(ShopStoneHistoryDataView) };
-			// The jewel history's no-data text in its no-data root (hidden with it when the history has rows); the exchange top's point buttons and their root in its top view (hidden with it in list mode), their template in a hidden holder (the copies show).
+			// The jewel history's no-data text in its no-data root (hidden with it when the history has rows), the recycle sale list's empty text in its empty object (so); the exchange top's point buttons and their root in its top view (hidden with it in list mode), their template in a hidden holder (the copies show).
 			Inside<ShopStoneHistoryModal>("Prefabs/Modal/Shop/ShopStoneHistoryModal", "noDataObjRoot", "noDataText");
+			Inside<SaleItemListModalController>("Prefabs/Modal/Shop/SaleItemListModal", "gmoEmpty", "emptyText");
 			Inside<GashaExchangeTopPanelController>("Prefabs/Panel/GASHA/GashaExchangeTopPanelController", "gmoTop", "trnLimitPoint", "noLimitPointButton");
 			EachFrame.Add(() =>
 			{
@@ -98,7 +99,7 @@ namespace Player
 			});
 		}
 
-		/// <summary>Puts a prefab's parts under another part of it (each frame: a run loads the prefab anew), so that the game's hiding of that part hides them too.</summary>
+		/// <summary>Puts a prefab's parts (components or objects) under another part of it (each frame: a run loads the prefab anew), so that the game's hiding of that part hides them too.</summary>
 		static void Inside<T>(string prefab, string holder, params string[] parts) where T : Component
 		{
 			EachFrame.Add(() =>
@@ -107,7 +108,7 @@ namespace Player
 				var box = ((GameObject)Field(view, holder)).transform;
 				foreach (var part in parts)
 				{
-					var child = ((Component)Field(view, part)).transform;
+					var child = Field(view, part) is GameObject go ? go.transform : ((Component)Field(view, part)).transform;
 					if (child.parent != box) child.SetParent(box, false);
 				}
 			});

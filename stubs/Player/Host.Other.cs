@@ -39,6 +39,11 @@ namespace Player
 			// The friend search modal carries FriendSerchModalController (spelled so); the friend action modal's row (FriendSmallDataView) a FriendListDataView.
 			PrefabParts["FriendSearchModal"] = new[] { typeof(FriendSerchModalController) };
 			PrefabParts["FriendSmallDataView"] = new[] { typeof(FriendListDataView) };
+			// The friend page's list scroll in its list area, the search's row holder in its search area and the empty text in its empty object (hidden with them: a tab shows its own rows only).
+			const string friendTop = "Prefabs/Panel/FRIEND/FriendTopPanelController";
+			Inside<FriendTopPanelController>(friendTop, "gmoFriendList", "scroll");
+			Inside<FriendTopPanelController>(friendTop, "gmoFriendSerch", "friendSearchParent");
+			Inside<FriendTopPanelController>(friendTop, "gmoEmptyList", "emptyText");
 			// The take-over code's buttons, labelled on the prefab: its password's decide and 閉じる (left alone once the password is set, PassCodeGenerateModalController hides the decide).
 			PrefabButtons.AddRange(new[] { ("Prefabs/Modal/Other/PassCodeGenerateModal", "decideButton", "決定"), ("Prefabs/Modal/Other/PassCodeGenerateModal", "cancelButton", "閉じる") });
 			// The birthday's drums centre their rows in their list (CenterOnChild on drumListContent, where the rows go).
