@@ -84,9 +84,10 @@ public class GashaScreenTests
 			Player.Host.Tap(RunningGame.Buttons(help)["閉じる"]);
 			Assert.True(PlayerLoop.RunUntil(() => help == null, 600), "the exchange top's help did not close");
 			PlayerLoop.RunFrames(60);
-			// The unlimited point's button shows the list in the page, without the point buttons; back shows them again.
-			Player.Host.Tap(Field<ButtonComponent>(Field<GashaExchangePointButton>(top, "noLimitPointButton"), "button"));
-			PlayerLoop.RunFrames(30);
+			// The unlimited point's button (m_gacha_point 0: the new user's 150) shows its list in the page, of that point, without the point buttons; back shows them again.
+			TapThePointButton("ガシャポイント", "150");
+			var listPoint = Field<ItemDataView>(Field<GashaExchangeTopListDataView>(top, "listView"), "itemView");
+			Assert.Equal(("ガシャポイント", "150"), (Field<Text>(listPoint, "txtItemName").text, Field<Text>(listPoint, "txtItemCount").text));
 			Assert.True(Field<GashaExchangeTopListDataView>(top, "listView").gameObject.activeInHierarchy);
 			Assert.Empty(Object.FindObjectsOfType<GashaExchangePointButton>());
 			// Its row of jewels ×10 for 100 of the new user's 150 unlimited points (m_gacha_exchange 1): exchanged, the points left and the jewels held shown; again, 50 points short, refused in words.
@@ -108,10 +109,9 @@ public class GashaScreenTests
 			PlayerLoop.RunFrames(30);
 			Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<AppHeaderController>(), "backButton"));
 			PlayerLoop.RunFrames(30);
-			// The limited point's button (m_gacha_point 1: the new user holds 300 of it) beside the unlimited one's, no blank template.
+			// The limited point's button (m_gacha_point 1: the new user holds 300 of it; points 2 and 3, limited too, are out of session) beside the unlimited one's, no blank template.
 			Assert.Equal(2, Object.FindObjectsOfType<GashaExchangePointButton>().Length);
-			var point = Object.FindObjectsOfType<GashaExchangePointButton>().Single(b => b.name.EndsWith("(Clone)"));
-			Player.Host.Tap(Field<ButtonComponent>(point, "button"));
+			TapThePointButton("限定ガシャポイント", "300");
 			Assert.True(Shown("GASHA_EXCHANGE_LIST"));
 			PlayerLoop.RunFrames(60);
 			// The header shows the jewels got (3000 + 10).
@@ -133,6 +133,15 @@ public class GashaScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<GashaExchageHistoryDataView>().Length == 1, 1200));
 			Assert.Equal("紅谷 秋", Field<Text>(Object.FindObjectOfType<GashaExchageHistoryDataView>(), "txtCardName").text);
 		});
+	}
+
+	/// <summary>The exchange top's point button that shows that point and amount, its 交換 tapped.</summary>
+	static void TapThePointButton(string point, string amount)
+	{
+		var button = Object.FindObjectsOfType<GashaExchangePointButton>().Single(b => Field<Text>(Field<ItemDataView>(b, "itemView"), "txtItemName").text == point);
+		Assert.Equal(amount, Field<Text>(Field<ItemDataView>(button, "itemView"), "txtItemCount").text);
+		Player.Host.Tap(RunningGame.Buttons(button)["交換"]);
+		PlayerLoop.RunFrames(30);
 	}
 
 	internal static bool Shown(string page)

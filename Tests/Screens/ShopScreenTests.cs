@@ -164,8 +164,7 @@ public class ShopScreenTests
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
 			var shop = OpenFromTheExchangeTab("recycleShopButton", "RECYCLE_SHOP");
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(shop, "buyButton"));
-			PlayerLoop.RunFrames(30);
+			TapTheTopsButton(shop, "交換");
 			// m_shop_recycle 1: an AP drink (m_item 101001; the new user holds one) for the new user's 100 recycle points.
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<BuyItemListView>().Single(), "button"));
 			GashaScreenTests.Decide<BuyItemModalController>();
@@ -186,8 +185,7 @@ public class ShopScreenTests
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
 			var shop = OpenFromTheExchangeTab("recycleShopButton", "RECYCLE_SHOP");
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(shop, "saleButton"));
-			PlayerLoop.RunFrames(30);
+			TapTheTopsButton(shop, "変換");
 			// The new user's 5 bouquets (m_communication_item 1001001: 10 points each); 3 of them chosen.
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<SaleItemListView>().Single(), "btnUse"));
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ItemExchangeModalController, 600));
@@ -236,6 +234,16 @@ public class ShopScreenTests
 			Assert.Equal(70, user.consumableItems[601]);
 			Assert.Equal(30, user.cardExp[1010101]);
 		});
+	}
+
+	/// <summary>The recycle shop top's button of that label (交換: the Buy view, 変換: the Sale view) tapped; the view shown without the top's buttons.</summary>
+	static void TapTheTopsButton(PanelController shop, string label)
+	{
+		var top = RunningGame.Buttons(shop);
+		Player.Host.Tap(top[label]);
+		PlayerLoop.RunFrames(30);
+		Assert.True(GashaScreenTests.Field<GameObject>(shop, label == "交換" ? "gmoBuy" : "gmoSale").activeInHierarchy);
+		Assert.False(top["交換"].gameObject.activeInHierarchy || top["変換"].gameObject.activeInHierarchy);
 	}
 
 	/// <summary>The shop top's exchange tab, its shop button (an ItemExchangeShopView field, looked at first when a look is given); the page it opens.</summary>

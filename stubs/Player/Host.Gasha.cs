@@ -42,6 +42,12 @@ namespace Player
 			// The recycle shop's exchange and conversion views on its Buy and Sale roots (the panel takes them from those objects).
 			PrefabParts["RecycleShopPanelController.gmoBuy"] = new[] { typeof(RecycleShopBuyDataView) };
 			PrefabParts["RecycleShopPanelController.gmoSale"] = new[] { typeof(RecycleShopSaleDataView) };
+			// Its top's 交換 / 変換 buttons (labelled on the prefab: the class names none) and the exchange's badge in its top view (hidden with it in the Buy and Sale views), on the shop's and the studio's page alike.
+			foreach (var shop in new[] { "Prefabs/Panel/OTHER/RecycleShopPanelController", "Prefabs/Panel/STUDIO/RecycleShopPanelController" })
+			{
+				Inside<RecycleShopPanelController>(shop, "gmoTop", "buyButton", "saleButton", "gmoBadge");
+				PrefabButtons.AddRange(new[] { (shop, "buyButton", "交換"), (shop, "saleButton", "変換") });
+			}
 			// The conversion's result (GetItemModalController).
 			PrefabParts["ItemExchangeResultModal"] = new[] { typeof(GetItemModalController) };
 			// The card detail's training view: its decide button with its ON/OFF parts (the view lights it only when the card can take exp).
@@ -55,6 +61,8 @@ namespace Player
 			// The jewel history's no-data text in its no-data root (hidden with it when the history has rows); the exchange top's point buttons and their root in its top view (hidden with it in list mode), their template in a hidden holder (the copies show).
 			Inside<ShopStoneHistoryModal>("Prefabs/Modal/Shop/ShopStoneHistoryModal", "noDataObjRoot", "noDataText");
 			Inside<GashaExchangeTopPanelController>("Prefabs/Panel/GASHA/GashaExchangeTopPanelController", "gmoTop", "trnLimitPoint", "noLimitPointButton");
+			// The point buttons' 交換 (the class names none).
+			PrefabButtons.AddRange(new[] { ("Prefabs/Panel/GASHA/GashaExchangeTopPanelController", "limitPointButtonPrefab.button", "交換"), ("Prefabs/Panel/GASHA/GashaExchangeTopPanelController", "noLimitPointButton.button", "交換") });
 			EachFrame.Add(() =>
 			{
 				var template = ((Component)Field(Resources.Load<GameObject>("Prefabs/Panel/GASHA/GashaExchangeTopPanelController").GetComponent<GashaExchangeTopPanelController>(), "limitPointButtonPrefab")).transform;
@@ -98,7 +106,7 @@ namespace Player
 			});
 		}
 
-		/// <summary>Puts a prefab's parts under another part of it (each frame: a run loads the prefab anew), so that the game's hiding of that part hides them too.</summary>
+		/// <summary>Puts a prefab's parts (components or objects) under another part of it (each frame: a run loads the prefab anew), so that the game's hiding of that part hides them too.</summary>
 		static void Inside<T>(string prefab, string holder, params string[] parts) where T : Component
 		{
 			EachFrame.Add(() =>
@@ -107,7 +115,7 @@ namespace Player
 				var box = ((GameObject)Field(view, holder)).transform;
 				foreach (var part in parts)
 				{
-					var child = ((Component)Field(view, part)).transform;
+					var child = Field(view, part) is GameObject gmo ? gmo.transform : ((Component)Field(view, part)).transform;
 					if (child.parent != box) child.SetParent(box, false);
 				}
 			});
