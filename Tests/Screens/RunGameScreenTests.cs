@@ -22,8 +22,8 @@ using Xunit;
 /// RUNGAME_RESULT_LAST, which shows the score and the land points; its next button goes back to the song select, which
 /// offers the auto play once the song's best score (park/atraction/top) reaches the S border. A second play given up from
 /// the pause (the confirmation's リタイア) goes back to the song select; then the header's ticket button buys a land ticket
-/// (shop/buy/parkPlayTicket), which the header shows with the jewels left, up to 5 (one more is refused with its sentence);
-/// LAND_TOP's shop exchanges a piece for land points (shop type 5), its row then showing the piece got.
+/// (shop/buy/parkPlayTicket; its count stepped up to 2 by its ＋ and back by its －), which the header shows with the jewels left, up to 5 (one more is refused with its sentence);
+/// LAND_TOP's shop exchanges a piece for land points (shop type 5), its count stepped as the ticket's, its row then showing the piece got.
 /// </summary>
 [Collection("PlayerLoop")]
 public class RunGameScreenTests
@@ -53,7 +53,7 @@ public class RunGameScreenTests
 			var row = Object.FindObjectsOfType<MeltaniaLandExchangesListDataView>().Single();
 			Assert.Equal("5", Field<Text>(row, "txthaveItemNum").text);
 			TapLater(row.btnExchange);
-			TapLater(Field<ButtonComponent>(Shown<ContinuePointItemExchangeModalController>(), "decideButton"));
+			TapLater(RunningGame.Buttons(Shown<ContinuePointItemExchangeModalController>())["はい"]);
 			var refusal = Shown<ButtonStandardModalController>();
 			Assert.Equal("アイテムが足りません。\n（エラーコード：1）", refusal.message);
 			TapLater(RunningGame.Buttons(refusal)["閉じる"]);
@@ -157,7 +157,8 @@ public class RunGameScreenTests
 			TapLater(Field<ButtonComponent>(header, "meltaniaTicketButton"));
 			var buy = Shown<StoneMultipleConsumptionModalController>();
 			Assert.Equal(("4", "2950", "0"), (Field<Text>(buy, "txtAfterItemNum").text, Field<Text>(buy, "txtAfterpaymentItemNum").text, Field<Text>(buy, "txtBoughtNum").text));
-			TapLater(Field<ButtonComponent>(buy, "decideButton"));
+			StepTheCount(buy, "txtAfterItemNum", "4", "5");
+			TapLater(RunningGame.Buttons(buy)["決定"]);
 			Assert.True(PlayerLoop.RunUntil(() => buy == null && server.Received.Last() == "shop/buy/parkPlayTicket", 600), "the ticket was not bought");
 			Assert.Equal((4, 2950, 1), (user.consumableItems[110001], user.stone, user.shopBought[4]));
 			// The header shows the jewels left and the tickets held (an image a ticket).
@@ -167,11 +168,11 @@ public class RunGameScreenTests
 			buy = Shown<StoneMultipleConsumptionModalController>();
 			Assert.Equal(("5", "2900", "1"), (Field<Text>(buy, "txtAfterItemNum").text, Field<Text>(buy, "txtAfterpaymentItemNum").text, Field<Text>(buy, "txtBoughtNum").text));
 			// Bought up to 5, one more is refused (ITEM_OVER, code 1): its sentence shows.
-			TapLater(Field<ButtonComponent>(buy, "decideButton"));
+			TapLater(RunningGame.Buttons(buy)["決定"]);
 			Assert.True(PlayerLoop.RunUntil(() => buy == null && user.consumableItems[110001] == 5, 600), "the ticket was not bought");
 			TapLater(Field<ButtonComponent>(header, "meltaniaTicketButton"));
 			buy = Shown<StoneMultipleConsumptionModalController>();
-			TapLater(Field<ButtonComponent>(buy, "decideButton"));
+			TapLater(RunningGame.Buttons(buy)["決定"]);
 			refusal = Shown<ButtonStandardModalController>();
 			Assert.Equal("これ以上持てません。\n（エラーコード：1）", refusal.message);
 
@@ -186,7 +187,9 @@ public class RunGameScreenTests
 			TapLater(row.btnExchange);
 			var exchange = Shown<ContinuePointItemExchangeModalController>();
 			Assert.Equal("5", Field<Text>(exchange, "txtHavingItemNum").text);
-			TapLater(Field<ButtonComponent>(exchange, "decideButton"));
+			// The 4 land points pay for two pieces: the count steps to 2 and back.
+			StepTheCount(exchange, "txtAfterExchangeItemNum", "1", "2");
+			TapLater(RunningGame.Buttons(exchange)["はい"]);
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.name == "txtRemainingNum" && t.text == "9"), 600), "the piece was not exchanged");
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.name == "txthaveItemNum" && t.text == "6"), 600), "the row did not show the piece got");
 			Assert.Equal((2, 6), (user.consumableItems[120001], user.consumableItems[4001001]));
@@ -211,6 +214,16 @@ public class RunGameScreenTests
 		TapLater(RunningGame.Buttons(list)["閉じる"]);
 		Assert.True(PlayerLoop.RunUntil(() => list == null, 600), "the bonus list did not close");
 		PlayerLoop.RunFrames(20);
+	}
+
+	/// <summary>A count modal's step buttons, told apart by their labels: ＋ steps the count shown (a text of the modal) from one to two, － back to one.</summary>
+	static void StepTheCount(ModalController modal, string count, string one, string two)
+	{
+		var buttons = RunningGame.Buttons(modal);
+		TapLater(buttons["＋"]);
+		Assert.Equal(two, Field<Text>(modal, count).text);
+		TapLater(buttons["－"]);
+		Assert.Equal(one, Field<Text>(modal, count).text);
 	}
 
 	/// <summary>A land's help on its first visit (EventTutorialModal: LAND_TOP_HELP, RUNGAME_HELP): its pages swiped through sideways, each page's words read as it is centred, then closed by its 閉じる.</summary>

@@ -141,14 +141,9 @@ public class ShopScreenTests
 			var user = server.FindUser(LoginManager.GetUuid());
 			var top = RunningGame.Open("SHOP_TOP");
 			PlayerLoop.RunFrames(30);
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopView>(top, "shopViewer"), "lifeCureButton"));
-			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeRecoverModal, 600));
-			PlayerLoop.RunFrames(30);
-			Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())["アイテムで回復"]);
-			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeRecoverSelectItemModal, 600));
-			PlayerLoop.RunFrames(30);
-			// The new user's AP drink (m_item 101001: m_item_effect 1, 30 AP), past the full 50.
-			Player.Host.Tap(Object.FindObjectsOfType<ItemDataView>().Single(v => v.userItem?.itemId == 101001).buttonComponent);
+			ChooseTheDrink(top);
+			TheDrinkCountIsCancelled(user);
+			ChooseTheDrink(top);
 			LiveScreenTests.TapModal<ShopLifeSelectNumberModalController>("使用する");
 			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("txtActionPtOver") == "+30", 600));
 
@@ -239,6 +234,35 @@ public class ShopScreenTests
 	}
 
 	/// <summary>The shop top's exchange tab, its shop button (an ItemExchangeShopView field, looked at first when a look is given); the page it opens.</summary>
+	/// <summary>The shop tab's AP recovery, its item recovery, and the new user's AP drink (m_item 101001: m_item_effect 1, 30 AP, past the full 50) chosen: its count opens.</summary>
+	static void ChooseTheDrink(PanelController top)
+	{
+		Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopView>(top, "shopViewer"), "lifeCureButton"));
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeRecoverModal, 600));
+		PlayerLoop.RunFrames(30);
+		Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())["アイテムで回復"]);
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeRecoverSelectItemModal, 600));
+		PlayerLoop.RunFrames(30);
+		Player.Host.Tap(Object.FindObjectsOfType<ItemDataView>().Single(v => v.userItem?.itemId == 101001).buttonComponent);
+	}
+
+	/// <summary>The AP drink's count, its buttons told apart by their labels: one drink held, so its ＋ keeps the count at 1; its キャンセル closes it, nothing used.</summary>
+	static void TheDrinkCountIsCancelled(Server.ApiServer.User user)
+	{
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeSelectNumberModalController m && m.displayed, 600));
+		PlayerLoop.RunFrames(30);
+		var count = AppMgrs.modal.currentModalCtrl.Last();
+		var buttons = RunningGame.Buttons(count);
+		Assert.Equal(new[] { "キャンセル", "使用する", "＋", "－" }, buttons.Keys.OrderBy(k => k, System.StringComparer.Ordinal));
+		Player.Host.Tap(buttons["＋"]);
+		PlayerLoop.RunFrames(20);
+		Assert.Equal(("1", "0"), (GashaScreenTests.Field<Text>(count, "currentNumber").text, GashaScreenTests.Field<Text>(count, "afterNumber").text));
+		Player.Host.Tap(buttons["キャンセル"]);
+		Assert.True(PlayerLoop.RunUntil(() => count == null, 600), "the count did not close");
+		Assert.Equal((50, 1), (user.ap, user.consumableItems[101001]));
+		PlayerLoop.RunFrames(30);
+	}
+
 	static PanelController OpenFromTheExchangeTab(string button, string page, System.Action<ShopTransitionButton> look = null)
 	{
 		var top = RunningGame.Open("SHOP_TOP");

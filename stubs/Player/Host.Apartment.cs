@@ -22,6 +22,8 @@ namespace Player
 		[HostParts]
 		static void ApartmentParts()
 		{
+			// The outing's shortening: its slider's step buttons (the AP to spend), labelled on the prefab as the item exchange's.
+			PrefabButtons.AddRange(new[] { (DEFINE_PREFAB.MODAL.APARTMENT.OUTING_TIME_SAVING, "slider.btnMax", "＋"), (DEFINE_PREFAB.MODAL.APARTMENT.OUTING_TIME_SAVING, "slider.btnMin", "－") });
 			// A room's interior art (SDRoom<resource>, of the interiors' m_item resource ids) holds its room view.
 			PrefabParts["SDRoom001"] = new[] { typeof(SDRoomView) };
 			PrefabParts["SDRoom002"] = new[] { typeof(SDRoomView) };
