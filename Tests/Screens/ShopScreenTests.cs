@@ -12,7 +12,7 @@ using Xunit;
 /// master data's item packs (m_shop_item of shop type 3) for jewels, listed in its purchase history and the jewel use history (its rows, and no "no data" text beside them).
 /// The recycle shop (RECYCLE_SHOP, reached from the shop top's exchange tab) exchanges recycle points
 /// (m_item 601) for items and turns communication items into recycle points, which the card detail's
-/// training view gives a card as exp. The shop tab's AP recovery uses an AP drink. The exchange tab's TSUKI_TUNES sells a song for a music ticket,
+/// training view gives a card as exp. The shop tab's AP recovery uses an AP drink (its count's キャンセル first closing it unused). The exchange tab's TSUKI_TUNES sells a song for a music ticket,
 /// and its CONTINUE_POINT a card (CARD_EXCHANGE) for event continuation points.
 /// </summary>
 [Collection("PlayerLoop")]
@@ -243,6 +243,8 @@ public class ShopScreenTests
 		Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())["アイテムで回復"]);
 		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeRecoverSelectItemModal, 600));
 		PlayerLoop.RunFrames(30);
+		// The item choice shows no base はい (an item's row chooses).
+		Assert.DoesNotContain("はい", RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last()).Keys);
 		Player.Host.Tap(Object.FindObjectsOfType<ItemDataView>().Single(v => v.userItem?.itemId == 101001).buttonComponent);
 	}
 

@@ -78,6 +78,8 @@ namespace Player
 		{
 			// The AP recovery's choice (LifeRecoverManager): its own jewel and item buttons and 閉じる, not the base はい (it would close without a recovery).
 			ModalButtons(DEFINE_PREFAB.MODAL.SHOP.SHOP_LIFE_RECOVER_MODAL, ("useMoneyButton", "ジュエルで回復"), ("useItemButton", "アイテムで回復"), ("decideButton", null));
+			// Its item choice (ShopLifeRecoverSelectItemModal: an item's row chooses) has no base はい either (it would close without a choice).
+			PrefabButtons.Add((DEFINE_PREFAB.MODAL.SHOP.SHOP_LIFE_RECOVER_SELECT_ITEM_MODAL, "decideButton", null));
 			// The AP drink count's decide and the AP luck's cancel, labelled on the prefab (the classes name them m_text Apartment 0, ""); the AP drink count's cancel (which closes it without a use) and its slider's step buttons as the item exchange's.
 			PrefabButtons.AddRange(new[] { (DEFINE_PREFAB.MODAL.SHOP.SHOP_LIFE_SELECT_NUMBER_MODAL, "decideButton", "使用する"), (DEFINE_PREFAB.MODAL.LIVE.AP_LUCK_MODAL, "cancelButton", "キャンセル") });
 			foreach (var (field, label) in new[] { ("cancelButton", "キャンセル"), ("slider.btnMax", "＋"), ("slider.btnMin", "－") }) PrefabButtons.Add((DEFINE_PREFAB.MODAL.SHOP.SHOP_LIFE_SELECT_NUMBER_MODAL, field, label));
