@@ -12,7 +12,7 @@ using Xunit;
 /// master data's item packs (m_shop_item of shop type 3) for jewels, listed in its purchase history and the jewel use history (its rows, and no "no data" text beside them).
 /// The recycle shop (RECYCLE_SHOP, reached from the shop top's exchange tab) exchanges recycle points
 /// (m_item 601) for items and turns communication items into recycle points, which the card detail's
-/// training view gives a card as exp. The shop tab's AP recovery uses an AP drink. The exchange tab's TSUKI_TUNES sells a song for a music ticket,
+/// training view gives a card as exp. The shop tab's AP recovery uses an AP drink (its count's キャンセル first closing it unused). The exchange tab's TSUKI_TUNES sells a song for a music ticket,
 /// and its CONTINUE_POINT a card (CARD_EXCHANGE) for event continuation points.
 /// </summary>
 [Collection("PlayerLoop")]
@@ -141,14 +141,9 @@ public class ShopScreenTests
 			var user = server.FindUser(LoginManager.GetUuid());
 			var top = RunningGame.Open("SHOP_TOP");
 			PlayerLoop.RunFrames(30);
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopView>(top, "shopViewer"), "lifeCureButton"));
-			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeRecoverModal, 600));
-			PlayerLoop.RunFrames(30);
-			Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())["アイテムで回復"]);
-			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeRecoverSelectItemModal, 600));
-			PlayerLoop.RunFrames(30);
-			// The new user's AP drink (m_item 101001: m_item_effect 1, 30 AP), past the full 50.
-			Player.Host.Tap(Object.FindObjectsOfType<ItemDataView>().Single(v => v.userItem?.itemId == 101001).buttonComponent);
+			ChooseTheDrink(top);
+			TheDrinkCountIsCancelled(user);
+			ChooseTheDrink(top);
 			LiveScreenTests.TapModal<ShopLifeSelectNumberModalController>("使用する");
 			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("txtActionPtOver") == "+30", 600));
 
@@ -254,6 +249,37 @@ public class ShopScreenTests
 	}
 
 	/// <summary>The shop top's exchange tab, its shop button (an ItemExchangeShopView field, looked at first when a look is given); the page it opens.</summary>
+	/// <summary>The shop tab's AP recovery, its item recovery, and the new user's AP drink (m_item 101001: m_item_effect 1, 30 AP, past the full 50) chosen: its count opens.</summary>
+	static void ChooseTheDrink(PanelController top)
+	{
+		Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopView>(top, "shopViewer"), "lifeCureButton"));
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeRecoverModal, 600));
+		PlayerLoop.RunFrames(30);
+		Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())["アイテムで回復"]);
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeRecoverSelectItemModal, 600));
+		PlayerLoop.RunFrames(30);
+		// The item choice shows no base はい (an item's row chooses).
+		Assert.DoesNotContain("はい", RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last()).Keys);
+		Player.Host.Tap(Object.FindObjectsOfType<ItemDataView>().Single(v => v.userItem?.itemId == 101001).buttonComponent);
+	}
+
+	/// <summary>The AP drink's count, its buttons told apart by their labels: one drink held, so its ＋ keeps the count at 1; its キャンセル closes it, nothing used.</summary>
+	static void TheDrinkCountIsCancelled(Server.ApiServer.User user)
+	{
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopLifeSelectNumberModalController m && m.displayed, 600));
+		PlayerLoop.RunFrames(30);
+		var count = AppMgrs.modal.currentModalCtrl.Last();
+		var buttons = RunningGame.Buttons(count);
+		Assert.Equal(new[] { "キャンセル", "使用する", "＋", "－" }, buttons.Keys.OrderBy(k => k, System.StringComparer.Ordinal));
+		Player.Host.Tap(buttons["＋"]);
+		PlayerLoop.RunFrames(20);
+		Assert.Equal(("1", "0"), (GashaScreenTests.Field<Text>(count, "currentNumber").text, GashaScreenTests.Field<Text>(count, "afterNumber").text));
+		Player.Host.Tap(buttons["キャンセル"]);
+		Assert.True(PlayerLoop.RunUntil(() => count == null, 600), "the count did not close");
+		Assert.Equal((50, 1), (user.ap, user.consumableItems[101001]));
+		PlayerLoop.RunFrames(30);
+	}
+
 	static PanelController OpenFromTheExchangeTab(string button, string page, System.Action<ShopTransitionButton> look = null)
 	{
 		var top = RunningGame.Open("SHOP_TOP");
