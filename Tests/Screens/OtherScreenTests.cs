@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>
 /// The other menu's jobs, played from the start by taps: the profile's edits kept by the server and
-/// shown again; the options kept on the device across a new start; an account taken over on another
+/// shown again; the options kept on the device across a new start, and the tuning played from them; an account taken over on another
 /// install with a pass code; a friend found by code, asked and approved; a title chosen; an avatar
 /// dressed and saved; the notices and the help with their content; a debug build's debug menu.
 /// Another install is the game started in another run folder against the same server.
@@ -54,9 +54,9 @@ public class OtherScreenTests
 	}
 
 	/// <summary>The top modal, once one of that kind is open.</summary>
-	static T Modal<T>() where T : ModalController
+	static T Modal<T>(int frames = 300) where T : ModalController
 	{
-		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T, 300), typeof(T).Name + " did not open");
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T, frames), typeof(T).Name + " did not open");
 		return (T)AppMgrs.modal.currentModalCtrl.Last();
 	}
 
@@ -155,7 +155,25 @@ public class OtherScreenTests
 			Assert.False(ToggleOf("friendGroup", "ON").isOn);
 			Tap("btnSoundTab");
 			Assert.Equal("0.5", RunningGame.TextOf("txtBgmVol"));
+			TheTuningIsPlayedFromTheOption();
 		});
+	}
+
+	/// <summary>On OPTION: the live tab's timing button opens the timing check, whose 開始 plays the tuning (OtoGame_Tuning) to its end's dialog, ended by its 終了: the game leaves it for where the option's tuning leads (OptionPanelController gives it no page to go back to: the Main scene's first page, the start's splash, whose screen tapped goes on to the title).</summary>
+	static void TheTuningIsPlayedFromTheOption()
+	{
+		Tap("btnLiveTab");
+		Tap("btnChangeTiming");
+		Tap(RunningGame.Buttons(Modal<OtoTimingCheckModal>())["開始"]);
+		// Its help (LIVE_TUNING, a page) first, closed by its 閉じる; then its chart played (no taps) to its end's dialog.
+		Tap(RunningGame.Buttons(Modal<SubTutorialModalController>(3000))["閉じる"]);
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<OtoPauseMenu>() != null, 3000), "the tuning did not play to its end");
+		Tap(RunningGame.Buttons(Object.FindObjectOfType<OtoPauseMenu>())["終了"]);
+		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Main" && !PageManager.IsProcess() && PageManager.Instance?.currentPanelCtrl != null, 3000), "the tuning was not left");
+		Assert.Equal("SPLASH_TOP", RunningGame.Page());
+		// A tap on its screen goes on to the title, as at a start.
+		Tap(RunningGame.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "screenButton"));
+		Assert.True(Shown("TITLE"), RunningGame.Page());
 	}
 
 	/// <summary>Types into a modal's input field that shows the text in the Text of that name.</summary>

@@ -19,7 +19,7 @@
 // (onlyUnReleasedObjects).
 // The prefabs named otherwise than the class their loader casts to: the song select's ranking
 // (Prefabs/Modal/Live/RankingModal: LiveRankingModalController), the option's timing check (TuningModal:
-// OtoTimingCheckModal), the spot select's reward list and refresh (SpotItemListModal:
+// OtoTimingCheckModal, with its start button and its tuning data), the spot select's reward list and refresh (SpotItemListModal:
 // SpotRewardListModalController, SpotItemRefreshConsumeModal: SpotRefreshCheckModalController) and drop
 // rows (Prefabs/Map/Parts/DropItemView: LiveSpotDropItemView), the result's item rows (LiveGetItemDataView:
 // LiveResultGetItemDataView), event item and special drama modals (EventItemResultGetModal:
@@ -84,6 +84,17 @@ namespace Player
 			PrefabParts["CardExpView"] = new[] { typeof(CardExpDataView) };
 			PrefabParts["RankingModal"] = new[] { typeof(LiveRankingModalController) };
 			PrefabParts["TuningModal"] = new[] { typeof(OtoTimingCheckModal) };
+			// The timing check's start button (開始), which the prefab links to OnPushStart, and its own tuning data (playCalibration: the option views give none) holding the tuning stage's conf, as the tutorial's (Host.Tutorial).
+			EachFrame.Add(() =>
+			{
+				var tuning = Resources.Load<GameObject>(DEFINE_PREFAB.MODAL.LIVE.CALIVRATION_MODAL).GetComponent<OtoTimingCheckModal>();
+				if (tuning.playCalibration.stageConfDefault == null) tuning.playCalibration.stageConfDefault = Resources.Load<OtoStageConf>(MusicInterfaceUtil.bpmFilePath + MusicInterfaceUtil.tuningConfPath);
+				if (tuning.transform.Find("startButton") != null) return;
+				var start = Placeholder.Prefab("startButton", typeof(ButtonComponent));
+				start.transform.SetParent(tuning.transform, false);
+				start.GetComponent<ButtonComponent>().txtName.text = "開始";
+				start.AddComponent<Button>().onClick.AddPersistentListener(tuning, nameof(OtoTimingCheckModal.OnPushStart));
+			});
 			PrefabParts["SpotItemListModal"] = new[] { typeof(SpotRewardListModalController) };
 			PrefabParts["SpotItemRefreshConsumeModal"] = new[] { typeof(SpotRefreshCheckModalController) };
 			PrefabParts["DropItemView"] = new[] { typeof(LiveSpotDropItemView) };
