@@ -11,6 +11,7 @@ public class OtoTimingSlider : OtoBehavior
 
 	private bool _listening;
 	private bool _showing;
+	private float _opened;
 
 	/// <summary>
 	/// 保存されている値をスライダーに出し、変更を受け取るようにする
@@ -22,16 +23,17 @@ public class OtoTimingSlider : OtoBehavior
 			slider.onValueChanged.AddListener(OnValueChanged);
 			_listening = true;
 		}
-		_show(MusicOptionData.markerTiming);
+		_opened = MusicOptionData.markerTiming;
+		_show(_opened);
 	}
 
 	/// <summary>
-	/// 調整を 0 に戻す
+	/// 調整を出したときの値に戻す（オプションモーダルのキャンセル：変更した値を登録しない）
 	/// </summary>
 	public void ResetValue()
 	{
-		MusicOptionData.markerTiming = 0f;
-		_show(0f);
+		MusicOptionData.markerTiming = _opened;
+		_show(_opened);
 	}
 
 	private void OnValueChanged(float value)
