@@ -22,7 +22,8 @@ using Q = OtoJudge.QUALITY;
 /// exp the server gave, then the live item event's macarons that the tapped notes held (event 3 is in session);
 /// the last tap ends the result (live/salvage) and leads back to the song select,
 /// whose missions (live/mission/getAchived) show them cleared, whose ranking (live/ranking/list) shows the player first with its best score, and its row, tapped,
-/// the unit's cards of that play (live/ranking/showUserData). Four more plays spend the AP; play then asks to recover it:
+/// the unit's cards of that play (live/ranking/showUserData). Four more plays spend the AP (before the first, the final confirmation's
+/// option modal: its はい keeps a faster notes speed, which that play's markers come at, its いいえ the saved timing); play then asks to recover it:
 /// いいえ leaves play working, はい recovers it with jewels (the header refreshed) and play starts the live.
 /// </summary>
 [Collection("PlayerLoop")]
@@ -158,9 +159,13 @@ public class LiveScreenTests
 					Assert.True(PlayerLoop.RunUntil(() => Page() == page && !Syrobex.PageManager.IsProcess(), 600), Page());
 				}
 				if (i == 4) break;
+				if (i == 0) OptionsInTheModal();
 				PlayerLoop.RunFrames(30);
 				Tap("playButton");
-				Assert.True(new RhythmStage().PlayToResult());
+				var next = new RhythmStage();
+				Assert.True(next.PlayToResult());
+				// The notes speed kept by the modal's はい (step 21: marker speed 2.5, the default 1.5): a marker comes in 4 beats (96000 samples), not 6, before its note.
+				if (i == 0) Assert.InRange(next.Shown[192000] - (192000 - 96000), 0, 880);
 				Assert.True(TapNextUntil(() => Page() == "LIVE_MUSIC_SELECT"), Page());
 			}
 			Assert.InRange(user.ap, 0, 9);
@@ -180,6 +185,33 @@ public class LiveScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => user.ap == 40 && MusicInterface.Instance.liveToken == user.play.token, 600), "the live did not start");
 			Assert.Equal((5, 1), (user.growthItems[401001], user.growthItems[401002]));   // the missions' rewards given once
 		});
+	}
+
+	/// <summary>
+	/// On LIVE_FINAL_CONFIRMATION, the live's option modal (its option button) opens without an error and shows the settings kept:
+	/// the notes speed's default (step 11 of 21: 5.5), the High spec, the saved timing. The notes speed dragged to step 21 and the
+	/// timing to +0.050: はい keeps them; dragged again (step 1, +0.200), いいえ keeps the saved ones, which the modal shows when
+	/// opened again; there the timing is dragged back to 0 and はい keeps it.
+	/// </summary>
+	static void OptionsInTheModal()
+	{
+		foreach (var (shown, speed, timing, answer) in new[] { ("5.5", 21, 0.05f, "はい"), ("10.5", 1, 0.2f, "いいえ"), ("10.5", 0, 0f, "はい") })
+		{
+			int errors = PlayerLoop.Exceptions.Count;
+			PlayerLoop.RunFrames(30);
+			Tap("optionButton");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is LiveOptionModalController m && m.displayed, 1200), "the option modal did not open");
+			var modal = AppMgrs.modal.currentModalCtrl.Last();
+			Assert.Equal(errors, PlayerLoop.Exceptions.Count);
+			Assert.Equal(shown, modal.GetComponentsInChildren<Text>().Single(t => t.name == "txtNotesSpeed").text);
+			Assert.Equal(new[] { "High" }, modal.GetComponentsInChildren<Toggle>().Where(t => t.transform.parent.name == "specGroup" && t.isOn).Select(t => t.name));
+			Assert.Equal(shown == "5.5" ? "0.000" : "+0.050", modal.GetComponentsInChildren<Text>().Single(t => t.name == "valueText" && t.transform.parent.name == "timingSlider").text);
+			if (speed > 0) modal.GetComponentsInChildren<Slider>().Single(s => s.name == "notesSpeedSlider").value = speed;
+			modal.GetComponentsInChildren<Slider>().Single(s => s.transform.parent.name == "timingSlider").value = timing;
+			TapModal<LiveOptionModalController>(answer);
+			Assert.True(PlayerLoop.RunUntil(() => !ModalMonoManager.IsExist, 600), "the option modal did not close");
+		}
+		Assert.Equal((2f, 0f), (Cache.kvsOption.markerSpeed, MusicOptionData.markerTiming));
 	}
 
 	static string Page() => Syrobex.PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName;

@@ -131,12 +131,29 @@ public class OtherScreenTests
 		return Object.FindObjectsOfType<Toggle>().Single(t => t.transform.parent.name == group && t.GetComponentsInChildren<Text>().Any(l => l.text == name));
 	}
 
+	/// <summary>OPTION's live tab (shown first): the notes speed dragged to its 15th step (of 21, the default the 11th: 5.5) and the spec Low chosen (after the restart: shown so), kept where the play reads them (markerSpeed 0..2, MusicInterface.GetStageConf).</summary>
+	static void LiveOptionsKept(bool restarted)
+	{
+		if (!restarted)
+		{
+			Assert.Equal("5.5", RunningGame.TextOf("txtNotesSpeed"));
+			Assert.True(ToggleOf("specGroup", "High").isOn);
+			Object.FindObjectsOfType<Slider>().Single(s => s.name == "notesSpeedSlider").value = 15;
+			Frames(10);
+			Player.Host.Tap(ToggleOf("specGroup", "Low"));
+		}
+		Assert.Equal("7.5", RunningGame.TextOf("txtNotesSpeed"));
+		Assert.Equal(new[] { "Low" }, Object.FindObjectsOfType<Toggle>().Where(t => t.transform.parent.name == "specGroup" && t.isOn).Select(t => t.name));
+		Assert.Equal((1.4f, true, false), (Cache.kvsOption.markerSpeed, Cache.kvsOption.isLowSpeckMode, Cache.kvsOption.isLowestSpeckMode));
+	}
+
 	[Fact]
 	public void AnOptionIsKeptAcrossARestart()
 	{
 		RunningGame.Run((server, lines) =>
 		{
 			RunningGame.Open("OPTION");
+			LiveOptionsKept(false);
 			// The general tab: the text speed 5 and no friend requests.
 			Tap("btnGeneralTab");
 			Player.Host.Tap(ToggleOf("textGroup", "5"));
@@ -148,6 +165,7 @@ public class OtherScreenTests
 
 			RunningGame.Restart(server);
 			RunningGame.Open("OPTION");
+			LiveOptionsKept(true);
 			Tap("btnGeneralTab");
 			Assert.True(ToggleOf("textGroup", "5").isOn);
 			Assert.False(ToggleOf("textGroup", "3").isOn);

@@ -1,5 +1,6 @@
 // The host's parts of the other menu's prefabs: what the real prefabs hold that a blank placeholder
-// lacks (the input modals' controllers and their input fields, the option page's toggles and links, the title views'
+// lacks (the input modals' controllers and their input fields, the option page's toggles and links, the live's settings
+// views' spec toggles, sliders' links and notes speed's steps (OPTION's live tab, the live's and the run game's option modals), the title views'
 // images, the notice and help lists' rows and the notices' tabs, the friend action's row, the birthday's drums, a debug
 // build's debug menu in the Main scene).
 using System.Linq;
@@ -108,7 +109,7 @@ namespace Player
 
 		static Component linkedOptionPage;
 
-		/// <summary>The option page's links, as the prefab holds them: each toggle of its groups (labelled by its name: a text speed, ON or OFF; the live's spec toggles too) and each slider calls its view's handler when it changes.</summary>
+		/// <summary>The option page's links, as the prefab holds them: each toggle of its groups (labelled by its name: a text speed, ON or OFF) and each slider calls its view's handler when it changes.</summary>
 		static void LinkOptionPage()
 		{
 			var page = Resources.Load<GameObject>(OptionPage).GetComponent<PrefabBehaviour>();
@@ -125,11 +126,63 @@ namespace Player
 					toggle.onValueChanged.AddPersistentListener(view, handler);
 				}
 			}
-			foreach (var toggle in ((Component)Field(page, "liveOptionView.specGroup")).GetComponentsInChildren<Toggle>(true)) Label(toggle, toggle.name);
 			foreach (var (slider, handler) in OptionSliders)
 			{
 				var control = (Slider)Field(page, slider);
 				control.onValueChanged.AddPersistentListener((Component)Field(page, slider.Substring(0, slider.IndexOf('.'))), handler);
+			}
+		}
+
+		/// <summary>The views of the live's settings (prefab path, the view's field, whether it is a LiveOptionView, which keeps the spec): OPTION's live tab, the live's option modal (LIVE_FINAL_CONFIRMATION) and the run game's (RUNGAME_UNIT_SELECT).</summary>
+		static readonly (string prefab, string view, bool spec)[] LiveOptionViews =
+		{
+			(OptionPage, "liveOptionView", true),
+			("Prefabs/Modal/Live/LiveOptionModal", "liveOptionView", true),
+			("RunItem/Modal/RungameOptionModal", "liveOptionView", false),
+		};
+
+		/// <summary>Those views' sliders and the handler each one's change calls through the prefab's link: the music, tap and voice volumes (0..1, as the sound tab's) and the notes speed.</summary>
+		static readonly (string slider, string handler)[] LiveOptionSliders =
+		{
+			("musicVolSlider", "OnMusicVolChanged"),
+			("TapVolSlider", "OnTapVolChanged"),
+			("voiceContents.slider", "OnVoiceVolChanged"),
+			("notesSpeedSlider", "OnNotesSpeedChanged"),
+		};
+
+		[HostParts]
+		static void LiveOptionParts()
+		{
+			foreach (var (prefab, view, spec) in LiveOptionViews)
+			{
+				// LiveOptionView's spec toggles, which it looks up by name.
+				if (spec) PrefabChildren.Add((prefab, view + ".specGroup", typeof(Toggle), new[] { "Lowest", "Low", "High" }));
+				// The notes speed's steps run 1..maxValue, where the views map the speed kept (LiveOptionView's 0..2, RungameOptionView's 0..1.1): 21 whole steps, each one's default (1.0, 0.55) the 11th.
+				foreach (var (range, value) in new (string, object)[] { ("m_MinValue", 1f), ("m_MaxValue", 21f), ("m_WholeNumbers", true) })
+					PrefabValues.Add((prefab, view + ".notesSpeedSlider." + range, value));
+			}
+			EachFrame.Add(LinkLiveOptions);
+		}
+
+		static readonly System.Collections.Generic.Dictionary<string, Component> linkedLiveOptions = new System.Collections.Generic.Dictionary<string, Component>();
+
+		/// <summary>Those views' links, as the prefabs hold them (once a load of the prefab): each spec toggle, labelled by its name and High on (the setting's default), calls OnSpecChange when it changes, each slider its handler.</summary>
+		static void LinkLiveOptions()
+		{
+			foreach (var (prefab, field, spec) in LiveOptionViews)
+			{
+				var owner = Resources.Load<GameObject>(prefab).GetComponent<PrefabBehaviour>();
+				if (linkedLiveOptions.TryGetValue(prefab, out var linked) && linked == owner) continue;
+				linkedLiveOptions[prefab] = owner;
+				var view = (Component)Field(owner, field);
+				if (spec)
+					foreach (var toggle in ((Component)Field(view, "specGroup")).GetComponentsInChildren<Toggle>(true))
+					{
+						FieldOf(typeof(Toggle), "m_IsOn").SetValue(toggle, toggle.name == "High");
+						Label(toggle, toggle.name);
+						toggle.onValueChanged.AddPersistentListener(view, "OnSpecChange");
+					}
+				foreach (var (slider, handler) in LiveOptionSliders) ((Slider)Field(view, slider)).onValueChanged.AddPersistentListener(view, handler);
 			}
 		}
 	}
