@@ -137,25 +137,50 @@ public class OtherScreenTests
 		RunningGame.Run((server, lines) =>
 		{
 			RunningGame.Open("OPTION");
+			LiveTabChoices(false);
 			// The general tab: the text speed 5 and no friend requests.
-			Tap("btnGeneralTab");
+			TapLabelled("一般");
 			Player.Host.Tap(ToggleOf("textGroup", "5"));
 			Player.Host.Tap(ToggleOf("friendGroup", "OFF"));
 			// The sound tab's BGM volume, dragged to half.
-			Tap("btnSoundTab");
+			TapLabelled("サウンド");
 			Object.FindObjectsOfType<Slider>().Single(s => s.name == "bgmVolSlider").value = 0.5f;
 			Assert.Equal("0.5", RunningGame.TextOf("txtBgmVol"));
 
 			RunningGame.Restart(server);
 			RunningGame.Open("OPTION");
-			Tap("btnGeneralTab");
+			LiveTabChoices(true);
+			TapLabelled("一般");
 			Assert.True(ToggleOf("textGroup", "5").isOn);
 			Assert.False(ToggleOf("textGroup", "3").isOn);
 			Assert.True(ToggleOf("friendGroup", "OFF").isOn);
 			Assert.False(ToggleOf("friendGroup", "ON").isOn);
-			Tap("btnSoundTab");
+			TapLabelled("サウンド");
 			Assert.Equal("0.5", RunningGame.TextOf("txtBgmVol"));
 		});
+	}
+
+	/// <summary>Taps the open page's button labelled so (the option page's tabs).</summary>
+	static void TapLabelled(string label)
+	{
+		Tap(RunningGame.Buttons(PageManager.Instance.currentPanelCtrl)[label]);
+	}
+
+	/// <summary>OPTION's live tab, opened by its label: the note SE type SE3 (type 2) and the light SD chosen by their labels, then (after a relaunch) both shown as kept.</summary>
+	static void LiveTabChoices(bool relaunched)
+	{
+		TapLabelled("ライブ");
+		var buttons = RunningGame.Buttons(Object.FindObjectOfType<LiveOptionView>());
+		Assert.Contains("SE4", buttons.Keys);
+		if (!relaunched)
+		{
+			Tap(buttons["SE3"]);
+			Tap(buttons["軽量SD"]);
+		}
+		Assert.True(ToggleOf("notesSeGroup", "SE3").isOn);
+		Assert.False(ToggleOf("notesSeGroup", "SE1").isOn);
+		Assert.True(buttons["軽量SD"].State);
+		Assert.False(buttons["通常SD"].State);
 	}
 
 	/// <summary>Types into a modal's input field that shows the text in the Text of that name.</summary>

@@ -106,6 +106,56 @@ namespace Player
 			}
 		}
 
+		/// <summary>The live option views' prefabs: OPTION's live tab and the live's option modal (LiveOptionView).</summary>
+		static readonly string[] LiveOptionViews = { OptionPage, DEFINE_PREFAB.MODAL.LIVE.LIVE_OPTION_MODAL };
+
+		/// <summary>A live option view's buttons and their labels (the class's names for them, OptionPanelController's tabs' as well).</summary>
+		static readonly (string field, string label)[] LiveOptionButtons =
+		{
+			("skillEffectOn", "スキル演出ON"), ("skillEffectOff", "スキル演出OFF"), ("btnHighSD", "通常SD"), ("btnLowSD", "軽量SD"),
+			("btnDispSDPet", "おとも表示"), ("btnNoSDPet", "おとも非表示"), ("btnPlayJumpSe", "跳ねノーツ音ON"), ("btnNotPlayJumpSe", "跳ねノーツ音OFF"),
+			("btnLowResulution", "低解像度"), ("btnMidResolution", "中解像度"), ("btnHighResolution", "高解像度"),
+		};
+
+		/// <summary>The note SE types (m_define live_se_count: 4), a toggle each in notesSeGroup named by its type (LiveOptionView parses the name), 0 on as the prefab holds it.</summary>
+		static readonly string[] NotesSeTypes = { "0", "1", "2", "3" };
+
+		[HostParts]
+		static void LiveOptionParts()
+		{
+			foreach (var (field, label) in new[] { ("btnLiveTab", "ライブ"), ("btnSoundTab", "サウンド"), ("btnGeneralTab", "一般") }) PrefabButtons.Add((OptionPage, field, label));
+			foreach (var prefab in LiveOptionViews)
+			{
+				foreach (var (field, label) in LiveOptionButtons) PrefabButtons.Add((prefab, "liveOptionView." + field, label));
+				PrefabChildren.Add((prefab, "liveOptionView.notesSeGroup", typeof(Toggle), NotesSeTypes));
+			}
+			EachFrame.Add(LinkLiveOptionButtons);
+		}
+
+		/// <summary>A live option view's buttons that sit on its toggles, as the prefab holds them: each note SE type's button (btnSeList, under the SE list's root, labelled SE1.. as its file's number) on its toggle, so that a tap turns the toggle on before the button calls OnNotesSeChange, which reads it; each spec button (which calls nothing) on the spec toggle of its name.</summary>
+		static void LinkLiveOptionButtons()
+		{
+			foreach (var prefab in LiveOptionViews)
+			{
+				var view = (Component)Field(Resources.Load<GameObject>(prefab).GetComponent<PrefabBehaviour>(), "liveOptionView");
+				if (((ButtonComponent[])Field(view, "btnSeList"))?.Length > 0) continue;
+				var group = (Component)Field(view, "notesSeGroup");
+				group.transform.SetParent(((GameObject)Field(view, "gmoSeListRoot")).transform, false);
+				var toggles = group.GetComponentsInChildren<Toggle>(true);
+				foreach (var toggle in toggles)
+				{
+					FieldOf(typeof(Toggle), "m_IsOn").SetValue(toggle, toggle.name == NotesSeTypes[0]);
+					Label(toggle, "SE" + (int.Parse(toggle.name) + 1));
+				}
+				FieldOf(view.GetType(), "btnSeList").SetValue(view, toggles.Select(t => t.gameObject.AddComponent<ButtonComponent>()).ToArray());
+				foreach (var (name, button) in new[] { ("Lowest", "btnLowestSpec"), ("Low", "btnLoweSpec"), ("High", "btnHighSpec") })
+				{
+					var toggle = ((Component)Field(view, "specGroup")).transform.Find(name);
+					if (toggle != null) FieldOf(view.GetType(), button).SetValue(view, toggle.gameObject.AddComponent<ButtonComponent>());
+				}
+			}
+		}
+
 		static Component linkedOptionPage;
 
 		/// <summary>The option page's links, as the prefab holds them: each toggle of its groups (labelled by its name: a text speed, ON or OFF; the live's spec toggles too) and each slider calls its view's handler when it changes.</summary>
