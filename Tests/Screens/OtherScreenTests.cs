@@ -154,24 +154,26 @@ public class OtherScreenTests
 		{
 			RunningGame.Open("OPTION");
 			LiveOptionsKept(false);
+			LiveTabChoices(false);
 			// The general tab: the text speed 5 and no friend requests.
-			Tap("btnGeneralTab");
+			TapLabelled("一般");
 			Player.Host.Tap(ToggleOf("textGroup", "5"));
 			Player.Host.Tap(ToggleOf("friendGroup", "OFF"));
 			// The sound tab's BGM volume, dragged to half.
-			Tap("btnSoundTab");
+			TapLabelled("サウンド");
 			Object.FindObjectsOfType<Slider>().Single(s => s.name == "bgmVolSlider").value = 0.5f;
 			Assert.Equal("0.5", RunningGame.TextOf("txtBgmVol"));
 
 			RunningGame.Restart(server);
 			RunningGame.Open("OPTION");
 			LiveOptionsKept(true);
-			Tap("btnGeneralTab");
+			LiveTabChoices(true);
+			TapLabelled("一般");
 			Assert.True(ToggleOf("textGroup", "5").isOn);
 			Assert.False(ToggleOf("textGroup", "3").isOn);
 			Assert.True(ToggleOf("friendGroup", "OFF").isOn);
 			Assert.False(ToggleOf("friendGroup", "ON").isOn);
-			Tap("btnSoundTab");
+			TapLabelled("サウンド");
 			Assert.Equal("0.5", RunningGame.TextOf("txtBgmVol"));
 			TheTuningIsPlayedFromTheOption();
 		});
@@ -180,8 +182,8 @@ public class OtherScreenTests
 	/// <summary>On OPTION: the live tab's timing button opens the timing check, whose 開始 plays the tuning (OtoGame_Tuning) to its end's dialog, ended by its 終了: the game leaves it for where the option's tuning leads (OptionPanelController gives it no page to go back to: the Main scene's first page, the start's splash, whose screen tapped goes on to the title).</summary>
 	static void TheTuningIsPlayedFromTheOption()
 	{
-		Tap("btnLiveTab");
-		Tap("btnChangeTiming");
+		TapLabelled("ライブ");
+		Tap(RunningGame.Buttons(Object.FindObjectOfType<LiveOptionView>())["タイミング調節"]);
 		Tap(RunningGame.Buttons(Modal<OtoTimingCheckModal>())["開始"]);
 		// Its help (LIVE_TUNING, a page) first, closed by its 閉じる; then its chart played (no taps) to its end's dialog.
 		Tap(RunningGame.Buttons(Modal<SubTutorialModalController>(3000))["閉じる"]);
@@ -192,6 +194,29 @@ public class OtherScreenTests
 		// A tap on its screen goes on to the title, as at a start.
 		Tap(RunningGame.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "screenButton"));
 		Assert.True(Shown("TITLE"), RunningGame.Page());
+	}
+
+	/// <summary>Taps the open page's button labelled so (the option page's tabs).</summary>
+	static void TapLabelled(string label)
+	{
+		Tap(RunningGame.Buttons(PageManager.Instance.currentPanelCtrl)[label]);
+	}
+
+	/// <summary>OPTION's live tab, opened by its label: the note SE type SE3 (type 2) and the light SD chosen by their labels, then (after a relaunch) both shown as kept.</summary>
+	static void LiveTabChoices(bool relaunched)
+	{
+		TapLabelled("ライブ");
+		var buttons = RunningGame.Buttons(Object.FindObjectOfType<LiveOptionView>());
+		Assert.Contains("SE4", buttons.Keys);
+		if (!relaunched)
+		{
+			Tap(buttons["SE3"]);
+			Tap(buttons["軽量SD"]);
+		}
+		Assert.True(ToggleOf("notesSeGroup", "SE3").isOn);
+		Assert.False(ToggleOf("notesSeGroup", "SE1").isOn);
+		Assert.True(buttons["軽量SD"].State);
+		Assert.False(buttons["通常SD"].State);
 	}
 
 	/// <summary>Types into a modal's input field that shows the text in the Text of that name.</summary>

@@ -112,6 +112,53 @@ namespace Player
 			}
 		}
 
+		/// <summary>A live option view's buttons and their labels (the class's names for them: its DisplayNames).</summary>
+		static readonly (string field, string label)[] LiveOptionButtons =
+		{
+			("skillEffectOn", "スキル演出ON"), ("skillEffectOff", "スキル演出OFF"),
+			("btnDispSDPet", "おとも表示"), ("btnNoSDPet", "おとも非表示"), ("btnPlayJumpSe", "跳ねノーツ音ON"), ("btnNotPlayJumpSe", "跳ねノーツ音OFF"),
+			("btnLowResulution", "低解像度"), ("btnMidResolution", "中解像度"), ("btnHighResolution", "高解像度"),
+			("btnChangeTiming", "タイミング調節"), ("btnPlayLiveSe", "SE再生"), ("btnPlayLiveSeTest", "試奏"),
+			("btnPlayLiveSePerfect", "PERFECT"), ("btnPlayLiveSeGood", "Good"), ("btnPlayLiveSeLong", "Long"),
+		};
+
+		/// <summary>The buttons both views (LiveOptionView, RungameOptionView) hold, so named.</summary>
+		static readonly (string field, string label)[] OptionViewButtons =
+		{
+			("btnPlayMusic", "music 再生"), ("btnPlayTap", "tap 再生"), ("btnReset", "デフォルトに戻す"), ("btnHighSD", "通常SD"), ("btnLowSD", "軽量SD"),
+		};
+
+		/// <summary>The run game's view's own: its fever effect on / off.</summary>
+		static readonly (string field, string label)[] RungameOptionButtons = { ("btnFeverDirectionOn", "フィーバー演出ON"), ("btnFeverDirectionOff", "フィーバー演出OFF") };
+
+		/// <summary>The note SE types (m_define live_se_count: 4), a toggle each in notesSeGroup named by its type (LiveOptionView parses the name), 0 on as the prefab holds it.</summary>
+		static readonly string[] NotesSeTypes = { "0", "1", "2", "3" };
+
+
+		/// <summary>A live option view's buttons that sit on its toggles, as the prefab holds them: each note SE type's button (btnSeList, under the SE list's root, labelled SE1.. as its file's number) on its toggle, so that a tap turns the toggle on before the button calls OnNotesSeChange, which reads it; each spec button (which calls nothing) on the spec toggle of its name.</summary>
+		static void LinkLiveOptionButtons()
+		{
+			foreach (var (prefab, field, spec) in LiveOptionViews.Where(v => v.spec))
+			{
+				var view = (Component)Field(Resources.Load<GameObject>(prefab).GetComponent<PrefabBehaviour>(), field);
+				if (((ButtonComponent[])Field(view, "btnSeList"))?.Length > 0) continue;
+				var group = (Component)Field(view, "notesSeGroup");
+				group.transform.SetParent(((GameObject)Field(view, "gmoSeListRoot")).transform, false);
+				var toggles = group.GetComponentsInChildren<Toggle>(true);
+				foreach (var toggle in toggles)
+				{
+					FieldOf(typeof(Toggle), "m_IsOn").SetValue(toggle, toggle.name == NotesSeTypes[0]);
+					Label(toggle, "SE" + (int.Parse(toggle.name) + 1));
+				}
+				FieldOf(view.GetType(), "btnSeList").SetValue(view, toggles.Select(t => t.gameObject.AddComponent<ButtonComponent>()).ToArray());
+				foreach (var (name, button) in new[] { ("Lowest", "btnLowestSpec"), ("Low", "btnLoweSpec"), ("High", "btnHighSpec") })
+				{
+					var toggle = ((Component)Field(view, "specGroup")).transform.Find(name);
+					if (toggle != null) FieldOf(view.GetType(), button).SetValue(view, toggle.gameObject.AddComponent<ButtonComponent>());
+				}
+			}
+		}
+
 		static Component linkedOptionPage;
 
 		/// <summary>The option page's links, as the prefab holds them: each toggle of its groups (labelled by its name: a text speed, ON or OFF) and each slider calls its view's handler when it changes.</summary>
@@ -158,15 +205,22 @@ namespace Player
 		[HostParts]
 		static void LiveOptionParts()
 		{
+			foreach (var (field, label) in new[] { ("btnLiveTab", "ライブ"), ("btnSoundTab", "サウンド"), ("btnGeneralTab", "一般") }) PrefabButtons.Add((OptionPage, field, label));
 			foreach (var (prefab, view, spec) in LiveOptionViews)
 			{
-				// LiveOptionView's spec toggles, which it looks up by name.
-				if (spec) PrefabChildren.Add((prefab, view + ".specGroup", typeof(Toggle), new[] { "Lowest", "Low", "High" }));
+				// LiveOptionView's spec toggles, which it looks up by name, its note SE types' toggles and its buttons' labels.
+				if (spec)
+				{
+					PrefabChildren.Add((prefab, view + ".specGroup", typeof(Toggle), new[] { "Lowest", "Low", "High" }));
+					PrefabChildren.Add((prefab, view + ".notesSeGroup", typeof(Toggle), NotesSeTypes));
+				}
+				foreach (var (button, label) in OptionViewButtons.Concat(spec ? LiveOptionButtons : RungameOptionButtons)) PrefabButtons.Add((prefab, view + "." + button, label));
 				// The notes speed's steps run 1..maxValue, where the views map the speed kept (LiveOptionView's 0..2, RungameOptionView's 0..1.1): 21 whole steps, each one's default (1.0, 0.55) the 11th.
 				foreach (var (range, value) in new (string, object)[] { ("m_MinValue", 1f), ("m_MaxValue", 21f), ("m_WholeNumbers", true) })
 					PrefabValues.Add((prefab, view + ".notesSpeedSlider." + range, value));
 			}
 			EachFrame.Add(LinkLiveOptions);
+			EachFrame.Add(LinkLiveOptionButtons);
 		}
 
 		static readonly System.Collections.Generic.Dictionary<string, Component> linkedLiveOptions = new System.Collections.Generic.Dictionary<string, Component>();
