@@ -35,8 +35,7 @@ public class CommuScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => Received() == "0", 600));
 			TapField(Object.FindObjectsOfType<ScroungeListDataView>().Single(), "btnSend");
 			var check = TopModal<HandoutCheckModalController>();
-			TapField(check, "btnPlus");
-			TapField(check, "decideButton");
+			ShareOne(check);
 			var after = TopModal<HandoutAfterModalController>();
 			Assert.Equal("Playerさんに1月の誕生石（SS）を1個おすそ分けしました。", ((Text)Field(after, "txtComment")).text);
 			TapField(after, "cancelButton");
@@ -113,6 +112,19 @@ public class CommuScreenTests
 			Assert.False(Cache.user.IsExistGlitter(1));
 			Assert.True(Cache.user.IsExistGlitter(2));
 		});
+	}
+
+	/// <summary>The sharing modal's count stepped by its buttons' labels: all that can be given (MAX: the three the player holds of the ten asked for), down to one, shared (はい).</summary>
+	static void ShareOne(HandoutCheckModalController check)
+	{
+		foreach (var (button, count) in new[] { ("MAX", "3"), ("－", "2"), ("－", "1") })
+		{
+			RunningGame.TapLater(RunningGame.Buttons(check)[button]);
+			PlayerLoop.RunFrames(20);   // a tap on the same button within 0.2 s would be its double tap
+			Assert.Equal((count, count + "/10"), (((Text)Field(check, "txtHandoutCount")).text, ((Text)Field(check, "txtGetItemCount")).text));
+		}
+		RunningGame.TapLater(RunningGame.Buttons(check)["はい"]);
+		PlayerLoop.RunFrames(10);
 	}
 
 	/// <summary>How many the one ask listed has received (null: not one listed).</summary>

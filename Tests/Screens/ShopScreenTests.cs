@@ -224,12 +224,12 @@ public class ShopScreenTests
 			Player.Host.Tap(Object.FindObjectsOfType<CardListDataView>().Single(v => v.myData?.cardId == 1010101).btnView);
 			Assert.True(GashaScreenTests.Shown("TALENT_CARD_DETAIL"));
 			PlayerLoop.RunFrames(30);
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnTraining"));
+			var detail = PageManager.Instance.currentPanelCtrl;
+			Player.Host.Tap(RunningGame.Buttons(detail)["育成"]);
 			PlayerLoop.RunFrames(30);
 			// 30 of the new user's 100 recycle points, a point a tap: past level 2's 24 exp (growth type 1).
-			var training = Object.FindObjectOfType<CardTrainingDataView>();
-			for (int i = 0; i < 30; i++) { Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(training, "maxButton")); PlayerLoop.RunFrames(20); }
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(training, "decideButton"));
+			for (int i = 0; i < 30; i++) { Player.Host.Tap(RunningGame.Buttons(detail)["＋"]); PlayerLoop.RunFrames(20); }
+			Player.Host.Tap(RunningGame.Buttons(detail)["決定"]);
 			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("nowLevelText") == "2/50", 600));
 
 			Assert.Equal("70pt", RunningGame.TextOf("nowPointText"));

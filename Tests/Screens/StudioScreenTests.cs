@@ -130,7 +130,7 @@ public class StudioScreenTests
 			TapField(studio, "btnShopInRoomEdit");
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureShopView>().Length == 1, 600));
 			TapField(Object.FindObjectsOfType<StudioFurnitureShopView>().Single(), "exchangeButton");
-			TapField(TopModal<StudioFurnitureExchangeModalConroller>(), "decideButton");
+			ExchangeOne(TopModal<StudioFurnitureExchangeModalConroller>());
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is PresentReciveModalController, 1200));
 			PlayerLoop.RunFrames(30);
 			Assert.Equal("アイテムを交換しました！", RunningGame.TextOf("txtTitle"));
@@ -144,6 +144,19 @@ public class StudioScreenTests
 			var table = Object.FindObjectsOfType<StudioFurnitureView>().Single(v => ((MstStudioFurnitureData)Field(v, "furniture")).itemId == 10000102);
 			Assert.Equal("2", ((Text)Field(Field(table, "itemView"), "txtItemCount")).text);
 		});
+	}
+
+	/// <summary>The exchange's count stepped by its buttons' labels, up to two tables (as many as the 100 points buy: 20 left) and back to one (60 left), then exchanged (はい).</summary>
+	static void ExchangeOne(StudioFurnitureExchangeModalConroller exchange)
+	{
+		foreach (var (button, count, left) in new[] { ("＋", "2", "20"), ("－", "1", "60") })
+		{
+			RunningGame.TapLater(RunningGame.Buttons(exchange)[button]);
+			PlayerLoop.RunFrames(10);
+			Assert.Equal((count, left), (((Text)Field(exchange, "txtExchangeItemNum")).text, ((Text)Field(exchange, "txtAfterItemNum")).text));
+		}
+		RunningGame.TapLater(RunningGame.Buttons(exchange)["はい"]);
+		PlayerLoop.RunFrames(10);
 	}
 
 	/// <summary>Opens the character choice by a button of the studio, taps the character's icon (chosen or not) and decides.</summary>

@@ -237,13 +237,12 @@ public class TalentScreenTests
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
 			var detail = OpenCardDetail(1010101);
-			Player.Host.Tap((Component)Field(detail, "btnFashionable"));
+			Player.Host.Tap(RunningGame.Buttons(detail)["オシャレ"]);
 			PlayerLoop.RunFrames(10);
-			var luck = Object.FindObjectOfType<CardFashionableDataView>();
 			Assert.Equal("0/10", RunningGame.TextOf("txtNowFashionable"));
-			foreach (var button in new[] { "btnMax", "btnMax", "decideButton" })
+			foreach (var button in new[] { "＋", "＋", "決定" })
 			{
-				Player.Host.Tap((Component)Field(luck, button));
+				Player.Host.Tap(RunningGame.Buttons(detail)[button]);
 				PlayerLoop.RunFrames(30);
 			}
 			PlayerLoop.RunFrames(120);
@@ -254,7 +253,7 @@ public class TalentScreenTests
 			// Another card's luck tab (1020101, its own luck item in m_card) shows its luck.
 			RunningGame.Open("TALENT_TOP");
 			detail = OpenCardDetail(1020101);
-			Player.Host.Tap((Component)Field(detail, "btnFashionable"));
+			Player.Host.Tap(RunningGame.Buttons(detail)["オシャレ"]);
 			PlayerLoop.RunFrames(10);
 			Assert.Equal("0/10", RunningGame.TextOf("txtNowFashionable"));
 		});

@@ -21,6 +21,8 @@ namespace Player
 			PrefabParts["HistoryListDataView.btnFriendButton"] = new[] { typeof(Image) };
 			PrefabParts["AppHeaderController.gmoBack"] = new[] { typeof(ButtonComponent) };
 			PrefabParts["Glitter"] = new[] { typeof(GlitterView) };
+			// The sharing modal's count buttons, labelled on the prefab (the class sets them up by a handler, which names none): one more, one less, as many as can be given.
+			foreach (var (field, label) in new[] { ("btnPlus", "＋"), ("btnMinus", "－"), ("btnMax", "MAX") }) PrefabButtons.Add(("Prefabs/Modal/Commu/HandoutCheckModal", field, label));
 			EachFrame.Add(() =>
 			{
 				foreach (var glitter in UnityEngine.Object.FindObjectsOfType<GlitterView>())

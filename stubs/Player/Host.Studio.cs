@@ -38,6 +38,8 @@ namespace Player
 			PrefabValues.Add(("Prefabs/Studio/Parts/Object/StudioItemImg_FloorTable", "_isPlacableOn", true));
 			// The studio shop's exchange modal holds its controller (named StudioFurnitureExchangeModalConroller); the modal shown for what was exchanged is the present modal's controller.
 			PrefabParts["StudioFurnitureExchangeModal"] = new[] { typeof(StudioFurnitureExchangeModalConroller) };
+			// Its count's step buttons, labelled on the prefab (the class sets them up by a handler, which names none), as the item exchange's.
+			PrefabButtons.AddRange(new[] { ("Prefabs/Modal/Studio/StudioFurnitureExchangeModal", "maxButton", "＋"), ("Prefabs/Modal/Studio/StudioFurnitureExchangeModal", "minButton", "－") });
 			PrefabParts["StudioGetInteriorModal"] = new[] { typeof(PresentReciveModalController) };
 			// The studio set list's capture (the set's icon) is a prefab of its own that the list instantiates, not a part of the list; its camera renders into a texture the capture reads.
 			var setList = Resources.Load<GameObject>("Prefabs/Modal/Studio/StudioFurnitureSetModal").GetComponent<StudioFurnitureSetModalController>();

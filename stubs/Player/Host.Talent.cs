@@ -22,7 +22,9 @@ namespace Player
 			PrefabArrays.Add(("Prefabs/Card/CardCostumeChangeButton", "gmoButtonTextList", 3));
 			PrefabParts["sd_chara_c03_0001"] = new[] { typeof(SDCharaView) };
 			PrefabParts["sd_chara_c03_0002"] = new[] { typeof(SDCharaView) };
-			foreach (var button in new[] { "decideButton", "btnMax", "btnMin" }) PrefabDeepParts.Add(("Prefabs/Panel/TALENT/TalentCardDetailPanelController", "dataview.fashionableView." + button));
+			foreach (var button in new[] { "fashionableView.decideButton", "fashionableView.btnMax", "fashionableView.btnMin", "trainingView.maxButton", "trainingView.minButton" }) PrefabDeepParts.Add(("Prefabs/Panel/TALENT/TalentCardDetailPanelController", "dataview." + button));
+			// The card detail's tabs and its training and luck views' decide and step buttons, labelled on the prefab (their classes set the tabs up by a handler, which names none, and the decide buttons by m_text Apartment 0, "").
+			foreach (var (field, label) in new[] { ("btnDetails", "詳細"), ("btnFashionable", "オシャレ"), ("btnTraining", "育成"), ("btnGrowthBoad", "ツキノボード"), ("profileButton", "プロフィール"), ("dataview.trainingView.decideButton", "決定"), ("dataview.trainingView.maxButton", "＋"), ("dataview.trainingView.minButton", "－"), ("dataview.fashionableView.decideButton", "決定"), ("dataview.fashionableView.btnMax", "＋"), ("dataview.fashionableView.btnMin", "－") }) PrefabButtons.Add(("Prefabs/Panel/TALENT/TalentCardDetailPanelController", field, label));
 			PrefabValues.Add(("Prefabs/Talent/Parts/ReleaseBoardItemView", "releaseItemId", 401001));
 			// The buttons labelled on the prefabs (their classes set them up by a handler, which names none): the release check's release for items and for jewels, the board list row's move and release.
 			foreach (var (prefab, field, label) in new[] { ("Prefabs/Modal/Talent/GrowthBoardReleaseCheckModal", "decideButton", "アイテムで解放"), ("Prefabs/Modal/Talent/GrowthBoardReleaseCheckModal", "stoneButton", "ジュエルで解放"), ("Prefabs/Talent/Parts/ReleaseBoardItemView", "btnMove", "移動"), ("Prefabs/Talent/Parts/ReleaseBoardItemView", "btnRelease", "解放") }) PrefabButtons.Add((prefab, field, label));
