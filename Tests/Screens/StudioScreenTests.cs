@@ -129,7 +129,7 @@ public class StudioScreenTests
 			// The studio's shop lists the recycle shop's studio items: the round table (m_shop_recycle 2) for 40 of the new user's 100 recycle points.
 			TapField(studio, "btnShopInRoomEdit");
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureShopView>().Length == 1, 600));
-			TapField(Object.FindObjectsOfType<StudioFurnitureShopView>().Single(), "exchangeButton");
+			RunningGame.TapLater(RunningGame.Buttons(Object.FindObjectsOfType<StudioFurnitureShopView>().Single())["交換"]);
 			ExchangeOne(TopModal<StudioFurnitureExchangeModalConroller>());
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is PresentReciveModalController, 1200));
 			PlayerLoop.RunFrames(30);
@@ -190,7 +190,8 @@ public class StudioScreenTests
 		var studio = RoomEdit(fromApartment);
 		TapField(studio, "btnFurnitureStorage");
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureView>().Length == 2, 600));
-		TapField(Object.FindObjectsOfType<StudioFurnitureView>().Single(v => ((MstStudioFurnitureData)Field(v, "furniture")).itemId == 10000101), "btnDecide");
+		RunningGame.TapLater(RunningGame.Buttons(Object.FindObjectsOfType<StudioFurnitureView>().Single(v => ((MstStudioFurnitureData)Field(v, "furniture")).itemId == 10000101))["決定"]);
+		PlayerLoop.RunFrames(10);
 		Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "10000101@5,2", 600));
 		TapField(Field(studio, "studioEditRoom"), "btnEditDecide");
 		return studio;

@@ -41,6 +41,10 @@ namespace Player
 			// Its count's step buttons, labelled on the prefab (the class sets them up by a handler, which names none), as the item exchange's.
 			PrefabButtons.AddRange(new[] { ("Prefabs/Modal/Studio/StudioFurnitureExchangeModal", "maxButton", "＋"), ("Prefabs/Modal/Studio/StudioFurnitureExchangeModal", "minButton", "－") });
 			PrefabParts["StudioGetInteriorModal"] = new[] { typeof(PresentReciveModalController) };
+			// The furniture shop's and storage's tabs (background, floor, wall, ceiling) and their rows' buttons (the shop's trial and exchange, the storage's place and place more), labelled on the prefabs (their classes set them up by a handler, which names none).
+			foreach (var modal in new[] { "StudioFurnitureShopModal", "StudioFurnitureStorageModal" })
+				foreach (var (field, label) in new[] { ("bgTabButton", "背景"), ("floorTabButton", "床"), ("wallTabButton", "壁"), ("ceilingTabButton", "天井") }) PrefabButtons.Add(("Prefabs/Modal/Studio/" + modal, field, label));
+			foreach (var (row, field, label) in new[] { ("StudioFurnitureShopView", "trialButton", "お試し"), ("StudioFurnitureShopView", "exchangeButton", "交換"), ("StudioFurnitureView", "btnDecide", "決定"), ("StudioFurnitureView", "btnContinuity", "続けて選択") }) PrefabButtons.Add(("Prefabs/Studio/Parts/" + row, field, label));
 			// The studio set list's capture (the set's icon) is a prefab of its own that the list instantiates, not a part of the list; its camera renders into a texture the capture reads.
 			var setList = Resources.Load<GameObject>("Prefabs/Modal/Studio/StudioFurnitureSetModal").GetComponent<StudioFurnitureSetModalController>();
 			var captureField = FieldOf(typeof(StudioFurnitureSetModalController), "capturePrefab");
