@@ -129,8 +129,8 @@ public class StudioScreenTests
 			// The studio's shop lists the recycle shop's studio items: the round table (m_shop_recycle 2) for 40 of the new user's 100 recycle points.
 			TapField(studio, "btnShopInRoomEdit");
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureShopView>().Length == 1, 600));
-			TapField(Object.FindObjectsOfType<StudioFurnitureShopView>().Single(), "exchangeButton");
-			TapField(TopModal<StudioFurnitureExchangeModalConroller>(), "decideButton");
+			RunningGame.TapLater(RunningGame.Buttons(Object.FindObjectsOfType<StudioFurnitureShopView>().Single())["交換"]);
+			ExchangeOne(TopModal<StudioFurnitureExchangeModalConroller>());
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is PresentReciveModalController, 1200));
 			PlayerLoop.RunFrames(30);
 			Assert.Equal("アイテムを交換しました！", RunningGame.TextOf("txtTitle"));
@@ -144,6 +144,19 @@ public class StudioScreenTests
 			var table = Object.FindObjectsOfType<StudioFurnitureView>().Single(v => ((MstStudioFurnitureData)Field(v, "furniture")).itemId == 10000102);
 			Assert.Equal("2", ((Text)Field(Field(table, "itemView"), "txtItemCount")).text);
 		});
+	}
+
+	/// <summary>The exchange's count stepped by its buttons' labels, up to two tables (as many as the 100 points buy: 20 left) and back to one (60 left), then exchanged (はい).</summary>
+	static void ExchangeOne(StudioFurnitureExchangeModalConroller exchange)
+	{
+		foreach (var (button, count, left) in new[] { ("＋", "2", "20"), ("－", "1", "60") })
+		{
+			RunningGame.TapLater(RunningGame.Buttons(exchange)[button]);
+			PlayerLoop.RunFrames(10);
+			Assert.Equal((count, left), (((Text)Field(exchange, "txtExchangeItemNum")).text, ((Text)Field(exchange, "txtAfterItemNum")).text));
+		}
+		RunningGame.TapLater(RunningGame.Buttons(exchange)["はい"]);
+		PlayerLoop.RunFrames(10);
 	}
 
 	/// <summary>Opens the character choice by a button of the studio, taps the character's icon (chosen or not) and decides.</summary>
@@ -177,7 +190,8 @@ public class StudioScreenTests
 		var studio = RoomEdit(fromApartment);
 		TapField(studio, "btnFurnitureStorage");
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureView>().Length == 2, 600));
-		TapField(Object.FindObjectsOfType<StudioFurnitureView>().Single(v => ((MstStudioFurnitureData)Field(v, "furniture")).itemId == 10000101), "btnDecide");
+		RunningGame.TapLater(RunningGame.Buttons(Object.FindObjectsOfType<StudioFurnitureView>().Single(v => ((MstStudioFurnitureData)Field(v, "furniture")).itemId == 10000101))["決定"]);
+		PlayerLoop.RunFrames(10);
 		Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "10000101@5,2", 600));
 		TapField(Field(studio, "studioEditRoom"), "btnEditDecide");
 		return studio;
