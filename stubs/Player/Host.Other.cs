@@ -1,6 +1,7 @@
 // The host's parts of the other menu's prefabs: what the real prefabs hold that a blank placeholder
 // lacks (the input modals' controllers and their input fields, the option page's toggles and links, the live's settings
-// views' spec toggles, sliders' links and notes speed's steps (OPTION's live tab, the live's and the run game's option modals), the title views'
+// views' spec toggles, note SE types, sliders' links, notes speed's steps and buttons' labels (OPTION's live tab, the live's and
+// the run game's option modals), the title views'
 // images, the notice and help lists' rows and the notices' tabs, the friend action's row, the birthday's drums, a debug
 // build's debug menu in the Main scene).
 using System.Linq;
@@ -112,53 +113,6 @@ namespace Player
 			}
 		}
 
-		/// <summary>A live option view's buttons and their labels (the class's names for them: its DisplayNames).</summary>
-		static readonly (string field, string label)[] LiveOptionButtons =
-		{
-			("skillEffectOn", "スキル演出ON"), ("skillEffectOff", "スキル演出OFF"),
-			("btnDispSDPet", "おとも表示"), ("btnNoSDPet", "おとも非表示"), ("btnPlayJumpSe", "跳ねノーツ音ON"), ("btnNotPlayJumpSe", "跳ねノーツ音OFF"),
-			("btnLowResulution", "低解像度"), ("btnMidResolution", "中解像度"), ("btnHighResolution", "高解像度"),
-			("btnChangeTiming", "タイミング調節"), ("btnPlayLiveSe", "SE再生"), ("btnPlayLiveSeTest", "試奏"),
-			("btnPlayLiveSePerfect", "PERFECT"), ("btnPlayLiveSeGood", "Good"), ("btnPlayLiveSeLong", "Long"),
-		};
-
-		/// <summary>The buttons both views (LiveOptionView, RungameOptionView) hold, so named.</summary>
-		static readonly (string field, string label)[] OptionViewButtons =
-		{
-			("btnPlayMusic", "music 再生"), ("btnPlayTap", "tap 再生"), ("btnReset", "デフォルトに戻す"), ("btnHighSD", "通常SD"), ("btnLowSD", "軽量SD"),
-		};
-
-		/// <summary>The run game's view's own: its fever effect on / off.</summary>
-		static readonly (string field, string label)[] RungameOptionButtons = { ("btnFeverDirectionOn", "フィーバー演出ON"), ("btnFeverDirectionOff", "フィーバー演出OFF") };
-
-		/// <summary>The note SE types (m_define live_se_count: 4), a toggle each in notesSeGroup named by its type (LiveOptionView parses the name), 0 on as the prefab holds it.</summary>
-		static readonly string[] NotesSeTypes = { "0", "1", "2", "3" };
-
-
-		/// <summary>A live option view's buttons that sit on its toggles, as the prefab holds them: each note SE type's button (btnSeList, under the SE list's root, labelled SE1.. as its file's number) on its toggle, so that a tap turns the toggle on before the button calls OnNotesSeChange, which reads it; each spec button (which calls nothing) on the spec toggle of its name.</summary>
-		static void LinkLiveOptionButtons()
-		{
-			foreach (var (prefab, field, spec) in LiveOptionViews.Where(v => v.spec))
-			{
-				var view = (Component)Field(Resources.Load<GameObject>(prefab).GetComponent<PrefabBehaviour>(), field);
-				if (((ButtonComponent[])Field(view, "btnSeList"))?.Length > 0) continue;
-				var group = (Component)Field(view, "notesSeGroup");
-				group.transform.SetParent(((GameObject)Field(view, "gmoSeListRoot")).transform, false);
-				var toggles = group.GetComponentsInChildren<Toggle>(true);
-				foreach (var toggle in toggles)
-				{
-					FieldOf(typeof(Toggle), "m_IsOn").SetValue(toggle, toggle.name == NotesSeTypes[0]);
-					Label(toggle, "SE" + (int.Parse(toggle.name) + 1));
-				}
-				FieldOf(view.GetType(), "btnSeList").SetValue(view, toggles.Select(t => t.gameObject.AddComponent<ButtonComponent>()).ToArray());
-				foreach (var (name, button) in new[] { ("Lowest", "btnLowestSpec"), ("Low", "btnLoweSpec"), ("High", "btnHighSpec") })
-				{
-					var toggle = ((Component)Field(view, "specGroup")).transform.Find(name);
-					if (toggle != null) FieldOf(view.GetType(), button).SetValue(view, toggle.gameObject.AddComponent<ButtonComponent>());
-				}
-			}
-		}
-
 		static Component linkedOptionPage;
 
 		/// <summary>The option page's links, as the prefab holds them: each toggle of its groups (labelled by its name: a text speed, ON or OFF) and each slider calls its view's handler when it changes.</summary>
@@ -242,6 +196,52 @@ namespace Player
 						toggle.onValueChanged.AddPersistentListener(view, "OnSpecChange");
 					}
 				foreach (var (slider, handler) in LiveOptionSliders) ((Slider)Field(view, slider)).onValueChanged.AddPersistentListener(view, handler);
+			}
+		}
+
+		/// <summary>A live option view's buttons and their labels (the class's names for them: its DisplayNames).</summary>
+		static readonly (string field, string label)[] LiveOptionButtons =
+		{
+			("skillEffectOn", "スキル演出ON"), ("skillEffectOff", "スキル演出OFF"),
+			("btnDispSDPet", "おとも表示"), ("btnNoSDPet", "おとも非表示"), ("btnPlayJumpSe", "跳ねノーツ音ON"), ("btnNotPlayJumpSe", "跳ねノーツ音OFF"),
+			("btnLowResulution", "低解像度"), ("btnMidResolution", "中解像度"), ("btnHighResolution", "高解像度"),
+			("btnChangeTiming", "タイミング調節"), ("btnPlayLiveSe", "SE再生"), ("btnPlayLiveSeTest", "試奏"),
+			("btnPlayLiveSePerfect", "PERFECT"), ("btnPlayLiveSeGood", "Good"), ("btnPlayLiveSeLong", "Long"),
+		};
+
+		/// <summary>The buttons both views (LiveOptionView, RungameOptionView) hold, so named.</summary>
+		static readonly (string field, string label)[] OptionViewButtons =
+		{
+			("btnPlayMusic", "music 再生"), ("btnPlayTap", "tap 再生"), ("btnReset", "デフォルトに戻す"), ("btnHighSD", "通常SD"), ("btnLowSD", "軽量SD"),
+		};
+
+		/// <summary>The run game's view's own: its fever effect on / off.</summary>
+		static readonly (string field, string label)[] RungameOptionButtons = { ("btnFeverDirectionOn", "フィーバー演出ON"), ("btnFeverDirectionOff", "フィーバー演出OFF") };
+
+		/// <summary>The note SE types (m_define live_se_count: 4), a toggle each in notesSeGroup named by its type (LiveOptionView parses the name), 0 on as the prefab holds it.</summary>
+		static readonly string[] NotesSeTypes = { "0", "1", "2", "3" };
+
+		/// <summary>A live option view's buttons that sit on its toggles, as the prefab holds them: each note SE type's button (btnSeList, under the SE list's root, labelled SE1.. as its file's number) on its toggle, so that a tap turns the toggle on before the button calls OnNotesSeChange, which reads it; each spec button (which calls nothing) on the spec toggle of its name.</summary>
+		static void LinkLiveOptionButtons()
+		{
+			foreach (var (prefab, field, spec) in LiveOptionViews.Where(v => v.spec))
+			{
+				var view = (Component)Field(Resources.Load<GameObject>(prefab).GetComponent<PrefabBehaviour>(), field);
+				if (((ButtonComponent[])Field(view, "btnSeList"))?.Length > 0) continue;
+				var group = (Component)Field(view, "notesSeGroup");
+				group.transform.SetParent(((GameObject)Field(view, "gmoSeListRoot")).transform, false);
+				var toggles = group.GetComponentsInChildren<Toggle>(true);
+				foreach (var toggle in toggles)
+				{
+					FieldOf(typeof(Toggle), "m_IsOn").SetValue(toggle, toggle.name == NotesSeTypes[0]);
+					Label(toggle, "SE" + (int.Parse(toggle.name) + 1));
+				}
+				FieldOf(view.GetType(), "btnSeList").SetValue(view, toggles.Select(t => t.gameObject.AddComponent<ButtonComponent>()).ToArray());
+				foreach (var (name, button) in new[] { ("Lowest", "btnLowestSpec"), ("Low", "btnLoweSpec"), ("High", "btnHighSpec") })
+				{
+					var toggle = ((Component)Field(view, "specGroup")).transform.Find(name);
+					if (toggle != null) FieldOf(view.GetType(), button).SetValue(view, toggle.gameObject.AddComponent<ButtonComponent>());
+				}
 			}
 		}
 	}
