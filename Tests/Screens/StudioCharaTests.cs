@@ -21,7 +21,8 @@ public class StudioCharaTests
 			var user = server.FindUser(LoginManager.GetUuid());
 			var studio = RunningGame.Open("STUDIO_TOP");
 			PlayerLoop.RunFrames(60);
-			TapField(studio, "btnChara");
+			RunningGame.TapLater(RunningGame.Buttons(studio)["キャラクター"]);
+			PlayerLoop.RunFrames(10);
 			var select = TopModal<StudioCharaSelectModalController>();
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioCharaIconView>().Length == 3, 300));
 			TapField(Object.FindObjectsOfType<StudioCharaIconView>().Single(v => ((MstCharaData)Field(v, "mCharaData")).charaId == 1), "btnSelect");

@@ -74,7 +74,7 @@ public class StudioScreenTests
 			Assert.Equal(10000101, server.FindUser(LoginManager.GetUuid()).studioSets[1].pieces.Single().itemId);
 			RunningGame.TapLater(RunningGame.Buttons(TopModal<StudioFurnitureSetModalController>())["閉じる"]);
 			PlayerLoop.RunFrames(10);
-			TapField(studio, "btnRemoveAll");
+			TapLabel(studio, "全部片付ける");
 			TapField(TopModal<ButtonStandardModalController>(), "decideButton");
 			Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "", 300));
 
@@ -94,12 +94,12 @@ public class StudioScreenTests
 			var studio = RunningGame.Open("STUDIO_TOP");
 			PlayerLoop.RunFrames(60);
 			// The new user's first character chosen to stand in the studio (studio/chara/edit/member keeps it, in its uniform).
-			ToggleChara(studio, "btnChara", 1);
+			ToggleChara(studio, "キャラクター", 1);
 			Assert.True(PlayerLoop.RunUntil(() => StudioCharas() == "1" && user.studioCharas.charas.Count == 1, 600));
 			Assert.Equal((1, 101), (user.studioCharas.charas[0].chara, user.studioCharas.charas[0].costume));
 
 			// In the photo mode, registered as the first character set, then taken out of the studio.
-			TapField(studio, "btnPhotoMode");
+			TapLabel(studio, "撮影");
 			Assert.True(PlayerLoop.RunUntil(() => Field(studio, "studioState").ToString() == "PHOTO", 300));
 			PlayerLoop.RunFrames(60);
 			TapField(CharaSetView(studio, 1), "btnSaveSet");
@@ -108,7 +108,7 @@ public class StudioScreenTests
 			Assert.Equal(1, user.studioCharaSets[1].charas.Single().chara);
 			RunningGame.TapLater(RunningGame.Buttons(TopModal<StudioCharaSetModalController>())["閉じる"]);
 			PlayerLoop.RunFrames(10);
-			ToggleChara(studio, "btnCharaSelect", 1);
+			ToggleChara(studio, "キャラクター", 1);
 			Assert.True(PlayerLoop.RunUntil(() => StudioCharas() == "" && user.studioCharas.charas.Count == 0, 600));
 
 			// The set loaded (studio/chara/set/load): the character stands in the studio again.
@@ -126,8 +126,9 @@ public class StudioScreenTests
 		{
 			var user = server.FindUser(LoginManager.GetUuid());
 			var studio = RoomEdit();
+			OnlyTheRoomEditsButtonsShow(studio);
 			// The studio's shop lists the recycle shop's studio items: the round table (m_shop_recycle 2) for 40 of the new user's 100 recycle points.
-			TapField(studio, "btnShopInRoomEdit");
+			TapLabel(studio, "ショップ");
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureShopView>().Length == 1, 600));
 			RunningGame.TapLater(RunningGame.Buttons(Object.FindObjectsOfType<StudioFurnitureShopView>().Single())["交換"]);
 			ExchangeOne(TopModal<StudioFurnitureExchangeModalConroller>());
@@ -139,11 +140,25 @@ public class StudioScreenTests
 			// The storage lists the two tables held.
 			TapField(AppMgrs.modal.currentModalCtrl.Last(), "cancelButton");
 			PlayerLoop.RunFrames(60);
-			TapField(studio, "btnFurnitureStorage");
+			TapLabel(studio, "倉庫");
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureView>().Length == 2, 600));
 			var table = Object.FindObjectsOfType<StudioFurnitureView>().Single(v => ((MstStudioFurnitureData)Field(v, "furniture")).itemId == 10000102);
 			Assert.Equal("2", ((Text)Field(Field(table, "itemView"), "txtItemCount")).text);
 		});
+	}
+
+	/// <summary>In the room edit its own buttons show, not the top's, the photo mode's or the visit's.</summary>
+	static void OnlyTheRoomEditsButtonsShow(PanelController studio)
+	{
+		Assert.True(((Component)Field(studio, "btnFurnitureStorage")).gameObject.activeInHierarchy);
+		Assert.DoesNotContain(new[] { "btnRoomChange", "btnPhotoMode", "btnShop", "btnPhoto", "btnCharaSelect", "btnLike", "btnBackMyRoom" }, f => ((Component)Field(studio, f)).gameObject.activeInHierarchy);
+	}
+
+	/// <summary>Taps the studio's button a player sees under that label.</summary>
+	static void TapLabel(PanelController studio, string label)
+	{
+		RunningGame.TapLater(RunningGame.Buttons(studio)[label]);
+		PlayerLoop.RunFrames(10);
 	}
 
 	/// <summary>The exchange's count stepped by its buttons' labels, up to two tables (as many as the 100 points buy: 20 left) and back to one (60 left), then exchanged (はい).</summary>
@@ -159,10 +174,10 @@ public class StudioScreenTests
 		PlayerLoop.RunFrames(10);
 	}
 
-	/// <summary>Opens the character choice by a button of the studio, taps the character's icon (chosen or not) and decides.</summary>
-	static void ToggleChara(PanelController studio, string button, int charaId)
+	/// <summary>Opens the character choice by a button of the studio (its label), taps the character's icon (chosen or not) and decides.</summary>
+	static void ToggleChara(PanelController studio, string label, int charaId)
 	{
-		TapField(studio, button);
+		TapLabel(studio, label);
 		var modal = TopModal<StudioCharaSelectModalController>();
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioCharaIconView>().Length == 3, 300));
 		TapField(Object.FindObjectsOfType<StudioCharaIconView>().Single(v => ((MstCharaData)Field(v, "mCharaData")).charaId == charaId), "btnSelect");
@@ -178,7 +193,7 @@ public class StudioScreenTests
 	/// <summary>Opens the character set list of the photo mode and takes a set's row.</summary>
 	static StudioCharaSetView CharaSetView(PanelController studio, int setNo)
 	{
-		TapField(studio, "btnLoadCharaSetting");
+		TapLabel(studio, "キャラセット");
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioCharaSetView>().Length == 3, 600));
 		PlayerLoop.RunFrames(30);
 		return Object.FindObjectsOfType<StudioCharaSetView>().Single(v => ((StudioCharaSetView.Data)Field(v, "charaSetData")).setNo == setNo);
@@ -188,7 +203,7 @@ public class StudioScreenTests
 	static PanelController PlaceTheChair(bool fromApartment = false)
 	{
 		var studio = RoomEdit(fromApartment);
-		TapField(studio, "btnFurnitureStorage");
+		TapLabel(studio, "倉庫");
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureView>().Length == 2, 600));
 		RunningGame.TapLater(RunningGame.Buttons(Object.FindObjectsOfType<StudioFurnitureView>().Single(v => ((MstStudioFurnitureData)Field(v, "furniture")).itemId == 10000101))["決定"]);
 		PlayerLoop.RunFrames(10);
@@ -207,7 +222,7 @@ public class StudioScreenTests
 		}
 		var studio = fromApartment ? Syrobex.PageManager.Instance.currentPanelCtrl : RunningGame.Open("STUDIO_TOP");
 		PlayerLoop.RunFrames(60);
-		TapField(studio, "btnRoomChange");
+		TapLabel(studio, "ルーム変更");
 		Assert.True(PlayerLoop.RunUntil(() => Field(studio, "studioState").ToString() == "ROOM_EDIT", 300));
 		PlayerLoop.RunFrames(60);
 		return studio;
@@ -216,7 +231,7 @@ public class StudioScreenTests
 	/// <summary>Opens the studio set list from the room edit and takes a set's row.</summary>
 	static StudioFurnitureSetView SetView(PanelController studio, int setNo)
 	{
-		TapField(studio, "btnStudioSet");
+		TapLabel(studio, "スタジオセット");
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureSetView>().Length == 3, 600));
 		PlayerLoop.RunFrames(30);
 		return Object.FindObjectsOfType<StudioFurnitureSetView>().Single(v => ((UserStudioFurniture)Field(v, "furnitureSetData")).furnitureSetId == setNo);

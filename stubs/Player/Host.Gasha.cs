@@ -113,7 +113,7 @@ namespace Player
 			EachFrame.Add(() =>
 			{
 				var view = Resources.Load<GameObject>(prefab).GetComponent<T>();
-				var box = ((GameObject)Field(view, holder)).transform;
+				var box = Field(view, holder) is GameObject holderObject ? holderObject.transform : ((Component)Field(view, holder)).transform;
 				foreach (var part in parts)
 				{
 					var child = Field(view, part) is GameObject go ? go.transform : ((Component)Field(view, part)).transform;

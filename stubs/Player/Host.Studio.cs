@@ -10,6 +10,8 @@
 // the present modal's controller. DragPiece drags a piece of the studio with a finger (pressed where
 // it stands on screen, moved until the piece, drawn aside of the finger, stands at the place, lifted),
 // as the studio's pieces take it (pointer down, drags, pointer up).
+// The studio page's buttons stand in the containers of the modes the code shows them in, labelled
+// by the page's words (issue 58).
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -45,6 +47,18 @@ namespace Player
 			foreach (var modal in new[] { "StudioFurnitureShopModal", "StudioFurnitureStorageModal" })
 				foreach (var (field, label) in new[] { ("bgTabButton", "背景"), ("floorTabButton", "床"), ("wallTabButton", "壁"), ("ceilingTabButton", "天井") }) PrefabButtons.Add(("Prefabs/Modal/Studio/" + modal, field, label));
 			foreach (var (row, field, label) in new[] { ("StudioFurnitureShopView", "trialButton", "お試し"), ("StudioFurnitureShopView", "exchangeButton", "交換"), ("StudioFurnitureView", "btnDecide", "決定"), ("StudioFurnitureView", "btnContinuity", "続けて選択") }) PrefabButtons.Add(("Prefabs/Studio/Parts/" + row, field, label));
+			// The studio page's buttons in the container of the mode the code shows them in (the code shows and hides the containers, transion*): the photo mode's and the room edit's (their headers and Start*), the visit's (its header; its badge is the visit screen's), the top's menu (the mode switches, the top's character, shop and help, whose other modes have their own, the top menu's like history with its badge, the top's visits) in the normal UI. btnUIRemove stays on the page (the room edit shows and hides it, and the visit keeps its UI toggle).
+			const string studio = "Prefabs/Panel/STUDIO/StudioPanelController";
+			Inside<StudioPanelController>(studio, "transionPhoto", "btnCharaSelect", "btnMotionChangeAll", "btnTimingSet", "btnLoadCharaSetting", "btnLoadMotionList", "btnPhotoHelp", "btnPhoto");
+			Inside<StudioPanelController>(studio, "transionRoomEdit", "btnFurnitureStorage", "btnShopInRoomEdit", "btnRemoveAll", "btnStudioSet", "btnRoomEditHelp");
+			Inside<StudioPanelController>(studio, "transionVisitOther", "visitUserView", "btnLike", "btnHistoryVisit", "gmoGoodCntBadgeVisit", "txtNewGoodCntVisit", "btnRandomVisit", "btnFriendVisit", "btnIdSearchVisit", "btnFriendDetail", "txtFriendRequest", "btnBackMyRoom");
+			Inside<StudioPanelController>(studio, "transionNormalUI", "btnRoomChange", "btnPhotoMode", "btnChara", "btnShop", "btnHelp", "btnLikeHistory", "gmoGoodCntBadge", "txtNewGoodCnt", "btnTopRandomVisit", "btnTopFriendList", "btnVisitIdSearch");
+			// Their labels: the page's words (m_text Studio 1100-1304), else their DisplayNames (the top's visit, shop and like history buttons by those of the visit's and the room edit's that call the same handler; the help by the helps' common word).
+			foreach (var (field, label) in new[] { ("btnChara", "キャラクター"), ("btnRoomChange", "ルーム変更"), ("btnPhotoMode", "撮影"), ("btnShop", "ショップ"), ("btnHelp", "ヘルプ"), ("btnLikeHistory", "いいね履歴"), ("btnTopRandomVisit", "ランダム訪問"), ("btnTopFriendList", "フレンド訪問"), ("btnVisitIdSearch", "ID検索"),
+				("btnFurnitureStorage", "倉庫"), ("btnShopInRoomEdit", "ショップ"), ("btnRemoveAll", "全部片付ける"), ("btnStudioSet", "スタジオセット"), ("btnRoomEditHelp", "模様替えヘルプ"),
+				("btnCharaSelect", "キャラクター"), ("btnMotionChangeAll", "全員モーション"), ("btnTimingSet", "タイミング"), ("btnPhoto", "シャッター"), ("btnLoadCharaSetting", "キャラセット"), ("btnLoadMotionList", "モーション一覧"), ("btnPhotoHelp", "撮影モードヘルプ"),
+				("btnLike", "いいね"), ("btnHistoryVisit", "いいね履歴"), ("btnRandomVisit", "ランダム訪問"), ("btnFriendVisit", "フレンド訪問"), ("btnIdSearchVisit", "ID検索"), ("btnFriendDetail", "フレンド詳細"), ("btnBackMyRoom", "戻る") })
+				PrefabButtons.Add((studio, field, label));
 			// The studio set list's capture (the set's icon) is a prefab of its own that the list instantiates, not a part of the list; its camera renders into a texture the capture reads.
 			var setList = Resources.Load<GameObject>("Prefabs/Modal/Studio/StudioFurnitureSetModal").GetComponent<StudioFurnitureSetModalController>();
 			var captureField = FieldOf(typeof(StudioFurnitureSetModalController), "capturePrefab");
