@@ -74,7 +74,7 @@ public class StudioScreenTests
 			Assert.Equal(10000101, server.FindUser(LoginManager.GetUuid()).studioSets[1].pieces.Single().itemId);
 			RunningGame.TapLater(RunningGame.Buttons(TopModal<StudioFurnitureSetModalController>())["閉じる"]);
 			PlayerLoop.RunFrames(10);
-			TapLabel(studio, "全部片付ける");
+			RunningGame.TapLabel(studio, "全部片付ける");
 			TapField(TopModal<ButtonStandardModalController>(), "decideButton");
 			Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "", 300));
 
@@ -99,7 +99,7 @@ public class StudioScreenTests
 			Assert.Equal((1, 101), (user.studioCharas.charas[0].chara, user.studioCharas.charas[0].costume));
 
 			// In the photo mode, registered as the first character set, then taken out of the studio.
-			TapLabel(studio, "撮影");
+			RunningGame.TapLabel(studio, "撮影");
 			Assert.True(PlayerLoop.RunUntil(() => Field(studio, "studioState").ToString() == "PHOTO", 300));
 			PlayerLoop.RunFrames(60);
 			TapField(CharaSetView(studio, 1), "btnSaveSet");
@@ -128,7 +128,7 @@ public class StudioScreenTests
 			var studio = RoomEdit();
 			OnlyTheRoomEditsButtonsShow(studio);
 			// The studio's shop lists the recycle shop's studio items: the round table (m_shop_recycle 2) for 40 of the new user's 100 recycle points.
-			TapLabel(studio, "ショップ");
+			RunningGame.TapLabel(studio, "ショップ");
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureShopView>().Length == 1, 600));
 			RunningGame.TapLater(RunningGame.Buttons(Object.FindObjectsOfType<StudioFurnitureShopView>().Single())["交換"]);
 			ExchangeOne(TopModal<StudioFurnitureExchangeModalConroller>());
@@ -140,7 +140,7 @@ public class StudioScreenTests
 			// The storage lists the two tables held.
 			TapField(AppMgrs.modal.currentModalCtrl.Last(), "cancelButton");
 			PlayerLoop.RunFrames(60);
-			TapLabel(studio, "倉庫");
+			RunningGame.TapLabel(studio, "倉庫");
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureView>().Length == 2, 600));
 			var table = Object.FindObjectsOfType<StudioFurnitureView>().Single(v => ((MstStudioFurnitureData)Field(v, "furniture")).itemId == 10000102);
 			Assert.Equal("2", ((Text)Field(Field(table, "itemView"), "txtItemCount")).text);
@@ -152,13 +152,6 @@ public class StudioScreenTests
 	{
 		Assert.True(((Component)Field(studio, "btnFurnitureStorage")).gameObject.activeInHierarchy);
 		Assert.DoesNotContain(new[] { "btnRoomChange", "btnPhotoMode", "btnShop", "btnPhoto", "btnCharaSelect", "btnLike", "btnBackMyRoom" }, f => ((Component)Field(studio, f)).gameObject.activeInHierarchy);
-	}
-
-	/// <summary>Taps the studio's button a player sees under that label.</summary>
-	static void TapLabel(PanelController studio, string label)
-	{
-		RunningGame.TapLater(RunningGame.Buttons(studio)[label]);
-		PlayerLoop.RunFrames(10);
 	}
 
 	/// <summary>The exchange's count stepped by its buttons' labels, up to two tables (as many as the 100 points buy: 20 left) and back to one (60 left), then exchanged (はい).</summary>
@@ -177,7 +170,7 @@ public class StudioScreenTests
 	/// <summary>Opens the character choice by a button of the studio (its label), taps the character's icon (chosen or not) and decides.</summary>
 	static void ToggleChara(PanelController studio, string label, int charaId)
 	{
-		TapLabel(studio, label);
+		RunningGame.TapLabel(studio, label);
 		var modal = TopModal<StudioCharaSelectModalController>();
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioCharaIconView>().Length == 3, 300));
 		TapField(Object.FindObjectsOfType<StudioCharaIconView>().Single(v => ((MstCharaData)Field(v, "mCharaData")).charaId == charaId), "btnSelect");
@@ -193,7 +186,7 @@ public class StudioScreenTests
 	/// <summary>Opens the character set list of the photo mode and takes a set's row.</summary>
 	static StudioCharaSetView CharaSetView(PanelController studio, int setNo)
 	{
-		TapLabel(studio, "キャラセット");
+		RunningGame.TapLabel(studio, "キャラセット");
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioCharaSetView>().Length == 3, 600));
 		PlayerLoop.RunFrames(30);
 		return Object.FindObjectsOfType<StudioCharaSetView>().Single(v => ((StudioCharaSetView.Data)Field(v, "charaSetData")).setNo == setNo);
@@ -203,7 +196,7 @@ public class StudioScreenTests
 	static PanelController PlaceTheChair(bool fromApartment = false)
 	{
 		var studio = RoomEdit(fromApartment);
-		TapLabel(studio, "倉庫");
+		RunningGame.TapLabel(studio, "倉庫");
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureView>().Length == 2, 600));
 		RunningGame.TapLater(RunningGame.Buttons(Object.FindObjectsOfType<StudioFurnitureView>().Single(v => ((MstStudioFurnitureData)Field(v, "furniture")).itemId == 10000101))["決定"]);
 		PlayerLoop.RunFrames(10);
@@ -222,7 +215,7 @@ public class StudioScreenTests
 		}
 		var studio = fromApartment ? Syrobex.PageManager.Instance.currentPanelCtrl : RunningGame.Open("STUDIO_TOP");
 		PlayerLoop.RunFrames(60);
-		TapLabel(studio, "ルーム変更");
+		RunningGame.TapLabel(studio, "ルーム変更");
 		Assert.True(PlayerLoop.RunUntil(() => Field(studio, "studioState").ToString() == "ROOM_EDIT", 300));
 		PlayerLoop.RunFrames(60);
 		return studio;
@@ -231,7 +224,7 @@ public class StudioScreenTests
 	/// <summary>Opens the studio set list from the room edit and takes a set's row.</summary>
 	static StudioFurnitureSetView SetView(PanelController studio, int setNo)
 	{
-		TapLabel(studio, "スタジオセット");
+		RunningGame.TapLabel(studio, "スタジオセット");
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureSetView>().Length == 3, 600));
 		PlayerLoop.RunFrames(30);
 		return Object.FindObjectsOfType<StudioFurnitureSetView>().Single(v => ((UserStudioFurniture)Field(v, "furnitureSetData")).furnitureSetId == setNo);

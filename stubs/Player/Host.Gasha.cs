@@ -113,10 +113,11 @@ namespace Player
 			EachFrame.Add(() =>
 			{
 				var view = Resources.Load<GameObject>(prefab).GetComponent<T>();
-				var box = Field(view, holder) is GameObject holderObject ? holderObject.transform : ((Component)Field(view, holder)).transform;
+				Transform TransformOf(string name) => Field(view, name) is GameObject part ? part.transform : ((Component)Field(view, name)).transform;
+				var box = TransformOf(holder);
 				foreach (var part in parts)
 				{
-					var child = Field(view, part) is GameObject go ? go.transform : ((Component)Field(view, part)).transform;
+					var child = TransformOf(part);
 					if (child.parent != box) child.SetParent(box, false);
 				}
 			});

@@ -174,7 +174,6 @@ namespace Player
 					PrefabValues.Add((prefab, view + ".notesSpeedSlider." + range, value));
 			}
 			EachFrame.Add(LinkLiveOptions);
-			EachFrame.Add(LinkLiveOptionButtons);
 		}
 
 		static readonly System.Collections.Generic.Dictionary<string, Component> linkedLiveOptions = new System.Collections.Generic.Dictionary<string, Component>();
@@ -189,12 +188,15 @@ namespace Player
 				linkedLiveOptions[prefab] = owner;
 				var view = (Component)Field(owner, field);
 				if (spec)
+				{
 					foreach (var toggle in ((Component)Field(view, "specGroup")).GetComponentsInChildren<Toggle>(true))
 					{
 						FieldOf(typeof(Toggle), "m_IsOn").SetValue(toggle, toggle.name == "High");
 						Label(toggle, toggle.name);
 						toggle.onValueChanged.AddPersistentListener(view, "OnSpecChange");
 					}
+					LinkLiveOptionButtons(view);
+				}
 				foreach (var (slider, handler) in LiveOptionSliders) ((Slider)Field(view, slider)).onValueChanged.AddPersistentListener(view, handler);
 			}
 		}
@@ -221,28 +223,20 @@ namespace Player
 		/// <summary>The note SE types (m_define live_se_count: 4), a toggle each in notesSeGroup named by its type (LiveOptionView parses the name), 0 on as the prefab holds it.</summary>
 		static readonly string[] NotesSeTypes = { "0", "1", "2", "3" };
 
-		/// <summary>A live option view's buttons that sit on its toggles, as the prefab holds them: each note SE type's button (btnSeList, under the SE list's root, labelled SE1.. as its file's number) on its toggle, so that a tap turns the toggle on before the button calls OnNotesSeChange, which reads it; each spec button (which calls nothing) on the spec toggle of its name.</summary>
-		static void LinkLiveOptionButtons()
+		/// <summary>A LiveOptionView's buttons that sit on its toggles, as the prefab holds them (linked with its spec toggles): each note SE type's button (btnSeList, under the SE list's root, labelled SE1.. as its file's number) on its toggle, so that a tap turns the toggle on before the button calls OnNotesSeChange, which reads it; each spec button (which calls nothing) on the spec toggle of its name.</summary>
+		static void LinkLiveOptionButtons(Component view)
 		{
-			foreach (var (prefab, field, spec) in LiveOptionViews.Where(v => v.spec))
+			var group = (Component)Field(view, "notesSeGroup");
+			group.transform.SetParent(((GameObject)Field(view, "gmoSeListRoot")).transform, false);
+			var toggles = group.GetComponentsInChildren<Toggle>(true);
+			foreach (var toggle in toggles)
 			{
-				var view = (Component)Field(Resources.Load<GameObject>(prefab).GetComponent<PrefabBehaviour>(), field);
-				if (((ButtonComponent[])Field(view, "btnSeList"))?.Length > 0) continue;
-				var group = (Component)Field(view, "notesSeGroup");
-				group.transform.SetParent(((GameObject)Field(view, "gmoSeListRoot")).transform, false);
-				var toggles = group.GetComponentsInChildren<Toggle>(true);
-				foreach (var toggle in toggles)
-				{
-					FieldOf(typeof(Toggle), "m_IsOn").SetValue(toggle, toggle.name == NotesSeTypes[0]);
-					Label(toggle, "SE" + (int.Parse(toggle.name) + 1));
-				}
-				FieldOf(view.GetType(), "btnSeList").SetValue(view, toggles.Select(t => t.gameObject.AddComponent<ButtonComponent>()).ToArray());
-				foreach (var (name, button) in new[] { ("Lowest", "btnLowestSpec"), ("Low", "btnLoweSpec"), ("High", "btnHighSpec") })
-				{
-					var toggle = ((Component)Field(view, "specGroup")).transform.Find(name);
-					if (toggle != null) FieldOf(view.GetType(), button).SetValue(view, toggle.gameObject.AddComponent<ButtonComponent>());
-				}
+				FieldOf(typeof(Toggle), "m_IsOn").SetValue(toggle, toggle.name == NotesSeTypes[0]);
+				Label(toggle, "SE" + (int.Parse(toggle.name) + 1));
 			}
+			FieldOf(view.GetType(), "btnSeList").SetValue(view, toggles.Select(t => t.gameObject.AddComponent<ButtonComponent>()).ToArray());
+			foreach (var (name, button) in new[] { ("Lowest", "btnLowestSpec"), ("Low", "btnLoweSpec"), ("High", "btnHighSpec") })
+				FieldOf(view.GetType(), button).SetValue(view, ((Component)Field(view, "specGroup")).transform.Find(name).gameObject.AddComponent<ButtonComponent>());
 		}
 	}
 }
