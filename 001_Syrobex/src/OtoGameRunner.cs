@@ -615,6 +615,7 @@ public class OtoGameRunner : OtoStateMachine {
         // BGM player
         audioPlayer = new OtoAudioPlayer();
         audioPlayer.InitMusicPlayer(_conf.criBgmSheetName, _eventList.InitialTempo, SamplesPerFrame, _conf.bgmMixerGroup);
+        audioPlayer.volume = _conf.BgmVolume;
         yield return null;
 
         AppDebug.Log("MarkerStart"+Time.realtimeSinceStartup);

@@ -77,6 +77,19 @@ public class OtoPinpointNoteMarker : OtoNoteMarker
 		this.isPerfectTaped = quality >= OtoJudge.QUALITY.GREAT;
 		this._disappear(time, STATE.STRUCK_DISAPPEARING);
 		this.PopupRewardBanner(quality, isSkillSupport);
+		this._playStruckSound(quality);
+	}
+
+	/// <summary>
+	/// 取った判定の音を鳴らす（ランゲームの RungameNormalObject と同じ）。チューニングでは OtoGame が鳴らす。
+	/// </summary>
+	protected void _playStruckSound(OtoJudge.QUALITY quality)
+	{
+		OtoGame game = OtoGameRunner.Instance.Game;
+		if (game != null && !game.Conf.isTuningMode)
+		{
+			game.PlayMarkerSound(quality, this.isReleased ? OtoInput.TYPE.RELEASE : OtoInput.TYPE.PRESS);
+		}
 	}
 
 	protected void _disappear(int time, STATE state)

@@ -84,6 +84,7 @@ public abstract class OtoSpanningNoteMarker : OtoPinpointNoteMarker
 	{
 		this.State = STATE.PERFORMING;
 		this.PopupRewardBanner(quality, isSkillSupport);
+		this._playStruckSound(quality);
 	}
 
 	public override void OnPerforming(int time, OtoJudge.QUALITY quality, bool isSkillSupport = false)

@@ -312,6 +312,11 @@ public class OtoStage : OtoBehavior
 		if (line >= 0)
 		{
 			_touched[line] = true;
+			// 押し始めは叩く音を予約する（ノーツを取ればその判定の音になり、予約は OtoGame が取り消す）
+			if (isBegan)
+			{
+				OtoGameRunner.Instance.Game.ReserveTapSound();
+			}
 		}
 	}
 

@@ -31,6 +31,8 @@ sealed class RhythmStage
 	public OtoTimeSpan TargetInner, TargetOuter, NormalInner, NormalOuter;
 	/// <summary>The game's time from which the pause button is tapped, then the pause menu's give-up, its confirmation's return and the menu's resume; and the game's time the pause held.</summary>
 	public int PauseAt = int.MaxValue, Paused;
+	/// <summary>The cue sheet and volume the CRI source of the game's song was playing at when the pause was tapped.</summary>
+	public (string sheet, float volume) Music;
 	readonly List<(int lane, int at)> taps = new List<(int, int)>();
 	readonly int exceptionsBefore = PlayerLoop.Exceptions.Count;
 
@@ -132,6 +134,8 @@ sealed class RhythmStage
 			if (running && Now >= PauseAt)
 			{
 				PauseAt = int.MaxValue;
+				var music = UnityEngine.Object.FindObjectOfType<OtoCriAudoSource>().GetComponentInChildren<CriAtomSource>();
+				Music = (music.cueSheet, music.volume);
 				Player.Host.Tap(UnityEngine.Object.FindObjectOfType<OtoPauseButton>());
 				if (!PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<OtoPauseMenu>() != null, 600)) throw new InvalidOperationException("the pause menu did not open");
 				Paused = Now;

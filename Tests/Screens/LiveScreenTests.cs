@@ -8,7 +8,8 @@ using Object = UnityEngine.Object;
 using Q = OtoJudge.QUALITY;
 
 /// <summary>
-/// The live group from the running program, as a new user plays it: the song select
+/// The live group from the running program, as a new user plays it (OPTION's music and tap volumes and note SE type set first,
+/// which the play's song and taps are heard at): the song select
 /// (LIVE_MUSIC_SELECT) centres the new user's song (m_live 1001) and shows it with the default
 /// stage (the live spot of the master data with the lowest order number, m_live_spot 102); play
 /// leads to the spot select (LIVE_SPOT), decide to the final confirmation with the main unit
@@ -34,6 +35,15 @@ public class LiveScreenTests
 	{
 		RunningGame.Run((server, lines) =>
 		{
+			// OPTION's live tab (shown first): the music volume 0.6, the tap volume 0.7 and the note SE type SE2 (its cue sheet LiveMusic_0002).
+			RunningGame.Open("OPTION");
+			var options = Object.FindObjectOfType<LiveOptionView>();
+			foreach (var (name, volume) in new[] { ("musicVolSlider", 0.6f), ("TapVolSlider", 0.7f) })
+			{
+				var slider = options.GetComponentsInChildren<Slider>().Single(s => s.name == name);
+				slider.value = volume * slider.maxValue;
+			}
+			RunningGame.TapLabel(options, "SE2");
 			RunningGame.Open("LIVE_MUSIC_SELECT");
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.name == "musicName" && t.transform.parent.name == "detailMusicView" && t.text == "はじまりの歌"), 300));
 			// The locked song (901) tapped in the carousel shows its lock and release condition; はじまりの歌 tapped again, neither.
@@ -67,6 +77,7 @@ public class LiveScreenTests
 			// the far lanes (0, 5: on the screen) and the wrong lane (3) just before the first score nothing. Paused after
 			// the first (the menu's リタイア, its confirmation's ライブに戻る, the menu's 再開), the play resumes from there.
 			var play = new RhythmStage { PauseAt = 150000 };
+			int heard = CriAtomSource.Started.Count;
 			play.Tap(0, 144000 - 6000);
 			play.Tap(5, 144000 - 4000);
 			play.Tap(3, 144000 - 2000);
@@ -77,6 +88,11 @@ public class LiveScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => SceneManager.GetActiveScene().name == "OtoGame", 1200));
 			Assert.True(play.PlayToResult());
 			Assert.Empty(play.Exceptions);
+			// The song (music001) played at OPTION's music volume from its start (before the pause); the three empty taps played the tap
+			// sound and the struck notes their judgement's (GREAT twice, GOOD), one sound a tap, from SE2's cue sheet at the tap volume.
+			Assert.Equal(("music001", 0.6f), play.Music);
+			Assert.Equal(new[] { "SE_Tap", "SE_Tap", "SE_Tap", "SE_Tap_Perfect", "SE_Tap_Perfect", "SE_Tap_Good" }.Select(cue => ("LiveMusic_0002", cue, 0.7f)),
+				CriAtomSource.Started.Skip(heard).Where(p => p.cueName.StartsWith("SE_Tap")).Select(p => (p.cueSheet, p.cueName, p.volume)));
 			// A marker comes in 6 beats (144000 samples, the option's default marker speed) before its note.
 			foreach (int note in new[] { 144000, 168000, 192000 }) Assert.InRange(play.Shown[note] - (note - 144000), 0, 880);
 			Assert.Equal(new[] { (Q.GREAT, 1), (Q.GREAT, 2), (Q.GOOD, 3) }, play.Judged.Select(j => (j.grade, j.combo)));
