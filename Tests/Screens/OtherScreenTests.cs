@@ -155,6 +155,7 @@ public class OtherScreenTests
 			RunningGame.Open("OPTION");
 			LiveOptionsKept(false);
 			LiveTabChoices(false);
+			LiveTimingKept(false);
 			// The general tab: the text speed 5 and no friend requests.
 			TapLabelled("一般");
 			Player.Host.Tap(ToggleOf("textGroup", "5"));
@@ -168,6 +169,7 @@ public class OtherScreenTests
 			RunningGame.Open("OPTION");
 			LiveOptionsKept(true);
 			LiveTabChoices(true);
+			LiveTimingKept(true);
 			TapLabelled("一般");
 			Assert.True(ToggleOf("textGroup", "5").isOn);
 			Assert.False(ToggleOf("textGroup", "3").isOn);
@@ -187,7 +189,14 @@ public class OtherScreenTests
 		Tap(RunningGame.Buttons(Modal<OtoTimingCheckModal>())["開始"]);
 		// Its help (LIVE_TUNING, a page) first, closed by its 閉じる; then its chart played (no taps) to its end's dialog.
 		Tap(RunningGame.Buttons(Modal<SubTutorialModalController>(3000))["閉じる"]);
+		// The play's clock (GarnotiaCriAudioClock) runs the timing kept (-0.1 s: 4800 samples) ahead of the song, beyond its own 1920.
+		Assert.True(PlayerLoop.RunUntil(() => OtoGameRunner.Instance?.Clock != null, 600), "the tuning did not start");
+		var clock = OtoGameRunner.Instance.Clock;
+		Assert.InRange(clock.ElapsedSamples - RunningGame.Field<long>(clock, "_elapsedSamples"), 6719, 6721);
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<OtoPauseMenu>() != null, 3000), "the tuning did not play to its end");
+		// Its end dialog shows the music volume kept (0.6) as its whole number and the timing kept.
+		var end = Object.FindObjectOfType<OtoPauseMenu>();
+		Assert.Equal(("60", -0.1f, "-0.100"), (end.musicVolumeText.text, end.timingSlider.slider.value, end.timingSlider.valueText.text));
 		Tap(RunningGame.Buttons(Object.FindObjectOfType<OtoPauseMenu>())["終了"]);
 		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Main" && !PageManager.IsProcess() && PageManager.Instance?.currentPanelCtrl != null, 3000), "the tuning was not left");
 		Assert.Equal("SPLASH_TOP", RunningGame.Page());
@@ -217,6 +226,19 @@ public class OtherScreenTests
 		Assert.False(ToggleOf("notesSeGroup", "SE1").isOn);
 		Assert.True(buttons["軽量SD"].State);
 		Assert.False(buttons["通常SD"].State);
+	}
+
+	/// <summary>OPTION's live tab: the timing dragged below 0 (-0.100) and the music volume to 0.6, then (after a relaunch) the timing shown as kept.</summary>
+	static void LiveTimingKept(bool relaunched)
+	{
+		var timing = Object.FindObjectsOfType<Slider>().Single(s => s.transform.parent.name == "timingSlider");
+		if (!relaunched)
+		{
+			timing.value = -0.1f;
+			Object.FindObjectsOfType<Slider>().Single(s => s.name == "musicVolSlider").value = 0.6f;
+		}
+		Assert.Equal((-0.1f, "-0.100"), (timing.value, timing.transform.parent.GetComponentsInChildren<Text>().Single(t => t.name == "valueText").text));
+		Assert.Equal(-0.1f, MusicOptionData.markerTiming);
 	}
 
 	/// <summary>Types into a modal's input field that shows the text in the Text of that name.</summary>

@@ -167,6 +167,7 @@ namespace Player
 				{
 					PrefabChildren.Add((prefab, view + ".specGroup", typeof(Toggle), new[] { "Lowest", "Low", "High" }));
 					PrefabChildren.Add((prefab, view + ".notesSeGroup", typeof(Toggle), NotesSeTypes));
+					TimingSliderRange(prefab, view + ".timingSlider");
 				}
 				foreach (var (button, label) in OptionViewButtons.Concat(spec ? LiveOptionButtons : RungameOptionButtons)) PrefabButtons.Add((prefab, view + "." + button, label));
 				// The notes speed's steps run 1..maxValue, where the views map the speed kept (LiveOptionView's 0..2, RungameOptionView's 0..1.1): 21 whole steps, each one's default (1.0, 0.55) the 11th.

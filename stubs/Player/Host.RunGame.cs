@@ -69,6 +69,7 @@ namespace Player
 			PrefabValues.Add(("Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitCardDataView", "bgColorList", Enumerable.Repeat(Color.white, 5).ToList()));
 			foreach (var part in PrefabParts) Placeholder.Parts[part.Key] = part.Value;
 			ModalButtons("RunItem/Modal/RungameModalPause", ("decideButton", "再開"), ("cancelButton", "リタイア"), ("playTapButton", "TAP音再生"));
+			PauseSliders("RunItem/Modal/RungameModalPause");
 			ModalButtons("RunItem/Modal/RungameGiveUpConfilmModal", ("giveUpBtn", "リタイア"), ("returnLiveBtn", "ライブに戻る"), ("decideButton", null), ("cancelButton", null));
 			// The count step buttons of the land ticket buy (its CommonSlider's) and of the land shop's exchange (one more, one less), labelled on the prefab as the item exchange's.
 			foreach (var (prefab, more, less) in new[] { (DEFINE_PREFAB.MODAL.COMMON.STONE_MULTIPLE_COMMSUMPTION_MODAL, "slider.btnMax", "slider.btnMin"), (DEFINE_PREFAB.MODAL.SHOP.CONTINUE_POINT_ITEM_EXCHANGE_MODAL, "maxButton", "minButton") })

@@ -31,7 +31,22 @@ namespace Player
 			ModalButtons("OtoItems/Modal/ModalGiveUpConfilm", ("decideButton", "ライブに戻る"), ("cancelButton", "リタイア"), ("playTapButton", "TAP音再生"));
 			PrefabParts["ModalTuningContinueConfilm"] = Placeholder.Parts["ModalTuningContinueConfilm"] = new[] { typeof(OtoPauseMenu) };
 			ModalButtons("OtoItems/Modal/ModalTuningContinueConfilm", ("decideButton", "続ける"), ("cancelButton", "終了"), ("playTapButton", "TAP音再生"));
+			foreach (string modal in new[] { "ModalPause", "ModalGiveUpConfilm", "ModalTuningContinueConfilm" }) PauseSliders("OtoItems/Modal/" + modal);
 			EachFrame.Add(RunnerClips);
+		}
+
+		/// <summary>A pause menu's sliders (OtoPauseMenu, RungameModalPauseMenu): its volumes 0..100 (it shows their whole number and keeps value / maxValue) and its timing slider's.</summary>
+		static void PauseSliders(string prefab)
+		{
+			foreach (string volume in new[] { "musicVolumeSlider", "tapVolumeSlider", "voiceVolumeSlider" }) PrefabValues.Add((prefab, volume + ".m_MaxValue", 100f));
+			TimingSliderRange(prefab, "timingSlider");
+		}
+
+		/// <summary>A timing slider's (OtoTimingSlider) range: the signed seconds the game keeps and shows, -0.5..0.5 (OtoGame clamps the tuning's measure to it).</summary>
+		static void TimingSliderRange(string prefab, string timingSlider)
+		{
+			PrefabValues.Add((prefab, timingSlider + ".slider.m_MinValue", -0.5f));
+			PrefabValues.Add((prefab, timingSlider + ".slider.m_MaxValue", 0.5f));
 		}
 
 		/// <summary>
