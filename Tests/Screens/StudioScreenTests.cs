@@ -8,7 +8,8 @@ using static ApartmentScreenTests;
 /// The studio from the running program, as a new user (Host.StartServer: two wooden chairs and a
 /// round table to place, the plain background) plays it by taps: a piece placed and the layout
 /// saved, answered by studio/top on coming back from the apartment it was left for; a layout registered as a studio set and loaded back;
-/// a character set in the studio, registered as a character set and loaded back. The taps, fields
+/// a character set in the studio, registered as a character set and loaded back; another install's studio
+/// visited by ID, at random and from the friend list, liked, the like in both installs' histories. The taps, fields
 /// and modals are read as the apartment's tests read them.
 /// </summary>
 [Collection("PlayerLoop")]
@@ -145,6 +146,96 @@ public class StudioScreenTests
 			var table = Object.FindObjectsOfType<StudioFurnitureView>().Single(v => ((MstStudioFurnitureData)Field(v, "furniture")).itemId == 10000102);
 			Assert.Equal("2", ((Text)Field(Field(table, "itemView"), "txtItemCount")).text);
 		});
+	}
+
+	[Fact]
+	public void AnotherInstallsStudioIsVisitedByEachWayAndLiked()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			string deviceA = System.Environment.GetEnvironmentVariable("UNITY_RUN_DIR");
+			var a = server.FindUser(LoginManager.GetUuid());
+			var studio = RunningGame.Open("STUDIO_TOP");
+			PlayerLoop.RunFrames(60);
+			ToggleChara(studio, "キャラクター", 1);
+			Assert.True(PlayerLoop.RunUntil(() => a.studioCharas.charas.Count == 1, 600));
+
+			// Another install: the ID search (its own check in words, then the player's code) visits the player's studio, its character standing there; liked (the like button then off), asked as a friend from the visit; its history's sent likes show the player.
+			System.Environment.SetEnvironmentVariable("UNITY_RUN_DIR", System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory().FullName, "game"));
+			RunningGame.Restart(server);
+			var b = server.FindUser(LoginManager.GetUuid());
+			studio = RunningGame.Open("STUDIO_TOP");
+			PlayerLoop.RunFrames(60);
+			EnterVisitId(studio, "12345678");
+			Assert.Equal("IDは9桁で入力してください。", TopModal<ButtonStandardModalController>().message.Replace("\n", ""));
+			RunningGame.TapLabel(AppMgrs.modal.currentModalCtrl.Last(), "はい");
+			EnterVisitId(studio, a.userCode);
+			Assert.Equal(a.name + "さんのスタジオに遊びに行きますか？", TopModal<ButtonStandardModalController>().message.Replace("\n", ""));
+			RunningGame.TapLabel(AppMgrs.modal.currentModalCtrl.Last(), "決定");
+			var visited = Visited(studio, a.name);
+			Assert.Equal("1", StudioCharas());
+			RunningGame.TapLabel(studio, "いいね");
+			Assert.Equal(a.name + "さんのスタジオにいいね！しました。", TopModal<ButtonStandardModalController>().message.Replace("\n", ""));
+			RunningGame.TapLabel(AppMgrs.modal.currentModalCtrl.Last(), "閉じる");
+			Assert.Equal(("1", false), (((Text)Field(visited, "txtGoodCount")).text, ((ButtonComponent)Field(studio, "btnLike")).State));
+			Assert.Equal((a, 1), (b.likesSent.Single().other, a.likesReceived.Count));
+			RunningGame.TapLabel(visited, "フレンド申請");
+			RunningGame.TapLabel(TopModal<FriendActionModalController>(), "はい");
+			RunningGame.TapLabel(TopModal<ButtonStandardModalController>(), "閉じる");
+			Assert.Contains(a.userId, b.requestsSent);
+			Assert.Equal(new[] { a.name }, History(studio, "送った履歴"));
+
+			// The player's install: the like received shows on the badge and in the history; a random visit finds the other install, whose request is approved there; the friend list visits it too.
+			System.Environment.SetEnvironmentVariable("UNITY_RUN_DIR", deviceA);
+			RunningGame.Restart(server);
+			studio = RunningGame.Open("STUDIO_TOP");
+			PlayerLoop.RunFrames(60);
+			Assert.Equal("1", ((Text)Field(studio, "txtNewGoodCnt")).text);
+			Assert.Equal(new[] { b.name }, History(studio, "もらった履歴"));
+			RunningGame.TapLabel(studio, "ランダム訪問");
+			visited = Visited(studio, b.name);
+			RunningGame.TapLabel(visited, "申請を\n承認");
+			RunningGame.TapLabel(TopModal<FriendActionModalController>(), "はい");
+			RunningGame.TapLabel(TopModal<ButtonStandardModalController>(), "閉じる");
+			Assert.Contains(b.userId, a.friends);
+			RunningGame.TapLabel(studio, "戻る");
+			Assert.True(PlayerLoop.RunUntil(() => Field(studio, "studioState").ToString() == "NORMAL", 600));
+			RunningGame.TapLabel(studio, "フレンド訪問");
+			RunningGame.TapLabel(TopModal<StudioFriendListModalController>().GetComponentsInChildren<StudioFriendListView>().Single(), b.name);
+			Assert.Equal(b.userId, Visited(studio, b.name).GetUserId().ToString());
+		});
+	}
+
+	/// <summary>The ID search's input (ID検索): the ID typed and decided.</summary>
+	static void EnterVisitId(PanelController studio, string id)
+	{
+		RunningGame.TapLabel(studio, "ID検索");
+		var input = TopModal<TextInputModalController>();
+		input.GetComponentInChildren<InputField>(true).text = id;
+		RunningGame.TapLabel(input, "はい");
+	}
+
+	/// <summary>Waits for the visit of a user's studio: the visit's view shows its name.</summary>
+	static StudioFriendListView Visited(PanelController studio, string name)
+	{
+		var view = (StudioFriendListView)Field(studio, "visitUserView");
+		Assert.True(PlayerLoop.RunUntil(() => Field(studio, "studioState").ToString() == "VISIT_ROOM" && ((Text)Field(view, "txtPlayerName")).text == name, 1200));
+		PlayerLoop.RunFrames(60);
+		return view;
+	}
+
+	/// <summary>The like history (いいね履歴), its tab's rows (the users' names), closed after.</summary>
+	static string[] History(PanelController studio, string tab)
+	{
+		RunningGame.TapLabel(studio, "いいね履歴");
+		var history = TopModal<StudioGoodHitoryModalController>();
+		RunningGame.TapLabel(history, tab);
+		var list = (StudioGoodHistoryList)Field(history, tab == "送った履歴" ? "sendList" : "receiveList");
+		Assert.True(PlayerLoop.RunUntil(() => list.GetComponentsInChildren<StudioFriendListView>().Length > 0, 600));
+		var names = list.GetComponentsInChildren<StudioFriendListView>().Select(v => ((Text)Field(v, "txtPlayerName")).text).ToArray();
+		RunningGame.TapLabel(history, "閉じる");
+		PlayerLoop.RunFrames(30);
+		return names;
 	}
 
 	/// <summary>In the room edit its own buttons show, not the top's, the photo mode's or the visit's.</summary>

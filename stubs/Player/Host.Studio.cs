@@ -84,5 +84,31 @@ namespace Player
 			ExecuteEvents.Execute(piece.gameObject, data, ExecuteEvents.pointerUpHandler);
 			PlayerLoop.RunFrames(1);
 		}
+
+		/// <summary>The friend request button's look in each friend state of a studio user row (StudioFriendListView's state objects, as the prefab holds them: the button's label a state, m_text Friend 1002-1005).</summary>
+		static readonly (string field, string label)[] StudioFriendStates = { ("objNotFriends", "フレンド申請"), ("objFriends", "フレンド"), ("objPendingFriends", "申請中"), ("objPendingApplyings", "申請を\n承認") };
+
+		[HostParts]
+		static void StudioVisitParts()
+		{
+			// The visit's ID input (StudioInputIDModal) carries the text input modal's controller, as the comment's wide one does; the like history (StudioGoodHistoryListModal) its controller (named StudioGoodHitoryModalController), its tabs labelled by their lists' names.
+			PrefabParts["StudioInputIDModal"] = new[] { typeof(TextInputModalController) };
+			PrefabParts["StudioGoodHistoryListModal"] = new[] { typeof(StudioGoodHitoryModalController) };
+			PrefabButtons.AddRange(new[] { ("Prefabs/Modal/Studio/StudioGoodHistoryListModal", "btnReceiveTab", "もらった履歴"), ("Prefabs/Modal/Studio/StudioGoodHistoryListModal", "btnSendTab", "送った履歴") });
+			// A user row of the friend list and the like history: the user's name on the row's button (a tap visits it); the friend request button shows the row's friend state, on the rows and on the visited user's view.
+			Inside<StudioFriendListView>("Prefabs/Studio/Parts/StudioFriendListView", "btnDecide", "txtPlayerName");
+			EachFrame.Add(() =>
+			{
+				foreach (var view in new[] { Resources.Load<GameObject>("Prefabs/Studio/Parts/StudioFriendListView").GetComponent<StudioFriendListView>(), (StudioFriendListView)Field(Resources.Load<GameObject>("Prefabs/Panel/STUDIO/StudioPanelController").GetComponent<StudioPanelController>(), "visitUserView") })
+					foreach (var (field, label) in StudioFriendStates)
+					{
+						if (((GameObject[])Field(view, field))?.Length > 0) continue;
+						var state = Placeholder.Prefab(field, typeof(UnityEngine.UI.Text));
+						state.GetComponent<UnityEngine.UI.Text>().text = label;
+						state.transform.SetParent(((Component)Field(view, "btnFriendRequest")).transform, false);
+						FieldOf(typeof(StudioFriendListView), field).SetValue(view, new[] { state });
+					}
+			});
+		}
 	}
 }

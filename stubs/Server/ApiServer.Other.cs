@@ -23,7 +23,8 @@
 //   name and cipher of the data set. The files are written with the first user data.
 // Friends: friend/top sends the user's code and its friend_list: friends, the requests other users
 //   sent it (request) and those it sent (wait), each a user row (user_id, name, rank, comment,
-//   favourite card, last login, status from the user's side: none, friend, request, wait);
+//   favourite card, last login, status from the user's side: none, friend, request, wait; whether
+//   the user liked its studio today);
 //   friend/search (user_code) sends that user's row (no user: none such, or the user itself);
 //   friend/request/send, approve, reject, cancel and friend/delete (friend_id) change both users and
 //   answer the friend_list again (a request to a user who had asked the user makes them friends).
@@ -122,7 +123,7 @@ namespace Server
 			{
 				{ "user_id", int.Parse(other.userId) }, { "name", other.name }, { "rank", other.rank }, { "comment", other.comment },
 				{ "favorite_card_item_id", other.favoriteCard }, { "last_login", other.lastLogin.ToString("yyyy-MM-dd HH:mm:ss") },
-				{ "status", FriendStatus(user, other) }, { "is_already_send_like", false }, { "avatar_data", Worn(other) },
+				{ "status", FriendStatus(user, other) }, { "is_already_send_like", LikedToday(user, other) }, { "avatar_data", Worn(other) },
 			};
 		}
 

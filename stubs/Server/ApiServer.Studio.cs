@@ -5,8 +5,8 @@
 // with a name). A new user holds NewUserFurniture (Host.StartServer) and its studio stands empty on
 // the default background (DefaultStudioBackground, which every user holds).
 // studio/top sends the user's layout (furniture_layout), its characters set in the studio
-//   (chara_assign: none), the likes it got and gave (none: like_manage_data zeros); another user's
-//   studio (user_id) is not kept here: refused.
+//   (chara_assign: none), the likes it got and gave (like_manage_data) and no daily like reward
+//   (no master table names one); another user's studio (user_id): see the visits below.
 // studio/layout/set/save with set_no 0 keeps the layout as the studio's, with set_no 1.. into that
 //   set (its name kept, or the name sent); refused when a piece is not a studio item (m_furniture)
 //   or more pieces of an item are placed than the user holds, the background is not one it holds,
@@ -29,6 +29,15 @@
 //   exchanged for recycle points (m_item 601) as the recycle shop's exchanges are (its limit, the
 //   points held), the pieces added to the studio items held (get_items: one row a piece); refused
 //   for a row that is not a studio item (m_furniture).
+// Visits and likes: studio/top with another user's user_id sends that user's studio (its layout,
+//   characters and released motions, the likes it got and gave, owner_data: its user row as the
+//   visitor sees it, with whether the visitor liked it today, and status: how they stand as
+//   friends); studio/top/random the same of a random other user who has a studio, with its
+//   user_id (0: none). like/send (play_user_id) likes another user's studio, once a day a user:
+//   both users keep it (the likes sent and received); no master table names a reward for it, so
+//   like.send_reward is empty and nothing is given. like/history (type receive or send, page)
+//   sends the users of the likes received or sent, newest first, LikeHistoryPage a page, each
+//   row a user row with total_no (the likes of that kind).
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -117,10 +126,10 @@ namespace Server
 			switch (command)
 			{
 			case "studio/top":
-				if (action.TryGetProperty("user_id", out JsonElement other) && other.ToString() != user.userId) return Error(STATUS_ERROR, "USER_NOT_FOUND", "101102");
+				if (action.TryGetProperty("user_id", out JsonElement other) && other.ToString() != user.userId) return StudioVisit(user, UserById(Number(action, "user_id")), result);
 				result["furniture_layout"] = LayoutData(user.studio, 0);
 				result["chara_assign"] = CharaAssign(user.studioCharas, 0);
-				result["like_manage_data"] = new Dictionary<string, object> { { "send_count_day", 0 }, { "receive_count_total", 0 }, { "receive_count_day", 0 }, { "receive_count_yesterday", 0 } };
+				result["like_manage_data"] = LikeCounts(user);
 				result["daily_like_reward"] = new object[0];
 				MotionRelease(user, result);
 				return Answer(user, result);
@@ -267,6 +276,80 @@ namespace Server
 				{ "furniture_set_no", setNo }, { "name", layout.name }, { "bg_item_id", layout.background }, { "layout_count", layout.pieces.Count },
 				{ "layout", layout.pieces.Select(p => (object)new Dictionary<string, object> { { "furniture_set_no", setNo }, { "layout_no", p.layoutNo }, { "base_layout_no", p.baseLayoutNo }, { "item_id", p.itemId }, { "pos_x", p.x }, { "pos_y", p.y } }).ToList() },
 			};
+		}
+
+		// Visits and likes (see the file's head).
+
+		/// <summary>like/history's rows a page.</summary>
+		const int LikeHistoryPage = 20;
+
+		public partial class User
+		{
+			/// <summary>The likes the user sent and received: the other user and when.</summary>
+			public readonly List<(User other, System.DateTime at)> likesSent = new List<(User other, System.DateTime at)>();
+			public readonly List<(User other, System.DateTime at)> likesReceived = new List<(User other, System.DateTime at)>();
+		}
+
+		/// <summary>Whether user has liked other's studio today.</summary>
+		static bool LikedToday(User user, User other)
+		{
+			return user.likesSent.Any(like => like.other == other && like.at.Date == System.DateTime.Today);
+		}
+
+		/// <summary>The likes a user sent today and received (in all, today, yesterday), as the client reads them (like_manage_data).</summary>
+		static Dictionary<string, object> LikeCounts(User user)
+		{
+			int Received(System.DateTime day) => user.likesReceived.Count(like => like.at.Date == day);
+			return new Dictionary<string, object>
+			{
+				{ "send_count_day", user.likesSent.Count(like => like.at.Date == System.DateTime.Today) }, { "receive_count_total", user.likesReceived.Count },
+				{ "receive_count_day", Received(System.DateTime.Today) }, { "receive_count_yesterday", Received(System.DateTime.Today.AddDays(-1)) },
+			};
+		}
+
+		/// <summary>Another user's studio as the visitor sees it (VisitUserData).</summary>
+		string StudioVisit(User user, User owner, Dictionary<string, object> result)
+		{
+			if (owner == null || owner == user) return Error(STATUS_ERROR, "USER_NOT_FOUND", "101102");
+			Studio(Apartment(owner));
+			result["furniture_layout"] = LayoutData(owner.studio, 0);
+			result["chara_assign"] = CharaAssign(owner.studioCharas, 0);
+			MotionRelease(owner, result);
+			result["like_manage_data"] = LikeCounts(owner);
+			result["owner_data"] = FriendRow(user, owner);
+			result["status"] = FriendStatus(user, owner);
+			return Answer(user, result);
+		}
+
+		[Answers("studio/top/random", "like/send", "like/history")]
+		string StudioLikes(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			switch (command)
+			{
+			case "studio/top/random":
+				var others = users.Values.Where(other => other != user && other.studioGiven).ToList();
+				if (others.Count == 0) { result["user_id"] = 0; return Answer(user, result); }
+				User visited = others[random.Next(others.Count)];
+				result["user_id"] = int.Parse(visited.userId);
+				return StudioVisit(user, visited, result);
+			case "like/send":
+				User liked = UserById(Number(action, "play_user_id"));
+				if (liked == null || liked == user) return Error(STATUS_ERROR, "USER_NOT_FOUND", "101102");
+				if (LikedToday(user, liked)) return Error(STATUS_ERROR, "LIKE_ALREADY_SENT", "1");
+				user.likesSent.Add((liked, System.DateTime.Now));
+				liked.likesReceived.Add((user, System.DateTime.Now));
+				result["like"] = new Dictionary<string, object> { { "send_reward", new object[0] } };
+				return Answer(user, result);
+			}
+			var likes = Text(action, "type") == "send" ? user.likesSent : user.likesReceived;
+			int page = System.Math.Max(Number(action, "page"), 1);
+			result["history_list"] = Enumerable.Reverse(likes).Skip((page - 1) * LikeHistoryPage).Take(LikeHistoryPage).Select(like =>
+			{
+				var row = FriendRow(user, like.other);
+				row["total_no"] = likes.Count;
+				return (object)row;
+			}).ToList();
+			return Answer(user, result);
 		}
 	}
 }
