@@ -116,6 +116,25 @@ public class StudioScreenTests
 			TapField(TopModal<StudioCharaSetConfilmModalController>(), "decideButton");
 			Assert.True(PlayerLoop.RunUntil(() => StudioCharas() == "1", 600));
 			Assert.Equal(1, user.studioCharas.charas.Single().chara);
+
+			// The character's menu shows only while it is chosen (touched), and goes by its キャンセル.
+			var menu = (Component)Field(studio, "studioEditChara");
+			PlayerLoop.RunFrames(30);
+			Assert.DoesNotContain("モーション", RunningGame.Buttons(menu).Keys);
+			Player.Host.Tap(StudioManager.instance.GetStudioCharaList().Single());
+			PlayerLoop.RunFrames(10);
+			Assert.Contains("モーション", RunningGame.Buttons(menu).Keys);
+			RunningGame.TapLabel(menu, "キャンセル");
+			Assert.DoesNotContain("モーション", RunningGame.Buttons(menu).Keys);
+
+			// The photo (シャッター): studio/capture/index counts it, 撮影完了 shows the studio captured with the post's words; its post (はい) opens the post's URL with them (the engine's OpenURL), then 投稿完了.
+			RunningGame.TapLabel(studio, "シャッター");
+			var photo = TopModal<TwitterConfirmModalController>();
+			Assert.True(PlayerLoop.RunUntil(() => ((RawImage)Field(photo, "imgCapture")).texture != null && user.studioPhotos == 1, 600));
+			Assert.Equal(("撮影完了", "スタジオで撮影したよ！"), (((Text)Field(photo, "txtTitle")).text, ((InputField)Field(photo, "inputTweet")).text));
+			LiveScreenTests.TapModal<TwitterConfirmModalController>("はい");
+			Assert.Equal("https://twitter.com/intent/tweet?text=" + System.Uri.EscapeDataString("スタジオで撮影したよ！"), Application.OpenedUrls.Last());
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ModalController m && m.displayed && m.title == "投稿完了", 600));
 		});
 	}
 
@@ -198,10 +217,13 @@ public class StudioScreenTests
 		var studio = RoomEdit(fromApartment);
 		RunningGame.TapLabel(studio, "倉庫");
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<StudioFurnitureView>().Length == 2, 600));
+		// The room edit's menu shows its item buttons only once a piece is chosen (the chair taken from the storage): decided by its 決定.
+		var menu = (Component)Field(studio, "studioEditRoom");
+		Assert.DoesNotContain("決定", RunningGame.Buttons(menu).Keys);
 		RunningGame.TapLater(RunningGame.Buttons(Object.FindObjectsOfType<StudioFurnitureView>().Single(v => ((MstStudioFurnitureData)Field(v, "furniture")).itemId == 10000101))["決定"]);
 		PlayerLoop.RunFrames(10);
 		Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "10000101@5,2", 600));
-		TapField(Field(studio, "studioEditRoom"), "btnEditDecide");
+		RunningGame.TapLabel(menu, "決定");
 		return studio;
 	}
 

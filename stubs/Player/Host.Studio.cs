@@ -12,6 +12,7 @@
 // as the studio's pieces take it (pointer down, drags, pointer up).
 // The studio page's buttons stand in the containers of the modes the code shows them in, labelled
 // by the page's words (issue 58).
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -66,6 +67,31 @@ namespace Player
 			var capture = Resources.Load<GameObject>("Prefabs/Studio/CaptureStudioIcon").GetComponent<CaptureStudioIcon>();
 			FieldOf(typeof(CaptureView), "RenderTextureRef").SetValue(capture, new RenderTexture(720, 480, 24));
 			captureField.SetValue(setList, capture);
+		}
+
+		/// <summary>The studio's photo and its edit menus (issue 63). The photo's 撮影完了 modal (TwitterConfilmStudioModal) holds TwitterConfirmModalController and, as its child, the capture of the studio (TwitterCaptureStudio) with its camera's render texture. Each edit mode's item buttons (decide, cancel, put away, detail; the characters' motion) stand under its button animator, whose clips show them while its isSelect is on (a piece or a character chosen); the room edit's save and reset stand in the room edit's container. Their labels: the page's words (m_text Studio 1203, 1204), else the words of the code's options that call the same handler (保存する, キャンセル) or of the page's buttons that do the same for all (全部片付ける, 全員モーション), the detail by the details' common word.</summary>
+		[HostParts]
+		static void StudioPhotoParts()
+		{
+			const string photo = "Prefabs/Modal/Other/TwitterConfilmStudioModal", studio = "Prefabs/Panel/STUDIO/StudioPanelController";
+			PrefabParts["TwitterConfilmStudioModal"] = new[] { typeof(TwitterConfirmModalController) };
+			Placeholder.Parts["TwitterConfilmStudioModal"] = PrefabParts["TwitterConfilmStudioModal"];
+			var capture = Placeholder.Prefab("TwitterCaptureStudio", typeof(TwitterCaptureStudio));
+			capture.transform.SetParent(Resources.Load<GameObject>(photo).transform, false);
+			FieldOf(typeof(CaptureView), "RenderTextureRef").SetValue(capture.GetComponent<TwitterCaptureStudio>(), new RenderTexture(720, 480, 24));
+			var items = new[] { ("btnEditDecide", "決定"), ("btnEditCancel", "キャンセル"), ("btnEditRemove", "片付ける"), ("btnEditDetail", "詳細") };
+			foreach (var (edit, own) in new[] { ("studioEditRoom", new (string, string)[0]), ("studioEditChara", new[] { ("btnMotionChange", "モーション") }) })
+			{
+				Inside<StudioPanelController>(studio, edit + ".buttonAnimator", items.Concat(own).Select(b => edit + "." + b.Item1).ToArray());
+				foreach (var (field, label) in items.Concat(own)) PrefabButtons.Add((studio, edit + "." + field, label));
+			}
+			Inside<StudioPanelController>(studio, "transionRoomEdit", "studioEditRoom.btnEditConfilm", "studioEditRoom.btnEditReset");
+			PrefabButtons.AddRange(new[] { (studio, "studioEditRoom.btnEditConfilm", "保存する"), (studio, "studioEditRoom.btnEditReset", "リセット") });
+			EachFrame.Add(() =>
+			{
+				foreach (var edit in Object.FindObjectsOfType<StudioEditMode>())
+					if (Field(edit, "buttonAnimator") is Animator menu && menu.gameObject.activeSelf != menu.GetBool("isSelect")) menu.gameObject.SetActive(menu.GetBool("isSelect"));
+			});
 		}
 
 		/// <summary>Drags a studio piece with a finger as a player does: pressed where it stands on screen (the main camera's view of it), moved over a few frames to the screen point of a place in the world, then on by what the piece still lacks of that place (the studio draws a dragged piece a little aside of the finger, and a floor piece stays where it is dropped: the player watches the piece), lifted there (its pointer down, drags, pointer up).</summary>

@@ -259,6 +259,22 @@ namespace Server
 			};
 		}
 
+		public partial class User
+		{
+			/// <summary>The photos taken in the studio (studio/capture/index).</summary>
+			public int studioPhotos;
+		}
+
+		/// <summary>studio/capture/index (the photo mode's shutter, sent the first time a run takes one; its success handler reads nothing but common): the photo counted, and each panel mission of the studio's photos (m_panel_mission mission_type 23, PANEL_MISSION_TYPE_STUDIO_CAPTURE) a photo on, its reward received at panelMission/top as any panel's.</summary>
+		[Answers("studio/capture/index")]
+		string StudioCapture(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			StartRewards(user);
+			user.studioPhotos++;
+			foreach (var panel in MasterRows("m_panel_mission").Where(p => p["mission_type"].GetInt32() == 23)) user.panelCounts[panel["panel_mission_id"].GetInt32()] = user.panelCounts.GetValueOrDefault(panel["panel_mission_id"].GetInt32()) + 1;
+			return Answer(user, result);
+		}
+
 		/// <summary>A layout as the client reads it (UserStudioFurniture: furniture_layout, furniture_layout_list's rows).</summary>
 		static Dictionary<string, object> LayoutData(StudioLayout layout, int setNo)
 		{
