@@ -217,6 +217,20 @@ public class TalentScreenTests
 			board = RunningGame.Open("TALENT_GROWTH_BOARD", 1010101);
 			PlayerLoop.RunFrames(60);
 			Assert.False(BoardRelease(board, 2).gameObject.activeSelf);
+
+			// Panel 2 tapped before panel 1 offers both; ジュエルで解放 releases both for the jewels of their prices (0 and 100).
+			var list = Object.FindObjectOfType<ReleaseBoardListModalController>();
+			Player.Host.Tap((Component)Field(list, "cancelButton"));
+			Assert.True(PlayerLoop.RunUntil(() => list == null, 300));
+			PlayerLoop.RunFrames(60);
+			check = TapPanel(2);
+			Assert.Equal("見本のパネル2\n見本のパネル", check.message);
+			Player.Host.Tap(RunningGame.Buttons(check)["ジュエルで解放"]);
+			Assert.True(PlayerLoop.RunUntil(() => user.cardStates[1010101].panels.TryGetValue(1, out var released) && released.Count == 2, 600), "the two panels were not released");
+			PlayerLoop.RunFrames(300);
+			Assert.Equal(2900, user.stone);
+			check = TapPanel(2);   // released: its description, nothing to release
+			Assert.Equal(("見本のパネル2の説明", false), (check.message, RunningGame.Buttons(check).ContainsKey("ジュエルで解放")));
 		});
 	}
 

@@ -13,7 +13,7 @@
 //   growthBoard/Releaseboard opens the next for one of the cost item) and the panels released on
 //   each board (growthBoard/Releasepanel: a panel of an open board whose prev_panel_id is released,
 //   for its cost items (m_growth_panel_cost -> m_growth_board_release_cost, the user's growth items)
-//   or its release_cost_vm_num jewels); growthBoard/top answers the card's boards and panels
+//   or its release_cost_vm_num jewels, 0 too: a release of several panels by jewels sends each, the modal showed their sum); growthBoard/top answers the card's boards and panels
 //   (master_data) and the released panels; card/luck/top the luck item and the number held.
 // Home: user/edit/welcome sets the home's welcome cards (user_param welcome_card_item_id_1/_2),
 //   user/edit/favorite the profile's favourite card (favorite_card_item_id), user/edit/top answers
@@ -263,7 +263,7 @@ namespace Server
 			if (stone)
 			{
 				int vm = panel["release_cost_vm_num"].GetInt32();
-				if (vm < 1 || user.stone < vm) return Error(STATUS_ERROR, "STONE_SHORTAGE", "1");
+				if (user.stone < vm) return Error(STATUS_ERROR, "STONE_SHORTAGE", "1");
 				user.stone -= vm;
 			}
 			else
