@@ -11,7 +11,7 @@ using Q = OtoJudge.QUALITY;
 /// The live group from the running program, as a new user plays it: the song select
 /// (LIVE_MUSIC_SELECT) centres the new user's song (m_live 1001) and shows it with the default
 /// stage (the live spot of the master data with the lowest order number, m_live_spot 102); play
-/// leads to the spot select (LIVE_SPOT), decide to the final confirmation with the main unit
+/// leads to the spot select (LIVE_SPOT), whose refresh by jewels spends its price and shows the drop box full, decide to the final confirmation with the main unit
 /// (LIVE_FINAL_CONFIRMATION), play there sends live/start: the server spends the live's AP
 /// (m_live consume_ap 10 of the new user's 50), which the header shows (below the maximum: the
 /// recovery time, not the overflow), and gives the play token. The game goes on by itself
@@ -51,8 +51,20 @@ public class LiveScreenTests
 
 			Tap("playButton");
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_SPOT", 600), Page());
+			// The spot's refresh (no refresh item held): its check shows m_shop 2's 100 jewels, 決定 spends them (the next page's header shows
+			// them spent), and the drop box drawn anew shows full (m_live_spot_reward_box 102: 10 and 5).
+			PlayerLoop.RunFrames(60);
+			RunningGame.TapLabel(Syrobex.PageManager.Instance.currentPanelCtrl, "リフレッシュ");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is SpotRefreshCheckModalController m && m.displayed, 600), "the refresh's check did not open");
+			Assert.Equal("100", GashaScreenTests.Field<Text>(AppMgrs.modal.currentModalCtrl.Last(), "txtConsumeItemCount").text);
+			TapModal<SpotRefreshCheckModalController>("決定");
+			TapModal<ButtonStandardModalController>("閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => !ModalMonoManager.IsExist, 600), "the refresh's message did not close");
+			PlayerLoop.RunFrames(30);
+			Assert.Equal((2900, "10 5"), (server.FindUser(LoginManager.GetUuid()).stone, string.Join(" ", Object.FindObjectsOfType<LiveSpotDropItemView>().Select(v => RunningGame.Field<Text>(v, "txtItemCount").text).OrderBy(t => t, StringComparer.Ordinal))));
 			Tap("decideButton");
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_FINAL_CONFIRMATION", 600), Page());
+			Assert.True(PlayerLoop.RunUntil(() => HeaderObject("txtStone").GetComponent<Text>().text == "2900", 600), "the header's jewels after the refresh");
 			Assert.True(HeaderObject("gmoActionPtOver").activeSelf);
 			Tap("playButton");
 			// The header shows AP below its maximum (the recovery time, not the overflow) once the answer is in.
@@ -178,8 +190,8 @@ public class LiveScreenTests
 			}
 			TapModal<ShopLifeRecoverModal>("ジュエルで回復");
 			TapModal<ShopLifeRecoverConfilmModal>("決定");
-			Assert.True(PlayerLoop.RunUntil(() => HeaderObject("txtStone").GetComponent<Text>().text == "2950", 600), "the header's jewels");
-			Assert.Equal((50, 2950), (user.ap, user.stone));
+			Assert.True(PlayerLoop.RunUntil(() => HeaderObject("txtStone").GetComponent<Text>().text == "2850", 600), "the header's jewels");
+			Assert.Equal((50, 2850), (user.ap, user.stone));
 			PlayerLoop.RunFrames(30);
 			Tap("playButton");
 			Assert.True(PlayerLoop.RunUntil(() => user.ap == 40 && MusicInterface.Instance.liveToken == user.play.token, 600), "the live did not start");

@@ -98,6 +98,8 @@ namespace Player
 				start.GetComponent<ButtonComponent>().txtName.text = "開始";
 				start.AddComponent<Button>().onClick.AddPersistentListener(tuning, nameof(OtoTimingCheckModal.OnPushStart));
 			});
+			// The spot select's refresh, labelled by its DisplayName.
+			PrefabButtons.Add(("Prefabs/Panel/LIVE/LiveSpotSelectPanelController", "refreshButton", "リフレッシュ"));
 			PrefabParts["SpotItemListModal"] = new[] { typeof(SpotRewardListModalController) };
 			PrefabParts["SpotItemRefreshConsumeModal"] = new[] { typeof(SpotRefreshCheckModalController) };
 			PrefabParts["DropItemView"] = new[] { typeof(LiveSpotDropItemView) };

@@ -36,6 +36,12 @@
 // live/ranking/showUserData (live_id, user_id) answers a ranked user's place, best score, comment and
 //   the unit's cards (position_1..6_item_id, 0 for an empty position) of the play that gave that score;
 //   a user that has not played the live is refused (LIVE_RANKING_GET_FAILD).
+// A spot's drop box (m_live_spot_reward_box) is full: a live draws nothing from it (live/start drops none).
+//   live/spot/getSpot sends its refresh (reflesh_data): the items that refresh a box (m_item of
+//   SpotRefreshItemType) and the refresh by jewels (m_shop SpotRefreshShopId: shop_id, virtual_money_num).
+//   item/refleshBox/use (item_id, spot_id) spends one of such an item held, shop/refleshBox/purchase
+//   (shop_id, spot_id) that price in jewels (too few: refused, STONE_SHORTAGE); either draws the spot's
+//   box anew from the data (items: what is taken of each, none) with user_data. A spot without a box is refused.
 // Both commands sent by the park's runner game (park_atraction_id) are another group's; a live item
 // event's macarons that a live collects are its part (ApiServer.LiveItemEvent.cs, NormalLiveMacarons).
 using System;
@@ -295,6 +301,44 @@ namespace Server
 			foreach (string grade in new[] { "sss", "ss", "s", "a", "b" })
 				if (score >= live[grade + "_grade_min_score"].GetInt32()) return grade.ToUpper();
 			return "C";
+		}
+
+		/// <summary>The m_shop row of a spot's drop box refresh by jewels (row 1 is the AP's recovery).</summary>
+		const int SpotRefreshShopId = 2;
+		/// <summary>The m_item type of the items that refresh a spot's drop box.</summary>
+		const int SpotRefreshItemType = 302;
+
+		/// <summary>live/spot/getSpot's reflesh_data: the items that refresh a spot's drop box (item_id) and the refresh by jewels (shop_data).</summary>
+		Dictionary<string, object> SpotRefreshData()
+		{
+			var shop = MasterRows("m_shop").First(r => r["shop_id"].GetInt32() == SpotRefreshShopId);
+			return new Dictionary<string, object>
+			{
+				{ "item_id", MasterRows("m_item").Where(i => i["item_type"].GetInt32() == SpotRefreshItemType).Select(i => (object)i["item_id"].GetInt32()).ToList() },
+				{ "shop_data", new Dictionary<string, object> { { "shop_id", SpotRefreshShopId }, { "virtual_money_num", shop["virtual_money_num"].GetInt32() } } },
+			};
+		}
+
+		[Answers("item/refleshBox/use", "shop/refleshBox/purchase")]
+		string RefreshSpotBox(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			int spot = Number(action, "spot_id");
+			if (!MasterRows("m_live_spot_reward_box").Any(r => r["map_spot_id"].GetInt32() == spot)) return Error(STATUS_ERROR, "SPOT_NOT_FOUND", "1");
+			if (command == "item/refleshBox/use")
+			{
+				int item = Number(action, "item_id");
+				if (ItemType(item) != SpotRefreshItemType || Held(user, item) < 1) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
+				Spend(user, item, 1, "スポットのリフレッシュ");
+			}
+			else
+			{
+				var shop = MasterRows("m_shop").FirstOrDefault(r => r["shop_id"].GetInt32() == SpotRefreshShopId && Number(action, "shop_id") == SpotRefreshShopId);
+				if (shop == null) return Error(STATUS_ERROR, "SHOP_ITEM_NOT_FOUND", "1");
+				if (user.stone < shop["virtual_money_num"].GetInt32()) return Error(STATUS_ERROR, "STONE_SHORTAGE", "1");
+				Spend(user, StoneItemId, shop["virtual_money_num"].GetInt32(), "スポットのリフレッシュ");
+			}
+			result["items"] = SpotBox(spot);
+			return Answer(user, result, true);
 		}
 
 		/// <summary>A live as the user holds it: playable, or played with its record and the missions reached.</summary>

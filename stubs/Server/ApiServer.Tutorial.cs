@@ -9,7 +9,7 @@
 // that the user holds already is turned into recycle points (m_item 601, response_param ITEM), which
 // the result lists as the items got. tutorial/home/top answers as the home does (an empty action).
 // live/spot/showBoxItems (the spot select's drop list, which the tutorial's spot step asks for)
-// answers the spot's drop box from m_live_spot_reward_box. The tuning's chart, which the tutorial's
+// answers what is taken of the spot's drop box (m_live_spot_reward_box: none). The tuning's chart, which the tutorial's
 // first play asks for by its file name plt_music_json_tuning.json, is MusicJson/plt_music_json_tuning.json.json
 // (PublishCharts serves a chart under its name without the extension).
 using System.Collections.Generic;
@@ -88,14 +88,19 @@ namespace Server
 			return Answer(user, result, true);
 		}
 
-		/// <summary>live/spot/showBoxItems (spot_id): what the spot's drop box holds, its m_live_spot_reward_box rows (item and number; a live's result draws nothing from it, so the box stays full).</summary>
+		/// <summary>live/spot/showBoxItems (spot_id): what is taken of each item of the spot's drop box, its m_live_spot_reward_box rows (the client shows the row's number less that; a live draws nothing from it, so the box stays full).</summary>
 		[Answers("live/spot/showBoxItems")]
 		string SpotBoxItems(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
-			int spot = Number(action, "spot_id");
-			result["items"] = MasterRows("m_live_spot_reward_box").Where(r => r["map_spot_id"].GetInt32() == spot)
-				.Select(r => (object)new Dictionary<string, object> { { "item_id", r["item_id"].GetInt32() }, { "num", r["num"].GetInt32() } }).ToList();
+			result["items"] = SpotBox(Number(action, "spot_id"));
 			return Answer(user, result);
+		}
+
+		/// <summary>A spot's drop box as showBoxItems sends it: each item of its rows and the number taken (none).</summary>
+		List<object> SpotBox(int spot)
+		{
+			return MasterRows("m_live_spot_reward_box").Where(r => r["map_spot_id"].GetInt32() == spot)
+				.Select(r => (object)new Dictionary<string, object> { { "item_id", r["item_id"].GetInt32() }, { "num", 0 } }).ToList();
 		}
 
 		/// <summary>sideStory/result of a story read with an item (the apartment's look into a room: item_id, num): the item is spent, then the read is recorded as a read without one.</summary>
