@@ -60,6 +60,14 @@ public class GashaScreenTests
 			var point = Field<ShopTransitionButton>(Field<GashaExchangeView>(shop, "gashaExchangeViewer"), "kurodaPointButton");
 			Assert.False(Field<GameObject>(point, "gmoGrayOut").activeInHierarchy);
 			Assert.Equal("330", Field<Text>(point, "txtItemNum").text);
+			// The limited point 702's button (out of session) is greyed: its cover takes the tap, nothing opens; the next tap, on point 701's, opens its exchange list.
+			var greyed = Field<ShopTransitionButton>(Field<GashaExchangeView>(shop, "gashaExchangeViewer"), "shirodaPointButton");
+			Assert.True(Field<GameObject>(greyed, "gmoGrayOut").activeInHierarchy);
+			RunningGame.TapLater(Field<ButtonComponent>(greyed, "btn"));
+			PlayerLoop.RunFrames(60);
+			Assert.Equal("SHOP_TOP", RunningGame.Page());
+			RunningGame.TapLater(Field<ButtonComponent>(point, "btn"));
+			Assert.True(Shown("GASHA_EXCHANGE_LIST"));
 
 			// Back on the gasha top, its history lists the thirty cards drawn.
 			Player.Host.Tap(Field<ButtonComponent>(RunningGame.Open("GASHA_TOP"), "btnGashaHistory"));

@@ -84,9 +84,9 @@ public class LiveItemEventTests
 		TapLater(PageButton("playButton"));
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveEventItemBoostModalController>() is LiveEventItemBoostModalController m && m.displayed, 600), "the boost was not asked");
 		PlayerLoop.RunFrames(30);
-		// Boost x2: its toggle on, x1's off, the macarons it takes shown.
+		// Boost x2 (its toggle labelled ×2): its toggle on, x1's off, the macarons it takes shown.
 		var boost = Object.FindObjectOfType<LiveEventItemBoostModalController>();
-		TapLater(Field<ButtonComponent[]>(boost, "btnBoosts")[1]);
+		TapLater(RunningGame.Buttons(boost)["×2"]);
 		Assert.Equal((false, true, "4"), (Field<UnityEngine.UI.Toggle[]>(boost, "toggleArray")[0].isOn, Field<UnityEngine.UI.Toggle[]>(boost, "toggleArray")[1].isOn, Field<UnityEngine.UI.Text>(boost, "useText").text));
 		PlayerLoop.RunFrames(30);
 		TapLater(RunningGame.Buttons(boost)["決定"]);

@@ -203,6 +203,9 @@ public class LiveScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is LiveOptionModalController m && m.displayed, 1200), "the option modal did not open");
 			var modal = AppMgrs.modal.currentModalCtrl.Last();
 			Assert.Equal(errors, PlayerLoop.Exceptions.Count);
+			// Its voice's button, by its label, plays with no error.
+			Player.Host.Tap(RunningGame.Buttons(modal)["ボイス"]);
+			Assert.Equal(errors, PlayerLoop.Exceptions.Count);
 			Assert.Equal(shown, modal.GetComponentsInChildren<Text>().Single(t => t.name == "txtNotesSpeed").text);
 			Assert.Equal(new[] { "High" }, modal.GetComponentsInChildren<Toggle>().Where(t => t.transform.parent.name == "specGroup" && t.isOn).Select(t => t.name));
 			Assert.Equal(shown == "5.5" ? "0.000" : "+0.050", modal.GetComponentsInChildren<Text>().Single(t => t.name == "valueText" && t.transform.parent.name == "timingSlider").text);

@@ -208,6 +208,11 @@ public class OtherScreenTests
 		TapLabelled("ライブ");
 		var buttons = RunningGame.Buttons(Object.FindObjectOfType<LiveOptionView>());
 		Assert.Contains("SE4", buttons.Keys);
+		// Every button the tab shows reads a label (the spec's are its toggles, none besides); the voice's plays with no error.
+		Assert.Empty(Object.FindObjectOfType<LiveOptionView>().GetComponentsInChildren<ButtonComponent>().Where(b => b.GetComponentsInChildren<Text>().All(t => t.text == "")).Select(b => b.name));
+		int errors = PlayerLoop.Exceptions.Count;
+		Tap(buttons["ボイス"]);
+		Assert.Equal(errors, PlayerLoop.Exceptions.Count);
 		if (!relaunched)
 		{
 			Tap(buttons["SE3"]);
@@ -323,7 +328,7 @@ public class OtherScreenTests
 			Tap("btnApprovalPending");
 			Frames(30);
 			var row = Object.FindObjectsOfType<FriendListDataView>().Single();
-			Tap(row.GetComponentsInChildren<ButtonComponent>().Single(x => x.name == "btnApprovalPendingApproval"));
+			Tap(RunningGame.Buttons(row)["承認待ち承認"]);
 			Decide<FriendActionModalController>();
 			Assert.Equal(AppTextData.GetText("Friend", 1043), Modal<ButtonStandardModalController>().message);
 			Decide<ButtonStandardModalController>("cancelButton");
@@ -388,7 +393,7 @@ public class OtherScreenTests
 			// The profile shows the avatar first: its bottom button opens the dressing page.
 			Tap("btnCardBottom");
 			Assert.True(Shown("AVATAR_COSCHANGE"));
-			Tap("btnClothes");
+			TapLabelled("服");
 			// The clothes the user holds: the white shirt it wears and the blue hoodie, put on too.
 			Tap(Rows<AvatarPartsDataView>("dataViewClothes")[1].GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "btnParts"));
 			Tap("btnEnter");

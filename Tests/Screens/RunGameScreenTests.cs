@@ -50,6 +50,12 @@ public class RunGameScreenTests
 			Assert.Equal("0", Field<Text>(Field<ItemDataView>(header, "landExchangePt"), "txtItemCount").text);
 			TapLater(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnShop"));
 			Shown("LAND_SHOP_TOP");
+			// Its tabs by their labels: the studio items' lists the clock (m_shop_item 7), the idol pieces' the piece again.
+			foreach (var (tab, item) in new[] { ("撮影スタジオ", "壁の時計"), ("アイドルピース", "見本のピース") })
+			{
+				TapLater(RunningGame.Buttons(PageManager.Instance.currentPanelCtrl)[tab]);
+				Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<MeltaniaLandExchangesListDataView>().Select(r => Field<Text>(Field<ItemDataView>(r, "itemDataView"), "txtItemName").text).SequenceEqual(new[] { item }), 300), tab + " did not list " + item);
+			}
 			var row = Object.FindObjectsOfType<MeltaniaLandExchangesListDataView>().Single();
 			Assert.Equal("5", Field<Text>(row, "txthaveItemNum").text);
 			TapLater(row.btnExchange);

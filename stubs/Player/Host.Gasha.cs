@@ -73,6 +73,13 @@ namespace Player
 				holder.transform.SetParent(template.parent, false);
 				template.SetParent(holder.transform, false);
 			});
+			// The shop's point buttons' grey cover (ShopTransitionButton.gmoGrayOut, drawn after the button) is an image stretched over the whole button: shown, it takes the button's touches.
+			PrefabParts["ShopTransitionButton.gmoGrayOut"] = new[] { typeof(UnityEngine.UI.Image) };
+			EachFrame.Add(() =>
+			{
+				foreach (var point in Resources.Load<GameObject>("Prefabs/Panel/SHOP/ShopTopPanelController").GetComponentsInChildren<ShopTransitionButton>(true))
+					((RectTransform)((GameObject)Field(point, "gmoGrayOut")).transform).Stretched();
+			});
 			PrefabArrays.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList", 2));
 			PrefabLinks.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList0", "Prefabs/Gasha/Parts/RarityView", 0));
 			PrefabLinks.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList1", "Prefabs/Gasha/Parts/RarityView", 1));

@@ -1,6 +1,6 @@
 // The host's part of the Unity player, the live item event's (event type 1): what its prefabs hold.
 // The event live's boost modal (Prefabs/Modal/Live/LiveEventItemBoostModal) holds a toggle group of a
-// toggle for each boost (x1 to x3; SetEventItemData turns on the toggle of the boost kept), each toggle
+// toggle for each boost (x1 to x3, labelled ×1 to ×3; SetEventItemData turns on the toggle of the boost kept), each toggle
 // the boost's button (a tap turns its boost on and the others off, and shows the macarons it takes).
 // The event live's result view (Prefabs/Event/Pages/EventLiveResultLiveItemView) holds a stand and a
 // spotlight for each of the unit's six seats; its start clip (startTrigger) ends with StartCountUp,
@@ -25,6 +25,12 @@ namespace Player
 			PrefabParts["LiveEventItemBoostModal"] = new[] { typeof(UnityEngine.UI.ToggleGroup) };
 			PrefabArrays.Add(("Prefabs/Modal/Live/LiveEventItemBoostModal", "toggleArray", 3));
 			PrefabSharedParts.Add(("Prefabs/Modal/Live/LiveEventItemBoostModal", "btnBoosts", "toggleArray"));
+			// Each boost's toggle reads its count, as the code writes a count ("×" and the number).
+			EachFrame.Add(() =>
+			{
+				var toggles = (UnityEngine.UI.Toggle[])Field(UnityEngine.Resources.Load<UnityEngine.GameObject>("Prefabs/Modal/Live/LiveEventItemBoostModal").GetComponent<PrefabBehaviour>(), "toggleArray");
+				for (int i = 0; i < (toggles?.Length ?? 0); i++) Label(toggles[i], "×" + (i + 1));
+			});
 			PrefabArrays.Add(("Prefabs/Event/Pages/EventLiveResultLiveItemView", "tranSDCharaParentList", 6));
 			PrefabArrays.Add(("Prefabs/Event/Pages/EventLiveResultLiveItemView", "spotlightList", 6));
 			ClipEnd<EventLiveResultLiveItemView>("StartCountUp", "startTrigger");

@@ -41,6 +41,11 @@ namespace Player
 			// The friend search modal carries FriendSerchModalController (spelled so); the friend action modal's row (FriendSmallDataView) a FriendListDataView.
 			PrefabParts["FriendSearchModal"] = new[] { typeof(FriendSerchModalController) };
 			PrefabParts["FriendSmallDataView"] = new[] { typeof(FriendListDataView) };
+			// The friend row's approval and its refusal read their DisplayNames (承認待ち承認ボタン, 承認待ち破棄ボタン: the button's name).
+			PrefabButtons.AddRange(new[] { ("Prefabs/Friend/Parts/FriendListDataView", "btnApprovalPendingApproval", "承認待ち承認"), ("Prefabs/Friend/Parts/FriendListDataView", "btnApprovalPendingDestruction", "承認待ち破棄") });
+			// The avatar page's tabs read their DisplayNames (体ボタン ...: the button's name).
+			foreach (var (tab, label) in new[] { ("btnBody", "体"), ("btnClothes", "服"), ("btnAcce", "アクセサリ"), ("btnBg", "背景") })
+				PrefabButtons.Add(("Prefabs/Panel/OTHER/AvatarCosChangePanelController", tab, label));
 			// The friend page's list scroll in its list area, the search's row holder in its search area and the empty text in its empty object (hidden with them: a tab shows its own rows only).
 			const string friendTop = "Prefabs/Panel/FRIEND/FriendTopPanelController";
 			Inside<FriendTopPanelController>(friendTop, "gmoFriendList", "scroll");
@@ -169,6 +174,9 @@ namespace Player
 					PrefabChildren.Add((prefab, view + ".notesSeGroup", typeof(Toggle), NotesSeTypes));
 				}
 				foreach (var (button, label) in OptionViewButtons.Concat(spec ? LiveOptionButtons : RungameOptionButtons)) PrefabButtons.Add((prefab, view + "." + button, label));
+				// The voice's play button, in the view's voice contents below the placeholder's depth, holds its parts; it reads its contents' DisplayName.
+				PrefabDeepParts.Add((prefab, view + ".voiceContents.button"));
+				PrefabButtons.Add((prefab, view + ".voiceContents.button", "ボイス"));
 				// The notes speed's steps run 1..maxValue, where the views map the speed kept (LiveOptionView's 0..2, RungameOptionView's 0..1.1): 21 whole steps, each one's default (1.0, 0.55) the 11th.
 				foreach (var (range, value) in new (string, object)[] { ("m_MinValue", 1f), ("m_MaxValue", 21f), ("m_WholeNumbers", true) })
 					PrefabValues.Add((prefab, view + ".notesSpeedSlider." + range, value));
@@ -223,7 +231,7 @@ namespace Player
 		/// <summary>The note SE types (m_define live_se_count: 4), a toggle each in notesSeGroup named by its type (LiveOptionView parses the name), 0 on as the prefab holds it.</summary>
 		static readonly string[] NotesSeTypes = { "0", "1", "2", "3" };
 
-		/// <summary>A LiveOptionView's buttons that sit on its toggles, as the prefab holds them (linked with its spec toggles): each note SE type's button (btnSeList, under the SE list's root, labelled SE1.. as its file's number) on its toggle, so that a tap turns the toggle on before the button calls OnNotesSeChange, which reads it; each spec button (which calls nothing) on the spec toggle of its name.</summary>
+		/// <summary>A LiveOptionView's buttons that sit on its toggles, as the prefab holds them (linked with its spec toggles): each note SE type's button (btnSeList, under the SE list's root, labelled SE1.. as its file's number) on its toggle, so that a tap turns the toggle on before the button calls OnNotesSeChange, which reads it; each spec button (which calls nothing) on the spec toggle of its name, none besides.</summary>
 		static void LinkLiveOptionButtons(Component view)
 		{
 			var group = (Component)Field(view, "notesSeGroup");
@@ -236,7 +244,10 @@ namespace Player
 			}
 			FieldOf(view.GetType(), "btnSeList").SetValue(view, toggles.Select(t => t.gameObject.AddComponent<ButtonComponent>()).ToArray());
 			foreach (var (name, button) in new[] { ("Lowest", "btnLowestSpec"), ("Low", "btnLoweSpec"), ("High", "btnHighSpec") })
+			{
+				Object.DestroyImmediate(((Component)Field(view, button)).gameObject);
 				FieldOf(view.GetType(), button).SetValue(view, ((Component)Field(view, "specGroup")).transform.Find(name).gameObject.AddComponent<ButtonComponent>());
+			}
 		}
 	}
 }

@@ -73,6 +73,9 @@ namespace Player
 			// The count step buttons of the land ticket buy (its CommonSlider's) and of the land shop's exchange (one more, one less), labelled on the prefab as the item exchange's.
 			foreach (var (prefab, more, less) in new[] { (DEFINE_PREFAB.MODAL.COMMON.STONE_MULTIPLE_COMMSUMPTION_MODAL, "slider.btnMax", "slider.btnMin"), (DEFINE_PREFAB.MODAL.SHOP.CONTINUE_POINT_ITEM_EXCHANGE_MODAL, "maxButton", "minButton") })
 				PrefabButtons.AddRange(new[] { (prefab, more, "＋"), (prefab, less, "－") });
+			// The land shop's category tabs read their DisplayNames (おすすめTab ...: the tab's name).
+			foreach (var (tab, label) in new[] { ("btnRecommend", "おすすめ"), ("btnIdolPiece", "アイドルピース"), ("btnDegree", "称号"), ("btnStudioItem", "撮影スタジオ"), ("btnAvatar", "アバター") })
+				PrefabButtons.Add(("Prefabs/Panel/LAND/MeltaniaLandExchangesPanelController", tab + ".button", label));
 			// A park card's bonus (its attraction's logo, the bonus's name and percent, the luck boost, or the no-bonus mark) shows in its bonus view only.
 			var parkCard = Resources.Load<GameObject>("Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitCardDataView").GetComponent<MeltaniaLandUnitCardDataView>();
 			foreach (string part in new[] { "imgEventLogo", "txtSpecificText", "txtSpecificParam", "gmoSpecificNodata", "gmoLuckInfoGroup" })

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.EventSystems): UIBehaviour (the base of the UI
 // components, with Unity's protected virtual messages), EventSystem (EventSystem.current is the
 // enabled one), pointer event data, the handler interfaces and ExecuteEvents, which finds the
-// handlers on an object and calls them. No input module: the host or a test sends the events.
+// handlers on an object (or the first of it and its parents that has one) and calls them. No input module: the host or a test sends the events.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -85,6 +85,16 @@ namespace UnityEngine.EventSystems
 				catch (Exception e) { PlayerLoop.Report(e); }
 			}
 			return handlers.Count > 0;
+		}
+
+		/// <summary>Calls the functor on the first of the object and its parents that has a handler of T (as the engine sends a raycast's events up from what it hit); that object, else null.</summary>
+		public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
+		{
+			for (var t = root != null ? root.transform : null; t != null; t = t.parent)
+			{
+				if (Execute(t.gameObject, eventData, callbackFunction)) return t.gameObject;
+			}
+			return null;
 		}
 	}
 }
