@@ -24,6 +24,8 @@ using Xunit;
 /// the pause (the confirmation's リタイア) goes back to the song select; then the header's ticket button buys a land ticket
 /// (shop/buy/parkPlayTicket; its count stepped up to 2 by its ＋ and back by its －), which the header shows with the jewels left, up to 5 (one more is refused with its sentence);
 /// LAND_TOP's shop exchanges a piece for land points (shop type 5), its count stepped as the ticket's, its row then showing the piece got.
+/// A third play, the app closed at its pair's story and launched again: HOME_TOP's 中断確認 (はい) asks for the run's unit (unit/get/index);
+/// none was kept yet, so the break data is dropped with its message, and the next launch does not ask.
 /// </summary>
 [Collection("PlayerLoop")]
 public class RunGameScreenTests
@@ -193,6 +195,33 @@ public class RunGameScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.name == "txtRemainingNum" && t.text == "9"), 600), "the piece was not exchanged");
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.name == "txthaveItemNum" && t.text == "6"), 600), "the row did not show the piece got");
 			Assert.Equal((2, 6), (user.consumableItems[120001], user.consumableItems[4001001]));
+			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
+
+			// Played again, the app closed while the pair's story shows (the run's unit not yet kept on the device): launched again,
+			// HOME_TOP's 中断確認 answered はい asks the server for that unit (unit/get/index), which holds none such, so the break data is
+			// dropped with its message; a later launch asks no more.
+			TapLater(RunningGame.Buttons(Shown<PresentReciveModalController>())["閉じる"]);
+			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<AppHeaderController>(), "backButton"));
+			Shown("LAND_TOP");
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnRunGame"));
+			Shown("RUNGAME_MUSIC_SELECT");
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "decisionButton"));
+			Shown("RUNGAME_UNIT_SELECT");
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "nextButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<AdventureViewer>() != null, 1200), "the pair's story did not play");
+			RunningGame.Restart(server);
+			var resume = Shown<ButtonStandardModalController>();
+			Assert.Equal("中断確認", resume.title);
+			TapLater(RunningGame.Buttons(resume)["はい"]);
+			Assert.True(PlayerLoop.RunUntil(() => resume == null && Object.FindObjectOfType<ButtonStandardModalController>()?.title == "エラー", 600), "the break data's end was not told");
+			var dropped = Shown<ButtonStandardModalController>();
+			Assert.Equal(("unit/get/index", "中断データを復元できなかったため、破棄しました。"), (server.Received.Last(), dropped.message.Replace("\n", "")));
+			// Its one button (the code gives its 閉じる to the decide button, which a CLOSE modal hides) closes it.
+			TapLater(RunningGame.Buttons(dropped).Values.Single());
+			Assert.True(PlayerLoop.RunUntil(() => dropped == null, 600), "the message did not close");
+			RunningGame.Restart(server);
+			PlayerLoop.RunFrames(300);
+			Assert.DoesNotContain(Object.FindObjectsOfType<ButtonStandardModalController>(), m => m.title == "中断確認");
 			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
 		});
 	}

@@ -30,6 +30,8 @@
 //   no items, with user_data. A token that is not the one live/start gave is refused; a
 //   token is used once.
 // Without park_atraction_id both commands are the live's (another group's).
+// unit/get/index (unit_id; HOME_TOP asks it when a run broken off is resumed) answers the unit asked for as user_data
+//   sends it (unit: a main or a park unit), none when the user holds no unit of that id.
 // The land tickets' shop: the m_shop_item row of shop type 6 (LAND_TICKET) on sale now, sent with the
 //   user's bought count as shop_park_play_ticket by park/top (LAND_TOP keeps it for the ticket modal).
 //   shop/buy/parkPlayTicket (shop_item_id, count) buys count times: spends the row's payment (jewels)
@@ -190,6 +192,17 @@ namespace Server
 			result["get_items"] = new Dictionary<string, object> { { "item", new object[0] }, { "closeness", new object[0] }, { "friendship", new object[0] } };
 			result["live_data"] = ParkLiveData(user, liveId);
 			return Answer(user, result, true);
+		}
+
+		[Answers("unit/get/index")]
+		string UnitGetIndex(string command, User user, JsonElement action, Dictionary<string, object> result)
+		{
+			var userData = new Dictionary<string, object> { { "user_param", new Dictionary<string, object>() } };
+			Units(userData, user);
+			ParkUserData(userData, user);
+			int unitId = Number(action, "unit_id");
+			result["unit"] = ((List<object>)userData["user_unit"]).Where(row => (int)((Dictionary<string, object>)row)["unit_id"] == unitId).ToList();
+			return Answer(user, result);
 		}
 
 		/// <summary>What park/top sends of the park: the land tickets' shop and the park's main unit.</summary>
