@@ -156,8 +156,12 @@ public class PrefabBehaviour : ContentsBehaviour
 	}
 
 	#region 段階の開始（外から呼ぶ）
+	/// <summary>
+	/// 準備する. 表示し終えて非アクティブになった画面（再び開く画面）は先にアクティブにする（準備で作る部品の Awake が走るように）.
+	/// </summary>
 	public void ViewPrep(Action<PrefabBehaviour> callback = null)
 	{
+		if (displayed) gameObject.SafeActive(true);
 		BeginStep(BASE_STATUS.VIEW_WILL_PREP, callback);
 		if (null != tutorial) tutorial.TutorialViewActionPrep(); else ViewActionPrep();
 	}
