@@ -332,10 +332,10 @@ namespace Server
 			}
 			else
 			{
-				var shop = MasterRows("m_shop").FirstOrDefault(r => r["shop_id"].GetInt32() == SpotRefreshShopId && Number(action, "shop_id") == SpotRefreshShopId);
-				if (shop == null) return Error(STATUS_ERROR, "SHOP_ITEM_NOT_FOUND", "1");
-				if (user.stone < shop["virtual_money_num"].GetInt32()) return Error(STATUS_ERROR, "STONE_SHORTAGE", "1");
-				Spend(user, StoneItemId, shop["virtual_money_num"].GetInt32(), "スポットのリフレッシュ");
+				if (Number(action, "shop_id") != SpotRefreshShopId) return Error(STATUS_ERROR, "SHOP_ITEM_NOT_FOUND", "1");
+				int price = MasterRows("m_shop").First(r => r["shop_id"].GetInt32() == SpotRefreshShopId)["virtual_money_num"].GetInt32();
+				if (user.stone < price) return Error(STATUS_ERROR, "STONE_SHORTAGE", "1");
+				Spend(user, StoneItemId, price, "スポットのリフレッシュ");
 			}
 			result["items"] = SpotBox(spot);
 			return Answer(user, result, true);
