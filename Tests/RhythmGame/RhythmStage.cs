@@ -31,8 +31,11 @@ sealed class RhythmStage
 	public OtoTimeSpan TargetInner, TargetOuter, NormalInner, NormalOuter;
 	/// <summary>The game's time from which the pause button is tapped, then the pause menu's give-up, its confirmation's return and the menu's resume; and the game's time the pause held.</summary>
 	public int PauseAt = int.MaxValue, Paused;
-	/// <summary>The cue sheet and volume the CRI source of the game's song was playing at when the pause was tapped.</summary>
+	/// <summary>The cue sheet and volume the CRI source of the game's song was playing at when the pause was tapped, and its volume once the game ran again.</summary>
 	public (string sheet, float volume) Music;
+	public float Resumed;
+	/// <summary>What the player does in the pause menu first shown, before its give-up.</summary>
+	public Action<OtoPauseMenu> InPause;
 	readonly List<(int lane, int at)> taps = new List<(int, int)>();
 	readonly int exceptionsBefore = PlayerLoop.Exceptions.Count;
 
@@ -131,10 +134,11 @@ sealed class RhythmStage
 					if (m.Note != null && !Shown.ContainsKey(m.Note.Spans.From)) Shown[m.Note.Spans.From] = Now;
 				}
 			}
+			var music = UnityEngine.Object.FindObjectOfType<OtoCriAudoSource>()?.GetComponentInChildren<CriAtomSource>();
+			if (running && Paused > 0 && Now > Paused && Resumed == 0) Resumed = music.volume;
 			if (running && Now >= PauseAt)
 			{
 				PauseAt = int.MaxValue;
-				var music = UnityEngine.Object.FindObjectOfType<OtoCriAudoSource>().GetComponentInChildren<CriAtomSource>();
 				Music = (music.cueSheet, music.volume);
 				Player.Host.Tap(UnityEngine.Object.FindObjectOfType<OtoPauseButton>());
 				if (!PlayerLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<OtoPauseMenu>() != null, 600)) throw new InvalidOperationException("the pause menu did not open");
@@ -145,6 +149,7 @@ sealed class RhythmStage
 				{
 					var tapped = menu;
 					PlayerLoop.RunFrames(30);
+					if (label == "リタイア") InPause?.Invoke(tapped);
 					RunningGame.TapLater(RunningGame.Buttons(tapped)[label]);
 					if (next != null && !PlayerLoop.RunUntil(() => (menu = UnityEngine.Object.FindObjectsOfType<OtoPauseMenu>().FirstOrDefault(m => m != tapped && RunningGame.Buttons(m).ContainsKey(next))) != null, 600)) throw new InvalidOperationException("no " + next + " after " + label);
 				}

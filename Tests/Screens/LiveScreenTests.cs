@@ -87,8 +87,8 @@ public class LiveScreenTests
 			// The served chart (music001_normal): taps on beats 6, 7 and 8 (samples 144000, 168000, 192000), chart
 			// line 0 on lane 2, line 2 on lane 3. The first two are tapped on time, the third 3000 samples late; taps on
 			// the far lanes (0, 5: on the screen) and the wrong lane (3) just before the first score nothing. Paused after
-			// the first (the menu's リタイア, its confirmation's ライブに戻る, the menu's 再開), the play resumes from there.
-			var play = new RhythmStage { PauseAt = 150000 };
+			// the first (the menu's リタイア, its confirmation's ライブに戻る, the menu's 再開), the play resumes from there. The menu's music volume, dragged to 40, shows it.
+			var play = new RhythmStage { PauseAt = 150000, InPause = menu => { menu.musicVolumeSlider.value = 40; Assert.Equal("40", menu.musicVolumeText.text); } };
 			int heard = CriAtomSource.Started.Count;
 			play.Tap(0, 144000 - 6000);
 			play.Tap(5, 144000 - 4000);
@@ -100,9 +100,9 @@ public class LiveScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => SceneManager.GetActiveScene().name == "OtoGame", 1200));
 			Assert.True(play.PlayToResult());
 			Assert.Empty(play.Exceptions);
-			// The song (music001) played at OPTION's music volume from its start (before the pause); the three empty taps played the tap
+			// The song (music001) played at OPTION's music volume from its start, at the pause's after it; the three empty taps played the tap
 			// sound and the struck notes their judgement's (GREAT twice, GOOD), one sound a tap, from SE2's cue sheet at the tap volume.
-			Assert.Equal(("music001", 0.6f), play.Music);
+			Assert.Equal(("music001", 0.6f, 0.4f), (play.Music.sheet, play.Music.volume, play.Resumed));
 			Assert.Equal(new[] { "SE_Tap", "SE_Tap", "SE_Tap", "SE_Tap_Perfect", "SE_Tap_Perfect", "SE_Tap_Good" }.Select(cue => ("LiveMusic_0002", cue, 0.7f)),
 				CriAtomSource.Started.Skip(heard).Where(p => p.cueName.StartsWith("SE_Tap")).Select(p => (p.cueSheet, p.cueName, p.volume)));
 			// A marker comes in 6 beats (144000 samples, the option's default marker speed) before its note.
@@ -145,6 +145,10 @@ public class LiveScreenTests
 			Assert.True(TapNextUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess()), Page());
 			Assert.Equal(0, user.resultLive);
 			Assert.Equal("20", HeaderObject("txtNowExp").GetComponent<Text>().text);
+			// OPTION shows the music volume moved in the pause.
+			Assert.Equal("0.4", RunningGame.Field<Text>(RunningGame.Open("OPTION").GetComponentInChildren<LiveOptionView>(), "txtMusicVol").text);
+			RunningGame.Open("LIVE_MUSIC_SELECT");
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.name == "musicName" && t.transform.parent.name == "detailMusicView" && t.text == "はじまりの歌"), 300));
 
 			// The song's missions (live/mission/getAchived) show the two cleared.
 			Tap("missionButton");

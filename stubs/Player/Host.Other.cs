@@ -187,15 +187,15 @@ namespace Player
 
 		static readonly System.Collections.Generic.Dictionary<string, Component> linkedLiveOptions = new System.Collections.Generic.Dictionary<string, Component>();
 
-		/// <summary>Those views' links, as the prefabs hold them (once a load of the prefab): each spec toggle, labelled by its name and High on (the setting's default), calls OnSpecChange when it changes, each slider its handler.</summary>
+		/// <summary>Those views' links, as the prefabs hold them (once a load of the prefab): each spec toggle, labelled by its name and High on (the setting's default), calls OnSpecChange when it changes, each slider its handler; so the pause menus' (Host.Stage, the menu its own view).</summary>
 		static void LinkLiveOptions()
 		{
-			foreach (var (prefab, field, spec) in LiveOptionViews)
+			foreach (var (prefab, field, spec) in LiveOptionViews.Concat(PauseMenus.Select(menu => (menu, (string)null, false))))
 			{
 				var owner = Resources.Load<GameObject>(prefab).GetComponent<PrefabBehaviour>();
 				if (linkedLiveOptions.TryGetValue(prefab, out var linked) && linked == owner) continue;
 				linkedLiveOptions[prefab] = owner;
-				var view = (Component)Field(owner, field);
+				var view = field == null ? owner : (Component)Field(owner, field);
 				if (spec)
 				{
 					foreach (var toggle in ((Component)Field(view, "specGroup")).GetComponentsInChildren<Toggle>(true))
@@ -206,7 +206,7 @@ namespace Player
 					}
 					LinkLiveOptionButtons(view);
 				}
-				foreach (var (slider, handler) in LiveOptionSliders) ((Slider)Field(view, slider)).onValueChanged.AddPersistentListener(view, handler);
+				foreach (var (slider, handler) in field == null ? PauseMenuSliders : LiveOptionSliders) ((Slider)Field(view, slider)).onValueChanged.AddPersistentListener(view, handler);
 			}
 		}
 

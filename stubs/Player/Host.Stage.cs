@@ -35,12 +35,18 @@ namespace Player
 			EachFrame.Add(RunnerClips);
 		}
 
-		/// <summary>A pause menu's sliders (OtoPauseMenu, RungameModalPauseMenu): its volumes 0..100 (it shows their whole number and keeps value / maxValue) and its timing slider's.</summary>
+		/// <summary>A pause menu's sliders (OtoPauseMenu, RungameModalPauseMenu): its volumes 0..100 (it shows their whole number and keeps value / maxValue), each linked to its handler (LinkLiveOptions), and its timing slider's.</summary>
 		static void PauseSliders(string prefab)
 		{
+			PauseMenus.Add(prefab);
 			foreach (string volume in new[] { "musicVolumeSlider", "tapVolumeSlider", "voiceVolumeSlider" }) PrefabValues.Add((prefab, volume + ".m_MaxValue", 100f));
 			TimingSliderRange(prefab, "timingSlider");
 		}
+
+		static readonly System.Collections.Generic.List<string> PauseMenus = new System.Collections.Generic.List<string>();
+
+		/// <summary>The pause menus' volume sliders and the handler each one's change calls through the prefab's link.</summary>
+		static readonly (string slider, string handler)[] PauseMenuSliders = { ("musicVolumeSlider", "ChangeMusicVolume"), ("tapVolumeSlider", "ChangeSeVolume"), ("voiceVolumeSlider", "ChangeVoiceVolume") };
 
 		/// <summary>A timing slider's (OtoTimingSlider) range: the signed seconds the game keeps and shows, -0.5..0.5 (OtoGame clamps the tuning's measure to it).</summary>
 		static void TimingSliderRange(string prefab, string timingSlider)
