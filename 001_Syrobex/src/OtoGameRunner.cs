@@ -701,9 +701,8 @@ public class OtoGameRunner : OtoStateMachine {
         _eventList.ReadCommonEvent(_conf.ExpandedTimingScore);
 
         // The stage is reset here with false. StartGameBGM below starts it again with true,
-        // together with the BGM from sample 0.
+        // together with the BGM from sample 0, and runs it once with the marker manager it rebuilds.
         _game.StartStage(BeatClock, _eventList, _numExpectedOnlineNotes, false);
-        _game.Run(null);
 
         audioPlayer.ResetMusicPlayer();
 

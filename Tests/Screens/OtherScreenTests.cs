@@ -197,6 +197,19 @@ public class OtherScreenTests
 		// Its end dialog shows the music volume kept (0.6) as its whole number and the timing kept.
 		var end = Object.FindObjectOfType<OtoPauseMenu>();
 		Assert.Equal(("60", -0.1f, "-0.100"), (end.musicVolumeText.text, end.timingSlider.slider.value, end.timingSlider.valueText.text));
+		// Its 続ける plays it again from its start: the first note's marker comes on its lane again, and struck there on time (400 samples early) it is
+		// judged GREAT, combo 1, as a live's note; its pause shows the dialog again (a later finish replays it without asking).
+		Tap(RunningGame.Buttons(end)["続ける"]);
+		var runner = OtoGameRunner.Instance;
+		Assert.True(PlayerLoop.RunUntil(() => runner.Clock.ElapsedSamples < 0, 600), "the tuning did not start again");
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<OtoPinpointNoteMarker>().Any(m => m.Note?.Spans.From == 144000) && runner.Clock.ElapsedSamples + 800 >= 143600, 1200), "no marker of the first note");
+		Input.SetTouches(new Touch { position = Camera.main.WorldToScreenPoint(OtoStage.Instance.TargetMarkerSub[0].transform.position), phase = TouchPhase.Began });
+		PlayerLoop.RunFrame();
+		Input.SetTouches();
+		var c = runner.Game.Context;
+		Assert.Equal((1, 1), (c.NumJustPerfectPerformance + c.NumPerfectPerformance + c.NumGreatPerformance, (int)c.ComboCount));
+		Player.Host.Tap(Object.FindObjectOfType<OtoPauseButton>());
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<OtoPauseMenu>() != null, 600), "no dialog in the second round");
 		Tap(RunningGame.Buttons(Object.FindObjectOfType<OtoPauseMenu>())["終了"]);
 		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Main" && !PageManager.IsProcess() && PageManager.Instance?.currentPanelCtrl != null, 3000), "the tuning was not left");
 		Assert.Equal("SPLASH_TOP", RunningGame.Page());
