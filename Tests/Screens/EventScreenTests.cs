@@ -201,7 +201,7 @@ public class EventScreenTests
 		});
 	}
 
-	/// <summary>From SUGOROKU_TOP, the dice until the piece stands on a song's cell (a treasure cell holds none: its medal got is closed), its live played (no note tapped) from the final confirmation to the result, whose next button (taps counted 0.7 s apart) leads through the play, the exp and the points got (EventCollectResultGetModal, closed) back to the board.</summary>
+	/// <summary>From SUGOROKU_TOP, the dice (the live button hidden while it shows) until the piece stands on a song's cell (a treasure cell holds none: its medal got is closed; the live button shown), its live played (no note tapped) from the final confirmation to the result, whose next button (taps counted 0.7 s apart) leads through the play, the exp and the points got (EventCollectResultGetModal, closed) back to the board.</summary>
 	static Server.ApiServer.Sugoroku PlaySugorokuLive(Server.ApiServer server)
 	{
 		var panel = RunningGame.Open("SUGOROKU_TOP");
@@ -209,6 +209,7 @@ public class EventScreenTests
 		for (int throws = 1; place.status != "live" && throws <= 4; throws++)
 		{
 			PlayerLoop.RunFrames(120);
+			Assert.False(Field<ButtonComponent>(panel, "liveButton").gameObject.activeInHierarchy, "the live button shows with the dice");
 			Player.Host.Tap(Field<ButtonComponent>(panel, "diceButton"));
 			Assert.True(PlayerLoop.RunUntil(() => server.Received.Count(c => c == "event/002/dice") == throws, 600), "the dice was not thrown");
 			PlayerLoop.RunFrames(600);
@@ -216,6 +217,7 @@ public class EventScreenTests
 		}
 		Assert.Equal(("live", 1001), (place.status, place.liveId));
 
+		Assert.True(Field<ButtonComponent>(panel, "liveButton").gameObject.activeInHierarchy, "the live button is not shown on the song's cell");
 		Player.Host.Tap(Field<ButtonComponent>(panel, "liveButton"));
 		Assert.True(PlayerLoop.RunUntil(() => Page() == "SUGOROKU_FINAL_CONFILM" && !Syrobex.PageManager.IsProcess(), 600), Page());
 		var play = new RhythmStage();
