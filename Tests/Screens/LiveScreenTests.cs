@@ -61,9 +61,25 @@ public class LiveScreenTests
 
 			Tap("playButton");
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_SPOT", 600), Page());
-			// The spot's refresh (no refresh item held): its check shows m_shop 2's 100 jewels, 決定 spends them (the next page's header shows
-			// them spent), and the drop box drawn anew shows full (m_live_spot_reward_box 102: 10 and 5).
+			// The spot's refresh by the new user's one ticket (m_item 302001): its check shows 1 to spend, 1 held, 決定 spends it (no jewels),
+			// the box drawn anew shows full (m_live_spot_reward_box 102: 10 and 5), and its icon's format is known (no 画像フォーマット error).
 			PlayerLoop.RunFrames(60);
+			var formatErrors = new System.Collections.Generic.List<string>();
+			Action<LogType, string> formatHeard = (type, text) => { if (text.Contains("画像フォーマット")) formatErrors.Add(text); };
+			Debug.LogWritten += formatHeard;
+			RunningGame.TapLabel(Syrobex.PageManager.Instance.currentPanelCtrl, "リフレッシュ");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is SpotRefreshCheckModalController m && m.displayed, 600), "the ticket's check did not open");
+			var check = AppMgrs.modal.currentModalCtrl.Last();
+			Assert.Equal(("1", "1"), (RunningGame.Field<Text>(check, "txtConsumeItemCount").text, RunningGame.Field<Text>(RunningGame.Field<ItemDataView>(check, "consumeItemHavingView"), "txtItemCount").text));
+			TapModal<SpotRefreshCheckModalController>("決定");
+			TapModal<ButtonStandardModalController>("閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => !ModalMonoManager.IsExist, 600), "the ticket's message did not close");
+			PlayerLoop.RunFrames(30);
+			Assert.Equal((0, 3000, "10 5"), (server.FindUser(LoginManager.GetUuid()).consumableItems[302001], server.FindUser(LoginManager.GetUuid()).stone, string.Join(" ", Object.FindObjectsOfType<LiveSpotDropItemView>().Select(v => RunningGame.Field<Text>(v, "txtItemCount").text).OrderBy(t => t, StringComparer.Ordinal))));
+			Debug.LogWritten -= formatHeard;
+			Assert.Empty(formatErrors);
+			// Again (no ticket left): its check shows m_shop 2's 100 jewels, 決定 spends them (the next page's header shows
+			// them spent), and the drop box drawn anew shows full.
 			RunningGame.TapLabel(Syrobex.PageManager.Instance.currentPanelCtrl, "リフレッシュ");
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is SpotRefreshCheckModalController m && m.displayed, 600), "the refresh's check did not open");
 			Assert.Equal("100", GashaScreenTests.Field<Text>(AppMgrs.modal.currentModalCtrl.Last(), "txtConsumeItemCount").text);

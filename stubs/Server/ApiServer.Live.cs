@@ -305,8 +305,8 @@ namespace Server
 
 		/// <summary>The m_shop row of a spot's drop box refresh by jewels (row 1 is the AP's recovery).</summary>
 		const int SpotRefreshShopId = 2;
-		/// <summary>The m_item type of the items that refresh a spot's drop box.</summary>
-		const int SpotRefreshItemType = 302;
+		/// <summary>The m_item type of the items that refresh a spot's drop box: the client's ITEM_TYPE.SPOT_OPEN, a consumable it draws that no other job lists items by.</summary>
+		const int SpotRefreshItemType = 301;
 
 		/// <summary>live/spot/getSpot's reflesh_data: the items that refresh a spot's drop box (item_id) and the refresh by jewels (shop_data).</summary>
 		Dictionary<string, object> SpotRefreshData()
