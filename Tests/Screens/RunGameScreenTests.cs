@@ -23,7 +23,8 @@ using Xunit;
 /// offers the auto play once the song's best score (park/atraction/top) reaches the S border. A second play given up from
 /// the pause (the confirmation's リタイア) goes back to the song select; then the header's ticket button buys a land ticket
 /// (shop/buy/parkPlayTicket; its count stepped up to 2 by its ＋ and back by its －), which the header shows with the jewels left, up to 5 (one more is refused with its sentence);
-/// LAND_TOP's shop exchanges a piece for land points (shop type 5), its count stepped as the ticket's, its row then showing the piece got.
+/// LAND_TOP's shop exchanges a piece for land points (shop type 5), its count stepped as the ticket's, its row then showing the piece got;
+/// the shop opens on おすすめ, whose card (m_shop_item 9) the points left get on its page (CARD_EXCHANGE), shown in the result.
 /// A third play, the app closed at its pair's story and launched again: HOME_TOP's 中断確認 (はい) asks for the run's unit (unit/get/index);
 /// none was kept yet, so the break data is dropped with its message, and the next launch does not ask.
 /// </summary>
@@ -52,12 +53,9 @@ public class RunGameScreenTests
 			Assert.Equal("0", Field<Text>(Field<ItemDataView>(header, "landExchangePt"), "txtItemCount").text);
 			TapLater(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnShop"));
 			Shown("LAND_SHOP_TOP");
-			// Its tabs by their labels: the studio items' lists the clock (m_shop_item 7), the idol pieces' the piece again.
-			foreach (var (tab, item) in new[] { ("撮影スタジオ", "壁の時計"), ("アイドルピース", "見本のピース") })
-			{
-				TapLater(RunningGame.Buttons(PageManager.Instance.currentPanelCtrl)[tab]);
-				Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<MeltaniaLandExchangesListDataView>().Select(r => Field<Text>(Field<ItemDataView>(r, "itemDataView"), "txtItemName").text).SequenceEqual(new[] { item }), 300), tab + " did not list " + item);
-			}
+			// It opens on おすすめ, listing the card (m_shop_item 9); its tabs by their labels: the studio items' lists the clock (m_shop_item 7), the idol pieces' the piece again.
+			foreach (var (tab, item) in new[] { ("", "紅谷 秋 ［夜明けの歌］"), ("撮影スタジオ", "壁の時計"), ("アイドルピース", "見本のピース") })
+				ListsOnly(tab, item);
 			var row = Object.FindObjectsOfType<MeltaniaLandExchangesListDataView>().Single();
 			Assert.Equal("5", Field<Text>(row, "txthaveItemNum").text);
 			TapLater(row.btnExchange);
@@ -190,6 +188,7 @@ public class RunGameScreenTests
 			Shown("LAND_TOP");
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnShop"));
 			Shown("LAND_SHOP_TOP");
+			ListsOnly("アイドルピース", "見本のピース");
 			row = Object.FindObjectsOfType<MeltaniaLandExchangesListDataView>().Single();
 			Assert.Equal(("見本のピース", "2", "10"), (Field<Text>(Field<ItemDataView>(row, "itemDataView"), "txtItemName").text, Field<Text>(row, "txtNeedPoint").text, Field<Text>(row, "txtRemainingNum").text));
 			TapLater(row.btnExchange);
@@ -202,11 +201,21 @@ public class RunGameScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.name == "txthaveItemNum" && t.text == "6"), 600), "the row did not show the piece got");
 			Assert.Equal((2, 6), (user.consumableItems[120001], user.consumableItems[4001001]));
 			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
+			TapLater(RunningGame.Buttons(Shown<PresentReciveModalController>())["閉じる"]);
+			// おすすめ's card for the 2 points left, on its page (CARD_EXCHANGE): the result shows it, the user holds it, and 交換所へ goes back.
+			ListsOnly("おすすめ", "紅谷 秋 ［夜明けの歌］");
+			TapLater(RunningGame.Buttons(Object.FindObjectOfType<MeltaniaLandExchangesListDataView>())["決定"]);
+			Shown("CARD_EXCHANGE");
+			TapLater(RunningGame.Buttons(PageManager.Instance.currentPanelCtrl)["交換"]);
+			GashaScreenTests.Decide<ContinuePointExchangeConfilmModalController>();
+			GashaScreenTests.ThroughTheEffect();
+			Assert.Equal("Aki Beniya", RunningGame.TextOf("txtCharaName"));
+			Assert.True(Cache.user.GetUserCard(1030201) != null && user.cards.Contains(1030201) && user.consumableItems[120001] == 0);
+			TapUntilShown("btnGashaTop", "LAND_SHOP_TOP");
 
 			// Played again, the app closed while the pair's story shows (the run's unit not yet kept on the device): launched again,
 			// HOME_TOP's 中断確認 answered はい asks the server for that unit (unit/get/index), which holds none such, so the break data is
 			// dropped with its message; a later launch asks no more.
-			TapLater(RunningGame.Buttons(Shown<PresentReciveModalController>())["閉じる"]);
 			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<AppHeaderController>(), "backButton"));
 			Shown("LAND_TOP");
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnRunGame"));
@@ -327,6 +336,13 @@ public class RunGameScreenTests
 			}
 			return IsShown(page);
 		}, 6000), page + " did not open");
+	}
+
+	/// <summary>The land shop's tab of that label tapped (none: as it opens), its list then showing that one item only.</summary>
+	static void ListsOnly(string tab, string item)
+	{
+		if (tab != "") TapLater(RunningGame.Buttons(PageManager.Instance.currentPanelCtrl)[tab]);
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<MeltaniaLandExchangesListDataView>().Select(r => Field<Text>(Field<ItemDataView>(r, "itemDataView"), "txtItemName").text).SequenceEqual(new[] { item }), 300), tab + " did not list " + item);
 	}
 
 	static bool IsShown(string page)

@@ -77,6 +77,8 @@ namespace Player
 			// The land shop's category tabs read their DisplayNames (おすすめTab ...: the tab's name).
 			foreach (var (tab, label) in new[] { ("btnRecommend", "おすすめ"), ("btnIdolPiece", "アイドルピース"), ("btnDegree", "称号"), ("btnStudioItem", "撮影スタジオ"), ("btnAvatar", "アバター") })
 				PrefabButtons.Add(("Prefabs/Panel/LAND/MeltaniaLandExchangesPanelController", tab + ".button", label));
+			// The card exchange page's exchange reads its DisplayName (交換ボタン).
+			PrefabButtons.Add(("Prefabs/Panel/SHOP/ContinuePointExchangesDetailPanelController", "exchangeButton", "交換"));
 			// A park card's bonus (its attraction's logo, the bonus's name and percent, the luck boost, or the no-bonus mark) shows in its bonus view only.
 			var parkCard = Resources.Load<GameObject>("Prefabs/MeltaniaLand/Parts/MeltaniaLandUnitCardDataView").GetComponent<MeltaniaLandUnitCardDataView>();
 			foreach (string part in new[] { "imgEventLogo", "txtSpecificText", "txtSpecificParam", "gmoSpecificNodata", "gmoLuckInfoGroup" })
