@@ -331,11 +331,11 @@ public class OtherScreenTests
 			RunningGame.Restart(server);
 			var b = server.FindUser(LoginManager.GetUuid());
 			OpenMenu(6, "FRIEND_TOP");
-			Tap("btnSearch");
+			Tap(RunningGame.Buttons(PageManager.Instance.currentPanelCtrl)["検索"]);
 			Type(Modal<FriendSerchModalController>(), "txtUserCodeInput", a.userCode);
-			Tap("btnSearchButton");
+			Tap(RunningGame.Buttons(Modal<FriendSerchModalController>())["検索"]);
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<FriendListDataView>().Any(), 300));
-			Tap(Object.FindObjectsOfType<FriendListDataView>().Single().GetComponentsInChildren<ButtonComponent>().Single(x => x.name == "btnFriendRequest"));
+			Tap(RunningGame.Buttons(Object.FindObjectsOfType<FriendListDataView>().Single())["フレンド申請"]);
 			// The request's modal shows the player asked (its row).
 			Assert.True(PlayerLoop.RunUntil(() => Modal<FriendActionModalController>().GetComponentsInChildren<Text>().Any(t => t.name == "txtPlayerName" && t.text == a.name), 300));
 			Decide<FriendActionModalController>();
@@ -347,7 +347,7 @@ public class OtherScreenTests
 			System.Environment.SetEnvironmentVariable("UNITY_RUN_DIR", deviceA);
 			RunningGame.Restart(server);
 			OpenMenu(6, "FRIEND_TOP");
-			Tap("btnApprovalPending");
+			Tap(RunningGame.Buttons(PageManager.Instance.currentPanelCtrl)["承認待ち"]);
 			Frames(30);
 			var row = Object.FindObjectsOfType<FriendListDataView>().Single();
 			Tap(RunningGame.Buttons(row)["承認待ち承認"]);
@@ -371,9 +371,9 @@ public class OtherScreenTests
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<FriendListDataView>().Any(), 300));
 		Frames(30);
 		Assert.Equal(new[] { name }, Object.FindObjectsOfType<FriendListDataView>().Select(v => v.GetComponentsInChildren<Text>().Single(t => t.name == "txtPlayerName").text));
-		Tap("btnSearch");
+		Tap(RunningGame.Buttons(PageManager.Instance.currentPanelCtrl)["検索"]);
 		Type(Modal<FriendSerchModalController>(), "txtUserCodeInput", code);
-		Tap("btnSearchButton");
+		Tap(RunningGame.Buttons(Modal<FriendSerchModalController>())["検索"]);
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<FriendListDataView>().Any(v => v.transform.parent.name == "friendSearchParent"), 300));
 		Frames(30);
 		Assert.Equal("friendSearchParent", Object.FindObjectsOfType<FriendListDataView>().Single().transform.parent.name);

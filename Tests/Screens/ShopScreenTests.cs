@@ -181,6 +181,15 @@ public class ShopScreenTests
 			var user = server.FindUser(LoginManager.GetUuid());
 			var shop = OpenFromTheExchangeTab("recycleShopButton", "RECYCLE_SHOP");
 			TapTheTopsButton(shop, "変換");
+			// A sale of nothing chosen: the empty list's はい refused as items missing (not the points' limit).
+			var sale = GashaScreenTests.Field<GameObject>(shop, "gmoSale").GetComponent<RecycleShopSaleDataView>();
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(sale, "saleButton"));
+			LiveScreenTests.TapModal<SaleItemListModalController>("はい");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ButtonStandardModalController m && m.displayed, 1200));
+			Assert.StartsWith("アイテムが足りません。", GashaScreenTests.Field<Text>(AppMgrs.modal.currentModalCtrl.Last(), "txtMessage").text);
+			LiveScreenTests.TapModal<ButtonStandardModalController>("閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));
+			PlayerLoop.RunFrames(30);
 			// The new user's 5 bouquets (m_communication_item 1001001: 10 points each); 3 of them chosen.
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<SaleItemListView>().Single(), "btnUse"));
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ItemExchangeModalController, 600));
@@ -189,7 +198,6 @@ public class ShopScreenTests
 			for (int i = 0; i < 3; i++) { Player.Host.Tap(count["＋"]); PlayerLoop.RunFrames(20); }
 			Player.Host.Tap(count["決定"]);
 			PlayerLoop.RunFrames(60);
-			var sale = GashaScreenTests.Field<GameObject>(shop, "gmoSale").GetComponent<RecycleShopSaleDataView>();
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(sale, "saleButton"));
 			// The confirmation lists the three bouquets for 30 points.
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<SaleItemListView>().Length == 2, 600));

@@ -43,6 +43,10 @@ namespace Player
 			PrefabParts["FriendSmallDataView"] = new[] { typeof(FriendListDataView) };
 			// The friend row's approval and its refusal read their DisplayNames (承認待ち承認ボタン, 承認待ち破棄ボタン: the button's name).
 			PrefabButtons.AddRange(new[] { ("Prefabs/Friend/Parts/FriendListDataView", "btnApprovalPendingApproval", "承認待ち承認"), ("Prefabs/Friend/Parts/FriendListDataView", "btnApprovalPendingDestruction", "承認待ち破棄") });
+			// So do its request, removal and cancel (フレンド申請ボタン ...), the search modal's search and copy, and the friend page's tabs (一覧ボタン ..., below).
+			foreach (var (field, label) in new[] { ("btnFriendRequest", "フレンド申請"), ("btnFriendDelete", "フレンド破棄"), ("btnApplyingDestruction", "申請中破棄") })
+				PrefabButtons.Add(("Prefabs/Friend/Parts/FriendListDataView", field, label));
+			PrefabButtons.AddRange(new[] { ("Prefabs/Modal/Friend/FriendSearchModal", "btnSearchButton", "検索"), ("Prefabs/Modal/Friend/FriendSearchModal", "btnCopy", "コピー") });
 			// The avatar page's tabs read their DisplayNames (体ボタン ...: the button's name).
 			foreach (var (tab, label) in new[] { ("btnBody", "体"), ("btnClothes", "服"), ("btnAcce", "アクセサリ"), ("btnBg", "背景") })
 				PrefabButtons.Add(("Prefabs/Panel/OTHER/AvatarCosChangePanelController", tab, label));
@@ -51,6 +55,8 @@ namespace Player
 			Inside<FriendTopPanelController>(friendTop, "gmoFriendList", "scroll");
 			Inside<FriendTopPanelController>(friendTop, "gmoFriendSerch", "friendSearchParent");
 			Inside<FriendTopPanelController>(friendTop, "gmoEmptyList", "emptyText");
+			foreach (var (field, label) in new[] { ("btnFriendList", "一覧"), ("btnApprovalPending", "承認待ち"), ("btnApplying", "申請中"), ("btnSearch", "検索"), ("btnChange", "切り替え"), ("btnSort", "ソート") })
+				PrefabButtons.Add((friendTop, field, label));
 			// The take-over code's buttons, labelled on the prefab: its password's decide and 閉じる (left alone once the password is set, PassCodeGenerateModalController hides the decide).
 			PrefabButtons.AddRange(new[] { ("Prefabs/Modal/Other/PassCodeGenerateModal", "decideButton", "決定"), ("Prefabs/Modal/Other/PassCodeGenerateModal", "cancelButton", "閉じる") });
 			// The birthday's drums centre their rows in their list (CenterOnChild on drumListContent, where the rows go).

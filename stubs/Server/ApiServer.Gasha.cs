@@ -429,12 +429,13 @@ namespace Server
 			return Answer(user, result, true);
 		}
 
-		/// <summary>shop/recycle/point: the communication items sent (items: item_id, num) turned into recycle points, each its m_communication_item recycle_point a piece; refused for an item without points, more than held, or points past m_item 601's num_max.</summary>
+		/// <summary>shop/recycle/point: the communication items sent (items: item_id, num) turned into recycle points, each its m_communication_item recycle_point a piece; refused for none sent, an item without points, more than held, or points past m_item 601's num_max.</summary>
 		string RecycleItems(User user, JsonElement action, Dictionary<string, object> result)
 		{
 			var sold = new List<(int item, int num)>();
 			if (action.ValueKind == JsonValueKind.Object && action.TryGetProperty("items", out JsonElement items) && items.ValueKind == JsonValueKind.Array)
 				foreach (JsonElement item in items.EnumerateArray()) sold.Add((Number(item, "item_id"), Number(item, "num")));
+			if (sold.Count == 0) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
 			int points = 0;
 			foreach (var (item, num) in sold)
 			{
@@ -444,7 +445,7 @@ namespace Server
 				points += mst["recycle_point"].GetInt32() * num;
 			}
 			var max = MasterRows("m_item").First(r => r["item_id"].GetInt32() == RecyclePointItemId)["num_max"].GetInt32();
-			if (sold.Count == 0 || Held(user, RecyclePointItemId) + points > max) return Error(STATUS_ERROR, "ITEM_LIMIT_OVER", "1");
+			if (Held(user, RecyclePointItemId) + points > max) return Error(STATUS_ERROR, "ITEM_LIMIT_OVER", "1");
 			foreach (var (item, num) in sold) CommunicationItems(user)[item] -= num;
 			Give(user, RecyclePointItemId, points, "リサイクル");
 			result["get_items"] = new Dictionary<string, object> { { "item", new List<object> { new Dictionary<string, object> { { "item_id", RecyclePointItemId }, { "num", points } } } } };
