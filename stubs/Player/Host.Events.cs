@@ -44,22 +44,18 @@ namespace Player
 			ClipEnd<SugorokuPanelEffectController>("AnimationGoalEffectFinished", "GoalEndTrigger");
 			ClipEnd<SugorokuMassView>("AnimationTreasureOpenFinished", "TreasureOpenTrigger");
 			InOwnHolder<SugorokuPanelController>("Prefabs/Panel/SUGOROKU/SugorokuPanelController", "dramaRemnantText");
-			// The board's song select (its live button and the song's info) stands in a group of its own, which the sugoroku page's animator shows while its displayState is not ONLY_BACKGROUND (the dice's, the exchange's, the stories' state: its clips hide the song select).
+			// The board's song select (its live button and the song's info, each in a holder of its own) is shown by the sugoroku page's animator while its displayState is not ONLY_BACKGROUND (the dice's, the exchange's, the stories' state: its clips hide the song select).
+			var songSelect = new[] { "liveButton", "musicInfoView" };
+			foreach (var part in songSelect) InOwnHolder<SugorokuPanelController>("Prefabs/Panel/SUGOROKU/SugorokuPanelController", part);
 			EachFrame.Add(() =>
 			{
-				var board = Resources.Load<GameObject>("Prefabs/Panel/SUGOROKU/SugorokuPanelController").GetComponent<SugorokuPanelController>();
-				if (((Component)Field(board, "liveButton")).transform.parent == board.transform)
-				{
-					var group = new GameObject("songSelect");
-					group.transform.SetParent(board.transform, false);
-					foreach (var part in new[] { "liveButton", "musicInfoView" }) ((Component)Field(board, part)).transform.SetParent(group.transform, false);
-				}
 				if (Object.FindObjectOfType<SugorokuPanelController>() is SugorokuPanelController shown && Object.FindObjectOfType<SugorokuPageController>() is SugorokuPageController page && Field(page, "livePageAnimator") is Animator animator)
-				{
-					var songSelect = ((Component)Field(shown, "liveButton")).transform.parent.gameObject;
-					bool select = animator.GetInteger("displayState") != (int)LivePageController.ANIM_PARAM.ONLY_BACKGROUND;
-					if (songSelect.activeSelf != select) songSelect.SetActive(select);
-				}
+					foreach (var part in songSelect)
+					{
+						var holder = ((Component)Field(shown, part)).transform.parent.gameObject;
+						bool select = animator.GetInteger("displayState") != (int)LivePageController.ANIM_PARAM.ONLY_BACKGROUND;
+						if (holder.activeSelf != select) holder.SetActive(select);
+					}
 			});
 			var characters = FieldOf(typeof(SugorokuPieceView), "sdCharaList");
 			EachFrame.Add(() =>
