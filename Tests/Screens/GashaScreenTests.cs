@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Syrobex;
 using UnityEngine;
@@ -28,6 +29,15 @@ public class GashaScreenTests
 			PlayerLoop.RunFrames(60);
 			Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectsOfType<GashaTopListDataView>().Single(), "btn"));
 			PlayerLoop.RunFrames(120);
+			// 確率 lists the lineup's shares (weights 80 : 20): rarity 4's card 80 %, rarity 2's 20 %.
+			Player.Host.Tap(RunningGame.Buttons(PageManager.Instance.currentPanelCtrl)["確率"]);
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<GashaProbabilityTarentDataView>().Length == 2, 1200));
+			var odds = Object.FindObjectOfType<GashaProbabilityModalController>();
+			Assert.Equal(new[] { "", "20.000%", "", "80.000%" }, Field<List<GameObject>>(odds, "gmoProbData").Zip(Field<List<Text>>(odds, "txtProbList"), (row, t) => row.activeSelf ? t.text : ""));
+			Assert.Equal(new[] { "★★★★(★4) 80.000%", "★★☆☆(★2) 20.000%" }, Object.FindObjectsOfType<GashaProbabilityTarentDataView>().Select(v => Field<Text>(v, "txtRarity").text + " " + Field<Text>(v, "txtProbability").text));
+			LiveScreenTests.TapModal<GashaProbabilityModalController>("閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));
+			PlayerLoop.RunFrames(60);
 			var ten = Object.FindObjectsOfType<GashaButton>().Single(b => b.gameObject.activeInHierarchy && b.GetComponentsInChildren<Text>().Any(t => t.name == "rollNumText" && t.text == "10"));
 			Player.Host.Tap(ten.Button);
 			Decide<StoneConsumptionModalController>();

@@ -7,7 +7,7 @@ namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The gasha top's normal roll buttons, one for each roll count of a gasha (1 and 10), each with its rarity marks (a link numbered as the button), the step view's rarity view (1000, a number the top leaves to the view); a result card's rarity stars, one for each rarity (1-4: GashaResultCardDataView lights as many as the card's rarity), as a continuation point shop row's (AppDefine.NORMAL_MAX_RARITY) and a gasha history row's, with the row's three status images (new, luck up, replaced).</summary>
+		/// <summary>The gasha top's normal roll buttons, one for each roll count of a gasha (1 and 10), each with its rarity marks (a link numbered as the button), the step view's rarity view (1000, a number the top leaves to the view); a result card's rarity stars, one for each rarity (1-4: GashaResultCardDataView lights as many as the card's rarity), as the odds modal's rarity rows, as a continuation point shop row's (AppDefine.NORMAL_MAX_RARITY) and a gasha history row's, with the row's three status images (new, luck up, replaced).</summary>
 		[HostParts]
 		static void GashaParts()
 		{
@@ -85,6 +85,10 @@ namespace Player
 			PrefabLinks.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "normalGashaButtonList1", "Prefabs/Gasha/Parts/RarityView", 1));
 			PrefabLinks.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "linkPrefab", "Prefabs/Gasha/Parts/RarityView", 1000));
 			PrefabArrays.Add(("Prefabs/Gasha/Parts/GashaResultCardDataView", "rarityList", 4));
+			// The odds modal's rarity rows and their shares (1-4: it shows rarity n's in row n - 1); the top's button to it, labelled on the prefab.
+			PrefabArrays.Add(("Prefabs/Modal/Gasha/GashaProbabilityModal", "gmoProbData", 4));
+			PrefabArrays.Add(("Prefabs/Modal/Gasha/GashaProbabilityModal", "txtProbList", 4));
+			PrefabButtons.Add(("Prefabs/Panel/GASHA/GashaTopPanelController", "btnGashaProb", "確率"));
 			PrefabArrays.Add(("Prefabs/Shop/Parts/ContinuePointItemListView", "listRareStar", 4));
 			PrefabArrays.Add(("Prefabs/Modal/Gasha/GashaHistoryDataView", "gmoRarity", 4));
 			PrefabArrays.Add(("Prefabs/Modal/Gasha/GashaHistoryDataView", "statusImageList", 3));

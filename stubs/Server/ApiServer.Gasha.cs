@@ -6,6 +6,7 @@
 //   for money/record/get (gained) and money/record/lost (spent).
 // Gasha: gacha/top offers each m_gacha row whose m_gacha_schedule row is open now, with its rolls
 //   (m_gacha_roll of its gacha_roll_id: roll count, the first payment of the roll's m_gacha_payment_group)
+//   its odds for each roll count (gacha_drawing_info: each rarity's and card's share of its m_gacha_lineup weights)
 //   and the user's gasha points (m_gacha_point). gacha/result takes the payment (m_gacha_payment: item and
 //   number; jewels or a consumable item), draws roll_count cards from the gasha's m_gacha_lineup (weights),
 //   adds them to the user's cards (response_param NEW for a card not held before), adds one point a card
@@ -193,6 +194,23 @@ namespace Server
 			return MasterRows("m_gacha").Where(g => schedules.Contains(g["gacha_id"].GetInt32())).ToList();
 		}
 
+		/// <summary>A gasha's lineup (m_gacha_lineup rows: card_item_id, weight), which its rolls draw from.</summary>
+		List<Dictionary<string, JsonElement>> Lineup(int gachaId)
+		{
+			return MasterRows("m_gacha_lineup").Where(l => l["gacha_id"].GetInt32() == gachaId).ToList();
+		}
+
+		/// <summary>The odds of each roll count a gasha offers (roll_number, rarity_table: each m_item rarity's share, card_table: each card's), from its lineup's weights, each share a percentage times the client's divisor (m_define probability_change 1: 1000, else 100).</summary>
+		List<object> DrawingInfo(Dictionary<string, JsonElement> gacha)
+		{
+			var lineup = Lineup(gacha["gacha_id"].GetInt32());
+			double total = lineup.Sum(l => l["weight"].GetInt32()), scale = MasterRows("m_define").Any(r => r["name"].GetString() == "probability_change" && r["value"].GetString() == "1") ? 1000 : 100;
+			Dictionary<string, object> Shares(Func<Dictionary<string, JsonElement>, int> key) => lineup.GroupBy(key).ToDictionary(g => g.Key.ToString(), g => (object)(int)Math.Round(g.Sum(l => l["weight"].GetInt32()) * 100 * scale / total));
+			int Rarity(Dictionary<string, JsonElement> l) => MasterRows("m_item").First(i => i["item_id"].GetInt32() == l["card_item_id"].GetInt32())["rarity"].GetInt32();
+			if (total == 0) return new List<object>();
+			return GachaRolls(gacha).Keys.Select(n => (object)new Dictionary<string, object> { { "roll_number", n }, { "rarity_table", Shares(Rarity) }, { "card_table", Shares(l => l["card_item_id"].GetInt32()) } }).ToList();
+		}
+
 		[Answers("gacha/top", "gacha/exchange/top", "gacha/exchange/pointlist", "gacha/result", "gacha/exchange", "gacha/history", "gacha/exchange/history", "money/spend/estimate", "money/record/get", "money/record/lost")]
 		string Gacha(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
@@ -203,7 +221,7 @@ namespace Server
 				foreach (var gacha in OpenGachas())
 				{
 					var rolls = GachaRolls(gacha).Select(r => (object)new Dictionary<string, object> { { "roll_count", r.Key }, { "payment_id", r.Value } }).ToList();
-					gachas.Add(new Dictionary<string, object> { { "gacha_id", gacha["gacha_id"].GetInt32() }, { "gacha_roll_info", rolls }, { "gacha_drawing_info", new object[0] } });
+					gachas.Add(new Dictionary<string, object> { { "gacha_id", gacha["gacha_id"].GetInt32() }, { "gacha_roll_info", rolls }, { "gacha_drawing_info", DrawingInfo(gacha) } });
 				}
 				result["gacha_info_array"] = gachas;
 				result["gacha_points"] = GachaPointRows(user);
@@ -246,7 +264,7 @@ namespace Server
 				return Error(STATUS_ERROR, "GACHA_NOT_AVAILABLE", "1");
 			var payment = MasterRows("m_gacha_payment").First(p => p["payment_id"].GetInt32() == paymentId);
 			int payItem = payment["item_id"].GetInt32(), payNum = payment["num"].GetInt32();
-			var lineup = MasterRows("m_gacha_lineup").Where(l => l["gacha_id"].GetInt32() == gachaId).ToList();
+			var lineup = Lineup(gachaId);
 			if (lineup.Count == 0) return Error(STATUS_ERROR, "GACHA_NOT_AVAILABLE", "1");
 			if (Held(user, payItem) < payNum) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
 			Spend(user, payItem, payNum, "ガシャ");
