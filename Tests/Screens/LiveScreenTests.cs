@@ -61,6 +61,14 @@ public class LiveScreenTests
 
 			Tap("playButton");
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_SPOT", 600), Page());
+			// Its drop list (ドロップ一覧) lists the spot's drop box (m_live_spot_reward_box 102), each row its item and none taken of its number.
+			PlayerLoop.RunFrames(60);
+			RunningGame.TapLabel(Syrobex.PageManager.Instance.currentPanelCtrl, "ドロップ一覧");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is SpotRewardListModalController m && m.displayed, 600), "the drop list did not open");
+			Assert.Equal(new[] { "1月の誕生石（SS） <color=#e91b61ff>0</color>/10", "1月の誕生石（S） <color=#e91b61ff>0</color>/5" }, Object.FindObjectsOfType<SpotRewardDataView>()
+				.Select(v => RunningGame.Field<Text>(v, "txtItemName").text + " " + RunningGame.Field<Text>(v, "txtGetPerMaxItemCount").text).OrderBy(t => t, StringComparer.Ordinal));
+			TapModal<SpotRewardListModalController>("閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => !ModalMonoManager.IsExist, 600), "the drop list did not close");
 			// The spot's refresh by the new user's one ticket (m_item 302001): its check shows 1 to spend, 1 held, 決定 spends it (no jewels),
 			// the box drawn anew shows full (m_live_spot_reward_box 102: 10 and 5), and its icon's format is known (no 画像フォーマット error).
 			PlayerLoop.RunFrames(60);

@@ -100,6 +100,12 @@ namespace Player
 			});
 			// The spot select's refresh, labelled by its DisplayName.
 			PrefabButtons.Add(("Prefabs/Panel/LIVE/LiveSpotSelectPanelController", "refreshButton", "リフレッシュ"));
+			// Its drop list (labelled ドロップ一覧), whose rows (Prefabs/Live/Parts/SpotRewardView) hold SpotRewardDataView.
+			PrefabButtons.Add(("Prefabs/Panel/LIVE/LiveSpotSelectPanelController", "dropListButton", "ドロップ一覧"));
+			PrefabParts["SpotRewardView"] = new[] { typeof(SpotRewardDataView) };
+			// A releasable spot's release and its released notice, named otherwise than their classes.
+			PrefabParts["SpotReleaseModal"] = new[] { typeof(SpotReleaseModalController) };
+			PrefabParts["SpotReleasedTextModal"] = new[] { typeof(SpotReleasedTextModalController) };
 			PrefabParts["SpotItemListModal"] = new[] { typeof(SpotRewardListModalController) };
 			PrefabParts["SpotItemRefreshConsumeModal"] = new[] { typeof(SpotRefreshCheckModalController) };
 			PrefabParts["DropItemView"] = new[] { typeof(LiveSpotDropItemView) };
