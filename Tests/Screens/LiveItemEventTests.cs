@@ -22,6 +22,16 @@ public class LiveItemEventTests
 	{
 		RunningGame.Run((server, lines) =>
 		{
+			// The song select switched to the event by its EventChangeButton, before the event's top was opened: the event's songs
+			// (m_event_live 3) with the macarons the new user holds.
+			RunningGame.Open("LIVE_MUSIC_SELECT");
+			PlayerLoop.RunFrames(120);
+			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<EventChangeButton>(), "btnEventChangeButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess() && Field<MstEventData>(Syrobex.PageManager.Instance.currentPanelCtrl, "eventData")?.eventId == 3, 600), Page());
+			PlayerLoop.RunFrames(120);
+			Assert.Equal(new[] { "はじまりの歌" }, Object.FindObjectsOfType<MusicDataView>().Where(v => v.GetComponentInParent<InfiniteLoopList>() != null).Select(v => v.mstMusicData?.musicName).Distinct());
+			Assert.Equal(AppTextData.GetText("Talent", 1903, 10), Object.FindObjectsOfType<UnityEngine.UI.Text>().Single(t => t.name == "txtEventItemNum" && t.text != "").text);
+			RunningGame.Open("HOME_TOP");
 			var user = PlayEventLive(server);
 			Assert.Equal((6, 50, 120), (user.eventItems[810003], user.ap, user.eventPoints[3]));
 			var top = BackToTop();

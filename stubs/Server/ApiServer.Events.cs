@@ -144,12 +144,16 @@ namespace Server
 			int eventId = Number(action, "event_id");
 			var macaron = MasterRows("m_event_macaron").FirstOrDefault(r => r["event_id"].GetInt32() == eventId);
 			if (macaron == null) return Error(STATUS_ERROR, "EVENT_NOT_FOUND", "1");
-			var data = EventUserData(user, eventId);
-			data["token_item_num"] = user.eventItems.GetValueOrDefault(macaron["token_item_id"].GetInt32());
-			result["event_user_data"] = data;
-			result["event_item"] = EventItemRows(user);
+			LiveItemEventUser(user, eventId, result);
 			result["recieved_point_reward_ids"] = PointRewardsOf(user, eventId).ToList();
 			return Answer(user, result);
+		}
+
+		/// <summary>The user's data in a live item event and its event items, as the event's top sends them (its song select's live/list/top too).</summary>
+		void LiveItemEventUser(User user, int eventId, Dictionary<string, object> result)
+		{
+			result["event_user_data"] = LiveItemEventUserData(user, eventId);
+			result["event_item"] = EventItemRows(user);
 		}
 
 		[Answers("event/002/dice")]

@@ -5,7 +5,8 @@
 // unit, besides NewUserCard in the centre-left) from the start (Host.StartServer sets both).
 // live/list/top sends the user's lives: playable (status 1), played (2) once a result came, with
 //   their best score and combo, plays and clears, and the S grade and combo missions (m_live
-//   s_grade_min_score, combo_s) reached.
+//   s_grade_min_score, combo_s) reached; with a live item event's event_id (its song select), also the user's data in
+//   that event and its event items, as the event's top sends them (LiveItemEventUser).
 // live/start (live_id, unit_id, spot_id, consume_times) spends the live's AP (m_live consume_ap
 //   times consume_times; short: an error, nothing spent) and answers a play token, no drops and no
 //   bonus groups, with user_data (the AP left, and ap_update_time: AP comes back a point each 90 s,
@@ -134,6 +135,7 @@ namespace Server
 			var lives = new List<object>();
 			foreach (int id in user.lives) lives.Add(LiveData(user, id));
 			result["live"] = lives;
+			if (LiveItemEventOf(action) != null) LiveItemEventUser(user, Number(action, "event_id"), result);   // a live item event's song select reads them
 			return Answer(user, result);
 		}
 
