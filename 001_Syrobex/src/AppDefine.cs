@@ -2192,10 +2192,10 @@ public class AppDefine {
 	}
 
 	/// <summary>
-	/// すごろくの状態（"sugoroku_status"。不明な値は 0）
+	/// すごろくの状態（"sugoroku_status"。UserSugorokuData の isDice は 0、isMusic は 1。不明な値は 0）
 	/// </summary>
 	public enum SUGOROKU_STATUS {
-		DICE = 1,
+		DICE = 0,
 		DIFFICULTY_SELECT,
 	}
 

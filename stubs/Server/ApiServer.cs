@@ -543,13 +543,13 @@ namespace Server
 			return new Dictionary<string, object> { { "event_id", eventId }, { "event_point", points }, { "is_initialized", user.eventsInitialized.Contains(eventId) } };
 		}
 
-		/// <summary>sugoroku_data: the user's place on the event's board (made at lap 1 on the start cell when first asked for); no mission cell.</summary>
+		/// <summary>sugoroku_data: the user's place on the event's board (made at lap 1 on the start cell when first asked for) and its state, always sent (the client keeps its row and updates only what is sent): a song's live pending ("difficulty_select"), else the dice's; no mission cell.</summary>
 		static Dictionary<string, object> SugorokuData(User user, int eventId)
 		{
 			Sugoroku board;
 			if (!user.sugoroku.TryGetValue(eventId, out board)) user.sugoroku[eventId] = board = new Sugoroku();
 			var data = new Dictionary<string, object> { { "event_id", eventId }, { "exchange_point", board.point }, { "lap_num", board.lap }, { "cell_no", board.cell }, { "music_id", board.musicId }, { "live_id", board.liveId }, { "mission_type", 0 } };
-			if (board.status != null) data["sugoroku_status"] = board.status;
+			data["sugoroku_status"] = board.status == "live" ? "difficulty_select" : "dice";
 			return data;
 		}
 
