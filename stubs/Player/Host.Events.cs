@@ -44,18 +44,23 @@ namespace Player
 			ClipEnd<SugorokuPanelEffectController>("AnimationGoalEffectFinished", "GoalEndTrigger");
 			ClipEnd<SugorokuMassView>("AnimationTreasureOpenFinished", "TreasureOpenTrigger");
 			InOwnHolder<SugorokuPanelController>("Prefabs/Panel/SUGOROKU/SugorokuPanelController", "dramaRemnantText");
-			// The board's song select (its live button and the song's info, each in a holder of its own) is shown by the sugoroku page's animator while its displayState is not ONLY_BACKGROUND (the dice's, the exchange's, the stories' state: its clips hide the song select).
+			// The board's song select (its live button and the song's info, each in a holder of its own) and the sugoroku page's own (its live and song info buttons, on the board and on its exchange and stories pages alike) are shown by the sugoroku page's animator while its displayState is not ONLY_BACKGROUND (the dice's, the exchange's, the stories' state: its clips hide the song select).
 			var songSelect = new[] { "liveButton", "musicInfoView" };
+			var pageSongSelect = new[] { "liveButton", "musicInfoButton" };
 			foreach (var part in songSelect) InOwnHolder<SugorokuPanelController>("Prefabs/Panel/SUGOROKU/SugorokuPanelController", part);
+			foreach (var part in pageSongSelect) InOwnHolder<SugorokuPageController>("Prefabs/Page/SugorokuPageController", part);
 			EachFrame.Add(() =>
 			{
-				if (Object.FindObjectOfType<SugorokuPanelController>() is SugorokuPanelController shown && Object.FindObjectOfType<SugorokuPageController>() is SugorokuPageController page && Field(page, "livePageAnimator") is Animator animator)
-					foreach (var part in songSelect)
+				if (Object.FindObjectOfType<SugorokuPageController>() is SugorokuPageController page && Field(page, "livePageAnimator") is Animator animator)
+				{
+					var shown = Object.FindObjectOfType<SugorokuPanelController>();
+					bool select = animator.GetInteger("displayState") != (int)LivePageController.ANIM_PARAM.ONLY_BACKGROUND;
+					foreach (var part in pageSongSelect.Select(p => Field(page, p)).Concat(shown == null ? new object[0] : songSelect.Select(p => Field(shown, p))))
 					{
-						var holder = ((Component)Field(shown, part)).transform.parent.gameObject;
-						bool select = animator.GetInteger("displayState") != (int)LivePageController.ANIM_PARAM.ONLY_BACKGROUND;
+						var holder = ((Component)part).transform.parent.gameObject;
 						if (holder.activeSelf != select) holder.SetActive(select);
 					}
+				}
 			});
 			var characters = FieldOf(typeof(SugorokuPieceView), "sdCharaList");
 			EachFrame.Add(() =>
