@@ -16,7 +16,7 @@ using static RunningGame;
 /// the server moved the user to; a treasure cell's chest shows the medal got; past the goal, its tap
 /// screen tapped, the board starts the next lap and the dice throws on; the lap that releases the event's last story plays it past the goal, and the board then tells every story released, its buttons there after a relaunch. On a song's cell, its live (SUGOROKU_FINAL_CONFILM, event/002/live/start,
 /// OtoGame, LIVE_RESULT with event/002/live/result) gives the grade's event points, kept by the server
-/// as the user's points and as medals, which the board shows; the exchange (EXCHANGE) trades them for
+/// as the user's points and as medals, which the board shows, its dice then shown again and thrown on; the exchange (EXCHANGE) trades them for
 /// an m_event_exchange row's item.
 /// </summary>
 [Collection("PlayerLoop")]
@@ -170,6 +170,14 @@ public class EventScreenTests
 			Assert.InRange(place.point, 100, 100 + server.Received.Count(c => c == "event/002/dice"));   // and a medal a treasure cell passed on the way
 			Assert.Null(place.status);
 			Assert.True(PlayerLoop.RunUntil(() => Field<UnityEngine.UI.Text>(Object.FindObjectOfType<SugorokuPageController>(), "eventPointText")?.text == place.point.ToString(), 600));
+			// The live played, the board's dice shows again (the page's live button hidden) and throws on.
+			var panel = Object.FindObjectOfType<SugorokuPanelController>();
+			Assert.True(PlayerLoop.RunUntil(() => Field<GameObject>(panel, "gmoDice").activeInHierarchy, 600), "the dice did not come back");
+			Assert.False(Field<ButtonComponent>(Object.FindObjectOfType<SugorokuPageController>(), "liveButton").gameObject.activeInHierarchy, "the page's live button shows with the dice");
+			int thrown = server.Received.Count(c => c == "event/002/dice"), lap = place.lap;
+			TapLater(Field<ButtonComponent>(panel, "diceButton"));
+			Assert.True(PlayerLoop.RunUntil(() => server.Received.Count(c => c == "event/002/dice") == thrown + 1, 600), "the dice was not thrown");
+			Assert.True(PlayerLoop.RunUntil(() => place.lap == lap ? Field<int>(Object.FindObjectOfType<SugorokuMapView>(), "pos") == place.cell : RunningGame.TextOf("txtGoalNum") == lap.ToString(), 900), "the piece did not move");
 		});
 	}
 
@@ -209,7 +217,7 @@ public class EventScreenTests
 		for (int throws = 1; place.status != "live" && throws <= 4; throws++)
 		{
 			PlayerLoop.RunFrames(120);
-			Assert.False(Field<ButtonComponent>(panel, "liveButton").gameObject.activeInHierarchy, "the live button shows with the dice");
+			Assert.False(Field<ButtonComponent>(panel, "liveButton").gameObject.activeInHierarchy || Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPageCtrl, "liveButton").gameObject.activeInHierarchy, "the live button shows with the dice");
 			Player.Host.Tap(Field<ButtonComponent>(panel, "diceButton"));
 			Assert.True(PlayerLoop.RunUntil(() => server.Received.Count(c => c == "event/002/dice") == throws, 600), "the dice was not thrown");
 			PlayerLoop.RunFrames(600);
