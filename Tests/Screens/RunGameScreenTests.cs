@@ -339,7 +339,7 @@ public class RunGameScreenTests
 	}
 
 	/// <summary>The land shop's tab of that label tapped (none: as it opens), its list then showing that one item only.</summary>
-	static void ListsOnly(string tab, string item)
+	internal static void ListsOnly(string tab, string item)
 	{
 		if (tab != "") TapLater(RunningGame.Buttons(PageManager.Instance.currentPanelCtrl)[tab]);
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<MeltaniaLandExchangesListDataView>().Select(r => Field<Text>(Field<ItemDataView>(r, "itemDataView"), "txtItemName").text).SequenceEqual(new[] { item }), 300), tab + " did not list " + item);

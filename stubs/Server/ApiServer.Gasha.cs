@@ -120,10 +120,12 @@ namespace Server
 		/// <summary>Jewels: m_item 3 (free jewels) and 1 (jewels, as the AP recovery and the game's own spending modals name them).</summary>
 		static bool IsStone(int itemId) { return itemId == StoneItemId || itemId == 1; }
 
-		/// <summary>How many of an item the user holds (jewels: its stone).</summary>
+		/// <summary>How many of an item the user holds (jewels: its stone; a title or avatar part held: 1; a studio item: its furniture count).</summary>
 		int Held(User user, int itemId)
 		{
 			if (IsStone(itemId)) return user.stone;
+			if (user.titles.Contains(itemId) || user.avatarItems.Contains(itemId)) return 1;
+			if (user.furniture.TryGetValue(itemId, out int pieces)) return pieces;
 			user.consumableItems.TryGetValue(itemId, out int n);
 			return n;
 		}
@@ -152,7 +154,7 @@ namespace Server
 			return raised;
 		}
 
-		/// <summary>Gives an item to the user: a card joins its cards (a card held: its luck raised), jewels (item types 1-3) its stone, a look-in item its communication items, an event's gasha item (m_event_box) its event items, a growth item (m_growth_item) its growth items, anything else its consumables. True when it is a card not held before.</summary>
+		/// <summary>Gives an item to the user: a card joins its cards (a card held: its luck raised), jewels (item types 1-3) its stone, a look-in item its communication items, an event's gasha item (m_event_box) its event items, a growth item (m_growth_item) its growth items, a title (m_user_title) its titles, an avatar part (m_avatar_item) its avatar parts, a studio item (m_furniture) its furniture, anything else its consumables. True when it is a card not held before.</summary>
 		bool Give(User user, int itemId, int num, string why)
 		{
 			if (MasterRows("m_card").Any(c => c["item_id"].GetInt32() == itemId))
@@ -170,6 +172,9 @@ namespace Server
 			else if (type == CommunicationItemType) CommunicationItems(user)[itemId] = CommunicationItems(user).GetValueOrDefault(itemId) + num;
 			else if (MasterRows("m_event_box").Exists(r => r["gacha_item_id"].GetInt32() == itemId)) user.eventItems[itemId] = user.eventItems.GetValueOrDefault(itemId) + num;
 			else if (GrowthItem(itemId) != null) user.growthItems[itemId] = user.growthItems.GetValueOrDefault(itemId) + num;
+			else if (MasterRows("m_user_title").Exists(r => r["item_id"].GetInt32() == itemId)) { GiveNewUserHoldings(user); if (!user.titles.Contains(itemId)) user.titles.Add(itemId); }
+			else if (AvatarItem(itemId) != null) { GiveNewUserHoldings(user); if (!user.avatarItems.Contains(itemId)) user.avatarItems.Add(itemId); }
+			else if (MasterRows("m_furniture").Exists(r => r["item_id"].GetInt32() == itemId)) Studio(user).furniture[itemId] = user.furniture.GetValueOrDefault(itemId) + num;
 			else user.consumableItems[itemId] = Held(user, itemId) + num;
 			return false;
 		}
