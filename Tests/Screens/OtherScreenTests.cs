@@ -7,7 +7,7 @@ using Xunit;
 /// <summary>
 /// The other menu's jobs, played from the start by taps: the profile's edits kept by the server and
 /// shown again; the options kept on the device across a new start, and the tuning played from them; an account taken over on another
-/// install with a pass code; a friend found by code, asked and approved; a title chosen; an avatar
+/// install with a pass code; a friend found by code, asked and approved; a title chosen, the titles filtered to those held; the キャラミド page; an avatar
 /// dressed and saved; the notices and the help with their content; a debug build's debug menu.
 /// Another install is the game started in another run folder against the same server.
 /// </summary>
@@ -416,6 +416,20 @@ public class OtherScreenTests
 
 			OpenProfile();
 			Assert.Equal(100000102, Cache.user.param.degree01ItemId);
+			// The filter's 所持 (held) then はい: the list shows the two held titles only.
+			Tap("btnDegree");
+			Assert.True(Shown("DEGREE"));
+			Tap("btnFilter");
+			var filter = Modal<DegreeFilterModal>();
+			Tap(RunningGame.Buttons(filter)["所持"]);
+			Tap(RunningGame.Buttons(filter)["はい"]);
+			Assert.True(PlayerLoop.RunUntil(() => Rows<DegreeSelectView>("degreeListScroll").Length == 2, 300), "the filter did not leave the held titles");
+			Assert.Equal(new[] { 100000101, 100000102 }, Rows<DegreeSelectView>("degreeListScroll").Select(v => RunningGame.Field<MstDegreeData>(v, "degreeData").itemId));
+
+			// OTHER_TOP's キャラミド (its 20: the m_charamide row displayed) opens CHARAMIDE: no serial codes yet, the row's print period.
+			OpenMenu(20, "CHARAMIDE");
+			Assert.Empty(Object.FindObjectsOfType<SerialCodeDataView>());
+			Assert.Equal("印刷期間：2000年01月01日00:00～2099年12月31日23:59", RunningGame.TextOf("txtPrintTerm"));
 		});
 	}
 
