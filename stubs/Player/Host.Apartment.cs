@@ -24,6 +24,8 @@ namespace Player
 		{
 			// The outing's shortening: its slider's step buttons (the AP to spend), labelled on the prefab as the item exchange's.
 			PrefabButtons.AddRange(new[] { (DEFINE_PREFAB.MODAL.APARTMENT.OUTING_TIME_SAVING, "slider.btnMax", "＋"), (DEFINE_PREFAB.MODAL.APARTMENT.OUTING_TIME_SAVING, "slider.btnMin", "－") });
+			// The land fortune's share (snsButton): its modal as the studio photo's, with the fortune's capture.
+			ShareModal("Prefabs/Modal/Other/TwitterConfilmFortuneModal", typeof(TwitterConfirmFortuneModalController), typeof(TwitterCaptureFortune));
 			// A room's interior art (SDRoom<resource>, of the interiors' m_item resource ids) holds its room view.
 			PrefabParts["SDRoom001"] = new[] { typeof(SDRoomView) };
 			PrefabParts["SDRoom002"] = new[] { typeof(SDRoomView) };

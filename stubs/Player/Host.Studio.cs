@@ -74,11 +74,7 @@ namespace Player
 		static void StudioPhotoParts()
 		{
 			const string photo = "Prefabs/Modal/Other/TwitterConfilmStudioModal", studio = "Prefabs/Panel/STUDIO/StudioPanelController";
-			PrefabParts["TwitterConfilmStudioModal"] = new[] { typeof(TwitterConfirmModalController) };
-			Placeholder.Parts["TwitterConfilmStudioModal"] = PrefabParts["TwitterConfilmStudioModal"];
-			var capture = Placeholder.Prefab("TwitterCaptureStudio", typeof(TwitterCaptureStudio));
-			capture.transform.SetParent(Resources.Load<GameObject>(photo).transform, false);
-			FieldOf(typeof(CaptureView), "RenderTextureRef").SetValue(capture.GetComponent<TwitterCaptureStudio>(), new RenderTexture(720, 480, 24));
+			ShareModal(photo, typeof(TwitterConfirmModalController), typeof(TwitterCaptureStudio));
 			var items = new[] { ("btnEditDecide", "決定"), ("btnEditCancel", "キャンセル"), ("btnEditRemove", "片付ける"), ("btnEditDetail", "詳細") };
 			foreach (var (edit, own) in new[] { ("studioEditRoom", new (string, string)[0]), ("studioEditChara", new[] { ("btnMotionChange", "モーション") }) })
 			{
@@ -92,6 +88,17 @@ namespace Player
 				foreach (var edit in Object.FindObjectsOfType<StudioEditMode>())
 					if (Field(edit, "buttonAnimator") is Animator menu && menu.gameObject.activeSelf != menu.GetBool("isSelect")) menu.gameObject.SetActive(menu.GetBool("isSelect"));
 			});
+		}
+
+		/// <summary>A share modal's prefab (TwitterConfilm...Modal): its controller, and as its child the capture (named as its class) with its camera's render texture.</summary>
+		static void ShareModal(string prefab, System.Type modal, System.Type capture)
+		{
+			var name = prefab.Substring(prefab.LastIndexOf('/') + 1);
+			PrefabParts[name] = new[] { modal };
+			Placeholder.Parts[name] = PrefabParts[name];
+			var view = Placeholder.Prefab(capture.Name, capture);
+			view.transform.SetParent(Resources.Load<GameObject>(prefab).transform, false);
+			FieldOf(typeof(CaptureView), "RenderTextureRef").SetValue(view.GetComponent(capture), new RenderTexture(720, 480, 24));
 		}
 
 		/// <summary>Drags a studio piece with a finger as a player does: pressed where it stands on screen (the main camera's view of it), moved over a few frames to the screen point of a place in the world, then on by what the piece still lacks of that place (the studio draws a dragged piece a little aside of the finger, and a floor piece stays where it is dropped: the player watches the piece), lifted there (its pointer down, drags, pointer up).</summary>
