@@ -26,6 +26,15 @@ public class CharaProfileTests
 			Assert.True(((GameObject)Field(page, "gmoVoiceNew")).activeSelf);
 			Assert.True(((GameObject)Field(page, "gmoSecretNew")).activeSelf);
 
+			// Its rank (キャラランク): rank 1 of m_chara_rank, a bonus row for rank 2, and the rank-up rewards by rank.
+			RunningGame.TapLabel(page, "キャラランク");
+			var rank = TopModal<CharaRankModalController>();
+			Assert.Equal("1", ((Text)Field(Field(rank, "bonusView"), "txtCurrentRank")).text);
+			Assert.Equal(2, rank.GetComponentsInChildren<CharaRankBonusDataView>().Length);
+			RunningGame.TapLabel(rank, "ランクアップ報酬");
+			Assert.Equal(new[] { "ランク 2", "ランク 3" }, rank.GetComponentsInChildren<CharaRankRewardDataView>().Select(v => ((Text)Field(v, "TextRank")).text));
+			RunningGame.TapLabel(rank, "閉じる");
+
 			// Its profile voice (ms_voice 1, released by its card), new, played.
 			TapField(page, "voiceButton");
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<CharaVoiceListView>().Length == 1, 600));

@@ -4,7 +4,8 @@
 // trigger and sends the event, as the animator's transition and clip do. The group list that the
 // other menu opens (CHARA_PROFILE) shows a group's view (GroupDataView_<group id>, loaded as a
 // GroupDataView): group 1's holds its members' views (GroupCharactorDataView, each with its
-// serialized chara id), whose tap opens that character's profile.
+// serialized chara id), whose tap opens that character's profile. Its rank button (キャラランク) opens
+// the rank modal, whose tabs show the rank's bonus and the rank-up rewards.
 using UnityEngine;
 
 namespace Player
@@ -18,6 +19,9 @@ namespace Player
 		static void ProfileParts()
 		{
 			ClipEnd<CmnCharaProfilePanelController>("AnimationSwitchDetail", "switch");
+			// The profile's rank button and the rank modal's tabs, labelled by the page's words (m_text OtherPage 2104, Common 9101).
+			const string rank = "Prefabs/Modal/Chara/CharaRankModal";
+			PrefabButtons.AddRange(new[] { ("Prefabs/Panel/APARTMENT/CmnCharaProfilePanelController", "profileView.charaRankButton", "キャラランク"), (rank, "btnBonus", "属性値ボーナス"), (rank, "btnReward", "ランクアップ報酬") });
 			PrefabParts["GroupDataView_000001"] = new[] { typeof(GroupDataView) };
 			Placeholder.Parts["GroupDataView_000001"] = PrefabParts["GroupDataView_000001"];
 			var group = Resources.Load<GameObject>("Prefabs/Other/Parts/CharaProfile/GroupDataView_000001");
