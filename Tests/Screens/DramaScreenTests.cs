@@ -134,6 +134,8 @@ public class DramaScreenTests
 			int pieces = user.consumableItems.GetValueOrDefault(4001001);
 			var story = SideStory("二人の距離");
 			Assert.True(((GameObject)Field(story, "objNewIcon")).activeSelf);
+			// It has no item: its item button is hidden with its item icon.
+			Assert.False(((Component)Field(story, "itemButton")).gameObject.activeInHierarchy);
 			Player.Host.Tap((Component)Field(story, "readButton"));
 			var viewer = ReadLines(("青葉", "少しだけ、話を聞いてもらえますか。"));
 			PlayerLoop.RunFrames(60);

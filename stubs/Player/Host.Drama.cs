@@ -33,6 +33,8 @@ namespace Player
 			PrefabParts["ApartmentResultPanel"] = new[] { typeof(ApartmentResultPanelController) };
 			PrefabArrays.Add(("Prefabs/Apartment/Pages/ApartmentResultPanel", "pairCharaPosition", 2));
 			PrefabParts["SideStoryResultItem"] = new[] { typeof(SideStoryResultItemView) };
+			// A side story row's item button stands in its item icon root (hidden with it where the story has no item).
+			Inside<SideStoryStoryListItemDataView>("Prefabs/Drama/Parts/SideStoryStoryListItemDataView", "objItemIconRoot", "itemButton");
 			// The release mission's play button, labelled on the prefab (its class sets it up by a handler, which names none).
 			PrefabButtons.Add(("Prefabs/Drama/Parts/DramaReleaseMissionView", "btnLivePlay", "ライブへ"));
 			// The condition modal hides the music part and its live button for a story whose condition has no live.
