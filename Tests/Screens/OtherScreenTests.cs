@@ -467,8 +467,13 @@ public class OtherScreenTests
 
 			// The help (OTHER_TOP's 18): the topics of each title of the master data; a topic opens its page.
 			OpenMenu(18, "HELP");
-			var titles = Object.FindObjectsOfType<HelpListView>().Select(v => v.GetComponentsInChildren<Text>().First(t => t.name == "HelpText").text).ToArray();
-			Assert.Equal(new[] { "ライブ", "プロフィール", "機種変更のときは" }, titles);
+			// Its tabs (機能, Q&A) show one list at a time.
+			string[] Titles() => Object.FindObjectsOfType<HelpListView>().Select(v => v.GetComponentsInChildren<Text>().First(t => t.name == "HelpText").text).ToArray();
+			Assert.Equal(new[] { "ライブ", "プロフィール" }, Titles());
+			var help = PageManager.Instance.currentPanelCtrl;
+			Tap(RunningGame.Buttons(help)["Q&A"]);
+			Assert.Equal(new[] { "機種変更のときは" }, Titles());
+			Tap(RunningGame.Buttons(help)["機能"]);
 			var topic = Object.FindObjectsOfType<FunctionTopicView>().Single(v => v.StrTitle == "ライブの始め方");
 			Tap(topic.GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "btnView"));
 			Assert.Equal("ライブの始め方", Modal<HelpContentModalController>().title);

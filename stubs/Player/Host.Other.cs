@@ -57,6 +57,11 @@ namespace Player
 			Inside<FriendTopPanelController>(friendTop, "gmoEmptyList", "emptyText");
 			foreach (var (field, label) in new[] { ("btnFriendList", "一覧"), ("btnApprovalPending", "承認待ち"), ("btnApplying", "申請中"), ("btnSearch", "検索"), ("btnChange", "切り替え"), ("btnSort", "ソート") })
 				PrefabButtons.Add((friendTop, field, label));
+			// The help page's lists each in its view (a tab shows its own list only), its tabs labelled 機能 / Q&A (their SetBtnInit names 決定 both).
+			const string help = "Prefabs/Panel/OTHER/HelpPanelController";
+			Inside<HelpPanelController>(help, "functionView", "functionContentRect");
+			Inside<HelpPanelController>(help, "questionView", "questionContentRect");
+			PrefabButtons.AddRange(new[] { (help, "btnFuntionTab", "機能"), (help, "btnQNATab", "Q&A") });
 			// The take-over code's buttons, labelled on the prefab: its password's decide and 閉じる (left alone once the password is set, PassCodeGenerateModalController hides the decide).
 			PrefabButtons.AddRange(new[] { ("Prefabs/Modal/Other/PassCodeGenerateModal", "decideButton", "決定"), ("Prefabs/Modal/Other/PassCodeGenerateModal", "cancelButton", "閉じる") });
 			// The birthday's drums centre their rows in their list (CenterOnChild on drumListContent, where the rows go).
