@@ -38,10 +38,9 @@ namespace Server
 			public readonly SortedSet<int> costumes = new SortedSet<int>();
 		}
 
-		/// <summary>A character the user holds: its rank (m_chara_rank), closeness, costume (an ms_costume item id; 0: its m_chara costume) and how often it was touched.</summary>
+		/// <summary>A character the user holds: its closeness, costume (an ms_costume item id; 0: its m_chara costume) and how often it was touched.</summary>
 		public class Chara
 		{
-			public int rank = 1;
 			public int closeness;
 			public int costume;
 			public int touches;
@@ -205,7 +204,7 @@ namespace Server
 			foreach (var c in user.charas)
 				rows.Add(new Dictionary<string, object>
 				{
-					{ "chara_id", c.Key }, { "chara_rank", c.Value.rank }, { "closeness", c.Value.closeness }, { "closeness_max", CharaClosenessMax },
+					{ "chara_id", c.Key }, { "chara_rank", 1 }, { "closeness", c.Value.closeness }, { "closeness_max", CharaClosenessMax },
 					{ "costume_item_id", c.Value.costume }, { "physical_contact_count", c.Value.touches }, { "wish_count", WishCount(user, c.Key) },
 					{ "created_at", user.created.ToString("yyyy-MM-dd HH:mm:ss") },
 				});
