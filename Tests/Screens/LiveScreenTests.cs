@@ -46,6 +46,20 @@ public class LiveScreenTests
 			RunningGame.TapLabel(options, "SE2");
 			RunningGame.Open("LIVE_MUSIC_SELECT");
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.name == "musicName" && t.transform.parent.name == "detailMusicView" && t.text == "はじまりの歌"), 300));
+			// The sort dialog: 楽曲名 (unmarked) chosen, はい closes it with no error, and it is kept: marked when opened again (いいえ closes it).
+			int sortErrors = PlayerLoop.Exceptions.Count;
+			foreach (var answer in new[] { "はい", "いいえ" })
+			{
+				PlayerLoop.RunFrames(30);
+				Tap("btnSortFilterButton");
+				Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is MusicSortFilterModalController m && m.displayed, 600), "the sort dialog did not open");
+				var dialog = AppMgrs.modal.currentModalCtrl.Last();
+				Assert.Equal(answer == "いいえ", RunningGame.Field<Image>(RunningGame.Buttons(dialog)["楽曲名"].GetComponentInParent<SortButton>(), "image").sprite?.name == "sprSelect");
+				if (answer == "はい") TapModal<MusicSortFilterModalController>("楽曲名");
+				TapModal<MusicSortFilterModalController>(answer);
+				Assert.True(PlayerLoop.RunUntil(() => !ModalMonoManager.IsExist, 600), "the sort dialog did not close");
+			}
+			Assert.Equal(sortErrors, PlayerLoop.Exceptions.Count);
 			// The locked song (901) tapped in the carousel shows its lock and release condition; はじまりの歌 tapped again, neither.
 			foreach (var (song, release) in new[] { ("ショップの歌", "ツキノチューンズで楽曲解放チケットと交換すると解放"), ("はじまりの歌", null) })
 			{

@@ -107,6 +107,24 @@ namespace Player
 			PrefabParts["EventItemResultGetModal"] = new[] { typeof(EventItemGetModalController) };
 			PrefabParts["SpDramaReleaseModal"] = new[] { typeof(LiveSpDramaReleaseModal) };
 			PrefabParts["MusicShopSortFilterModal"] = new[] { typeof(MusicSortFilterModalController) };
+			// The song sort/filter dialogs (the song select's and the song shop's) hold a sort button for each song sort under their sort header, labelled with its name (AppDefine.MUSIC_SORT), and the sprites that mark the chosen one.
+			EachFrame.Add(() =>
+			{
+				foreach (var path in new[] { "Prefabs/Modal/Common/MusicSortFilterModal", "Prefabs/Modal/Common/MusicShopSortFilterModal" })
+				{
+					var modal = Resources.Load<GameObject>(path).GetComponent<MusicSortFilterModalController>();
+					if (((SortButton[])Field(modal, "arraySortButton"))?.Length > 0) continue;
+					FieldOf(modal.GetType(), "arraySortButton").SetValue(modal, new[] { (AppDefine.MUSIC_SORT.REV_ORDER_ID, "登録番号降順"), (AppDefine.MUSIC_SORT.MUSIC_NAME, "楽曲名"), (AppDefine.MUSIC_SORT.ORDER_ID, "登録番号昇順") }.Select(sort =>
+					{
+						var button = Placeholder.Prefab(sort.Item1.ToString(), typeof(MusicSortButton)).GetComponent<MusicSortButton>();
+						button.transform.SetParent(((GameObject)Field(modal, "gmoSortHeader")).transform, false);
+						FieldOf(typeof(MusicSortButton), "id").SetValue(button, sort.Item1);
+						Label((Component)Field(button, "button"), sort.Item2);
+						return (SortButton)button;
+					}).ToArray());
+					foreach (var look in new[] { "sprNotSelect", "sprSelect" }) FieldOf(modal.GetType(), look).SetValue(modal, Placeholder.Asset(look, typeof(Sprite)));
+				}
+			});
 			PrefabParts["MissionModal"] = new[] { typeof(MissionModalController) };
 			PrefabArrays.Add(("Prefabs/Live/Parts/MissionDataView", "spBacks", 3));
 			PrefabArrays.Add(("Prefabs/Live/Parts/MissionDataView", "spRanks", 6));
