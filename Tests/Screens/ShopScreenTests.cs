@@ -82,6 +82,7 @@ public class ShopScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<ShopPurchaseDataView>().Length == 1, 600));
 			PlayerLoop.RunFrames(30);
 			Assert.Equal("ジュエル60個", GashaScreenTests.Field<Text>(Object.FindObjectOfType<ShopPurchaseDataView>(), "itemName").text);
+			Assert.Contains("資金決済法に基づく表示", RunningGame.Buttons(Object.FindObjectOfType<ShopPurchaseModal>()).Keys);
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectOfType<ShopPurchaseDataView>(), "button"));
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));
 
@@ -123,6 +124,8 @@ public class ShopScreenTests
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectsOfType<ContinuePointItemListView>().Single(), "btnExchange"));
 			Assert.True(GashaScreenTests.Shown("CARD_EXCHANGE"));
 			PlayerLoop.RunFrames(30);
+			// The card's training and fashion views are not shown there (no user card to train).
+			Assert.Empty(Object.FindObjectsOfType<CardTrainingDataView>().Concat<PrefabBehaviour>(Object.FindObjectsOfType<CardFashionableDataView>()));
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "exchangeButton"));
 			GashaScreenTests.Decide<ContinuePointExchangeConfilmModalController>();
 			GashaScreenTests.ThroughTheEffect();
