@@ -25,23 +25,29 @@ public class LiveItemExchangeTests
 			Assert.Equal(("残り1回", "所持：10"), (Field<UnityEngine.UI.Text>(Row(5), "txtremnantNum").text, HeldText(Row(5))));
 			var user = server.FindUser(LoginManager.GetUuid());
 			int stones = user.growthItems.GetValueOrDefault(401001);
-			TapLater(Field<ButtonComponent>(Row(5), "button"));
-			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveItemEventExchangeConfirmModalController>() is LiveItemEventExchangeConfirmModalController m && m.displayed, 600), "the exchange was not confirmed");
-			PlayerLoop.RunFrames(30);
-			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveItemEventExchangeConfirmModalController>(), "decideButton"));
-			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveItemEventExchangeEffectView>() != null, 600), "no exchange effect");
-			PlayerLoop.RunFrames(30);
-			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveItemEventExchangeEffectView>(), "tapButton"));
-			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveItemEventExchangeResultModalController>() is LiveItemEventExchangeResultModalController m && m.displayed, 600), "the item got was not shown");
-			var got = Field<ItemDataView>(Object.FindObjectOfType<LiveItemEventExchangeResultModalController>(), "itemDataView");
-			Assert.Equal(("1月の誕生石（SS）", "1"), (Field<UnityEngine.UI.Text>(got, "txtItemName").text, Field<UnityEngine.UI.Text>(got, "txtItemCount").text));
+			Assert.Equal(("1月の誕生石（SS）", "1"), Exchange(5));
 			// The birthstone goes to the growth items (where the growth board reads them), not the consumables.
 			Assert.Equal((stones + 1, false, 5, 1), (user.growthItems[401001], user.consumableItems.ContainsKey(401001), user.eventItems[810003], user.exchanges[5]));
 			Assert.Equal(("残り0回", "所持：5"), (Field<UnityEngine.UI.Text>(Row(5), "txtremnantNum").text, HeldText(Row(5))));
 		});
 	}
 
-	static LiveItemEventExchangeListDataView Row(int id) => Object.FindObjectsOfType<LiveItemEventExchangeListDataView>().FirstOrDefault(v => v.myData?.exchangeId == id && v.GetComponentInParent<ModalController>() == null);
+	/// <summary>The exchange's row tapped, its confirmation decided and its effect tapped through: the item got and its number, as the result shows them.</summary>
+	internal static (string, string) Exchange(int id)
+	{
+		TapLater(Field<ButtonComponent>(Row(id), "button"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveItemEventExchangeConfirmModalController>() is LiveItemEventExchangeConfirmModalController m && m.displayed, 600), "the exchange was not confirmed");
+		PlayerLoop.RunFrames(30);
+		TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveItemEventExchangeConfirmModalController>(), "decideButton"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveItemEventExchangeEffectView>() != null, 600), "no exchange effect");
+		PlayerLoop.RunFrames(30);
+		TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveItemEventExchangeEffectView>(), "tapButton"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveItemEventExchangeResultModalController>() is LiveItemEventExchangeResultModalController m && m.displayed, 600), "the item got was not shown");
+		var got = Field<ItemDataView>(Object.FindObjectOfType<LiveItemEventExchangeResultModalController>(), "itemDataView");
+		return (Field<UnityEngine.UI.Text>(got, "txtItemName").text, Field<UnityEngine.UI.Text>(got, "txtItemCount").text);
+	}
 
-	static string HeldText(LiveItemEventExchangeListDataView row) => Field<UnityEngine.UI.Text>(Field<PriceDataView[]>(row, "price")[0], "haveText").text;
+	internal static LiveItemEventExchangeListDataView Row(int id) => Object.FindObjectsOfType<LiveItemEventExchangeListDataView>().FirstOrDefault(v => v.myData?.exchangeId == id && v.GetComponentInParent<ModalController>() == null);
+
+	internal static string HeldText(LiveItemEventExchangeListDataView row) => Field<UnityEngine.UI.Text>(Field<PriceDataView[]>(row, "price")[0], "haveText").text;
 }

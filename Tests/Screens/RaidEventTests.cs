@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -8,7 +9,8 @@ using static RunningGame;
 /// The raid event (event 5, type 5) from the running program: its top, reached from the home's event
 /// button and the event list while it is in session (event/005/top; the first visit's help closed ends
 /// with event/init), shows the user's points, the event's total (every user's points) and what the
-/// next total-point reward (m_event_total_point_reward) still needs. Its event live, from the top's
+/// next total-point reward (m_event_total_point_reward) still needs; its exchange button opens the raid's
+/// exchange (EVENT_EXCHANGE: its m_event_exchange rows, paid with the raid's medals), which exchanges a row. Its event live, from the top's
 /// event live button through the song select, the final confirmation and the play (live/start and
 /// live/result with the event's id), gives the grade's m_event_live points, kept by the server and
 /// counted up by the event's result (EVENT_LIVE_RESULT). Back on the top (the song select's back), the
@@ -30,6 +32,16 @@ public class RaidEventTests
 			Assert.Contains("event/005/top", server.Received);
 			Assert.Contains(5, server.FindUser(LoginManager.GetUuid()).eventsInitialized);
 			Assert.Equal(("0", "0", "100"), (RunningGame.TextOf("txtNowPt"), RunningGame.TextOf("nowTotalEventPt"), RunningGame.TextOf("totalRewardNextPtText")));
+			// Its exchange (the top's exchange button): m_event_exchange 6, an AP drink for 3 of the raid's medals (the new user holds 10), up to 3 times, exchanged once.
+			var user = server.FindUser(LoginManager.GetUuid());
+			int drinks = user.consumableItems.GetValueOrDefault(101);
+			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveRaidEvent>(), "exchangeButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_EXCHANGE" && !Syrobex.PageManager.IsProcess() && LiveItemExchangeTests.Row(6) != null, 600), Page());
+			PlayerLoop.RunFrames(30);
+			Assert.Equal(("残り3回", "所持：10"), (Field<UnityEngine.UI.Text>(LiveItemExchangeTests.Row(6), "txtremnantNum").text, LiveItemExchangeTests.HeldText(LiveItemExchangeTests.Row(6))));
+			Assert.Equal(("APドリンク", "1"), LiveItemExchangeTests.Exchange(6));
+			Assert.Equal((drinks + 1, 7, 1), (user.consumableItems[101], user.eventItems[810005], user.exchanges[6]));
+			Assert.Equal(("残り2回", "所持：7"), (Field<UnityEngine.UI.Text>(LiveItemExchangeTests.Row(6), "txtremnantNum").text, LiveItemExchangeTests.HeldText(LiveItemExchangeTests.Row(6))));
 		});
 	}
 

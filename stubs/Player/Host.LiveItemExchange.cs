@@ -1,11 +1,12 @@
-// The host's part of the Unity player, the live item event's exchange (EVENT_EXCHANGE of event 3):
-// what its prefabs (the event's asset bundles) hold and the clip its effect plays. The page
-// (Event/3/LiveItemEventExchanges3) carries the exchange's LiveItemEventExchangesDataView; its rows
-// (Event/3/LiveItemEventExchangeList3) a LiveItemEventExchangeListDataView with two price views (an
-// exchange's costs); the confirmation (Event/3/LiveItemEventExchangeConfirmModal3) and the result
-// (Event/3/LiveItemEventExchangeResultModal3) their modals' controllers; the effect
-// (Event/3/LiveItemEventExchangeEffect3) its LiveItemEventExchangeEffectView, whose clip, started
+// The host's part of the Unity player, the event exchange (EVENT_EXCHANGE, of the live item event 3 and the raid 5; each
+// event of the master data alike, <id> its id): what its prefabs (the event's asset bundles) hold and the clip its effect
+// plays. The page (Event/<id>/LiveItemEventExchanges<id>) carries the exchange's LiveItemEventExchangesDataView; its rows
+// (Event/<id>/LiveItemEventExchangeList<id>) a LiveItemEventExchangeListDataView with two price views (an
+// exchange's costs); the confirmation (Event/<id>/LiveItemEventExchangeConfirmModal<id>) and the result
+// (Event/<id>/LiveItemEventExchangeResultModal<id>) their modals' controllers; the effect
+// (Event/<id>/LiveItemEventExchangeEffect<id>) its LiveItemEventExchangeEffectView, whose clip, started
 // by a tap (Start) or skipped (Skip), ends in its End state (the page then shows the result).
+using System.Linq;
 using UnityEngine;
 
 namespace Player
@@ -14,14 +15,17 @@ namespace Player
 	{
 		/// <summary>The live item event's exchange's parts: its page's, rows', modals' and effect's views, the rows' price views, the effect's clip.</summary>
 		[HostParts]
-		static void LiveItemExchangeParts()
+		static void LiveItemExchangeParts(Server.ApiServer server)
 		{
-			PrefabParts["LiveItemEventExchanges3"] = new[] { typeof(LiveItemEventExchangesDataView) };
-			PrefabParts["LiveItemEventExchangeList3"] = new[] { typeof(LiveItemEventExchangeListDataView) };
-			PrefabParts["LiveItemEventExchangeConfirmModal3"] = new[] { typeof(LiveItemEventExchangeConfirmModalController) };
-			PrefabParts["LiveItemEventExchangeResultModal3"] = new[] { typeof(LiveItemEventExchangeResultModalController) };
-			PrefabParts["LiveItemEventExchangeEffect3"] = new[] { typeof(LiveItemEventExchangeEffectView) };
-			PrefabArrays.Add(("Event/3/LiveItemEventExchangeList3", "price", 2));
+			foreach (int id in server.MasterRows("m_event").Select(r => r["event_id"].GetInt32()))
+			{
+				PrefabParts["LiveItemEventExchanges" + id] = new[] { typeof(LiveItemEventExchangesDataView) };
+				PrefabParts["LiveItemEventExchangeList" + id] = new[] { typeof(LiveItemEventExchangeListDataView) };
+				PrefabParts["LiveItemEventExchangeConfirmModal" + id] = new[] { typeof(LiveItemEventExchangeConfirmModalController) };
+				PrefabParts["LiveItemEventExchangeResultModal" + id] = new[] { typeof(LiveItemEventExchangeResultModalController) };
+				PrefabParts["LiveItemEventExchangeEffect" + id] = new[] { typeof(LiveItemEventExchangeEffectView) };
+				PrefabArrays.Add(($"Event/{id}/LiveItemEventExchangeList{id}", "price", 2));
+			}
 			var clip = FieldOf(typeof(LiveItemEventExchangeEffectView), "mAnimator");
 			EachFrame.Add(() =>
 			{

@@ -29,7 +29,8 @@
 // Live item event (event type 1): event/001/top sends the user's points in the event, whether
 //   event/init was called for it, and how many of the event's token item (m_event_macaron
 //   token_item_id, the item its lives collect) the user holds, and the point rewards it received (ApiServer.LiveItemEvent.cs).
-// Event items (user_data event_item) are the user's items of each event (EventItems).
+// Event items (user_data event_item) are the user's items of each event (EventItems): a box gasha's item, a live item
+//   event's token, an exchange's material (m_event_exchange_material: the raid's medals).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -77,6 +78,8 @@ namespace Server
 					if (box["gacha_item_id"].GetInt32() == item.Key) eventId = box["event_id"].GetInt32();
 				foreach (var macaron in MasterRows("m_event_macaron"))
 					if (macaron["token_item_id"].GetInt32() == item.Key) eventId = macaron["event_id"].GetInt32();
+				foreach (var material in MasterRows("m_event_exchange_material"))
+					if (material["item_id"].GetInt32() == item.Key) eventId = material["event_id"].GetInt32();
 				rows.Add(new Dictionary<string, object> { { "item_id", item.Key }, { "num", item.Value }, { "event_id", eventId } });
 			}
 			return rows;

@@ -1,10 +1,10 @@
-// Stand-in for the game's server, the live item event's exchange (event type 1, EVENT_EXCHANGE:
-// LiveItemEventExchangesPanelController).
+// Stand-in for the game's server, the event exchange (EVENT_EXCHANGE: LiveItemEventExchangesPanelController), of the
+// live item event (event type 1) and the raid (event type 5).
 // event/exchange/top (event_id) sends the event's user data, the user's event items and the
 //   exchanges of the event the user has made (exchange_list: exchange_id, exchange_count).
 // event/exchange (event_id, exchange_id, num) trades num times an m_event_exchange row of the event
 //   by the sugoroku exchange's rules (TradeExchange, ApiServer.Events.cs): its m_event_exchange_cost
-//   rows paid from the user's event items (the macarons its lives collect), no points (a row asking
+//   rows paid from the user's event items (the macarons the live item event's lives collect, the raid's medals), no points (a row asking
 //   points is refused), up to max trades unless is_infinity; gives item_id x num each and sends it
 //   (get_items) with the exchanges made and the event items left.
 using System.Collections.Generic;
