@@ -8,7 +8,8 @@ using static RunningGame;
 /// The growth event (event 6 of the master data, type 3) from the running program, chosen from the
 /// home's event list while it is in session. Its first top (event/003/top) gives the user the event's
 /// card, which the card's modal shows once event/init is done; the reward and item modals and the
-/// event's help follow, closed by the player. The user stands on stage 1, the first of the event's
+/// event's help follow, closed by the player. Its 特効 lists the event's special cards; its 報酬 opens the
+/// event's box gasha (EVENT_GASHA), paid with the stage tickets its missions give (drawn after a stage's live). The user stands on stage 1, the first of the event's
 /// three stages, the others locked. Stage 1 tapped: its missions (EventStageMissionModal), decided, lead
 /// to the event's song select, the final confirmation and the live (event/003/live/start, OtoGame,
 /// LIVE_RESULT with event/003/live/result, event/003/live/salvage); the server counts the stage's
@@ -35,6 +36,12 @@ public class GrowthEventTests
 			PlayerLoop.RunFrames(30);
 			TapLater(Field<ButtonComponent>(top, "charaImgChangeButton"));
 			Assert.True(PlayerLoop.RunUntil(() => !change.isProcess, 300), "the character change did not end");
+			// 特効: the event's special card group (m_event_specific_card_group 601) listed, closed.
+			PlayerLoop.RunFrames(30);
+			TapLater(Field<ButtonComponent>(top, "specialButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<SpecificGroupDataView>() != null, 600), "the special cards were not listed");
+			Assert.Contains(Object.FindObjectOfType<SpecificGroupDataView>().GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == "育成の特効カード");
+			CloseModal<EventSpecificModalController>("cancelButton");
 		});
 	}
 
@@ -69,6 +76,18 @@ public class GrowthEventTests
 			PlayerLoop.RunFrames(60);
 			TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "screenButton"));
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+			// Back on the top, 報酬: the event's box gasha, its box full; one draw takes one of the stage tickets the mission gave, and the header's back leads to the top again.
+			BackToTop();
+			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<EventGrowthTopView>(), "rewardButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_GASHA" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+			Assert.Equal("10/10", RunningGame.TextOf("totalStockText"));
+			Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<EventGashaTopView>(), "oneButton"));
+			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("event/gacha/box/roll"), 600), "the draw was not sent");
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<EventGashaResultView>(), "closeButton"));
+			PlayerLoop.RunFrames(30);
+			Assert.Equal(("9/10", 9), (RunningGame.TextOf("totalStockText"), user.eventItems[810006]));
+			BackToTop();
 		});
 	}
 
@@ -81,6 +100,15 @@ public class GrowthEventTests
 		CloseModal<GetItemListModalController>("cancelButton");
 		CloseModal<EventTutrialModalController>("cancelButton");
 		return Object.FindObjectOfType<EventGrowthTopView>();
+	}
+
+	/// <summary>The header's back tapped: the growth event's top shown again.</summary>
+	static void BackToTop()
+	{
+		PlayerLoop.RunFrames(60);
+		TapLater(Field<ButtonComponent>(AppSceneManager.CurrentScene<AppScene>().headerCtrl, "backButton"));
+		Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_TOP" && !Syrobex.PageManager.IsProcess(), 1200), Page());
+		PlayerLoop.RunFrames(60);
 	}
 
 	static void CloseModal<T>(string button) where T : ModalController

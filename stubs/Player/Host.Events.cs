@@ -16,10 +16,11 @@ namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The live item event 3's top view (Event/3/LiveItemEvent3) is a LiveItemEventBase, its ranking button has an Image (greyed once the event ends); the event help's page (Prefabs/Event/Parts/EventTutrialDataView, spelled so) carries an EventTutorialDataView, and the help's CenterOnChild sits on its pages' scroll content, which scrolls sideways (its pages side by side, paged left and right; centring the last page lets it close), its pager's marker is a PagerMarker; the box event's guide figure (Event/1/Naviusa1, loaded by the event gasha) and the reward page's (Prefabs/Event/Parts/RewardNaviusa) carry the guide's view; the sugoroku live result's points modal (Prefabs/Modal/Event/EventCollectResultGetModal) its controller, EventCollectGetModalController; the sugoroku page's difficulty buttons (one a difficulty, EASY to C_EXPERT, as the song select's); the exchange's two category buttons; the sugoroku dice view's number sprites (one for each total, DiceViewController.ShowValue indexes them) and its die (objDice, a DiceController); the board's laps-left text (dramaRemnantText) in its own holder, which the board hides once every story is released; the clips above.</summary>
+		/// <summary>The live item event 3's top view (Event/3/LiveItemEvent3) is a LiveItemEventBase, its ranking button has an Image (greyed once the event ends); the event help's page (Prefabs/Event/Parts/EventTutrialDataView, spelled so) carries an EventTutorialDataView, and the help's CenterOnChild sits on its pages' scroll content, which scrolls sideways (its pages side by side, paged left and right; centring the last page lets it close), its pager's marker is a PagerMarker; each event's guide figure (Event/<id>/Naviusa<id>, loaded by the event gasha and the sugoroku exchange) and the reward page's (Prefabs/Event/Parts/RewardNaviusa) carry the guide's view; the sugoroku live result's points modal (Prefabs/Modal/Event/EventCollectResultGetModal) its controller, EventCollectGetModalController; the sugoroku page's difficulty buttons (one a difficulty, EASY to C_EXPERT, as the song select's); the exchange's two category buttons; the sugoroku dice view's number sprites (one for each total, DiceViewController.ShowValue indexes them) and its die (objDice, a DiceController); the board's laps-left text (dramaRemnantText) in its own holder, which the board hides once every story is released; the clips above.</summary>
 		[HostParts]
-		static void EventsParts()
+		static void EventsParts(Server.ApiServer server)
 		{
+			foreach (var row in server.MasterRows("m_event")) PrefabParts["Naviusa" + row["event_id"].GetInt32()] = new[] { typeof(NaviusaView) };
 			// The sugoroku's exchange modal's buttons, labelled on the prefab (the class names them m_text Apartment 0, ""), and its count's step buttons.
 			foreach (var (field, label) in new[] { ("decideButton", "交換する"), ("cancelButton", "キャンセル"), ("maxButton.button", "＋"), ("minButton.button", "－") }) PrefabButtons.Add(("Prefabs/Modal/Event/ExchangeModal", field, label));
 			PrefabParts["LiveItemEvent3"] = new[] { typeof(LiveItemEventBase) };
@@ -28,7 +29,6 @@ namespace Player
 			PrefabValues.Add(("Prefabs/Modal/Event/EventTutorialModal", "dataView._scrollRect.m_Vertical", false));
 			PrefabParts["Pager.origin"] = new[] { typeof(PagerMarker) };
 			PrefabParts["LiveItemEventBase.btnRanking"] = new[] { typeof(UnityEngine.UI.Image) };
-			PrefabParts["Naviusa1"] = new[] { typeof(NaviusaView) };
 			PrefabParts["RewardNaviusa"] = new[] { typeof(NaviusaView) };
 			PrefabParts["EventCollectResultGetModal"] = new[] { typeof(EventCollectGetModalController) };
 			PrefabArrays.Add(("Prefabs/Event/Sugoroku/DiceView", "texNumberList", 6));
