@@ -76,15 +76,20 @@ public class EventScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "EVENT_GASHA", 1200), "EVENT_GASHA did not open");
 			Assert.Equal("10/10", RunningGame.TextOf("totalStockText"));
 
-			Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<EventGashaTopView>(), "oneButton"));
-			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("event/gacha/box/roll"), 600), "the draw was not sent");
-			PlayerLoop.RunFrames(60);
-			Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<EventGashaResultView>(), "closeButton"));
-			PlayerLoop.RunFrames(30);
-
-			Assert.Equal("9/10", RunningGame.TextOf("totalStockText"));
+			DrawOnceFromTheBox(server);
 			Assert.Equal(29, server.FindUser(LoginManager.GetUuid()).eventItems[810001]);
 		});
+	}
+
+	/// <summary>On EVENT_GASHA, one draw from the box (event/gacha/box/roll), its result closed: the box shows one lot fewer of ten.</summary>
+	internal static void DrawOnceFromTheBox(Server.ApiServer server)
+	{
+		Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<EventGashaTopView>(), "oneButton"));
+		Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("event/gacha/box/roll"), 600), "the draw was not sent");
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<EventGashaResultView>(), "closeButton"));
+		PlayerLoop.RunFrames(30);
+		Assert.Equal("9/10", RunningGame.TextOf("totalStockText"));
 	}
 
 	[Fact]

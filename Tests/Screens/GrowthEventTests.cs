@@ -81,12 +81,8 @@ public class GrowthEventTests
 			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<EventGrowthTopView>(), "rewardButton"));
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_GASHA" && !Syrobex.PageManager.IsProcess(), 1200), Page());
 			Assert.Equal("10/10", RunningGame.TextOf("totalStockText"));
-			Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<EventGashaTopView>(), "oneButton"));
-			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("event/gacha/box/roll"), 600), "the draw was not sent");
-			PlayerLoop.RunFrames(60);
-			Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<EventGashaResultView>(), "closeButton"));
-			PlayerLoop.RunFrames(30);
-			Assert.Equal(("9/10", 9), (RunningGame.TextOf("totalStockText"), user.eventItems[810006]));
+			EventScreenTests.DrawOnceFromTheBox(server);
+			Assert.Equal(9, user.eventItems[810006]);
 			BackToTop();
 		});
 	}
