@@ -208,6 +208,12 @@ public class OtherScreenTests
 		Input.SetTouches();
 		var c = runner.Game.Context;
 		Assert.Equal((1, 1), (c.NumJustPerfectPerformance + c.NumPerfectPerformance + c.NumGreatPerformance, (int)c.ComboCount));
+		// Paused there, its 続ける goes on (its music plays through): the two later notes pass, missed, and the play reaches its end, where it starts again by itself.
+		Player.Host.Tap(Object.FindObjectOfType<OtoPauseButton>());
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<OtoPauseMenu>() != null, 600), "no dialog on the pause");
+		Tap(RunningGame.Buttons(Object.FindObjectOfType<OtoPauseMenu>())["続ける"]);
+		Assert.True(PlayerLoop.RunUntil(() => runner.Clock.ElapsedSamples < 0, 1200), "the tuning did not reach its end after its pause");
+		Assert.Equal(2, (int)c.NumMissed);
 		Player.Host.Tap(Object.FindObjectOfType<OtoPauseButton>());
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<OtoPauseMenu>() != null, 600), "no dialog in the second round");
 		Tap(RunningGame.Buttons(Object.FindObjectOfType<OtoPauseMenu>())["終了"]);

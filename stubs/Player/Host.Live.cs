@@ -52,13 +52,14 @@ namespace Player
 		const string LiveResult = "Prefabs/Panel/LIVE_RESULT_TOP/LiveResultPanelController";
 		const string LiveRanking = "Prefabs/Modal/Live/RankingModal";
 
-		/// <summary>Gives each song's cue its length from the server's published master data and its charts (StartServer).</summary>
+		/// <summary>Gives each song's cue its length from the server's published master data and its charts (StartServer), and the tuning's (PlayCalibration) from its own chart.</summary>
 		static void SongCueLengths(Server.ApiServer server, string charts)
 		{
 			var music = server.MasterRows("m_live_music").ToDictionary(r => r["music_id"].GetInt32(), r => Path.GetFileNameWithoutExtension(r["music_resource"].GetString()));
-			foreach (var live in server.MasterRows("m_live"))
+			var cues = server.MasterRows("m_live").Select(live => (music[live["music_id"].GetInt32()], live["notes_resource"].GetString())).Append((DEFINE_FILE.FILE_NAME.CALIBRATION_AUDIO_FILE_NAME, DEFINE_FILE.FILE_NAME.CALIBRATION_JSON_FILE_NAME));
+			foreach (var (sheet, notes) in cues)
 			{
-				var chart = JsonDocument.Parse(File.ReadAllBytes(Path.Combine(charts, live["notes_resource"].GetString() + ".json"))).RootElement;
+				var chart = JsonDocument.Parse(File.ReadAllBytes(Path.Combine(charts, notes + ".json"))).RootElement;
 				var tempos = chart.GetProperty("tempoMap").EnumerateArray().ToList();
 				int last = chart.GetProperty("events").EnumerateArray().Max(e => e.GetProperty("spans").GetProperty("to").GetInt32());
 				double seconds = 2;
@@ -67,7 +68,7 @@ namespace Player
 					int from = Tick(tempos[i]), to = System.Math.Min(i + 1 < tempos.Count ? Tick(tempos[i + 1]) : last, last);
 					seconds += System.Math.Max(0, to - from) / 1e6 * tempos[i].GetProperty("microsecPerQuarterNote").GetInt32() / tempos[i].GetProperty("ticksPerQuarterNote").GetInt32();
 				}
-				string cue = music[live["music_id"].GetInt32()] + "/" + music[live["music_id"].GetInt32()];
+				string cue = sheet + "/" + sheet;
 				CriAtomSource.CueLengths[cue] = System.Math.Max(CriAtomSource.CueLengths.GetValueOrDefault(cue), (float)seconds);
 			}
 			int Tick(JsonElement tempo) => tempo.GetProperty("spans").GetProperty("from").GetInt32();

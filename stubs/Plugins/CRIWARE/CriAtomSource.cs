@@ -24,8 +24,10 @@ public class CriAtomSource : MonoBehaviour
 	public float volume = 1f;
 	public bool androidUseLowLatencyVoicePool;
 
-	/// <summary>Where the next Play starts, in ms.</summary>
-	public int startTime { get; set; }
+	/// <summary>Where the next Play starts, in ms; set while paused, the next unpause plays from it (as OtoCriAudoSource.Play replays after its Stop).</summary>
+	public int startTime { get => start; set { start = value; replay = paused; } }
+	int start;
+	bool replay;
 
 	/// <summary>Time of the current playback in ms.</summary>
 	public long time { get; private set; }
@@ -53,7 +55,12 @@ public class CriAtomSource : MonoBehaviour
 
 	public void Stop() { status = Status.Stop; }
 
-	public void Pause(bool sw) { paused = sw; }
+	public void Pause(bool sw)
+	{
+		if (!sw && replay) { timeMs = time = start; status = Status.Playing; }
+		paused = sw;
+		replay = false;
+	}
 
 	void Update()
 	{
