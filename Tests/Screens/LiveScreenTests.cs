@@ -88,6 +88,11 @@ public class LiveScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => !ModalMonoManager.IsExist, 600), "the refresh's message did not close");
 			PlayerLoop.RunFrames(30);
 			Assert.Equal((2900, "10 5"), (server.FindUser(LoginManager.GetUuid()).stone, string.Join(" ", Object.FindObjectsOfType<LiveSpotDropItemView>().Select(v => RunningGame.Field<Text>(v, "txtItemCount").text).OrderBy(t => t, StringComparer.Ordinal))));
+			// A drop item's icon opens its info, which its 閉じる closes.
+			Player.Host.Tap(Object.FindObjectsOfType<LiveSpotDropItemView>().First().GetComponentInChildren<ButtonComponent>());
+			TapModal<ItemInfoModalController>("閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => !ModalMonoManager.IsExist, 600), "the item's info did not close");
+			PlayerLoop.RunFrames(30);
 			Tap("decideButton");
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_FINAL_CONFIRMATION", 600), Page());
 			Assert.True(PlayerLoop.RunUntil(() => HeaderObject("txtStone").GetComponent<Text>().text == "2900", 600), "the header's jewels after the refresh");
