@@ -191,8 +191,10 @@ public class LiveScreenTests
 			PlayerLoop.RunFrames(30);
 			Assert.Equal(new[] { "1 Player " + scores[2] }, ranking.GetComponentsInChildren<LiveRankingDataView>().Where(v => v.name == "0000000000").Select(row));
 			// The row tapped (live/ranking/showUserData): the ranker's profile shows the unit's cards of its best play, by position.
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(ranking.GetComponentsInChildren<LiveRankingDataView>().Single(v => v.name == "0000000000"), "buttonSelect"));
 			var profile = GashaScreenTests.Field<LiveRankingUserProfDataView>(ranking, "rankingProfileView");
+			var close = GashaScreenTests.Field<ButtonComponent>(profile, "closeButton");
+			Assert.False(close.gameObject.activeInHierarchy);   // no profile shown before a ranker is tapped
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(ranking.GetComponentsInChildren<LiveRankingDataView>().Single(v => v.name == "0000000000"), "buttonSelect"));
 			Assert.True(PlayerLoop.RunUntil(() => GashaScreenTests.Field<Animator>(profile, "mAnimator").GetBool("Open"), 600), "the ranker's profile did not open");
 			PlayerLoop.RunFrames(30);
 			Assert.Equal(Enumerable.Range(1, 6).Select(position => played.TryGetValue(position, out int card) ? card : 0),
@@ -200,7 +202,9 @@ public class LiveScreenTests
 
 			// Four more plays (no note tapped) spend the AP left; then play asks to recover it. いいえ, and play asks again;
 			// はい, the jewels' recovery (m_shop 1: 50), which the header shows paid, and play starts the live.
-			TapModal<LiveRankingModalController>("閉じる");   // the profile closes, then the ranking
+			Assert.True(close.gameObject.activeInHierarchy);
+			TapModal<LiveRankingModalController>("閉じる");   // the profile closes (hidden), then the ranking
+			Assert.True(PlayerLoop.RunUntil(() => !close.gameObject.activeInHierarchy, 60), "the ranker's profile did not close");
 			TapModal<LiveRankingModalController>("閉じる");
 			for (int i = 0; i < 5; i++)
 			{

@@ -28,7 +28,7 @@
 // MissionModalController), whose mission rows hold a back sprite a mission type and a grade sprite a grade
 // from C to SSS (MissionDataView indexes them by the rank less 2), and their groups a title sprite a type.
 // The ranking modal's song view holds the group tags' sprites as the song select's do; its own row (myRankView) sits in a
-// holder in its list's scroll content; the ranker profile (rankingProfileView) holds its six card slots (cardParents).
+// holder in its list's scroll content; the ranker profile (rankingProfileView) holds its six card slots (cardParents), its parts shown while its animator's Open is on.
 // The result page (LiveResultPanelController): the played song's view holds the group tags' sprites
 // as the song select's do; the grade's figure (Prefabs/Live/Parts/ResultRank_<grade>, one a grade
 // the server sends) is a PrefabBehaviour; the cards' exp gauge (Prefabs/Live/Parts/CardExpView)
@@ -120,6 +120,16 @@ namespace Player
 			PrefabArrays.Add((LiveResult, "playedLiveDataView.musicDataView.tagSpList", 3));
 			PrefabArrays.Add((LiveRanking, "liveDataView.musicDataView.tagSpList", 3));
 			PrefabArrays.Add((LiveRanking, "rankingProfileView.cardParents", 6));
+			// The ranker profile opens and closes by its animator's Open: its parts sit in the animator's object, shown only while Open is on (as the studio's button animators).
+			EachFrame.Add(() =>
+			{
+				foreach (var profile in Object.FindObjectsOfType<LiveRankingUserProfDataView>())
+				{
+					var animator = (Animator)Field(profile, "mAnimator");
+					foreach (Transform part in profile.transform) if (part != animator.transform) part.SetParent(animator.transform, false);
+					if (animator.gameObject.activeSelf != animator.GetBool("Open")) animator.gameObject.SetActive(animator.GetBool("Open"));
+				}
+			});
 
 			// The panel is loaded as the game loads it (with the parts known so far), then its carousel is put together.
 			foreach (var part in PrefabParts) Placeholder.Parts[part.Key] = part.Value;
