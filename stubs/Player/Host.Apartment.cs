@@ -67,6 +67,8 @@ namespace Player
 			});
 			// The focus room's shortcut (peek) button greys itself through its canvas group.
 			PrefabParts["ApartmentFocusRoomPanelController.shorcutButton"] = new[] { typeof(Syrobex.AppendCanvasGroup) };
+			// The outing monitor's arrival figure (gmoComplete) is animated: its open clip's end (AnimOpened) sets off its appear.
+			PrefabParts["OutingMonitorModalController.gmoComplete"] = new[] { typeof(Animator) };
 			// The heart that flies from a touched character to the closeness gauge is an image.
 			PrefabParts["ApartmentFocusRoomPanelController.effectPrefab"] = new[] { typeof(UnityEngine.UI.Image) };
 			// The building is loaded as the game loads it (with its view, PrefabParts' "Building001"), then given its rooms.
