@@ -110,6 +110,11 @@ public class LiveScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => !ModalMonoManager.IsExist, 600), "the refresh's message did not close");
 			PlayerLoop.RunFrames(30);
 			Assert.Equal((2900, "10 5"), (server.FindUser(LoginManager.GetUuid()).stone, string.Join(" ", Object.FindObjectsOfType<LiveSpotDropItemView>().Select(v => RunningGame.Field<Text>(v, "txtItemCount").text).OrderBy(t => t, StringComparer.Ordinal))));
+			// A drop item's icon opens its info, which its 閉じる closes.
+			Player.Host.Tap(Object.FindObjectsOfType<LiveSpotDropItemView>().First().GetComponentInChildren<ButtonComponent>());
+			TapModal<ItemInfoModalController>("閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => !ModalMonoManager.IsExist, 600), "the item's info did not close");
+			PlayerLoop.RunFrames(30);
 			Tap("decideButton");
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_FINAL_CONFIRMATION", 600), Page());
 			Assert.True(PlayerLoop.RunUntil(() => HeaderObject("txtStone").GetComponent<Text>().text == "2900", 600), "the header's jewels after the refresh");
@@ -208,8 +213,10 @@ public class LiveScreenTests
 			PlayerLoop.RunFrames(30);
 			Assert.Equal(new[] { "1 Player " + scores[2] }, ranking.GetComponentsInChildren<LiveRankingDataView>().Where(v => v.name == "0000000000").Select(row));
 			// The row tapped (live/ranking/showUserData): the ranker's profile shows the unit's cards of its best play, by position.
-			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(ranking.GetComponentsInChildren<LiveRankingDataView>().Single(v => v.name == "0000000000"), "buttonSelect"));
 			var profile = GashaScreenTests.Field<LiveRankingUserProfDataView>(ranking, "rankingProfileView");
+			var close = GashaScreenTests.Field<ButtonComponent>(profile, "closeButton");
+			Assert.False(close.gameObject.activeInHierarchy);   // no profile shown before a ranker is tapped
+			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(ranking.GetComponentsInChildren<LiveRankingDataView>().Single(v => v.name == "0000000000"), "buttonSelect"));
 			Assert.True(PlayerLoop.RunUntil(() => GashaScreenTests.Field<Animator>(profile, "mAnimator").GetBool("Open"), 600), "the ranker's profile did not open");
 			PlayerLoop.RunFrames(30);
 			Assert.Equal(Enumerable.Range(1, 6).Select(position => played.TryGetValue(position, out int card) ? card : 0),
@@ -217,7 +224,9 @@ public class LiveScreenTests
 
 			// Four more plays (no note tapped) spend the AP left; then play asks to recover it. いいえ, and play asks again;
 			// はい, the jewels' recovery (m_shop 1: 50), which the header shows paid, and play starts the live.
-			TapModal<LiveRankingModalController>("閉じる");   // the profile closes, then the ranking
+			Assert.True(close.gameObject.activeInHierarchy);
+			TapModal<LiveRankingModalController>("閉じる");   // the profile closes (hidden), then the ranking
+			Assert.True(PlayerLoop.RunUntil(() => !close.gameObject.activeInHierarchy, 60), "the ranker's profile did not close");
 			TapModal<LiveRankingModalController>("閉じる");
 			for (int i = 0; i < 5; i++)
 			{

@@ -28,7 +28,7 @@
 // MissionModalController), whose mission rows hold a back sprite a mission type and a grade sprite a grade
 // from C to SSS (MissionDataView indexes them by the rank less 2), and their groups a title sprite a type.
 // The ranking modal's song view holds the group tags' sprites as the song select's do; its own row (myRankView) sits in a
-// holder in its list's scroll content; the ranker profile (rankingProfileView) holds its six card slots (cardParents).
+// holder in its list's scroll content; the ranker profile (rankingProfileView) holds its six card slots (cardParents), its parts shown while its animator's Open is on.
 // The result page (LiveResultPanelController): the played song's view holds the group tags' sprites
 // as the song select's do; the grade's figure (Prefabs/Live/Parts/ResultRank_<grade>, one a grade
 // the server sends) is a PrefabBehaviour; the cards' exp gauge (Prefabs/Live/Parts/CardExpView)
@@ -52,13 +52,14 @@ namespace Player
 		const string LiveResult = "Prefabs/Panel/LIVE_RESULT_TOP/LiveResultPanelController";
 		const string LiveRanking = "Prefabs/Modal/Live/RankingModal";
 
-		/// <summary>Gives each song's cue its length from the server's published master data and its charts (StartServer).</summary>
+		/// <summary>Gives each song's cue its length from the server's published master data and its charts (StartServer), and the tuning's (PlayCalibration) from its own chart.</summary>
 		static void SongCueLengths(Server.ApiServer server, string charts)
 		{
 			var music = server.MasterRows("m_live_music").ToDictionary(r => r["music_id"].GetInt32(), r => Path.GetFileNameWithoutExtension(r["music_resource"].GetString()));
-			foreach (var live in server.MasterRows("m_live"))
+			var cues = server.MasterRows("m_live").Select(live => (music[live["music_id"].GetInt32()], live["notes_resource"].GetString())).Append((DEFINE_FILE.FILE_NAME.CALIBRATION_AUDIO_FILE_NAME, DEFINE_FILE.FILE_NAME.CALIBRATION_JSON_FILE_NAME));
+			foreach (var (sheet, notes) in cues)
 			{
-				var chart = JsonDocument.Parse(File.ReadAllBytes(Path.Combine(charts, live["notes_resource"].GetString() + ".json"))).RootElement;
+				var chart = JsonDocument.Parse(File.ReadAllBytes(Path.Combine(charts, notes + ".json"))).RootElement;
 				var tempos = chart.GetProperty("tempoMap").EnumerateArray().ToList();
 				int last = chart.GetProperty("events").EnumerateArray().Max(e => e.GetProperty("spans").GetProperty("to").GetInt32());
 				double seconds = 2;
@@ -67,7 +68,7 @@ namespace Player
 					int from = Tick(tempos[i]), to = System.Math.Min(i + 1 < tempos.Count ? Tick(tempos[i + 1]) : last, last);
 					seconds += System.Math.Max(0, to - from) / 1e6 * tempos[i].GetProperty("microsecPerQuarterNote").GetInt32() / tempos[i].GetProperty("ticksPerQuarterNote").GetInt32();
 				}
-				string cue = music[live["music_id"].GetInt32()] + "/" + music[live["music_id"].GetInt32()];
+				string cue = sheet + "/" + sheet;
 				CriAtomSource.CueLengths[cue] = System.Math.Max(CriAtomSource.CueLengths.GetValueOrDefault(cue), (float)seconds);
 			}
 			int Tick(JsonElement tempo) => tempo.GetProperty("spans").GetProperty("from").GetInt32();
@@ -143,6 +144,16 @@ namespace Player
 			PrefabArrays.Add((LiveResult, "playedLiveDataView.musicDataView.tagSpList", 3));
 			PrefabArrays.Add((LiveRanking, "liveDataView.musicDataView.tagSpList", 3));
 			PrefabArrays.Add((LiveRanking, "rankingProfileView.cardParents", 6));
+			// The ranker profile opens and closes by its animator's Open: its parts sit in the animator's object, shown only while Open is on (as the studio's button animators).
+			EachFrame.Add(() =>
+			{
+				foreach (var profile in Object.FindObjectsOfType<LiveRankingUserProfDataView>())
+				{
+					var animator = (Animator)Field(profile, "mAnimator");
+					foreach (Transform part in profile.transform) if (part != animator.transform) part.SetParent(animator.transform, false);
+					if (animator.gameObject.activeSelf != animator.GetBool("Open")) animator.gameObject.SetActive(animator.GetBool("Open"));
+				}
+			});
 
 			// The panel is loaded as the game loads it (with the parts known so far), then its carousel is put together.
 			foreach (var part in PrefabParts) Placeholder.Parts[part.Key] = part.Value;
