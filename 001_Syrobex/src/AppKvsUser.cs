@@ -176,7 +176,7 @@ public sealed class AppKvsUser : AppKvsBase
         data[KEY.GALLERY_SELECT_LIST_SORT_TYPE] = (int)AppDefine.SORT_TYPE.NEW;
         data[KEY.CHARA_SELECT_LIST_SORT_TYPE] = (int)AppDefine.SORT_TYPE.NUM;
         data[KEY.MUSIC_SHOP_LIST_SORT_TYPE] = (int)AppDefine.SORT_TYPE.NUM;
-        data[KEY.MUSIC_LIST_SORT_TYPE] = (int)AppDefine.SORT_TYPE.LEVEL;
+        data[KEY.MUSIC_LIST_SORT_TYPE] = (int)AppDefine.MUSIC_SORT.ORDER_ID;
 
         data[KEY.TALENT_LIST_SORT_ORDER] = (int)AppDefine.SORT_ORDER.ASC;
         data[KEY.FAVORITE_SELECT_LIST_SORT_ORDER] = (int)AppDefine.SORT_ORDER.ASC;

@@ -46,8 +46,15 @@ public class LiveScreenTests
 			RunningGame.TapLabel(options, "SE2");
 			RunningGame.Open("LIVE_MUSIC_SELECT");
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.name == "musicName" && t.transform.parent.name == "detailMusicView" && t.text == "はじまりの歌"), 300));
-			// The sort dialog: 楽曲名 (unmarked) chosen, はい closes it with no error, and it is kept: marked when opened again (いいえ closes it).
+			// The sort dialog: the new user's sort (登録番号昇順) marked, はい closes it with no error; 楽曲名 (unmarked) chosen, はい, and it
+			// is kept: marked when opened again (いいえ closes it).
 			int sortErrors = PlayerLoop.Exceptions.Count;
+			PlayerLoop.RunFrames(30);
+			Tap("btnSortFilterButton");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is MusicSortFilterModalController m && m.displayed, 600), "the sort dialog did not open");
+			Assert.Equal("sprSelect", RunningGame.Field<Image>(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())["登録番号昇順"].GetComponentInParent<SortButton>(), "image").sprite?.name);
+			TapModal<MusicSortFilterModalController>("はい");
+			Assert.True(PlayerLoop.RunUntil(() => !ModalMonoManager.IsExist, 600), "the sort dialog did not close");
 			foreach (var answer in new[] { "はい", "いいえ" })
 			{
 				PlayerLoop.RunFrames(30);
