@@ -42,6 +42,22 @@ public class GrowthEventTests
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<SpecificGroupDataView>() != null, 600), "the special cards were not listed");
 			Assert.Contains(Object.FindObjectOfType<SpecificGroupDataView>().GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == "育成の特効カード");
 			CloseModal<EventSpecificModalController>("cancelButton");
+			// 0話: stage 0's story (m_event_story event_point 0, scenario_60110) plays, its title card and its line tapped through to its end, then back on the top.
+			PlayerLoop.RunFrames(30);
+			TapLabel(stages[0], "0話");
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<AdvEventTitleViewComponent>() is AdvEventTitleViewComponent t && t.GetComponent<Animator>().GetBool("isTitleView"), 600), "the story's title did not show");
+			PlayerLoop.RunFrames(60);
+			Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<AdvEventTitleViewComponent>(), "btnTapTitle"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.name == "typeWriterNormal" && t.text == "ステージを一つずつ進んで、一緒に育っていきましょう。"), 600), "the story's line was not shown");
+			var viewer = Object.FindObjectOfType<AdventureViewer>();
+			for (int taps = 0; taps < 5 && !(AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaResultModalController); taps++)
+			{
+				PlayerLoop.RunFrames(60);
+				Player.Host.Tap(viewer.tapButtonComponent);
+			}
+			CloseModal<DramaResultModalController>("decideButton");
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<AdventureViewer>() == null && Page() == "EVENT_TOP" && !Syrobex.PageManager.IsProcess(), 600), Page());
+			Assert.Contains(60110, server.FindUser(LoginManager.GetUuid()).storiesRead);
 		});
 	}
 

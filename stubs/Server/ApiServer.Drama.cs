@@ -167,7 +167,7 @@ namespace Server
 			return null;
 		}
 
-		/// <summary>Whether a main story is released to the user: within its rank, its condition story read, its release missions cleared, its condition live (condition_live_id) cleared; a story of another condition by its own rules: a sugoroku event's (m_event_story) once the user's lap on the event's board reaches its event_point.</summary>
+		/// <summary>Whether a main story is released to the user: within its rank, its condition story read, its release missions cleared, its condition live (condition_live_id) cleared; a story of another condition by its own rules: a sugoroku event's (m_event_story) once the user's lap on the event's board reaches its event_point; a raid's by the user's points, a growth event's by its stage's missions.</summary>
 		bool StoryReleased(User user, int storyId)
 		{
 			var story = MainStory(storyId);
@@ -177,6 +177,7 @@ namespace Server
 				var eventStory = MasterRows("m_event_story").Find(row => row["main_story_id"].GetInt32() == storyId);
 				if (eventStory == null) return true;
 				if (RaidEvent(eventStory["event_id"].GetInt32()) != null) return eventStory["event_point"].GetInt32() <= user.eventPoints.GetValueOrDefault(eventStory["event_id"].GetInt32());   // a raid's: by the user's points (ApiServer.RaidEvent.cs)
+				if (MasterRows("m_event_growth").Find(r => r["event_id"].GetInt32() == eventStory["event_id"].GetInt32()) != null) return GrowthStoryReleased(user, eventStory["event_id"].GetInt32(), eventStory["event_point"].GetInt32());   // a growth event's: by the stage's missions (ApiServer.GrowthEvent.cs)
 				int lap = user.sugoroku.TryGetValue(eventStory["event_id"].GetInt32(), out Sugoroku board) ? board.lap : new Sugoroku().lap;
 				return eventStory["event_point"].GetInt32() <= lap;
 			}

@@ -15,6 +15,9 @@
 //   the stage reached are cleared, the next stage (if any) is reached. It answers event_growth_data
 //   with the stage played last in stage_array, the values before the play beside the new ones.
 // event/003/live/salvage ends the result as live/salvage does.
+// The event's stage stories (m_event_story, event_point: the stage, played from the top's 0話-3話 by
+//   story/start/index and story/end/index): stage 0's released at once, another's once all the
+//   stage's missions are cleared, as the top unlocks its button.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -116,6 +119,13 @@ namespace Server
 			if (MasterRows("m_event_growth").Any(r => r["event_id"].GetInt32() == eventId && r["gacha_item_id"].GetInt32() == itemId)) user.eventItems[itemId] = user.eventItems.GetValueOrDefault(itemId) + num;
 			else if (GrowthItem(itemId) != null) user.growthItems[itemId] = user.growthItems.GetValueOrDefault(itemId) + num;
 			else Give(user, itemId, num);
+		}
+
+		/// <summary>Whether a growth event's stage story (m_event_story event_point: the stage) is released to the user: stage 0's at once, another's once all its missions are cleared.</summary>
+		bool GrowthStoryReleased(User user, int eventId, int stageNo)
+		{
+			var missions = Missions(eventId, stageNo);
+			return missions.Count == 0 || (user.growth.TryGetValue(eventId, out Growth growth) && missions.All(m => growth.cleared.Contains(m["mission_id"].GetInt32())));
 		}
 
 		List<Dictionary<string, JsonElement>> Missions(int eventId, int stageNo)
