@@ -475,7 +475,7 @@ public class ApartmentRoomAssignPanelController : DragListItemPanelController, I
     }
 
     private void Back() {
-        ContentsBehaviour<ApartmentManager>.Instance.ResetRoom();
+        ContentsBehaviour<ApartmentManager>.Instance.StartCoroutine(ContentsBehaviour<ApartmentManager>.Instance.ResetRoom());
         // A page back happens only when no modal is open. The room reset always runs.
         if(!ModalMonoManager.IsExist) {
             PageManager.Back();
