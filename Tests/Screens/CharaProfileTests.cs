@@ -8,7 +8,7 @@ using static ApartmentScreenTests;
 /// The character profile (APARTMENT_PROFILE) from the running program, opened from a room's focus
 /// as a new user (Host.StartServer: character 1 in room 1, a card of it held) does: its profile,
 /// its voice heard and a secret read, both kept by the server and shown so when the other menu's
-/// group list opens it again.
+/// group list opens it again, and a locked secret's release condition.
 /// </summary>
 [Collection("PlayerLoop")]
 public class CharaProfileTests
@@ -40,7 +40,7 @@ public class CharaProfileTests
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<CharaVoiceListView>().Length == 1, 600));
 			TapField(Object.FindObjectOfType<CharaVoiceListView>(), "button");
 
-			// Its secrets: one released from the start, one released by its card, new, read.
+			// Its secrets: one released from the start, one released by its card, new, read (one more locked).
 			var secret = Secret(page);
 			Assert.True(((GameObject)Field(secret, "gmoNew")).activeSelf);
 			TapField(secret, "btnRead");
@@ -66,6 +66,13 @@ public class CharaProfileTests
 			Assert.False(((GameObject)Field(page, "gmoVoiceNew")).activeSelf);
 			Assert.False(((GameObject)Field(page, "gmoSecretNew")).activeSelf);
 			Assert.False(((GameObject)Field(Secret(page), "gmoNew")).activeSelf);
+
+			// The locked secret's release condition: chara rank 3 (m_chara_rank's rank-up reward releases it), the character at rank 1; 閉じる.
+			TapField(Object.FindObjectsOfType<CharaSecretListView>().Single(v => ((Text)Field(v, "titleText")).text == "屋上の約束"), "btnReleaseCondi");
+			var condition = TopModal<CharaProfileReleasConditonModalController>();
+			Assert.Equal(new[] { "1", "キャラクター", "青葉 春", "キャラランク3で解放されます。" }, new[] { "txtCharaRank", "txtNameTitle", "txtName", "txtConditon" }.Select(f => ((Text)Field(condition, f)).text));
+			RunningGame.TapLabel(condition, "閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => !ModalMonoManager.IsExist, 300));
 		});
 	}
 
@@ -77,11 +84,11 @@ public class CharaProfileTests
 		return Syrobex.PageManager.Instance.currentPanelCtrl;
 	}
 
-	/// <summary>The profile's secrets tab, and on it the secret released by the character's card.</summary>
+	/// <summary>The profile's secrets tab (three for character 1), and on it the secret released by the character's card.</summary>
 	static CharaSecretListView Secret(PanelController page)
 	{
 		TapField(page, "secretButton");
-		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<CharaSecretListView>().Length == 2, 600));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<CharaSecretListView>().Length == 3, 600));
 		return Object.FindObjectsOfType<CharaSecretListView>().Single(v => ((Text)Field(v, "titleText")).text == "早起きの理由");
 	}
 }

@@ -5,7 +5,9 @@
 // other menu opens (CHARA_PROFILE) shows a group's view (GroupDataView_<group id>, loaded as a
 // GroupDataView): group 1's holds its members' views (GroupCharactorDataView, each with its
 // serialized chara id), whose tap opens that character's profile. Its rank button (キャラランク) opens
-// the rank modal, whose tabs show the rank's bonus and the rank-up rewards.
+// the rank modal, whose tabs show the rank's bonus and the rank-up rewards. A locked secret's
+// release condition button opens CharaProfileReleaseConditonModal, whose class is named otherwise
+// (CharaProfileReleasConditonModalController, spelled so).
 using UnityEngine;
 
 namespace Player
@@ -22,6 +24,7 @@ namespace Player
 			// The profile's rank button and the rank modal's tabs, labelled by the page's words (m_text OtherPage 2104, Common 9101).
 			const string rank = "Prefabs/Modal/Chara/CharaRankModal";
 			PrefabButtons.AddRange(new[] { ("Prefabs/Panel/APARTMENT/CmnCharaProfilePanelController", "profileView.charaRankButton", "キャラランク"), (rank, "btnBonus", "属性値ボーナス"), (rank, "btnReward", "ランクアップ報酬") });
+			PrefabParts["CharaProfileReleaseConditonModal"] = new[] { typeof(CharaProfileReleasConditonModalController) };
 			PrefabParts["GroupDataView_000001"] = new[] { typeof(GroupDataView) };
 			Placeholder.Parts["GroupDataView_000001"] = PrefabParts["GroupDataView_000001"];
 			var group = Resources.Load<GameObject>("Prefabs/Other/Parts/CharaProfile/GroupDataView_000001");
