@@ -448,7 +448,11 @@ public class OtherScreenTests
 			// The profile shows the avatar first: its bottom button opens the dressing page.
 			Tap("btnCardBottom");
 			Assert.True(Shown("AVATAR_COSCHANGE"));
+			// Each tab shows its own rows only: the body's first, then the clothes' in their place.
+			bool ListShown(string list) => Object.FindObjectsOfType<Transform>().Any(t => t.name == list);
+			Assert.True(ListShown("dataViewBody") && !ListShown("dataViewClothes"));
 			TapLabelled("服");
+			Assert.True(ListShown("dataViewClothes") && !ListShown("dataViewBody") && !ListShown("dataViewAcce") && !ListShown("dataViewBg"));
 			// The clothes the user holds: the white shirt it wears and the blue hoodie, put on too.
 			Tap(Rows<AvatarPartsDataView>("dataViewClothes")[1].GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "btnParts"));
 			Tap("btnEnter");

@@ -50,6 +50,11 @@ namespace Player
 			// The avatar page's tabs read their DisplayNames (体ボタン ...: the button's name).
 			foreach (var (tab, label) in new[] { ("btnBody", "体"), ("btnClothes", "服"), ("btnAcce", "アクセサリ"), ("btnBg", "背景") })
 				PrefabButtons.Add(("Prefabs/Panel/OTHER/AvatarCosChangePanelController", tab, label));
+			// Its rows each in their category's view (a tab shows its own rows only), the accessories' filter and their empty notice in theirs.
+			const string avatar = "Prefabs/Panel/OTHER/AvatarCosChangePanelController";
+			foreach (var (view, list) in new[] { ("gmoBody", "dataViewBody"), ("gmoClothes", "dataViewClothes"), ("gmoAcce", "dataViewAcce"), ("gmoBg", "dataViewBg") })
+				Inside<AvatarCosChangePanelController>(avatar, view, list);
+			Inside<AvatarCosChangePanelController>(avatar, "gmoAcce", "btnFilter", "gmoAccePartsNoData");
 			// The friend page's list scroll in its list area, the search's row holder in its search area and the empty text in its empty object (hidden with them: a tab shows its own rows only).
 			const string friendTop = "Prefabs/Panel/FRIEND/FriendTopPanelController";
 			Inside<FriendTopPanelController>(friendTop, "gmoFriendList", "scroll");
