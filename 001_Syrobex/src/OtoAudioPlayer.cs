@@ -13,6 +13,7 @@ public class OtoAudioPlayer
 	private OtoTempo _tempo;
 	private float _volume = 1f;
 	private float _pitch = 1f;
+	private int _samplesPerFrame;
 	private bool _wasPlaying;
 
 	// フェードアウト（秒）。長さ 0 ならフェード中でない
@@ -43,6 +44,7 @@ public class OtoAudioPlayer
 	{
 		DeleteBgm();
 		_tempo = tempo;
+		_samplesPerFrame = samplesPerFrame;
 		_bgm = OtoCriAudoSource.CreateCriAudioSource(cueSheetName, cueSheetName, _volume);
 		_bgm.ChangePitch(_pitch);
 		_clock = new GarnotiaCriAudioClock(_bgm, 0, samplesPerFrame);
@@ -188,13 +190,15 @@ public class OtoAudioPlayer
 	}
 
 	/// <summary>
-	/// 曲を止めて頭に戻す。鳴らし直すのは StartBgm。
+	/// 曲を止めて頭に戻し、時計を新しくする（一時停止の補正を次へ持ち越さない）。鳴らし直すのは StartBgm。
 	/// </summary>
 	public void ResetMusicPlayer()
 	{
 		_bgm.Stop();
 		_bgm.Initialize();
 		_clock.Reset();
+		_clock = new GarnotiaCriAudioClock(_bgm, 0, _samplesPerFrame);
+		beatClock = new OtoBeatClock(_clock, _tempo);
 		_bgm.SetVolume(_volume);
 		_fadeOutLength = 0f;
 		_wasPlaying = false;

@@ -202,6 +202,7 @@ public class OtherScreenTests
 		Tap(RunningGame.Buttons(end)["続ける"]);
 		var runner = OtoGameRunner.Instance;
 		Assert.True(PlayerLoop.RunUntil(() => runner.Clock.ElapsedSamples < 0, 600), "the tuning did not start again");
+		long start = runner.Clock.ElapsedSamples;
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<OtoPinpointNoteMarker>().Any(m => m.Note?.Spans.From == 144000) && runner.Clock.ElapsedSamples + 800 >= 143600, 1200), "no marker of the first note");
 		Input.SetTouches(new Touch { position = Camera.main.WorldToScreenPoint(OtoStage.Instance.TargetMarkerSub[0].transform.position), phase = TouchPhase.Began });
 		PlayerLoop.RunFrame();
@@ -214,6 +215,16 @@ public class OtherScreenTests
 		Tap(RunningGame.Buttons(Object.FindObjectOfType<OtoPauseMenu>())["続ける"]);
 		Assert.True(PlayerLoop.RunUntil(() => runner.Clock.ElapsedSamples < 0, 1200), "the tuning did not reach its end after its pause");
 		Assert.Equal(2, (int)c.NumMissed);
+		// The round after the paused one starts on a new clock, where the round before started, and its first note comes with its music playing:
+		// struck on time it is judged GREAT, combo 1, again.
+		Assert.InRange(runner.Clock.ElapsedSamples, start - 4800, start + 4800);
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<OtoPinpointNoteMarker>().Any(m => m.Note?.Spans.From == 144000) && runner.Clock.ElapsedSamples + 800 >= 143600, 1200), "no marker of the first note after the paused round");
+		Assert.True(RunningGame.Field<OtoCriAudoSource>(RunningGame.Field<OtoAudioPlayer>(runner, "audioPlayer"), "_bgm").isPlaying(), "no music under the first note after the paused round");
+		Input.SetTouches(new Touch { position = Camera.main.WorldToScreenPoint(OtoStage.Instance.TargetMarkerSub[0].transform.position), phase = TouchPhase.Began });
+		PlayerLoop.RunFrame();
+		Input.SetTouches();
+		c = runner.Game.Context;
+		Assert.Equal((1, 1), (c.NumJustPerfectPerformance + c.NumPerfectPerformance + c.NumGreatPerformance, (int)c.ComboCount));
 		Player.Host.Tap(Object.FindObjectOfType<OtoPauseButton>());
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<OtoPauseMenu>() != null, 600), "no dialog in the second round");
 		Tap(RunningGame.Buttons(Object.FindObjectOfType<OtoPauseMenu>())["終了"]);
