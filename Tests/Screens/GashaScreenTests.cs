@@ -29,6 +29,9 @@ public class GashaScreenTests
 			PlayerLoop.RunFrames(60);
 			Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectsOfType<GashaTopListDataView>().Single(), "btn"));
 			PlayerLoop.RunFrames(120);
+			// A normal gasha: no step view, no step roll button.
+			Assert.Empty(Object.FindObjectsOfType<GashaStepViewController>());
+			Assert.False(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "stepGashaButton").gameObject.activeInHierarchy);
 			// 確率 lists the lineup's shares (weights 80 : 20): rarity 4's card 80 %, rarity 2's 20 %.
 			Player.Host.Tap(RunningGame.Buttons(PageManager.Instance.currentPanelCtrl)["確率"]);
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<GashaProbabilityTarentDataView>().Length == 2, 1200));

@@ -172,6 +172,15 @@ public class TalentScreenTests
 			var user = server.FindUser(LoginManager.GetUuid());
 			var board = RunningGame.Open("TALENT_GROWTH_BOARD", 1010101);
 			PlayerLoop.RunFrames(60);
+			// The birthstone list shows the held three, no 「誕生石を所持していません。」.
+			Player.Host.Tap((Component)Field(board, "btnItemList"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<OtherItemListView>() != null, 300));
+			var stones = Object.FindObjectOfType<ItemListModalController>();
+			Assert.Equal(new[] { "1月の誕生石（SS）", "3" }, new[] { "txtItemName", "txtItemNum" }.Select(name => Object.FindObjectOfType<OtherItemListView>().GetComponentsInChildren<Text>().First(t => t.name == name).text));
+			Assert.DoesNotContain("誕生石を所持していません。", stones.GetComponentsInChildren<Text>().Select(t => t.text));
+			LiveScreenTests.TapModal<ItemListModalController>("閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 300));
+			PlayerLoop.RunFrames(30);
 			var check = TapPanel(1);
 			Assert.Equal("1月の誕生石（SS） 3/2", check.GetComponentsInChildren<Text>().Single(t => t.name == "txtCost").text);
 			Player.Host.Tap(RunningGame.Buttons(check)["アイテムで解放"]);

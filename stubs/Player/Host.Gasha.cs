@@ -72,6 +72,8 @@ namespace Player
 			Inside<ShopStoneHistoryModal>("Prefabs/Modal/Shop/ShopStoneHistoryModal", "noDataObjRoot", "noDataText");
 			Inside<SaleItemListModalController>("Prefabs/Modal/Shop/SaleItemListModal", "gmoEmpty", "emptyText");
 			Inside<GashaExchangeTopPanelController>("Prefabs/Panel/GASHA/GashaExchangeTopPanelController", "gmoTop", "trnLimitPoint", "noLimitPointButton");
+			// The gasha top's step view (with its step detail) and step roll button in its step gasha object (hidden with it on a normal gasha).
+			Inside<GashaTopPanelController>("Prefabs/Panel/GASHA/GashaTopPanelController", "stepGashaTopObject", "stepViewController", "stepGashaButton");
 			// The point buttons' 交換 (the class names none).
 			PrefabButtons.AddRange(new[] { ("Prefabs/Panel/GASHA/GashaExchangeTopPanelController", "limitPointButtonPrefab.button", "交換"), ("Prefabs/Panel/GASHA/GashaExchangeTopPanelController", "noLimitPointButton.button", "交換") });
 			EachFrame.Add(() =>
