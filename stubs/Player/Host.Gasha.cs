@@ -52,16 +52,17 @@ namespace Player
 			PrefabParts["ItemExchangeResultModal"] = new[] { typeof(GetItemModalController) };
 			// The card detail's training view: its decide button with its ON/OFF parts (the view lights it only when the card can take exp).
 			PrefabDeepParts.Add(("Prefabs/Panel/TALENT/TalentCardDetailPanelController", "dataview.trainingView.decideButton"));
-			// The card detail parts that no ChangeDisplay sets up (the exchange pages', the gasha's card detail rows) hold its training and fashion views hidden, as its Param mode leaves them.
-			EachFrame.Add(() =>
+			// The card detail parts that no ChangeDisplay sets up (the exchange pages', the gasha's card detail rows) hold its training and fashion views hidden, as its Param mode leaves them (once the Main scene loads).
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
 			{
+				if (scene.name != "Main") return;
 				foreach (var prefab in new[] { "Prefabs/Panel/GASHA/GashaExchangeDetailPanelController", "Prefabs/Panel/OTHER/MissionExchangeDetailPanelController", "Prefabs/Panel/SHOP/ContinuePointExchangesDetailPanelController", "Prefabs/Modal/Gasha/GashaTalentDetailDataView" })
 				{
 					var root = Resources.Load<GameObject>(prefab).GetComponent<PrefabBehaviour>();
 					var view = root as CardDetailDataView ?? (CardDetailDataView)Field(root, "dataView");
 					foreach (var part in new[] { "trainingView", "fashionableView" }) ((Component)Field(view, part)).gameObject.SetActive(false);
 				}
-			});
+			};
 			// The AP items' rows of the AP recovery's item choice.
 			PrefabParts["ShopRecoverItemView"] = new[] { typeof(ItemDataView) };
 			// The jewel purchase's product rows.

@@ -74,6 +74,28 @@ namespace Player
 			int Tick(JsonElement tempo) => tempo.GetProperty("spans").GetProperty("from").GetInt32();
 		}
 
+		/// <summary>The song sort/filter dialogs (the song select's and the song shop's) hold a sort button for each song sort under their sort header, labelled with its name (AppDefine.MUSIC_SORT), and the sprites that mark the chosen one; the ranker profile's parts sit in its animator's object (the prefab's arrays filled: its card slots too).</summary>
+		static void LivePrefabs()
+		{
+			foreach (var path in new[] { "Prefabs/Modal/Common/MusicSortFilterModal", "Prefabs/Modal/Common/MusicShopSortFilterModal" })
+			{
+				var modal = Resources.Load<GameObject>(path).GetComponent<MusicSortFilterModalController>();
+				if (((SortButton[])Field(modal, "arraySortButton"))?.Length > 0) continue;
+				FieldOf(modal.GetType(), "arraySortButton").SetValue(modal, new[] { (AppDefine.MUSIC_SORT.REV_ORDER_ID, "登録番号降順"), (AppDefine.MUSIC_SORT.MUSIC_NAME, "楽曲名"), (AppDefine.MUSIC_SORT.ORDER_ID, "登録番号昇順") }.Select(sort =>
+				{
+					var button = Placeholder.Prefab(sort.Item1.ToString(), typeof(MusicSortButton)).GetComponent<MusicSortButton>();
+					button.transform.SetParent(((GameObject)Field(modal, "gmoSortHeader")).transform, false);
+					FieldOf(typeof(MusicSortButton), "id").SetValue(button, sort.Item1);
+					Label((Component)Field(button, "button"), sort.Item2);
+					return (SortButton)button;
+				}).ToArray());
+				foreach (var look in new[] { "sprNotSelect", "sprSelect" }) FieldOf(modal.GetType(), look).SetValue(modal, Placeholder.Asset(look, typeof(Sprite)));
+			}
+			var profile = (LiveRankingUserProfDataView)Field(Resources.Load<GameObject>(LiveRanking).GetComponent<LiveRankingModalController>(), "rankingProfileView");
+			var animator = ((Animator)Field(profile, "mAnimator")).transform;
+			foreach (Transform part in profile.transform.Cast<Transform>().ToList()) if (part != animator) part.SetParent(animator, false);
+		}
+
 		[HostParts]
 		static void LiveParts()
 		{
@@ -114,24 +136,8 @@ namespace Player
 			PrefabParts["EventItemResultGetModal"] = new[] { typeof(EventItemGetModalController) };
 			PrefabParts["SpDramaReleaseModal"] = new[] { typeof(LiveSpDramaReleaseModal) };
 			PrefabParts["MusicShopSortFilterModal"] = new[] { typeof(MusicSortFilterModalController) };
-			// The song sort/filter dialogs (the song select's and the song shop's) hold a sort button for each song sort under their sort header, labelled with its name (AppDefine.MUSIC_SORT), and the sprites that mark the chosen one.
-			EachFrame.Add(() =>
-			{
-				foreach (var path in new[] { "Prefabs/Modal/Common/MusicSortFilterModal", "Prefabs/Modal/Common/MusicShopSortFilterModal" })
-				{
-					var modal = Resources.Load<GameObject>(path).GetComponent<MusicSortFilterModalController>();
-					if (((SortButton[])Field(modal, "arraySortButton"))?.Length > 0) continue;
-					FieldOf(modal.GetType(), "arraySortButton").SetValue(modal, new[] { (AppDefine.MUSIC_SORT.REV_ORDER_ID, "登録番号降順"), (AppDefine.MUSIC_SORT.MUSIC_NAME, "楽曲名"), (AppDefine.MUSIC_SORT.ORDER_ID, "登録番号昇順") }.Select(sort =>
-					{
-						var button = Placeholder.Prefab(sort.Item1.ToString(), typeof(MusicSortButton)).GetComponent<MusicSortButton>();
-						button.transform.SetParent(((GameObject)Field(modal, "gmoSortHeader")).transform, false);
-						FieldOf(typeof(MusicSortButton), "id").SetValue(button, sort.Item1);
-						Label((Component)Field(button, "button"), sort.Item2);
-						return (SortButton)button;
-					}).ToArray());
-					foreach (var look in new[] { "sprNotSelect", "sprSelect" }) FieldOf(modal.GetType(), look).SetValue(modal, Placeholder.Asset(look, typeof(Sprite)));
-				}
-			});
+			// The song sort/filter dialogs' sort buttons and the ranker profile's parts are put in once the Main scene loads (LivePrefabs).
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "Main") LivePrefabs(); };
 			PrefabParts["MissionModal"] = new[] { typeof(MissionModalController) };
 			PrefabArrays.Add(("Prefabs/Live/Parts/MissionDataView", "spBacks", 3));
 			PrefabArrays.Add(("Prefabs/Live/Parts/MissionDataView", "spRanks", 6));
@@ -144,13 +150,12 @@ namespace Player
 			PrefabArrays.Add((LiveResult, "playedLiveDataView.musicDataView.tagSpList", 3));
 			PrefabArrays.Add((LiveRanking, "liveDataView.musicDataView.tagSpList", 3));
 			PrefabArrays.Add((LiveRanking, "rankingProfileView.cardParents", 6));
-			// The ranker profile opens and closes by its animator's Open: its parts sit in the animator's object, shown only while Open is on (as the studio's button animators).
+			// The ranker profile opens and closes by its animator's Open: its parts sit in the animator's object (LivePrefabs), shown only while Open is on (as the studio's button animators).
 			EachFrame.Add(() =>
 			{
 				foreach (var profile in Object.FindObjectsOfType<LiveRankingUserProfDataView>())
 				{
 					var animator = (Animator)Field(profile, "mAnimator");
-					foreach (Transform part in profile.transform) if (part != animator.transform) part.SetParent(animator.transform, false);
 					if (animator.gameObject.activeSelf != animator.GetBool("Open")) animator.gameObject.SetActive(animator.GetBool("Open"));
 				}
 			});

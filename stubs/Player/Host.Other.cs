@@ -82,13 +82,14 @@ namespace Player
 			foreach (var prefab in new[] { "Prefabs/Panel/OTHER/UserProfilePanelController", "Prefabs/Panel/FRIEND/UserProfilePanelController", "Prefabs/Panel/OTHER/ChangeDegreePanelController", "Prefabs/Friend/Parts/FriendListDataView", "Prefabs/Friend/Parts/FriendSmallDataView" })
 				PrefabArrays.Add((prefab, "degreeView.imgDegrees", 2));
 			PrefabArrays.Add(("Prefabs/Panel/OTHER/ChangeDegreePanelController", "imgDegrees", 2));
-			// The title filter's holding buttons (btnStatus: ALL, GET, NOT_GET), labelled as the card filter's (すべて, 所持) and 未所持.
+			// The title filter's holding buttons (btnStatus: ALL, GET, NOT_GET), labelled as the card filter's (すべて, 所持) and 未所持 once the Main scene loads (the run has filled the array).
 			PrefabArrays.Add(("Prefabs/Modal/Degree/DegreeFilterModal", "btnStatus", 3));
-			EachFrame.Add(() =>
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
 			{
+				if (scene.name != "Main") return;
 				var status = (ButtonComponent[])Field(Resources.Load<GameObject>("Prefabs/Modal/Degree/DegreeFilterModal").GetComponent<PrefabBehaviour>(), "btnStatus");
 				for (int i = 0; i < (status?.Length ?? 0); i++) Label(status[i], new[] { "すべて", "所持", "未所持" }[i]);
-			});
+			};
 			// A debug build's Main scene holds the debug menu (Syrobex.DebugMenu), as the scene file does.
 			UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
 			{
