@@ -8,7 +8,7 @@ using Xunit;
 /// The shop screens, opened from the running program: SHOP_TOP asks the server stand-in for
 /// gacha/exchange/top and shows its manager (chara 102 of the master data set), who says one of the
 /// master data's shop lines (voice type 1303) in the talk window. The billing stand-in answers
-/// unpaid: a jewel purchase for money ends with nothing added. The jewel shop (JEWEL_SHOP) sells the
+/// unpaid: a jewel purchase for money ends with nothing added; the purchase box's notice closes by its 閉じる (no はい) and the box after it. The jewel shop (JEWEL_SHOP) sells the
 /// master data's item packs (m_shop_item of shop type 3) for jewels, listed in its purchase history and the jewel use history (its rows, and no "no data" text beside them).
 /// The recycle shop (RECYCLE_SHOP, reached from the shop top's exchange tab) exchanges recycle points
 /// (m_item 601) for items and turns communication items into recycle points, which the card detail's
@@ -90,6 +90,25 @@ public class ShopScreenTests
 			Assert.DoesNotContain("purchase/end", server.Received);
 			Assert.Equal(3000, user.stone);
 			Assert.Equal("3000", RunningGame.TextOf("txtStone"));
+
+			// The box again, its 特定商取引法に基づく表記: the notice shows its 閉じる only, which shows the box again; the box's 閉じる closes it, and the header's back works.
+			PlayerLoop.RunFrames(30);
+			RunningGame.TapLater(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopView>(top, "shopViewer"), "purchaseButton"));
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopPurchaseModal m && m.displayed, 600));
+			PlayerLoop.RunFrames(30);
+			RunningGame.TapLabel(AppMgrs.modal.currentModalCtrl.Last(), "特定商取引法に基づく表記");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is HelpContentModalController m && m.displayed, 600));
+			PlayerLoop.RunFrames(30);
+			var notice = RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last());
+			Assert.DoesNotContain("はい", notice.Keys);
+			RunningGame.TapLater(notice["閉じる"]);
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 1 && AppMgrs.modal.currentModalCtrl.Last() is ShopPurchaseModal m && m.displayed, 600));
+			PlayerLoop.RunFrames(30);
+			RunningGame.TapLabel(AppMgrs.modal.currentModalCtrl.Last(), "閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));
+			PlayerLoop.RunFrames(30);
+			RunningGame.TapLater(GashaScreenTests.Field<ButtonComponent>(AppSceneManager.CurrentScene<AppScene>().headerCtrl, "backButton"));
+			Assert.True(PlayerLoop.RunUntil(() => RunningGame.Page() != "SHOP_TOP" && !PageManager.IsProcess(), 1200), RunningGame.Page());
 		});
 	}
 
