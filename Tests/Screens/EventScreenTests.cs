@@ -81,12 +81,20 @@ public class EventScreenTests
 		});
 	}
 
-	/// <summary>On EVENT_GASHA, one draw from the box (event/gacha/box/roll), its result closed: the box shows one lot fewer of ten.</summary>
+	/// <summary>On EVENT_GASHA, one draw from the box (event/gacha/box/roll), the page's help opened and closed while its result shows, the result closed: the box shows one lot fewer of ten.</summary>
 	internal static void DrawOnceFromTheBox(Server.ApiServer server)
 	{
 		Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<EventGashaTopView>(), "oneButton"));
 		Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("event/gacha/box/roll"), 600), "the draw was not sent");
 		PlayerLoop.RunFrames(60);
+		// The result shown, its items opened: the page's help opens, closed by its 閉じる.
+		TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "helpButton"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventTutrialModalController>() is EventTutrialModalController m && m.displayed, 600), "the help did not open after the draw");
+		var help = Object.FindObjectOfType<EventTutrialModalController>();
+		PlayerLoop.RunFrames(30);
+		TapLater(Buttons(help)["閉じる"]);
+		Assert.True(PlayerLoop.RunUntil(() => help == null, 600), "the help did not close");
+		PlayerLoop.RunFrames(30);
 		Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<EventGashaResultView>(), "closeButton"));
 		PlayerLoop.RunFrames(30);
 		Assert.Equal("9/10", RunningGame.TextOf("totalStockText"));
@@ -214,7 +222,7 @@ public class EventScreenTests
 		});
 	}
 
-	/// <summary>From SUGOROKU_TOP, the dice (the live button hidden while it shows) until the piece stands on a song's cell (a treasure cell holds none: its medal got is closed; the live button shown), its live played (no note tapped) from the final confirmation to the result, whose next button (taps counted 0.7 s apart) leads through the play, the exp and the points got (EventCollectResultGetModal, closed) back to the board.</summary>
+	/// <summary>From SUGOROKU_TOP, the dice (the live button hidden while it shows) until the piece stands on a song's cell (a treasure cell holds none: its medal got is closed; the live button shown), the song's info opened and closed, its live played (no note tapped) from the final confirmation to the result, whose next button (taps counted 0.7 s apart) leads through the play, the exp and the points got (EventCollectResultGetModal, closed) back to the board.</summary>
 	static Server.ApiServer.Sugoroku PlaySugorokuLive(Server.ApiServer server)
 	{
 		var panel = RunningGame.Open("SUGOROKU_TOP");
@@ -231,6 +239,15 @@ public class EventScreenTests
 		Assert.Equal(("live", 1001), (place.status, place.liveId));
 
 		Assert.True(Field<ButtonComponent>(panel, "liveButton").gameObject.activeInHierarchy, "the live button is not shown on the song's cell");
+		// The song's info (m_live_music 1, a group's song: its tag shown), opened by the page's button and closed by it again.
+		var songInfo = Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPageCtrl, "musicInfoButton");
+		var info = Field<MusicDataView>(panel, "musicInfoView");
+		Player.Host.Tap(songInfo);
+		Assert.True(PlayerLoop.RunUntil(() => Field<UnityEngine.UI.Text>(info, "description").text == "最初の一曲" && Field<UnityEngine.UI.Image>(info, "tagImage").sprite != null && Field<GameObject>(panel, "gmoClearCover").activeSelf, 300), "the song's info did not open");
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap(songInfo);
+		Assert.True(PlayerLoop.RunUntil(() => !Field<GameObject>(panel, "gmoClearCover").activeSelf, 300), "the song's info did not close");
+		PlayerLoop.RunFrames(30);
 		Player.Host.Tap(Field<ButtonComponent>(panel, "liveButton"));
 		Assert.True(PlayerLoop.RunUntil(() => Page() == "SUGOROKU_FINAL_CONFILM" && !Syrobex.PageManager.IsProcess(), 600), Page());
 		var play = new RhythmStage();

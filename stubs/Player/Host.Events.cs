@@ -6,8 +6,11 @@
 // on showNumberTrigger (AnimationEnd hands the throw to the board); the board's lap effects end on
 // StartTrigger (AnimationStartEffectFinished: the header and the dice come back) and, the goal's
 // tap screen tapped, on GoalEndTrigger (AnimationGoalEffectFinished: the board starts the next lap); a
-// treasure cell's chest opens on TreasureOpenTrigger (AnimationTreasureOpenFinished: the item got shows). The piece's characters' animator
-// controller goes to its Walk or Run state while the piece sets that motion, else Idle.
+// treasure cell's chest opens on TreasureOpenTrigger (AnimationTreasureOpenFinished: the item got shows); the sugoroku page's
+// song info shows on MusicInfoShowTrigger and hides on MusicInfoHideTrigger (AnimationShowMusicInfoFinished,
+// AnimationHideMusicInfoFinished: its button answers again). The piece's characters' animator
+// controller goes to its Walk or Run state while the piece sets that motion, else Idle. A box gasha's drawn item's
+// animator ends its open clip in GetItem.Opened (the page's help and lineup then answer).
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -16,7 +19,7 @@ namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The live item event 3's top view (Event/3/LiveItemEvent3) is a LiveItemEventBase, its ranking button has an Image (greyed once the event ends); the event help's page (Prefabs/Event/Parts/EventTutrialDataView, spelled so) carries an EventTutorialDataView, and the help's CenterOnChild sits on its pages' scroll content, which scrolls sideways (its pages side by side, paged left and right; centring the last page lets it close), its pager's marker is a PagerMarker; each event's guide figure (Event/<id>/Naviusa<id>, loaded by the event gasha and the sugoroku exchange) and the reward page's (Prefabs/Event/Parts/RewardNaviusa) carry the guide's view; the sugoroku live result's points modal (Prefabs/Modal/Event/EventCollectResultGetModal) its controller, EventCollectGetModalController; the sugoroku page's difficulty buttons (one a difficulty, EASY to C_EXPERT, as the song select's); the exchange's two category buttons; the sugoroku dice view's number sprites (one for each total, DiceViewController.ShowValue indexes them) and its die (objDice, a DiceController); the board's laps-left text (dramaRemnantText) in its own holder, which the board hides once every story is released; the clips above.</summary>
+		/// <summary>The live item event 3's top view (Event/3/LiveItemEvent3) is a LiveItemEventBase, its ranking button has an Image (greyed once the event ends); the event help's page (Prefabs/Event/Parts/EventTutrialDataView, spelled so) carries an EventTutorialDataView, and the help's CenterOnChild sits on its pages' scroll content, which scrolls sideways (its pages side by side, paged left and right; centring the last page lets it close), its pager's marker is a PagerMarker; each event's guide figure (Event/<id>/Naviusa<id>, loaded by the event gasha and the sugoroku exchange) and the reward page's (Prefabs/Event/Parts/RewardNaviusa) carry the guide's view; the sugoroku live result's points modal (Prefabs/Modal/Event/EventCollectResultGetModal) its controller, EventCollectGetModalController; the sugoroku page's difficulty buttons (one a difficulty, EASY to C_EXPERT, as the song select's); the board's song info's group tags, as the live page's song views'; the exchange's two category buttons; the sugoroku dice view's number sprites (one for each total, DiceViewController.ShowValue indexes them) and its die (objDice, a DiceController); the board's laps-left text (dramaRemnantText) in its own holder, which the board hides once every story is released; the clips above.</summary>
 		[HostParts]
 		static void EventsParts(Server.ApiServer server)
 		{
@@ -34,6 +37,7 @@ namespace Player
 			PrefabArrays.Add(("Prefabs/Event/Sugoroku/DiceView", "texNumberList", 6));
 			PrefabParts["DiceViewController.objDice"] = new[] { typeof(DiceController) };
 			PrefabArrays.Add(("Prefabs/Page/SugorokuPageController", "liveGroupDisplayer.difficultButtonList", 6));
+			PrefabArrays.Add(("Prefabs/Panel/SUGOROKU/SugorokuPanelController", "musicInfoView.tagSpList", 3));
 			PrefabArrays.Add(("Prefabs/Panel/SUGOROKU/ExchangesPanelController", "categoryButtonArray", 2));
 			PrefabArrayValues.Add(("Prefabs/Page/SugorokuPageController", "liveGroupDisplayer.difficultButtonList", "difficulty", new object[] { AppDefine.LIVE_DIFFICULTY.EASY, AppDefine.LIVE_DIFFICULTY.NORMAL, AppDefine.LIVE_DIFFICULTY.HARD, AppDefine.LIVE_DIFFICULTY.EXPERT, AppDefine.LIVE_DIFFICULTY.C_HARD, AppDefine.LIVE_DIFFICULTY.C_EXPERT }));
 			ClipEnd<BoxGashaEventBase>("AnimationShowTopCallBack", "showTopTrigger");
@@ -43,6 +47,9 @@ namespace Player
 			ClipEnd<SugorokuPanelEffectController>("AnimationStartEffectFinished", "StartTrigger");
 			ClipEnd<SugorokuPanelEffectController>("AnimationGoalEffectFinished", "GoalEndTrigger");
 			ClipEnd<SugorokuMassView>("AnimationTreasureOpenFinished", "TreasureOpenTrigger");
+			ClipEndIn<SugorokuPageController>("livePageAnimator", new[] { "AnimationShowMusicInfoFinished" }, "MusicInfoShowTrigger");
+			ClipEndIn<SugorokuPageController>("livePageAnimator", new[] { "AnimationHideMusicInfoFinished" }, "MusicInfoHideTrigger");
+			PlayToEnd<EventGashaGetItemDataView>("GetItem.Opened");
 			InOwnHolder<SugorokuPanelController>("Prefabs/Panel/SUGOROKU/SugorokuPanelController", "dramaRemnantText");
 			// The board's song select (its live button and the song's info, each in a holder of its own) and the sugoroku page's own (its live and song info buttons, on the board and on its exchange and stories pages alike) are shown by the sugoroku page's animator while its displayState is not ONLY_BACKGROUND (the dice's, the exchange's, the stories' state: its clips hide the song select).
 			var songSelect = new[] { "liveButton", "musicInfoView" };
@@ -83,8 +90,14 @@ namespace Player
 		/// <summary>As above, for a clip with several events: the view hears each in order.</summary>
 		static void ClipEnd<T>(string[] clipEvents, params string[] triggers) where T : Component
 		{
+			ClipEndIn<T>("animator", clipEvents, triggers);
+		}
+
+		/// <summary>As above, for the animator in the view's field of that name.</summary>
+		static void ClipEndIn<T>(string animatorField, string[] clipEvents, params string[] triggers) where T : Component
+		{
 			var methods = clipEvents.Select(e => typeof(T).GetMethod(e, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)).ToArray();
-			var field = FieldOf(typeof(T), "animator");
+			var field = FieldOf(typeof(T), animatorField);
 			EachFrame.Add(() =>
 			{
 				foreach (var view in Object.FindObjectsOfType<T>())

@@ -26,13 +26,19 @@ namespace Player
 				PrefabParts["LiveItemEventExchangeEffect" + id] = new[] { typeof(LiveItemEventExchangeEffectView) };
 				PrefabArrays.Add(($"Event/{id}/LiveItemEventExchangeList{id}", "price", 2));
 			}
-			var clip = FieldOf(typeof(LiveItemEventExchangeEffectView), "mAnimator");
+			PlayToEnd<LiveItemEventExchangeEffectView>("End", animator => animator.GetBool("Start") || animator.GetBool("Skip"));
+		}
+
+		/// <summary>Each frame, a shown view of type T whose animator (its field "mAnimator") has started its clip (started; null: from the start) is put in the clip's end state.</summary>
+		static void PlayToEnd<T>(string endState, System.Func<Animator, bool> started = null) where T : Component
+		{
+			var clip = FieldOf(typeof(T), "mAnimator");
 			EachFrame.Add(() =>
 			{
-				foreach (var effect in Object.FindObjectsOfType<LiveItemEventExchangeEffectView>())
+				foreach (var view in Object.FindObjectsOfType<T>())
 				{
-					var animator = (Animator)clip.GetValue(effect);
-					if (animator != null && (animator.GetBool("Start") || animator.GetBool("Skip")) && !animator.GetCurrentAnimatorStateInfo(0).IsName("End")) animator.Play("End");
+					var animator = (Animator)clip.GetValue(view);
+					if (animator != null && (started == null || started(animator)) && !animator.GetCurrentAnimatorStateInfo(0).IsName(endState)) animator.Play(endState);
 				}
 			});
 		}
