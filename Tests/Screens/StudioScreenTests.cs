@@ -53,6 +53,12 @@ public class StudioScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "10000101@7,2", 300));
 			Player.Host.DragPiece(chair, floor.TransformPoint(chair.transform.localPosition + new Vector3(0f, -40f, 0f)));
 			Assert.True(PlayerLoop.RunUntil(() => Pieces(studio) == "10000101@7,1", 300));
+			// The chosen chair's 詳細: its name, size and count placed; 閉じる.
+			RunningGame.TapLabel((Component)Field(studio, "studioEditRoom"), "詳細");
+			var detail = TopModal<StudioItemModalController>();
+			Assert.Equal(new[] { "木の椅子", "1" }, new[] { "txtName", "txtSettingNum" }.Select(f => ((Text)Field(detail, f)).text));
+			RunningGame.TapLabel(detail, "閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => !ModalMonoManager.IsExist, 300));
 			TapField(Field(studio, "studioEditRoom"), "btnEditDecide");
 			TapField(Field(studio, "studioEditRoom"), "btnEditConfilm");
 			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("studio/layout/set/save"), 600));

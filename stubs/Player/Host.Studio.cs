@@ -7,7 +7,7 @@
 // standing on no other piece. The studio set list's capture (CaptureStudioIcon) is a prefab of its
 // own with its camera's render texture. The studio shop's exchange modal (StudioFurnitureExchangeModal)
 // holds StudioFurnitureExchangeModalConroller, the exchanged piece's modal (StudioGetInteriorModal)
-// the present modal's controller. DragPiece drags a piece of the studio with a finger (pressed where
+// the present modal's controller, the room edit's piece detail (StudioItemDetailModal) StudioItemModalController. DragPiece drags a piece of the studio with a finger (pressed where
 // it stands on screen, moved until the piece, drawn aside of the finger, stands at the place, lifted),
 // as the studio's pieces take it (pointer down, drags, pointer up).
 // The studio page's buttons stand in the containers of the modes the code shows them in, labelled
@@ -44,6 +44,8 @@ namespace Player
 			// Its count's step buttons, labelled on the prefab (the class sets them up by a handler, which names none), as the item exchange's.
 			PrefabButtons.AddRange(new[] { ("Prefabs/Modal/Studio/StudioFurnitureExchangeModal", "maxButton", "＋"), ("Prefabs/Modal/Studio/StudioFurnitureExchangeModal", "minButton", "－") });
 			PrefabParts["StudioGetInteriorModal"] = new[] { typeof(PresentReciveModalController) };
+			// The room edit's piece detail (詳細, StudioItemDetailModal) holds its controller, named StudioItemModalController.
+			PrefabParts["StudioItemDetailModal"] = new[] { typeof(StudioItemModalController) };
 			// The furniture shop's and storage's tabs (background, floor, wall, ceiling) and their rows' buttons (the shop's trial and exchange, the storage's place and place more), labelled on the prefabs (their classes set them up by a handler, which names none).
 			foreach (var modal in new[] { "StudioFurnitureShopModal", "StudioFurnitureStorageModal" })
 				foreach (var (field, label) in new[] { ("bgTabButton", "背景"), ("floorTabButton", "床"), ("wallTabButton", "壁"), ("ceilingTabButton", "天井") }) PrefabButtons.Add(("Prefabs/Modal/Studio/" + modal, field, label));
