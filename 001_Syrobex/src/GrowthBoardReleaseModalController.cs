@@ -17,8 +17,11 @@ public class GrowthBoardReleaseModalController : ModalController
 	[SerializeField, DisplayName("必要アイテム")]
 	private Text txtCost = null;
 
+	[SerializeField, DisplayName("パネル効果")]
+	private GrowthBoardPanelRewardDataView panelView = null;
+
 	/// <summary>
-	/// パネル一枚. 解放できる（CAN_RELEASE）なら releaseAction(パネル, ダイヤで解放するか) で解放する.
+	/// パネル一枚. 効果があればその効果（前 -> 後、解放済みなら得たもの）を出し、解放できる（CAN_RELEASE）なら releaseAction(パネル, ダイヤで解放するか) で解放する.
 	/// </summary>
 	public void SetData(MstGrowthBoardPanelData panel, GrowthBoardDataManager dataMgr, DEFINE_GROWTH_BOARD.PANEL_STATUS status, Action<MstGrowthBoardPanelData, bool> releaseAction = null)
 	{
@@ -26,6 +29,11 @@ public class GrowthBoardReleaseModalController : ModalController
 		message = (DEFINE_GROWTH_BOARD.PANEL_STATUS.RELEASED == status) ? panel.description : panel.description + "\n" + dataMgr.GetNeedConditionText(panel);
 		bool canRelease = DEFINE_GROWTH_BOARD.PANEL_STATUS.CAN_RELEASE == status && null != releaseAction;
 		SetRelease(canRelease, GetCosts(new List<MstGrowthBoardPanelData> { panel }), panel.vmNum, isStone => releaseAction(panel, isStone));
+		panelView.SafeActive(null != panel.mainEffect);
+		if (null != panel.mainEffect)
+		{
+			panelView.InitGrowthBoardModalPanel(panel, status);
+		}
 	}
 
 	/// <summary>

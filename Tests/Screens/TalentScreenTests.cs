@@ -183,6 +183,8 @@ public class TalentScreenTests
 			PlayerLoop.RunFrames(30);
 			var check = TapPanel(1);
 			Assert.Equal("1月の誕生石（SS） 3/2", check.GetComponentsInChildren<Text>().Single(t => t.name == "txtCost").text);
+			// Its effect, LOVE +10: the card's LOVE before -> after.
+			Assert.Equal(new[] { "100", "110" }, new[] { "txtBeforeParam", "txtAfterParam" }.Select(name => check.GetComponentsInChildren<Text>().Single(t => t.name == name).text));
 			Player.Host.Tap(RunningGame.Buttons(check)["アイテムで解放"]);
 			PlayerLoop.RunFrames(300);
 			Assert.Equal(1, user.growthItems[401001]);
@@ -200,6 +202,12 @@ public class TalentScreenTests
 			check = TapPanel(1);
 			Assert.Equal("1月の誕生石（SS） 1/2", check.GetComponentsInChildren<Text>().Single(t => t.name == "txtCost").text);
 			Assert.DoesNotContain("アイテムで解放", RunningGame.Buttons(check).Keys);
+			// The card's detail shows its LOVE raised by the panel's 10.
+			LiveScreenTests.TapModal<GrowthBoardReleaseModalController>("閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 300));
+			RunningGame.Open("TALENT_TOP");
+			OpenCardDetail(1010101);
+			Assert.Equal("110pt", RunningGame.TextOf("txtRedParam"));
 		});
 	}
 

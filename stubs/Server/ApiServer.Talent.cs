@@ -13,7 +13,8 @@
 //   growthBoard/Releaseboard opens the next for one of the cost item) and the panels released on
 //   each board (growthBoard/Releasepanel: a panel of an open board whose prev_panel_id is released,
 //   for its cost items (m_growth_panel_cost -> m_growth_board_release_cost, the user's growth items)
-//   or its release_cost_vm_num jewels, 0 too: a release of several panels by jewels sends each, the modal showed their sum); growthBoard/top answers the card's boards and panels
+//   or its release_cost_vm_num jewels, 0 too: a release of several panels by jewels sends each, the modal showed their sum; its effects
+//   applied, PanelEffects); growthBoard/top answers the card's boards and panels
 //   (master_data) and the released panels; card/luck/top the luck item and the number held.
 // Home: user/edit/welcome sets the home's welcome cards (user_param welcome_card_item_id_1/_2),
 //   user/edit/favorite the profile's favourite card (favorite_card_item_id), user/edit/top answers
@@ -56,12 +57,14 @@ namespace Server
 			}
 		}
 
-		/// <summary>A held card's luck raised above its master start value, its costume (0: the master row's), its awakening count, its open boards and the panels released on each board.</summary>
+		/// <summary>A held card's luck raised above its master start value, its costume (0: the master row's), its awakening count, its colours raised by panels (attr_*_add), its skill levels, its open boards and the panels released on each board.</summary>
 		public class CardState
 		{
 			public int luck;
 			public int costume;
 			public int awakening;
+			public int red, yellow, blue;
+			public int centerSkill = 1, passiveSkill = 1;
 			public int boards = 1;
 			public readonly SortedDictionary<int, SortedSet<int>> panels = new SortedDictionary<int, SortedSet<int>>();
 		}
@@ -81,7 +84,7 @@ namespace Server
 			foreach (var item in NewUserItems) user.consumableItems[item.Key] = item.Value;
 		}
 
-		/// <summary>The group's part of user_data: the main unit, the cards' luck, costume, awakening and open boards, the growth items, the welcome and favourite cards.</summary>
+		/// <summary>The group's part of user_data: the main unit, the cards' luck, costume, awakening, colours raised, skill levels and open boards, the growth items, the welcome and favourite cards.</summary>
 		[UserData]
 		void TalentUserData(Dictionary<string, object> userData, User user)
 		{
@@ -96,6 +99,11 @@ namespace Server
 				row["luck_point"] = (int)row["luck_point"] + state.luck;
 				if (state.costume != 0) row["costume_item_id"] = state.costume;
 				row["awakening_count"] = state.awakening;
+				row["attr_red_add"] = state.red;
+				row["attr_yellow_add"] = state.yellow;
+				row["attr_blue_add"] = state.blue;
+				row["center_skill_level"] = state.centerSkill;
+				row["passive_skill_level"] = state.passiveSkill;
 				row["growth_board_release_count"] = state.boards;
 			}
 			userData["user_growth_item"] = user.growthItems.Select(i => (object)new Dictionary<string, object> { { "item_id", i.Key }, { "num", i.Value } }).ToList();
@@ -276,8 +284,28 @@ namespace Server
 				foreach (var c in costs) user.growthItems[c.Key] -= c.Value;
 			}
 			released.Add(panelId);
+			PanelEffects(user, id, panel);
 			result["reward"] = new Dictionary<string, object> { { "growthboard_panel", new Dictionary<string, object> { { "growth_board_id", boardId }, { "growth_board_panel_id", panelId } } } };
 			return Answer(user, result, true);
+		}
+
+		/// <summary>A released panel's effects (the m_growth_board_panel_reward rows of its panel_reward_group_id) on the user: a LOVE / POWER / COOL up raises the card's colour, a skill up its centre or passive skill level, an item is given.</summary>
+		void PanelEffects(User user, int card, Dictionary<string, JsonElement> panel)
+		{
+			CardState state = user.Card(card);
+			foreach (var effect in MasterRows("m_growth_board_panel_reward").Where(r => r["panel_reward_group_id"].GetInt32() == panel["panel_reward_group_id"].GetInt32()))
+			{
+				int value = effect["target_value"].GetInt32();
+				switch (effect["reward_type"].GetInt32())
+				{
+				case 201: state.red += value; break;
+				case 202: state.yellow += value; break;
+				case 203: state.blue += value; break;
+				case 211: state.centerSkill += value; break;
+				case 212: state.passiveSkill += value; break;
+				case 1: Give(user, effect["target_id"].GetInt32(), value); break;
+				}
+			}
 		}
 
 		[Answers("growthBoard/Releaseboard")]
