@@ -240,6 +240,21 @@ public class TalentScreenTests
 			Assert.Equal(2900, user.stone);
 			check = TapPanel(2);   // released: its description, nothing to release
 			Assert.Equal(("見本のパネル2の説明", false), (check.message, RunningGame.Buttons(check).ContainsKey("ジュエルで解放")));
+
+			// Panel 20, a rank-up, released for its items: character 1 reaches rank 2, whose rank-up reward (50 jewels) is held and marked in the rank modal.
+			RunningGame.TapLabel(check, "閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => check == null, 300));
+			check = TapPanel(20);
+			Player.Host.Tap(RunningGame.Buttons(check)["アイテムで解放"]);
+			PlayerLoop.RunFrames(300);
+			Assert.Equal(2950, user.stone);
+			Player.Host.Tap((Component)Field(board, "btnTalentRank"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<CharaRankModalController>() != null, 300));
+			PlayerLoop.RunFrames(30);
+			var rank = Object.FindObjectOfType<CharaRankModalController>();
+			Assert.Equal("2", ((Text)Field(Field(rank, "bonusView"), "txtCurrentRank")).text);
+			RunningGame.TapLabel(rank, "ランクアップ報酬");
+			Assert.Equal(new[] { ("ランク 2", true), ("ランク 3", false) }, rank.GetComponentsInChildren<CharaRankRewardDataView>().Select(v => (((Text)Field(v, "TextRank")).text, ((GameObject)Field(v, "gmoGetMark")).activeSelf)));
 		});
 	}
 

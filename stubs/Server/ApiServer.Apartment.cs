@@ -204,7 +204,7 @@ namespace Server
 			foreach (var c in user.charas)
 				rows.Add(new Dictionary<string, object>
 				{
-					{ "chara_id", c.Key }, { "chara_rank", 1 }, { "closeness", c.Value.closeness }, { "closeness_max", CharaClosenessMax },
+					{ "chara_id", c.Key }, { "chara_rank", CharaRank(user, c.Key) }, { "closeness", c.Value.closeness }, { "closeness_max", CharaClosenessMax },
 					{ "costume_item_id", c.Value.costume }, { "physical_contact_count", c.Value.touches }, { "wish_count", WishCount(user, c.Key) },
 					{ "created_at", user.created.ToString("yyyy-MM-dd HH:mm:ss") },
 				});

@@ -9,6 +9,11 @@
 // rank, else the character's first card), the new ones (new_profile_ids), its released voices
 // (release_voice_ids) and the new ones (new_voice_ids); chara/profile/readprofile and
 // chara/profile/readvoice keep the character's released secrets read and voices heard.
+// A character's rank (from 1, sent as user_chara's chara_rank) rises by a released growth board panel's
+// rank-up (m_growth_board_panel_reward reward_type 101 of its group: the card's character by target_value,
+// up to its last m_chara_rank row); each rank reached gives its m_chara_rankup_reward items (reward_type 1)
+// and its secret (102, by the rank), and its m_chara_rank attribute bonus goes on the character's cards
+// (user_card attr_*_chara).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,6 +28,45 @@ namespace Server
 			/// <summary>The secrets (ms_chara_profile ids) the user has read and the profile voices (ms_voice ids) it has heard.</summary>
 			public readonly SortedSet<int> profilesRead = new SortedSet<int>();
 			public readonly SortedSet<int> voicesHeard = new SortedSet<int>();
+			/// <summary>The characters' ranks above 1 (chara id to rank).</summary>
+			public readonly Dictionary<int, int> charaRanks = new Dictionary<int, int>();
+		}
+
+		static int CharaRank(User user, int charaId)
+		{
+			return user.charaRanks.GetValueOrDefault(charaId, 1);
+		}
+
+		/// <summary>A released panel's rank-ups raise the card's character, each rank reached giving its rank-up reward items.</summary>
+		void RaiseCharaRank(User user, int cardId, Dictionary<string, JsonElement> panel)
+		{
+			int charaId = CardRow(cardId)["chara_id"].GetInt32();
+			foreach (var effect in MasterRows("m_growth_board_panel_reward").Where(r => r["panel_reward_group_id"].GetInt32() == panel["panel_reward_group_id"].GetInt32() && r["reward_type"].GetInt32() == 101))
+				for (int i = 0; i < effect["target_value"].GetInt32(); i++)
+				{
+					var next = CharaRankRow(charaId, CharaRank(user, charaId) + 1);
+					if (next == null) break;
+					user.charaRanks[charaId] = next["chara_rank"].GetInt32();
+					foreach (var reward in MasterRows("m_chara_rankup_reward").Where(w => w["rankup_reward_group_id"].GetInt32() == next["rankup_reward_group_id"].GetInt32() && w["reward_type"].GetInt32() == 1))
+						Give(user, reward["target_id"].GetInt32(), reward["num"].GetInt32());
+				}
+		}
+
+		Dictionary<string, JsonElement> CharaRankRow(int charaId, int rank)
+		{
+			return MasterRows("m_chara_rank").FirstOrDefault(r => r["chara_id"].GetInt32() == charaId && r["chara_rank"].GetInt32() == rank);
+		}
+
+		/// <summary>Each card's character's rank bonus (attr_*_chara).</summary>
+		[UserData]
+		void CharaRankUserData(Dictionary<string, object> userData, User user)
+		{
+			foreach (Dictionary<string, object> row in (List<object>)userData["user_card"])
+			{
+				int charaId = CardRow((int)row["item_id"])["chara_id"].GetInt32();
+				var rank = CharaRankRow(charaId, CharaRank(user, charaId));
+				foreach (string colour in new[] { "red", "yellow", "blue" }) row["attr_" + colour + "_chara"] = rank == null ? 0 : rank["attr_" + colour].GetInt32();
+			}
 		}
 
 		/// <summary>chara/profile (chara_id): the character's secrets and voices as the user has them; readprofile and readvoice keep its released ones read.</summary>
@@ -33,8 +77,8 @@ namespace Server
 			if (!MasterRows("m_chara").Any(r => r["chara_id"].GetInt32() == charaId)) return Error(STATUS_ERROR, "CHARA_NOT_FOUND", "1");
 			bool released = MasterRows("m_card").Any(r => r["chara_id"].GetInt32() == charaId && user.cards.Contains(r["item_id"].GetInt32()));
 			int card = MasterRows("m_card").Where(r => r["chara_id"].GetInt32() == charaId).Select(r => r["item_id"].GetInt32()).FirstOrDefault();
-			// A held character's rank is 1, as user_chara sends it.
-			int rank = Apartment(user).charas.ContainsKey(charaId) ? 1 : 0;
+			// A held character's rank, as user_chara sends it.
+			int rank = Apartment(user).charas.ContainsKey(charaId) ? CharaRank(user, charaId) : 0;
 			var secrets = MasterRows("ms_chara_profile")
 				.Where(r => r["chara_id"].GetInt32() == charaId && r["type"].GetInt32() == 1 && !r["is_default_released"].GetBoolean())
 				.Select(r => r["profile_id"].GetInt32()).ToList();

@@ -276,6 +276,7 @@ namespace Server
 				foreach (var c in costs) user.growthItems[c.Key] -= c.Value;
 			}
 			released.Add(panelId);
+			RaiseCharaRank(user, id, panel);
 			result["reward"] = new Dictionary<string, object> { { "growthboard_panel", new Dictionary<string, object> { { "growth_board_id", boardId }, { "growth_board_panel_id", panelId } } } };
 			return Answer(user, result, true);
 		}
