@@ -289,7 +289,7 @@ namespace Server
 			return Answer(user, result, true);
 		}
 
-		/// <summary>A released panel's effects (the m_growth_board_panel_reward rows of its panel_reward_group_id) on the user: a LOVE / POWER / COOL up raises the card's colour, a skill up its centre or passive skill level, an item is given.</summary>
+		/// <summary>A released panel's effects (the m_growth_board_panel_reward rows of its panel_reward_group_id) on the user: a LOVE / POWER / COOL up raises the card's colour, a skill up its centre or passive skill level, an item is given, a rank up raises the card's character.</summary>
 		void PanelEffects(User user, int card, Dictionary<string, JsonElement> panel)
 		{
 			CardState state = user.Card(card);
@@ -304,6 +304,7 @@ namespace Server
 				case 211: state.centerSkill += value; break;
 				case 212: state.passiveSkill += value; break;
 				case 1: Give(user, effect["target_id"].GetInt32(), value); break;
+				case 101: RaiseCharaRank(user, card, value); break;
 				}
 			}
 		}
