@@ -42,8 +42,8 @@ public class CharaProfileTests
 
 			// Its secrets: one released from the start, one released by its card, new, read (one more locked).
 			var secret = Secret(page);
-			Assert.True(((GameObject)Field(secret, "gmoNew")).activeSelf);
-			TapField(secret, "btnRead");
+			Assert.True(((GameObject)Field(secret, "gmoNew")).activeInHierarchy);
+			RunningGame.TapLabel(secret, "読む");
 			Assert.Equal("朝の発声練習は屋上で、と決めている", RunningGame.TextOf("txtContent"));
 
 			// Back closes the secret, back again (a moment later: two taps within 0.2 s are a double tap) leaves the page, which tells the server.
@@ -67,8 +67,10 @@ public class CharaProfileTests
 			Assert.False(((GameObject)Field(page, "gmoSecretNew")).activeSelf);
 			Assert.False(((GameObject)Field(Secret(page), "gmoNew")).activeSelf);
 
-			// The locked secret's release condition: chara rank 3 (m_chara_rank's rank-up reward releases it), the character at rank 1; 閉じる.
-			TapField(Object.FindObjectsOfType<CharaSecretListView>().Single(v => ((Text)Field(v, "titleText")).text == "屋上の約束"), "btnReleaseCondi");
+			// The locked secret's row shows its release condition only (no 読む); its condition: chara rank 3 (m_chara_rank's rank-up reward releases it), the character at rank 1; 閉じる.
+			var locked = Object.FindObjectsOfType<CharaSecretListView>().Single(v => ((Text)Field(v, "titleText")).text == "屋上の約束");
+			Assert.Equal(new[] { "解放条件" }, RunningGame.Buttons(locked).Keys);
+			RunningGame.TapLabel(locked, "解放条件");
 			var condition = TopModal<CharaProfileReleasConditonModalController>();
 			Assert.Equal(new[] { "1", "キャラクター", "青葉 春", "キャラランク3で解放されます。" }, new[] { "txtCharaRank", "txtNameTitle", "txtName", "txtConditon" }.Select(f => ((Text)Field(condition, f)).text));
 			RunningGame.TapLabel(condition, "閉じる");

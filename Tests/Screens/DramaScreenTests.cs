@@ -35,6 +35,7 @@ public class DramaScreenTests
 			Assert.False(((GameObject)Field(Episode("最初の一歩"), "newIcon")).activeSelf);
 			Assert.True(((GameObject)Field(Episode("二人の約束"), "newIcon")).activeSelf);
 			Assert.False(((GameObject)Field(Episode("二人の約束"), "lockedIcon")).activeSelf);
+			Assert.DoesNotContain(Episode("二人の約束").GetComponentsInChildren<Text>(), t => t.text == "未解放");
 		});
 	}
 

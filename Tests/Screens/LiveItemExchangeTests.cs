@@ -23,6 +23,7 @@ public class LiveItemExchangeTests
 			PlayerLoop.RunFrames(30);
 			// m_event_exchange 5: a birthstone (a growth item) for 5 macarons, once; the new user holds 10 macarons.
 			Assert.Equal(("残り1回", "所持：10"), (Field<UnityEngine.UI.Text>(Row(5), "txtremnantNum").text, HeldText(Row(5))));
+			Assert.DoesNotContain(Row(5).GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text.EndsWith("より交換可能"));
 			var user = server.FindUser(LoginManager.GetUuid());
 			int stones = user.growthItems.GetValueOrDefault(401001);
 			Assert.Equal(("1月の誕生石（SS）", "1"), Exchange(5));

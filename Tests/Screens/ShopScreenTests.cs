@@ -82,6 +82,7 @@ public class ShopScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<ShopPurchaseDataView>().Length == 1, 600));
 			PlayerLoop.RunFrames(30);
 			Assert.Equal("ジュエル60個", GashaScreenTests.Field<Text>(Object.FindObjectOfType<ShopPurchaseDataView>(), "itemName").text);
+			Assert.False(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectOfType<ShopPurchaseDataView>(), "btnBonusHelp").gameObject.activeInHierarchy);   // no bonus: no bonus help
 			Assert.Contains("資金決済法に基づく表示", RunningGame.Buttons(Object.FindObjectOfType<ShopPurchaseModal>()).Keys);
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Object.FindObjectOfType<ShopPurchaseDataView>(), "button"));
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));

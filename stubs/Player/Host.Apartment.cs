@@ -96,6 +96,11 @@ namespace Player
 				}
 			}
 			PrefabArrays.Add(("Prefabs/Apartment/Parts/RoomSimpleMapView", "bgSprits", 3));
+			// The room map modal's close in its one-button row, its decide (with its label), cancel, retry and removal check in its three-button row (the mode shows one row), its message in its window.
+			const string simpleMap = "Prefabs/Modal/Apartment/RoomSimpleMapModal";
+			Inside<RoomSimpleMapModalController>(simpleMap, "oneButton", "closeButton");
+			Inside<RoomSimpleMapModalController>(simpleMap, "threeButton", "decideButton", "txtDecideBtn", "cancelButton", "retryButton", "confilmRemoveButton");
+			Inside<RoomSimpleMapModalController>(simpleMap, "gmoWindow", "messageText");
 			// The character picker's ribbon text sits in its ribbon, shown and hidden with it.
 			var icon = Resources.Load<GameObject>("Prefabs/Apartment/Parts/ApartmentSettingCharaIconView").GetComponent<ApartmentSettingCharaIconView>();
 			((Component)Field(icon, "txtRibbon")).transform.SetParent(((Component)Field(icon, "imgRibbon")).transform, false);

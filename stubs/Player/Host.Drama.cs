@@ -35,6 +35,8 @@ namespace Player
 			PrefabParts["SideStoryResultItem"] = new[] { typeof(SideStoryResultItemView) };
 			// A side story row's item button stands in its item icon root (hidden with it where the story has no item).
 			Inside<SideStoryStoryListItemDataView>("Prefabs/Drama/Parts/SideStoryStoryListItemDataView", "objItemIconRoot", "itemButton");
+			// An episode row's 未解放 in its locked icon (hidden with it on a released episode).
+			Inside<DramaEpisodeView>("Prefabs/Drama/Parts/DramaEpisodeView", "lockedIcon", "txtLock");
 			// The release mission's play button, labelled on the prefab (its class sets it up by a handler, which names none).
 			PrefabButtons.Add(("Prefabs/Drama/Parts/DramaReleaseMissionView", "btnLivePlay", "ライブへ"));
 			// The condition modal hides the music part and its live button for a story whose condition has no live.

@@ -67,6 +67,8 @@ namespace Player
 			PrefabParts["ShopRecoverItemView"] = new[] { typeof(ItemDataView) };
 			// The jewel purchase's product rows.
 			PrefabParts["ShopItemView"] = new[] { typeof(ShopPurchaseDataView) };
+			// A product row's bonus items, their help and its sales talk in its bonus part (hidden with it on a product with neither).
+			Inside<ShopPurchaseDataView>("Prefabs/Shop/Pages/ShopItemView", "gmoBonus", "bonusItemView", "btnBonusHelp", "txtSalesTalk");
 			// The jewel history's rows.
 			PrefabParts["ShopStoneHistoryView"] = new[] { typeof(ShopStoneHistoryDataView) };
 			// The jewel history's no-data text in its no-data root (hidden with it when the history has rows), the recycle sale list's empty text in its empty object (so); the exchange top's point buttons and their root in its top view (hidden with it in list mode), their template in a hidden holder (the copies show).

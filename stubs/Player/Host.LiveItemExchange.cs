@@ -25,6 +25,8 @@ namespace Player
 				PrefabParts["LiveItemEventExchangeResultModal" + id] = new[] { typeof(LiveItemEventExchangeResultModalController) };
 				PrefabParts["LiveItemEventExchangeEffect" + id] = new[] { typeof(LiveItemEventExchangeEffectView) };
 				PrefabArrays.Add(($"Event/{id}/LiveItemEventExchangeList{id}", "price", 2));
+				// A row's opening date in its grey-out (shown with it before the exchange opens).
+				Inside<LiveItemEventExchangeListDataView>($"Event/{id}/LiveItemEventExchangeList{id}", "grayOutObj", "txtReleaseTime");
 			}
 			PlayToEnd<LiveItemEventExchangeEffectView>("End", animator => animator.GetBool("Start") || animator.GetBool("Skip"));
 		}

@@ -24,6 +24,11 @@ namespace Player
 			// The profile's rank button and the rank modal's tabs, labelled by the page's words (m_text OtherPage 2104, Common 9101).
 			const string rank = "Prefabs/Modal/Chara/CharaRankModal";
 			PrefabButtons.AddRange(new[] { ("Prefabs/Panel/APARTMENT/CmnCharaProfilePanelController", "profileView.charaRankButton", "キャラランク"), (rank, "btnBonus", "属性値ボーナス"), (rank, "btnReward", "ランクアップ報酬") });
+			// A secret row's read part (読む, its voice mark, NEW) in its released holder, its release condition (解放条件) in its locked one: the row shows the one its release shows.
+			const string secret = "Prefabs/Common/Parts/CharaSecretListView";
+			PrefabButtons.AddRange(new[] { (secret, "btnRead", "読む"), (secret, "btnReleaseCondi", "解放条件") });
+			Inside<CharaSecretListView>(secret, "gmoRealeasd", "btnRead", "gmoVoice", "gmoNew");
+			Inside<CharaSecretListView>(secret, "gmoNotReleased", "btnReleaseCondi");
 			PrefabParts["CharaProfileReleaseConditonModal"] = new[] { typeof(CharaProfileReleasConditonModalController) };
 			PrefabParts["GroupDataView_000001"] = new[] { typeof(GroupDataView) };
 			Placeholder.Parts["GroupDataView_000001"] = PrefabParts["GroupDataView_000001"];
