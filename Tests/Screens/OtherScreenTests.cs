@@ -160,8 +160,9 @@ public class OtherScreenTests
 			TapLabelled("一般");
 			Player.Host.Tap(ToggleOf("textGroup", "5"));
 			Player.Host.Tap(ToggleOf("friendGroup", "OFF"));
-			// The sound tab's BGM volume, dragged to half.
+			// The sound tab (every button labelled), its BGM volume dragged to half.
 			TapLabelled("サウンド");
+			Assert.Empty(Object.FindObjectOfType<SoundOptionView>().GetComponentsInChildren<ButtonComponent>().Where(b => b.GetComponentsInChildren<Text>().All(t => t.text == "")).Select(b => b.name));
 			Object.FindObjectsOfType<Slider>().Single(s => s.name == "bgmVolSlider").value = 0.5f;
 			Assert.Equal("0.5", RunningGame.TextOf("txtBgmVol"));
 

@@ -91,7 +91,7 @@ public class ShopScreenTests
 			Assert.Equal(3000, user.stone);
 			Assert.Equal("3000", RunningGame.TextOf("txtStone"));
 
-			// The box again, its 特定商取引法に基づく表記: the notice shows its 閉じる only, which shows the box again; the box's 閉じる closes it, and the header's back works.
+			// The box again, its 特定商取引法に基づく表記: the notice shows its page (html/terms/android/specific_quotient.html) and its 閉じる only, which shows the box again; the box's 閉じる closes it, and the header's back works.
 			PlayerLoop.RunFrames(30);
 			RunningGame.TapLater(GashaScreenTests.Field<ButtonComponent>(GashaScreenTests.Field<ShopView>(top, "shopViewer"), "purchaseButton"));
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ShopPurchaseModal m && m.displayed, 600));
@@ -99,6 +99,7 @@ public class ShopScreenTests
 			RunningGame.TapLabel(AppMgrs.modal.currentModalCtrl.Last(), "特定商取引法に基づく表記");
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is HelpContentModalController m && m.displayed, 600));
 			PlayerLoop.RunFrames(30);
+			Assert.Contains("返品：デジタル商品のため、購入後の返品はできません。", AppMgrs.modal.currentModalCtrl.Last().GetComponentInChildren<HTML.UIBuilder>().root.GetComponentsInChildren<Text>().Select(t => t.text));
 			var notice = RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last());
 			Assert.DoesNotContain("はい", notice.Keys);
 			RunningGame.TapLater(notice["閉じる"]);

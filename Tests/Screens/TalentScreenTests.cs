@@ -362,6 +362,13 @@ public class TalentScreenTests
 			Assert.True(((Component)Field(PageManager.Instance.currentPanelCtrl, "welcomeCharaView")).gameObject.activeSelf);
 			// Home's option view, back from the talent list, lists the user's home background (m_background_item 700101).
 			Assert.Equal("白い部屋", ((Text)Field(Object.FindObjectsOfType<HomeOptionBackgroundDataView>().Single(), "txtItemName")).text);
+			// The welcome card's character (3) speaks the option's sound tab's voice preview: its voice of type 5201 (ms_voice 6).
+			RunningGame.Open("OPTION");
+			Player.Host.Tap(RunningGame.Buttons(PageManager.Instance.currentPanelCtrl)["サウンド"]);
+			PlayerLoop.RunFrames(10);
+			int heard = CriAtomSource.Started.Count;
+			Player.Host.Tap(RunningGame.Buttons(Object.FindObjectOfType<SoundOptionView>())["voice 再生"]);
+			Assert.Equal(new[] { ("c03_voice_050", "c03_520101") }, CriAtomSource.Started.Skip(heard).Select(p => (p.cueSheet, p.cueName)));
 		});
 	}
 

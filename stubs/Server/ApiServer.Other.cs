@@ -20,7 +20,8 @@
 //   with is_notice_display 1 until the user has read them; news/read (news_ids) marks them read. Each
 //   body is served as html/news/<id>.html (plain HTML, as the client asks for it). Help: the bodies of
 //   the m_help_content rows that name a page (HelpPages) are served as html/help/<page> under the hashed
-//   name and cipher of the data set. The files are written with the first user data.
+//   name and cipher of the data set, and so are the purchase notices (TermsPages) as html/terms/android/<page>.
+//   The files are written with the first user data.
 // Friends: friend/top sends the user's code and its friend_list: friends, the requests other users
 //   sent it (request) and those it sent (wait), each a user row (user_id, name, rank, comment,
 //   favourite card, last login, status from the user's side: none, friend, request, wait; whether
@@ -209,6 +210,13 @@ namespace Server
 			{ "profile/name.html", "<div>プロフィールの名前の横のボタンから変えられます。</div>" },
 		};
 
+		/// <summary>The purchase notices the server holds (the shop's and gasha's 特定商取引法 and 資金決済法 pages: HTML body).</summary>
+		public readonly Dictionary<string, string> TermsPages = new Dictionary<string, string>
+		{
+			{ "specific_quotient.html", "<div>販売者：このゲームの運営者</div><div>価格：各商品の購入画面に表示します。</div><div>支払い：ストアの決済で支払います。</div><div>返品：デジタル商品のため、購入後の返品はできません。</div>" },
+			{ "fund_settlement.html", "<div>前払式支払手段：有償ジュエル</div><div>有効期間：ありません。</div><div>使える場所：このゲームの中で使えます。</div><div>お問い合わせ：ゲーム内のお問い合わせから受け付けます。</div>" },
+		};
+
 		public partial class User
 		{
 			/// <summary>The notices the user has read (ids).</summary>
@@ -229,6 +237,7 @@ namespace Server
 				File.WriteAllText(file, notice.body);
 			}
 			foreach (var page in HelpPages) PublishFile("html/help/" + page.Key, Encoding.UTF8.GetBytes(page.Value), true);
+			foreach (var page in TermsPages) PublishFile("html/terms/android/" + page.Key, Encoding.UTF8.GetBytes(page.Value), true);
 		}
 
 		[Answers("news/list", "news/read")]
