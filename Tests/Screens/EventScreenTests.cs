@@ -76,13 +76,13 @@ public class EventScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl?.panelDispOpt.panelName == "EVENT_GASHA", 1200), "EVENT_GASHA did not open");
 			Assert.Equal("10/10", RunningGame.TextOf("totalStockText"));
 
-			DrawOnceFromTheBox(server);
+			DrawOnceFromTheBox(server, "ボックスの中身がなくなるまで引くと報酬をすべて手に入れられます");
 			Assert.Equal(29, server.FindUser(LoginManager.GetUuid()).eventItems[810001]);
 		});
 	}
 
-	/// <summary>On EVENT_GASHA, one draw from the box (event/gacha/box/roll), the page's help opened and closed while its result shows, the result closed: the box shows one lot fewer of ten.</summary>
-	internal static void DrawOnceFromTheBox(Server.ApiServer server)
+	/// <summary>On EVENT_GASHA, one draw from the box (event/gacha/box/roll), the page's help (the event's gasha help, m_event_description display type 1) opened and closed while its result shows, the result closed: the box shows one lot fewer of ten.</summary>
+	internal static void DrawOnceFromTheBox(Server.ApiServer server, string helpText)
 	{
 		Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<EventGashaTopView>(), "oneButton"));
 		Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("event/gacha/box/roll"), 600), "the draw was not sent");
@@ -91,6 +91,7 @@ public class EventScreenTests
 		TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "helpButton"));
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventTutrialModalController>() is EventTutrialModalController m && m.displayed, 600), "the help did not open after the draw");
 		var help = Object.FindObjectOfType<EventTutrialModalController>();
+		Assert.Contains(help.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == helpText);
 		PlayerLoop.RunFrames(30);
 		TapLater(Buttons(help)["閉じる"]);
 		Assert.True(PlayerLoop.RunUntil(() => help == null, 600), "the help did not close");

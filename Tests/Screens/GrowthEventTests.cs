@@ -31,6 +31,8 @@ public class GrowthEventTests
 			Assert.True(Field<ButtonComponent>(top, "boardButton").gameObject.activeSelf);   // the card's board: shown once the card is held
 			var stages = Field<EventGrowthStageView[]>(top, "stageArray");
 			Assert.Equal(new[] { false, true, true }, stages.Skip(1).Select(s => Field<GameObject>(s, "gmoLock").activeSelf));
+			// The stages' dramas: 0話 lit, 1話-3話 greyed until their stage's missions are cleared.
+			Assert.Equal(new[] { true, false, false, false }, stages.Select((s, i) => Buttons(s)[i + "話"].State));
 			// The character change button: its change played, it takes the next tap.
 			var change = Field<EventTopCharaChangeController>(top, "charaChangeController");
 			PlayerLoop.RunFrames(30);
@@ -97,7 +99,7 @@ public class GrowthEventTests
 			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<EventGrowthTopView>(), "rewardButton"));
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_GASHA" && !Syrobex.PageManager.IsProcess(), 1200), Page());
 			Assert.Equal("10/10", RunningGame.TextOf("totalStockText"));
-			EventScreenTests.DrawOnceFromTheBox(server);
+			EventScreenTests.DrawOnceFromTheBox(server, "ミッションで手に入れたステージチケットでボックスガシャを引こう");
 			Assert.Equal(9, user.eventItems[810006]);
 			BackToTop();
 		});
