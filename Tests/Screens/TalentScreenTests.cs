@@ -240,7 +240,63 @@ public class TalentScreenTests
 			Assert.Equal(2900, user.stone);
 			check = TapPanel(2);   // released: its description, nothing to release
 			Assert.Equal(("見本のパネル2の説明", false), (check.message, RunningGame.Buttons(check).ContainsKey("ジュエルで解放")));
+
+			// Another card's second board (board 7) completed by its one panel: the complete effect ends in コンプリート報酬, its pieces and jewels held; its reward list lists them.
+			Player.Host.Tap(RunningGame.Buttons(check)["閉じる"]);
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 300));
+			RunningGame.Open("TALENT_TOP");
+			board = CompleteBoard(1030101, 30);
+			Assert.Equal(new[] { "見本のピース", "ジュエル" }, RewardNames(ShownModal<GetItemListModalController>("コンプリート報酬")));
+			Assert.Equal((8, 2850), (user.consumableItems[4001001], user.stone));
+			LiveScreenTests.TapModal<GetItemListModalController>("閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 300));
+			PlayerLoop.RunFrames(30);
+			Player.Host.Tap((Component)Field(board, "btnCompleteItemList"));
+			Assert.Equal(new[] { "見本のピース", "ジュエル" }, RewardNames(ShownModal<CompleteItemListModalController>("コンプリート報酬一覧")));
+			LiveScreenTests.TapModal<CompleteItemListModalController>("閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 300));
+
+			// A board whose reward is an awakening (board 8 of 1020101): the arousal plays to コンプリート報酬 (覚醒); the card's detail shows it awakened, in its awakened costume.
+			RunningGame.Open("TALENT_TOP");
+			CompleteBoard(1020101, 31);
+			Assert.Equal(new[] { "覚醒" }, RewardNames(ShownModal<GetItemListModalController>("コンプリート報酬")));
+			LiveScreenTests.TapModal<GetItemListModalController>("閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 300));
+			RunningGame.Open("TALENT_TOP");
+			OpenCardDetail(1020101);
+			Assert.True(Costume(1).buttonComponent.State);
+			Assert.Equal((1, 202), (user.cardStates[1020101].awakening, user.cardStates[1020101].costume));
 		});
+	}
+
+	/// <summary>Opens the card's growth board, releases its second board (解放する) and that board's panel for jewels; the board page.</summary>
+	static PanelController CompleteBoard(int card, int panel)
+	{
+		var board = RunningGame.Open("TALENT_GROWTH_BOARD", card);
+		PlayerLoop.RunFrames(60);
+		Player.Host.Tap(BoardRelease(board, 2));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<GrowthBoardReleaseModalController>() != null, 300));
+		PlayerLoop.RunFrames(30);
+		Player.Host.Tap(RunningGame.Buttons(Object.FindObjectOfType<GrowthBoardReleaseModalController>())["解放する"]);
+		PlayerLoop.RunFrames(300);
+		Player.Host.Tap(RunningGame.Buttons(TapPanel(panel))["ジュエルで解放"]);
+		return board;
+	}
+
+	/// <summary>Waits for the modal of that type and title; the modal.</summary>
+	static ModalController ShownModal<T>(string title) where T : ModalController
+	{
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T m && m.displayed, 1200), typeof(T).Name + " did not open");
+		PlayerLoop.RunFrames(30);
+		var modal = AppMgrs.modal.currentModalCtrl.Last();
+		Assert.Equal(title, modal.title);
+		return modal;
+	}
+
+	/// <summary>The reward rows' names a modal lists.</summary>
+	static string[] RewardNames(ModalController modal)
+	{
+		return modal.GetComponentsInChildren<Text>().Where(t => t.name == "txtItemName").Select(t => t.text).ToArray();
 	}
 
 	/// <summary>Opens the growth board's board list; the release button (解放) of the row of the board released in that order.</summary>

@@ -22,6 +22,7 @@ namespace Player
 			PrefabArrays.Add(("Prefabs/Card/CardCostumeChangeButton", "gmoButtonTextList", 3));
 			PrefabParts["sd_chara_c03_0001"] = new[] { typeof(SDCharaView) };
 			PrefabParts["sd_chara_c03_0002"] = new[] { typeof(SDCharaView) };
+			PrefabParts["sd_chara_c02_0002"] = new[] { typeof(SDCharaView) };
 			foreach (var button in new[] { "fashionableView.decideButton", "fashionableView.btnMax", "fashionableView.btnMin", "trainingView.maxButton", "trainingView.minButton" }) PrefabDeepParts.Add(("Prefabs/Panel/TALENT/TalentCardDetailPanelController", "dataview." + button));
 			// The card detail's tabs and its training and luck views' decide and step buttons, labelled on the prefab (their classes set the tabs up by a handler, which names none, and the decide buttons by m_text Apartment 0, "").
 			foreach (var (field, label) in new[] { ("btnDetails", "詳細"), ("btnFashionable", "オシャレ"), ("btnTraining", "育成"), ("btnGrowthBoad", "ツキノボード"), ("profileButton", "プロフィール"), ("dataview.trainingView.decideButton", "決定"), ("dataview.trainingView.maxButton", "＋"), ("dataview.trainingView.minButton", "－"), ("dataview.fashionableView.decideButton", "決定"), ("dataview.fashionableView.btnMax", "＋"), ("dataview.fashionableView.btnMin", "－") }) PrefabButtons.Add(("Prefabs/Panel/TALENT/TalentCardDetailPanelController", field, label));
@@ -53,8 +54,12 @@ namespace Player
 						else if (toggle.transform.parent.name == "sortToggles") Label(toggle, AppUtility.GetSortString(int.Parse(toggle.name)));
 						else if (toggle.transform.parent.name == "eventToggles") Label(toggle, Cache.mst.GetEventData(int.Parse(toggle.name))?.name);
 			});
-			// A board's release clip ends with AnimationReleaceEffectFinished; a board's roll out and roll in (its animator's isActive with useEffect) with AnimationRollOutFinished and AnimationRollInFinished.
+			// The board's complete reward list's rows (CompleteItemListDataView) carry CompleteItemDataView.
+			PrefabParts["CompleteItemListDataView"] = new[] { typeof(CompleteItemDataView) };
+			// A board's release clip (and a completed board's complete effects, the same view) ends with AnimationReleaceEffectFinished; a board's roll out and roll in (its animator's isActive with useEffect) with AnimationRollOutFinished and AnimationRollInFinished.
 			ClipEnd<GrowthBoardEffectView>("AnimationReleaceEffectFinished", "releace");
+			// A board completed with an awakening: the page's arousal clip (animArousal's trigger "arousal") jumps the figure off the board, changes the card and the figure into the awakened costume, lands on the board and ends with the complete rewards.
+			ClipEndIn<GrowthBoardPanelController>("animArousal", new[] { "AnimationArousalHighJumpOnBoard", "AnimationArousalChangeBgCard", "AnimationChangeArousal", "AnimationArousalLandingOnBoard", "AnimationArousalEnd" }, "arousal");
 			var rolled = new Dictionary<GrowthBoardDataView, (bool active, bool effect)>();
 			EachFrame.Add(() =>
 			{

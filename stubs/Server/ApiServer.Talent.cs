@@ -277,7 +277,31 @@ namespace Server
 			}
 			released.Add(panelId);
 			result["reward"] = new Dictionary<string, object> { { "growthboard_panel", new Dictionary<string, object> { { "growth_board_id", boardId }, { "growth_board_panel_id", panelId } } } };
+			CompleteBoard(user, id, board, released, (Dictionary<string, object>)result["reward"]);
 			return Answer(user, result, true);
+		}
+
+		/// <summary>A board's last panel released: its complete rewards (m_growth_board_complete_reward of its complete_reward_group_id) given, an item (1) held, an awakening (220) raising the card's awakening count and dressing it in the costume (target_id); sent as reward.growthboard_complete.</summary>
+		void CompleteBoard(User user, int id, Dictionary<string, JsonElement> board, SortedSet<int> released, Dictionary<string, object> reward)
+		{
+			int boardId = board["growth_board_id"].GetInt32(), group = board["complete_reward_group_id"].GetInt32();
+			if (group == 0 || MasterRows("m_growth_board_panel").Any(p => p["growth_board_id"].GetInt32() == boardId && !released.Contains(p["panel_id"].GetInt32()))) return;
+			var items = new List<object>();
+			foreach (var row in MasterRows("m_growth_board_complete_reward").Where(r => r["complete_reward_group_id"].GetInt32() == group))
+			{
+				int type = row["reward_type"].GetInt32(), target = row["target_id"].GetInt32(), num = row["num"].GetInt32();
+				if (type == 1)
+				{
+					Give(user, target, num);
+					items.Add(new Dictionary<string, object> { { "item_id", target }, { "num", num } });
+				}
+				else if (type == 220)
+				{
+					user.Card(id).awakening += num;
+					user.Card(id).costume = target;
+				}
+			}
+			reward["growthboard_complete"] = new Dictionary<string, object> { { "item", items } };
 		}
 
 		[Answers("growthBoard/Releaseboard")]
