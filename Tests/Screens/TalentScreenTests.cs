@@ -309,9 +309,7 @@ public class TalentScreenTests
 	/// <summary>Waits for the modal of that type and title; the modal.</summary>
 	static ModalController ShownModal<T>(string title) where T : ModalController
 	{
-		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is T m && m.displayed, 1200), typeof(T).Name + " did not open");
-		PlayerLoop.RunFrames(30);
-		var modal = AppMgrs.modal.currentModalCtrl.Last();
+		var modal = ApartmentScreenTests.TopModal<T>();
 		Assert.Equal(title, modal.title);
 		return modal;
 	}
