@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -439,6 +440,17 @@ public class TalentScreenTests
 			Assert.True(((Component)Field(PageManager.Instance.currentPanelCtrl, "welcomeCharaView")).gameObject.activeSelf);
 			// Home's option view, back from the talent list, lists the user's home background (m_background_item 700101).
 			Assert.Equal("白い部屋", ((Text)Field(Object.FindObjectsOfType<HomeOptionBackgroundDataView>().Single(), "txtItemName")).text);
+			// Its character (3) greets on arriving; tapped once its talk window has closed, it says one of its home voices (ms_voice 9, 12, 15) and shows its line.
+			var homeLines = new Dictionary<string, string> { { "c03_310101", "おかえり、遅かったね" }, { "c03_313101", "次のステージも任せて" }, { "c03_314101", "やっと来たね" } };
+			var talk = (TalkWindowView)Field(Field(PageManager.Instance.currentPanelCtrl, "welcomeCharaView"), "talkWindowView");
+			Assert.True(PlayerLoop.RunUntil(() => !talk.IsEnable, 1200));
+			Assert.Contains(CriAtomSource.Started, p => homeLines.ContainsKey(p.cueName));
+			int greeted = CriAtomSource.Started.Count;
+			Player.Host.Tap((Component)Field(PageManager.Instance.currentPanelCtrl, "charaButton"));
+			PlayerLoop.RunFrames(10);
+			var said = CriAtomSource.Started.Skip(greeted).Single();
+			Assert.Equal("c03_voice_031", said.cueSheet);
+			Assert.True(PlayerLoop.RunUntil(() => ((Text)Field(talk, "messageText")).text.Replace("\n", "") == homeLines[said.cueName], 600));
 			// The welcome card's character (3) speaks the option's sound tab's voice preview: its voice of type 5201 (ms_voice 6).
 			RunningGame.Open("OPTION");
 			Player.Host.Tap(RunningGame.Buttons(PageManager.Instance.currentPanelCtrl)["サウンド"]);

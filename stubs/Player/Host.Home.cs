@@ -1,6 +1,6 @@
 // The host's parts of the home. The home's page (HomeTopPanelController) is saved hidden (shown as
 // it is instantiated, once home/top has answered: its banner loop makes its items as it starts, from
-// the banners of that answer). Its banner list: its loop
+// the banners of that answer); its welcome characters' talk windows hidden until they speak (TalkWindowView.Play shows them). Its banner list: its loop
 // (BannerInfinateLoop with its InfiniteScroll) is the content of the page's scroll view (a
 // UniScrollRect: the loop takes it as its parent and frees its movement) and holds the centring
 // (CenterOnChild, the panel's bannerCenterOn, which the home turns every 120 frames), with a banner
@@ -39,6 +39,7 @@ namespace Player
 				var infinite = loop.GetComponent<InfiniteScroll>();
 				infinite.direction = InfiniteScroll.Direction.Horizontal;
 				infinite.itemBase = (RectTransform)item.transform;
+				foreach (string view in new[] { "welcomeCharaView", "welcomeCharaView2" }) ((Component)Field(panel, view + ".talkWindowView")).gameObject.SetActive(false);
 			});
 		}
 
