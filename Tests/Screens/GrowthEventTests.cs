@@ -60,6 +60,11 @@ public class GrowthEventTests
 			CloseModal<DramaResultModalController>("decideButton");
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<AdventureViewer>() == null && Page() == "EVENT_TOP" && !Syrobex.PageManager.IsProcess(), 600), Page());
 			Assert.Contains(60110, server.FindUser(LoginManager.GetUuid()).storiesRead);
+			// The card's welcome background, listed in 機能開放 on the first visit, is among the home option's backgrounds.
+			var home = RunningGame.Open("HOME_TOP");
+			PlayerLoop.RunFrames(60);
+			TapLater(Field<ButtonComponent>(home, "optionButton"));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<HomeOptionBackgroundDataView>().Any(v => Field<UnityEngine.UI.Text>(v, "txtItemName").text == "夏の教室"), 600), "the background was not listed");
 		});
 	}
 
@@ -111,6 +116,8 @@ public class GrowthEventTests
 		RunningGame.TapEventInList(6);
 		CloseModal<EventGrowthGetCardModal>("decideButton");
 		CloseModal<EventRewardGetModalController>("cancelButton");
+		// 機能開放: what the card releases, its welcome background.
+		Assert.Equal(new[] { "夏の教室" }, TalentScreenTests.RewardNames(TalentScreenTests.ShownModal<GetItemListModalController>("機能開放")));
 		CloseModal<GetItemListModalController>("cancelButton");
 		CloseModal<EventTutrialModalController>("cancelButton");
 		return Object.FindObjectOfType<EventGrowthTopView>();

@@ -307,7 +307,7 @@ public class TalentScreenTests
 	}
 
 	/// <summary>Waits for the modal of that type and title; the modal.</summary>
-	static ModalController ShownModal<T>(string title) where T : ModalController
+	internal static ModalController ShownModal<T>(string title) where T : ModalController
 	{
 		var modal = ApartmentScreenTests.TopModal<T>();
 		Assert.Equal(title, modal.title);
@@ -315,7 +315,7 @@ public class TalentScreenTests
 	}
 
 	/// <summary>The reward rows' names a modal lists.</summary>
-	static string[] RewardNames(ModalController modal)
+	internal static string[] RewardNames(ModalController modal)
 	{
 		return modal.GetComponentsInChildren<Text>().Where(t => t.name == "txtItemName").Select(t => t.text).ToArray();
 	}

@@ -155,7 +155,7 @@ namespace Server
 			return raised;
 		}
 
-		/// <summary>Gives an item to the user: a card joins its cards (a card held: its luck raised), jewels (item types 1-3) its stone, a look-in item its communication items, an event's gasha item (m_event_box) its event items, a growth item (m_growth_item) its growth items, a title (m_user_title) its titles, an avatar part (m_avatar_item) its avatar parts, a studio item (m_furniture) its furniture, anything else its consumables. True when it is a card not held before.</summary>
+		/// <summary>Gives an item to the user: a card joins its cards (a card held: its luck raised), jewels (item types 1-3) its stone, a look-in item its communication items, an event's gasha item (m_event_box) its event items, a growth item (m_growth_item) its growth items, a title (m_user_title) its titles, an avatar part (m_avatar_item) its avatar parts, a home background (m_background_item) its backgrounds, a studio item (m_furniture) its furniture, anything else its consumables. True when it is a card not held before.</summary>
 		bool Give(User user, int itemId, int num, string why)
 		{
 			if (MasterRows("m_card").Any(c => c["item_id"].GetInt32() == itemId))
@@ -175,6 +175,7 @@ namespace Server
 			else if (GrowthItem(itemId) != null) user.growthItems[itemId] = user.growthItems.GetValueOrDefault(itemId) + num;
 			else if (MasterRows("m_user_title").Exists(r => r["item_id"].GetInt32() == itemId)) { GiveNewUserHoldings(user); if (!user.titles.Contains(itemId)) user.titles.Add(itemId); }
 			else if (AvatarItem(itemId) != null) { GiveNewUserHoldings(user); if (!user.avatarItems.Contains(itemId)) user.avatarItems.Add(itemId); }
+			else if (MasterRows("m_background_item").Exists(r => r["item_id"].GetInt32() == itemId)) { GiveNewUserHoldings(user); if (!user.backgrounds.Contains(itemId)) user.backgrounds.Add(itemId); }
 			else if (MasterRows("m_furniture").Exists(r => r["item_id"].GetInt32() == itemId)) Studio(user).furniture[itemId] = user.furniture.GetValueOrDefault(itemId) + num;
 			else user.consumableItems[itemId] = Held(user, itemId) + num;
 			return false;

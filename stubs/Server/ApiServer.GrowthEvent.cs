@@ -3,8 +3,9 @@
 // rewards m_event_growth_mission_reward).
 // event/003/top sends the user's progress in the event (event_growth_data: the stage reached, each
 //   stage's missions with their values and whether cleared) and the event items. The first top of
-//   an event gives the user its stage reward: the event's card (m_event_growth card_item_id), sent
-//   under reward.event_growth_stage, and the user starts on stage 1.
+//   an event gives the user its stage reward: the event's card (m_event_growth card_item_id) and what
+//   the card releases (its m_card background_item_id, a home background), sent under
+//   reward.event_growth_stage, and the user starts on stage 1.
 // event/003/live/start (stage_no) plays a live on a stage the user has reached, as live/start does
 //   (AP, unit, token); another stage is refused.
 // event/003/live/result counts the play as live/result does, then the stage's missions: record_type
@@ -52,8 +53,12 @@ namespace Server
 			{
 				user.growth[eventId] = new Growth();
 				int card = growthRow["card_item_id"].GetInt32();
-				Give(user, card, 1);
-				var got = new List<object> { new Dictionary<string, object> { { "item_id", card }, { "item_type", ItemType(card) }, { "num", 1 } } };
+				var got = new List<object>();
+				foreach (int id in new[] { card, MasterRows("m_card").First(r => r["item_id"].GetInt32() == card)["background_item_id"].GetInt32() }.Where(id => id != 0))
+				{
+					Give(user, id, 1);
+					got.Add(new Dictionary<string, object> { { "item_id", id }, { "item_type", ItemType(id) }, { "num", 1 } });
+				}
 				result["reward"] = new Dictionary<string, object> { { "event_growth_stage", new object[] { new Dictionary<string, object> { { "item", got } } } } };
 			}
 			result["event_user_data"] = EventUserData(user, eventId);
