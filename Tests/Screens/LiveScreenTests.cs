@@ -186,6 +186,8 @@ public class LiveScreenTests
 			// Then the cards' exp, and the live item event's macarons that the three notes held (m_live event_token_item_num 3), collected
 			// times grade A's 2 (m_define mul_macaron_by_grade): shown, and kept by the server with the new user's 10.
 			Assert.True(TapNextUntil(() => Object.FindObjectOfType<EventItemGetModalController>() is EventItemGetModalController m && m.displayed));
+			// The cards' exp: m_live card_exp 30, raised by the centre card's centre skill (Lv.1: +10 %).
+			Assert.Equal("33", ResultText("getCardResourceView", "txtGetExp").text);
 			var macarons = Object.FindObjectOfType<EventItemGetModalController>();
 			Assert.Equal((AppTextData.GetText("Common", 1006, 6), AppTextData.GetText("Common", 1006, 16)), (RunningGame.Field<Text>(macarons, "txtGetEventItemNum").text, RunningGame.Field<Text>(macarons, "txtTotalEventItemNum").text));
 			Assert.Equal(16, user.eventItems[810003]);

@@ -96,16 +96,20 @@ namespace Player
 				}
 			}
 			PrefabArrays.Add(("Prefabs/Apartment/Parts/RoomSimpleMapView", "bgSprits", 3));
-			// The room map modal's close in its one-button row, its decide (with its label), cancel, retry and removal check in its three-button row (the mode shows one row), its message in its window.
+			// The room map modal's close in its one-button row, its decide (its label txtDecideBtn on it, its own text blank), cancel, retry and removal check in its three-button row (the mode shows one row), its message in its window.
 			const string simpleMap = "Prefabs/Modal/Apartment/RoomSimpleMapModal";
 			Inside<RoomSimpleMapModalController>(simpleMap, "oneButton", "closeButton");
-			Inside<RoomSimpleMapModalController>(simpleMap, "threeButton", "decideButton", "txtDecideBtn", "cancelButton", "retryButton", "confilmRemoveButton");
+			Inside<RoomSimpleMapModalController>(simpleMap, "threeButton", "decideButton", "cancelButton", "retryButton", "confilmRemoveButton");
+			Inside<RoomSimpleMapModalController>(simpleMap, "decideButton", "txtDecideBtn");
+			PrefabButtons.Add((simpleMap, "decideButton", ""));
 			Inside<RoomSimpleMapModalController>(simpleMap, "gmoWindow", "messageText");
 			// The character picker's ribbon text sits in its ribbon, shown and hidden with it.
 			var icon = Resources.Load<GameObject>("Prefabs/Apartment/Parts/ApartmentSettingCharaIconView").GetComponent<ApartmentSettingCharaIconView>();
 			((Component)Field(icon, "txtRibbon")).transform.SetParent(((Component)Field(icon, "imgRibbon")).transform, false);
 			// The auto-assign filter's team buttons are work logos.
 			PrefabParts["TeamLogoButton"] = new[] { typeof(WorkLogoView) };
+			// The room settings' talk window, which SetMessage shows, starts hidden.
+			HiddenParts["Prefabs/Panel/APARTMENT/ApartmentSettingRoomPanelController"] = "gmoWindow";
 			// The room settings' own Animator: each of its transitions (triggers Reform, AutoAssign, SelectRemove, Cancel) ends with a clip event that calls ChangePlayAnimationState, which frees the page's buttons again.
 			var roomSettingAnimator = FieldOf(typeof(ApartmentSettingRoomPanelController), "topAnimator");
 			EachFrame.Add(() =>

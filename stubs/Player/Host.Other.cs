@@ -191,6 +191,7 @@ namespace Player
 			foreach (var (field, label) in new[] { ("btnLiveTab", "ライブ"), ("btnSoundTab", "サウンド"), ("btnGeneralTab", "一般") }) PrefabButtons.Add((OptionPage, field, label));
 			// The sound tab's buttons read their DisplayNames (BGM 再生ボタン ...), as the live tab's.
 			foreach (var (field, label) in new[] { ("btnPlayBgm", "BGM 再生"), ("btnPlaySe", "SE 再生"), ("btnPlayVoice", "voice 再生"), ("btnReset", "デフォルトに戻す") }) PrefabButtons.Add((OptionPage, "soundOptionView." + field, label));
+			PrefabButtons.Add((OptionPage, "generalOptionView.btnReset", "デフォルトに戻す"));
 			foreach (var (prefab, view, spec) in LiveOptionViews)
 			{
 				// LiveOptionView's spec toggles, which it looks up by name, its note SE types' toggles and its buttons' labels.

@@ -16,7 +16,7 @@
 // live/result (the token, score, combo, perfect ... ) counts the play: the live's grade from its
 //   m_live grade borders (SSS, SS, S, A, B; below: C, as the game grades a play), the player's exp
 //   (m_live player_exp times the spot's player_exp_percent) to the user, whose rank becomes the highest of m_user_rank whose
-//   exp_from it reached, the cards' exp (card_exp times card_exp_percent) to each card of the unit,
+//   exp_from it reached, the cards' exp (card_exp times card_exp_percent, raised by the centre skill's exp rate) to each card of the unit,
 //   the live's best score and combo, a play and a clear; it answers the grade, the exp given, the
 //   live's record (live_data), no items, with user_data (user_param exp and rank, user_card
 //   card_exp). A token that is not the one live/start gave is refused; a token is used once.
@@ -178,6 +178,10 @@ namespace Server
 			int score = Number(action, "score"), combo = Number(action, "combo");
 			int playerExp = live["player_exp"].GetInt32() * (spot != null ? spot["player_exp_percent"].GetInt32() : 100) / 100;
 			int cardExp = live["card_exp"].GetInt32() * (spot != null ? spot["card_exp_percent"].GetInt32() : 100) / 100;
+			// The unit's centre skill (the centre-left card's, position 3, as the unit select shows it first): an exp rate (effect_type 11) at the card's skill level raises the cards' exp.
+			int centre = user.unitCards[play.unitId][3];
+			var centreSkill = MasterRows("m_card_skill").FirstOrDefault(r => r["card_skill_id"].GetInt32() == CardRow(centre)["center_skill_id"].GetInt32() && r["skill_level"].GetInt32() == user.Card(centre).centerSkill);
+			if (centreSkill != null && centreSkill["effect_type"].GetInt32() == 11) cardExp += cardExp * centreSkill["effect_value_1"].GetInt32() / 100;
 			user.exp += playerExp;
 			foreach (var rank in MasterRows("m_user_rank"))
 				if (rank["exp_from"].GetInt32() <= user.exp) user.rank = Math.Max(user.rank, rank["rank"].GetInt32());

@@ -208,6 +208,8 @@ namespace Server
 		{
 			{ "live/start.html", "<div>ライブページで曲を選び、スタートを押します。</div>" },
 			{ "profile/name.html", "<div>プロフィールの名前の横のボタンから変えられます。</div>" },
+			{ "101/autoplay.html", "<div>オートプレイをオンにすると、ライブが自動で進みます。</div><div>オートプレイには自動プレイ用ツキノを使います。</div>" },
+			{ "101/meltanialand_autoplay.html", "<div>オートプレイをオンにすると、メルタニアランドのランが自動で進みます。</div><div>オートプレイには自動プレイ用ツキノを使います。</div>" },
 		};
 
 		/// <summary>The purchase notices the server holds (the shop's and gasha's 特定商取引法 and 資金決済法 pages: HTML body).</summary>
