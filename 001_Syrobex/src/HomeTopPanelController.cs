@@ -1491,11 +1491,11 @@ public class HomeTopPanelController : PanelController, ITutorial
         string title = AppTextData.GetText(AppTextData.Flag.Meltanialand, 4006);
         ModalMonoManager.OpenMessageModal(title, text,
                                             BTN_TYPE.CLOSE,
+                                            null,
                                             new BtnOption("閉じる", 1, () =>
                                             {
                                                 CheckEventDialog();
                                             }),
-                                            null,
                                             TextAnchor.MiddleCenter);
     }
 
