@@ -24,7 +24,8 @@ using Q = OtoJudge.QUALITY;
 /// the last tap ends the result (live/salvage) and leads back to the song select,
 /// whose missions (live/mission/getAchived) show them cleared, whose ranking (live/ranking/list) shows the player first with its best score, and its row, tapped,
 /// the unit's cards of that play (live/ranking/showUserData). Four more plays spend the AP (before the first, the final confirmation's
-/// option modal: its はい keeps a faster notes speed, which that play's markers come at, its いいえ the saved timing); play then asks to recover it:
+/// option modal: its はい keeps a faster notes speed, which that play's markers come at, its いいえ the saved timing; the second's S unlocks
+/// the auto play, which the third turns on: it spends an auto-play ticket and plays itself to its result); play then asks to recover it:
 /// いいえ leaves play working, はい recovers it with jewels (the header refreshed) and play starts the live.
 /// </summary>
 [Collection("PlayerLoop")]
@@ -247,12 +248,22 @@ public class LiveScreenTests
 				if (i == 4) break;
 				if (i == 0) OptionsInTheModal();
 				PlayerLoop.RunFrames(30);
+				// After the second play's S (its three notes tapped on time), the third's auto play, tapped on, shows the new user's 3 tickets (m_item 901);
+				// live/start spends one and the play plays its notes itself; the fourth shows 2 held and turns it off.
+				var tickets = RunningGame.Field<Text>(Syrobex.PageManager.Instance.currentPanelCtrl, "txtAutoPlayTicketNum");
+				if (i >= 2)
+				{
+					RunningGame.TapLabel(Syrobex.PageManager.Instance.currentPanelCtrl, "オートプレイ");
+					Assert.Equal((i == 2 ? "3" : "2", i == 2), (tickets.text, MusicOptionData.isAutoPlayMode));
+				}
 				Tap("playButton");
 				var next = new RhythmStage();
+				if (i == 1) foreach (var (lane, note) in new[] { (2, 144000), (3, 168000), (2, 192000) }) next.Tap(lane, note - 400);
 				Assert.True(next.PlayToResult());
+				if (i == 2) Assert.Equal((3, 3, true, 2), (next.Judged.Count(j => j.grade == Q.GREAT), OtoGameLauncher.Instance.StageResult.NumMaxCombo, OtoGameLauncher.Instance.StageResult.isAutoPlayMode, user.consumableItems[901]));
 				// The notes speed kept by the modal's はい (step 21: marker speed 2.5, the default 1.5): a marker comes in 4 beats (96000 samples), not 6, before its note.
 				if (i == 0) Assert.InRange(next.Shown[192000] - (192000 - 96000), 0, 880);
-				Assert.True(TapNextUntil(() => Page() == "LIVE_MUSIC_SELECT"), Page());
+				while (Page() != "LIVE_MUSIC_SELECT") Assert.True(TapNextUntil(() => Page() == "LIVE_MUSIC_SELECT" || ClosedModalOfResult()), Page());
 			}
 			Assert.InRange(user.ap, 0, 9);
 			foreach (string answer in new[] { "いいえ", "はい" })
@@ -316,6 +327,16 @@ public class LiveScreenTests
 			if (Page() == "LIVE_RESULT") Tap("btnNext");
 		}
 		return false;
+	}
+
+	/// <summary>Closes the result's modal shown (the missions newly cleared by its 閉じる once their stamps played, the macarons by its cancel), as a player does; false when none is shown.</summary>
+	static bool ClosedModalOfResult()
+	{
+		var modal = AppMgrs.modal.currentModalCtrl.LastOrDefault();
+		if (!(modal is MissionModalController || modal is EventItemGetModalController) || !modal.displayed) return false;
+		PlayerLoop.RunFrames(modal is MissionModalController ? 240 : 30);
+		Player.Host.Tap(modal is MissionModalController ? RunningGame.Buttons(modal)["閉じる"] : RunningGame.Field<ButtonComponent>(modal, "cancelButton"));
+		return PlayerLoop.RunUntil(() => modal == null || !modal.displayed, 600);
 	}
 
 	/// <summary>A text of the result page's view (its parent's name), null while the page is not open.</summary>

@@ -121,6 +121,8 @@ namespace Player
 				start.GetComponent<ButtonComponent>().txtName.text = "開始";
 				start.AddComponent<Button>().onClick.AddPersistentListener(tuning, nameof(OtoTimingCheckModal.OnPushStart));
 			});
+			// The final confirmation's auto play, labelled by its DisplayName.
+			PrefabButtons.Add(("Prefabs/Panel/LIVE/LiveUnitSelectPanelController", "autoPlayButton", "オートプレイ"));
 			// The spot select's refresh, labelled by its DisplayName.
 			PrefabButtons.Add(("Prefabs/Panel/LIVE/LiveSpotSelectPanelController", "refreshButton", "リフレッシュ"));
 			// Its drop list (labelled ドロップ一覧), whose rows (Prefabs/Live/Parts/SpotRewardView) hold SpotRewardDataView.

@@ -12,7 +12,8 @@
 //   bonus groups, with user_data (the AP left, and ap_update_time: AP comes back a point each 90 s,
 //   the client's default interval, up to ap_max; every answer that spends AP sends it so: SpendAp, without
 //   which the client counts the AP full). A live the user cannot play, or a unit without both centre
-//   seats, is refused.
+//   seats, is refused. With auto_play it spends auto-play tickets (m_item 901), one a consume_times
+//   (short: refused, AUTO_PLAY_TICKET_SHORTAGE, nothing spent).
 // live/result (the token, score, combo, perfect ... ) counts the play: the live's grade from its
 //   m_live grade borders (SSS, SS, S, A, B; below: C, as the game grades a play), the player's exp
 //   (m_live player_exp times the spot's player_exp_percent) to the user, whose rank becomes the highest of m_user_rank whose
@@ -58,6 +59,9 @@ namespace Server
 		public readonly List<int> NewUserLives = new List<int>();
 		/// <summary>The cards a new user holds placed in its main unit besides NewUserCard: position no (1-6) to card id.</summary>
 		public readonly Dictionary<int, int> NewUserUnitCards = new Dictionary<int, int>();
+
+		/// <summary>The auto-play ticket (自動プレイ用ツキノ), which a start with auto_play spends.</summary>
+		const int AutoPlayTicket = 901;
 
 		/// <summary>The seconds a point of AP takes to come back (the client's default interval, as user_param sends none).</summary>
 		const int ApRecoverSeconds = 90;
@@ -150,9 +154,11 @@ namespace Server
 			if (live == null || !user.lives.Contains(liveId)) return Error(STATUS_ERROR, "LIVE_NOT_PLAYABLE", "108802");
 			if (!user.unitCards.TryGetValue(unitId, out var placed) || !placed.ContainsKey(3) || !placed.ContainsKey(4))
 				return Error(STATUS_ERROR, "LIVE_UNIT_CENTER_NOT_SET", "108937");
-			int cost = live["consume_ap"].GetInt32() * Math.Max(Number(action, "consume_times"), 1);
+			int times = Math.Max(Number(action, "consume_times"), 1), cost = live["consume_ap"].GetInt32() * times, tickets = AutoPlay(action) ? times : 0;
 			RecoverAp(user);
 			if (user.ap < cost) return Error(STATUS_ERROR, "USER_AP_SHORTAGE", "1");
+			if (Held(user, AutoPlayTicket) < tickets) return Error(STATUS_ERROR, "AUTO_PLAY_TICKET_SHORTAGE", "1");
+			if (tickets > 0) Spend(user, AutoPlayTicket, tickets, "オートプレイ");
 			if (user.ap >= user.apMax) user.apUpdated = DateTime.Now;
 			user.ap -= cost;
 			user.play = new LivePlay { token = Guid.NewGuid().ToString("N"), liveId = liveId, unitId = unitId, spotId = Number(action, "spot_id") };
@@ -276,6 +282,9 @@ namespace Server
 
 		/// <summary>The users that played the live, by their best score on it.</summary>
 		List<User> RankedOn(int liveId) => users.Values.Where(u => u.liveRecords.ContainsKey(liveId)).OrderByDescending(u => u.liveRecords[liveId].maxScore).ToList();
+
+		/// <summary>Whether a start asks for auto play (auto_play true).</summary>
+		static bool AutoPlay(JsonElement action) => action.TryGetProperty("auto_play", out JsonElement auto) && auto.ValueKind == JsonValueKind.True;
 
 		/// <summary>The AP come back since it was spent: a point each ApRecoverSeconds up to ap_max (the time of the last point kept).</summary>
 		static void RecoverAp(User user)

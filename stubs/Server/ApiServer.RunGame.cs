@@ -18,7 +18,8 @@
 //   fortune teller's top shows it) and no story released.
 // live/start with park_atraction_id (live_id, unit_id) spends a land ticket and answers a play
 //   token with user_data (the tickets left); a song the user cannot play in the park, a unit that
-//   is not the user's park unit or lacks a centre seat, or no ticket: refused, nothing spent.
+//   is not the user's park unit or lacks a centre seat, or no ticket: refused, nothing spent. With
+//   auto_play it spends an auto-play ticket too (none: refused, AUTO_PLAY_TICKET_SHORTAGE).
 // live/result with park_atraction_id (the token, score, combo, counts; the client sends its guarded
 //   counts as text) counts the play: the grade by the live's m_live borders (S, A, B; below: C, as
 //   the run game's result knows no D), the score as sent (score_base) and the unit's bonus on it (score_add: the
@@ -160,6 +161,8 @@ namespace Server
 				if (!user.parkUnits.TryGetValue(unitId, out var placed) || !placed.ContainsKey(3) || !placed.ContainsKey(4))
 					return Error(STATUS_ERROR, "LIVE_UNIT_CENTER_NOT_SET", "108937");
 				if (user.consumableItems.GetValueOrDefault(LandTicket) < 1) return Error(STATUS_ERROR, "ITEM_SHORTAGE", "1");
+				if (AutoPlay(action) && Held(user, AutoPlayTicket) < 1) return Error(STATUS_ERROR, "AUTO_PLAY_TICKET_SHORTAGE", "1");
+				if (AutoPlay(action)) Spend(user, AutoPlayTicket, 1, "オートプレイ");
 				user.consumableItems[LandTicket]--;
 				user.parkPlay = new ParkPlay { token = Guid.NewGuid().ToString("N"), liveId = liveId, unitId = unitId };
 				result["token"] = user.parkPlay.token;

@@ -639,7 +639,7 @@ namespace Server
 			{ "ROOM_INVALID", "部屋が正しくありません。" }, { "INTERIOR_INVALID", "この内装は使えません。" }, { "DECK_NOT_FOUND", "セットが見つかりません。" }, { "CATEGORY_INVALID", "カテゴリーが正しくありません。" }, { "WISH_NOT_FOUND", "おねだりが見つかりません。" }, { "WISH_COUNT_OVER", "おねだりできる回数の上限に達しています。" },
 			{ "UNIT_NOT_FOUND", "ユニットが見つかりません。" }, { "CARD_NOT_FOUND", "カードが見つかりません。" }, { "CARD_LEVEL_MAX", "これ以上レベルを上げられません。" }, { "CARD_LUCK_UP_FAILURE", "これ以上運気を上げられません。" }, { "CARD_COSTUME_INVALID", "この衣装には着替えられません。" },
 			{ "GROWTH_BOARD_NOT_FOUND", "成長ボードが見つかりません。" }, { "GROWTH_BOARD_CANNOT_RELEASE", "このパネルは解放できません。" },
-			{ "SPOT_NOT_FOUND", "スポットが見つかりません。" },
+			{ "SPOT_NOT_FOUND", "スポットが見つかりません。" }, { "AUTO_PLAY_TICKET_SHORTAGE", "オートプレイチケットが足りません。" },
 			{ "STUDIO_SET_NOT_FOUND", "スタジオのセットが見つかりません。" }, { "STUDIO_BACKGROUND_NOT_HELD", "この背景は持っていません。" }, { "STUDIO_ITEM_SHORTAGE", "家具が足りません。" }, { "STUDIO_LAYOUT_INVALID", "置けない場所に家具があります。" }, { "STUDIO_CHARA_INVALID", "キャラクターの配置が正しくありません。" },
 			{ "LIKE_ALREADY_SENT", "今日はもういいね！しています。" },
 			{ "API_NOT_FOUND", "この操作は受け付けられません。" },
