@@ -279,13 +279,15 @@ public class TalentScreenTests
 			LiveScreenTests.TapModal<CompleteItemListModalController>("閉じる");
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 300));
 
-			// A board whose reward is an awakening (board 8 of 1020101): the arousal plays to コンプリート報酬 (覚醒); the card's detail shows it awakened, in its awakened costume.
+			// A board whose reward is an awakening (board 8 of 1020101): the arousal plays to コンプリート報酬 (覚醒), then the page's back leaves it; the card's detail shows it awakened, in its awakened costume.
 			RunningGame.Open("TALENT_TOP");
 			CompleteBoard(1020101, 31);
 			Assert.Equal(new[] { "覚醒" }, RewardNames(ShownModal<GetItemListModalController>("コンプリート報酬")));
 			LiveScreenTests.TapModal<GetItemListModalController>("閉じる");
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 300));
-			RunningGame.Open("TALENT_TOP");
+			PlayerLoop.RunFrames(30);
+			RunningGame.TapLater(RunningGame.Field<ButtonComponent>(AppSceneManager.CurrentScene<AppScene>().headerCtrl, "backButton"));
+			WaitForPage("TALENT_TOP");
 			OpenCardDetail(1020101);
 			Assert.True(Costume(1).buttonComponent.State);
 			Assert.Equal((1, 202), (user.cardStates[1020101].awakening, user.cardStates[1020101].costume));

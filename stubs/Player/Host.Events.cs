@@ -96,17 +96,30 @@ namespace Player
 		/// <summary>As above, for the animator in the view's field of that name.</summary>
 		static void ClipEndIn<T>(string animatorField, string[] clipEvents, params string[] triggers) where T : Component
 		{
-			var methods = clipEvents.Select(e => typeof(T).GetMethod(e, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)).ToArray();
+			ClipEndIn<T>(animatorField, clipEvents.Select(e => (e, 0)).ToArray(), triggers);
+		}
+
+		/// <summary>As above, for a clip whose events lie frames apart: each event at its frame after the trigger is taken.</summary>
+		static void ClipEndIn<T>(string animatorField, (string clipEvent, int frame)[] clipEvents, params string[] triggers) where T : Component
+		{
+			var methods = clipEvents.Select(e => (method: typeof(T).GetMethod(e.clipEvent, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), e.frame)).ToArray();
+			int last = clipEvents.Max(e => e.frame);
 			var field = FieldOf(typeof(T), animatorField);
+			var playing = new System.Collections.Generic.Dictionary<T, int>();
 			EachFrame.Add(() =>
 			{
 				foreach (var view in Object.FindObjectsOfType<T>())
 				{
 					var animator = (Animator)field.GetValue(view);
 					string trigger = animator == null ? null : triggers.FirstOrDefault(animator.GetBool);
-					if (trigger == null) continue;
-					animator.SetBool(trigger, false);
-					foreach (var method in methods) method.Invoke(view, null);
+					if (trigger != null)
+					{
+						animator.SetBool(trigger, false);
+						playing[view] = 0;
+					}
+					if (!playing.TryGetValue(view, out int frame)) continue;
+					foreach (var (method, at) in methods) if (at == frame) method.Invoke(view, null);
+					if (frame == last) playing.Remove(view); else playing[view] = frame + 1;
 				}
 			});
 		}

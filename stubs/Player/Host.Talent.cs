@@ -58,8 +58,8 @@ namespace Player
 			PrefabParts["CompleteItemListDataView"] = new[] { typeof(CompleteItemDataView) };
 			// A board's release clip (and a completed board's complete effects, the same view) ends with AnimationReleaceEffectFinished; a board's roll out and roll in (its animator's isActive with useEffect) with AnimationRollOutFinished and AnimationRollInFinished.
 			ClipEnd<GrowthBoardEffectView>("AnimationReleaceEffectFinished", "releace");
-			// A board completed with an awakening: the page's arousal clip (animArousal's trigger "arousal") jumps the figure off the board, changes the card and the figure into the awakened costume, lands on the board and ends with the complete rewards.
-			ClipEndIn<GrowthBoardPanelController>("animArousal", new[] { "AnimationArousalHighJumpOnBoard", "AnimationArousalChangeBgCard", "AnimationChangeArousal", "AnimationArousalLandingOnBoard", "AnimationArousalEnd" }, "arousal");
+			// A board completed with an awakening: the page's arousal clip (animArousal's trigger "arousal") jumps the figure off the board and slides the card to the middle (20 frames, moveCardTakeFlame), where it floats for a bob (20 frames), changes the card and the figure into the awakened costume and slides the card back (20 frames: the page takes taps again), lands on the board and ends with the complete rewards.
+			ClipEndIn<GrowthBoardPanelController>("animArousal", new[] { ("AnimationArousalHighJumpOnBoard", 0), ("AnimationCardMoveStart", 0), ("AnimationArousalChangeBgCard", 40), ("AnimationChangeArousal", 40), ("AnimationCardMoveEnd", 40), ("AnimationArousalLandingOnBoard", 60), ("AnimationArousalEnd", 60) }, "arousal");
 			var rolled = new Dictionary<GrowthBoardDataView, (bool active, bool effect)>();
 			EachFrame.Add(() =>
 			{
