@@ -137,12 +137,7 @@ public class EventScreenTests
 					Assert.True(PlayerLoop.RunUntil(() => got == null, 300), "the medal got did not close");
 				}
 				Assert.Equal((lap + 1, 0), (user.sugoroku[2].lap, user.sugoroku[2].cell));
-				Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("txtGoalNum") == lap.ToString(), 600), "the goal was not shown");
-				PlayerLoop.RunFrames(30);
-				TapLater(Field<ButtonComponent>(Object.FindObjectOfType<SugorokuPanelEffectController>(), "btnTapscreen"));
-				// Lap 3 releases the event's second story (m_event_story 20102): the board plays it, its title card and its line tapped through, then the result.
-				if (lap == 2) ReadTheReleasedStory(server);
-				Assert.True(PlayerLoop.RunUntil(() => Field<GameObject>(panel, "gmoDice").activeSelf && Field<HeaderController>(panel, "header").gameObject.activeSelf, 600), "the board did not start its next lap");
+				PassTheGoal(server, panel, lap);
 				Assert.Equal((lap + 1).ToString(), RunningGame.TextOf("lapCountText"));
 			}
 			// Every story released: the board says so and keeps its buttons, after a relaunch too.
@@ -152,6 +147,16 @@ public class EventScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("dramaReleaseText") == "全話解放済", 300));
 			Assert.True(Field<ButtonComponent>(panel, "diceButton").gameObject.activeInHierarchy && Field<ButtonComponent>(panel, "dramaButton").gameObject.activeInHierarchy);
 		});
+	}
+
+	/// <summary>The board's goal of that lap shown, its effect's tap screen tapped (lap 3 releases the event's second story, m_event_story 20102, read through); the board starts the next lap and gives back the header and the dice.</summary>
+	static void PassTheGoal(Server.ApiServer server, PanelController panel, int lap)
+	{
+		Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("txtGoalNum") == lap.ToString(), 600), "the goal was not shown");
+		PlayerLoop.RunFrames(30);
+		TapLater(Field<ButtonComponent>(Object.FindObjectOfType<SugorokuPanelEffectController>(), "btnTapscreen"));
+		if (lap == 2) ReadTheReleasedStory(server);
+		Assert.True(PlayerLoop.RunUntil(() => Field<GameObject>(panel, "gmoDice").activeSelf && Field<HeaderController>(panel, "header").gameObject.activeSelf, 600), "the board did not start its next lap");
 	}
 
 	/// <summary>The story the board plays after a goal (20102): its title card tapped away, its line tapped through, its result's decide tapped; the server keeps it read.</summary>
@@ -223,19 +228,22 @@ public class EventScreenTests
 		});
 	}
 
-	/// <summary>From SUGOROKU_TOP, the dice (the live button hidden while it shows) until the piece stands on a song's cell (a treasure cell holds none: its medal got is closed; the live button shown), the song's info opened and closed, its live played (no note tapped) from the final confirmation to the result, whose next button (taps counted 0.7 s apart) leads through the play, the exp and the points got (EventCollectResultGetModal, closed) back to the board.</summary>
+	/// <summary>From SUGOROKU_TOP, the dice once it shows (the live button hidden while it shows) until the piece stands on a song's cell (a treasure cell holds none: its medal got is closed; a goal holds none: passed; the live button shown), the song's info opened and closed, its live played (no note tapped) from the final confirmation to the result, whose next button (taps counted 0.7 s apart) leads through the play, the exp and the points got (EventCollectResultGetModal, closed) back to the board.</summary>
 	static Server.ApiServer.Sugoroku PlaySugorokuLive(Server.ApiServer server)
 	{
 		var panel = RunningGame.Open("SUGOROKU_TOP");
 		var place = server.FindUser(LoginManager.GetUuid()).sugoroku[2];
-		for (int throws = 1; place.status != "live" && throws <= 4; throws++)
+		for (int throws = 1; place.status != "live" && throws <= 10; throws++)
 		{
+			int lap = place.lap;
+			Assert.True(PlayerLoop.RunUntil(() => Field<GameObject>(panel, "gmoDice").activeInHierarchy, 600), "the dice did not show");
 			PlayerLoop.RunFrames(120);
 			Assert.False(Field<ButtonComponent>(panel, "liveButton").gameObject.activeInHierarchy || Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPageCtrl, "liveButton").gameObject.activeInHierarchy, "the live button shows with the dice");
 			Player.Host.Tap(Field<ButtonComponent>(panel, "diceButton"));
 			Assert.True(PlayerLoop.RunUntil(() => server.Received.Count(c => c == "event/002/dice") == throws, 600), "the dice was not thrown");
 			PlayerLoop.RunFrames(600);
-			if (Object.FindObjectOfType<GetItemListModalController>() is GetItemListModalController got && got.displayed) TapLater(Field<ButtonComponent>(got, "cancelButton"));   // a treasure's medal shown
+			if (place.lap != lap) PassTheGoal(server, panel, lap);
+			else if (Object.FindObjectOfType<GetItemListModalController>() is GetItemListModalController got && got.displayed) TapLater(Field<ButtonComponent>(got, "cancelButton"));   // a treasure's medal shown
 		}
 		Assert.Equal(("live", 1001), (place.status, place.liveId));
 
