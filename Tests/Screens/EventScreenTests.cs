@@ -107,37 +107,32 @@ public class EventScreenTests
 		RunningGame.Run((server, lines) =>
 		{
 			var panel = RunningGame.Open("SUGOROKU_TOP");
-			PlayerLoop.RunFrames(120);
-			Player.Host.Tap(Field<ButtonComponent>(panel, "diceButton"));
-			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("event/002/dice"), 600), "the dice was not thrown");
-			PlayerLoop.RunFrames(600);
-
 			var user = server.FindUser(LoginManager.GetUuid());
+			ThrowTheDice(server);
+
 			Assert.Equal(49, user.ap);
 			// The header counts the AP spent (ap_update_time sent): its point comes back in time.
 			Assert.NotEqual("00:00", RunningGame.TextOf("txtActionPtRepairTime"));
 			Assert.Equal(user.sugoroku[2].cell, Field<int>(Object.FindObjectOfType<SugorokuMapView>(), "pos"));
 			Assert.InRange(user.sugoroku[2].cell, 1, 6);
 
-			// On past the goal (the last of m_event_sugoroku_cell's ten cells), lap after lap: its effect's tap screen tapped, the board starts the next lap and gives back the header and the dice.
+			// On past the goal (the last of m_event_sugoroku_cell's ten cells), lap after lap, a song's cell's live played before the next throw;
+			// short of the live's 10 AP and the next throw's 1, the header's AP recovery with jewels (m_shop 1) fills it first, the jewels paid shown.
 			for (int lap = 1; lap <= 2; lap++)
 			{
 				for (int throws = 0; user.sugoroku[2].lap == lap && throws < 10; throws++)
 				{
-					int thrown = server.Received.Count(c => c == "event/002/dice");
-					PlayerLoop.RunFrames(30);
-					TapLater(Field<ButtonComponent>(panel, "diceButton"));
-					Assert.True(PlayerLoop.RunUntil(() => server.Received.Count(c => c == "event/002/dice") == thrown + 1 && !panel.isProcess, 900), "the dice was not thrown");
-					// A treasure cell (m_event_sugoroku_cell 3, 7): its chest opens and shows the medal got, closed by the player.
-					if (user.sugoroku[2].cell != 3 && user.sugoroku[2].cell != 7) continue;
-					Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<GetItemListModalController>() is GetItemListModalController m && m.displayed, 300), "the treasure was not opened");
-					var got = Object.FindObjectOfType<GetItemListModalController>();
-					PlayerLoop.RunFrames(30);
-					TapLater(Field<ButtonComponent>(got, "cancelButton"));
-					Assert.True(PlayerLoop.RunUntil(() => got == null, 300), "the medal got did not close");
+					if (user.sugoroku[2].status == "live" && user.ap < 11)
+					{
+						Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<AppHeaderController>(), "apRepairButton"));
+						LiveScreenTests.TapModal<ShopLifeRecoverModal>("ジュエルで回復");
+						LiveScreenTests.TapModal<ShopLifeRecoverConfilmModal>("決定");
+						Assert.True(PlayerLoop.RunUntil(() => user.ap == user.apMax && Field<UnityEngine.UI.Text>(Object.FindObjectOfType<HeaderDataView>(), "txtStone").text == user.stone.ToString() && !ModalMonoManager.IsExist, 600), "the AP was not recovered");
+					}
+					if (user.sugoroku[2].status == "live") PlayTheLive();
+					ThrowTheDice(server);
 				}
 				Assert.Equal((lap + 1, 0), (user.sugoroku[2].lap, user.sugoroku[2].cell));
-				PassTheGoal(server, panel, lap);
 				Assert.Equal((lap + 1).ToString(), RunningGame.TextOf("lapCountText"));
 			}
 			// Every story released: the board says so and keeps its buttons, after a relaunch too.
@@ -149,9 +144,32 @@ public class EventScreenTests
 		});
 	}
 
-	/// <summary>The board's goal of that lap shown, its effect's tap screen tapped (lap 3 releases the event's second story, m_event_story 20102, read through); the board starts the next lap and gives back the header and the dice.</summary>
-	static void PassTheGoal(Server.ApiServer server, PanelController panel, int lap)
+	/// <summary>The board's dice thrown once it shows (the live buttons hidden while it does) and the throw's end waited for: a treasure cell (m_event_sugoroku_cell 3, 7) opens its chest and shows the medal got, closed by the player; a goal is passed.</summary>
+	static void ThrowTheDice(Server.ApiServer server)
 	{
+		var panel = Object.FindObjectOfType<SugorokuPanelController>();
+		var place = server.FindUser(LoginManager.GetUuid()).sugoroku[2];
+		int thrown = server.Received.Count(c => c == "event/002/dice"), lap = place.lap;
+		Assert.True(PlayerLoop.RunUntil(() => Field<GameObject>(panel, "gmoDice").activeInHierarchy, 600), "the dice did not show");
+		PlayerLoop.RunFrames(120);
+		Assert.False(Field<ButtonComponent>(panel, "liveButton").gameObject.activeInHierarchy || Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPageCtrl, "liveButton").gameObject.activeInHierarchy, "the live button shows with the dice");
+		Player.Host.Tap(Field<ButtonComponent>(panel, "diceButton"));
+		Assert.True(PlayerLoop.RunUntil(() => server.Received.Count(c => c == "event/002/dice") == thrown + 1 && !panel.isProcess, 900), "the dice was not thrown");
+		if (place.lap != lap) PassTheGoal(server, lap);
+		else if (place.cell == 3 || place.cell == 7)
+		{
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<GetItemListModalController>() is GetItemListModalController m && m.displayed, 300), "the treasure was not opened");
+			var got = Object.FindObjectOfType<GetItemListModalController>();
+			PlayerLoop.RunFrames(30);
+			TapLater(Field<ButtonComponent>(got, "cancelButton"));
+			Assert.True(PlayerLoop.RunUntil(() => got == null, 300), "the medal got did not close");
+		}
+	}
+
+	/// <summary>The board's goal of that lap shown, its effect's tap screen tapped (lap 3 releases the event's second story, m_event_story 20102, read through); the board starts the next lap and gives back the header and the dice.</summary>
+	static void PassTheGoal(Server.ApiServer server, int lap)
+	{
+		var panel = Object.FindObjectOfType<SugorokuPanelController>();
 		Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("txtGoalNum") == lap.ToString(), 600), "the goal was not shown");
 		PlayerLoop.RunFrames(30);
 		TapLater(Field<ButtonComponent>(Object.FindObjectOfType<SugorokuPanelEffectController>(), "btnTapscreen"));
@@ -228,26 +246,15 @@ public class EventScreenTests
 		});
 	}
 
-	/// <summary>From SUGOROKU_TOP, the dice once it shows (the live button hidden while it shows) until the piece stands on a song's cell (a treasure cell holds none: its medal got is closed; a goal holds none: passed; the live button shown), the song's info opened and closed, its live played (no note tapped) from the final confirmation to the result, whose next button (taps counted 0.7 s apart) leads through the play, the exp and the points got (EventCollectResultGetModal, closed) back to the board.</summary>
+	/// <summary>From SUGOROKU_TOP, the dice until the piece stands on a song's cell (a treasure cell or a goal holds none; the live button shown), the song's info opened and closed, its live played.</summary>
 	static Server.ApiServer.Sugoroku PlaySugorokuLive(Server.ApiServer server)
 	{
 		var panel = RunningGame.Open("SUGOROKU_TOP");
 		var place = server.FindUser(LoginManager.GetUuid()).sugoroku[2];
-		for (int throws = 1; place.status != "live" && throws <= 10; throws++)
-		{
-			int lap = place.lap;
-			Assert.True(PlayerLoop.RunUntil(() => Field<GameObject>(panel, "gmoDice").activeInHierarchy, 600), "the dice did not show");
-			PlayerLoop.RunFrames(120);
-			Assert.False(Field<ButtonComponent>(panel, "liveButton").gameObject.activeInHierarchy || Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPageCtrl, "liveButton").gameObject.activeInHierarchy, "the live button shows with the dice");
-			Player.Host.Tap(Field<ButtonComponent>(panel, "diceButton"));
-			Assert.True(PlayerLoop.RunUntil(() => server.Received.Count(c => c == "event/002/dice") == throws, 600), "the dice was not thrown");
-			PlayerLoop.RunFrames(600);
-			if (place.lap != lap) PassTheGoal(server, panel, lap);
-			else if (Object.FindObjectOfType<GetItemListModalController>() is GetItemListModalController got && got.displayed) TapLater(Field<ButtonComponent>(got, "cancelButton"));   // a treasure's medal shown
-		}
+		for (int throws = 0; place.status != "live" && throws < 10; throws++) ThrowTheDice(server);
 		Assert.Equal(("live", 1001), (place.status, place.liveId));
 
-		Assert.True(Field<ButtonComponent>(panel, "liveButton").gameObject.activeInHierarchy, "the live button is not shown on the song's cell");
+		Assert.True(PlayerLoop.RunUntil(() => Field<ButtonComponent>(panel, "liveButton").gameObject.activeInHierarchy, 300), "the live button is not shown on the song's cell");
 		// The song's info (m_live_music 1, a group's song: its tag shown), opened by the page's button and closed by it again.
 		var songInfo = Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPageCtrl, "musicInfoButton");
 		var info = Field<MusicDataView>(panel, "musicInfoView");
@@ -256,8 +263,15 @@ public class EventScreenTests
 		PlayerLoop.RunFrames(60);
 		Player.Host.Tap(songInfo);
 		Assert.True(PlayerLoop.RunUntil(() => !Field<GameObject>(panel, "gmoClearCover").activeSelf, 300), "the song's info did not close");
+		PlayTheLive();
+		return place;
+	}
+
+	/// <summary>The board's song's live played (no note tapped) from its live button, through the final confirmation, to the result, whose next button (taps counted 0.7 s apart) leads through the play, the exp, the missions newly cleared (closed) and the points got (EventCollectResultGetModal, closed) back to the board.</summary>
+	static void PlayTheLive()
+	{
 		PlayerLoop.RunFrames(30);
-		Player.Host.Tap(Field<ButtonComponent>(panel, "liveButton"));
+		Player.Host.Tap(Field<ButtonComponent>(Object.FindObjectOfType<SugorokuPanelController>(), "liveButton"));
 		Assert.True(PlayerLoop.RunUntil(() => Page() == "SUGOROKU_FINAL_CONFILM" && !Syrobex.PageManager.IsProcess(), 600), Page());
 		var play = new RhythmStage();
 		PlayerLoop.RunFrames(120);
@@ -270,11 +284,11 @@ public class EventScreenTests
 			PlayerLoop.RunFrames(60);
 			System.Threading.Thread.Sleep(500);
 			if (Object.FindObjectOfType<EventCollectGetModalController>() is EventCollectGetModalController got && got.displayed) TapLater(Field<ButtonComponent>(got, "cancelButton"));
+			else if (AppMgrs.modal.currentModalCtrl.LastOrDefault() is MissionModalController missions && missions.displayed) TapLater(Buttons(missions)["閉じる"]);   // the song's tenth clear, m_live_mission's
 			else if (Page() == "LIVE_RESULT") TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "btnNext"));
 		}
 		Assert.Equal("SUGOROKU_TOP", Page());
 		Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess(), 600));
 		PlayerLoop.RunFrames(300);
-		return place;
 	}
 }
