@@ -89,7 +89,7 @@ public class DramaScreenTests
 			PlayerLoop.RunFrames(60);
 			Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())["決定"]);
 			Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl.panelDispOpt.panelName == "LIVE_MUSIC_SELECT" && AppMgrs.modal.currentModalCtrl.Count == 0, 600));
-			PlayTheSong();
+			RunningGame.PlayTheSong();
 			RunningGame.Open("DRAMA_TOP");
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DramaReleaseMissionModalController && Shown("txtNowValue") != null, 300));
 			Assert.Equal("「はじまりの歌」(NORMAL)を1回クリア", RunningGame.TextOf("txtMissionDescription"));
@@ -201,24 +201,6 @@ public class DramaScreenTests
 		Player.Host.Tap((Component)Field(Syrobex.PageManager.Instance.currentPanelCtrl, "dramaButton"));
 		Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess() && Syrobex.PageManager.Instance.currentPanelCtrl is EventDramaPanelController, 600));
 		PlayerLoop.RunFrames(60);
-	}
-
-	/// <summary>On the song select, plays the new user's song (m_live 1001) once, through live/start and the rhythm game, its notes let pass, to the result's end (live/result counts it).</summary>
-	static void PlayTheSong()
-	{
-		Func<string> page = () => Syrobex.PageManager.Instance?.currentPanelCtrl?.panelDispOpt.panelName;
-		Action<string> tap = button => Player.Host.Tap(UnityEngine.Object.FindObjectsOfType<ButtonComponent>().Single(b => b.name == button && b.transform.parent == Syrobex.PageManager.Instance.currentPanelCtrl.transform));
-		Assert.True(PlayerLoop.RunUntil(() => Shown("musicName") == "はじまりの歌", 300));
-		tap("playButton");
-		Assert.True(PlayerLoop.RunUntil(() => page() == "LIVE_SPOT", 600));
-		tap("decideButton");
-		Assert.True(PlayerLoop.RunUntil(() => page() == "LIVE_FINAL_CONFIRMATION", 600));
-		tap("playButton");
-		Assert.True(PlayerLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "OtoGame", 1800));
-		Assert.True(new RhythmStage().PlayToResult());
-		for (int i = 0; i < 20 && !(page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess()); i++)
-			if (!PlayerLoop.RunUntil(() => page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 60) && page() == "LIVE_RESULT") tap("btnNext");
-		Assert.Equal("LIVE_MUSIC_SELECT", page());
 	}
 
 	/// <summary>From DRAMA_TOP to the first main story, read by taps to its end (its title, its lines as taps advance them, story/end/index, the result modal), back on the episode list.</summary>

@@ -552,7 +552,7 @@ public class TalentScreenTests
 	}
 
 	/// <summary>Taps the main unit's slot, then the spare card (1030101) in the card list, and waits for the unit top again.</summary>
-	static void PlaceInSlot(int no)
+	internal static void PlaceInSlot(int no)
 	{
 		Player.Host.Tap(Slot(no).btnView);
 		WaitForPage("TALENT_CARD_DATA");

@@ -79,7 +79,7 @@ namespace Server
 				var before = new HashSet<int>();
 				foreach (var story in MasterRows("m_main_story"))
 					if (StoryReleased(user, story["main_story_id"].GetInt32())) before.Add(story["main_story_id"].GetInt32());
-				user.storiesRead.Add(storyId);
+				if (user.storiesRead.Add(storyId)) CountPlay(user, 2, 6);   // a story's first read: achievement group 2, panels of STOTY_READ
 				var changed = new List<object> { StoryState(user, storyId) };
 				foreach (var story in MasterRows("m_main_story"))
 					if (!before.Contains(story["main_story_id"].GetInt32()) && StoryReleased(user, story["main_story_id"].GetInt32())) changed.Add(StoryState(user, story["main_story_id"].GetInt32()));

@@ -202,6 +202,7 @@ namespace Server
 			record.maxCombo = Math.Max(record.maxCombo, combo);
 			record.playCount++;
 			record.clearCount++;
+			CountPlay(user, 1, 2);   // a live cleared: achievement group 1, panels of LIVE_PLAY_COUNT
 			result["grade"] = Grade(live, score);
 			result["player_exp"] = playerExp;
 			result["card_exp_single"] = cardExp;

@@ -2,7 +2,11 @@
 // login bonus and the item list, from what the server keeps of each user and the published master data.
 // A new user holds NewUserPresents in its present box, NewUserRecords (its records by achievement
 // group: lives cleared, stories read ...) and NewUserPanelMissions (its count on each panel mission)
-// from the start (Host.StartServer sets them; given on the user's first call of this group or user_data).
+// from the start (Host.StartServer sets them; given on the user's first call of this group or user_data);
+// play raises them where it happens (CountPlay): a live's clear (live/result, the events' lives and the
+// park's run game's too) group 1 and the panels of type 2 (LIVE_PLAY_COUNT), a story's first read
+// (story/end/index) group 2 and type 6 (STOTY_READ), a unit's positions edited (unit/edit/...) type 5
+// (UNIT_EDIT), a studio photo type 23.
 // Presents: mail/list sends the unread presents (is_read false, mail ids in the order given, 100 a
 //   page) or the history (is_read true: the received ones, the latest first) with the box's counts
 //   (mail_manage); mail/read receives the presents named (mail_ids): each is added to the user's
@@ -94,6 +98,14 @@ namespace Server
 			foreach (Present p in NewUserPresents) user.presents.Add(new Present { itemId = p.itemId, num = p.num, message = p.message });
 			foreach (var record in NewUserRecords) user.records[record.Key] = record.Value;
 			foreach (var count in NewUserPanelMissions) user.panelCounts[count.Key] = count.Value;
+		}
+
+		/// <summary>A play counted where it happens: the user's record of the achievement group (ms_achievement achievement_group_id; 0 none) and its count on each panel mission of the type (m_panel_mission mission_type, AppDefine.PANEL_MISSION_TYPE) raised by one.</summary>
+		void CountPlay(User user, int achievementGroup, int panelType)
+		{
+			StartRewards(user);
+			if (achievementGroup != 0) user.records[achievementGroup] = user.records.GetValueOrDefault(achievementGroup) + 1;
+			foreach (var panel in MasterRows("m_panel_mission").Where(p => p["mission_type"].GetInt32() == panelType)) user.panelCounts[panel["panel_mission_id"].GetInt32()] = user.panelCounts.GetValueOrDefault(panel["panel_mission_id"].GetInt32()) + 1;
 		}
 
 		[UserData]

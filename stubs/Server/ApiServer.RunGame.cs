@@ -180,7 +180,11 @@ namespace Server
 			record.maxCombo = Math.Max(record.maxCombo, combo);
 			record.playCount++;
 			// A clear is a score at the S border or above (the result's clear mark: RungameResultScoreView).
-			if (score >= live["s_grade_min_score"].GetInt32()) record.clearCount++;
+			if (score >= live["s_grade_min_score"].GetInt32())
+			{
+				record.clearCount++;
+				CountPlay(user, 1, 2);
+			}
 			int points = Count(action, "perfect") + Count(action, "good");
 			Give(user, LandPoint, points);
 			string grade = "C";

@@ -280,7 +280,7 @@ namespace Server
 		{
 			StartRewards(user);
 			user.studioPhotos++;
-			foreach (var panel in MasterRows("m_panel_mission").Where(p => p["mission_type"].GetInt32() == 23)) user.panelCounts[panel["panel_mission_id"].GetInt32()] = user.panelCounts.GetValueOrDefault(panel["panel_mission_id"].GetInt32()) + 1;
+			CountPlay(user, 0, 23);
 			return Answer(user, result);
 		}
 

@@ -188,6 +188,7 @@ namespace Server
 				return Error(STATUS_ERROR, "UNIT_CENTER_NOT_SET", "108937");
 			placed.Clear();
 			foreach (var p in wanted) if (p.Value != 0) placed[p.Key] = p.Value;
+			CountPlay(user, 0, 5);   // panels of UNIT_EDIT
 			return Answer(user, result, true);
 		}
 
