@@ -250,19 +250,19 @@ public class LiveScreenTests
 				if (i == 4) break;
 				if (i == 0) OptionsInTheModal();
 				PlayerLoop.RunFrames(30);
-				// After the second play's S (its three notes tapped on time), the third's auto play, tapped on, shows the new user's 3 tickets (m_item 901);
-				// live/start spends one and the play plays its notes itself; the fourth shows 2 held and turns it off.
+				// After the second play's S (its three notes tapped on time), the third's auto play, tapped on, shows the 5 tickets (m_item 901) the new user's 3
+				// were topped up to on the day's first home; live/start spends one and the play plays its notes itself; the fourth shows 4 held and turns it off.
 				var tickets = RunningGame.Field<Text>(Syrobex.PageManager.Instance.currentPanelCtrl, "txtAutoPlayTicketNum");
 				if (i >= 2)
 				{
 					RunningGame.TapLabel(Syrobex.PageManager.Instance.currentPanelCtrl, "オートプレイ");
-					Assert.Equal((i == 2 ? "3" : "2", i == 2), (tickets.text, MusicOptionData.isAutoPlayMode));
+					Assert.Equal((i == 2 ? "5" : "4", i == 2), (tickets.text, MusicOptionData.isAutoPlayMode));
 				}
 				Tap("playButton");
 				var next = new RhythmStage();
 				if (i == 1) foreach (var (lane, note) in new[] { (2, 144000), (3, 168000), (2, 192000) }) next.Tap(lane, note - 400);
 				Assert.True(next.PlayToResult());
-				if (i == 2) Assert.Equal((3, 3, true, 2), (next.Judged.Count(j => j.grade == Q.GREAT), OtoGameLauncher.Instance.StageResult.NumMaxCombo, OtoGameLauncher.Instance.StageResult.isAutoPlayMode, user.consumableItems[901]));
+				if (i == 2) Assert.Equal((3, 3, true, 4), (next.Judged.Count(j => j.grade == Q.GREAT), OtoGameLauncher.Instance.StageResult.NumMaxCombo, OtoGameLauncher.Instance.StageResult.isAutoPlayMode, user.consumableItems[901]));
 				// The notes speed kept by the modal's はい (step 21: marker speed 2.5, the default 1.5): a marker comes in 4 beats (96000 samples), not 6, before its note.
 				if (i == 0) Assert.InRange(next.Shown[192000] - (192000 - 96000), 0, 880);
 				while (Page() != "LIVE_MUSIC_SELECT") Assert.True(TapNextUntil(() => Page() == "LIVE_MUSIC_SELECT" || ClosedModalOfResult()), Page());

@@ -16,7 +16,10 @@
 //   again (none received: an error, the client says so); achievement/new/delete marks them seen.
 // Login bonus: home/top gives, once a day (the server's date), the next stamp of each login bonus of
 //   m_login_bonus valid now (after the last stamp: the first again when repeat_flg, else none), its
-//   m_login_bonus_item rows into the present box, and sends those stamps (login_bonus: login_bonus_id,
+//   m_login_bonus_item rows into the present box, tops the auto-play tickets (901, AppDefine's 5) and the land
+//   tickets (110001, m_define park_play_ticket_distribute_max_num) up to their maximum (login_bonus_auto_ticket /
+//   login_bonus_park_ticket: item_id, num given (0 at the maximum), num_before; user_data's rows of those given carry
+//   num_before, which the tickets' notices read), and sends those stamps (login_bonus: login_bonus_id,
 //   stamp_no) with the present box's counts (mail_manage) and the home's banners (banner: the events in
 //   session to their top page, the open gashas to GASHA_TOP); the home then opens the news
 //   (news/list: ApiServer.Other.cs).
@@ -214,10 +217,14 @@ namespace Server
 		string HomeTop(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
 			StartRewards(user);
+			StartPark(user); // the new user's land tickets first, which the day's top-up counts
 			var stamps = new List<object>();
+			var before = new Dictionary<int, int>();
 			if (user.lastLoginBonus.Date != DateTime.Now.Date)
 			{
 				user.lastLoginBonus = DateTime.Now;
+				result["login_bonus_auto_ticket"] = TopUp(user, AutoPlayTicket, AutoPlayTicketMax, before);
+				result["login_bonus_park_ticket"] = TopUp(user, LandTicket, ParkTicketMax(), before);
 				foreach (var bonus in MasterRows("m_login_bonus"))
 				{
 					int id = bonus["login_bonus_id"].GetInt32();
@@ -241,7 +248,23 @@ namespace Server
 			result["login_bonus"] = stamps;
 			result["mail_manage"] = MailManage(user);
 			result["banner"] = HomeBanners();
-			return Answer(user, result);
+			if (before.Count == 0) return Answer(user, result);
+			// The tickets given, with the count held before: the client's items (the tickets' notices read them) before and after.
+			var common = Common(STATUS_OK, user, true);
+			foreach (Dictionary<string, object> row in (List<object>)((Dictionary<string, object>)common["user_data"])["consumable_item"])
+				if (before.TryGetValue((int)row["item_id"], out int held)) row["num_before"] = held;
+			return JsonSerializer.Serialize(new Dictionary<string, object> { { "common", common }, { "action", result } });
+		}
+
+		/// <summary>AppDefine.AUTO_PLAY_TICKET_HAVE_GET_MAX_NUM: the auto-play tickets the day's top-up fills up to.</summary>
+		const int AutoPlayTicketMax = 5;
+
+		/// <summary>The day's top-up of a ticket: gives what the user lacks of max (none at it or above) and answers it (item_id, num given, num_before held), the count before kept in before when given.</summary>
+		Dictionary<string, object> TopUp(User user, int itemId, int max, Dictionary<int, int> before)
+		{
+			int held = Held(user, itemId), given = Math.Max(0, max - held);
+			if (given > 0) { before[itemId] = held; Give(user, itemId, given, "ログインボーナス"); }
+			return new Dictionary<string, object> { { "item_id", itemId }, { "num", given }, { "num_before", held } };
 		}
 
 		/// <summary>The home's banners (display_place 1): each m_event row in session (its top page, event_id), then each gacha open now (GASHA_TOP, gacha_id).</summary>

@@ -267,16 +267,22 @@ namespace Server
 			int max = row["buy_count_max"].GetInt32(), bought = user.shopBought.GetValueOrDefault(id);
 			int payItem = row["payment_item_id"].GetInt32(), price = row["payment_item_num"].GetInt32() * count;
 			var packs = MasterRows("m_shop_item_pack").Where(p => p["shop_item_pack_id"].GetInt32() == row["shop_item_pack_id"].GetInt32()).ToList();
-			var define = MasterRows("m_define").FirstOrDefault(r => r["name"].GetString() == "park_play_ticket_distribute_max_num");
 			int tickets = packs.Where(p => p["item_id"].GetInt32() == LandTicket).Sum(p => p["num"].GetInt32()) * count;
 			if (max > 0 && bought + count > max) return Error(STATUS_ERROR, "SHOP_BUY_LIMIT", "1");
 			if (Held(user, payItem) < price) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
-			if (user.consumableItems.GetValueOrDefault(LandTicket) + tickets > (define != null ? int.Parse(define["value"].GetString()) : 3)) return Error(STATUS_ERROR, "ITEM_OVER", "1");
+			if (user.consumableItems.GetValueOrDefault(LandTicket) + tickets > ParkTicketMax()) return Error(STATUS_ERROR, "ITEM_OVER", "1");
 			Spend(user, payItem, price, "ショップ");
 			user.shopBought[id] = bought + count;
 			foreach (var pack in packs) Give(user, pack["item_id"].GetInt32(), pack["num"].GetInt32() * count);
 			result["shop_park_play_ticket"] = ParkTicketShop(user);
 			return Answer(user, result, true);
+		}
+
+		/// <summary>The land tickets a user may hold (m_define park_play_ticket_distribute_max_num, else 3, as the client counts).</summary>
+		int ParkTicketMax()
+		{
+			var define = MasterRows("m_define").FirstOrDefault(r => r["name"].GetString() == "park_play_ticket_distribute_max_num");
+			return define != null ? int.Parse(define["value"].GetString()) : 3;
 		}
 
 		/// <summary>A count the run game sends: a number, or its text (the client's JSON writes its guarded counts, ObscuredInt, as their ToString()).</summary>
