@@ -1265,6 +1265,7 @@ public class HomeTopPanelController : PanelController, ITutorial
                                  null,
                                  (ServerAccess _acc, AppData _data) =>
                                  {
+                                     _acc.AccessCancel(false);
                                      string text = AppTextData.GetText(AppTextData.Flag.Live, 1404);
                                      if (string.IsNullOrEmpty(text))
                                      {
@@ -1451,6 +1452,7 @@ public class HomeTopPanelController : PanelController, ITutorial
                                  null,
                                  (ServerAccess access, AppData data) =>
                                  {
+                                     access.AccessCancel(false);
                                      ErrorMoveToRungameResult();
                                  },
                                  Access.LOADER_TYPE.Normal);

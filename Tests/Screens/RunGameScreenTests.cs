@@ -26,7 +26,9 @@ using Xunit;
 /// LAND_TOP's shop exchanges a piece for land points (shop type 5), its count stepped as the ticket's, its row then showing the piece got;
 /// the shop opens on おすすめ, whose card (m_shop_item 9) the points left get on its page (CARD_EXCHANGE), shown in the result.
 /// A third play, the app closed at its pair's story and launched again: HOME_TOP's 中断確認 (はい) asks for the run's unit (unit/get/index);
-/// none was kept yet, so the break data is dropped with its message, and the next launch does not ask.
+/// none was kept yet, so the break data is dropped with its message, and the next launch does not ask. A fourth play, the app
+/// closed once its result reached the server but before the answer came: after the relaunch's はい the result is sent again,
+/// answered as before and counted once, and RUNGAME_RESULT_TOP and RUNGAME_RESULT_LAST show it.
 /// </summary>
 [Collection("PlayerLoop")]
 public class RunGameScreenTests
@@ -39,12 +41,7 @@ public class RunGameScreenTests
 			int exceptions = PlayerLoop.Exceptions.Count;
 			// A new launch: what the run game holds statically of an earlier play in the test process is dropped.
 			RungameInterface.ResetRungameInstance();
-			PlayerLoop.RunFrames(30);
-			Player.Host.Tap(Field<ButtonComponent>(Field<EventTopButton>(PageManager.Instance.currentPanelCtrl, "createEventButton"), "btnEventTop"));
-			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventListModalController>() != null, 300), "the event list did not open");
-			PlayerLoop.RunFrames(30);
-			Player.Host.Tap(Field<ButtonComponent>(Field<EventListDataView>(Object.FindObjectOfType<EventListModalController>(), "meltaniaLandDataView"), "button"));
-			Shown("LAND_TOP");
+			ToTheLand();
 			// LAND_UNIT_TOP (the land's help gone through and closed): the second park unit, filled by the auto setting, then dissolved: no error, its slots empty.
 			ThroughTheHelp("ランドではアトラクションで遊んでランドポイントを集めよう", "集めたランドポイントはショップでアイテムと交換できるよ");
 			// The header shows the land points (none yet); in the land shop the piece's row shows the 5 held, and its exchange
@@ -94,8 +91,6 @@ public class RunGameScreenTests
 			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "nextButton"));
 			ReadPairStory();
 
-			// The chart's notes (samples of the game's clock: 24000 a beat): line 0 runs on the upper lane, line 2 on the lower.
-			var taps = new List<(string button, int at)> { ("up", 240000), ("down", 264000), ("up", 288000), ("down", 312000) };
 			var now = typeof(RunGame).GetField("now", BindingFlags.NonPublic | BindingFlags.Instance);
 			// Paused before the first note: the menu's give-up asks first, whose return leads back to the menu, whose decide
 			// resumes the play after the countdown.
@@ -108,20 +103,7 @@ public class RunGameScreenTests
 			// It goes on from where it was paused (within a frame or two).
 			Assert.True(PlayerLoop.RunUntil(() => (int)now.GetValue(RunGame.instance) != paused, 600), "the play did not resume");
 			Assert.InRange((int)now.GetValue(RunGame.instance), paused, paused + 2400);
-			Assert.True(PlayerLoop.RunUntil(() =>
-			{
-				var game = RunGame.instance;
-				// A finger down for a frame, in the first frame due at the note's time or later (a frame lasts 800 samples).
-				if (game != null && taps.Count > 0 && (int)now.GetValue(game) > 0 && (int)now.GetValue(game) + 800 >= taps[0].at)
-				{
-					var button = game.GetComponentsInChildren<RungameTapButton>(true).First(b => b.name == taps[0].button);
-					// Where RungameTapButton's hit test puts the button: its centre mirrored through the origin (the game's canvas is turned half round).
-					Input.SetTouches(new Touch { position = Camera.main.WorldToScreenPoint(-button.transform.position), phase = TouchPhase.Began });
-					taps.RemoveAt(0);
-				}
-				else Input.SetTouches();
-				return IsShown("RUNGAME_RESULT_TOP");
-			}, 3000), "RUNGAME_RESULT_TOP did not open");
+			TapTheNotes(() => IsShown("RUNGAME_RESULT_TOP"), "RUNGAME_RESULT_TOP did not open");
 			PlayerLoop.RunFrames(300);
 
 			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
@@ -238,6 +220,40 @@ public class RunGameScreenTests
 			PlayerLoop.RunFrames(300);
 			Assert.DoesNotContain(Object.FindObjectsOfType<ButtonStandardModalController>(), m => m.title == "中断確認");
 			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
+
+			// Played again to its end, the app closed once its result reached the server (counted) but before the answer came
+			// (lost on the way): launched again, 中断確認's はい sends the result again (the same token), which the server answers
+			// with that play's answer, counted once; RUNGAME_RESULT_TOP shows it, and its next button RUNGAME_RESULT_LAST.
+			ToTheLand();
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnRunGame"));
+			Shown("RUNGAME_MUSIC_SELECT");
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "decisionButton"));
+			Shown("RUNGAME_UNIT_SELECT");
+			Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "nextButton"));
+			ReadPairStory(skip: true);
+			var encrypt = server.Encrypt;
+			server.Encrypt = bytes =>
+			{
+				if (server.Received.Last() != "live/result") return encrypt(bytes);
+				server.Encrypt = encrypt;
+				throw new System.IO.IOException("the answer lost on the way");
+			};
+			TapTheNotes(() => server.Encrypt == encrypt, "the result was not sent");
+			Assert.Equal((2, 2, 4), (user.parkRecords[9001].playCount, user.parkRecords[9001].clearCount, user.consumableItems[120001]));
+			RunningGame.Restart(server);
+			resume = Shown<ButtonStandardModalController>();
+			Assert.Equal("中断確認", resume.title);
+			int sent = server.Received.Count;
+			TapLater(RunningGame.Buttons(resume)["はい"]);
+			Shown("RUNGAME_RESULT_TOP");
+			PlayerLoop.RunFrames(300);
+			Assert.Equal(("41", "4", "4", "0"), (RunningGame.TextOf("txtScore"), RunningGame.TextOf("txtCombo"), RunningGame.TextOf("txtPerfect"), RunningGame.TextOf("txtMiss")));
+			Assert.Contains(Object.FindObjectsOfType<PrefabBehaviour>(), p => p.name.StartsWith("ResultRank_S"));
+			Assert.Contains("live/result", server.Received.Skip(sent));
+			TapUntilShown("btnNext", "RUNGAME_RESULT_LAST");
+			Assert.Equal(("41", "+7", "4", "4"), (RunningGame.TextOf("liveScore"), RunningGame.TextOf("getSpecificScoreText"), RunningGame.TextOf("getLandPoint"), RunningGame.TextOf("totalParkPoint")));
+			Assert.Equal((2, 2, 4), (user.parkRecords[9001].playCount, user.parkRecords[9001].clearCount, user.consumableItems[120001]));
+			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
 		});
 	}
 
@@ -258,6 +274,39 @@ public class RunGameScreenTests
 		TapLater(RunningGame.Buttons(list)["閉じる"]);
 		Assert.True(PlayerLoop.RunUntil(() => list == null, 600), "the bonus list did not close");
 		PlayerLoop.RunFrames(20);
+	}
+
+	/// <summary>The run's notes each tapped with a finger on the up or down button, until the condition holds.</summary>
+	static void TapTheNotes(System.Func<bool> until, string failure)
+	{
+		// The chart's notes (samples of the game's clock: 24000 a beat): line 0 runs on the upper lane, line 2 on the lower.
+		var taps = new List<(string button, int at)> { ("up", 240000), ("down", 264000), ("up", 288000), ("down", 312000) };
+		var now = typeof(RunGame).GetField("now", BindingFlags.NonPublic | BindingFlags.Instance);
+		Assert.True(PlayerLoop.RunUntil(() =>
+		{
+			var game = RunGame.instance;
+			// A finger down for a frame, in the first frame due at the note's time or later (a frame lasts 800 samples).
+			if (game != null && taps.Count > 0 && (int)now.GetValue(game) > 0 && (int)now.GetValue(game) + 800 >= taps[0].at)
+			{
+				var button = game.GetComponentsInChildren<RungameTapButton>(true).First(b => b.name == taps[0].button);
+				// Where RungameTapButton's hit test puts the button: its centre mirrored through the origin (the game's canvas is turned half round).
+				Input.SetTouches(new Touch { position = Camera.main.WorldToScreenPoint(-button.transform.position), phase = TouchPhase.Began });
+				taps.RemoveAt(0);
+			}
+			else Input.SetTouches();
+			return until();
+		}, 3000), failure);
+	}
+
+	/// <summary>From HOME_TOP: the home's event button, the event list's land banner, to LAND_TOP.</summary>
+	static void ToTheLand()
+	{
+		PlayerLoop.RunFrames(30);
+		Player.Host.Tap(Field<ButtonComponent>(Field<EventTopButton>(PageManager.Instance.currentPanelCtrl, "createEventButton"), "btnEventTop"));
+		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventListModalController>() != null, 300), "the event list did not open");
+		PlayerLoop.RunFrames(30);
+		Player.Host.Tap(Field<ButtonComponent>(Field<EventListDataView>(Object.FindObjectOfType<EventListModalController>(), "meltaniaLandDataView"), "button"));
+		Shown("LAND_TOP");
 	}
 
 	/// <summary>A count modal's step buttons, told apart by their labels: ＋ steps the count shown (a text of the modal) from one to two, － back to one.</summary>

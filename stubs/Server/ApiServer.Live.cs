@@ -84,6 +84,8 @@ namespace Server
 			public readonly Dictionary<int, SortedSet<int>> liveMissions = new Dictionary<int, SortedSet<int>>();
 			/// <summary>The play that live/start began and live/result has not counted yet (its token, live, unit and spot); null: none.</summary>
 			public LivePlay play;
+			/// <summary>The answer of the play live/result last counted, with its token: a resend of that token (its answer lost on the way) is answered so again.</summary>
+			public (string token, string answer) counted;
 		}
 
 		/// <summary>A live's record: its best score and combo, its plays and clears.</summary>
@@ -177,7 +179,7 @@ namespace Server
 			if (command == "live/result" && RaidEvent(Number(action, "event_id")) != null) return null;   // a raid event's live: ApiServer.RaidEvent.cs
 			LivePlay play = user.play;
 			if (play == null || play.token != Text(action, "token") || play.liveId != Number(action, "live_id"))
-				return Error(STATUS_ERROR, "LIVE_INVALID_TOKEN", "108610");
+				return Resent(user, action) ?? Error(STATUS_ERROR, "LIVE_INVALID_TOKEN", "108610");
 			user.play = null;
 			var live = MasterRows("m_live").First(row => row["live_id"].GetInt32() == play.liveId);
 			var spot = MasterRows("m_live_spot").FirstOrDefault(row => row["map_spot_id"].GetInt32() == play.spotId);
@@ -227,7 +229,20 @@ namespace Server
 			result["master_data"] = LiveMissionTables(play.liveId);
 			user.resultLive = play.liveId;
 			NormalLiveMacarons(user, action, result);
-			return Answer(user, result, true);
+			return Counted(user, play.token, Answer(user, result, true));
+		}
+
+		/// <summary>A counted play's answer, kept with its token (User.counted).</summary>
+		static string Counted(User user, string token, string answer)
+		{
+			user.counted = (token, answer);
+			return answer;
+		}
+
+		/// <summary>The answer again to a resend of the token of the play last counted; null: not that token.</summary>
+		static string Resent(User user, JsonElement action)
+		{
+			return user.counted.token == Text(action, "token") ? user.counted.answer : null;
 		}
 
 		[Answers("live/salvage")]

@@ -170,7 +170,7 @@ namespace Server
 			}
 			ParkPlay play = user.parkPlay;
 			if (play == null || play.token != Text(action, "token") || play.liveId != liveId)
-				return Error(STATUS_ERROR, "LIVE_INVALID_TOKEN", "108610");
+				return Resent(user, action) ?? Error(STATUS_ERROR, "LIVE_INVALID_TOKEN", "108610");
 			user.parkPlay = null;
 			int combo = Count(action, "combo");
 			// The client sends the notes' score; the unit's bonus of the day is added to it, rounded up (RungameContext.Score).
@@ -194,7 +194,7 @@ namespace Server
 			result["virtual_money_num"] = 0;
 			result["get_items"] = new Dictionary<string, object> { { "item", new object[0] }, { "closeness", new object[0] }, { "friendship", new object[0] } };
 			result["live_data"] = ParkLiveData(user, liveId);
-			return Answer(user, result, true);
+			return Counted(user, play.token, Answer(user, result, true));
 		}
 
 		[Answers("unit/get/index")]
