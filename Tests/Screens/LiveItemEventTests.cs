@@ -12,7 +12,7 @@ using static RunningGame;
 /// use_token_item_num times the boost chosen, no AP) and gives the grade's event points times the boost, kept by the
 /// server: the top shows them and the ranking (EVENT_RANKING) ranks the user by them. The reward page (EVENT_REWARD)
 /// receives a point reward the points reached (m_event_point_reward, its m_event_reward_detail items given), once,
-/// and the top opens again after it.
+/// and the top opens again after it. Auto play, unlocked once the song is cleared with an S, spends the auto-play tickets by the boost.
 /// </summary>
 [Collection("PlayerLoop")]
 public class LiveItemEventTests
@@ -77,6 +77,26 @@ public class LiveItemEventTests
 			TapLater(Field<ButtonComponent>(AppSceneManager.CurrentScene<AppScene>().headerCtrl, "backButton"));
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_TOP" && Object.FindObjectOfType<LiveItemEventBase>() is LiveItemEventBase t && !t.cantTransition, 1200), Page());
 			Assert.Equal("120", RunningGame.TextOf("txtNowPt"));
+
+			// Auto play, unlocked by the song cleared with an S (its three notes tapped on time, boost x1: 2 macarons, no ticket), then turned on
+			// with boost x2: the final confirmation shows the new user's 3 auto-play tickets (m_item 901); live/start spends one a boost, the
+			// play plays itself (its three GREATs: grade B, m_event_live's 120 twice), and the 4 macarons left are spent.
+			PlayerLoop.RunFrames(30);
+			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveItemEventBase>(), "btnEventLive"));
+			Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 600), Page());
+			ToFinalConfirmation("×1");
+			var byHand = new RhythmStage();
+			foreach (var (lane, note) in new[] { (2, 144000), (3, 168000), (2, 192000) }) byHand.Tap(lane, note - 400);
+			RunningGame.PlayEventLive(byHand);
+			Assert.Equal((("240", "360"), 3), (ToSongSelect(), user.consumableItems[901]));
+			ToFinalConfirmation("×2");
+			var confirmation = Syrobex.PageManager.Instance.currentPanelCtrl;
+			RunningGame.TapLabel(confirmation, "オートプレイ");
+			Assert.Equal(("3", true), (Field<UnityEngine.UI.Text>(confirmation, "txtAutoPlayTicketNum").text, MusicOptionData.isAutoPlayMode));
+			var auto = new RhythmStage();
+			RunningGame.PlayEventLive(auto);
+			Assert.Equal(3, auto.Judged.Count(j => j.grade == OtoJudge.QUALITY.GREAT));   // its three notes, none tapped
+			Assert.Equal((("240", "600"), 1, 0), (ToSongSelect(), user.consumableItems[901], user.eventItems[810003]));
 		});
 	}
 
@@ -90,24 +110,37 @@ public class LiveItemEventTests
 	{
 		TapLater(Field<ButtonComponent>(OpenTop(), "btnEventLive"));
 		Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 600), Page());
+		// Boost x2 (its toggle labelled ×2): its toggle on, x1's off, the macarons it takes shown.
+		ToFinalConfirmation("×2", boost => Assert.Equal((false, true, "4"), (Field<UnityEngine.UI.Toggle[]>(boost, "toggleArray")[0].isOn, Field<UnityEngine.UI.Toggle[]>(boost, "toggleArray")[1].isOn, Field<UnityEngine.UI.Text>(boost, "useText").text)));
+		RunningGame.PlayEventLive();
+		Assert.Equal(("120", "120"), ToSongSelect());
+		return server.FindUser(LoginManager.GetUuid());
+	}
+
+	/// <summary>From the event's song select, its play, the boost asked (its toggle by its label tapped, then checked, and decided), to LIVE_FINAL_CONFIRMATION.</summary>
+	static void ToFinalConfirmation(string label, System.Action<LiveEventItemBoostModalController> check = null)
+	{
 		PlayerLoop.RunFrames(120);
 		TapLater(PageButton("playButton"));
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveEventItemBoostModalController>() is LiveEventItemBoostModalController m && m.displayed, 600), "the boost was not asked");
 		PlayerLoop.RunFrames(30);
-		// Boost x2 (its toggle labelled ×2): its toggle on, x1's off, the macarons it takes shown.
 		var boost = Object.FindObjectOfType<LiveEventItemBoostModalController>();
-		TapLater(RunningGame.Buttons(boost)["×2"]);
-		Assert.Equal((false, true, "4"), (Field<UnityEngine.UI.Toggle[]>(boost, "toggleArray")[0].isOn, Field<UnityEngine.UI.Toggle[]>(boost, "toggleArray")[1].isOn, Field<UnityEngine.UI.Text>(boost, "useText").text));
+		TapLater(RunningGame.Buttons(boost)[label]);
+		check?.Invoke(boost);
 		PlayerLoop.RunFrames(30);
 		TapLater(RunningGame.Buttons(boost)["決定"]);
 		Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_FINAL_CONFIRMATION" && !Syrobex.PageManager.IsProcess(), 600), Page());
-		RunningGame.PlayEventLive();
+	}
+
+	/// <summary>From the event's live played to EVENT_LIVE_RESULT, whose screen tapped leads back to the song select; the points it showed got and the user's points in the event.</summary>
+	static (string got, string total) ToSongSelect()
+	{
 		Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_LIVE_RESULT" && !Syrobex.PageManager.IsProcess(), 600), Page());
 		PlayerLoop.RunFrames(120);
-		Assert.Equal(("120", "120"), (RunningGame.TextOf("txtEventGetPt"), RunningGame.TextOf("txtEventCumPt")));
+		var got = (RunningGame.TextOf("txtEventGetPt"), RunningGame.TextOf("txtEventCumPt"));
 		TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "screenButton"));
 		Assert.True(PlayerLoop.RunUntil(() => Page() == "LIVE_MUSIC_SELECT" && !Syrobex.PageManager.IsProcess(), 600), Page());
-		return server.FindUser(LoginManager.GetUuid());
+		return got;
 	}
 
 	/// <summary>From the event's song select, its event button back to the event's top.</summary>

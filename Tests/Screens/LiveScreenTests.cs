@@ -332,7 +332,7 @@ public class LiveScreenTests
 	}
 
 	/// <summary>Closes the result's modal shown (the missions newly cleared by its 閉じる once their stamps played, the macarons by its cancel), as a player does; false when none is shown.</summary>
-	static bool ClosedModalOfResult()
+	internal static bool ClosedModalOfResult()
 	{
 		var modal = AppMgrs.modal.currentModalCtrl.LastOrDefault();
 		if (!(modal is MissionModalController || modal is EventItemGetModalController) || !modal.displayed) return false;

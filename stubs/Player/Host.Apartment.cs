@@ -108,8 +108,10 @@ namespace Player
 			((Component)Field(icon, "txtRibbon")).transform.SetParent(((Component)Field(icon, "imgRibbon")).transform, false);
 			// The auto-assign filter's team buttons are work logos.
 			PrefabParts["TeamLogoButton"] = new[] { typeof(WorkLogoView) };
-			// The room settings' talk window, which SetMessage shows, starts hidden.
-			HiddenParts["Prefabs/Panel/APARTMENT/ApartmentSettingRoomPanelController"] = "gmoWindow";
+			// The room settings' talk window, which SetMessage shows, starts hidden; the navigator's line (messageText) is in it, hidden with it.
+			const string roomSetting = "Prefabs/Panel/APARTMENT/ApartmentSettingRoomPanelController";
+			HiddenParts[roomSetting] = "gmoWindow";
+			Inside<ApartmentSettingRoomPanelController>(roomSetting, "gmoWindow", "messageText");
 			// The room settings' own Animator: each of its transitions (triggers Reform, AutoAssign, SelectRemove, Cancel) ends with a clip event that calls ChangePlayAnimationState, which frees the page's buttons again.
 			var roomSettingAnimator = FieldOf(typeof(ApartmentSettingRoomPanelController), "topAnimator");
 			EachFrame.Add(() =>

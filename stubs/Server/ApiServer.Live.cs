@@ -154,11 +154,10 @@ namespace Server
 			if (live == null || !user.lives.Contains(liveId)) return Error(STATUS_ERROR, "LIVE_NOT_PLAYABLE", "108802");
 			if (!user.unitCards.TryGetValue(unitId, out var placed) || !placed.ContainsKey(3) || !placed.ContainsKey(4))
 				return Error(STATUS_ERROR, "LIVE_UNIT_CENTER_NOT_SET", "108937");
-			int times = Math.Max(Number(action, "consume_times"), 1), cost = live["consume_ap"].GetInt32() * times, tickets = AutoPlay(action) ? times : 0;
+			int times = Math.Max(Number(action, "consume_times"), 1), cost = live["consume_ap"].GetInt32() * times;
 			RecoverAp(user);
 			if (user.ap < cost) return Error(STATUS_ERROR, "USER_AP_SHORTAGE", "1");
-			if (Held(user, AutoPlayTicket) < tickets) return Error(STATUS_ERROR, "AUTO_PLAY_TICKET_SHORTAGE", "1");
-			if (tickets > 0) Spend(user, AutoPlayTicket, tickets, "オートプレイ");
+			if (!SpendAutoPlayTickets(user, action, times)) return Error(STATUS_ERROR, "AUTO_PLAY_TICKET_SHORTAGE", "1");
 			if (user.ap >= user.apMax) user.apUpdated = DateTime.Now;
 			user.ap -= cost;
 			user.play = new LivePlay { token = Guid.NewGuid().ToString("N"), liveId = liveId, unitId = unitId, spotId = Number(action, "spot_id") };
@@ -289,6 +288,15 @@ namespace Server
 
 		/// <summary>Whether a start asks for auto play (auto_play true).</summary>
 		static bool AutoPlay(JsonElement action) => action.TryGetProperty("auto_play", out JsonElement auto) && auto.ValueKind == JsonValueKind.True;
+
+		/// <summary>With auto_play, spends the auto-play tickets of a start (one a consume_times, times); false: too few held, nothing spent.</summary>
+		bool SpendAutoPlayTickets(User user, JsonElement action, int times)
+		{
+			int tickets = AutoPlay(action) ? times : 0;
+			if (Held(user, AutoPlayTicket) < tickets) return false;
+			if (tickets > 0) Spend(user, AutoPlayTicket, tickets, "オートプレイ");
+			return true;
+		}
 
 		/// <summary>The AP come back since it was spent: a point each ApRecoverSeconds up to ap_max (the time of the last point kept).</summary>
 		static void RecoverAp(User user)

@@ -3,7 +3,8 @@
 //   start_from..end_from) plays a live of the event (m_event_live) with the event's token item
 //   (m_event_macaron token_item_id, the macarons) in place of AP: use_token_item_num times
 //   consume_times (the boost) are spent (short: refused, nothing spent), the unit and the user's
-//   song are checked as live/start checks them; it answers the play token and the event's user data
+//   song are checked as live/start checks them, and with auto_play auto-play tickets are spent as
+//   live/start spends them (SpendAutoPlayTickets); it answers the play token and the event's user data
 //   (token_item_num). live/result counts the play as the live group's live/result does and gives the
 //   event's points of the grade (m_event_live event_point_grade_s (S and above), _a, _b, _c) times
 //   the boost to the user's points in the event (eventPoints), answered in event_user_data
@@ -78,6 +79,7 @@ namespace Server
 				int boost = Math.Max(Number(action, "consume_times"), 1), tokenId = macaron["token_item_id"].GetInt32();
 				int cost = eventLive["use_token_item_num"].GetInt32() * boost;
 				if (user.eventItems.GetValueOrDefault(tokenId) < cost) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
+				if (!SpendAutoPlayTickets(user, action, boost)) return Error(STATUS_ERROR, "AUTO_PLAY_TICKET_SHORTAGE", "1");
 				user.eventItems[tokenId] -= cost;
 				user.play = new LivePlay { token = Guid.NewGuid().ToString("N"), liveId = liveId, unitId = unitId, spotId = Number(action, "spot_id") };
 				user.eventLive = (eventId, boost);
