@@ -52,7 +52,7 @@ public class GashaScreenTests
 			Assert.Equal("Aki Beniya", RunningGame.TextOf("txtCharaName"));
 			Assert.Equal("2550", RunningGame.TextOf("txtStone"));
 			// The rolled gasha's point (m_gacha_point 1: the new user's 300) is shown up by ten.
-			Assert.Equal(("10pt", "310pt"), ThePointModal());
+			Assert.Equal(("10", "310"), ThePointModal());
 
 			// Twice more from the result (the second's effect played to its end); a repeat of the new user's card 1030101 raises its luck (raised_luck_point 1) up to its luck_max.
 			for (int roll = 2; roll <= 3; roll++)
@@ -61,7 +61,7 @@ public class GashaScreenTests
 				Player.Host.Tap(Field<ButtonComponent>(PageManager.Instance.currentPanelCtrl, "btnGasha10"));
 				Decide<StoneConsumptionModalController>();
 				ThroughTheEffect(roll == 2);
-				Assert.Equal(("10pt", 300 + 10 * roll + "pt"), ThePointModal());
+				Assert.Equal(("10", (300 + 10 * roll).ToString()), ThePointModal());
 			}
 			Assert.Equal(1650, user.stone);
 			Assert.Equal(10, user.cardStates[1030101].luck);

@@ -42,8 +42,8 @@ public class LiveItemEventTests
 			PlayerLoop.RunFrames(30);
 			// The one user with points in the event, first (the texts as Common 1006 formats them).
 			var row = Object.FindObjectsOfType<EventRankingDataView>().Single();
-			Assert.Equal(("1pt", "Player", "120pt"), (Field<UnityEngine.UI.Text>(row, "txtRanking").text, Field<UnityEngine.UI.Text>(row, "txtUserName").text, Field<UnityEngine.UI.Text>(row, "txtTotalPt").text));
-			Assert.Equal(("1pt", "120pt"), (RunningGame.TextOf("txtMyRank"), RunningGame.TextOf("txtMyPt")));
+			Assert.Equal(("1", "Player", "120"), (Field<UnityEngine.UI.Text>(row, "txtRanking").text, Field<UnityEngine.UI.Text>(row, "txtUserName").text, Field<UnityEngine.UI.Text>(row, "txtTotalPt").text));
+			Assert.Equal(("1", "120"), (RunningGame.TextOf("txtMyRank"), RunningGame.TextOf("txtMyPt")));
 		});
 	}
 

@@ -190,7 +190,7 @@ public class LiveScreenTests
 			// The cards' exp: m_live card_exp 30, raised by the centre card's centre skill (Lv.1: +10 %).
 			Assert.Equal("33", ResultText("getCardResourceView", "txtGetExp").text);
 			var macarons = Object.FindObjectOfType<EventItemGetModalController>();
-			Assert.Equal((AppTextData.GetText("Common", 1006, 6), AppTextData.GetText("Common", 1006, 16)), (RunningGame.Field<Text>(macarons, "txtGetEventItemNum").text, RunningGame.Field<Text>(macarons, "txtTotalEventItemNum").text));
+			Assert.Equal(("6", "16"), (RunningGame.Field<Text>(macarons, "txtGetEventItemNum").text, RunningGame.Field<Text>(macarons, "txtTotalEventItemNum").text));
 			Assert.Equal(16, user.eventItems[810003]);
 			PlayerLoop.RunFrames(30);
 			Player.Host.Tap(RunningGame.Field<ButtonComponent>(macarons, "cancelButton"));

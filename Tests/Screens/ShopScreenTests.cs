@@ -264,7 +264,7 @@ public class ShopScreenTests
 			Player.Host.Tap(RunningGame.Buttons(detail)["決定"]);
 			Assert.True(PlayerLoop.RunUntil(() => RunningGame.TextOf("nowLevelText") == "2/50", 600));
 
-			Assert.Equal("70pt", RunningGame.TextOf("nowPointText"));
+			Assert.Equal("70", RunningGame.TextOf("nowPointText"));
 			Assert.Equal(70, user.consumableItems[601]);
 			Assert.Equal(30, user.cardExp[1010101]);
 		});

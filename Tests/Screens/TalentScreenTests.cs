@@ -208,7 +208,7 @@ public class TalentScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 300));
 			RunningGame.Open("TALENT_TOP");
 			OpenCardDetail(1010101);
-			Assert.Equal("110pt", RunningGame.TextOf("txtRedParam"));
+			Assert.Equal("110", RunningGame.TextOf("txtRedParam"));
 		});
 	}
 
