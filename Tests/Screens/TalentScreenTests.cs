@@ -367,6 +367,12 @@ public class TalentScreenTests
 	{
 		RunningGame.Run((server, lines) =>
 		{
+			// An unawakened card's awakened costume tab is greyed: tapped, its grey image takes the touch; the tab stays unmarked, nothing is sent and no refusal shows.
+			OpenCardDetail(1020101);
+			Player.Host.Tap(Costume(1).buttonComponent);
+			PlayerLoop.RunFrames(120);
+			Assert.Equal((true, false, false, false), (Costume(0).buttonComponent.State, Costume(1).buttonComponent.State, server.Received.Contains("card/costume/change"), ModalMonoManager.IsExist));
+			RunningGame.Open("TALENT_TOP");
 			OpenCardDetail(1030101);
 			Assert.True(Costume(1).buttonComponent.State);
 			Player.Host.Tap(Costume(0).buttonComponent);

@@ -123,6 +123,16 @@ namespace Player
 			});
 			// The final confirmation's auto play, labelled by its DisplayName.
 			PrefabButtons.Add(("Prefabs/Panel/LIVE/LiveUnitSelectPanelController", "autoPlayButton", "オートプレイ"));
+			// Its grey auto play, hidden until the panel shows it (a live whose auto play is locked: the panel turns the button's raycasts off), lies over the button: in the button's own holder, after it, stretched over it.
+			HiddenParts["Prefabs/Panel/LIVE/LiveUnitSelectPanelController"] = "autoPlayGrayButton";
+			InOwnHolder<LiveUnitSelectPanelController>("Prefabs/Panel/LIVE/LiveUnitSelectPanelController", "autoPlayButton");
+			EachFrame.Add(() =>
+			{
+				var panel = Resources.Load<GameObject>("Prefabs/Panel/LIVE/LiveUnitSelectPanelController").GetComponent<LiveUnitSelectPanelController>();
+				Transform button = ((Component)Field(panel, "autoPlayButton")).transform, grey = ((Component)Field(panel, "autoPlayGrayButton")).transform;
+				if (grey.parent != button.parent) grey.SetParent(button.parent, false);
+			});
+			GreyCover<LiveUnitSelectPanelController>("Prefabs/Panel/LIVE/LiveUnitSelectPanelController", "autoPlayGrayButton");
 			// The spot select's refresh, labelled by its DisplayName.
 			PrefabButtons.Add(("Prefabs/Panel/LIVE/LiveSpotSelectPanelController", "refreshButton", "リフレッシュ"));
 			// Its drop list (labelled ドロップ一覧), whose rows (Prefabs/Live/Parts/SpotRewardView) hold SpotRewardDataView.

@@ -20,6 +20,9 @@ namespace Player
 			PrefabParts["DataViewListScrollComponent._scrollRect"] = new[] { typeof(UniScrollRect) };
 			PrefabValues.Add(("Prefabs/Panel/TALENT/TalentTopPanelController", "dataViewList._scrollRect.m_Vertical", false));
 			PrefabArrays.Add(("Prefabs/Card/CardCostumeChangeButton", "gmoButtonTextList", 3));
+			// A costume tab's grey image, hidden until SetGrayOut shows it, lies over the tab's button: shown, it takes the tab's touches.
+			HiddenParts["Prefabs/Card/CardCostumeChangeButton"] = "imgButtonGrayOut";
+			GreyCover<CardCostumeChangeButton>("Prefabs/Card/CardCostumeChangeButton", "imgButtonGrayOut");
 			PrefabParts["sd_chara_c03_0001"] = new[] { typeof(SDCharaView) };
 			PrefabParts["sd_chara_c03_0002"] = new[] { typeof(SDCharaView) };
 			PrefabParts["sd_chara_c02_0002"] = new[] { typeof(SDCharaView) };
