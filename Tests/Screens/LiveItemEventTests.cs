@@ -79,7 +79,7 @@ public class LiveItemEventTests
 			Assert.Equal("120", RunningGame.TextOf("txtNowPt"));
 
 			// Auto play, unlocked by the song cleared with an S (its three notes tapped on time, boost x1: 2 macarons, no ticket), then turned on
-			// with boost x2: the final confirmation shows the new user's 3 auto-play tickets (m_item 901); live/start spends one a boost, the
+			// with boost x2: the final confirmation shows the 5 auto-play tickets (m_item 901: the new user's 3, topped up by the day's login bonus); live/start spends one a boost, the
 			// play plays itself (its three GREATs: grade B, m_event_live's 120 twice), and the 4 macarons left are spent.
 			PlayerLoop.RunFrames(30);
 			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveItemEventBase>(), "btnEventLive"));
@@ -88,15 +88,15 @@ public class LiveItemEventTests
 			var byHand = new RhythmStage();
 			foreach (var (lane, note) in new[] { (2, 144000), (3, 168000), (2, 192000) }) byHand.Tap(lane, note - 400);
 			RunningGame.PlayEventLive(byHand);
-			Assert.Equal((("240", "360"), 3), (ToSongSelect(), user.consumableItems[901]));
+			Assert.Equal((("240", "360"), 5), (ToSongSelect(), user.consumableItems[901]));
 			ToFinalConfirmation("×2");
 			var confirmation = Syrobex.PageManager.Instance.currentPanelCtrl;
 			RunningGame.TapLabel(confirmation, "オートプレイ");
-			Assert.Equal(("3", true), (Field<UnityEngine.UI.Text>(confirmation, "txtAutoPlayTicketNum").text, MusicOptionData.isAutoPlayMode));
+			Assert.Equal(("5", true), (Field<UnityEngine.UI.Text>(confirmation, "txtAutoPlayTicketNum").text, MusicOptionData.isAutoPlayMode));
 			var auto = new RhythmStage();
 			RunningGame.PlayEventLive(auto);
 			Assert.Equal(3, auto.Judged.Count(j => j.grade == OtoJudge.QUALITY.GREAT));   // its three notes, none tapped
-			Assert.Equal((("240", "600"), 1, 0), (ToSongSelect(), user.consumableItems[901], user.eventItems[810003]));
+			Assert.Equal((("240", "600"), 3, 0), (ToSongSelect(), user.consumableItems[901], user.eventItems[810003]));
 		});
 	}
 

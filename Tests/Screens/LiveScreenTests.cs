@@ -128,20 +128,20 @@ public class LiveScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => HeaderObject("txtStone").GetComponent<Text>().text == "2900", 600), "the header's jewels after the refresh");
 			Assert.True(HeaderObject("gmoActionPtOver").activeSelf);
 			// The song not yet cleared, its auto play is locked: オートプレイ tapped, the grey button over it tells how to release it, and auto
-			// play stays off (the new user's 3 tickets shown, none spent by the play, which goes by hand).
+			// play stays off (the 5 tickets shown, none spent by the play, which goes by hand).
 			PlayerLoop.RunFrames(30);
 			RunningGame.TapLabel(Syrobex.PageManager.Instance.currentPanelCtrl, "オートプレイ");
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ButtonStandardModalController m && m.displayed, 600), "the auto play's lock did not show");
 			Assert.Equal("「はじまりの歌」のNORMALをクリアするとオートプレイが解放されます。", GashaScreenTests.Field<Text>(AppMgrs.modal.currentModalCtrl.Last(), "txtMessage").text.Replace("\n", ""));
 			TapModal<ButtonStandardModalController>("閉じる");
 			Assert.True(PlayerLoop.RunUntil(() => !ModalMonoManager.IsExist, 600), "the auto play's lock did not close");
-			Assert.Equal((false, "3"), (MusicOptionData.isAutoPlayMode, RunningGame.Field<Text>(Syrobex.PageManager.Instance.currentPanelCtrl, "txtAutoPlayTicketNum").text));
+			Assert.Equal((false, "5"), (MusicOptionData.isAutoPlayMode, RunningGame.Field<Text>(Syrobex.PageManager.Instance.currentPanelCtrl, "txtAutoPlayTicketNum").text));
 			PlayerLoop.RunFrames(30);
 			Tap("playButton");
 			// The header shows AP below its maximum (the recovery time, not the overflow) once the answer is in.
 			Assert.True(PlayerLoop.RunUntil(() => MusicInterface.Instance.liveToken != string.Empty && HeaderObject("gmoActionPtRepairTime")?.activeSelf == true && HeaderObject("gmoActionPtOver")?.activeSelf == false, 600));
 			var user = server.FindUser(LoginManager.GetUuid());
-			Assert.Equal((40, 3), (user.ap, user.consumableItems[901]));
+			Assert.Equal((40, 5), (user.ap, user.consumableItems[901]));
 			Assert.Equal(user.play.token, MusicInterface.Instance.liveToken);
 			var played = new System.Collections.Generic.Dictionary<int, int>(user.unitCards[user.play.unitId]);
 
