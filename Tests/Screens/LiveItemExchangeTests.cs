@@ -7,7 +7,7 @@ using static RunningGame;
 /// <summary>
 /// The live item event's exchange (EVENT_EXCHANGE of event 3) from the running program, reached by the event top's
 /// exchange button: its rows are the event's m_event_exchange rows, paid with the event's macarons (m_event_exchange_cost);
-/// an exchange confirmed and its effect tapped through gives the row's item (a growth item to the user's growth items),
+/// an exchange confirmed (its confirmation's row shows the cost) and its effect tapped through gives the row's item (a growth item to the user's growth items),
 /// takes the macarons and counts the trade, kept by the server and shown by the row.
 /// </summary>
 [Collection("PlayerLoop")]
@@ -26,26 +26,30 @@ public class LiveItemExchangeTests
 			Assert.DoesNotContain(Row(5).GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text.EndsWith("より交換可能"));
 			var user = server.FindUser(LoginManager.GetUuid());
 			int stones = user.growthItems.GetValueOrDefault(401001);
-			Assert.Equal(("1月の誕生石（SS）", "1"), Exchange(5));
+			Assert.Equal(("5", "1月の誕生石（SS）", "1"), Exchange(5));
 			// The birthstone goes to the growth items (where the growth board reads them), not the consumables.
 			Assert.Equal((stones + 1, false, 5, 1), (user.growthItems[401001], user.consumableItems.ContainsKey(401001), user.eventItems[810003], user.exchanges[5]));
 			Assert.Equal(("残り0回", "所持：5"), (Field<UnityEngine.UI.Text>(Row(5), "txtremnantNum").text, HeldText(Row(5))));
 		});
 	}
 
-	/// <summary>The exchange's row tapped, its confirmation decided and its effect tapped through: the item got and its number, as the result shows them.</summary>
-	internal static (string, string) Exchange(int id)
+	/// <summary>The exchange's row tapped, its confirmation decided and its effect tapped through: the cost the confirmation's row shows, the item got and its number, as the result shows them.</summary>
+	internal static (string, string, string) Exchange(int id)
 	{
 		TapLater(Field<ButtonComponent>(Row(id), "button"));
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveItemEventExchangeConfirmModalController>() is LiveItemEventExchangeConfirmModalController m && m.displayed, 600), "the exchange was not confirmed");
 		PlayerLoop.RunFrames(30);
-		TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveItemEventExchangeConfirmModalController>(), "decideButton"));
+		// The confirmation's row shows what the exchange costs, and no opening date while the exchange is open.
+		var confirmation = Object.FindObjectOfType<LiveItemEventExchangeConfirmModalController>();
+		string cost = Field<UnityEngine.UI.Text>(Field<PriceDataView[]>(Field<LiveItemEventExchangeListDataView>(confirmation, "view"), "price")[0], "priceText").text;
+		Assert.DoesNotContain(confirmation.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text.EndsWith("より交換可能"));
+		TapLater(Field<ButtonComponent>(confirmation, "decideButton"));
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveItemEventExchangeEffectView>() != null, 600), "no exchange effect");
 		PlayerLoop.RunFrames(30);
 		TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveItemEventExchangeEffectView>(), "tapButton"));
 		Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveItemEventExchangeResultModalController>() is LiveItemEventExchangeResultModalController m && m.displayed, 600), "the item got was not shown");
 		var got = Field<ItemDataView>(Object.FindObjectOfType<LiveItemEventExchangeResultModalController>(), "itemDataView");
-		return (Field<UnityEngine.UI.Text>(got, "txtItemName").text, Field<UnityEngine.UI.Text>(got, "txtItemCount").text);
+		return (cost, Field<UnityEngine.UI.Text>(got, "txtItemName").text, Field<UnityEngine.UI.Text>(got, "txtItemCount").text);
 	}
 
 	internal static LiveItemEventExchangeListDataView Row(int id) => Object.FindObjectsOfType<LiveItemEventExchangeListDataView>().FirstOrDefault(v => v.myData?.exchangeId == id && v.GetComponentInParent<ModalController>() == null);

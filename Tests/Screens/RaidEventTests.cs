@@ -39,7 +39,7 @@ public class RaidEventTests
 			Assert.True(PlayerLoop.RunUntil(() => Page() == "EVENT_EXCHANGE" && !Syrobex.PageManager.IsProcess() && LiveItemExchangeTests.Row(6) != null, 600), Page());
 			PlayerLoop.RunFrames(30);
 			Assert.Equal(("残り3回", "所持：10"), (Field<UnityEngine.UI.Text>(LiveItemExchangeTests.Row(6), "txtremnantNum").text, LiveItemExchangeTests.HeldText(LiveItemExchangeTests.Row(6))));
-			Assert.Equal(("APドリンク", "1"), LiveItemExchangeTests.Exchange(6));
+			Assert.Equal(("3", "APドリンク", "1"), LiveItemExchangeTests.Exchange(6));
 			Assert.Equal((drinks + 1, 7, 1), (user.consumableItems[101], user.eventItems[810005], user.exchanges[6]));
 			Assert.Equal(("残り2回", "所持：7"), (Field<UnityEngine.UI.Text>(LiveItemExchangeTests.Row(6), "txtremnantNum").text, LiveItemExchangeTests.HeldText(LiveItemExchangeTests.Row(6))));
 		});

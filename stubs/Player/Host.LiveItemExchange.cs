@@ -2,8 +2,9 @@
 // event of the master data alike, <id> its id): what its prefabs (the event's asset bundles) hold and the clip its effect
 // plays. The page (Event/<id>/LiveItemEventExchanges<id>) carries the exchange's LiveItemEventExchangesDataView; its rows
 // (Event/<id>/LiveItemEventExchangeList<id>) a LiveItemEventExchangeListDataView with two price views (an
-// exchange's costs); the confirmation (Event/<id>/LiveItemEventExchangeConfirmModal<id>) and the result
-// (Event/<id>/LiveItemEventExchangeResultModal<id>) their modals' controllers; the effect
+// exchange's costs) and its opening date in its grey-out; the confirmation (Event/<id>/LiveItemEventExchangeConfirmModal<id>,
+// whose row, its view, is as a list's row) and the result (Event/<id>/LiveItemEventExchangeResultModal<id>) their
+// modals' controllers; the effect
 // (Event/<id>/LiveItemEventExchangeEffect<id>) its LiveItemEventExchangeEffectView, whose clip, started
 // by a tap (Start) or skipped (Skip), ends in its End state (the page then shows the result).
 using System.Linq;
@@ -13,7 +14,7 @@ namespace Player
 {
 	public static partial class Host
 	{
-		/// <summary>The live item event's exchange's parts: its page's, rows', modals' and effect's views, the rows' price views, the effect's clip.</summary>
+		/// <summary>The live item event's exchange's parts: its page's, rows', modals' and effect's views, the rows' price views and opening dates (the confirmation's row's alike), the effect's clip.</summary>
 		[HostParts]
 		static void LiveItemExchangeParts(Server.ApiServer server)
 		{
@@ -25,8 +26,10 @@ namespace Player
 				PrefabParts["LiveItemEventExchangeResultModal" + id] = new[] { typeof(LiveItemEventExchangeResultModalController) };
 				PrefabParts["LiveItemEventExchangeEffect" + id] = new[] { typeof(LiveItemEventExchangeEffectView) };
 				PrefabArrays.Add(($"Event/{id}/LiveItemEventExchangeList{id}", "price", 2));
-				// A row's opening date in its grey-out (shown with it before the exchange opens).
+				PrefabArrays.Add(($"Event/{id}/LiveItemEventExchangeConfirmModal{id}", "view.price", 2));
+				// A row's opening date in its grey-out (shown with it before the exchange opens), the confirmation's row's alike.
 				Inside<LiveItemEventExchangeListDataView>($"Event/{id}/LiveItemEventExchangeList{id}", "grayOutObj", "txtReleaseTime");
+				Inside<LiveItemEventExchangeConfirmModalController>($"Event/{id}/LiveItemEventExchangeConfirmModal{id}", "view.grayOutObj", "view.txtReleaseTime");
 			}
 			PlayToEnd<LiveItemEventExchangeEffectView>("End", animator => animator.GetBool("Start") || animator.GetBool("Skip"));
 		}
