@@ -6,7 +6,8 @@
 // disappear transition ends in End, sent each frame), shortcut group and heart, the costume change
 // and makeover effects (their clips end in End, sent each frame), the help view linked into the
 // costume, makeover and use-item pages, the scene's manager with its effect managers. DragOnto drags
-// a list's item onto a target as a player does.
+// a list's item onto a target as a player does. The room settings' pickers' はい takes touches on its
+// ON part only (TouchedOnItsOnPart: off until a pick, a tap on it lands nowhere).
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -112,6 +113,11 @@ namespace Player
 			const string roomSetting = "Prefabs/Panel/APARTMENT/ApartmentSettingRoomPanelController";
 			HiddenParts[roomSetting] = "gmoWindow";
 			Inside<ApartmentSettingRoomPanelController>(roomSetting, "gmoWindow", "messageText");
+			// Its wording line (txtWording) is in its holder, hidden with it (the normal mode hides gmoWording).
+			Inside<ApartmentSettingRoomPanelController>(roomSetting, "gmoWording", "txtWording");
+			// The interior and character pickers' はい, off until a pick (State false), takes touches on its ON part only.
+			TouchedOnItsOnPart<ApartmentInteriorSelectModalController>(DEFINE_PREFAB.MODAL.APARTMENT.SELECT_INTERIOR, "decideButton");
+			TouchedOnItsOnPart<ApartmentCharaSelectModalController>(DEFINE_PREFAB.MODAL.APARTMENT.SELECT_CHARA, "decideButton");
 			// The room settings' own Animator: each of its transitions (triggers Reform, AutoAssign, SelectRemove, Cancel) ends with a clip event that calls ChangePlayAnimationState, which frees the page's buttons again.
 			var roomSettingAnimator = FieldOf(typeof(ApartmentSettingRoomPanelController), "topAnimator");
 			EachFrame.Add(() =>
@@ -126,7 +132,20 @@ namespace Player
 				}
 			});
 		}
-	
+
+		/// <summary>A prefab's button whose touch area is its ON part, as a real prefab's (each frame: a run loads the prefab anew): its gmoON holds an image that takes raycasts, its other graphics (its labels) take none; off (State false: gmoON hidden), a tap on it lands nowhere (Tap).</summary>
+		static void TouchedOnItsOnPart<T>(string prefab, string button) where T : Component
+		{
+			EachFrame.Add(() =>
+			{
+				var part = (ButtonComponent)Field(Resources.Load<GameObject>(prefab).GetComponent<T>(), button);
+				var on = (GameObject)FieldOf(typeof(ButtonComponent), "gmoON").GetValue(part);
+				if (on.GetComponent<Image>() != null) return;
+				foreach (var graphic in part.GetComponentsInChildren<Graphic>(true)) graphic.raycastTarget = false;
+				on.AddComponent<Image>();
+			});
+		}
+
 		/// <summary>Drags an item of a page's list out sideways and drops it on a target, as a player does: the finger down on the item (a touch begun, a frame), the list's scroll takes the drag (its begin with the item pressed, a move of a screen's width, its end), and the drop lands on what the pointer is over (the raycast the engine would make), the finger lifted there.</summary>
 		public static void DragOnto(GameObject item, ScrollRect list, GameObject target)
 		{
