@@ -10,7 +10,7 @@ using static RunningGame;
 /// live (the top's event live button: the song select of the event, the boost asked, the event's stage, the final
 /// confirmation, the play, LIVE_RESULT, EVENT_LIVE_RESULT) spends the new user's macarons (m_event_live's
 /// use_token_item_num times the boost chosen, no AP) and gives the grade's event points times the boost, kept by the
-/// server: the top shows them and the ranking (EVENT_RANKING) ranks the user by them. The reward page (EVENT_REWARD)
+/// server: the top shows them and the ranking (EVENT_RANKING) ranks the user by them, and the top its rank after a relaunch. The reward page (EVENT_REWARD)
 /// receives a point reward the points reached (m_event_point_reward, its m_event_reward_detail items given), once,
 /// and the top opens again after it. Auto play, unlocked once the song is cleared with an S, spends the auto-play tickets by the boost.
 /// </summary>
@@ -44,6 +44,11 @@ public class LiveItemEventTests
 			var row = Object.FindObjectsOfType<EventRankingDataView>().Single();
 			Assert.Equal(("1", "Player", "120"), (Field<UnityEngine.UI.Text>(row, "txtRanking").text, Field<UnityEngine.UI.Text>(row, "txtUserName").text, Field<UnityEngine.UI.Text>(row, "txtTotalPt").text));
 			Assert.Equal(("1", "120"), (RunningGame.TextOf("txtMyRank"), RunningGame.TextOf("txtMyPt")));
+			// After a relaunch the top shows the rank too (event/001/top sends it), the ranking not opened.
+			RunningGame.Restart(server);
+			RunningGame.TapEventInList(3);
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<LiveItemEventBase>() is LiveItemEventBase t && !t.cantTransition, 1200), "the live item event's top did not open");
+			Assert.Equal("1", Field<UnityEngine.UI.Text>(Object.FindObjectOfType<LiveItemEventBase>(), "txtRank").text);
 		});
 	}
 

@@ -26,7 +26,7 @@
 //   and its m_event_exchange_cost rows (cost_id: item_id, num) of the user's consumable items, up to
 //   max trades unless is_infinity; gives item_id x num each and sends it (get_items). These rules
 //   (TradeExchange) are the live item event's exchange's too (ApiServer.LiveItemExchange.cs).
-// Live item event (event type 1): event/001/top sends the user's points in the event, whether
+// Live item event (event type 1): event/001/top sends the user's points and rank in the event, whether
 //   event/init was called for it, and how many of the event's token item (m_event_macaron
 //   token_item_id, the item its lives collect) the user holds, and the point rewards it received (ApiServer.LiveItemEvent.cs).
 // Event items (user_data event_item) are the user's items of each event (EventItems): a box gasha's item, a live item

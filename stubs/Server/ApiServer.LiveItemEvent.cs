@@ -23,7 +23,9 @@
 //   page from 1) sends that page, event/ranking/around (event_id) the page holding the user's rank
 //   (the first when it is not ranked); both with the user's event data and its rank (rank), each
 //   row with the user's id, name, rank, points, favourite card (the talent group's favoriteCard), titles
-//   and avatar (RankingRow, which the live ranking shares).
+//   and avatar (RankingRow, which the live ranking shares). The event's user data (event/001/top, its
+//   lives' live/start and live/result, as the raid's) sends the user's rank as one more than the users
+//   with more points (EventRank; 0: no points).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,10 +54,11 @@ namespace Server
 				&& DateTime.Parse(r["start_from"].GetString()) <= DateTime.Now && DateTime.Now < DateTime.Parse(r["end_from"].GetString()));
 		}
 
-		/// <summary>The user's data of a live item event: its points and the token items it holds.</summary>
+		/// <summary>The user's data of a live item event: its points, its rank (EventRank) and the token items it holds.</summary>
 		Dictionary<string, object> LiveItemEventUserData(User user, int eventId)
 		{
 			var data = EventUserData(user, eventId);
+			data["rank"] = EventRank(user, eventId);
 			var macaron = MasterRows("m_event_macaron").FirstOrDefault(r => r["event_id"].GetInt32() == eventId);
 			if (macaron != null) data["token_item_num"] = user.eventItems.GetValueOrDefault(macaron["token_item_id"].GetInt32());
 			return data;
@@ -190,6 +193,9 @@ namespace Server
 			result["event_user_data"] = data;
 			return Answer(user, result);
 		}
+
+		/// <summary>The user's rank in an event among the users with points (0: none): one more than the users with more points (the raid's and the live item event's user data).</summary>
+		int EventRank(User user, int eventId) => user.eventPoints.GetValueOrDefault(eventId) is int points && points > 0 ? 1 + users.Values.Count(u => u.eventPoints.GetValueOrDefault(eventId) > points) : 0;
 
 		/// <summary>A ranking's row (the event's, the live's): the user's place, its score under the ranking's name, and the user as a ranking shows it (id, name, rank, favourite card, costume, titles shown, worn avatar).</summary>
 		static Dictionary<string, object> RankingRow(User u, int rank, string scoreName, int score) => new Dictionary<string, object>

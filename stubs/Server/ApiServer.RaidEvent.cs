@@ -57,8 +57,7 @@ namespace Server
 		void RaidUserData(User user, int eventId, Dictionary<string, object> result)
 		{
 			var data = EventUserData(user, eventId);
-			int points = user.eventPoints.GetValueOrDefault(eventId);
-			data["rank"] = points > 0 ? 1 + users.Values.Count(u => u.eventPoints.GetValueOrDefault(eventId) > points) : 0;
+			data["rank"] = EventRank(user, eventId);
 			result["event_user_data"] = data;
 			result["total_event_point"] = RaidTotal(eventId);
 			result["recieved_total_point_reward_ids"] = user.totalRewardsReceived.Where(id => MasterRows("m_event_total_point_reward").Any(r => r["total_point_reward_id"].GetInt32() == id && r["event_id"].GetInt32() == eventId)).ToList();
