@@ -8,7 +8,7 @@ using static RunningGame;
 /// The live item event's exchange (EVENT_EXCHANGE of event 3) from the running program, reached by the event top's
 /// exchange button: its rows are the event's m_event_exchange rows, paid with the event's macarons (m_event_exchange_cost);
 /// an exchange confirmed and its effect tapped through gives the row's item (a growth item to the user's growth items),
-/// takes the macarons and counts the trade, kept by the server and shown by the row.
+/// takes the macarons and counts the trade, kept by the server and shown by the row; a row with no trades left takes no tap.
 /// </summary>
 [Collection("PlayerLoop")]
 public class LiveItemExchangeTests
@@ -29,6 +29,17 @@ public class LiveItemExchangeTests
 			Assert.Equal(("1月の誕生石（SS）", "1"), Exchange(5));
 			// The birthstone goes to the growth items (where the growth board reads them), not the consumables.
 			Assert.Equal((stones + 1, false, 5, 1), (user.growthItems[401001], user.consumableItems.ContainsKey(401001), user.eventItems[810003], user.exchanges[5]));
+			Assert.Equal(("残り0回", "所持：5"), (Field<UnityEngine.UI.Text>(Row(5), "txtremnantNum").text, HeldText(Row(5))));
+			// The result closed, the row with no trades left takes no touch (the game's SetRaycastTarget(false)): its tap opens nothing and sends nothing.
+			PlayerLoop.RunFrames(30);
+			TapLater(Field<ButtonComponent>(Object.FindObjectOfType<LiveItemEventExchangeResultModalController>(), "decideButton"));
+			Assert.True(PlayerLoop.RunUntil(() => !ModalMonoManager.IsExist && Row(5)?.gameObject.activeInHierarchy == true, 600), "the result did not close");
+			PlayerLoop.RunFrames(30);
+			int sent = server.Received.Count(c => c == "event/exchange");
+			TapLater(Field<ButtonComponent>(Row(5), "button"));
+			PlayerLoop.RunFrames(120);
+			Assert.False(ModalMonoManager.IsExist, "the row with no trades left opened its confirmation");
+			Assert.Equal((sent, 1, "EVENT_EXCHANGE"), (server.Received.Count(c => c == "event/exchange"), user.exchanges[5], Page()));
 			Assert.Equal(("残り0回", "所持：5"), (Field<UnityEngine.UI.Text>(Row(5), "txtremnantNum").text, HeldText(Row(5))));
 		});
 	}
