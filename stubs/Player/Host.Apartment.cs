@@ -105,8 +105,7 @@ namespace Player
 			PrefabButtons.Add((simpleMap, "decideButton", ""));
 			Inside<RoomSimpleMapModalController>(simpleMap, "gmoWindow", "messageText");
 			// The character picker's ribbon text sits in its ribbon, shown and hidden with it.
-			var icon = Resources.Load<GameObject>("Prefabs/Apartment/Parts/ApartmentSettingCharaIconView").GetComponent<ApartmentSettingCharaIconView>();
-			((Component)Field(icon, "txtRibbon")).transform.SetParent(((Component)Field(icon, "imgRibbon")).transform, false);
+			Inside<ApartmentSettingCharaIconView>("Prefabs/Apartment/Parts/ApartmentSettingCharaIconView", "imgRibbon", "txtRibbon");
 			// The auto-assign filter's team buttons are work logos.
 			PrefabParts["TeamLogoButton"] = new[] { typeof(WorkLogoView) };
 			// The room settings' talk window, which SetMessage shows, starts hidden; the navigator's line (messageText) is in it, hidden with it.
