@@ -4,7 +4,9 @@
 // contribution and its records, kept per user.
 // scrounge/top sends the user's sharing state (scrounge_info), its worn avatar, the sharing rules
 //   (ScroungeDefine) and the other users' open asks of the chosen month (and its friends' of any
-//   month) in target_array, each a friend row with the ask; scrounge/category/change chooses the
+//   month) in target_array, each a friend row with the ask; the first after the user's ask is over
+//   (its time out, or all it may take received) tells it once (is_scrouonge_end, is_receive, the
+//   users who gave in sharing_users, what they gave in get_items) and closes it; scrounge/category/change chooses the
 //   month and answers the same list; scrounge/send asks for an item for receive_effective_minute
 //   (one ask at a time); scrounge/sharing (user_id, item_id, num) gives that many of the user's
 //   growth items to the asker (up to what the ask still takes), records it on both sides and adds
@@ -281,6 +283,16 @@ namespace Server
 				asker.sharesReceived.Add(new Share { other = user, item = itemId, num = num, contribution = earned, at = DateTime.Now });
 				goto case "scrounge/top";
 			case "scrounge/top":
+				if (command == "scrounge/top" && user.askItem != 0 && !AskOpen(user))
+				{
+					// The user's ask is over (its time out, or all it may take received): told once, with who gave it what, then closed.
+					var shares = user.sharesReceived.Where(s => s.at >= user.askStart).ToList();
+					result["is_scrouonge_end"] = true;
+					result["is_receive"] = shares.Count > 0;
+					result["sharing_users"] = shares.Select(s => s.other).Distinct().Select(u => (object)SharingRow(user, u)).ToList();
+					result["get_items"] = new Dictionary<string, object> { { "item", shares.Count == 0 ? new object[0] : new object[] { new Dictionary<string, object> { { "item_id", user.askItem }, { "item_type", ItemType(user.askItem) }, { "num", user.askReceived } } } } };
+					user.askItem = 0;
+				}
 				result["scrounge_info"] = ScroungeInfo(user);
 				result["avatar_data"] = Worn(user);
 				result["define"] = ScroungeDefine;
