@@ -2535,7 +2535,7 @@ public class HomeTopPanelController : PanelController, ITutorial
                 System.Int32 num = (System.Int32)element;
                 ids.Add(num);
             }
-            ApartmentManager.Instance.MakeOpenSideStory(ids.ToArray());
+            ApartmentManager.Instance?.MakeOpenSideStory(ids.ToArray());
         }
 
         if (action.ContainsKey("glitter"))

@@ -7,7 +7,9 @@
 // dormitory/get/interior and dormitory/room/setInterior list and set the rooms' interiors;
 // dormitory/room/enterLeaveRoomMulti and dormitory/room/change set the whole floor at once;
 // chara/costume and chara/costume/change list and change a character's costume; item/commItem/spend
-// spends a communication item on a character and keeps the state its effect leaves it in.
+// spends a communication item on a character and keeps the state its effect leaves it in. home/top,
+// dormitory/top, dormitory/room/enterLeaveRoom and chara/costume/change send released_side_story_ids:
+// the user's characters' dormitory side stories released (ReleasedSideStories), read ones not is_loop left out.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -89,6 +91,19 @@ namespace Server
 			return Answer(user, result, true);
 		}
 
+		/// <summary>How much a character's closeness grows when the user looks into its room with an item (a dormitory side story read with its use_item_id).</summary>
+		const int LookInCloseness = 10;
+
+		/// <summary>A look into a room (sideStory/result with an item): the story's character (m_side_story_dormitory chara_id), if held, grows closer by LookInCloseness, sent as the reward's closeness (item type 11, CHARA_CLOSENESS: the chara id and the points), which the room's result shows.</summary>
+		void LookedIn(User user, int storyId, Dictionary<string, object> result)
+		{
+			var story = MasterRows("m_side_story_dormitory").FirstOrDefault(r => r["side_story_id"].GetInt32() == storyId);
+			if (story == null || !Apartment(user).charas.TryGetValue(story["chara_id"].GetInt32(), out Chara chara)) return;
+			int before = chara.closeness;
+			chara.closeness = Math.Min(chara.closeness + LookInCloseness, CharaClosenessMax);
+			SideStoryReward(result)["closeness"] = new List<object> { new Dictionary<string, object> { { "item_type", 11 }, { "item_id", story["chara_id"].GetInt32() }, { "num", chara.closeness - before } } };
+		}
+
 		/// <summary>item/commItem/spend: num of a communication item held (item_id) used on the character (charaId) in its room; an item of a state effect (m_item_effect type 200) leaves the character in that state (effect_value, the ResidentSetting state id). Refused for a character not held or more than held.</summary>
 		[Answers("item/commItem/spend")]
 		string SpendCommunicationItem(string command, User user, JsonElement action, Dictionary<string, object> result)
@@ -121,6 +136,7 @@ namespace Server
 				foreach (int no in new List<int>(user.rooms.Keys))
 					if (charaId != 0 && user.rooms[no] == charaId) user.rooms[no] = 0;
 				user.rooms[roomNo] = charaId;
+				result["released_side_story_ids"] = ReleasedSideStories(user);
 				break;
 			case "dormitory/room/setInterior":
 				int item = Number(action, "item_id");
@@ -173,7 +189,19 @@ namespace Server
 			}
 			if (!user.charas.TryGetValue(charaId, out Chara chara) || !held.Contains(Number(action, "costume_id"))) return Error(STATUS_ERROR, "COSTUME_NOT_FOUND", "1");
 			chara.costume = Number(action, "costume_id");
+			result["released_side_story_ids"] = ReleasedSideStories(user);
 			return Answer(user, result, true);
+		}
+
+		/// <summary>The ids of the dormitory side stories (m_side_story_dormitory) of the user's characters whose release conditions hold (release_card_id a card held; release_growth_board_id a board with release_growth_panel_id released on it for a card; 0: none), less those read that are not is_loop (the client drops them once read): released_side_story_ids.</summary>
+		List<int> ReleasedSideStories(User user)
+		{
+			bool Read(int id) => user.sideStoriesRead?.ContainsKey(id) ?? NewUserSideStoriesRead.Contains(id);
+			return MasterRows("m_side_story_dormitory").Where(r => Apartment(user).charas.ContainsKey(r["chara_id"].GetInt32())
+				&& (r["release_card_id"].GetInt32() == 0 || user.cards.Contains(r["release_card_id"].GetInt32()))
+				&& (r["release_growth_board_id"].GetInt32() == 0 || user.cardStates.Values.Any(c => c.panels.TryGetValue(r["release_growth_board_id"].GetInt32(), out var panels) && (r["release_growth_panel_id"].GetInt32() == 0 || panels.Contains(r["release_growth_panel_id"].GetInt32()))))
+				&& (r["is_loop"].GetBoolean() || !Read(r["side_story_id"].GetInt32())))
+				.Select(r => r["side_story_id"].GetInt32()).ToList();
 		}
 
 		[UserData]

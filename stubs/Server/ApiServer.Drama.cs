@@ -141,13 +141,20 @@ namespace Server
 						Give(user, reward["target_id"].GetInt32(), reward["num"].GetInt32());
 						items.Add(new Dictionary<string, object> { { "item_id", reward["target_id"].GetInt32() }, { "num", reward["num"].GetInt32() } });
 					}
-				if (items.Count > 0) result["reward"] = new Dictionary<string, object> { { "sidestory", new List<object> { new Dictionary<string, object> { { "item", items } } } } };
+				if (items.Count > 0) SideStoryReward(result)["item"] = items;
 				return Answer(user, result, true);
 			}
 			int charaId = Number(action, "chara_id");
 			result["side_story_flags"] = SideStoryFlags(user, "m_side_story_dormitory", charaId);
 			result["side_story_closeness_flags"] = SideStoryFlags(user, "m_side_story_closeness", charaId);
 			return Answer(user, result);
+		}
+
+		/// <summary>The answer's side story reward as the result reads it (reward.sidestory's one entry: item, closeness), made on first use.</summary>
+		static Dictionary<string, object> SideStoryReward(Dictionary<string, object> result)
+		{
+			if (!result.ContainsKey("reward")) result["reward"] = new Dictionary<string, object> { { "sidestory", new List<object> { new Dictionary<string, object>() } } };
+			return (Dictionary<string, object>)((List<object>)((Dictionary<string, object>)result["reward"])["sidestory"])[0];
 		}
 
 		/// <summary>The character's side stories of a table that the user has read, with the adv numbers read.</summary>

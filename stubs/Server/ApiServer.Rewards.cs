@@ -25,7 +25,8 @@
 //   login_bonus_park_ticket: item_id, num given (0 at the maximum), num_before; user_data's rows of those given carry
 //   num_before, which the tickets' notices read), and sends those stamps (login_bonus: login_bonus_id,
 //   stamp_no) with the present box's counts (mail_manage) and the home's banners (banner: the events in
-//   session to their top page, the open gashas to GASHA_TOP); the home then opens the news
+//   session to their top page, the open gashas to GASHA_TOP) and the released side stories
+//   (released_side_story_ids, ApiServer.Apartment.cs); the home then opens the news
 //   (news/list: ApiServer.Other.cs).
 // Panel missions: the user's level (m_panel_mission_group level, from 1) with its m_panel_mission panels and
 //   the count reached on each (a new user's: NewUserPanelMissions); panelMission/top receives the
@@ -260,6 +261,7 @@ namespace Server
 			result["login_bonus"] = stamps;
 			result["mail_manage"] = MailManage(user);
 			result["banner"] = HomeBanners();
+			result["released_side_story_ids"] = ReleasedSideStories(user);
 			if (before.Count == 0) return Answer(user, result);
 			// The tickets given, with the count held before: the client's items (the tickets' notices read them) before and after.
 			var common = Common(STATUS_OK, user, true);

@@ -103,7 +103,7 @@ namespace Server
 				.Select(r => (object)new Dictionary<string, object> { { "item_id", r["item_id"].GetInt32() }, { "num", 0 } }).ToList();
 		}
 
-		/// <summary>sideStory/result of a story read with an item (the apartment's look into a room: item_id, num): the item is spent, then the read is recorded as a read without one.</summary>
+		/// <summary>sideStory/result of a story read with an item (the apartment's look into a room: item_id, num): the item is spent, the character looked at grows closer (LookedIn), then the read is recorded as a read without one.</summary>
 		[Answers("sideStory/result")]
 		string SideStoryWithItem(string command, User user, JsonElement action, Dictionary<string, object> result)
 		{
@@ -112,6 +112,7 @@ namespace Server
 			CommunicationItems(user).TryGetValue(itemId, out int held);
 			if (num <= 0 || held < num) return Error(STATUS_ERROR, "ITEM_NOT_ENOUGH", "1");
 			CommunicationItems(user)[itemId] = held - num;
+			LookedIn(user, Number(action, "side_story_id"), result);
 			return SideStory(command, user, JsonSerializer.SerializeToElement(new Dictionary<string, int> { { "side_story_id", Number(action, "side_story_id") }, { "adv_no", Number(action, "adv_no") } }), result);
 		}
 

@@ -24,7 +24,7 @@
 //   (OwnedNothing); the studio is ApiServer.Studio.cs's.
 // Talent (units, cards, growth boards): ApiServer.Talent.cs.
 // Apartment, drama, events: dormitory/top sends the user_param with the user's dormitory rank and exp
-//   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first); the dormitory sets (dormitory/deck/*) are
+//   (dormitoryRank, dormitoryExp: rank 1, exp 0 at first) and released_side_story_ids (ApiServer.Apartment.cs); the dormitory sets (dormitory/deck/*) are
 //   ApiServer.Commu.cs's; the stories (story/*) are ApiServer.Drama.cs's; event/004/top (a box event's top) sends the user's points in the event
 //   (eventPoints) and whether event/init has been called for it; the event ranking
 //   (event/ranking/*): ApiServer.LiveItemEvent.cs; event/002/top (a
@@ -395,6 +395,7 @@ namespace Server
 				case "home/data/get":
 					return Answer(current, result, true);
 				case "dormitory/top":
+					result["released_side_story_ids"] = ReleasedSideStories(current);
 					return Answer(current, result, true);
 				case "event/004/top":
 					result["event_user_data"] = EventUserData(current, Number(action, "event_id"));
