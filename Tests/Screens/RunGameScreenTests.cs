@@ -361,7 +361,7 @@ public class RunGameScreenTests
 			TapLater(Field<ButtonComponent>(viewer.advMenuButton, "buttonMenu"));
 			TapLater(Field<ButtonComponent>(viewer.advMenuButton, "buttonEnd"));
 			var end = Shown<ButtonStandardModalController>();
-			Assert.Equal("ストーリーを終了してランドに\n戻りますか？", end.message);
+			Assert.Equal("ストーリーを終了しますか？", end.message);
 			TapLater(RunningGame.Buttons(end)["はい"]);
 		}
 		// Past its last line a tap ends it, and the viewer closes.

@@ -1,7 +1,9 @@
 // Stand-in for the game's server, the outing's part: two of the user's characters go out to a spot
 // of m_outing_spot for the minutes of its m_outing_time (level 1); the user may shorten it with AP
 // (10 minutes an AP, as the client counts them); once it is over its result gives the spot's
-// rewards (m_outing_reward, drawn by rate, reward_num_min..max of them) into the user's items (Give).
+// rewards (m_outing_reward, drawn by rate, reward_num_min..max of them) into the user's items (Give)
+// and adds the spot's friendship_add to the two characters' friendship, each toward the other (kept
+// per user, sent in user_data chara_friendship and in get_items friendship).
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -17,7 +19,12 @@ namespace Server
 		{
 			/// <summary>The user's outing (the last one; null: never went out).</summary>
 			public Outing outing;
+			/// <summary>The characters' friendship: (chara, partner) to its points (none: 0).</summary>
+			public readonly Dictionary<(int chara, int partner), int> friendship = new Dictionary<(int chara, int partner), int>();
 		}
+
+		/// <summary>The friendship's m_item (type CHARA_FRIENDSHIP), as get_items friendship names it.</summary>
+		const int FriendshipItem = 12;
 
 		/// <summary>An outing: the spot, the two characters, when it started and ends, whether its result was taken.</summary>
 		public class Outing
@@ -57,7 +64,7 @@ namespace Server
 			case "outing/result":
 				if (!out_ || outing.end > DateTime.Now) return Error(STATUS_ERROR, "OUTING_NOT_FINISHED", "1");
 				outing.finished = true;
-				result["get_items"] = new Dictionary<string, object> { { "item", OutingRewards(user, outing.spot) } };
+				result["get_items"] = new Dictionary<string, object> { { "item", OutingRewards(user, outing.spot) }, { "friendship", OutingFriendship(user, outing) } };
 				break;
 			}
 			result["outing_data"] = OutingData(outing);
@@ -88,6 +95,19 @@ namespace Server
 			return items;
 		}
 
+		/// <summary>Adds the spot's friendship_add to the pair's friendship, each toward the other; the get_items friendship entries (the pair, the points added: the client has the points before).</summary>
+		List<object> OutingFriendship(User user, Outing outing)
+		{
+			int add = MasterRows("m_outing_spot").Find(r => r["map_spot_id"].GetInt32() == outing.spot)["friendship_add"].GetInt32();
+			var got = new List<object>();
+			foreach (var pair in new[] { (outing.chara1, outing.chara2), (outing.chara2, outing.chara1) })
+			{
+				user.friendship[pair] = user.friendship.GetValueOrDefault(pair) + add;
+				got.Add(new Dictionary<string, object> { { "item_id", FriendshipItem }, { "item_type", FriendshipItem }, { "chara_id_1", pair.Item1 }, { "chara_id_2", pair.Item2 }, { "num", add } });
+			}
+			return got;
+		}
+
 		static Dictionary<string, object> OutingData(Outing outing)
 		{
 			const string format = "yyyy-MM-dd HH:mm:ss";
@@ -103,6 +123,9 @@ namespace Server
 		void OutingUserData(Dictionary<string, object> userData, User user)
 		{
 			if (user.outing != null) userData["user_outing"] = OutingData(user.outing);
+			var friendship = new List<object>();
+			foreach (var f in user.friendship) friendship.Add(new Dictionary<string, object> { { "chara_id", f.Key.chara }, { "partner_chara_id", f.Key.partner }, { "friendship_point", f.Value } });
+			userData["user_chara_friendship"] = friendship;
 		}
 	}
 }
