@@ -7,7 +7,7 @@
 // dormitory/get/interior and dormitory/room/setInterior list and set the rooms' interiors;
 // dormitory/room/enterLeaveRoomMulti and dormitory/room/change set the whole floor at once;
 // chara/costume and chara/costume/change list and change a character's costume; item/commItem/spend
-// spends a communication item on a character and keeps the state its effect leaves it in. home/top,
+// spends a communication item on a character and keeps the state its effect leaves it in.
 // dormitory/top, dormitory/room/enterLeaveRoom and chara/costume/change send released_side_story_ids:
 // the user's characters' dormitory side stories released (ReleasedSideStories), read ones not is_loop left out.
 using System;
