@@ -9,7 +9,8 @@ using Xunit;
 /// <summary>
 /// The drama group from the running program, by taps: a main story read from DRAMA_TOP through the
 /// ADV player to its end (the scenario the server serves, its lines in the message window as taps
-/// advance them, story/end/index, the result modal), then read on the episode list and the next one
+/// advance them, its menu's オプション and ログ on the way, story/end/index, the result modal; the option
+/// changed there shown by the option page), then read on the episode list and the next one
 /// released (before that it is locked: tapped, the condition modal names it, unchecked); the special
 /// work's story released by a mission, tapped while locked, shows its release mission (story/mission:
 /// its text, the user's count 0 of 1); once the user has played its live, DRAMA_TOP shows the mission
@@ -30,13 +31,56 @@ public class DramaScreenTests
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			ReadTheFirstStory(server);
+			ReadTheFirstStory(server, MenusOptionAndLog);
 			PlayerLoop.RunFrames(30);
 			Assert.False(((GameObject)Field(Episode("最初の一歩"), "newIcon")).activeSelf);
 			Assert.True(((GameObject)Field(Episode("二人の約束"), "newIcon")).activeSelf);
 			Assert.False(((GameObject)Field(Episode("二人の約束"), "lockedIcon")).activeSelf);
 			Assert.DoesNotContain(Episode("二人の約束").GetComponentsInChildren<Text>(), t => t.text == "未解放");
+			// The story's option changes are kept in the settings the option page shows.
+			var option = RunningGame.Open("OPTION");
+			RunningGame.TapLabel(option, "一般");
+			Assert.True(ToggleOf(option, "5").isOn);
+			RunningGame.TapLabel(option, "サウンド");
+			Assert.Equal("0.5", RunningGame.TextOf("txtBgmVol"));
 		});
+	}
+
+	/// <summary>In the story, its menu (メニュー): オプション shows the stored text speed (3) and volumes (1, 1); the text speed 5 chosen and the BGM volume dragged to half, 閉じる. ログ lists the line already read (none yet to come) over the hidden message window; ログ again closes it.</summary>
+	static void MenusOptionAndLog(AdventureViewer viewer)
+	{
+		var menu = viewer.advMenuButton;
+		PlayerLoop.RunFrames(30);
+		RunningGame.TapLabel(menu, "メニュー");
+		RunningGame.TapLabel(menu, "オプション");
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is AdvOptionModalController m && m.displayed, 300));
+		var option = AppMgrs.modal.currentModalCtrl.Last();
+		Assert.True(ToggleOf(option, "3").isOn);
+		Assert.Equal(("1", "1"), (((Text)Field(option, "txtBgmVol")).text, ((Text)Field(option, "txtVoiceVol")).text));
+		PlayerLoop.RunFrames(30);
+		Player.Host.Tap(ToggleOf(option, "5"));
+		option.GetComponentsInChildren<Slider>().Single(s => s.name == "bgmVolSlider").value = 0.5f;
+		Assert.Equal("0.5", ((Text)Field(option, "txtBgmVol")).text);
+		Assert.Equal((5, 0.5f), (Cache.kvsOption.textSpeed, Cache.kvsOption.bgmVolume));
+		RunningGame.TapLabel(option, "閉じる");
+		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 300));
+
+		RunningGame.TapLabel(menu, "ログ");
+		Assert.True(viewer.logViewr.activeInHierarchy);
+		Assert.False(viewer.adventureUi.trMessageParent.gameObject.activeInHierarchy);
+		var log = viewer.logViewr.GetComponentsInChildren<AdvMessageDataView>().Select(row => row.typeWriterNormal.mText.text).ToArray();
+		Assert.Contains("はじめまして。今日からあなたの担当になる黒川です。", log);
+		Assert.DoesNotContain("まずは事務所を案内しましょう。こちらへどうぞ。", log);
+		PlayerLoop.RunFrames(30);
+		RunningGame.TapLabel(menu, "ログ");
+		Assert.False(viewer.logViewr.activeInHierarchy);
+		Assert.True(viewer.adventureUi.trMessageParent.gameObject.activeInHierarchy);
+	}
+
+	/// <summary>The toggle under a view labelled so.</summary>
+	static Toggle ToggleOf(Component view, string label)
+	{
+		return view.GetComponentsInChildren<Toggle>().Single(t => t.GetComponentsInChildren<Text>().Any(l => l.text == label));
 	}
 
 	[Fact]
@@ -203,8 +247,8 @@ public class DramaScreenTests
 		PlayerLoop.RunFrames(60);
 	}
 
-	/// <summary>From DRAMA_TOP to the first main story, read by taps to its end (its title, its lines as taps advance them, story/end/index, the result modal), back on the episode list.</summary>
-	static void ReadTheFirstStory(Server.ApiServer server)
+	/// <summary>From DRAMA_TOP to the first main story, read by taps to its end (its title, its lines as taps advance them, story/end/index, the result modal), back on the episode list; what is given done after the first line's tap.</summary>
+	static void ReadTheFirstStory(Server.ApiServer server, Action<AdventureViewer> afterTheFirstLine = null)
 	{
 		OpenEpisodes(top => ((DramaWorkView[])Field(top, "workArray"))[0]);
 		var episode = Episode("最初の一歩");
@@ -215,7 +259,9 @@ public class DramaScreenTests
 		PlayerLoop.RunFrames(60);
 		Assert.Equal("最初の一歩", RunningGame.TextOf("lblTitleName"));
 		Player.Host.Tap((Component)Field(UnityEngine.Object.FindObjectOfType<AdvTitleViewComponent>(), "btnTapTitle"));
-		var viewer = ReadLines(("黒川", "はじめまして。今日からあなたの担当になる黒川です。"), ("灰原", "同じく灰原です。よろしくお願いしますね。"), ("黒川", "まずは事務所を案内しましょう。こちらへどうぞ。"));
+		var viewer = ReadLines(("黒川", "はじめまして。今日からあなたの担当になる黒川です。"));
+		afterTheFirstLine?.Invoke(viewer);
+		ReadLines(("灰原", "同じく灰原です。よろしくお願いしますね。"), ("黒川", "まずは事務所を案内しましょう。こちらへどうぞ。"));
 
 		CloseStory(viewer);
 		Assert.Contains("story/end/index", server.Received);

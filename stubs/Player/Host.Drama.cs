@@ -15,7 +15,7 @@ namespace Player
 		/// <summary>The story title cards seen shown ("isTitleView" true).</summary>
 		static readonly HashSet<AdvTitleViewComponent> dramaTitlesShown = new HashSet<AdvTitleViewComponent>();
 
-		/// <summary>The drama top's work views (the main works it shows, in order); a page of the still gallery, its eight still views (StillGalleryPanelController.onePageStillCount); the message window's two typewriters (normal and loud lines), each on the Text it writes; the ADV player's story title cards (AdvTitleView, AdvEventTitleView for an event's story) with the Animator they play; a side story's result panel (ApartmentResultPanel: its controller, the two places of its pair of figures) and its reward rows (SideStoryResultItem); the condition modal's parts hidden for a story with no live condition (its music, difficulty, stars and live button). Clip events: the drama panels' list hide clip, whose event AnimationEnd ends the panel's disappearing once the animator's "show" turns false after being true; the title card's close clip, whose event SecondAnimationEndCallbak hands the story on once "isTitleView" turns false after being true.</summary>
+		/// <summary>The drama top's work views (the main works it shows, in order); a page of the still gallery, its eight still views (StillGalleryPanelController.onePageStillCount); the message window's two typewriters (normal and loud lines), each on the Text it writes; the ADV player's story title cards (AdvTitleView, AdvEventTitleView for an event's story) with the Animator they play; a side story's result panel (ApartmentResultPanel: its controller, the two places of its pair of figures) and its reward rows (SideStoryResultItem); the condition modal's parts hidden for a story with no live condition (its music, difficulty, stars and live button); the story menu's viewer, log parent and labels; the story's option modal's text speed toggles and sliders. Clip events: the drama panels' list hide clip, whose event AnimationEnd ends the panel's disappearing once the animator's "show" turns false after being true; the title card's close clip, whose event SecondAnimationEndCallbak hands the story on once "isTitleView" turns false after being true.</summary>
 		[HostParts]
 		static void DramaParts()
 		{
@@ -28,6 +28,20 @@ namespace Player
 			var messageView = Resources.Load<AdventureViewer>(DEFINE_PREFAB_ADV.PARTS.ADVENTURE_VIEWER).adventureUi.messageView;
 			foreach (var writer in new[] { messageView.typeWriterNormal, messageView.typeWriterLoud })
 				if (writer.GetComponent<Text>() == null) writer.gameObject.AddComponent<Text>();
+			// The story menu's viewer is the viewer it sits in (AdventureViewer.advMenuButton), not a blank one of its own; its log's rows go under its message parent in the viewer's log view (shown in log mode); its buttons read as they are named. The viewer is loaded as its class (ADVManager loads it so, not as a GameObject).
+			EachFrame.Add(() =>
+			{
+				var viewer = Resources.Load<AdventureViewer>(DEFINE_PREFAB_ADV.PARTS.ADVENTURE_VIEWER);
+				var menu = viewer.advMenuButton;
+				if (menu.adventureViewr == viewer) return;
+				Object.DestroyImmediate(menu.adventureViewr.gameObject);
+				menu.adventureViewr = viewer;
+				menu.logMessageParent.SetParent(viewer.logViewr.transform, false);
+				ModalButtons(menu, ("buttonMenu", "メニュー"), ("buttonAuto", "オート"), ("buttonSkip", "スキップ"), ("buttonFull", "フル"), ("buttonLog", "ログ"), ("buttonOption", "オプション"), ("buttonEnd", "終了"));
+			});
+			// The story's option modal: its text speed toggles 1..5 (3 on, as the option page's) and its BGM and voice sliders, each change calling its handler through the prefab's link.
+			PrefabChildren.Add((DEFINE_PREFAB_ADV.MODAL.ADV_OPTION_MODAL, "textGroup", typeof(Toggle), OptionToggles[0].names));
+			EachFrame.Add(LinkAdvOption);
 			PrefabParts["AdvTitleView"] = new[] { typeof(AdvTitleViewComponent), typeof(Animator) };
 			PrefabParts["AdvEventTitleView"] = new[] { typeof(AdvEventTitleViewComponent), typeof(Animator) };
 			PrefabParts["ApartmentResultPanel"] = new[] { typeof(ApartmentResultPanelController) };
@@ -59,6 +73,25 @@ namespace Player
 					else if (dramaTitlesShown.Remove(title)) title.SecondAnimationEndCallbak();
 				}
 			});
+		}
+
+		static Component linkedAdvOption;
+
+		/// <summary>The story's option modal's links, as the prefab holds them (once a load of the prefab): each text speed toggle, labelled by its name, calls OnTextSpeedChange, its BGM and voice sliders OnBgmVolChanged and OnVoiceVolChanged.</summary>
+		static void LinkAdvOption()
+		{
+			var modal = Resources.Load<GameObject>(DEFINE_PREFAB_ADV.MODAL.ADV_OPTION_MODAL).GetComponent<AdvOptionModalController>();
+			if (modal == linkedAdvOption) return;
+			linkedAdvOption = modal;
+			var (_, _, on, handler) = OptionToggles[0];
+			foreach (var toggle in ((Component)Field(modal, "textGroup")).GetComponentsInChildren<Toggle>(true))
+			{
+				FieldOf(typeof(Toggle), "m_IsOn").SetValue(toggle, toggle.name == on);
+				Label(toggle, toggle.name);
+				toggle.onValueChanged.AddPersistentListener(modal, handler);
+			}
+			foreach (var (slider, changed) in new[] { ("bgmVolSlider", "OnBgmVolChanged"), ("voiceVolSlider", "OnVoiceVolChanged") })
+				((Slider)Field(modal, slider)).onValueChanged.AddPersistentListener(modal, changed);
 		}
 	}
 }
