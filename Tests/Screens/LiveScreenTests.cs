@@ -190,7 +190,15 @@ public class LiveScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => Stamped("isNew").SequenceEqual(new[] { "15", "3" }), 600), string.Join(",", Stamped("isNew")));
 			Assert.Equal((5, 1), (user.growthItems[401001], user.growthItems[401002]));
 			PlayerLoop.RunFrames(240);   // the stamps' effect played out: 閉じる then closes the modal
+			int noticeErrors = PlayerLoop.Exceptions.Count;
 			TapModal<MissionModalController>("閉じる");
+			// The first clear of live 1001 clears the special story 30102's release mission (m_main_story_release_mission): its notice shows the story and the mission.
+			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is LiveSpDramaReleaseModal m && m.displayed, 600), "the story's release notice did not open");
+			var notice = AppMgrs.modal.currentModalCtrl.Last();
+			Assert.Equal(("スペシャルドラマ1章2話", "「約束の舞台」", "「はじまりの歌」(NORMAL)を1回クリア"), (RunningGame.Field<Text>(notice, "txtStoryTitle").text, RunningGame.Field<Text>(notice, "txtStoryName").text, RunningGame.Field<Text>(notice, "txtMissionName").text));
+			TapModal<LiveSpDramaReleaseModal>("閉じる");
+			Assert.True(PlayerLoop.RunUntil(() => !(AppMgrs.modal.currentModalCtrl.LastOrDefault() is LiveSpDramaReleaseModal), 600), "the story's release notice did not close");
+			Assert.Equal(noticeErrors, PlayerLoop.Exceptions.Count);
 			// Next, as a player taps it: the exp the server gave (m_live player_exp 20, the spot's 100 %) fills the gauge.
 			Assert.True(TapNextUntil(() => ResultText("playerExpGauge", "txtNowExp")?.text == "20"));
 			Assert.Equal("20", ResultText("getUserRecourceView", "txtGetExp").text);
@@ -275,7 +283,12 @@ public class LiveScreenTests
 				if (i == 2) Assert.Equal((3, 3, true, 4), (next.Judged.Count(j => j.grade == Q.GREAT), OtoGameLauncher.Instance.StageResult.NumMaxCombo, OtoGameLauncher.Instance.StageResult.isAutoPlayMode, user.consumableItems[901]));
 				// The notes speed kept by the modal's はい (step 21: marker speed 2.5, the default 1.5): a marker comes in 4 beats (96000 samples), not 6, before its note.
 				if (i == 0) Assert.InRange(next.Shown[192000] - (192000 - 96000), 0, 880);
-				while (Page() != "LIVE_MUSIC_SELECT") Assert.True(TapNextUntil(() => Page() == "LIVE_MUSIC_SELECT" || ClosedModalOfResult()), Page());
+				// A later clear shows no release notice: the mission was cleared before.
+				while (Page() != "LIVE_MUSIC_SELECT")
+				{
+					Assert.True(TapNextUntil(() => Page() == "LIVE_MUSIC_SELECT" || AppMgrs.modal.currentModalCtrl.LastOrDefault() is LiveSpDramaReleaseModal || ClosedModalOfResult()), Page());
+					Assert.False(AppMgrs.modal.currentModalCtrl.LastOrDefault() is LiveSpDramaReleaseModal, "a later clear showed the release notice again");
+				}
 			}
 			Assert.InRange(user.ap, 0, 9);
 			foreach (string answer in new[] { "いいえ", "はい" })
@@ -341,13 +354,13 @@ public class LiveScreenTests
 		return false;
 	}
 
-	/// <summary>Closes the result's modal shown (the missions newly cleared by its 閉じる once their stamps played, the macarons by its cancel), as a player does; false when none is shown.</summary>
+	/// <summary>Closes the result's modal shown (the missions newly cleared by its 閉じる once their stamps played, a story's release notice by its 閉じる, the macarons by its cancel), as a player does; false when none is shown.</summary>
 	internal static bool ClosedModalOfResult()
 	{
 		var modal = AppMgrs.modal.currentModalCtrl.LastOrDefault();
-		if (!(modal is MissionModalController || modal is EventItemGetModalController) || !modal.displayed) return false;
+		if (!(modal is MissionModalController || modal is LiveSpDramaReleaseModal || modal is EventItemGetModalController) || !modal.displayed) return false;
 		PlayerLoop.RunFrames(modal is MissionModalController ? 240 : 30);
-		Player.Host.Tap(modal is MissionModalController ? RunningGame.Buttons(modal)["閉じる"] : RunningGame.Field<ButtonComponent>(modal, "cancelButton"));
+		Player.Host.Tap(modal is EventItemGetModalController ? RunningGame.Field<ButtonComponent>(modal, "cancelButton") : RunningGame.Buttons(modal)["閉じる"]);
 		return PlayerLoop.RunUntil(() => modal == null || !modal.displayed, 600);
 	}
 

@@ -66,6 +66,28 @@ public class ShopScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<ShopStoneHistoryDataView>().Length == 1, 600));
 			Assert.Equal("100", GashaScreenTests.Field<Text>(Object.FindObjectOfType<ShopStoneHistoryDataView>(), "txtGetItemNum").text);
 			Assert.DoesNotContain(Object.FindObjectsOfType<Text>(), t => t.text == "利用履歴はまだありません。");
+
+			// The two histories closed (閉じる), the pack bought to its limit (4 more), the list sorts again: the unlimited 楽曲解放チケット (m_shop_item 3) shows no count.
+			for (int open = 2; open > 0; open--)
+			{
+				PlayerLoop.RunFrames(30);
+				Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())["閉じる"]);
+				Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == open - 1, 600));
+			}
+			RunningGame.Open("JEWEL_SHOP");
+			for (int i = 0; i < 4; i++)
+			{
+				PlayerLoop.RunFrames(60);
+				Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Row(2), "btnBuy"));
+				GashaScreenTests.Decide<StoneConsumptionModalController>();
+				Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is JewelShopResultModalController, 1200));
+				PlayerLoop.RunFrames(30);
+				Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())["閉じる"]);
+				Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));
+			}
+			PlayerLoop.RunFrames(60);
+			Assert.Equal(2500, user.stone);
+			Assert.DoesNotContain(Row(3).GetComponentsInChildren<Text>().Select(t => t.text), t => t.Contains("期間中"));
 		});
 	}
 

@@ -21,6 +21,8 @@ namespace Player
 			PrefabParts["GashaExchangeHistoryDataView"] = new[] { typeof(GashaExchageHistoryDataView) };
 			// The jewel shop's rows, its confirmation (the jewel spending modal in its own layout) with the pack's rows, and its result list with its rows.
 			PrefabParts["JewelShopListView"] = new[] { typeof(JewelShopListDataView) };
+			// A row's purchases left and limit sit in its limit's holder, hidden for an unlimited pack (the row fills them for a limited one only).
+			Inside<JewelShopListDataView>("Prefabs/Shop/Parts/JewelShopListView", "gmoLimit", "txtRestNum", "txtMaxNum");
 			PrefabParts["JewelShopConsumptionView"] = new[] { typeof(RewardListBaseDataView) };
 			PrefabParts["StoneConsumptionModal_JewelShop"] = new[] { typeof(StoneConsumptionModalController) };
 			PrefabParts["JewelShopResultListModal"] = new[] { typeof(JewelShopResultModalController) };

@@ -12,7 +12,8 @@
 // and the user's data; both refuse a story not released to the user (a sugoroku event's story, of
 // another condition, once the user's lap on the board reaches its m_event_story event_point; the
 // event's top sends these as released_story, read ones received). story/mission answers a story's
-// release missions with the user's progress and the mission's text.
+// release missions with the user's progress and the mission's text; live/result those its live's clear
+// bears on, each with whether it was cleared before (LiveStoryMissions).
 // Stills: gallery/top sends still_info, the read stories that have a still (m_main_story_still), each
 // with whether its still was seen; gallery/still/read records the stories whose stills were seen.
 // Side stories: sideStory/list/chara sends the character's side stories the user has read (its
@@ -216,18 +217,42 @@ namespace Server
 		{
 			foreach (var mission in MasterRows("m_main_story_release_mission"))
 			{
-				int storyId = mission["main_story_id"].GetInt32(), no = mission["mission_no"].GetInt32(), type = mission["mission_type"].GetInt32() % 10, target = mission["condition_id"].GetInt32(), goal = mission["condition_value"].GetInt32();
+				int storyId = mission["main_story_id"].GetInt32(), no = mission["mission_no"].GetInt32(), goal = mission["condition_value"].GetInt32();
 				StoryMission kept = user.storyMissions.Find(m => m.mainStoryId == storyId && m.missionNo == no);
 				if (kept == null) user.storyMissions.Add(kept = new StoryMission { mainStoryId = storyId, missionNo = no, text = MissionText(mission) });
 				if (kept.cleared) continue;
 				int clears = 0;
 				foreach (var record in user.liveRecords)
-					if ((type == 1 && record.Key == target) || (type == 2 && MasterRows("m_live").Exists(live => live["live_id"].GetInt32() == record.Key && live["music_id"].GetInt32() == target))) clears += record.Value.clearCount;
+					if (BearsOn(mission, record.Key)) clears += record.Value.clearCount;
 				kept.value = Math.Min(clears, goal);
 				if (kept.value < goal) continue;
 				kept.cleared = kept.received = true;
 				user.presents.Add(new Present { itemId = mission["reward_item_id"].GetInt32(), num = mission["reward_item_num"].GetInt32(), message = "「" + MainStory(storyId)["title"].GetString() + "」の解放ミッションの報酬" });
 			}
+		}
+
+		/// <summary>Whether a live's clears count for a release mission: its live (type 1) or one of its song's lives (type 2).</summary>
+		bool BearsOn(Dictionary<string, JsonElement> mission, int liveId)
+		{
+			int type = mission["mission_type"].GetInt32() % 10, target = mission["condition_id"].GetInt32();
+			return (type == 1 && liveId == target) || (type == 2 && MasterRows("m_live").Exists(live => live["live_id"].GetInt32() == liveId && live["music_id"].GetInt32() == target));
+		}
+
+		/// <summary>The release missions a live's clear bears on (BearsOn), brought up to the user's clears (UpdateStoryMissions) and sent as release_mission_list sends them, each with whether it was cleared before (is_cleared_before): live/result's main_story_release_mission.</summary>
+		List<object> LiveStoryMissions(User user, int liveId)
+		{
+			var before = user.storyMissions.FindAll(m => m.cleared);
+			UpdateStoryMissions(user);
+			var rows = new List<object>();
+			foreach (var mission in MasterRows("m_main_story_release_mission"))
+			{
+				if (!BearsOn(mission, liveId)) continue;
+				StoryMission kept = user.storyMissions.Find(m => m.mainStoryId == mission["main_story_id"].GetInt32() && m.missionNo == mission["mission_no"].GetInt32());
+				var row = StoryMissionRow(kept);
+				row["is_cleared_before"] = before.Contains(kept);
+				rows.Add(row);
+			}
+			return rows;
 		}
 
 		/// <summary>A release mission's row with the user's progress (its kept StoryMission, else none made) and its text.</summary>

@@ -25,7 +25,8 @@
 //   MstLiveMissionData.CheckCleared: grade, the best score's grade at least the mission's; combo,
 //   the best combo; clear_count, the plays), gives each newly cleared mission's rewards (m_live_mission_reward
 //   of its group, reward type 1: an item) once, and sends the new and all cleared missions' numbers
-//   (missions newClearMission, cleardMission) with the live's missions as master_data.
+//   (missions newClearMission, cleardMission) with the live's missions as master_data, and the story
+//   release missions its clear bears on (main_story_release_mission, ApiServer.Drama.cs: LiveStoryMissions).
 // live/mission/getAchived (live_id) answers the numbers of the live's missions the user cleared
 //   (mission_nos) and the live's missions and their rewards (master_data).
 // live/salvage (purchase 1: buy the drops the play left behind, for live/result's virtual_money_num
@@ -227,6 +228,7 @@ namespace Server
 			}
 			result["missions"] = new Dictionary<string, object> { { "newClearMission", newCleared }, { "cleardMission", cleared.ToList() } };
 			result["master_data"] = LiveMissionTables(play.liveId);
+			result["main_story_release_mission"] = LiveStoryMissions(user, play.liveId);   // the story release missions this clear bears on (ApiServer.Drama.cs)
 			user.resultLive = play.liveId;
 			NormalLiveMacarons(user, action, result);
 			return Counted(user, play.token, Answer(user, result, true));

@@ -530,10 +530,16 @@ namespace Server
 			var rows = new List<object>();
 			foreach (StoryMission m in user.storyMissions)
 			{
-				rows.Add(new Dictionary<string, object> { { "main_story_id", m.mainStoryId }, { "mission_no", m.missionNo }, { "mission_value", m.value }, { "is_cleared", m.cleared }, { "is_received", m.received }, { "is_received_before", m.told }, { "text", m.text } });
+				rows.Add(StoryMissionRow(m));
 				m.told = m.received;
 			}
 			return rows;
+		}
+
+		/// <summary>A story release mission as release_mission_list sends it.</summary>
+		static Dictionary<string, object> StoryMissionRow(StoryMission m)
+		{
+			return new Dictionary<string, object> { { "main_story_id", m.mainStoryId }, { "mission_no", m.missionNo }, { "mission_value", m.value }, { "is_cleared", m.cleared }, { "is_received", m.received }, { "is_received_before", m.told }, { "text", m.text } };
 		}
 
 		static Dictionary<string, object> EventUserData(User user, int eventId)
