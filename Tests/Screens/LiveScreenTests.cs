@@ -19,7 +19,8 @@ using Q = OtoJudge.QUALITY;
 /// (MusicInterface.ExecMusicGame): LoadingMusic, then the rhythm game in OtoGame with the chart the
 /// server serves, whose notes the player taps on their lanes; when the song ends, live/result counts
 /// the play and the result page (LIVE_RESULT) shows its score, grade and combo, then, tapped on, the
-/// missions the play cleared (m_live_mission grade B and combo 3, their rewards given once) stamped new, the
+/// missions the play cleared (m_live_mission grade B and combo 3, their rewards given once) stamped new, the special story's release
+/// notice (its mission cleared by this first clear; later clears show none), the
 /// exp the server gave, then the live item event's macarons that the tapped notes held (event 3 is in session);
 /// the last tap ends the result (live/salvage) and leads back to the song select,
 /// whose missions (live/mission/getAchived) show them cleared, whose ranking (live/ranking/list) shows the player first with its best score, and its row, tapped,

@@ -9,7 +9,7 @@ using Xunit;
 /// gacha/exchange/top and shows its manager (chara 102 of the master data set), who says one of the
 /// master data's shop lines (voice type 1303) in the talk window. The billing stand-in answers
 /// unpaid: a jewel purchase for money ends with nothing added; the purchase box's notice closes by its 閉じる (no はい) and the box after it. The jewel shop (JEWEL_SHOP) sells the
-/// master data's item packs (m_shop_item of shop type 3) for jewels, listed in its purchase history and the jewel use history (its rows, and no "no data" text beside them).
+/// master data's item packs (m_shop_item of shop type 3) for jewels, listed in its purchase history and the jewel use history (its rows, and no "no data" text beside them); once a limited pack sells out, an unlimited row shows no count.
 /// The recycle shop (RECYCLE_SHOP, reached from the shop top's exchange tab) exchanges recycle points
 /// (m_item 601) for items and turns communication items into recycle points, which the card detail's
 /// training view gives a card as exp. The shop tab's AP recovery uses an AP drink (its count's キャンセル first closing it unused). The exchange tab's TSUKI_TUNES sells a song for a music ticket,
