@@ -9,7 +9,7 @@ using Xunit;
 /// gacha/exchange/top and shows its manager (chara 102 of the master data set), who says one of the
 /// master data's shop lines (voice type 1303) in the talk window. The billing stand-in answers
 /// unpaid: a jewel purchase for money ends with nothing added; the purchase box's notice closes by its 閉じる (no はい) and the box after it. The jewel shop (JEWEL_SHOP) sells the
-/// master data's item packs (m_shop_item of shop type 3) for jewels, listed in its purchase history and the jewel use history (its rows, and no "no data" text beside them).
+/// master data's item packs (m_shop_item of shop type 3) for jewels, listed in its purchase history and the jewel use history (its rows, and no "no data" text beside them); once a limited pack sells out, an unlimited row shows no count.
 /// The recycle shop (RECYCLE_SHOP, reached from the shop top's exchange tab) exchanges recycle points
 /// (m_item 601) for items and turns communication items into recycle points, which the card detail's
 /// training view gives a card as exp. The shop tab's AP recovery uses an AP drink (its count's キャンセル first closing it unused). The exchange tab's TSUKI_TUNES sells a song for a music ticket,
@@ -66,6 +66,28 @@ public class ShopScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<ShopStoneHistoryDataView>().Length == 1, 600));
 			Assert.Equal("100", GashaScreenTests.Field<Text>(Object.FindObjectOfType<ShopStoneHistoryDataView>(), "txtGetItemNum").text);
 			Assert.DoesNotContain(Object.FindObjectsOfType<Text>(), t => t.text == "利用履歴はまだありません。");
+
+			// The two histories closed (閉じる), the pack bought to its limit (4 more), the list sorts again: the unlimited 楽曲解放チケット (m_shop_item 3) shows no count.
+			for (int open = 2; open > 0; open--)
+			{
+				PlayerLoop.RunFrames(30);
+				Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())["閉じる"]);
+				Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == open - 1, 600));
+			}
+			RunningGame.Open("JEWEL_SHOP");
+			for (int i = 0; i < 4; i++)
+			{
+				PlayerLoop.RunFrames(60);
+				Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(Row(2), "btnBuy"));
+				GashaScreenTests.Decide<StoneConsumptionModalController>();
+				Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is JewelShopResultModalController, 1200));
+				PlayerLoop.RunFrames(30);
+				Player.Host.Tap(RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last())["閉じる"]);
+				Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));
+			}
+			PlayerLoop.RunFrames(60);
+			Assert.Equal(2500, user.stone);
+			Assert.DoesNotContain(Row(3).GetComponentsInChildren<Text>().Select(t => t.text), t => t.Contains("期間中"));
 		});
 	}
 
