@@ -228,7 +228,8 @@ namespace Server
 			}
 			result["missions"] = new Dictionary<string, object> { { "newClearMission", newCleared }, { "cleardMission", cleared.ToList() } };
 			result["master_data"] = LiveMissionTables(play.liveId);
-			result["main_story_release_mission"] = LiveStoryMissions(user, play.liveId);   // the story release missions this clear bears on (ApiServer.Drama.cs)
+			var storyMissions = LiveStoryMissions(user, play.liveId);   // the story release missions this clear bears on (ApiServer.Drama.cs)
+			if (user.tutorialStep == Steps[Steps.Length - 1]) result["main_story_release_mission"] = storyMissions;   // not in the tutorial's live: its client has no main stories loaded to name
 			user.resultLive = play.liveId;
 			NormalLiveMacarons(user, action, result);
 			return Counted(user, play.token, Answer(user, result, true));
