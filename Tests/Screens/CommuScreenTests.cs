@@ -48,7 +48,8 @@ public class CommuScreenTests
 			var record = Object.FindObjectsOfType<HistoryListDataView>().Single();
 			Assert.Equal(("Player", "1"), (((Text)Field(record, "txtPlayerName")).text, ((Text)Field(record, "txtItemNum")).text));
 
-			// The sharing list again: the rest the ask takes (MAX: two) given, which fills it.
+			// The sharing list again (from the home): the rest the ask takes (MAX: two) given, which fills it.
+			RunningGame.Open("HOME_TOP");
 			RunningGame.Open("COMMU_TOP");
 			Assert.True(PlayerLoop.RunUntil(() => Received() == "1", 600));
 			TapField(Object.FindObjectsOfType<ScroungeListDataView>().Single(), "btnSend");

@@ -267,7 +267,7 @@ public class EventScreenTests
 		return place;
 	}
 
-	/// <summary>The board's song's live played (no note tapped) from its live button, through the final confirmation, to the result, whose next button (taps counted 0.7 s apart) leads through the play, the exp, the missions newly cleared (closed) and the points got (EventCollectResultGetModal, closed) back to the board.</summary>
+	/// <summary>The board's song's live played (no note tapped) from its live button, through the final confirmation, to the result, whose next button (taps counted 0.7 s apart) leads through the play, the exp, the missions newly cleared and the special story's release notice (closed as the live test closes them), and the points got (EventCollectResultGetModal, closed) back to the board.</summary>
 	static void PlayTheLive()
 	{
 		PlayerLoop.RunFrames(30);
@@ -284,8 +284,7 @@ public class EventScreenTests
 			PlayerLoop.RunFrames(60);
 			System.Threading.Thread.Sleep(500);
 			if (Object.FindObjectOfType<EventCollectGetModalController>() is EventCollectGetModalController got && got.displayed) TapLater(Field<ButtonComponent>(got, "cancelButton"));
-			else if (AppMgrs.modal.currentModalCtrl.LastOrDefault() is MissionModalController missions && missions.displayed) TapLater(Buttons(missions)["閉じる"]);   // the song's tenth clear, m_live_mission's
-			else if (Page() == "LIVE_RESULT") TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "btnNext"));
+			else if (Page() == "LIVE_RESULT" && !LiveScreenTests.ClosedModalOfResult()) TapLater(Field<ButtonComponent>(Syrobex.PageManager.Instance.currentPanelCtrl, "btnNext"));
 		}
 		Assert.Equal("SUGOROKU_TOP", Page());
 		Assert.True(PlayerLoop.RunUntil(() => !Syrobex.PageManager.IsProcess(), 600));
