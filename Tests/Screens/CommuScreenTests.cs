@@ -17,14 +17,15 @@ public class CommuScreenTests
 	{
 		RunningGame.Run((server, lines) =>
 		{
-			// The player asks for January's birthstone (SS: 10 of it, m_scrounge).
+			// The player asks for January's birthstone (SS: 3 of it, m_scrounge).
+			string askerDevice = System.Environment.GetEnvironmentVariable("UNITY_RUN_DIR");
 			var asker = server.FindUser(LoginManager.GetUuid());
 			TapField(RunningGame.Open("COMMU_TOP"), "btnScrounge");
 			TapField(Object.FindObjectsOfType<ScroungeItemDataView>().Single(), "btnRare1Item");
 			TapField(TopModal<ScroungeItemCheckModalController>(), "decideButton");
 			Assert.Equal("おねだりしました。", TopModal<ButtonStandardModalController>().message);
 
-			// Another player's install: January's birthstone chosen, the player's ask is listed; one of its three given.
+			// Another player's install: January's birthstone chosen, the player's ask is listed; one of the three it takes given.
 			System.Environment.SetEnvironmentVariable("UNITY_RUN_DIR", System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory().FullName, "game"));
 			RunningGame.Restart(server);
 			RunningGame.CloseLoginBonus();
@@ -46,6 +47,32 @@ public class CommuScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<HistoryListDataView>().Length == 1, 600));
 			var record = Object.FindObjectsOfType<HistoryListDataView>().Single();
 			Assert.Equal(("Player", "1"), (((Text)Field(record, "txtPlayerName")).text, ((Text)Field(record, "txtItemNum")).text));
+
+			// The sharing list again (from the home): the rest the ask takes (MAX: two) given, which fills it.
+			RunningGame.Open("HOME_TOP");
+			RunningGame.Open("COMMU_TOP");
+			Assert.True(PlayerLoop.RunUntil(() => Received() == "1", 600));
+			TapField(Object.FindObjectsOfType<ScroungeListDataView>().Single(), "btnSend");
+			check = TopModal<HandoutCheckModalController>();
+			RunningGame.TapLater(RunningGame.Buttons(check)["MAX"]);
+			PlayerLoop.RunFrames(20);
+			Assert.Equal("3/3", ((Text)Field(check, "txtGetItemCount")).text);
+			RunningGame.TapLater(RunningGame.Buttons(check)["はい"]);
+			TapField(TopModal<HandoutAfterModalController>(), "cancelButton");
+
+			// The player's install: its next sharing top tells the ask is over, who gave what (the other player, three birthstones); closed, the ask may be sent anew.
+			System.Environment.SetEnvironmentVariable("UNITY_RUN_DIR", askerDevice);
+			RunningGame.Restart(server);
+			top = RunningGame.Open("COMMU_TOP");
+			var got = TopModal<ScroungeItemGetModalController>();
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<HandoutPeopleDataView>().Length == 1, 600));
+			Assert.Equal(("1月の誕生石（SS）", "3", "Player"), (((Text)Field(got, "txtGetItemName")).text, ((Text)Field(got, "txtGetItemNum")).text, ((Text)Field(Object.FindObjectsOfType<HandoutPeopleDataView>().Single(), "txtHandoutPeople")).text));
+			RunningGame.TapLabel(got, "閉じる");
+			TapField(top, "btnScrounge");
+			TapField(Object.FindObjectsOfType<ScroungeItemDataView>().Single(), "btnRare1Item");
+			TapField(TopModal<ScroungeItemCheckModalController>(), "decideButton");
+			Assert.Equal("おねだりしました。", TopModal<ButtonStandardModalController>().message);
+			Assert.Equal((401001, 0), (asker.askItem, asker.askReceived));
 		});
 	}
 
@@ -114,14 +141,14 @@ public class CommuScreenTests
 		});
 	}
 
-	/// <summary>The sharing modal's count stepped by its buttons' labels: all that can be given (MAX: the three the player holds of the ten asked for), down to one, shared (はい).</summary>
+	/// <summary>The sharing modal's count stepped by its buttons' labels: all that can be given (MAX: the three asked for, which the player holds), down to one, shared (はい).</summary>
 	static void ShareOne(HandoutCheckModalController check)
 	{
 		foreach (var (button, count) in new[] { ("MAX", "3"), ("－", "2"), ("－", "1") })
 		{
 			RunningGame.TapLater(RunningGame.Buttons(check)[button]);
 			PlayerLoop.RunFrames(20);   // a tap on the same button within 0.2 s would be its double tap
-			Assert.Equal((count, count + "/10"), (((Text)Field(check, "txtHandoutCount")).text, ((Text)Field(check, "txtGetItemCount")).text));
+			Assert.Equal((count, count + "/3"), (((Text)Field(check, "txtHandoutCount")).text, ((Text)Field(check, "txtGetItemCount")).text));
 		}
 		RunningGame.TapLater(RunningGame.Buttons(check)["はい"]);
 		PlayerLoop.RunFrames(10);
