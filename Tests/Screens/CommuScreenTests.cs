@@ -42,11 +42,12 @@ public class CommuScreenTests
 			TapField(after, "cancelButton");
 			Assert.Equal((2, 4, 2), (sharer.growthItems[401001], asker.growthItems[401001], sharer.contributionTotal));
 
-			// The sharing history tab lists it.
+			// The sharing history tab lists it, and only it (the ask list's row hidden with its tab).
 			TapField(top, "btnHandOutHistry");
 			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectsOfType<HistoryListDataView>().Length == 1, 600));
 			var record = Object.FindObjectsOfType<HistoryListDataView>().Single();
 			Assert.Equal(("Player", "1"), (((Text)Field(record, "txtPlayerName")).text, ((Text)Field(record, "txtItemNum")).text));
+			Assert.Empty(Object.FindObjectsOfType<ScroungeListDataView>());
 
 			// The sharing list again (from the home): the rest the ask takes (MAX: two) given, which fills it.
 			RunningGame.Open("HOME_TOP");

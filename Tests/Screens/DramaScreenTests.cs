@@ -46,7 +46,7 @@ public class DramaScreenTests
 		});
 	}
 
-	/// <summary>In the story, its menu (メニュー): オプション shows the stored text speed (3) and volumes (1, 1); the text speed 5 chosen and the BGM volume dragged to half, 閉じる. ログ lists the line already read (none yet to come) over the hidden message window; ログ again closes it.</summary>
+	/// <summary>In the story, its menu (メニュー): オプション shows the stored text speed (3) and volumes (1, 1); the text speed 5 chosen and the BGM volume dragged to half, 閉じる. ログ lists the line already read (none yet to come) over the hidden message window; ログ again closes it, its rows made and closed with no error logged.</summary>
 	static void MenusOptionAndLog(AdventureViewer viewer)
 	{
 		var menu = viewer.advMenuButton;
@@ -65,6 +65,9 @@ public class DramaScreenTests
 		RunningGame.TapLabel(option, "閉じる");
 		Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 300));
 
+		var logged = new List<string>();
+		Action<LogType, string> heard = (type, text) => { if (type == LogType.Error || type == LogType.Exception) logged.Add(text); };
+		Debug.LogWritten += heard;
 		RunningGame.TapLabel(menu, "ログ");
 		Assert.True(viewer.logViewr.activeInHierarchy);
 		Assert.False(viewer.adventureUi.trMessageParent.gameObject.activeInHierarchy);
@@ -75,6 +78,8 @@ public class DramaScreenTests
 		RunningGame.TapLabel(menu, "ログ");
 		Assert.False(viewer.logViewr.activeInHierarchy);
 		Assert.True(viewer.adventureUi.trMessageParent.gameObject.activeInHierarchy);
+		Debug.LogWritten -= heard;
+		Assert.Empty(logged);
 	}
 
 	/// <summary>The toggle under a view labelled so.</summary>

@@ -1,6 +1,6 @@
 // The host's part for the commu group (COMMU_TOP's sharing, the apartment's dormitory sets, wishes,
 // glitter, the character profile and items used on characters): what the real prefabs hold besides
-// the components named like them. The sharing history row's friend button is drawn by its own Image
+// the components named like them. Each sharing tab's parts lie in its group. The sharing history row's friend button is drawn by its own Image
 // (HistoryListDataView greys it through that Image). The dormitory set list's centring (CenterOnChild)
 // sits on the list's parent, where the list puts a view for each set (so a set is centred and the
 // page shows it); that parent is the content of a sideways scroll view (a UniScrollRect), the sets
@@ -31,6 +31,13 @@ namespace Player
 					if (glitter.isPlaying && animator != null && !animator.GetCurrentAnimatorStateInfo(0).IsName("End")) animator.Play("End");
 				}
 			});
+			// The sharing page's tabs: each tab's list, its no-data notice and its sharing information lie in the tab's group, hidden with it when another tab shows.
+			const string commuTop = "Prefabs/Panel/COMMU/CommuTopPanelController";
+			Inside<CommuTopPanelController>(commuTop, "gmoScroungeListGroup", "scroungeListScroll", "gmoNoScroungeData", "handOutInformation");
+			Inside<CommuTopPanelController>(commuTop, "gmoScroungeFriendListGroup", "scroungeListFriendScroll", "gmoNoFriendScroungeData", "handOutFriendInformation");
+			Inside<CommuTopPanelController>(commuTop, "gmoScroungeHistoryGroup", "scroungeHistoryScroll", "gmoNoScroungeRecordData");
+			Inside<CommuTopPanelController>(commuTop, "gmoHandoutHistoryGroup", "handoutHistoryScroll", "gmoNoHandoutRecordData");
+			Inside<CommuTopPanelController>(commuTop, "gmoNoScroungeData", "txtNoScrounge");
 			PrefabSharedParts.Add(("Prefabs/Panel/APARTMENT/ApartmentRoomMapListPanelController", "centerOn", "trnRoomMapList"));
 			// The set list's content lies in its scroll view, a UniScrollRect scrolling sideways (the centring takes the scroll above it and centres a set once a swipe ends).
 			var setListContent = FieldOf(typeof(ApartmentRoomMapListPanelController), "trnRoomMapList");

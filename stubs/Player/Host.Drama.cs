@@ -15,7 +15,7 @@ namespace Player
 		/// <summary>The story title cards seen shown ("isTitleView" true).</summary>
 		static readonly HashSet<AdvTitleViewComponent> dramaTitlesShown = new HashSet<AdvTitleViewComponent>();
 
-		/// <summary>The drama top's work views (the main works it shows, in order); a page of the still gallery, its eight still views (StillGalleryPanelController.onePageStillCount); the message window's two typewriters (normal and loud lines), each on the Text it writes; the ADV player's story title cards (AdvTitleView, AdvEventTitleView for an event's story) with the Animator they play; a side story's result panel (ApartmentResultPanel: its controller, the two places of its pair of figures) and its reward rows (SideStoryResultItem); the condition modal's parts hidden for a story with no live condition (its music, difficulty, stars and live button); the story menu's viewer, log parent and labels; the story's option modal's text speed toggles and sliders. Clip events: the drama panels' list hide clip, whose event AnimationEnd ends the panel's disappearing once the animator's "show" turns false after being true; the title card's close clip, whose event SecondAnimationEndCallbak hands the story on once "isTitleView" turns false after being true.</summary>
+		/// <summary>The drama top's work views (the main works it shows, in order); a page of the still gallery, its eight still views (StillGalleryPanelController.onePageStillCount); the message window's two typewriters (normal and loud lines), each on the Text it writes; the ADV player's story title cards (AdvTitleView, AdvEventTitleView for an event's story) with the Animator they play; a side story's result panel (ApartmentResultPanel: its controller, the two places of its pair of figures) and its reward rows (SideStoryResultItem); the condition modal's parts hidden for a story with no live condition (its music, difficulty, stars and live button); the story menu's viewer, log parent and labels, the log row's voice icon's sprite atlas; the story's option modal's text speed toggles and sliders. Clip events: the drama panels' list hide clip, whose event AnimationEnd ends the panel's disappearing once the animator's "show" turns false after being true; the title card's close clip, whose event SecondAnimationEndCallbak hands the story on once "isTitleView" turns false after being true.</summary>
 		[HostParts]
 		static void DramaParts()
 		{
@@ -38,6 +38,17 @@ namespace Player
 				menu.adventureViewr = viewer;
 				menu.logMessageParent.SetParent(viewer.logViewr.transform, false);
 				ModalButtons(menu, ("buttonMenu", "メニュー"), ("buttonAuto", "オート"), ("buttonSkip", "スキップ"), ("buttonFull", "フル"), ("buttonLog", "ログ"), ("buttonOption", "オプション"), ("buttonEnd", "終了"));
+			});
+			// The log row's voice icon: its image and its button take their sprites from a sprite atlas, an asset outside the row (resting, playing, disabled), each part showing its first; the icon names the three.
+			EachFrame.Add(() =>
+			{
+				var icon = Resources.Load<GameObject>(DEFINE_PREFAB_ADV.PARTS.MESSAGE_BOX).GetComponent<AdvMessageDataView>().spVoiceIcon;
+				if (icon.sprite_Off != null) return;
+				var atlas = Placeholder.Prefab("VoiceIconAtlas", typeof(SpriteAtlas)).GetComponent<SpriteAtlas>();
+				atlas.sprites = new[] { "voice_off", "voice_on", "voice_disabled" }.Select(name => (Sprite)Placeholder.Asset(name, typeof(Sprite))).ToArray();
+				(icon.sprite_Off, icon.sprite_On, icon.sprite_Disabled) = (atlas.sprites[0].name, atlas.sprites[1].name, atlas.sprites[2].name);
+				icon.spriteAtlasUV.spriteAtlas = atlas;
+				icon.btnSprite.spriteAtlas = atlas;
 			});
 			// The story's option modal: its text speed toggles 1..5 (3 on, as the option page's) and its BGM and voice sliders, each change calling its handler through the prefab's link.
 			PrefabChildren.Add((DEFINE_PREFAB_ADV.MODAL.ADV_OPTION_MODAL, "textGroup", typeof(Toggle), OptionToggles[0].names));
