@@ -1,6 +1,7 @@
 // The host's part for the studio and the outing's story (issue 23's studio half): what the real
-// prefabs hold. The characters' standing figures (Prefabs/Characters/Actor/chara_<prefix>_<resource>,
-// which the ADV player and the outing result load as CharaImageView) carry that view and its body
+// prefabs hold. The characters' standing figures (Prefabs/Characters/Actor/chara_<prefix>_<resource>, one
+// a costume of ms_costume, which the ADV player, the outing result and the costume change load as
+// CharaImageView) carry that view and its body
 // image, the child "main" (CharaImageView.Awake takes it by name). The studio's pieces
 // (Prefabs/Studio/Parts/Object/StudioItemImg_<surface>, as MstStudioFurnitureData names them) are
 // StudioObjectImageViews serialized with their surface (a table, FloorTable, also takes pieces on it),
@@ -21,10 +22,11 @@ namespace Player
 	public static partial class Host
 	{
 		[HostParts]
-		static void StudioParts()
+		static void StudioParts(Server.ApiServer server)
 		{
-			// The standing figures of the new user's characters in their uniforms (costumes 101, 201, 301) and of the managers (m_chara 101, 102).
-			foreach (string actor in new[] { "chara_c01_0001", "chara_c02_0001", "chara_c03_0001", "chara_m01_0001", "chara_m02_0001" })
+			// The standing figures of every costume in ms_costume (chara_<m_chara prefix>_<resource>, as MstCostumeData.charaPrefabPath names them): the characters' uniforms and second costumes, the managers' suits.
+			var prefixes = server.MasterRows("m_chara").ToDictionary(r => r["chara_id"].GetInt32(), r => r["prefix"].GetString());
+			foreach (string actor in server.MasterRows("ms_costume").Select(r => $"chara_{prefixes[r["chara_id"].GetInt32()]}_{r["resource"].GetInt32():D4}").Distinct())
 			{
 				PrefabParts[actor] = new[] { typeof(CharaImageView) };
 				Placeholder.Parts[actor] = PrefabParts[actor];

@@ -644,6 +644,7 @@ namespace Server
 			{ "STORY_NOT_RELEASED", "このストーリーはまだ解放されていません。" }, { "SIDE_STORY_NOT_FOUND", "ストーリーが見つかりません。" }, { "OUTING_NOT_FINISHED", "おでかけはまだ終わっていません。" }, { "FORTUNE_NOT_FOUND", "占いの結果が見つかりません。" },
 			{ "CHARA_NOT_FOUND", "キャラクターが見つかりません。" }, { "COSTUME_NOT_FOUND", "衣装が見つかりません。" }, { "MOTION_NOT_RELEASED", "このモーションはまだ解放されていません。" }, { "TITLE_NOT_HELD", "この称号は持っていません。" }, { "USER_BIRTHDAY_INVALID", "誕生日が正しくありません。" },
 			{ "ROOM_INVALID", "部屋が正しくありません。" }, { "INTERIOR_INVALID", "この内装は使えません。" }, { "DECK_NOT_FOUND", "セットが見つかりません。" }, { "CATEGORY_INVALID", "カテゴリーが正しくありません。" }, { "WISH_NOT_FOUND", "おねだりが見つかりません。" }, { "WISH_COUNT_OVER", "おねだりできる回数の上限に達しています。" },
+			{ "SCROUNGE_INVALID", "このアイテムはおねだりできません。" }, { "SCROUNGE_SHARING_INVALID", "このおねだりはもう受け付けていません。" },
 			{ "UNIT_NOT_FOUND", "ユニットが見つかりません。" }, { "CARD_NOT_FOUND", "カードが見つかりません。" }, { "CARD_LEVEL_MAX", "これ以上レベルを上げられません。" }, { "CARD_LUCK_UP_FAILURE", "これ以上運気を上げられません。" }, { "CARD_COSTUME_INVALID", "この衣装には着替えられません。" },
 			{ "GROWTH_BOARD_NOT_FOUND", "成長ボードが見つかりません。" }, { "GROWTH_BOARD_CANNOT_RELEASE", "このパネルは解放できません。" },
 			{ "SPOT_NOT_FOUND", "スポットが見つかりません。" }, { "AUTO_PLAY_TICKET_SHORTAGE", "オートプレイチケットが足りません。" },
