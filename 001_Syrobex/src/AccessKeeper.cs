@@ -233,9 +233,9 @@ public class AccessKeeper
 
 		var UserLimit = AppKvsManager.user.isNotCheckMiniSizeDL;
 
-		// A confirmation is asked above 50 in total size, or on the first request of a
-		// Download-type loader whatever its size.
-		return this.totalDownloadFileSize > sizeLimit || (this.loaderType == Access.LOADER_TYPE.Download && this.isFirstRequest);
+		// A confirmation is asked above 50 in total size, or, unless the user skips checks for
+		// small downloads, on the first request of a Download-type loader whatever its size.
+		return this.totalDownloadFileSize > sizeLimit || (!UserLimit && this.loaderType == Access.LOADER_TYPE.Download && this.isFirstRequest);
 	}
 
 

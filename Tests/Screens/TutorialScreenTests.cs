@@ -60,11 +60,10 @@ public class TutorialScreenTests
 			Assert.Equal("一括でDLする", decide.txtName.text);
 			Assert.Contains("ダウンロード", end.message);
 			Tap(decide);
-			// Then the download's confirmation (the master tables asked for all: the tutorial downloaded a few), decided: HOME_TOP opens anew (home/top, past the tutorial), the day's login bonus closed.
-			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is DownloadCheckModalController, 600), "no download confirmation");
-			Assert.Contains("system/master/getTables", server.Received);
-			Tap(GashaScreenTests.Field<ButtonComponent>(AppMgrs.modal.currentModalCtrl.Last(), "decideButton"));
+			// Then the download (the master tables asked for all: the tutorial downloaded a few), small and so not confirmed by the user's default setting: HOME_TOP opens anew (home/top, past the tutorial), the day's login bonus closed.
 			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("home/top") && Page("HOME_TOP"), 1800), RunningGame.Page());
+			Assert.Contains("system/master/getTables", server.Received);
+			Assert.DoesNotContain(AppMgrs.modal.currentModalCtrl, m => m is DownloadCheckModalController);
 			RunningGame.CloseLoginBonus();
 			// The header's menu, its story button: the story menu lists the user's released work.
 			Tap(GashaScreenTests.Field<ButtonComponent>(UnityEngine.Object.FindObjectOfType<AppHeaderController>(), "menuButton"));
