@@ -134,13 +134,13 @@ public class AchievementApiData : AchievementApiBaseData
 #endregion
 	public MstAchievementData achievementData
 	{
-		// Indexes master data directly, so an unknown id fails here instead of returning null.
-		get { return Cache.mst.achievementData[achievementId]; }
+		// An unknown id gives null, so the properties above fall back to their empty values.
+		get { return Cache.mst.GetAchievementData(achievementId); }
 	}
 	override public MstAchievementRewardData achievementRewardData
 	{
-		// achievementData is not checked here, unlike the limited variant.
-		get { return Cache.mst.GetAchievementRewardData(achievementData.achievementRewardId); }
+		// A missing master entry looks up reward id 0, as in the limited variant.
+		get { return Cache.mst.GetAchievementRewardData(achievementData != null ? achievementData.achievementRewardId : 0); }
 	}
 	override public MstItemData item
 	{
@@ -195,7 +195,7 @@ public class AchievementBeginnerApiData : AchievementApiBaseData
 	}
 	override public MstAchievementRewardData achievementRewardData
 	{
-		get { return Cache.mst.GetAchievementRewardData(achievementData.achievementRewardId); }
+		get { return Cache.mst.GetAchievementRewardData(achievementData != null ? achievementData.achievementRewardId : 0); }
 	}
 	override public MstItemData item
 	{
