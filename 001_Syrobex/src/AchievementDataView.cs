@@ -133,7 +133,8 @@ public class AchievementDataView : PrefabBehaviour {
 			txtTimeLeft.text = string.Empty;
 			if (achievementData.tabType == AppDefine.ACHIEVEMENT_TAB_TYPE.LIMITED) {
 				var limitedData = achievementData as AchievementLimitedApiData;
-				var mstData = Cache.mst.GetAchievementLimitedGroupData(limitedData.achievementGroupId);
+				var mstData = limitedData != null ? Cache.mst.GetAchievementLimitedGroupData(limitedData.achievementGroupId) : null;
+				if (mstData == null) return;
 				// Whole days are shown while at least one remains, then whole hours, then minutes.
 				// For example, 1 day and 5 hours left reads "あと 1日", and 50 minutes left reads "あと
 				// 50分". The time left can be zero or negative.
