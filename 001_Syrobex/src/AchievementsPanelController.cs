@@ -191,19 +191,28 @@ public class AchievementsPanelController : PanelController
                 (panel => {
                     panel.transform.position = objBg.transform.position;
                     panelMission = panel;
+                    InitPanelMission();
                 })
                 , Cache.CACHE_TYPE.PANEL);
         }
+        else
+        {
+            InitPanelMission();
+        }
+        achievementCategoryNow = AppDefine.ACHIEVEMENT_CATEGORY_TYPE.PANEL_MISSION;
+        tabConstant.State = false;
+        tabPanelMisson.State = true;
+        tabBirthday.State = false;
+    }
+
+    void InitPanelMission()
+    {
         panelMission.Initialize();
         // The panel becomes visible only after its own top request succeeds.
         panelMission.missionTopApiSucceed = () =>
         {
             SetActivePanelMission(true);
         };
-        achievementCategoryNow = AppDefine.ACHIEVEMENT_CATEGORY_TYPE.PANEL_MISSION;
-        tabConstant.State = false;
-        tabPanelMisson.State = true;
-        tabBirthday.State = false;
     }
 
     void SetActivePanelMission(bool isActivePanel)
