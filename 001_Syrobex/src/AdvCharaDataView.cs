@@ -397,9 +397,9 @@ public class AdvCharaDataView : PrefabBehaviour
     {
         if (null != charaView)
         {
-            // Overwrites the filter set by InitFilter: active clears it, and inactive applies 50%
-            // black.
-            charaView.Filter = active ? Color.clear : new Color(0f, 0f, 0f, 0.5f);
+            // Overwrites the filter set by InitFilter: active applies filterColor when isFilter is set
+            // and clears it otherwise, and inactive applies 50% black.
+            charaView.Filter = active ? (isFilter ? filterColor : Color.clear) : new Color(0f, 0f, 0f, 0.5f);
         }
     }
 
@@ -460,14 +460,14 @@ public class AdvCharaDataView : PrefabBehaviour
         {
             StopCoroutine(shakeCoroutine);
             shakeCoroutine = null;
+            cacheTransform.localPosition = defaultPosition;
+        }
 
-            // With isActive false, any running shake stops and the position goes back to where the
-            // shake started. With no shake running, a new one starts anyway.
-            if (!isActive)
-            {
-                cacheTransform.localPosition = defaultPosition;
-                return;
-            }
+        // With isActive false, any running shake stops and the position goes back to where the
+        // shake started. With no shake running, nothing starts.
+        if (!isActive)
+        {
+            return;
         }
 
         // The current position becomes the rest point, so a restart while shaking continues from
