@@ -196,8 +196,8 @@ public class AdvInfoManeger
         lastSequenceNo = 0;
         foreach (KeyValuePair<int, MstAdvSequenceData> kvp in nowSequenceDataDic)
         {
-            int no = kvp.Value.sequenceNo;
-            // Uses the number stored in each row, which for merged rows is the renumbered value.
+            int no = kvp.Key;
+            // Uses the dictionary key, the same numbering that playback looks rows up by.
             if (lastSequenceNo <= no)
             {
                 lastSequenceNo = no;
