@@ -197,7 +197,7 @@ public class AdvMenuButtonComponent : ContentsBehaviour
 		if( !this.isMenuOpen &&
 		    !this.menuFncFlg[ DEFINE_ADVENTURE.OPTION_STATE.AUTO ] )return;
 
-		this.isAuto   = !this.isAuto;
+		this.isAuto   = !this.menuFncFlg[ DEFINE_ADVENTURE.OPTION_STATE.AUTO ];
 		this.menuFncFlg[ DEFINE_ADVENTURE.OPTION_STATE.AUTO ] = this.isAuto;
 		this.UpdateFncState( DEFINE_ADVENTURE.OPTION_STATE.AUTO );
 		this.StartCoroutine( this.MenuClose() );
@@ -303,9 +303,9 @@ public class AdvMenuButtonComponent : ContentsBehaviour
 	{
 		AppDebug.Log( "OnLog", "Develop" );
 
-		// With the menu closed, the backlog can only be opened, not closed, from here; closing
-		// goes through CloseLogMode.
-		if( !this.isMenuOpen && this.menuFncFlg[ DEFINE_ADVENTURE.OPTION_STATE.LOG ] )
+		// With the menu closed, the backlog can only be closed, not opened, from here, so
+		// CloseLogMode, StopAll and OnBack still work from outside the menu.
+		if( !this.isMenuOpen && !this.menuFncFlg[ DEFINE_ADVENTURE.OPTION_STATE.LOG ] )
 			return;
 		
 		var advInfoMgr = adventureViewr.advInfoMgr;
