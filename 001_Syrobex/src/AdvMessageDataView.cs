@@ -318,8 +318,8 @@ public class AdvMessageDataView : PrefabBehaviour
     // 揺らし演出
     IEnumerator shakeCoroutine;
     /// <summary>
-    /// A second call while shaking with isActive false stops the shake and restores the saved
-    /// position. With isActive true it restarts from the current position.
+    /// A second call while shaking stops the shake and restores the saved position. With isActive
+    /// true it then restarts from that position.
     /// </summary>
     public void Shake(int w, int h, float speed, bool isActive)
     {
@@ -327,12 +327,12 @@ public class AdvMessageDataView : PrefabBehaviour
         {
             StopCoroutine(shakeCoroutine);
             shakeCoroutine = null;
+            cacheTransform.localPosition = defaultPosition;
+        }
 
-            if (isActive == false)
-            {
-                cacheTransform.localPosition = defaultPosition;
-                return;
-            }
+        if (isActive == false)
+        {
+            return;
         }
 
         // 初期位置の取得
