@@ -17,7 +17,7 @@ public class AnimationDeleater : OtoBehavior {
 	/// </summary>
 	protected override void Start ()
     {
-        base.Awake();
+        base.Start();
 
         this.isActive = false;
 		
