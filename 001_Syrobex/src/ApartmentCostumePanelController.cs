@@ -146,12 +146,9 @@ public class ApartmentCostumePanelController : DragListItemPanelController, IAwa
                 }
             }
 
-            // Keeps a selection made earlier in this panel's life; only an unset id (0 or less)
-            // falls back to the costume the character is wearing.
-            if (selCostumeId <= 0)
-            {
-                selCostumeId = charaData.costumeId;
-            }
+            // Each open starts from the costume the character is wearing.
+            selCostumeId = charaData.costumeId;
+            selCostumeView = null;
 
             if (costumes.Count <= 0)
             {
@@ -502,14 +499,8 @@ public class ApartmentCostumePanelController : DragListItemPanelController, IAwa
     /// </summary>
     private void OnDialogDecideButton()
     {
-        // Answering yes discards the preview without saving; saving happens only through the
-        // decide button.
-        if (roomView.CurrentResident != null)
-        {
-            roomView.CurrentResident.ResetSampleCostume();
-        }
-
-        PageManager.Back();
+        // Answering yes saves the preview through the same path as the decide button.
+        OnDecideButton();
     }
 
     /// <summary>
@@ -617,7 +608,7 @@ public class ApartmentCostumePanelController : DragListItemPanelController, IAwa
     {
         // Marks a real change only when the decided costume differs from the one selected at open,
         // so close redresses the resident only then.
-        if (selCostumeId != selCostumeView.itemData.costumeId)
+        if (null != selCostumeView && selCostumeId != selCostumeView.itemData.costumeId)
         {
             isFixCostume = true;
         }
