@@ -1929,10 +1929,9 @@ public class ApartmentFocusRoomPanelController : PanelController, ITutorial, IAn
 			roomNumber += 100;
 		}
 
-		// Any result that lands in the 500 range, whether from the slot row or from a floor change
-		// (such as 402 plus 100), collapses to 501. The slot picked above is therefore always
-		// replaced.
-		if (500 <= roomNumber)
+		// A result in the 500 range that comes from a floor change (such as 402 plus 100), or one
+		// above the 500 row, collapses to 501. A slot picked above within the 500 row is kept.
+		if (500 <= roomNumber && (this.roomView.RoomNumber < 500 || 600 <= roomNumber))
 		{
 			roomNumber = 501;
 		}
