@@ -192,7 +192,7 @@ public class ApartmentLevelRewardModalController : ModalController {
 
 		//最初のページの認識を求める
 		//現在のユーザー寮レベルの値で登録
-		this.page = (int)Cache.user.param.apartmentRank / MAX_DISPLAY_LIST;
+		this.page = ((int)Cache.user.param.apartmentRank - 1) / MAX_DISPLAY_LIST;
 
 		//現在のボタンページの範囲を求める
 		//一度に表示できるのはボタンの最大数なので
@@ -204,6 +204,10 @@ public class ApartmentLevelRewardModalController : ModalController {
 		//ボタン数が最大数を超えたら
 		if (btnParamList.Count > MAX_BUTTON_LIST) {
 
+			if (this.currentBtnPageTo > this.totalBtnNum - 1) {
+				currentBtnPageTo = this.totalBtnNum - 1;
+				currentBtnPageFrom = currentBtnPageTo - (MAX_BUTTON_LIST - 1);
+			}
 			//最初のページに移動させる
 			this.MoveParent();
 
