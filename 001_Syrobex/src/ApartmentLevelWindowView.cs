@@ -78,7 +78,7 @@ public class ApartmentLevelWindowView : PrefabBehaviour
         // thresholds 200 and 500 give "50/300" and a gauge of about 0.17.
         int current = currentRank != null ? Cache.user.param.apartmentExp - currentRank.exp : 0;
         // At max rank there is no next entry, so max is 0 and the gauge is shown full.
-        int max = nextRank != null ? nextRank.exp - currentRank.exp : 0;
+        int max = nextRank != null ? nextRank.exp - (currentRank != null ? currentRank.exp : 0) : 0;
 
         expText.SetLabel(string.Format("{0}/{1}", current, max));
 
