@@ -286,7 +286,7 @@ public class ApartmentMakeoverPanelController : DragListItemPanelController, IAw
             inRoomView = InRoomView.Create(transform);
         }
 
-        if (null != inRoomView)
+        if (null != inRoomView && null != selItemView)
         {
             Resident resident = roomView.CurrentResident;
             inRoomView.Init(resident != null ? resident.costumeId : 0, selItemView.itemData.resourceId);
@@ -347,6 +347,12 @@ public class ApartmentMakeoverPanelController : DragListItemPanelController, IAw
     /// </summary>
     private void OnDialogDecideButton()
     {
+        if (null != selItemView)
+        {
+            OnDecideButton();
+            return;
+        }
+
         // キープしている画像を崩壊
         if (null != roomView)
         {
