@@ -422,6 +422,10 @@ public class ApartmentManager : ContentsBehaviour<ApartmentManager> {
 		this.apiAccessRaper.RequestApiAccess("glitter/collect", request, new Action<ServerAccess, AppData>(ResponseSuccessUpdateGlitter), true);
 	}
 	private void ResponseSuccessUpdateGlitter(ServerAccess access = null, AppData data = null) {
+		if (data == null || ! data.ContainsKey("action")) {
+			AppManager.LockInput(true);
+			return ;
+		}
 		AppData appDataAction = data["action"];
 		if (appDataAction.ContainsKey("glitter_data")) {
 			Cache.user.Update_glitter(appDataAction["glitter_data"]);
@@ -447,8 +451,12 @@ public class ApartmentManager : ContentsBehaviour<ApartmentManager> {
 							});
 						}
 					});
+				} else {
+					AppManager.LockInput(true);
 				}
 			});
+		} else {
+			AppManager.LockInput(true);
 		}
 	}
 
@@ -794,13 +802,13 @@ public class ApartmentManager : ContentsBehaviour<ApartmentManager> {
 		MstSideStoryDormitoryData ret = null;
 
 		// Weighted pick. The roll falls in [0, totalRate). For example, stories with rates 30 and
-		// 70 give totalRate 100, and a roll of 45 passes the first band [0, 30] and lands in the
-		// second band [30, 100]. With no candidate stories, totalRate is 0, the loop never runs
+		// 70 give totalRate 100, and a roll of 45 passes the first band [0, 30) and lands in the
+		// second band [30, 100). With no candidate stories, totalRate is 0, the loop never runs
 		// and null is returned.
 		var rate = UnityEngine.Random.Range(0, totalRate);
 		var count = 0;
 		for (int i = 0, max = list.Count; i < max; i++) {
-			if(rate >= count && rate <= count + list[i].rate) {
+			if(rate >= count && rate < count + list[i].rate) {
 				AppDebug.Log(string.Format("SideStory id:{0} chara:{1}", list[i].sideStoryId, charaId), "Develop");
 				ret = list[i];
 				break;
@@ -873,14 +881,17 @@ public class ApartmentManager : ContentsBehaviour<ApartmentManager> {
 			var rate = UnityEngine.Random.Range(0, elem.totalRate);
 			var count = 0;
 			for (int i = 0, max = elem.sideStories.Count; i < max; i++) {
-				if(rate >= count && rate <= count + elem.sideStories[i].rate) {
+				if(rate >= count && rate < count + elem.sideStories[i].rate) {
 					AppDebug.Log(string.Format("SideStory id:{0} chara:{1}", elem.sideStories[i].sideStoryId, charaId), "Develop");
 					story = elem.sideStories[i];
 					break;
 				}
 				count += elem.sideStories[i].rate;
 			}
-			ret.Add(story);
+			// With every rate zero nothing is drawn, and the character adds no story.
+			if (null != story) {
+				ret.Add(story);
+			}
 		}
 		
 		return ret;
@@ -1584,6 +1595,15 @@ public class ApartmentManager : ContentsBehaviour<ApartmentManager> {
 
 		//余ったデータは削除する
 		foreach(var elem in residentDictionary) {
+			var staleRoomNos = new List<int>();
+			foreach (var pair in this.dicResident) {
+				if (pair.Value == elem.Value) {
+					staleRoomNos.Add(pair.Key);
+				}
+			}
+			foreach (var staleNo in staleRoomNos) {
+				this.dicResident.Remove(staleNo);
+			}
 			elem.Value.Destroy();
 		}
 
