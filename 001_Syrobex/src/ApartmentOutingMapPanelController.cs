@@ -179,8 +179,7 @@ public class ApartmentOutingMapPanelController : MapTopPanelController
 
 	/// <summary>
 	/// Spot choice: a spot matching defaultSpotId is chosen, otherwise the lowest orderNo. An exact
-	/// match can still be replaced by a later spot with a lower orderNo, because the else-branch
-	/// compares against whatever is held at that point.
+	/// match is kept even when a later spot has a lower orderNo.
 	/// </summary>
 	protected override void MakeSpotList(MstMapAreaData areaData, int defaultSpotId = 0)
 	{
@@ -189,6 +188,7 @@ public class ApartmentOutingMapPanelController : MapTopPanelController
 			return;
 		}
 		MstMapSpotOutingData mstMapSpotOutingData = null;
+		bool foundDefault = false;
 		List<MstMapSpotOutingData> list = new List<MstMapSpotOutingData>();
 		foreach (KeyValuePair<int, MstMapSpotData> spotDatum in Cache.mst.spotData)
 		{
@@ -203,8 +203,9 @@ public class ApartmentOutingMapPanelController : MapTopPanelController
 				if (spotDatum.Key == defaultSpotId)
 				{
 					mstMapSpotOutingData = outingSpot;
+					foundDefault = true;
 				}
-				else if (mstMapSpotOutingData == null || (mstMapSpotOutingData != null && mstMapSpotOutingData.orderNo > outingSpot.orderNo))
+				else if (!foundDefault && (mstMapSpotOutingData == null || (mstMapSpotOutingData != null && mstMapSpotOutingData.orderNo > outingSpot.orderNo)))
 				{
 					mstMapSpotOutingData = outingSpot;
 				}
