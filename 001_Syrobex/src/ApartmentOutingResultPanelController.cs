@@ -157,7 +157,7 @@ public class ApartmentOutingResultPanelController : PanelController
                 ids.Add(storyData.sceneId);
                 // Value 1 marks a character-1 scene and 2 a character-2 scene, so Convert applies
                 // the positions remembered from the common scene.
-                convertTarget.Add(storyData.sceneId, 1);
+                convertTarget[storyData.sceneId] = 1;
             }
 
             // Character order is swapped so the second character's own stories are drawn.
@@ -165,7 +165,7 @@ public class ApartmentOutingResultPanelController : PanelController
             if (storyData != null)
             {
                 ids.Add(storyData.sceneId);
-                convertTarget.Add(storyData.sceneId, 2);
+                convertTarget[storyData.sceneId] = 2;
             }
         }
 
