@@ -90,15 +90,16 @@ public class ApartmentReformPanelController : PanelController
 
         // The preview starts at the current game time, with its toggle selected.
         sampleTime = GameTimeManager.NowGameTime;
+        string sampleTimeName = (sampleTime == GameTimeManager.GameTime.Evning) ? "Evening" : sampleTime.ToString();
         this.toggleGroup.SetAllTogglesOff();
         //時刻はデフォルト設定時から動かない
-        if (dicToggle.ContainsKey(sampleTime.ToString()))
+        if (dicToggle.ContainsKey(sampleTimeName))
         {
-            dicToggle[sampleTime.ToString()].isOn = true;
-            dicToggle[sampleTime.ToString()].Select();
+            dicToggle[sampleTimeName].isOn = true;
+            dicToggle[sampleTimeName].Select();
         }
         //時刻のサンプルを起動時の時刻にする
-        this.ChangeSampleTime(sampleTime.ToString());
+        this.ChangeSampleTime(sampleTimeName);
     }
 
     protected override void ViewActionWillDisappear()
