@@ -336,7 +336,7 @@ public class ApartmentRoomAssignPanelController : DragListItemPanelController, I
                 orderArrow.transform.rotation =
 		            value
 		                ? new Quaternion(0.0f, 0.0f, 180f, 0f)
-		                : new Quaternion(0.0f, 0.0f, 0.0f, 0.0f);
+		                : Quaternion.identity;
             }
             isAscOrder = value;
             // The order is written to storage on every set, including the set made while the view
