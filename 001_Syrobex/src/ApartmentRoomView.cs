@@ -812,8 +812,9 @@ public class ApartmentRoomView : PrefabBehaviour
 		{
 			sdRoomView.ResetRoom();
 		}
+		if (null == this.resident) return;
 		Vector3 pos = this.defaultCharaPosition;
-		// Throws when the room has no resident; there is no null check before this.
+		// Only reached when the room has a resident.
 		this.resident.SetLocalPosition(pos);
 		resident.CheckSituation();
 		this.resident.isUpdate = true;
