@@ -550,8 +550,8 @@ public class ApartmentSettingRoomPanelController : PanelController
 	{
 		if (isPlayAnimation) return;
 
-		// removeRoomList is filled on each press, so cancelling the confirm and pressing again
-		// appends duplicates until the next Init.
+		// removeRoomList is rebuilt on each press from the current selection.
+		removeRoomList.Clear();
 		foreach (var r in roomMapDataView.dicRoomDataView)
 		{
 			if (r.Value.isSelectRoom)
