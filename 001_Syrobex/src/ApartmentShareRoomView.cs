@@ -62,9 +62,9 @@ public class ApartmentShareRoomView : ApartmentRoomView
 			return false;
 		}
 		// The list count is passed as a slot index, so each new resident gets the next position;
-		// calling this again for a resident already in the list gives a new slot without adding a
-		// second entry.
-		newResident.InRoom(defaultCharaPosition, moveRange, gameObject.transform, this.residentList.Count);
+		// a resident already in the list keeps its own slot and is not added a second time.
+		int slotIndex = this.residentList.IndexOf(newResident);
+		newResident.InRoom(defaultCharaPosition, moveRange, gameObject.transform, 0 > slotIndex ? this.residentList.Count : slotIndex);
 		newResident.SetStayRoom(roomNumber);
 		newResident.WaveHands();
 		if (!this.residentList.Contains(newResident))
