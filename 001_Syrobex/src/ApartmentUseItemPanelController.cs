@@ -175,10 +175,12 @@ public class ApartmentUseItemPanelController : DragListItemPanelController, Syro
 							MstItemEffectData mstItemEffect = mstItem.effectData;
 							if(mstItemEffect != null && mstItemEffect.effectType == 100){
 								// Summon items (effect 100) count as usable only when the resident
-								// named by effectValue exists; an effectValue of 0 looks up
-								// resident 0, so a random-target summon item passes only if that
-								// lookup returns someone.
-								if(ContentsBehaviour<ApartmentManager>.Instance.GetResident(mstItemEffect.effectValue) == null){
+								// named by effectValue exists; an effectValue of 0 means any
+								// resident, so it passes when the candidate list is not empty.
+								bool noTarget = mstItemEffect.effectValue == 0
+									? ContentsBehaviour<ApartmentManager>.Instance.GetResidentList(roomView.CurrentResident != null ? roomView.CurrentResident.charaId : 0).Count == 0
+									: ContentsBehaviour<ApartmentManager>.Instance.GetResident(mstItemEffect.effectValue) == null;
+								if(noTarget){
 									// 召喚対象がいない
 									isValid = false;
 								}
