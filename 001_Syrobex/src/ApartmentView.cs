@@ -240,10 +240,8 @@ public class ApartmentView : PrefabBehaviour
 		if(sampleGmoRoot == null) sampleGmoRoot = ObjectManager.Create("RootSample", parentTransform);
 		PrefabBehaviour.Load<ApartmentBackgroundView>(string.Format("Prefabs/Apartment/Background/Background{0}",id), sampleGmoRoot.transform, ( ApartmentBackgroundView _view ) => {
 			sampleBgView = _view;
+			if(sampleBgView != null)	sampleBgView.ViewWillApper();
 		} );
-		// This only runs if the load callback has already fired synchronously; otherwise
-		// sampleBgView is still null here.
-		if(sampleBgView != null)	sampleBgView.ViewWillApper();
 		
 		//マンション
 		AppUtility.Instantiate(string.Format("Prefabs/Apartment/Building/Building{0}",id), sampleGmoRoot.transform,  ( GameObject ins ) => {
