@@ -88,7 +88,10 @@ public class AppAudioSource : AppAudioSourceBase
         string ext = System.IO.Path.GetExtension(filePath);
         // Resources.Load takes a path without its extension, so "dir/x.wav" becomes "dir/x". Only
         // clips found here are put in the preload cache.
-        file = file.Replace(ext, string.Empty);
+        if (!string.IsNullOrEmpty(ext))
+        {
+            file = file.Replace(ext, string.Empty);
+        }
         clip = Resources.Load(file) as AudioClip;
 
         if (null != clip)
