@@ -120,6 +120,13 @@ public class AppCriAtom : ContentsBehaviour<AppCriAtom>
         }
         bindList[bindType].Remove(fileName);
 
+        foreach (var value in bindList.Values)
+        {
+            if (value.Contains(fileName))
+            {
+                return;
+            }
+        }
         CriAtom.RemoveCueSheet(GetCueSheetName(fileName));
     }
 
