@@ -140,10 +140,14 @@ public class AppHeaderController : HeaderController
 			List<BannerData>	list = Cache.user.menuBannerList;
 			foreach(BannerData banner in list) {
 				// A banner is created only when its id is not yet in the dictionary. The entry is
-				// added in the load callback, so a second call before loading finishes can create
-				// a duplicate and make Add throw.
+				// added in the load callback, so a view that loads after its id is already stored
+				// is destroyed.
 				if(false == createBannerDict.ContainsKey(banner.id)) {
 					PrefabBehaviour.Load<BannerDataView>("Prefabs/Common/Parts/MenuBannerDataView", tranEventDataParent, (view)=>{
+						if(createBannerDict.ContainsKey(banner.id)) {
+							Destroy(view.gameObject);
+							return;
+						}
 						view.InitView(banner, OnBannerPush);
 						createBannerDict.Add(banner.id, view);
 						view.ViewWillApper();
