@@ -201,9 +201,8 @@ public class AppKvsLocal : AppKvsBase
 	public void SetViewInfoTopic(DateTime readDateTime)
 	{
 		DateTime past  = DateTime.Parse(GetString(KEY.READ_INFO_TOPIC, null));
-		// Writes only when the stored date passes AppDateTime.IsFuture, the same test
-		// IsViewInfoTopic uses.
-		if (AppDateTime.IsFuture(past))
+		// Writes only when readDateTime is later than the stored date.
+		if (past < readDateTime)
 		{
 			SetString(KEY.READ_INFO_TOPIC, readDateTime.ToString("yyyy/MM/dd"), true);
 		}
