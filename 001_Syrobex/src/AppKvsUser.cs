@@ -1438,10 +1438,10 @@ public sealed class AppKvsUser : AppKvsBase
     public void ClearTemporarySaveData(int panelId)
     {
         AppData tsaveData = GetAppData(KEY.GM_TEMPORARY_SAVE_DATA);
-        if (tsaveData.ContainsKey(panelId))
+        if (tsaveData.ContainsKey(panelId.ToString()))
         {
-            tsaveData[panelId] = TreeData.Map;
-            SetMiniGameTemporarySaveData(panelId, tsaveData);
+            tsaveData[panelId.ToString()] = TreeData.Map;
+            SetValue(KEY.GM_TEMPORARY_SAVE_DATA, tsaveData);
         }
     }
     //　中断データあるかどうか全体チェック
@@ -1454,8 +1454,8 @@ public sealed class AppKvsUser : AppKvsBase
 
     public bool IsMiniGameTemporarySaveData(int panelId)
     {
-        AppData tsaveData = GetAppData(KEY.GM_TEMPORARY_SAVE_DATA);
-        return (tsaveData != null);
+        AppData tsaveData = GetAppData(KEY.GM_TEMPORARY_SAVE_DATA)[panelId.ToString()];
+        return (tsaveData != null && tsaveData.Count > 0);
     }
 
     //　中断データ返す
