@@ -34,7 +34,7 @@ public class AppTransformScaler : MonoBehaviour
         var screenMgr = AppMgrs.screen;
         screenMgr.UpdateSize();
 
-		Vector3 sizeForUIRoot = screenMgr.GetScaleSize(this.baseScale, false, true);
+		Vector3 sizeForUIRoot = screenMgr.GetScaleSize(Vector3.one, false, true);
 
 		// With only y scaled, a taller screen gives y above 1, so the transform shrinks uniformly;
 		// e.g. y 1.2 gives factor 0.833.
