@@ -64,6 +64,7 @@ public static class AppUtilityCalculate
 	/// <param name="day">Day.</param>
 	public static bool CheckDateCorrect(int month, int day)
 	{
+		if (day < 1) return false;
 		switch (month)
 		{
 			case 1:
