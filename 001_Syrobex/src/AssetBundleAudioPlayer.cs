@@ -103,9 +103,11 @@ public class AssetBundleAudioPlayer : MonoBehaviour {
 			// アセットバンドル取得
 			AssetBundle assetBundle = www.assetBundle;
 
-			// The entry is overwritten when the same bundle finishes loading twice.
+			// The loaded entry is kept when the same bundle finishes loading twice.
 			if(loadedAssetBundleData.ContainsKey(fileName)){
-				loadedAssetBundleData[fileName] = assetBundle;
+				if(loadedAssetBundleData[fileName] == null){
+					loadedAssetBundleData[fileName] = assetBundle;
+				}
 			}else{
 				loadedAssetBundleData.Add(fileName,assetBundle);
 			}
