@@ -840,7 +840,7 @@ public class AvatarCosChangePanelController : PanelController, ITutorial
 
                 foreach (var currentWearlistData in currentWearlist)
                 {
-                    if (wearingData.itemId == currentWearlistData.itemId)
+                    if (currentWearlistData != null && wearingData.itemId == currentWearlistData.itemId)
                     {
                         found = true;
                         break;
@@ -989,23 +989,26 @@ public class AvatarCosChangePanelController : PanelController, ITutorial
     /// </summary>
     public void PageBackReturnCallBack()
     {
+        foreach (AvatarItemData data in wearPartsList)
+        {
+            data.isSelect = false;
+        }
+
         foreach (UserAvatarWearingData wearingData in initAvatar.wearingDataList)
         {
-            foreach (AvatarItemData data in wearPartsList)
+            var data = Cache.mst.GetAvatrItemData(wearingData.itemId);
+            if (data != null)
             {
-                data.isSelect = false;
-
-                if (wearingData.itemId == data.itemId)
-                {
-                    // 装着状態を保全
-                    data.isSelect = true;
-                }
+                // 装着状態を保全
+                data.isSelect = true;
             }
         }
 
         // Body and background selection flags are cleared before leaving the page.
-        bodySetData.isSelect = false;
-        bgSetData.isSelect = false;
+        if (bodySetData != null)
+            bodySetData.isSelect = false;
+        if (bgSetData != null)
+            bgSetData.isSelect = false;
 
         // 画面遷移
         Syrobex.PageManager.Back(this.backFadeTransition);
