@@ -131,9 +131,10 @@ public class AvatarImageDataView : PrefabBehaviour
 
 		usingAvatarViews.Clear();
 
-		// Only the accessory dictionary is cleared here; clothesSetDataViewDict keeps entries from
-		// earlier calls, and the ContainsKey checks below keep a repeated item id from throwing.
+		// Both part dictionaries are cleared here, and the ContainsKey checks below keep a repeated
+		// item id from throwing.
 		acceSetDataViewDict.Clear();
+		clothesSetDataViewDict.Clear();
 
 		foreach (var item in avatarData.wearingDataList)
 		{
@@ -320,6 +321,7 @@ public class AvatarImageDataView : PrefabBehaviour
 	public void DeleteClothesParts(int partsID)
 	{
 		// Throws KeyNotFoundException if the id is not currently shown.
+		usingAvatarViews.Remove(clothesSetDataViewDict[partsID]);
 		Destroy(clothesSetDataViewDict[partsID].gameObject);
 
 		clothesSetDataViewDict.Remove(partsID);
@@ -330,6 +332,7 @@ public class AvatarImageDataView : PrefabBehaviour
 	/// </summary>
 	public void DeleteAcceParts(int partsID)
 	{
+		usingAvatarViews.Remove(acceSetDataViewDict[partsID]);
 		Destroy(acceSetDataViewDict[partsID].gameObject);
 
 		acceSetDataViewDict.Remove(partsID);
