@@ -223,8 +223,7 @@ public class AvatarItemData
 	}
 
 	/// <summary>
-	/// Builds a new map on each read; order_no is not written, so reading this back gives orderNo 0
-	/// in UpdateData.
+	/// Builds a new map on each read; order_no is written so UpdateData reads orderNo back.
 	/// </summary>
 	public AppData appData
 	{
@@ -237,6 +236,7 @@ public class AvatarItemData
 			d ["sub_category_id"] = (TreeData)subCategoryId;
 			d ["description"] = (TreeData)description;
 			d ["resource"] = (TreeData)resource;
+			d ["order_no"] = (TreeData)orderNo;
 			// Reading this property also resets selection state and set number as a side effect.
 			isSelect = false;
 			setNo = 0;
