@@ -317,8 +317,9 @@ public class BackGroundController : MonoBehaviour
         }
         else
         {
-            // Without the effect the callback is stored but never invoked on this path.
+            // Without the effect the image is set directly and the callback runs at once.
             SetBackGroundImage(nextFileName);
+            if (callback != null) callback();
         }
 
     }
