@@ -18,16 +18,16 @@ public class BlurControl : MonoBehaviour
     void Update()
     {
 
-        // GetKeyDown fires once per press, so each press adds only one frame's time, about 0.017
-        // at 60 fps.
-        if (Input.GetKeyDown(KeyCode.UpArrow))
+        // GetKey fires every frame while the key is held, so the value changes by one unit per
+        // second of holding.
+        if (Input.GetKey(KeyCode.UpArrow))
         {
             value += Time.deltaTime;
             if (value > 20)
                 value = 20;
             transform.GetComponent<Renderer>().material.SetFloat("_blurSizeXY", value);
         }
-        else if (Input.GetKeyDown(KeyCode.DownArrow))
+        else if (Input.GetKey(KeyCode.DownArrow))
         {
             // The value is always below 20, so the modulo leaves it unchanged. A negative result
             // keeps its sign in C# and is clamped to 0.
