@@ -210,7 +210,7 @@ public class ButtonStandardModalController : ModalController {
             if (!string.IsNullOrEmpty(this.txtMessage.text))
             {
                 var hyphenatedText = this.txtMessage.text;
-                var areaWidth = groupSize.x + this.txtMessage.rectTransform.rect.width;
+                var areaWidth = groupSize.x;
                 hyphenatedText = Syrobex.HyphenationJpnUtility.GetFormatedText(this.txtMessage, hyphenatedText, areaWidth);
                 this.txtMessage.SetLabel(hyphenatedText);
             }

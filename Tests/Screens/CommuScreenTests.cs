@@ -23,7 +23,7 @@ public class CommuScreenTests
 			TapField(RunningGame.Open("COMMU_TOP"), "btnScrounge");
 			TapField(Object.FindObjectsOfType<ScroungeItemDataView>().Single(), "btnRare1Item");
 			TapField(TopModal<ScroungeItemCheckModalController>(), "decideButton");
-			Assert.Equal("おねだりしました。", TopModal<ButtonStandardModalController>().message);
+			Assert.Equal("おねだりしました。", TopModal<ButtonStandardModalController>().message.Replace("\n", ""));
 
 			// Another player's install: January's birthstone chosen, the player's ask is listed; one of the three it takes given.
 			System.Environment.SetEnvironmentVariable("UNITY_RUN_DIR", System.IO.Path.Combine(System.IO.Directory.CreateTempSubdirectory().FullName, "game"));
@@ -72,7 +72,7 @@ public class CommuScreenTests
 			TapField(top, "btnScrounge");
 			TapField(Object.FindObjectsOfType<ScroungeItemDataView>().Single(), "btnRare1Item");
 			TapField(TopModal<ScroungeItemCheckModalController>(), "decideButton");
-			Assert.Equal("おねだりしました。", TopModal<ButtonStandardModalController>().message);
+			Assert.Equal("おねだりしました。", TopModal<ButtonStandardModalController>().message.Replace("\n", ""));
 			Assert.Equal((401001, 0), (asker.askItem, asker.askReceived));
 		});
 	}

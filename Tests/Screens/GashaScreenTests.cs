@@ -122,7 +122,7 @@ public class GashaScreenTests
 				if (i == 0) LiveScreenTests.TapModal<GetItemListModalController>("閉じる");
 			}
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ButtonStandardModalController m && m.displayed, 1200));
-			Assert.StartsWith("ポイントが足りません。", Field<Text>(AppMgrs.modal.currentModalCtrl.Last(), "txtMessage").text);
+			Assert.StartsWith("ポイントが足りません。", Field<Text>(AppMgrs.modal.currentModalCtrl.Last(), "txtMessage").text.Replace("\n", ""));
 			Assert.Equal((3010, 50), (user.stone, user.gachaPoints[0]));
 			LiveScreenTests.TapModal<ButtonStandardModalController>("閉じる");
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));

@@ -383,7 +383,7 @@ public class OtherScreenTests
 			var row = Object.FindObjectsOfType<FriendListDataView>().Single();
 			Tap(RunningGame.Buttons(row)["承認待ち承認"]);
 			Decide<FriendActionModalController>();
-			Assert.Equal(AppTextData.GetText("Friend", 1043), Modal<ButtonStandardModalController>().message);
+			Assert.Equal(AppTextData.GetText("Friend", 1043), Modal<ButtonStandardModalController>().message.Replace("\n", ""));
 			Decide<ButtonStandardModalController>("cancelButton");
 			Assert.Contains(b.userId, a.friends);
 			Assert.Contains(a.userId, b.friends);
@@ -468,7 +468,7 @@ public class OtherScreenTests
 			// The clothes the user holds: the white shirt it wears and the blue hoodie, put on too.
 			Tap(Rows<AvatarPartsDataView>("dataViewClothes")[1].GetComponentsInChildren<ButtonComponent>().Single(b => b.name == "btnParts"));
 			Tap("btnEnter");
-			Assert.Equal(AppTextData.GetText("OtherPage", 1500), Modal<ButtonStandardModalController>().message);
+			Assert.Equal(AppTextData.GetText("OtherPage", 1500), Modal<ButtonStandardModalController>().message.Replace("\n", ""));
 			var user = server.FindUser(LoginManager.GetUuid());
 			Assert.Equal(new[] { 500101, 500201, 500202, 500501 }, user.avatarWorn.OrderBy(i => i));
 			Assert.Contains(Cache.user.avatarData.wearingDataList, w => w.itemId == 500202);

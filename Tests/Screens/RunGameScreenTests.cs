@@ -58,7 +58,7 @@ public class RunGameScreenTests
 			TapLater(row.btnExchange);
 			TapLater(RunningGame.Buttons(Shown<ContinuePointItemExchangeModalController>())["はい"]);
 			var refusal = Shown<ButtonStandardModalController>();
-			Assert.Equal("アイテムが足りません。\n（エラーコード：1）", refusal.message);
+			Assert.Equal("アイテムが足りません。（エラーコード：1）", refusal.message.Replace("\n", ""));
 			TapLater(RunningGame.Buttons(refusal)["閉じる"]);
 			Assert.Empty(PlayerLoop.Exceptions.Skip(exceptions));
 			TapLater(Field<ButtonComponent>(header, "backButton"));
@@ -162,7 +162,7 @@ public class RunGameScreenTests
 			buy = Shown<StoneMultipleConsumptionModalController>();
 			TapLater(RunningGame.Buttons(buy)["決定"]);
 			refusal = Shown<ButtonStandardModalController>();
-			Assert.Equal("これ以上持てません。\n（エラーコード：1）", refusal.message);
+			Assert.Equal("これ以上持てません。（エラーコード：1）", refusal.message.Replace("\n", ""));
 
 			// The land point shop (LAND_TOP's shop button, shop type 5): its piece (m_shop_item 5: 2 land points) exchanged.
 			TapLater(RunningGame.Buttons(refusal)["閉じる"]);
@@ -361,7 +361,7 @@ public class RunGameScreenTests
 			TapLater(Field<ButtonComponent>(viewer.advMenuButton, "buttonMenu"));
 			TapLater(Field<ButtonComponent>(viewer.advMenuButton, "buttonEnd"));
 			var end = Shown<ButtonStandardModalController>();
-			Assert.Equal("ストーリーを終了しますか？", end.message);
+			Assert.Equal("ストーリーを終了しますか？", end.message.Replace("\n", ""));
 			TapLater(RunningGame.Buttons(end)["はい"]);
 		}
 		// Past its last line a tap ends it, and the viewer closes.

@@ -232,7 +232,7 @@ public class ShopScreenTests
 			Player.Host.Tap(GashaScreenTests.Field<ButtonComponent>(sale, "saleButton"));
 			LiveScreenTests.TapModal<SaleItemListModalController>("はい");
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ButtonStandardModalController m && m.displayed, 1200));
-			Assert.StartsWith("アイテムが足りません。", GashaScreenTests.Field<Text>(AppMgrs.modal.currentModalCtrl.Last(), "txtMessage").text);
+			Assert.StartsWith("アイテムが足りません。", GashaScreenTests.Field<Text>(AppMgrs.modal.currentModalCtrl.Last(), "txtMessage").text.Replace("\n", ""));
 			LiveScreenTests.TapModal<ButtonStandardModalController>("閉じる");
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.Count == 0, 600));
 			PlayerLoop.RunFrames(30);

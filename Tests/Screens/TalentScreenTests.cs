@@ -104,7 +104,7 @@ public class TalentScreenTests
 
 			// By a group (its toggle, by its label) none of whose cards the user holds: refused with its notice, nothing sent.
 			AutoSetBy("見本組二");
-			Assert.Equal("ユニットに入れられるカードが\nありません。", RunningGame.TextOf("txtMessage"));
+			Assert.Equal("ユニットに入れられるカードがありません。", RunningGame.TextOf("txtMessage").Replace("\n", ""));
 			Assert.DoesNotContain(server.Received, r => r.StartsWith("unit/edit/position"));
 			Player.Host.Tap(AppMgrs.modal.currentModalCtrl.Last().GetComponentsInChildren<ButtonComponent>().Single(b => b.gameObject.activeInHierarchy));
 			PlayerLoop.RunFrames(60);

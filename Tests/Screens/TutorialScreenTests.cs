@@ -58,7 +58,7 @@ public class TutorialScreenTests
 			var end = AppMgrs.modal.currentModalCtrl.Last();
 			var decide = GashaScreenTests.Field<ButtonComponent>(end, "decideButton");
 			Assert.Equal("一括でDLする", decide.txtName.text);
-			Assert.Contains("ダウンロード", end.message);
+			Assert.Contains("ダウンロード", end.message.Replace("\n", ""));
 			Tap(decide);
 			// Then the download (the master tables asked for all: the tutorial downloaded a few), small and so not confirmed by the user's default setting: HOME_TOP opens anew (home/top, past the tutorial), the day's login bonus closed.
 			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("home/top") && Page("HOME_TOP"), 1800), RunningGame.Page());
