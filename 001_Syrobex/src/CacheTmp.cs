@@ -93,11 +93,14 @@ public class CacheTmp {
         } else {
             preLoadResource.Add(name, bytes);
         }
-        // A 101st distinct name pushes Count to 101, and one entry, the first key enumerated, is
-        // removed to bring it back to 100. Replacing an existing name never triggers this.
+        // A 101st distinct name pushes Count to 101, and one entry, the first key enumerated other
+        // than name, is removed to bring it back to 100. Replacing an existing name never triggers this.
         if(preLoadResource.Count > MAX_CNT_PRELOAD_RESOURCE) {
             string key = string.Empty;
             foreach(string wkKey in preLoadResource.Keys) {
+                if(wkKey == name) {
+                    continue;
+                }
                 key = wkKey;
                 break;
             }
