@@ -19,6 +19,8 @@ public abstract class CaptureView : PrefabBehaviour
     [SerializeField]
     private RenderTexture RenderTextureRef = null;
 
+    private RenderTexture createdRenderTex = null;
+
 
     abstract public void InitCaptureView(System.Action actPrepped);
     public bool isSave { get; private set; }
@@ -38,7 +40,12 @@ public abstract class CaptureView : PrefabBehaviour
         {
             var fil = renderTex.depth;
             renderTex.Release();
+            if (renderTex == createdRenderTex)
+            {
+                Destroy(renderTex);
+            }
             renderTex = new RenderTexture(writeWidth, writeHeight, fil);
+            createdRenderTex = renderTex;
             displayCamera.targetTexture = renderTex;
             RenderTextureRef = renderTex;
         }
