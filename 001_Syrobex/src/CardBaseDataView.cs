@@ -435,7 +435,7 @@ public class CardBaseDataView : PrefabBehaviour {
     {
         // Visibility is changed only for a card already in the max state, so a non-max card's
         // effect is never switched on here.
-        if (!fashonableMax.isFashonableMax)
+        if (fashonableMax == null || !fashonableMax.isFashonableMax)
         {
             return;
         }
