@@ -181,6 +181,7 @@ public class CardDetailDataView : CardBaseDataView
 	/// </summary>
 	public void CardDataGashaInitDisplay( MstCardData mstCardData, int awakingCnt = 0 )
 	{
+		this.mstCardData = mstCardData;
 		var centerSkillData = mstCardData.GetMaxLvCenterSkillData();
 		var passiveSkillData = mstCardData.GetMaxLvPassiveSkillData();
 
@@ -502,9 +503,9 @@ public class CardDetailDataView : CardBaseDataView
 	private void PetStateBanzai()
 	{
 		// Stopping by name only matches coroutines started by name. The next line starts the
-		// coroutine by IEnumerator, so this Stop call may not cancel an earlier run.
+		// coroutine by name, so this Stop call cancels an earlier run.
 		StopCoroutine( "IEPetStateBanzai" );
-		StartCoroutine( IEPetStateBanzai() );
+		StartCoroutine( "IEPetStateBanzai" );
 	}
 
 	/// <summary>
@@ -516,7 +517,10 @@ public class CardDetailDataView : CardBaseDataView
 
 		yield return new WaitForSeconds( 2.0f );
 
-		sdCharaView.SetPetState( MotionSetting.PET_STATE.NORMAL );
+		if ( null != sdCharaView )
+		{
+			sdCharaView.SetPetState( MotionSetting.PET_STATE.NORMAL );
+		}
 	}
 
 	/// <summary>
