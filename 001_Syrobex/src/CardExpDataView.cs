@@ -30,6 +30,8 @@ public class CardExpDataView : PrefabBehaviour
         }
         set
         {
+            if (cardExpGauge == null)
+                return;
             cardExpGauge.isMoving = value;
         }
     }
