@@ -98,9 +98,8 @@ public class CardExpGaugeView : ExpGaugeView {
 		});
 		AppDebug.Log ("InitExpRate:" + expValueList.Count + ", from=" + beforeExp + ", to="  + userCard.exp +" , cardId=" + userCard.cardId,"Develop");
 		if (userCard.lv == userCard.GetMaxLv()) {
-			// Only reached after a break, so beforeExpData may be null when the loop ran off the
-			// bottom of the table.
-			InitExpRate(expValueList,beforeExp,beforeExpData.nextExpValue ,endAction,levelUpAction);
+			// The target is pinned to the current (max) band's upper bound so the gauge ends full.
+			InitExpRate(expValueList,beforeExp,userCard.nowExpData.nextExpValue ,endAction,levelUpAction);
 		} else {
 			InitExpRate(expValueList,beforeExp,userCard.exp,endAction,levelUpAction);
 		}
