@@ -138,6 +138,7 @@ public class CardListDataView : CardBaseDataView
 
 	// 経験値ゲージ
 	public CardExpDataView expDataView { get;  private set; }
+	private bool isExpLoading;
 
 	// 特攻切り替え秒数
 	private MstEventSpecificCard specificCardData;
@@ -342,9 +343,11 @@ public class CardListDataView : CardBaseDataView
 	/// 編成中に挿入時にユーザーカード情報を返す
 	/// </summary>
 	private void UnitCardSelectActionCall(CardListDataView cardListDataView) {
-		// This is only set as the select action by InitUnitCardData. unitCardSelectAction must be
-		// non-null, since it is invoked without a check.
-		this.unitCardSelectAction(cardListDataView.posData);
+		// This is only set as the select action by InitUnitCardData. unitCardSelectAction may be
+		// null, in which case nothing is invoked.
+		if (this.unitCardSelectAction != null) {
+			this.unitCardSelectAction(cardListDataView.posData);
+		}
 	}
 
 	/// <summary>
@@ -363,7 +366,8 @@ public class CardListDataView : CardBaseDataView
 		eventDataList = activeEventList;
 
 		// specificCardDataList is only replaced when both the card and the event list are present.
-		// Otherwise it keeps the previous card's data.
+		// Otherwise it is cleared.
+		specificCardDataList = null;
 		if(userCardData != null && activeEventList != null) {
 			eventDataList = activeEventList;
 			specificCardDataList = Cache.mst.GetEventSpecificCardData(eventDataList, userCardData.cardId, userCardData.extraRarity);
@@ -478,15 +482,17 @@ public class CardListDataView : CardBaseDataView
 				gmoFashonAppearanceGroup.SafeActive(false);
 
 				// 経験値ゲージ表示
-				if(null == expDataView) {
+				if(null == expDataView && !isExpLoading) {
 					// The gauge prefab is loaded asynchronously, once per tile. Until the callback
 					// runs, expDataView stays null, so SkipExpGauge does nothing.
+					isExpLoading = true;
 					PrefabBehaviour.Load<CardExpDataView>("Prefabs/Live/Parts/CardExpView", expDataroot, (CardExpDataView _view) => {
+						this.isExpLoading = false;
 						this.expDataView = _view;
 						this.expDataView.InitCardExpDataView(this.userCardData, dispPattern);
 						this.expDataView.ViewWillApper();
 					}, Cache.CACHE_TYPE.PANEL);
-				} else {
+				} else if(null != expDataView) {
 					this.expDataView.gameObject.SafeActive(true);
 					this.expDataView.InitCardExpDataView(this.userCardData, dispPattern);
 				}
@@ -497,12 +503,17 @@ public class CardListDataView : CardBaseDataView
 				gmoFashonAppearanceGroup.SafeActive(false);
 
 				// 経験値ゲージ表示
-				if(null == this.expDataView) {
+				if(null == this.expDataView && !isExpLoading) {
+					isExpLoading = true;
 					PrefabBehaviour.Load<CardExpDataView>("Prefabs/Live/Parts/CardExpView", expDataroot, (CardExpDataView _view) => {
+						this.isExpLoading = false;
 						this.expDataView = _view;
 						this.expDataView.InitCardExpDataView(this.userCardData, dispPattern);
 						this.expDataView.ViewWillApper();
 					}, Cache.CACHE_TYPE.PANEL);
+				} else if(null != this.expDataView) {
+					this.expDataView.gameObject.SafeActive(true);
+					this.expDataView.InitCardExpDataView(this.userCardData, dispPattern);
 				}
 				break;
 
