@@ -293,7 +293,7 @@ public class CardSortFilterModalController : SortFilterModalControllerBase
 
     /// <summary>
     /// groupList holds excluded group ids: listed groups are turned off, others on. A null list
-    /// turns every group off.
+    /// turns every group on.
     /// </summary>
     protected void GroupFilterInit(List<int> groupList)
     {
@@ -302,7 +302,7 @@ public class CardSortFilterModalController : SortFilterModalControllerBase
             int groupId = data.groupId;
             if (this.groupFilter.ContainsKey(groupId))
             {
-                if (groupList != null && !groupList.Contains(groupId))
+                if (groupList == null || !groupList.Contains(groupId))
                 {
                     this.groupFilter[groupId].isOn = true;
                 }
