@@ -138,9 +138,6 @@ public class ChangeDegreePanelController : PanelController
     //リストの描写
     private void UpdateListView()
     {
-        //フィルターを初期化している
-        filterCondition = AppDefine.SortFilter.Degree.GetDefaultData();
-
         // An empty result with master data present means the filter excluded everything; an empty
         // master list gets its own message.
         if (filterModel.filteredDegreeDatas.Count == 0 && cntMstDegrees > 0)
@@ -433,6 +430,7 @@ public class ChangeDegreePanelController : PanelController
 
         //モデルに新しいフィルタ条件でUpdateしてもらう
         filterModel.UpdateData(filter);
+        filterCondition = filter;
 
         //リスト更新
         UpdateListView();
