@@ -24,16 +24,18 @@ public class CharaFriendshipListView : PrefabBehaviour
 
 			if (null == friendshipView)
 			{
-				// The load callback may run later, so the first call can skip SetData below; the
-				// partner's name is still set.
+				// The load callback may run later, so the first call sets the data from within
+				// the callback; the partner's name is still set.
 				PrefabBehaviour.Load<FriendshipView>("Prefabs/Common/Parts/FriendshipView", parentFriendship, (_view) =>
 					{
 						friendshipView = _view;
+						friendshipView.SetData(own, partner);
+						friendshipView.ViewWillApper();
 					});
 			}
 			// When the view already exists, it is reused and refreshed with the new pair of
 			// friendship records.
-			if (null != friendshipView)
+			else
 			{
 				friendshipView.SetData(own, partner);
 				friendshipView.ViewWillApper();
