@@ -45,6 +45,7 @@ public class CharaGroupDataView : PrefabBehaviour {
         }
         if (null != this.image)
         {
+            this.image.gameObject.SafeActive(true);
             // The group id is zero-padded to six digits, e.g. 12 gives logo_000012.png.
             this.image.LoadImageName(string.Format("chara_group/logo/logo_{0:D6}.png", group.groupId));
         }
@@ -56,6 +57,7 @@ public class CharaGroupDataView : PrefabBehaviour {
     //-----------------------------------------------
     public void SetNotData(Boolean flag, Action cb, Action cbChecked = null)
     {
+        this.data = null;
         this.callback = cb;
         this.checkedCallback = cbChecked;
 
