@@ -135,6 +135,7 @@ public class CharaImageView : PrefabBehaviour {
 		blinkTime = Random.Range (3f,5f);
 		
 		// 「通常顔」に変更
+		animName = string.Empty;
 		ChangeFace("Normal");
 	}
 
@@ -158,20 +159,10 @@ public class CharaImageView : PrefabBehaviour {
 	protected override void ViewActionWillApper(){
 		eyeImage.SafeActive(true);
 		mouthImage.SafeActive(true);
-		if(null == animator){
-			OnAnimFadeAnimationEnd();
-		}else{
-			OnAnimFadeAnimationEnd();
-		}
 		ViewDidApper();
 	}
 	
 	protected override void ViewActionWillDisappear(){
-		if(null == animator){
-			OnAnimFadeAnimationEnd();
-		}else{
-			OnAnimFadeAnimationEnd();
-		}
 		ViewDidDisappear();
 	}
 
