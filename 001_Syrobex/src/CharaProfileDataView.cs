@@ -94,6 +94,9 @@ public class CharaProfileDataView : CharaProfileContentView
 	// セットしたキャラ
 	private MstCharaData selChara;
 
+	// ヒストリーテキストの初期の高さ
+	private float historyTextDefaultHeight = -1f;
+
 	public bool isApartment;
 
 	/// <summary>
@@ -258,20 +261,27 @@ public class CharaProfileDataView : CharaProfileContentView
 		{
 			var buf = objHistoryText.transform as RectTransform;
 			var nowSizeDelta = buf.sizeDelta;
+			if(historyTextDefaultHeight < 0f)
+			{
+				historyTextDefaultHeight = nowSizeDelta.y;
+			}
 			// The history text is made taller only when both the fan club and the combi rows are
 			// hidden.
 			if(this.gmoFanClub.activeInHierarchy == false && this.gmoCombi.activeInHierarchy == false)
 			{
 				buf.sizeDelta = new Vector2(nowSizeDelta.x , 235f);
 			}
+			else
+			{
+				buf.sizeDelta = new Vector2(nowSizeDelta.x , historyTextDefaultHeight);
+			}
 		}
 
 
 		// 親密度
-		if( null != this.intimacyView )
+		if( null != this.intimacyView && null != chara )
 		{
-			// This line runs even when chara is null, because it sits outside the null check
-			// above.
+			// This line runs only when chara is set.
 			var userChara = Cache.user.GetUserChara(chara.charaId);
 			if( null == userChara )
 			{
