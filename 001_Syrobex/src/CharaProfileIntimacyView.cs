@@ -19,6 +19,8 @@ public class CharaProfileIntimacyView : IntimacyView
 
 #region Variable
 	private int charaId;
+
+	private Coroutine fadeCoroutine;
 #endregion
 
 	protected override void Awake()
@@ -43,7 +45,8 @@ public class CharaProfileIntimacyView : IntimacyView
 		// stays as it was.
 		if ( null != this.canvasGroup && base.gameObject.activeInHierarchy )
 		{
-			base.StartCoroutine(this.Fading(1f));
+			if ( null != this.fadeCoroutine ) base.StopCoroutine(this.fadeCoroutine);
+			this.fadeCoroutine = base.StartCoroutine(this.Fading(1f));
 		}
 		base.ViewActionWillApper();
 	}
@@ -56,7 +59,8 @@ public class CharaProfileIntimacyView : IntimacyView
 		}
 		if ( null != this.canvasGroup  && base.gameObject.activeInHierarchy)
 		{
-			base.StartCoroutine(this.Fading(0f));
+			if ( null != this.fadeCoroutine ) base.StopCoroutine(this.fadeCoroutine);
+			this.fadeCoroutine = base.StartCoroutine(this.Fading(0f));
 		}
 		base.ViewActionWillDisappear();
 	}
@@ -68,8 +72,8 @@ public class CharaProfileIntimacyView : IntimacyView
 		float t = 0f;
 		while ( t < 1f )
 		{
-			// When both ViewActionWillApper and ViewActionWillDisappear start fades, the two
-			// coroutines run at once and fight over the alpha.
+			// Starting a new fade from ViewActionWillApper or ViewActionWillDisappear stops the
+			// previous one, so only one fade writes the alpha at a time.
 			this.canvasGroup.alpha = Mathf.Lerp(from, to, t);
 			// With fadingSpeed 1 the fade takes about one second; a value of 2 makes it about half
 			// a second.
