@@ -105,7 +105,12 @@ public class CharaProfileVoiceView : CharaProfileContentView
         charaVoiceListView.SetData(data as MstVoiceData, OnPushedVoiceButton);
         // Cells are recycled during scrolling, so the playing icon is restored by comparing
         // voiceId with playVoiceId, not kept on the cell.
-        charaVoiceListView.ChangePlayStateIcon(charaVoiceListView.mVoiceData.voiceId == playVoiceId);
+        bool isPlaying = charaVoiceListView.mVoiceData.voiceId == playVoiceId;
+        charaVoiceListView.ChangePlayStateIcon(isPlaying);
+        if (isPlaying)
+        {
+            selView = charaVoiceListView;
+        }
 
         charaVoiceListView.ViewWillApper();
     }
