@@ -971,11 +971,10 @@ public class PanelMissionApiData
 				{
 					foreach (AppData item in data["item"].getArray)
 					{
-						// Keyed by mission id, so Add throws if a mission has more than one item
-						// or shows up twice; the same holds for levels below.
-						reciveItemDatas.Add(
-							(int)data["panel_mission_id"],
-							new GetItemData(item));
+						// Keyed by mission id, so only the last item of a mission is kept; the
+						// same holds for levels below.
+						reciveItemDatas[(int)data["panel_mission_id"]] =
+							new GetItemData(item);
 					}
 				}
 			}
@@ -986,9 +985,8 @@ public class PanelMissionApiData
 				{
 					foreach (AppData item in data["item"].getArray)
 					{
-						completeItemDatas.Add(
-							(int)data["panel_mission_group_level"],
-							new GetItemData(item));
+						completeItemDatas[(int)data["panel_mission_group_level"]] =
+							new GetItemData(item);
 					}
 				}
 			}
