@@ -109,8 +109,10 @@ public class CmnCharaProfilePanelController : PanelController
     private MstCharaData charaData = null;
     private DisplayView DataNow;
     private List<int> newProfileIds = new List<int>();
+    private List<int> readProfileIds = new List<int>();
     private bool isNewProfile = false;
     private List<int> newVoiceIds = new List<int>();
+    private List<int> readVoiceIds = new List<int>();
     private bool isNewVoice = false;
     private CharaImageView charaImage = null;
     private PrefabBehaviour currentView = null;
@@ -379,6 +381,8 @@ public class CmnCharaProfilePanelController : PanelController
         secretView.callback = secretTapped;
         isNewVoice = false;
         isNewProfile = false;
+        readVoiceIds.Clear();
+        readProfileIds.Clear();
         base.ViewActionWillApper();
     }
 
@@ -606,6 +610,7 @@ public class CmnCharaProfilePanelController : PanelController
         if (newVoiceIds.Contains(voiceId))
         {
             newVoiceIds.Remove(voiceId);
+            readVoiceIds.Add(voiceId);
             isNewVoice = true;
         }
         if (null != gmoVoiceNew)
@@ -621,6 +626,7 @@ public class CmnCharaProfilePanelController : PanelController
         if (newProfileIds.Contains(id))
         {
             newProfileIds.Remove(id);
+            readProfileIds.Add(id);
             isNewProfile = true;
         }
         if (null != gmoSecretNew)
@@ -743,7 +749,7 @@ public class CmnCharaProfilePanelController : PanelController
     /// </summary>
     private void ResponseSuccessReadCharaProfile(ServerAccess access = null, AppData data = null)
     {
-        foreach (var id in newProfileIds)
+        foreach (var id in readProfileIds)
         {
             var d = Cache.user.GetUserProfileData(id);
             // Assumes every id in the list has cached data. That holds because only found profiles
@@ -773,7 +779,7 @@ public class CmnCharaProfilePanelController : PanelController
     /// </summary>
     private void ResponseSuccessReadCharaVoice(ServerAccess access = null, AppData data = null)
     {
-        foreach (var id in newVoiceIds)
+        foreach (var id in readVoiceIds)
         {
             var v = Cache.user.GetUserCharaVoiceData(id);
             if (v != null)
