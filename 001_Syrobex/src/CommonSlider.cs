@@ -72,6 +72,7 @@ public class CommonSlider : ContentsBehaviour
     private float calcDelTime;      //現在の減少間隔
     private float elapsedTime;  //押下開始から経過した時間
     private int count;          //ロングプレス開始からの加算回数
+    private Coroutine longPressRoutine;
 
     void Awake()
     {
@@ -159,13 +160,16 @@ public class CommonSlider : ContentsBehaviour
     }
 
     /// <summary>
-    /// Every press starts a new coroutine; the earlier one ends when isPressing falls, since both
-    /// read the same flag.
+    /// Every press starts a new coroutine; the earlier one is stopped first so only one runs.
     /// </summary>
     void OnDown(bool isAdd)
     {
         isPressing = true;
-        StartCoroutine(LongPress(isAdd));
+        if (longPressRoutine != null)
+        {
+            StopCoroutine(longPressRoutine);
+        }
+        longPressRoutine = StartCoroutine(LongPress(isAdd));
     }
 
     void OnUp()
@@ -305,11 +309,8 @@ public class CommonSlider : ContentsBehaviour
                 currentValue = maxValue;
             }
 
-            // Setting slider.value fires OnValueChange too, so valueChanged may be called twice
-            // for one step.
+            // Setting slider.value fires OnValueChange, which calls valueChanged once for one step.
             slider.value = currentValue;
-
-            ValueChange();
         }
     }
 
@@ -325,8 +326,6 @@ public class CommonSlider : ContentsBehaviour
             }
 
             slider.value = currentValue;
-
-            ValueChange();
         }
     }
 }
