@@ -821,7 +821,13 @@ public class CommuTopPanelController : PanelController {
 
         if( actionData.ContainsKey("target_array") ){
             foreach( AppData userScrounge in actionData["target_array"].getArray ){
-                categoryList.Add(new UserScroungePlayerData(userScrounge));
+                //　自分とフレンドを除外
+                if (LoginManager.instance.userId != (string)userScrounge["user_id"]){
+                    UserScroungePlayerData scroungeData = new UserScroungePlayerData(userScrounge);
+                    if (scroungeData.userState != AppDefine.USER_PRAM_STATE.FRIEND){
+                        categoryList.Add(scroungeData);
+                    }
+                }
             }
         }
 
