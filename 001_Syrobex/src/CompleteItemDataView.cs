@@ -59,8 +59,10 @@ public class CompleteItemDataView : PrefabBehaviour
 			break;
 		case AppDefine.REWARD_TYPE.LEVEL_RELEACE:
 			txtItemName.SetLabel ("レベルキャップ解放");
-			// Unlike the other branches, this one has no null check on itemImage.
-			itemImage.gameObject.SetActive (false);
+			// Level cap release has no image of its own, so the image is hidden.
+			if(itemImage != null){
+				itemImage.gameObject.SetActive (false);
+			}
 			break;
 		case AppDefine.REWARD_TYPE.AWAKING_COUT:
 			txtItemName.SetLabel ("覚醒");
