@@ -40,6 +40,7 @@ public class ContinuePointExchangesDetailPanelController : PanelController
 
     void Awake()
     {
+        this.animator = GetComponentInChildren<Animator>();
         this.exchangeButton.SetBtnInit(OnExchangeButton);
         this.RegistAssetBundle();
     }
