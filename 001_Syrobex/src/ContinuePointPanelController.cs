@@ -28,7 +28,7 @@ public class ContinuePointPanelController : PanelController
             if(objAscDescArrow != null)
             {
                 // Flips the arrow 180 degrees for ascending order and resets it for descending.
-                objAscDescArrow.transform.rotation = value ? new Quaternion(0f, 0f, 180f, 0f) : new Quaternion(0f, 0f, 0f, 0f);
+                objAscDescArrow.transform.rotation = value ? Quaternion.Euler(0f, 0f, 180f) : Quaternion.identity;
             }
 
             _isAscOrder = value;
@@ -357,8 +357,6 @@ public class ContinuePointPanelController : PanelController
                 }
             }
 
-            //詳細リスト作成
-            CreateDataList(continuePointItemList);
         }
 
         //ユーザー更新
@@ -375,6 +373,12 @@ public class ContinuePointPanelController : PanelController
         // affordability checks match the server.
         havePoint = continuePoint != null ? continuePoint.itemCount : 0;
         txtPoint.SetLabel(havePoint);
+
+        if (action.ContainsKey("lineup"))
+        {
+            //詳細リスト作成
+            CreateDataList(continuePointItemList);
+        }
     }
 
     //交換失敗
