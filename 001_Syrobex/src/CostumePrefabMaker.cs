@@ -238,8 +238,7 @@ public class CostumePrefabMaker : MonoBehaviour
     }
 
     /// <summary>
-    /// Inverse of GetFaceName: a name that is not an enum label must be an integer string, or
-    /// int.Parse throws.
+    /// Inverse of GetFaceName: a name that is neither an enum label nor an integer string gives 0.
     /// </summary>
     private int GetFaceType(string name)
     {
@@ -266,7 +265,9 @@ public class CostumePrefabMaker : MonoBehaviour
         else
         {
             // 読み込んだstringをintに変換
-            return (int.Parse(name));
+            int type;
+            int.TryParse(name, out type);
+            return type;
         }
     }
 
