@@ -69,10 +69,10 @@ public class CriCpkAccess : ResourceAccess
 			cb(true);
 		}, delegate
 		{
-			// The bind always uses the TEMP type whatever bindType holds; cb must be non-null,
+			// The bind uses the type held in bindType; cb must be non-null,
 			// since both callbacks invoke it.
 			cb(false);
-		}, CriFileManager.BIND_TYPE.TEMP);
+		}, bindType);
 	}
 
 	private IEnumerator BaseRequesting()
