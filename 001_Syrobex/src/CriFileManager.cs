@@ -78,13 +78,14 @@ public class CriFileManager : ContentsBehaviour {
 			yield break;
 		}
 
-		// The early returns below skip ProcessDecrement, so the count stays raised after an
+		// The early returns below also call ProcessDecrement, so the count is lowered after an
 		// already-bound archive or a second bind request.
 		ProcessIncrement();
 		if (bindIdDic.ContainsKey(cpkFileName)) {
 			if (success != null) {
 				success();
 			}
+			ProcessDecrement();
 			yield break;
 		}
 
@@ -98,9 +99,13 @@ public class CriFileManager : ContentsBehaviour {
 		// Checked again after the wait because another request for the same archive may have
 		// finished first.
 		if (bindIdDic.ContainsKey(cpkFileName)) {
+			if (bindRequest.error == null) {
+				CriFsBinder.Unbind(bindRequest.bindId);
+			}
 			if (success != null) {
 				success();
 			}
+			ProcessDecrement();
 			yield break;
 		}
 
