@@ -9,17 +9,17 @@ public static class DEFINE_FORAT
 
 {
     /// <summary>
-    /// hh gives the 12-hour clock, 01 to 12, with no AM/PM marker.
+    /// HH gives the 24-hour clock, 00 to 23.
     /// </summary>
-    public const string DATE_YMDHM = "yyyy年MM月dd日hh時mm分";
+    public const string DATE_YMDHM = "yyyy年MM月dd日HH時mm分";
 
     public const string DATE_YMD = "yyyy年MM月dd日";
 
-    public const string DATE_MDHM_JP = "MM月dd日hh時mm分";
+    public const string DATE_MDHM_JP = "MM月dd日HH時mm分";
 
-    public const string DATE_MDHM_EN = "MM/dd hh:mm";
+    public const string DATE_MDHM_EN = "MM/dd HH:mm";
 
-    public const string DATE_HM = "hh時mm分";
+    public const string DATE_HM = "HH時mm分";
 
 
 
