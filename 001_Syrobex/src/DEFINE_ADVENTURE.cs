@@ -200,7 +200,7 @@ public class DEFINE_ADVENTURE
 public class DEFINE_MESSAGE
 {
 	// 表示日時.
-	public const string DATE_FORMAT				= "yyyy年MM月dd日hh時mm分";
+	public const string DATE_FORMAT				= "yyyy年MM月dd日HH時mm分";
 
 	public class STORY
 	{
