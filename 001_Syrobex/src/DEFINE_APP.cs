@@ -33,10 +33,10 @@ public class DEFINE_APP
         // ガシャ時ウェーブ色塗り
         public static readonly Color gashaAttrWaveRed1 = new Color32(0xE0, 0x2D, 0x43, 0xFF);
         public static readonly Color gashaAttrWaveRed2 = new Color32(0xBA, 0x1C, 0x33, 0xFF);
-        public static readonly Color gashaAttrWaveBlue1 = new Color32(0xFF, 0x9A, 0x01, 0xFF);
-        public static readonly Color gashaAttrWaveBlue2 = new Color32(0xD8, 0x72, 0x0B, 0xFF);
-        public static readonly Color gashaAttrWaveYellow1 = new Color32(0x00, 0xA8, 0xDB, 0xFF);
-        public static readonly Color gashaAttrWaveYellow2 = new Color32(0x04, 0x73, 0xBF, 0xFF);
+        public static readonly Color gashaAttrWaveBlue1 = new Color32(0x00, 0xA8, 0xDB, 0xFF);
+        public static readonly Color gashaAttrWaveBlue2 = new Color32(0x04, 0x73, 0xBF, 0xFF);
+        public static readonly Color gashaAttrWaveYellow1 = new Color32(0xFF, 0x9A, 0x01, 0xFF);
+        public static readonly Color gashaAttrWaveYellow2 = new Color32(0xD8, 0x72, 0x0B, 0xFF);
     }
 
     /// <summary> エラー定義 </summary>
