@@ -120,7 +120,7 @@ public class DEFINE_FILE
 	/// FORMAT.MOVIE_NAME pads ids to four digits, but an id of 10000 or more gives five and falls
 	/// outside \d{4}.
 	/// </summary>
-	public static Regex REGEX_MUSIC_MOVIE = new Regex("^cri_usm/music_movie_\\d{4}.usm$");
+	public static Regex REGEX_MUSIC_MOVIE = new Regex("^cri/usm/music_movie_\\d{4}.usm$");
 
 	/// <summary>
 	/// 属性に対応するファイル名の番号
