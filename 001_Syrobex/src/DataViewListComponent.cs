@@ -92,6 +92,12 @@ public class DataViewListComponent : ContentsBehaviour
     /// </summary>
     private void Init()
     {
+        poolList = new LinkedList<PrefabBehaviour>();
+        // Pooled views are parked under an inactive parent so they stay hidden without being
+        // destroyed.
+        parentPool = UtilComponent.MakeTransform("pool_objects", checkTrigger.parent);
+        UtilComponent.SetActive(parentPool, false);
+
         //Hierarchy上に存在する場合は削除（Editor用であるため）
         if (preloadArea == null)
         { return; }
@@ -105,12 +111,6 @@ public class DataViewListComponent : ContentsBehaviour
         limitBottomLeft.localPosition = limitBound.min;
         limitTopRight.localPosition = limitBound.max;
         UtilComponent.DestroyObj(preloadArea.gameObject);
-
-        poolList = new LinkedList<PrefabBehaviour>();
-        // Pooled views are parked under an inactive parent so they stay hidden without being
-        // destroyed.
-        parentPool = UtilComponent.MakeTransform("pool_objects", checkTrigger.parent);
-        UtilComponent.SetActive(parentPool, false);
     }
 
     /// <summary>
@@ -321,6 +321,7 @@ public class DataViewListComponent : ContentsBehaviour
         {
             viewComponent = poolList.First.Value;
             poolList.RemoveFirst();
+            UtilComponent.SetActive(viewComponent, true);
         }
 
         if (viewComponent == null)
