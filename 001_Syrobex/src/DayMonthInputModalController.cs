@@ -24,6 +24,11 @@ public class DayMonthInputModalController : ModalController {
 	private DrumRollView dayScrollView;
 
 	/// <summary>
+	/// 日スクロールビューの生成に使った月
+	/// </summary>
+	private int dayViewMonth;
+
+	/// <summary>
 	/// 入力後のアクション
 	/// </summary>
 	private Action<string, string> enterAction;
@@ -88,6 +93,7 @@ public class DayMonthInputModalController : ModalController {
 	/// 日リストビュー生成
 	/// </summary>
 	private void CreateDaysScrollView(int month, int day) {
+		this.dayViewMonth = month;
 		// The day view is loaded once and then reinitialised in place, so a month change never
 		// stacks a second drum under DateViewContent.
 		if (null != this.dayScrollView) {
@@ -121,8 +127,8 @@ public class DayMonthInputModalController : ModalController {
 		// This assumes the day view has already finished loading; the month callback can only fire
 		// after the month view exists.
 		int.TryParse(this.dayScrollView.selectedStr, out day);
-		// Nothing is rebuilt when both drums still match the stored values.
-		if (month == this.userMonth && day == this.userDay) {
+		// Nothing is rebuilt when both drums still match the stored values and the day drum was built for that month.
+		if (month == this.userMonth && day == this.userDay && month == this.dayViewMonth) {
 			return;
 		}
 
