@@ -162,6 +162,8 @@ public class DebugAdventureTestModalController : ModalController
 		}
 		// Stays set until the result is shown, which blocks replay and a second scan.
 		isLoadingFile = true;
+		branchedSeqData.Clear();
+		erroredSeqData.Clear();
 
 		for( int i = 0; i < Cache.mst.dataSideStoryADV.Count; i++)
 		{
@@ -231,7 +233,7 @@ public class DebugAdventureTestModalController : ModalController
 
 
 	/// <summary>
-	/// The lists are not cleared, so running the scan again adds the same ids a second time.
+	/// The lists are cleared when a scan starts, so each result shows only the ids of that scan.
 	/// </summary>
 	void DispSenarioBranchResult()
 	{
