@@ -77,8 +77,8 @@ public class DebugCardModalController : ModalController
 	public void EndEdit( InputField field)
 	{
 		AppDebug.Log( field.text, "Develop");
-		// Throws on text that is not an integer; the count is passed to Request but never used in
-		// the parameters.
+		// Throws on text that is not an integer; the count is passed to Request and sent as each
+		// item's count.
 		addCount = int.Parse( field.text);
 	}
 
@@ -93,9 +93,14 @@ public class DebugCardModalController : ModalController
 
 	void Request( int item_id, int num, bool mail = true)
 	{
+		var param = CreateRequestParam( item_id, mail);
+		foreach( var item in (List<IDictionary<object, object>>)param["items"])
+		{
+			item["num"] = num;
+		}
 		apiAccess.RequestApiAccess(
 			"tools/item/get",
-			CreateRequestParam( item_id, mail),
+			param,
 			ResponseSuccess);
 	}
 
@@ -110,8 +115,8 @@ public class DebugCardModalController : ModalController
 			cardIdList = Cache.mst.card.Values.Where(c => c.charaData.charaId == mstCard.charaData.charaId).Select(c => c.cardId).ToList();
 		}
 		foreach (var id in cardIdList) {
-			// With the max toggle on, each card is added luckMax times as separate one-count
-			// items, so 3 cards with luckMax 5 send 15 entries.
+			// With the max toggle on, each card is added luckMax times as separate items, so
+			// 3 cards with luckMax 5 send 15 entries.
 			var maxCount = fashonableMaxToggle.isOn ? Cache.mst.GetCardData(id).luckMax : 1;
 			for (var i = 0; i < maxCount; i++){
 				IDictionary<object, object> item = new Dictionary<object, object>();
@@ -188,8 +193,8 @@ public class DebugCardModalController : ModalController
 
 	void CharaFilterCheck( AppDefine.SortFilter.Card workSortFilterStruct)
 	{
-		// Cards whose character is in the filter list are excluded, not kept; the group filter is
-		// not applied here.
+		// charaList holds the unticked characters, so their cards are excluded; the group filter
+		// is not applied here.
 		list = new List<MstCardData>();
 		foreach( var card in Cache.mst.card.Values)
 		{
