@@ -82,14 +82,13 @@ public class DebugCostumeModalController : ModalController
 			this.sdCharaR = charaViewR;
 			this.txtMotionName = motionName;
 
+			// Cleared before the first SetMotion, so nothing is undone for the previous set, while
+			// the motion just applied is remembered and its bools are reversed on the next step.
+			this.preMotion = null;
+
 			this.nowMotionIdx = 0;
 			this.SetMotion(this.nowMotionIdx);
 			this.gmoSelect.SafeActive(true);
-
-			// Cleared after the first SetMotion, so nothing is undone for the previous set, but
-			// the motion just applied is then forgotten too and its bools are not reversed on the
-			// next step.
-			this.preMotion = null;
 		}
 
 		public void Changed()
@@ -411,6 +410,7 @@ public class DebugCostumeModalController : ModalController
 				_view.ViewWillApper(null);
 
 				this.sdCharaView = _view;
+				this.OnSdViewsLoaded();
 			}
 		});
 
@@ -425,12 +425,7 @@ public class DebugCostumeModalController : ModalController
 
 				this.sdCharaView_r = _view;
 
-				// Reads the left view, so this assumes the left load finished before the right
-				// one; otherwise sdCharaView is still null here.
-				this.defaultAnimCtrl = this.sdCharaView.animator.runtimeAnimatorController;
-
-				// The macaron set is always the one chosen when the detail opens.
-				this.InitMotion(this.macaronMotionList);
+				this.OnSdViewsLoaded();
 			}
 		});
 
@@ -446,6 +441,21 @@ public class DebugCostumeModalController : ModalController
 			}
 		});
 
+	}
+
+	/// <summary>
+	/// Runs from both SD load callbacks; acts only once both views are loaded.
+	/// </summary>
+	private void OnSdViewsLoaded()
+	{
+		if (this.sdCharaView == null || this.sdCharaView_r == null)
+		{
+			return;
+		}
+		this.defaultAnimCtrl = this.sdCharaView.animator.runtimeAnimatorController;
+
+		// The macaron set is always the one chosen when the detail opens.
+		this.InitMotion(this.macaronMotionList);
 	}
 
 	/// <summary>
