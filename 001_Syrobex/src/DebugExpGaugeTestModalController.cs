@@ -113,12 +113,12 @@ public class DebugExpGaugeTestModalController : ModalController
 
 	private void OnPushAddExp()
 	{
-		// 500 is used only when no input field is assigned; otherwise the field must hold a whole
-		// number, or int.Parse throws.
+		// 500 is used when no input field is assigned or the field does not hold a whole number.
 		var addExp = 500;
-		if (this.inputField != null)
+		int parsedExp;
+		if (this.inputField != null && int.TryParse(this.inputField.text, out parsedExp))
 		{
-			addExp = int.Parse(this.inputField.text);
+			addExp = parsedExp;
 		}
 
 		//プレイヤーランク
