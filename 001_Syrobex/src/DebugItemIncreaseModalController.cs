@@ -37,6 +37,8 @@ public class DebugItemIncreaseModalController : ModalController
 	private ButtonComponent degreeButton;
 
 	ApiAccessRapper apiAccess = new ApiAccessRapper();
+	//最後に送信した送り先（プレゼントBOXかどうか）
+	bool lastSentToMail = false;
 
 	//追加個数
 	[DisplayName("入力フィールド")]
@@ -140,9 +142,13 @@ public class DebugItemIncreaseModalController : ModalController
 	//入力終了時に呼ばれる
 	public void EndEdit(InputField field){
 		AppDebug.Log(field.text,"Develop");
-		// int.Parse throws on empty or non-numeric text, and typed input bypasses the 1..999999
-		// clamp of the step buttons.
-		addCount =  int.Parse(field.text);
+		// Empty or non-numeric text keeps the previous count, and typed input is held to the
+		// same 1..999999 range as the step buttons.
+		int parsed;
+		if(int.TryParse(field.text, out parsed)){
+			addCount = Mathf.Clamp(parsed, 1, 999999);
+		}
+		field.text = string.Format("{0:D6}",addCount);
 	}
 
 
@@ -331,6 +337,7 @@ public class DebugItemIncreaseModalController : ModalController
 		
 		param.Add("items", itemList);
 		
+		lastSentToMail = mail;
 		apiAccess.RequestApiAccess("tools/item/get", param, ResponseSuccess);
 	}
 	
@@ -338,7 +345,7 @@ public class DebugItemIncreaseModalController : ModalController
 	private void ResponseSuccess(ServerAccess access = null, AppData data = null)
 	{
 		//送信
-		if(toggle.isOn){
+		if(lastSentToMail){
 			txtTitle.SetLabel(  "プレゼントBOXに送信しました" );
 		}
 		//追加
