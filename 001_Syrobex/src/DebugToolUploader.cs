@@ -111,7 +111,7 @@ public class DebugToolUploader : DebugToolController
 		musicText.text = music.musicName;
 
 		//	難易度ラベル作成
-		difficultSet.MakeLabelItem(8);
+		difficultSet.MakeLabelItem(jsonList != null ? jsonList.Count : 8);
 	}
 
 	//	アップロード
@@ -238,7 +238,7 @@ public class DebugToolUploader : DebugToolController
 	/// </summary>
 	protected List<string> loadMusicalScoreFromPath(string _midiPath, ref string error )
 	{
-		if (string.IsNullOrEmpty(_midiPath)) return null;
+		if (string.IsNullOrEmpty(_midiPath)) { error = "midiのパスが指定されていません"; return null; }
 		string url = "file://" + _midiPath;
 		url = url.Replace( '\\', '/' );//Windows OS ネットワークパスの場合、 バックスラッシュをスラッシュに置き換える。
 
@@ -247,11 +247,11 @@ public class DebugToolUploader : DebugToolController
 
 
 		//--- WWW ダウンロード終了待ち
-		float timeOut = Time.time;
+		float timeOut = Time.realtimeSinceStartup;
 		const float limit = 3.0f; // ３秒後に強制終了
 		while( !www.isDone )
 		{
-			if( (timeOut + limit) < Time.time )
+			if( (timeOut + limit) < Time.realtimeSinceStartup )
 			{
 				Debug.Log( "MusicalScore load timeout" );
 				break;
@@ -261,6 +261,7 @@ public class DebugToolUploader : DebugToolController
 		//--- エラー
 		if( !string.IsNullOrEmpty( www.error ) )
 		{
+			error = www.error;
 			return null;
 		}
 
