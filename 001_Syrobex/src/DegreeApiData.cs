@@ -41,9 +41,13 @@ public class DegreeApiData
 			UserDegreeFrame tmpUdf;
 			foreach ( AppData data in appData["decoration_frame"].getArray ) {
 				tmpUdf = new UserDegreeFrame( data );
-				// Unlike titles, frames are not filtered, so a missing frame master makes the sort
-				// below throw NullReferenceException.
-				this.userDegreeFrames.Add( tmpUdf.itemId, tmpUdf );
+				// Like titles, entries without frame master data are skipped so the sort
+				// below never dereferences null.
+				if ( tmpUdf.degreeFrameData != null ) {
+					this.userDegreeFrames.Add( tmpUdf.itemId, tmpUdf );
+				} else {
+					AppDebug.Log( "フレームマスタが取得できませんでした：" + tmpUdf.itemId, "Develop" );
+				}
 			}
 
 			// フレームマスタでのソート（orderNo）
