@@ -141,13 +141,13 @@ public class DegreeFilterModal : SortFilterModalControllerBase {
 	}
 	/// <summary>
 	/// groupList holds excluded ids, so a listed id turns its toggle off; a null list turns every
-	/// toggle off, which differs from the empty-list handling in CreateGroupList.
+	/// toggle on, as an empty list does.
 	/// </summary>
 	protected void GroupFilterInit(List<int> groupList) {
 		foreach(CharaGroupDataView view in groupFilter.Values) {
 			int id = view.groupId;
 			if(groupFilter.ContainsKey(id)) {
-				if(groupList != null && !groupList.Contains(id)) {
+				if(groupList == null || !groupList.Contains(id)) {
 					groupFilter[id].isOn = true;
 				} else {
 					groupFilter[id].isOn = false;
