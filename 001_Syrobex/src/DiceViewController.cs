@@ -97,8 +97,8 @@ public class DiceViewController : PrefabBehaviour
     /// </summary>
     public void ShakeDice(int num, int diceNum = 1, System.Action<int> callback = null)
     {
-        //0以下は例外
-        if (num <= 0 || 2 < diceNum)
+        //負数は例外
+        if (num < 0 || 2 < diceNum)
             return;
 
         //1個のサイコロは1個限定
