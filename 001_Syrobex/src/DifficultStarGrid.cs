@@ -34,6 +34,9 @@ public class DifficultStarGrid : ContentsBehaviour
     //遅延起動
     public float startAt = 0.0f;
 
+    //実行中の星アニメーション
+    private Coroutine setStarCoroutine;
+
     /// <summary>
     /// スターの数
     /// </summary>
@@ -61,9 +64,12 @@ public class DifficultStarGrid : ContentsBehaviour
         }
         else
         {
-            // An earlier coroutine is not stopped, so calling this again while one runs lets both
-            // change the stars.
-            StartCoroutine(SetStarIE(activeNum));
+            // An earlier coroutine is stopped, so only the latest call changes the stars.
+            if (setStarCoroutine != null)
+            {
+                StopCoroutine(setStarCoroutine);
+            }
+            setStarCoroutine = StartCoroutine(SetStarIE(activeNum));
         }
     }
 
