@@ -248,7 +248,7 @@ public class DramaApiData
 		// released if any of its stories is.
 		foreach ( var kvp in this.releasedDramaDic ) {
 			// 章が存在するかチェック
-			if ( Cache.mst.MainStoryChapterData.ContainsKey( kvp.Value.chapterId ) ) {
+			if ( kvp.Value.mainStoryData != null && Cache.mst.MainStoryChapterData.ContainsKey( kvp.Value.chapterId ) ) {
 				//リストにそのIDが存在するかチェック、なければ作成
 				var releasedChapter = this._releasedChapters.Where( n => n.chapterId == kvp.Value.chapterId ).FirstOrDefault();
 
