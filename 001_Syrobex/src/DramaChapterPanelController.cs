@@ -161,9 +161,8 @@ public class DramaChapterPanelController :  DramaCommonPanelController {
 
 	protected override void ViewActionWillApper(){
 		//バナー経由だったらここに入る
-		if(bannerData != null){
-			// Relies on ResponseSuccessDramaTop having set workData, otherwise workData.id throws
-			// here.
+		if(bannerData != null && workData != null){
+			// Runs only when ResponseSuccessDramaTop has set workData.
 			currentPage.dramaBgView.showTeamImage(true);
 			currentPage.dramaBgView.ShowDefaultBG(false);
 			currentPage.SetGroupDetail(workData.id);
@@ -192,10 +191,10 @@ public class DramaChapterPanelController :  DramaCommonPanelController {
 			chapterData = dramaApiData.releasedChapters.First().chapterData;
 		}
 
-		// Runs outside the null check above, so reaching here with no workData throws.
-		itemInfoRoot.SafeActive( workData.isEvent );
+		// Runs outside the null check above; with no workData the item info stays hidden.
+		itemInfoRoot.SafeActive( workData != null && workData.isEvent );
 
-		if( workData.isEvent ) {
+		if( workData != null && workData.isEvent ) {
 			PanelTitle = "イベントドラマ";
 			MstItemData itemData = Cache.mst.GetItemData( 70001 );
 			if(itemData != null){
