@@ -53,9 +53,11 @@ public class DramaPageController : PageController
 			return;
 		}
 
-		// No null check here, unlike the other setters, so this line runs against a background
-		// that has not been assigned yet.
-		dramaBgView.SetImage(workData);
+		// Checked for null like the other setters, since the background may not be assigned yet.
+		if (null != dramaBgView)
+		{
+			dramaBgView.SetImage(workData);
+		}
 	}
 
 	public void SetBackGround(string resourse)
