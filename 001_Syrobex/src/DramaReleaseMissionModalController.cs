@@ -228,7 +228,7 @@ public class DramaReleaseMissionModalController :ModalController
 			completeEffectAnimator.SetTrigger("play_effect");
 		}
 
-		isPlayingAnim = false;
+		isPlayingAnim = isCompleted;
 	}
 
 	/// <summary>
