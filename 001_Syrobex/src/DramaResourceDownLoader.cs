@@ -185,8 +185,8 @@ public class DramaResourceDownloader : MonoBehaviour
     /// </summary>
     private void RequestScenario()
     {
-        // Scenarios are fetched one at a time; each completion requests the next one, with the
-        // current ID still at the front of sceneIds.
+        // Scenarios are fetched one at a time, the ID at the front of sceneIds; each completion
+        // removes its ID and requests the next one.
         if (ContentsBehaviour<AccessMonoManager>.Instance != null && sceneIds != null && sceneIds.Count > 0)
         {
             int id = sceneIds[0];
@@ -195,20 +195,19 @@ public class DramaResourceDownloader : MonoBehaviour
                 (ResourceAccess _access, byte[] _data) =>
                 {
                     SetScequenceData(id, _data);
-                    // This only sends the next request; the response comes back later, so the ID
-                    // is removed below before that callback runs.
+                    if (sceneIds.Count > 0)
+                    {
+                        sceneIds.RemoveAt(0);
+                    }
+                    // This only sends the next request; the response comes back later, and the
+                    // finished ID has already been removed above.
                     RequestScenario();
-                    // True only when the list was already empty when this response arrived, so the
-                    // final list build and the callback run once, after the last scenario.
+                    // True only when this response was for the last scenario, so the final list
+                    // build and the callback run once.
                     if (sceneIds.Count == 0)
                     {
                         CreateDownloadList();
                         callback();
-                    }
-
-                    if (sceneIds.Count > 0)
-                    {
-                        sceneIds.RemoveAt(0);
                     }
                 },
                 Access.GiveupReboot,
@@ -350,9 +349,9 @@ public class DramaResourceDownloader : MonoBehaviour
                                 {
                                     MstVoiceResourceData resourceData = new MstVoiceResourceData(voiceId1, Cache.mst.chara[charaId]);
 
-                                    // The file name uses the prefix of the row's own character,
-                                    // not the charaId given in the parameter.
-                                    MstCharaData mstCharaData = Cache.mst.GetCharaData(_saveData.charaId);
+                                    // The file name uses the prefix of the charaId given in the
+                                    // parameter.
+                                    MstCharaData mstCharaData = Cache.mst.GetCharaData(charaId);
                                     if (mstCharaData != null)
                                     {
                                         int fileId = AppDefine.VOICE_FILE_TYPE.GetUseFileId(resourceData.fileSetId);
