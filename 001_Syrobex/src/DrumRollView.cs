@@ -17,6 +17,7 @@ public class DrumRollView : PrefabBehaviour
     private Action<string> centerChangedCallBack;
     private List<DrumRollDataView> viewList = new List<DrumRollDataView>();
     private GameObject preCenter;
+    private int expectedViewCount = 0;
     #endregion
     #region function
     protected override void ViewActionWillApper()
@@ -46,6 +47,7 @@ public class DrumRollView : PrefabBehaviour
             }
             viewList.Clear();
         }
+        expectedViewCount = listData.Count;
 
         InitViewList(listData, "Prefabs/Common/Parts/DrumRollDataView", drumListContent, InitDateNumView);
     }
@@ -133,6 +135,10 @@ public class DrumRollView : PrefabBehaviour
                         isFirst = false;
 
                     }
+                }
+                else if (viewList.Count >= expectedViewCount)
+                {
+                    isFirst = false;
                 }
             }
             else if (preCenter != centerOn.centeredObject)
