@@ -31,6 +31,9 @@ public class DrumRollViewController : PrefabBehaviour
     /// <summary> １フレーム目 </summary>
     public bool isFirst = true;
 
+    /// <summary> 読み込む行数 </summary>
+    int expectedViewCount = 0;
+
     /// <summary> 直前のセンター対象 </summary>
     GameObject preCenter;
 
@@ -67,6 +70,7 @@ public class DrumRollViewController : PrefabBehaviour
             }
         }
         viewList.Clear();
+        expectedViewCount = listData.Count;
 
         // Each row loads on its own. The row whose text equals firstStr becomes the selection; if
         // none matches, nothing is centered at first.
@@ -120,7 +124,10 @@ public class DrumRollViewController : PrefabBehaviour
         DrumRollDataView view = UtilComponent.FindInChild<DrumRollDataView>(centerObj.transform);
         if (null != view)
         {
-            selectedView.status = false;
+            if (null != selectedView)
+            {
+                selectedView.status = false;
+            }
             selectedView = view;
             selectedView.status = true;
             selectedStr = view.txtOfView;
@@ -154,6 +161,10 @@ public class DrumRollViewController : PrefabBehaviour
                         centerOn.CenterOn(_t);
                         isFirst = false;
                     }
+                }
+                else if (viewList.Count >= expectedViewCount)
+                {
+                    isFirst = false;
                 }
             }
             else
