@@ -54,6 +54,9 @@ public class EventDramaDataView : PrefabBehaviour {
 		if(releaseStory.released ) {
 			txtStoryReleace.SetLabel(string.Format("{0}話解放!!",mainStoryData.orderNo));
 			gmoReleaceGroup.SafeActive(true);
+		} else if(needPt <= 0) {
+			txtStoryNotReleace.SetLabel(string.Format("{0}話解放可能!",mainStoryData.orderNo));
+			gmoNotReleaceGroup.SafeActive(true);
 		} else {
 			gmoNeedPtGroup.SafeActive(true);
 			txtStoryNeedPt.SetLabel(string.Format("{0}話解放まで",mainStoryData.orderNo));
