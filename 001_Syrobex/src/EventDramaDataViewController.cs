@@ -76,6 +76,7 @@ public class EventDramaDataViewController : PrefabBehaviour
         }
 
         this.storyId = mstEventMainData.mainStoryId;
+        this.isNotReleace = false;
         //最初に非表示にしておく
         GameObjectExtension.SafeActive(this.gmoNeedPtGroup, false);
         GameObjectExtension.SafeActive(this.gmoNotReleaceGroup, false);
