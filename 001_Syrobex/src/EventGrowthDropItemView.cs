@@ -14,6 +14,7 @@ public class EventGrowthDropItemView : PrefabBehaviour
 	ItemDataView[] viewArray;
 
 	int spotId;
+	bool hasSpot;
 
 	public bool isActive { get { return this.gameObject.activeSelf; } }
 
@@ -44,10 +45,10 @@ public class EventGrowthDropItemView : PrefabBehaviour
 		AppDebug.Log("SetEventGrowthDropItemView:" + _liveId + ":" + _spotId, "Develop");
 
 		// The view is rebuilt only when the spot changes, so calling again with the same spot
-		// leaves it as it is. Because spotId starts at 0, a first call with spot 0 shows nothing
-		// new.
-		if(spotId != _spotId)
+		// leaves it as it is. The first call always rebuilds the view.
+		if(!hasSpot || spotId != _spotId)
 		{
+			hasSpot = true;
 			spotId = _spotId;
 
 			Dictionary<int, int> dictionary = new Dictionary<int, int>();
