@@ -37,10 +37,11 @@ public class EventGrowthItemView : PrefabBehaviour
 		var growthItemList = Cache.mst.GetEventGrowthItemList(eventId);
 		var totalItemCount = growthItemList.Count;
 
-		// Slots past the number of items are left untouched and not cleared. Items past the number
+		// Slots past the number of items are hidden. Items past the number
 		// of slots are not shown.
 		for(int idx = 0, maxCount = viewArray.Length; idx<maxCount; idx++)
 		{
+			viewArray[idx].gameObject.SetActive(idx < totalItemCount);
 			if(idx < totalItemCount)
 			{
 				var userItemData = Cache.user.GetGrowthItem(growthItemList[idx].itemId);
