@@ -756,9 +756,9 @@ public class EventGrowthTopView : EventBaseTopView
                 Vector3 endPos = GetCharaPosition(target.position, i);
                 CharaMoveInfo move = new CharaMoveInfo();
                 // When moving right the last character leaves first: with 2 characters and 0.2 s
-                // spacing, index 0 waits 0.4 s and index 1 waits 0.2 s. When moving left index 0
-                // leaves at once and index 1 waits 0.2 s. Going right, no character starts at 0 s.
-                float waitTime = (isRightMove ? sdCharaList.Count - i : i) * moveIntervalTime;
+                // spacing, index 0 waits 0.2 s and index 1 leaves at once. When moving left index 0
+                // leaves at once and index 1 waits 0.2 s.
+                float waitTime = (isRightMove ? sdCharaList.Count - 1 - i : i) * moveIntervalTime;
                 move.Init(chara, startPos, endPos, isUnbarance, jumpStartTime, waitTime, moveTime);
                 moveInfoList.Add(move);
             }
