@@ -35,6 +35,7 @@ public class EventLiveResultGrowthView : PrefabBehaviour
     private List<int> getMainStoryIdList = null;
     private MstEventData mstEventData;
     private List<SDCharaView> sdCharaList = new List<SDCharaView>();
+    private int sdCharaPosCount = 2;
     private bool isEnableSkip;
     private bool isSkiped;
     private bool isFinished;
@@ -138,6 +139,7 @@ public class EventLiveResultGrowthView : PrefabBehaviour
     private void CreateCharaList(List<string> pathList)
     {
         var listCount = pathList.Count;
+        sdCharaPosCount = listCount;
         for (var idx = 0;idx<listCount;idx++)
         {
             // Both the draw order and the position index are passed; the position is reversed so
@@ -155,6 +157,7 @@ public class EventLiveResultGrowthView : PrefabBehaviour
     /// <param name="path"></param>
     private void CreateSD(string path,int order = 0,int pos = -1)
     {
+        var posX = charaSpace * 0.5f * (sdCharaPosCount - 1) - charaSpace * pos;
         PrefabBehaviour.Load<SDCharaView>(path, trnSdParent, (_view) =>
         {
             if (null != _view)
@@ -170,7 +173,7 @@ public class EventLiveResultGrowthView : PrefabBehaviour
                 _view.SetWalking(true);
                 
                 if(0 <= pos)
-                    _view.cacheTransform.localPosition = new Vector3(charaSpace * 0.5f - charaSpace * pos,0f,0f);
+                    _view.cacheTransform.localPosition = new Vector3(posX,0f,0f);
                 
                 sdCharaList.Add(_view);
             }
