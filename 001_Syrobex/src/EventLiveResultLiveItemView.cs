@@ -404,13 +404,14 @@ public class EventLiveResultLiveItemView : PrefabBehaviour
                 mstChara.AddSpecialCostumeAssetData(dresscode);
                 path = mstChara.GetSpecialSdPrefabPath(dresscode);
             }            
+            var slotIndex = sdParentIndex;
             PrefabBehaviour.Load<SDCharaView>(path, tranSDCharaParentList[sdParentIndex], _view =>
             {
                 if (null != _view)
                 {
-                    // sdParentIndex is captured by the closure, so a callback run after the loop
-                    // has moved on reads the later value.
-                    _view.InitSDChara(sdParentIndex);
+                    // slotIndex is copied per iteration, so a callback run after the loop
+                    // has moved on still reads its own slot.
+                    _view.InitSDChara(slotIndex);
                     _view.ChangeAnimator(SDAnimator);
                     _view.ViewWillApper();
                 }
