@@ -106,9 +106,9 @@ public class EventLiveResultPanelController : PanelController
 
 	protected override void ViewActionWillApper()
 	{
-		// Raid events fall through both checks here, so their view gets no ViewWillApper call on
-		// later appearances.
-		if( mstEventData.eventType == AppDefine.EVENT_TYPE.LIVE_ITEM_EVENT ){ 
+		// Raid events share the live item view here, so their view also gets a ViewWillApper call
+		// on later appearances.
+		if( mstEventData.eventType == AppDefine.EVENT_TYPE.LIVE_ITEM_EVENT || mstEventData.eventType == AppDefine.EVENT_TYPE.RAID_EVENT ){ 
 			if( null != liveItemView )
 				liveItemView.ViewWillApper();
 
