@@ -164,9 +164,9 @@ public class EventPtRewardDataView : RewardListBaseDataView
 
     public override void ViewUpdate()
     {
-        // Shown before the check and not hidden again, so the received or unlocked marker stays
-        // visible whether or not the reward has been claimed.
-        gmoRewardGetAfter.SafeActive(true);
+        // Hidden before the check, so the received or unlocked marker is shown again only
+        // when the reward has been claimed.
+        gmoRewardGetAfter.SafeActive(false);
         btnRewardGetButton.SafeActive(false);
 
         // Checks only received point-reward ids and compares against reward.value, so the
