@@ -110,9 +110,8 @@ public class EventPtRewardDataViewListController : RewardListBaseDataViewControl
     /// </summary>
     public override void ViewUpdate()
     {
-        // The claimed object is turned on first and only hidden again by its own later calls, so
-        // it stays visible in every branch.
-        gmoRewardGetAfter.SafeActive(true);
+        // The claimed object is hidden first and only turned on again in the claimed branch.
+        gmoRewardGetAfter.SafeActive(false);
         btnRewardGetButton.gameObject.SafeActive(false);
 
         bool isGet = false;
