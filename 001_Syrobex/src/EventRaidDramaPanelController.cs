@@ -193,9 +193,12 @@ public class EventRaidDramaPanelController : DramaCommonPanelController
         DramaEpisodeView view = prefabComponent as DramaEpisodeView;
         MstEventStory event_story = data as MstEventStory;
 
-        // Stories missing from the released dictionary get null here.
+        // Stories missing from the released dictionary get null here and are shown as locked.
         ReleasedMainStoryData released_data = this.dramaApiData.releasedDramaDic.ContainsKey( event_story.mainStoryId ) ? this.dramaApiData.releasedDramaDic[event_story.mainStoryId] : null;
-        view.InitView(released_data.mainStoryData, released_data.released, released_data.received, OnEpisodeView);
+        if (released_data == null)
+            view.InitView(event_story.mainStoryData, false, false, OnEpisodeView);
+        else
+            view.InitView(released_data.mainStoryData, released_data.released, released_data.received, OnEpisodeView);
         view.ViewWillApper();
 	}
 
