@@ -91,7 +91,13 @@ public class EventRankingDataViewController : PrefabBehaviour
         // Points use the same text entry as the rank.
         txtTotalPt.SetLabel(AppTextData.GetText(AppTextData.GROUP_NAME.COMMON, 1006, eventRankData.evetnPt));
 
-        // Indexing the card dictionary throws if the favorite card id is not in the master data.
+        // A favorite card id that is not in the master data hides the card image.
+        if (!Cache.mst.card.ContainsKey(eventRankData.favoriteCardId))
+        {
+            imgFavoriteCard.gameObject.SafeActive(false);
+            return;
+        }
+        imgFavoriteCard.gameObject.SafeActive(true);
         var card = Cache.mst.card[eventRankData.favoriteCardId];
         imgFavoriteCard.InitCardImage(card, Cache.mst.GetCostumeIdAwakingCount(eventRankData.favoriteCardId, eventRankData.costumeId));
     }
