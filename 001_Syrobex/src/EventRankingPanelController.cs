@@ -248,8 +248,8 @@ public class EventRankingPanelController : PanelController
     //ページングボタンの有効無効処理
     void PageActiveCheck()
     {
-        // Both buttons are reset first; only one is limited, and on page 1 next stays on even when
-        // the list is short.
+        // Both buttons are reset first; prev is limited on page 1, and next whenever the list is
+        // short.
         btnPrevRank.enabled = true;
         btnNextRank.enabled = true;
         btnPrevRank.GetComponent<Image>().color = AppDefine.BUTTON_DEFAULT_COLOR;
@@ -261,7 +261,7 @@ public class EventRankingPanelController : PanelController
             btnPrevRank.enabled = false;
             btnPrevRank.GetComponent<Image>().color = AppDefine.BUTTON_GRAY_COLOR;
         }
-        else if(rankingList.Count < 20)
+        if(rankingList.Count < 20)
         {
             //ランキングが少数の場合は次へを無効にする
             btnNextRank.enabled = false;
