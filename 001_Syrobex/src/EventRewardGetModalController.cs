@@ -45,7 +45,7 @@ public class EventRewardGetModalController : ModalController {
 		switch( rewardDetail.rewardType ){
 		case AppDefine.REWARD_TYPE.GET_ITEM:
 			MstItemData item = Cache.mst.GetItemData( rewardDetail.targetId );
-			if( item.itemType == AppDefine.ITEM_TYPE.CARD ){
+			if( item.itemType == AppDefine.ITEM_TYPE.CARD || item.itemType == AppDefine.ITEM_TYPE.CARD_LUCK ){
 				GameObjectExtension.SafeActive( gmoCardGroup, true );
 			}else{
 				GameObjectExtension.SafeActive( imgEventItem , true );
