@@ -36,8 +36,7 @@ public class EventStageMissionListDataView : RewardListBaseDataView {
     private MstEventGrowthMissionData missionData;
 
     /// <summary>
-    /// A null data leaves the previous row contents untouched. The mission's reward list must hold
-    /// at least one entry, because entry 0 is read without a check.
+    /// A null data leaves the previous row contents untouched.
     /// </summary>
     public void SetData(UserEventGrowthMissionData data) {
         if (data == null) {
@@ -49,11 +48,14 @@ public class EventStageMissionListDataView : RewardListBaseDataView {
 
         List<MstEventGrowthMissionRewardData> rewardList = missionData.rewardList;
         int num = 0;
-        // The first reward decides which item is shown. Later entries with a different item id are
+        // The first reward with item data decides which item is shown. Later entries with a different item id are
         // left out of the total. Example: rewards A×2, B×5, A×3 show A×5.
-        MstItemData mstItemData = rewardList[0].GetRewardData();
+        MstItemData mstItemData = null;
         foreach (MstEventGrowthMissionRewardData masterRewardData in rewardList) {
             MstItemData mstItemData2 = masterRewardData.GetRewardData();
+            if (mstItemData == null) {
+                mstItemData = mstItemData2;
+            }
             if (mstItemData2 != null && mstItemData.itemId == mstItemData2.itemId) {
                 num += masterRewardData.num;
             }
