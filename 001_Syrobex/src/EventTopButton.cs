@@ -56,6 +56,6 @@ public class EventTopButton : PrefabBehaviour {
   // Button
   void OnButtonAction(){
     // イベントTOPへ遷移
-    PushAction(eventData);
+    PushAction?.Invoke(eventData);
   }
 }
