@@ -169,6 +169,10 @@ public class ExpGaugeView : PrefabBehaviour {
 		// Each band filled counts as a level gained; the level-up effect fires on entering the
 		// next band.
 		if (nowRate >= rateTo) {
+			if (rateTo < 1) {
+				EndExpMove ();
+				return;
+			}
 			nowIndex++;
 			if (nowIndex < expValueList.Count) {
 				EmitLevelUpEffect (expValueList[nowIndex].level);
