@@ -16,8 +16,8 @@ public class ExtendSizeWidgetsComponent : ContentsBehaviour
     private void ExtendWidget()
     {
         // The current sizeDelta is replaced once in Awake; the isHorizontal and isVertical fields
-        // are not passed, as both flags are given as true.
-        Vector2 size = AppMgrs.screen.GetExtendSize(new Vector2(rectTransform.sizeDelta.x, rectTransform.sizeDelta.y), true, true);
+        // select the directions to extend.
+        Vector2 size = AppMgrs.screen.GetExtendSize(new Vector2(rectTransform.sizeDelta.x, rectTransform.sizeDelta.y), isHorizontal, isVertical);
         rectTransform.sizeDelta = size;
     }
 }
