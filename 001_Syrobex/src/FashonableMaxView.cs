@@ -46,9 +46,10 @@ public class FashonableMaxView : MonoBehaviour
 
 	public void Initialize(UserCardData cardData)
 	{
-		// Cards without max luck hide the whole object; isFashonableMax is then left as it was.
+		// Cards without max luck hide the whole object; isFashonableMax is then cleared.
 		if( !cardData.isMaxLuck )
 		{
+			isFashonableMax = false;
 			gameObject.SetActive(false);
 			return;
 		}
