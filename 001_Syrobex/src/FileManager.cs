@@ -119,7 +119,9 @@ public class FileManager
 			{
 				// Only the first TextAsset in the bundle is read. A bundle with no TextAsset makes
 				// this index throw.
-				byte[] bytes = AssetBundle.LoadFromFile(srcPath).LoadAllAssets<TextAsset>()[0].bytes;
+				AssetBundle bundle = AssetBundle.LoadFromFile(srcPath);
+				byte[] bytes = bundle.LoadAllAssets<TextAsset>()[0].bytes;
+				bundle.Unload(true);
 				if(bytes!=null)
 				{
 					Directory.CreateDirectory (Path.GetDirectoryName(targetPath));
@@ -476,6 +478,19 @@ public class FileManager
 			if(regex.IsMatch(replaceName))
 			{
 				LocalFileDelete(dir, replaceName, true);
+				string originalName = null;
+				foreach(KeyValuePair<object,object> kv in Cache.kvsLocal.GetAllRevisionData())
+				{
+					if(HashFilename((string)kv.Key, false) == replaceName)
+					{
+						originalName = (string)kv.Key;
+						break;
+					}
+				}
+				if(originalName != null)
+				{
+					RemoveLocalFileRevision(originalName);
+				}
 			}
 		}
 	}
