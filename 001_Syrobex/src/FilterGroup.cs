@@ -9,9 +9,8 @@ public abstract class FilterGroup : PrefabBehaviour{
     public bool State
     {
         get{
-            // activeInHierarchy is false when a parent is inactive, even if this object is set
-            // active.
-            return this.gameObject.activeInHierarchy;
+            // activeSelf, so State reads what was set even while a parent is inactive.
+            return this.gameObject.activeSelf;
         }
         set
         {
