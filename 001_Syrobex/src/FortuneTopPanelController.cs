@@ -324,9 +324,11 @@ public class FortuneTopPanelController : PanelController {
         // second pass through ViewActionWillApper with stories would index past the list.
         int storyId = this.storyIdList[playAdvNum++];
 
-        // Only the first call passes an action; chained calls pass null and overwrite this, so the
-        // end action captured for the whole chain is lost once a second story starts.
-        endDramaAction = action;
+        // Only the first call passes an action; chained calls pass null and keep the end action
+        // captured for the whole chain.
+        if (action != null) {
+            endDramaAction = action;
+        }
 
         MstMainStoryData phase1MSD = Cache.mst.GetMainStoryData(storyId);
         // When the master data has no entry for storyId, nothing is played and neither callback
