@@ -58,7 +58,8 @@ public class FriendParamData : UserParamData {
         // response.
         base.UpdateData(appData);
 
-        // Only ever sets isFriend to true; nothing here clears it.
+        // isFriend is true only when the user is found in the friend cache.
+        this.isFriend = false;
         foreach (var id in Cache.user.friend)
         {
             if (id.Value.userId == this.userId)
