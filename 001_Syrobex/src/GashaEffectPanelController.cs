@@ -175,12 +175,13 @@ public class GashaEffectPanelController : PanelController
 		int sortIndex = resultGashaData.getGashaItems.Count;
 		foreach (GetGashaItem gashaItem in resultGashaData.getGashaItems)
 		{
+			int itemSortIndex = sortIndex;
 			// Views are added in load-callback order, which the index passed to
 			// AnimationCharaChangeCheck relies on.
 			Load<GashaCharaEffectDataView>("Prefabs/Gasha/Parts/GashaCharaEffectDataView", gridChara.transform, delegate(GashaCharaEffectDataView dataView)
 			{
 				dataView.InitView(gashaItem);
-				dataView.gameObject.name = sortIndex.ToString();
+				dataView.gameObject.name = itemSortIndex.ToString();
 				dataView.ViewWillApper();
 				charaEffectDataViewList.Add(dataView);
 			}, Cache.CACHE_TYPE.PANEL);
