@@ -134,9 +134,12 @@ public class GashaExchangeListPanelController : PanelController
             return;
         }
 
-        // No null check here, unlike AddPreloadResource, so a point id with no exchange data fails
-        // at the next line.
+        // As in AddPreloadResource, a point id with no exchange data leaves the list empty.
         mstExchangeData = Cache.mst.GetGashaExchangeData(mstData.gashaPointId);
+        if (mstExchangeData == null)
+        {
+            return;
+        }
 
         var listGashaProb = Cache.mst.GetGashaExchangeItemList(mstExchangeData.exchangeListId);
         if (listGashaProb != null)
