@@ -160,7 +160,7 @@ public class GashaExchangeTopListDataView : PrefabBehaviour
                 {
                     item = new UserItemDataBase(data.mstItemData.itemId, 0);
                 }
-                // Not null-checked; a user with no point record fails at the division below.
+                // A user with no point record is treated as having 0 points.
                 var userPoint = Cache.user.GetGashaPointData(mstGashaPointData.gashaPointId);
 
                 //  所持数
@@ -171,7 +171,7 @@ public class GashaExchangeTopListDataView : PrefabBehaviour
                 int exchangePoint = data.gashaPoint;
 
                 //  入手できる数を求める
-                int availableNum = userPoint.point / exchangePoint; //  ポイントで入手できる個数
+                int availableNum = (userPoint != null ? userPoint.point : 0) / exchangePoint; //  ポイントで入手できる個数
                 // Capped by remaining room: a max of 99, 95 held and itemNum 2 gives (99 - 95) / 2
                 // = 2 sets, and when already at the max it drops to 0.
                 if (availableNum >= (data.mstItemData.itemMaxHavingCount - itemCount) / itemNeedValue)
@@ -181,7 +181,7 @@ public class GashaExchangeTopListDataView : PrefabBehaviour
                 }
 
                 itemModal.SetData(
-                    userPoint,
+                    new UserItemDataBase(mstGashaPointData.itemId, userPoint != null ? userPoint.point : 0),
                     item.itemData,
                     1,
                     exchangePoint,
@@ -193,7 +193,8 @@ public class GashaExchangeTopListDataView : PrefabBehaviour
                         OnExchangeItemDecideButton(
                             data,
                             _cnt);
-                    });
+                    },
+                    null);
             }
         });
     }
