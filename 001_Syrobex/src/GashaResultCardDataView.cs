@@ -106,8 +106,8 @@ public class GashaResultCardDataView : PrefabBehaviour
 		{
 			GameObjectExtension.SafeActive(flashNormal, true);
 		}
-		GameObjectExtension.SafeActive(objRare4ExtraCardFrameEffect, gashaItem.mstCardData.isExtraRarity);
-		GameObjectExtension.SafeActive(objRare4ExtraCardRarityIcon, gashaItem.mstCardData.isExtraRarity);
+		GameObjectExtension.SafeActive(objRare4ExtraCardFrameEffect, gashaItem.mstCardData != null && gashaItem.mstCardData.isExtraRarity);
+		GameObjectExtension.SafeActive(objRare4ExtraCardRarityIcon, gashaItem.mstCardData != null && gashaItem.mstCardData.isExtraRarity);
 	}
 
 	public void ShowEffect()
