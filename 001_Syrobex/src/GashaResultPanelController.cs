@@ -117,7 +117,13 @@ public class GashaResultPanelController : PanelController, ITutorial
         }
         else
         {
-            ModalMonoManager.OpenMessageModal(AppTextData.GetText("Gasha", 1102), AppTextData.GetText("Gasha", 1103), BTN_TYPE.NONE, null, null);
+            ModalMonoManager.OpenMessageModal(AppTextData.GetText("Gasha", 1102), AppTextData.GetText("Gasha", 1103), BTN_TYPE.NONE, null, new BtnOption(string.Empty, 0, () =>
+            {
+                ContentsBehaviour<TutorialManager>.Instance.ShowNavigation(AppTextData.GetText("Tutorial", 2102), new Vector2(0.4f, 0.5f), () =>
+                {
+                    ContentsBehaviour<TutorialManager>.Instance.RequestStepDone(22, this.PlayTutorialStep);
+                }, true);
+            }));
         }
     }
 
