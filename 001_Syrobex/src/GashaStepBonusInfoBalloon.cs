@@ -49,6 +49,9 @@ public class GashaStepBonusInfoBalloon : PrefabBehaviour
 
 		// アイテムボーナスの場合は、デフォルト設定を反映しボーナスアイコンの位置もリセットする
 		MstItemData bonusMstItem = Cache.mst.GetItemData(bonusDataList[0].itemId);
+		this.itemImage.gameObject.SetActive(true);
+		this.markText.gameObject.SetActive(true);
+		this.numberText.gameObject.SetActive(true);
 		this.itemImage.LoadImageName(bonusMstItem.imageName);
 		this.numberText.SetLabel(addItemCount);
 
