@@ -338,15 +338,16 @@ public class GashaStepViewController : PrefabBehaviour
 			{
 				stepListModePath = GashaConstants.STEP_LIST_ITEM_SINGLE;
 			}
+			var index = i;
 			Load<GashaStepInfoItemView>(
 				stepListModePath,
 				stepListContent,
 				(GashaStepInfoItemView btnObj) =>
 				{
 					// このボタンコントローラーに必要な情報をセットする
-					btnObj.SetStepListItemView(i, selectedGashaData, appealList, isLastStepFreeGasha);
+					btnObj.SetStepListItemView(index, selectedGashaData, appealList, isLastStepFreeGasha);
 					btnObj.ViewWillApper();
-					if (currentStep == i)
+					if (currentStep == index)
 					{
 						var currentGmo = Syrobex.ObjectManager.Instantiate(currentStepPrefab, btnObj.transform);
 						var rectTransform = (RectTransform)currentGmo.transform;
