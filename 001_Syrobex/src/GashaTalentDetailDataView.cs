@@ -104,6 +104,7 @@ public class GashaTalentDetailDataView : CardDetailDataView {
 
     protected override void InitSDChara(MstCostumeData costumeData, Transform parent, int order = 10, string sortingLayer = "", int layer = -1) {
         if (costumeData == null) {
+            isCreateSd = false;
             return;
         }
         objSDLoader.SafeActive(true);
@@ -166,11 +167,11 @@ public class GashaTalentDetailDataView : CardDetailDataView {
 				buttonType = CardCostumeChangeButton.BUTTON_TYPE.RIGHT;
 			}
 
-			// The callback captures the loop variable i, so every button reads its value at the
-			// time the callback runs.
+			// The callback captures a per-iteration copy of i, so each button keeps its own index.
+			int index = i;
 			PrefabBehaviour.Load<CardCostumeChangeButton>("Prefabs/Card/CardCostumeChangeButton",trnCosChangeButton,delegate (CardCostumeChangeButton button) {
 				if(button != null){
-					button.SetData(i, dicData[i], buttonType, OnCosChangeButton);
+					button.SetData(index, dicData[index], buttonType, OnCosChangeButton);
 					button.ViewWillApper();
 					// Only the left button, costume 0, starts selected, matching the default
 					// costume shown at init.
