@@ -209,8 +209,8 @@ public class GashaData
                 int stepNo = (int)d["step_no"];
 
                 RollInfo roll = null;
-                // A drawing step with no matching roll step leaves roll null, and DrawingInfo then
-                // reads null.
+                // A drawing step with no matching roll step leaves roll null, and an empty roll table
+                // is used instead.
                 for (int i = 0, iMax = rollInfoTable.Count; i < iMax; i++)
                 {
                     if (rollInfoTable[i].stepNo == stepNo)
@@ -220,7 +220,7 @@ public class GashaData
                     }
                 }
 
-                drawingInfoTable.Add(new DrawingInfo(this, roll, d, stepNo));
+                drawingInfoTable.Add(new DrawingInfo(this, roll ?? new RollInfo(), d, stepNo));
             }
             drawingInfoTable.Sort((DrawingInfo a, DrawingInfo b) => a.stepNo - b.stepNo);
         }
@@ -412,9 +412,8 @@ public class GashaData
             specialEjectData = new Dictionary<int, GashaSpecialEjectData>();
             foreach (KeyValuePair<int, int> roll in _rollInfo.rollInfo)
             {
-                // The record is seeded with the payment id in its rollCount field, not the roll
-                // count.
-                specialEjectData[roll.Key] = new GashaSpecialEjectData(roll.Value);
+                // The record is seeded with the roll count in its rollCount field.
+                specialEjectData[roll.Key] = new GashaSpecialEjectData(roll.Key);
             }
             
 
