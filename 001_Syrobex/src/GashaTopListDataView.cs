@@ -20,9 +20,8 @@ public class GashaTopListDataView : PrefabBehaviour {
     public int index { get; private set; }
 
     /// <summary>
-    /// Binds one lottery entry. Tutorial data returns early, so mst stays unset and originPosition
-    /// keeps its default, so centring then offsets from the zero vector rather than the banner's
-    /// layout position.
+    /// Binds one lottery entry. Tutorial data returns early, so mst stays unset; originPosition
+    /// is recorded on both paths, so centring offsets from the banner's layout position.
     /// </summary>
     public void SetData(GashaData data, Action clicked, int index) {
         btn.BtnInit(OnClick);
@@ -32,6 +31,7 @@ public class GashaTopListDataView : PrefabBehaviour {
         if (data is TutorialGashaData) {
             var tutorialData = data as TutorialGashaData;
             SetDataFromTutorial(tutorialData);
+            originPosition = imgIcon.rectTransform.localPosition;
             return;
         }
         mst = Cache.mst.GetGashaData((data as GashaData).gashaId);
