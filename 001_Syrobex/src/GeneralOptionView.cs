@@ -231,7 +231,7 @@ public class GeneralOptionView : PrefabBehaviour
         {
             this.dlSizeGroup.gameObject.SetActive(false);
             
-            Toggle[] tArrayDLCheck = this.dlSizeGroup.gameObject.GetComponentsInChildren<Toggle>();
+            Toggle[] tArrayDLCheck = this.dlSizeGroup.gameObject.GetComponentsInChildren<Toggle>(true);
             foreach (Toggle toggle in tArrayDLCheck)
             {
                 this.dicDLCheck.Add(toggle.name, toggle);
