@@ -5,9 +5,9 @@ public class GetGashaItem : GetItemData
 {
     public GetGashaItem(AppData appData) : base(appData)
     {
-        // response_param is read before its presence is checked, so the cast runs even when the
-        // key is absent.
-        gashaResponseParamState = (AppDefine.GASHA_RESPONSE_PARAM_STATE)Enum.ToObject(typeof(AppDefine.GASHA_RESPONSE_PARAM_STATE), (int)appData["response_param"]);
+        // response_param is read only when the key is present.
+        if (appData.ContainsKey("response_param"))
+            gashaResponseParamState = (AppDefine.GASHA_RESPONSE_PARAM_STATE)Enum.ToObject(typeof(AppDefine.GASHA_RESPONSE_PARAM_STATE), (int)appData["response_param"]);
         if (!appData.ContainsKey("response_param"))
         {
             if(itemType == AppDefine.ITEM_TYPE.COSTUME)
