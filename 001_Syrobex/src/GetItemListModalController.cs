@@ -241,12 +241,12 @@ public class GetItemListModalController : ModalController
 		{
             var info = data as MstEventPtReward;
             var rewardDetail = Cache.mst.GetEventRewardDetail(info.rewardDetailId);
-            // rewardDetail[0] is read before the Count check below, so an empty detail list fails
-            // here rather than reaching the error log.
-            switch(rewardDetail[0].rewardType)
+            // An empty detail list (null from the master) is routed to the GET_ITEM case below, where
+            // the check reaches the error log.
+            switch(null != rewardDetail && 0 < rewardDetail.Count ? rewardDetail[0].rewardType : AppDefine.REWARD_TYPE.GET_ITEM)
             {
                 case AppDefine.REWARD_TYPE.GET_ITEM:
-                    if (0 < rewardDetail.Count)
+                    if (null != rewardDetail && 0 < rewardDetail.Count)
                     {
                         view.SetData(rewardDetail[0].targetId, rewardDetail[0].num);
                     } else
@@ -265,10 +265,10 @@ public class GetItemListModalController : ModalController
 		{
 			var info = data as MstEventTotalPtReward;
 			var rewardDetail = Cache.mst.GetEventRewardDetail(info.rewardDetailId);
-			switch(rewardDetail[0].rewardType)
+			switch(null != rewardDetail && 0 < rewardDetail.Count ? rewardDetail[0].rewardType : AppDefine.REWARD_TYPE.GET_ITEM)
 			{
 				case AppDefine.REWARD_TYPE.GET_ITEM:
-					if (0 < rewardDetail.Count)
+					if (null != rewardDetail && 0 < rewardDetail.Count)
 					{
 						view.SetData(rewardDetail[0].targetId, rewardDetail[0].num);
 					} else
