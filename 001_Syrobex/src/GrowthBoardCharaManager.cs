@@ -40,7 +40,10 @@ public class GrowthBoardCharaManager : ContentsBehaviour
         //使い回しした時は前に作成したものは消す
         if (null != lastInitedView && lastInitedCostumeId != costumeData.costumeId)
         {
-            lastInitedView.ViewWillDestroy();
+            foreach (SDCharaView view in insCharaViews.Values)
+            {
+                view.ViewWillDestroy();
+            }
             lastInitedView = null;
             insCharaViews.Clear();
         }
