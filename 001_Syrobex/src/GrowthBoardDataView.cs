@@ -159,6 +159,7 @@ public class GrowthBoardDataView : PrefabBehaviour
             {
                 Load<GrowthBoardPanelDataView>("Prefabs/Talent/Parts/GrowthBoard/GrowthBoardPanel", panelParent, (data) =>
                 {
+                    firstPanel = data;
                     data.Show();
                     data.rectTransform.anchoredPosition =
                         GetPosition(firstPos);
