@@ -774,8 +774,8 @@ public class GrowthBoardPanelController : PanelController, ITutorial
         if (isCompleteCardMoveStart)
         {
             // One counter is shared by the move-in, float and move-out phases; each phase resets
-            // it to 0 on finishing, and the move-out check relies on AnimationCardMoveEnd being
-            // called while the float phase has just been turned off.
+            // it to 0 on finishing, and AnimationCardMoveEnd resets it when the float phase is
+            // turned off and the move-out starts.
             completeCardFloatCount += 1;
             var pos = trCardGroup.anchoredPosition;
             pos.x += this.moveCardPosXValueParFrame;
@@ -1523,6 +1523,7 @@ public class GrowthBoardPanelController : PanelController, ITutorial
     protected void AnimationCardMoveEnd()
     {
         this.isCompleteCardFloat = false;
+        this.completeCardFloatCount = 0;
         this.isCompleteCardMoveEnd = true;
     }
 
