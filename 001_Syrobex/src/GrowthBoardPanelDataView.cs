@@ -207,6 +207,7 @@ public class GrowthBoardPanelDataView : BaseDataView
     {
         // いったん全部非アクティブにする
         AllNotActive();
+        txtPanelEffect.gameObject.SafeActive(true);
 
         // 獲得報酬によって背景を変える
         switch (rewardType)
@@ -226,8 +227,7 @@ public class GrowthBoardPanelDataView : BaseDataView
             case AppDefine.REWARD_TYPE.CENTER_SKILL:
                 bgItemCenterSkill.SafeActive(true);	// スキル（センタースキル）
 				// Skill, item, profile, level and extra rarity rewards hide the effect label.
-				// Nothing here turns the label back on, so when a reused panel later gets a stat
-				// reward, its label stays hidden.
+				// The label is turned back on before this switch, so a reused panel shows it again.
 				txtPanelEffect.gameObject.SetActive(false);
                 break;
             case AppDefine.REWARD_TYPE.PASSIVE_SKILL:
@@ -291,16 +291,18 @@ public class GrowthBoardPanelDataView : BaseDataView
 
         switch (effectData.rewardType)
         {
-            // Only the three stat rewards write a value, such as "+5". Other reward types keep the
-            // label text they had before.
+            // Only the three stat rewards write a value, such as "+5". Other reward types clear the
+            // label text.
             case AppDefine.REWARD_TYPE.PARAM_LOVE:
             case AppDefine.REWARD_TYPE.PARAM_POWER:
             case AppDefine.REWARD_TYPE.PARAM_COOL:
                 txtPanelEffect.SetLabel(string.Format(FORMAT_PARAM, effectData.rewardValue));
                 break;
             case AppDefine.REWARD_TYPE.CHARA_RANK:
+                txtPanelEffect.SetLabel(string.Empty);
                 break;
             default:
+                txtPanelEffect.SetLabel(string.Empty);
                 break;
         }
     }
