@@ -112,6 +112,7 @@ public class Sample : ContentsBehaviour
 				break;
 			case "/a" :
 				uGUITextExtension.SetLabel( uiTextTmp, strTmp );
+				strTmp = string.Empty;
 				break;
 			default :
 				break;
