@@ -103,7 +103,7 @@ public class HandOutInformationDataView : PrefabBehaviour
         workUserScrounge = userScroungeInfo;
         //最初の値保存
         initContributionDayry = workUserScrounge.contributionDaily;
-        contributionOldPt = initContributionDayry;
+        contributionOldPt = workUserScrounge.contributionTodayStart + initContributionDayry;
 
         int baseValue = workUserScrounge.contributionTotal;
         // Highest point the player may reach today: the day's starting total plus the daily cap.
@@ -232,6 +232,7 @@ public class HandOutInformationDataView : PrefabBehaviour
             else
             {
                 txtContributionPointNow.SetLabel(AppTextData.GetText(AppTextData.Type.Common, 1003, myDaily));
+                contributionAfter = (float)myDaily / (float)Cache.user.scroungeDefine.contributionMax;
             } //end if
         }
         else
