@@ -237,6 +237,7 @@ public class HandOutInformationDataViewController : PrefabBehaviour{
 			else
 			{
 				this.txtContributionPointNow.SetLabel(AppTextData.GetText("Common", 1003,afterContribution%Cache.user.scroungeDefine.contributionMax));
+				contributionAfter = (float)(afterContribution%Cache.user.scroungeDefine.contributionMax)/(float)Cache.user.scroungeDefine.contributionMax;
 			}
 		}
 		else
