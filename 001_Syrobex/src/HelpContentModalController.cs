@@ -64,12 +64,17 @@ public class HelpContentModalController : ModalController
             var lines = html.Split('\n');
             var sb = new StringBuilder();
             bool bFlag = false;
+            bool bDivOpened = false;
             foreach (var line in lines)
             {
                 if (line.Contains("<meta "))
                 {
                     sb.AppendLine(line);
-                    sb.AppendLine("<div>");
+                    if (!bDivOpened)
+                    {
+                        sb.AppendLine("<div>");
+                        bDivOpened = true;
+                    }
                 }
 
                 if (line.Contains("<schedule>"))
