@@ -95,6 +95,10 @@ public class HelpPanelController : PanelController {
     /// rows aren't duplicated.
     /// </summary>
     protected override void ViewActionWillApper() {
+        if (null != CoroutineTweenPositon) {
+            StopCoroutine(CoroutineTweenPositon);
+            CoroutineTweenPositon = null;
+        }
         if(null != functionView) {
             InitViewList(functionDataList, "Prefabs/Other/Parts/Help/FunctionListView", functionContentRect, InitFunctionListView);
         }
