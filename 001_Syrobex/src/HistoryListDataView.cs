@@ -142,24 +142,24 @@ public class HistoryListDataView : PrefabBehaviour
 
     public override void ViewUpdate()
     {
-        // Repeats the state switch from InitHistoryListData after the friend state changes,
-        // without stripping line breaks.
+        // Repeats the state switch from InitHistoryListData after the friend state changes.
+        imgViewBack.SetImage(sprNormalBack);
         ButtonActiveChange(btnFriendButton, btnFriendButton.GetComponent<Image>(), true);
         switch (userFriend.userState)
         {
             case AppDefine.USER_PRAM_STATE.FRIEND_NOT:
-                txtFriendButton.SetLabel(AppTextData.GetText(AppTextData.Type.Friend, 1002));
+                txtFriendButton.SetLabel(AppTextData.GetText(AppTextData.Type.Friend, 1002).Replace("\n", string.Empty));
                 break;
             case AppDefine.USER_PRAM_STATE.FRIEND:
                 imgViewBack.SetImage(sprFriendBack);
-                txtFriendButton.SetLabel(AppTextData.GetText(AppTextData.Type.Friend, 1003));
+                txtFriendButton.SetLabel(AppTextData.GetText(AppTextData.Type.Friend, 1003).Replace("\n", string.Empty));
                 break;
             case AppDefine.USER_PRAM_STATE.FRIEND_PENDING:
-                txtFriendButton.SetLabel(AppTextData.GetText(AppTextData.Type.Friend, 1004));
+                txtFriendButton.SetLabel(AppTextData.GetText(AppTextData.Type.Friend, 1004).Replace("\n", string.Empty));
                 ButtonActiveChange(btnFriendButton, btnFriendButton.GetComponent<Image>(), false);
                 break;
             case AppDefine.USER_PRAM_STATE.FRIEND_APPLYING:
-                txtFriendButton.SetLabel(AppTextData.GetText(AppTextData.Type.Friend, 1005));
+                txtFriendButton.SetLabel(AppTextData.GetText(AppTextData.Type.Friend, 1005).Replace("\n", string.Empty));
                 break;
             default:
                 AppDebug.LogError("フレンドステータスに正式な値が入っていません",AppDebug.Type.Develop);
