@@ -178,6 +178,8 @@ public class HistoryListDataViewContoroller : PrefabBehaviour
         // Reads userFriend.userState again so the button matches a state changed after init. The
         // button is re-enabled first, so only FRIEND_PENDING leaves it greyed.
         ButtonActiveChange(btnFriendButton, btnFriendButton.GetComponent<Image>(), true);
+        imgFriendRibbon.gameObject.SetActive(false);
+        imgViewBack.SetImage(sprNormalBack as Sprite);
 
         switch (userFriend.userState)
         {
