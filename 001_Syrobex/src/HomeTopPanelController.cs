@@ -2354,7 +2354,7 @@ public class HomeTopPanelController : PanelController, ITutorial
     {
         // Flips the direction and reverses the current list in place instead of sorting it again.
         this.sortOrderState = this.sortOrderState == 0 ? 1 : 0;
-        this.objAscDescArrow.transform.rotation = new Quaternion(0, 0, sortOrderState * 180, 0);
+        this.objAscDescArrow.transform.rotation = Quaternion.Euler(0, 0, sortOrderState * 180);
         backgroundList.Reverse();
         backgroundDataViewList.InitData(backgroundList, "Prefabs/Home/Parts/HomeOptionBackgroundDataView", InitBackgroundListView);
         backgroundDataViewList.scrollRect.horizontalNormalizedPosition = 0;
