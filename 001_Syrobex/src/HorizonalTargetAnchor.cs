@@ -23,6 +23,14 @@ public class HorizonalTargetAnchor :  MonoBehaviour
 		this.InitAnchor();
 	}
 
+	void OnDestroy()
+	{
+		if( this.mTarget != null )
+		{
+			Destroy(this.mTarget.gameObject);
+		}
+	}
+
 	/// <summary>
 	/// Without all three transforms the component disables itself.
 	/// </summary>
