@@ -280,6 +280,16 @@ public class ImageComponent : ContentsBehaviour
 			this.imgAccess.AccessCancel(true);
 			AppMgrs.access.AccessCancel(this.imgAccess);
 		}
+
+		if (this.isAccess)
+		{
+			this._isAccess = false;
+			if (null != this.insObjLoader)
+			{
+				this.insObjLoader.SetActive(false);
+			}
+		}
+		this.loadingFileName = string.Empty;
 	}
 	
 	private void LoadImagePng(string fileName, DEFINE_FILE.RESOURCE_TYPE resourceType, bool isRemoveCache)
@@ -317,7 +327,7 @@ public class ImageComponent : ContentsBehaviour
 		this.isError = false;
 		this.loadingFileName = fileName;
 		
-		AppMgrs.fileCri.GetBinary(fileName, this.LoadSuccess, this.LoadError);
+		AppMgrs.fileCri.GetBinary(fileName, bytes => { if (this.loadingFileName == fileName) { this.LoadSuccess(bytes); } }, this.LoadError);
 	}
 
 	private void LoadSuccess(ImageAccess access, Texture2D texture)
@@ -719,6 +729,11 @@ public class ImageComponent : ContentsBehaviour
 		this.isDestroyed = true;
 		
 		this.CancelPrevImageAccess();
+
+		if (null != this.insObjLoader)
+		{
+			UnityEngine.Object.Destroy(this.insObjLoader);
+		}
 		
 		// isFirstLoad is cleared so that DestoryTexture still frees the picture even if nothing
 		// ever loaded.
@@ -735,9 +750,8 @@ public class ImageComponent : ContentsBehaviour
 			if (null != imageComponent)
 			{
 				imageComponent.isLoadingHide = false;
-				// Disable also cancels any load in progress, so the images must already have had
-				// their loads started before this call.
-				imageComponent.Disable();
+				// Only the target is hidden here, so loads already in progress carry on.
+				imageComponent.gameObjectTarget.SafeActive(false);
 			}
 		}
 			
