@@ -9,6 +9,8 @@ public class InRoomView : PrefabBehaviour
 {
 	private CharaImageView charaImageView;
 
+	private int charaLoadSerial;
+
 	private GameImageView interiorView;
 
 	public static InRoomView Create(Transform parent)
@@ -56,12 +58,21 @@ public class InRoomView : PrefabBehaviour
 			charaImageView = null;
 		}
 		MstCostumeData costumeData = Cache.mst.GetCostumeData(costumeId);
+		int serial = ++charaLoadSerial;
 		if (costumeData != null && null == charaImageView)
 		{
 			// The load completes through a callback, so charaImageView stays null until it
 			// arrives.
 			PrefabBehaviour.Load<CharaImageView>(costumeData.charaPrefabPath, base.transform, delegate(CharaImageView _view)
 			{
+				if (serial != charaLoadSerial)
+				{
+					if (null != _view)
+					{
+						_view.ViewWillDestroy(null);
+					}
+					return;
+				}
 				charaImageView = _view;
 				if (null != charaImageView)
 				{
