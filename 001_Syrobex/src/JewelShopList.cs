@@ -31,7 +31,7 @@ public class JewelShopList : ContentsBehaviour
 			{
 				// Rotates the sort arrow to match the order; setting the property keeps the arrow
 				// and the flag in step.
-				objAscDescArrow.transform.rotation = value ? new Quaternion(0f, 0f, 180f, 0f) : new Quaternion(0f, 0f, 0f, 0f);
+				objAscDescArrow.transform.rotation = value ? Quaternion.Euler(0f, 0f, 180f) : Quaternion.Euler(0f, 0f, 0f);
 			}
 			
 			_isAscOrder = value;
