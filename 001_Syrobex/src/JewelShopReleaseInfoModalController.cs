@@ -20,6 +20,8 @@ public class JewelShopReleaseInfoModalController : ModalController
     private Image imgRelease;
     //リリース画像のデフォルトサイズ
     private Vector2 defaultSize;
+    //背景に適用済みの差分サイズ
+    private Vector2 appliedDiff;
     //上下の余白の大きさ
     private const float topMarginSize = 36f;
     //左右の余白の大きさ
@@ -110,9 +112,10 @@ public class JewelShopReleaseInfoModalController : ModalController
     private void SetBackGroundSize(Vector2 diff)
     {
         var size = backGround.rectTransform.sizeDelta;
-        // This adds to the current size each time. The second call one frame later adds the
-        // difference again unless it is zero.
-        backGround.rectTransform.sizeDelta = new Vector2(size.x + diff.x, size.y + diff.y);
+        // Only the change from the difference already applied is added, so repeated calls do not
+        // accumulate.
+        backGround.rectTransform.sizeDelta = new Vector2(size.x + diff.x - appliedDiff.x, size.y + diff.y - appliedDiff.y);
+        appliedDiff = diff;
 
         //画像しか無い場合はテキストを非表示にする
         if (string.IsNullOrEmpty(txtRelease.text))
