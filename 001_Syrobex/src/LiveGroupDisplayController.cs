@@ -192,8 +192,8 @@ public class LiveGroupDisplayController : PrefabBehaviour
 
         var mstLive = difficultyDataView.mstLiveData;
         var userLive = difficultyDataView.userLiveData;
-        // A button without stage data is reported as EASY.
-        selectedDifficulty = mstLive != null ? mstLive.difficulty:AppDefine.LIVE_DIFFICULTY.EASY;
+        // A button without stage data is reported with the button's own difficulty.
+        selectedDifficulty = mstLive != null ? mstLive.difficulty:difficultyDataView.difficulty;
         if (selectLiveAciton != null)
         {
             selectLiveAciton(userLive);
