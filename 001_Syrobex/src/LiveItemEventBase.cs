@@ -395,6 +395,8 @@ public class LiveItemEventBase:EventBaseTopView {
 
                     resultStartTime = mstEventData.endFrom;
                     resultEndTime = mstEventData.resultFrom;
+                    txtStartTime.SetLabel(AppTextData.GetText("Event", 1003, resultStartTime.Month, resultStartTime.Day, resultStartTime.Hour, resultStartTime.Minute));
+                    txtEndTime.SetLabel(AppTextData.GetText("Event", 1004, resultEndTime.Month, resultEndTime.Day, resultEndTime.Hour, resultEndTime.Minute));
                 }
                 else
                 {
