@@ -323,8 +323,12 @@ public class LiveItemEventExchangesPanelController : PanelController
             }
 
             // No effect or result dialog starts when the response holds no items; the back button
-            // then stays off.
+            // is then turned back on right away.
             StartCoroutine(ExchangeDirrection(mItemData, num));
+        }
+        else
+        {
+            this.isEnableBackButton = true;
         }
     }
 
