@@ -151,9 +151,9 @@ public class DownloadCheckModalController : ModalController {
 			if (!string.IsNullOrEmpty(this.txtMessage.text))
 			{
 				string labelText = this.txtMessage.text;
-				// The wrap width is the group width plus the message width, and it is used for
-				// Japanese line-start kinsoku handling.
-				float resolutionWidth = sizeDelta.x + this.txtMessage.rectTransform.rect.width;
+				// The wrap width is the group width, and it is used for Japanese line-start kinsoku
+				// handling.
+				float resolutionWidth = sizeDelta.x;
 				labelText = Syrobex.HyphenationJpnUtility.GetFormatedText(this.txtMessage, labelText, resolutionWidth);
 				this.txtMessage.SetLabel(labelText);
 			}
