@@ -66,6 +66,24 @@ public class AudioTests
 		Assert.Equal(CriAtomSource.Status.Stop, bgm.source.status);
 	}
 
+	[Fact]
+	public void CueSheetSharedByTwoGroupsStaysUntilBothRelease()
+	{
+		CriAtom.RemoveCueSheet("se_shared");
+		var atom = CreateAudio().appCriAtom;
+		string file = "cri/acb/se/se_shared.acb";
+		string acb = Path.Combine(DEFINE_FILE.TEMP_PATH, FileManager.HashFilename(file, false));
+		Directory.CreateDirectory(Path.GetDirectoryName(acb));
+		File.WriteAllBytes(acb, new byte[] { 0 });
+
+		atom.AddAcbFile(file, AppCriAtom.BIND_TYPE.ADVENTURE);
+		atom.AddAcbFile(file, AppCriAtom.BIND_TYPE.TEMP);
+		atom.RemoveAcbFile(AppCriAtom.BIND_TYPE.TEMP);
+		Assert.NotNull(CriAtom.GetCueSheet("se_shared"));
+		atom.RemoveAcbFile(AppCriAtom.BIND_TYPE.ADVENTURE);
+		Assert.Null(CriAtom.GetCueSheet("se_shared"));
+	}
+
 	/// <summary>The Main scene's audio objects: four CRI sources under AppAudioManager, AppCriAtom beside it.</summary>
 	internal static AppManager CreateAudio()
 	{
