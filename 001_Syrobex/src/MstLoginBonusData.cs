@@ -60,8 +60,8 @@ public class MstLoginBonusData
 	{
 		get
 		{
-			// hh is a 12-hour clock with no AM/PM marker, so 09:30 and 21:30 print the same.
-			return startDate.ToString( "MM月dd日 hh:mm" );
+			// HH gives the 24-hour clock, so 09:30 and 21:30 print apart.
+			return startDate.ToString( "MM月dd日 HH:mm" );
 		}
 	}
 
@@ -69,7 +69,7 @@ public class MstLoginBonusData
 	{
 		get
 		{
-			return endDate.ToString( "MM月dd日 hh:mm" );
+			return endDate.ToString( "MM月dd日 HH:mm" );
 		}
 	}
 	public bool inValid
