@@ -122,6 +122,10 @@ public class DramaScreenTests
 			Assert.Equal("0", RunningGame.TextOf("txtNowValue"));
 			Assert.Equal("1", RunningGame.TextOf("txtMaxValue"));
 			Assert.Equal(2, server.Received.Count(api => api == "story/mission"));
+			// A listed story that the master lacks (99999) is left out; the chapter of the one it has is still built.
+			var drama = new DramaApiData();
+			drama.UpdateReleasedDramaData(MiniJsonData.Deserialize("[{\"main_story_id\":10101,\"released\":true,\"received\":true,\"new_flg\":false},{\"main_story_id\":99999,\"released\":true,\"received\":false,\"new_flg\":true}]"));
+			Assert.Equal(new[] { 101 }, drama.releasedChapters.Select(c => c.chapterId));
 		});
 	}
 
