@@ -377,7 +377,10 @@ public class RungameMusicSelectPanelController : PanelController
 
 		// Later scenes are started without an action, which would clear this field, so it is kept
 		// only from the first call.
-		endDramaAction = action;
+		if(action != null)
+		{
+			endDramaAction = action;
+		}
 		MstMainStoryData storyData = Cache.mst.GetMainStoryData(storyId);
 		// A missing story stops the chain here and the end action never runs, leaving the panel
 		// hidden.
