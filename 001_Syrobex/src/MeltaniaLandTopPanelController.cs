@@ -150,7 +150,10 @@ public class MeltaniaLandTopPanelController : PanelController
 		// ここにストーリー再生の分岐を入れる
 		var storyId = storyIdList[playAdvNum++];
 
-		endDramaAction = action;
+		// Chained calls pass no action and keep the one from the first call.
+		if (null != action) {
+			endDramaAction = action;
+		}
 
 		var advStory = Cache.mst.GetMainStoryData (storyId);
 		// A story id with no master data stops the chain here, and endDramaAction is never called.
