@@ -870,7 +870,9 @@ public class TalentCardDetailPanelController : PanelController
         }
 
         // ボタン作成
-        for (int i = 0; i < dicData.Count; i++) {
+        for (int n = 0; n < dicData.Count; n++) {
+            // A copy per iteration: the load callback below runs after the loop has ended.
+            int i = n;
             // The first button is LEFT, the last is RIGHT, and any in between are CENTER. With a
             // single button it is LEFT.
             CardCostumeChangeButton.BUTTON_TYPE targetType = CardCostumeChangeButton.BUTTON_TYPE.CENTER;
