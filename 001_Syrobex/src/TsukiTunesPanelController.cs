@@ -41,7 +41,7 @@ public class TsukiTunesPanelController : PanelController
 			if(objAscDescArrow != null) {
 				// Only an exact 180 or 0 on z matters: the non-normalized (0,0,180,0) acts as a
 				// half turn about z, flipping the arrow for ascending order.
-				objAscDescArrow.transform.rotation = (value ? new Quaternion(0, 0, 180, 0) : new Quaternion(0, 0, 0, 0));
+				objAscDescArrow.transform.rotation = (value ? Quaternion.Euler(0, 0, 180) : Quaternion.Euler(0, 0, 0));
 			}
 			isAscOrder = value;
 		}
