@@ -285,7 +285,7 @@ public class LiveMusicSelectPanelController : PanelController, ITutorial
 		{
 			if (objAscDescArrow != null)
 			{
-                objAscDescArrow.transform.rotation = (value) ? new Quaternion(0f, 0f, 180f, 0) : new Quaternion(0f, 0f, 0, 0);
+                objAscDescArrow.transform.rotation = (value) ? Quaternion.Euler(0f, 0f, 180f) : Quaternion.Euler(0f, 0f, 0f);
 			}
 			_isAscOrder = value;
 		}
