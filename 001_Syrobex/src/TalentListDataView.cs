@@ -142,7 +142,7 @@ public class TalentListDataView : PrefabBehaviour {
         // The arrow is flipped by a raw quaternion that is not normalised: z=180 for ascending and
         // all zeros for descending. Set the field through this property so the arrow and the order
         // never differ.
-        this.objAscDescArrow.transform.rotation = value ? new Quaternion( 0f, 0f, 180f, 0f ) : new Quaternion( 0f, 0f, 0f, 0f );
+        this.objAscDescArrow.transform.rotation = value ? Quaternion.Euler( 0f, 0f, 180f ) : Quaternion.Euler( 0f, 0f, 0f );
       }
       this.isAscOrder = value;
     }
