@@ -33,7 +33,7 @@ public class MissionExchangeListPanelController : PanelController
         set
         {
             if (objAscDescArrow != null) {
-                objAscDescArrow.transform.rotation = value ? new Quaternion(0f, 0f, 180f, 0f) : new Quaternion(0f, 0f, 0f, 0f);
+                objAscDescArrow.transform.rotation = value ? Quaternion.Euler(0f, 0f, 180f) : Quaternion.Euler(0f, 0f, 0f);
             }
             isAscOrder = value;
         }
