@@ -17,6 +17,7 @@ public abstract class TwitterCaptureView : PrefabBehaviour
 	Canvas displayCanvas;
 	[SerializeField]
 	RenderTexture RenderTextureRef;
+	RenderTexture createdRenderTexture;
 
 	public Texture2D capturedTexture;
 
@@ -44,8 +45,13 @@ public abstract class TwitterCaptureView : PrefabBehaviour
 			// depth-buffer bits.
 			var writeDepth = writeCapture.depth;
 			writeCapture.Release ();
+			if( writeCapture == createdRenderTexture )
+			{
+				Destroy (writeCapture);
+			}
 
 			RenderTexture renderTexture = new RenderTexture (writeWidth, writeHeight, writeDepth);
+			createdRenderTexture = renderTexture;
 			displayCamera.targetTexture = renderTexture;
 			RenderTextureRef = renderTexture;
 		}
