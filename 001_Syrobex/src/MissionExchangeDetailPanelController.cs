@@ -35,6 +35,7 @@ public class MissionExchangeDetailPanelController : PanelController {
 
 	void Awake()
 	{
+		animator = GetComponentInChildren<Animator>();
 		exchangeButton.SetBtnInit(OnExchangeButton);
 
 		// The effect bundle is registered once, here, so the result page opened after an exchange
