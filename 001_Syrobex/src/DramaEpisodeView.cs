@@ -97,7 +97,7 @@ public class DramaEpisodeView : PrefabBehaviour
 
     public void InitView(MstEventStory eventData, ReleasedMainStoryData data, int lap, Action<DramaEpisodeView> _tapAction)
     {
-        InitView(eventData.mainStoryData, data.released, data.received, _tapAction);
+        InitView(eventData.mainStoryData, data != null && data.released, data != null && data.received, _tapAction);
         // Laps still needed to unlock, e.g. eventPt 5 and lap 3 show "あと2周"; it can go to zero or
         // below once the lap count passes eventPt.
         int restCount = eventData.eventPt - lap;
