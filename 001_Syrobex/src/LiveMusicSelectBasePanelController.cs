@@ -209,6 +209,7 @@ public abstract class LiveMusicSelectBasePanelController : PanelController
 		base.ViewActionWillApper();
 
 		selectedLiveData = null;
+		isFirst = true;
 		// selectedLiveData is reset first so a value from an earlier display does not remain when
 		// no argument is given.
 		bgmId = 99999;
@@ -410,13 +411,16 @@ public abstract class LiveMusicSelectBasePanelController : PanelController
 		// Each press switches between the song list and the detail view; OnBack also uses this to
 		// go back to the list.
 		AppScene currentScene = AppSceneManager.CurrentScene<AppScene>();
-		if (isMain)
+		if (openTransitioner != null)
 		{
-			openTransitioner.SetMoveUnActive();
-		}
-		else
-		{
-			openTransitioner.SetMoveActive();
+			if (isMain)
+			{
+				openTransitioner.SetMoveUnActive();
+			}
+			else
+			{
+				openTransitioner.SetMoveActive();
+			}
 		}
 		
 		isMain = !isMain;
