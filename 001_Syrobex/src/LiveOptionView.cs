@@ -894,6 +894,18 @@ public class LiveOptionView : PrefabBehaviour
 		return false;
 	}
 
+	void OnDisable()
+	{
+		// 無効化で止まったlong音を止めてフラグを戻す
+		if (isPlayingLongSe) {
+			if (liveTapSe != null) {
+				float volume = isCancelMode ? liveOptionValues.musicSeVolume : Cache.kvsOption.musicSeVolume;
+				liveTapSe.PlayLongMarkerSound(false, volume);
+			}
+			isPlayingLongSe = false;
+		}
+	}
+
 	protected override void OnDestroy()
 	{
 		// Stopping the coroutine first means a long sound in progress cannot touch liveTapSe after
