@@ -211,10 +211,15 @@ public class LiveRaidEvent : LiveItemEventBase
 		int nextTopImageIndex = 0;
 		MstEventTotalPtReward mNextTotalReward = Cache.mst.GetNextTotalPtRewardData(mstEventData.eventId, userEventData.totalEventPt, userEventData.eventPt, out nextTopImageIndex);
 
-		// With no next reward, the bottle, reward view, drama button, badge and the base
-		// instantiate step are all skipped.
+		// With no next reward, the bottle and reward view are skipped.
 		if (mNextTotalReward == null)
 		{
+			UpdateDramaButton();
+			base.ViewActionInstantiate();
+			// Every reward is reached here, so the unreceived ones are all listed minus those received.
+			List<MstEventTotalPtReward> allTotalRewards = Cache.mst.GetTotalPtRewardList(mstEventData.eventId);
+			rewardBadge.Num += (allTotalRewards != null ? allTotalRewards.Count : 0) - userEventData.recievedTotalPointRewradIds.Count;
+			scoreSwitchAnimator.Play(eAnimationState.Idle.ToString());
 			return;
 		}
 
@@ -549,11 +554,15 @@ public class LiveRaidEvent : LiveItemEventBase
 		// Clamped so that a total past the threshold shows 0 instead of a negative.
 		totalRewardNextPtText.SetLabel(string.Format("{0:#,0}", (diff < 0 ? 0 : diff)));
 
-		// The notice is only ever switched on here and never switched off in this method.
+		// The notice is shown only while the personal point requirement is unmet.
 		if (mTotalReward.personalPoint > userEventData.eventPt)
 		{
 			unlockCondtionObject.SafeActive(true);
 			unlockConditionText.SetLabel(string.Format(UNLOCK_CONDITION_FORMAT, mTotalReward.personalPoint));
+		}
+		else
+		{
+			unlockCondtionObject.SafeActive(false);
 		}
 
 		MstEventRewardDetail rewardDetail = mTotalReward.GetRewardDetailData();
