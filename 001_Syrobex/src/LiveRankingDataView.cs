@@ -68,12 +68,12 @@ public class LiveRankingDataView : PrefabBehaviour
             }
         }
 
-        // A ranking of 0 or below means the player is outside the ranking. Such a value also
-        // passes the top-three test below, so both the top and out-of-rank objects become active
+        // A ranking of 0 or below means the player is outside the ranking. Such a value is kept
+        // out of the top-three test below, so only the out-of-rank object becomes active
         // and the place number is hidden.
         bool isOutRank = rankData.ranking <= 0;
         //圏外以外
-        bool isTopRank = rankData.ranking <= 3;
+        bool isTopRank = !isOutRank && rankData.ranking <= 3;
 
         gmoTopRank.SafeActive(isTopRank);
         gmoNormalRank.SafeActive(!isTopRank);
