@@ -142,9 +142,8 @@ public class LiveRankingModalController : ModalController {
             btnPrev.gameObject.SafeActive(false);
         }
         // Next is hidden on the last allowed page, or when the page came back short. The check is
-        // against displayNum - 1, so with displayNum 20 a page of 19 rows still leaves Next
-        // visible.
-        if (currentPageNum >= maxPageNum || listCount < displayNum - 1)
+        // against displayNum, so with displayNum 20 a page of 19 rows hides Next.
+        if (currentPageNum >= maxPageNum || listCount < displayNum)
         {
             btnNext.gameObject.SafeActive(false);
         }
