@@ -102,8 +102,8 @@ public class LiveRankingUserProfDataView : PrefabBehaviour
         //カード
         for (int carIndex = 0; carIndex < cardParents.Length; carIndex++)
         {
-            // Slots beyond the number of card ids are left untouched, so a reused view may still
-            // show the card from an earlier profile.
+            // Slots beyond the number of card ids are hidden, so a reused view does not keep
+            // showing the card from an earlier profile.
             if (rankerProfile.unitCardIds.Length > carIndex)
             {
                 int cardId = rankerProfile.unitCardIds[carIndex];
@@ -114,6 +114,7 @@ public class LiveRankingUserProfDataView : PrefabBehaviour
                 {
                     if (Cache.mst.card.ContainsKey(cardId))
                     {
+                        makedCardView[carIndex].gameObject.SetActive(true);
                         makedCardView[carIndex].InitBaseCardData(Cache.mst.card[cardId]);
                     }
                     else
@@ -139,6 +140,10 @@ public class LiveRankingUserProfDataView : PrefabBehaviour
                             });
                     }
                 }
+            }
+            else if (null != makedCardView[carIndex])
+            {
+                makedCardView[carIndex].gameObject.SetActive(false);
             }
         }
     }
