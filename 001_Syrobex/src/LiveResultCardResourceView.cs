@@ -58,6 +58,7 @@ public class LiveResultCardResourceView : PrefabBehaviour
 		{
 			UserUnitPositionData value = keyValuePair.Value;
 			UserCardData userCard = value.userCard;
+			int cardIndex = num;
 			PrefabBehaviour.Load<CardListDataView>("Prefabs/Card/CardListView", this.cardmRoot, delegate(CardListDataView itemView)
 			{
 				itemView.ViewWillApper(null);
@@ -71,7 +72,7 @@ public class LiveResultCardResourceView : PrefabBehaviour
 				{
 					itemView.InitCardListData(null, null, null, AppDefine.CARD_DISP_PATTERN.BASE, false, null, 0);
 				}
-				itemView.rectTransform.anchoredPosition = new Vector2((float)num * this.cardGridSize.x, 0f);
+				itemView.rectTransform.anchoredPosition = new Vector2((float)cardIndex * this.cardGridSize.x, 0f);
 				if (this.cardTransitioner != null)
 				{
 					this.cardTransitioner.rightObjects.Add(itemView.gameObject);
