@@ -109,7 +109,7 @@ public class LiveResultPanelController : PanelController, ITutorial
 			fader.FadeOut();
         }
 
-		if (fader.IsFading)
+		if (fader != null && fader.IsFading)
         {
 			yield return null;
         }
@@ -122,7 +122,10 @@ public class LiveResultPanelController : PanelController, ITutorial
 
 		TutorialExecMoveNext();
 
-		fader.FadeIn();
+		if (fader != null)
+		{
+			fader.FadeIn();
+		}
 	}
 
 	public void TutorialViewActionWillDisappear()
