@@ -353,15 +353,15 @@ public class LiveSpotDataView : SpotDataView
 
         if(displayHours)
         {
-            // Shows only the Hours part, so anything past 24 hours drops the days; for example 1
-            // day 2 hours shows as 02:00:00.
-            strLabel = string.Format("{0:D2}:{1:D2}:{2:D2}", restTime.Hours, restTime.Minutes, restTime.Seconds);
+            // Shows total hours, so anything past 24 hours includes the days; for example 1
+            // day 2 hours shows as 26:00:00.
+            strLabel = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)restTime.TotalHours, restTime.Minutes, restTime.Seconds);
         }
-        else if (1 <= restTime.Hours)
+        else if (1 <= restTime.TotalHours)
         {
             // Without displayHours, an hour or more shows whole hours only, through localized text
             // 1008.
-            strLabel = AppTextData.GetText("Live", 1008, restTime.Hours);
+            strLabel = AppTextData.GetText("Live", 1008, (int)restTime.TotalHours);
         }
         else
         {
