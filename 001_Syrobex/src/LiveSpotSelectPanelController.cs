@@ -1004,34 +1004,37 @@ public class LiveSpotSelectPanelController : MapTopPanelController, ITutorial
 
     private void RequestDropItemList()
     {
+        int spotId = dispDropSpotId;
         IDictionary<object, object> requestData
         = new Dictionary<object, object>() {
-            {"spot_id", dispDropSpotId}
+            {"spot_id", spotId}
         };
 
         var api = new ApiAccessRapper();
-        api.RequestApiAccess("live/spot/showBoxItems", requestData, ResponceSuccessDropItemList,true);
+        api.RequestApiAccess("live/spot/showBoxItems", requestData, (_access, _data) => {
+            ResponceSuccessDropItemList(_data, spotId);
+        },true);
     }
 
-    private void ResponceSuccessDropItemList(ServerAccess access, AppData appData)
+    private void ResponceSuccessDropItemList(AppData appData, int spotId)
     {
         AppData actionData = appData["action"];
 
         // Replaces this spot's cached box contents wholesale, so items no longer returned by the
         // server drop out instead of lingering from an earlier response.
-        if (dicGetDropItem.ContainsKey(dispDropSpotId))
+        if (dicGetDropItem.ContainsKey(spotId))
         {
-            dicGetDropItem[dispDropSpotId].Clear();
+            dicGetDropItem[spotId].Clear();
         }
         else
         {
-            dicGetDropItem.Add(dispDropSpotId, new Dictionary<int, GetItemData>());
+            dicGetDropItem.Add(spotId, new Dictionary<int, GetItemData>());
         }
 
         foreach (AppData itemData in actionData["items"].getArray)
         {
             GetItemData getitemInfo = new GetItemData(itemData);
-            dicGetDropItem[dispDropSpotId].Add(getitemInfo.itemId, getitemInfo);
+            dicGetDropItem[spotId].Add(getitemInfo.itemId, getitemInfo);
         }
 
         UpdateDropItemList();
