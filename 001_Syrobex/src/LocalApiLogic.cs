@@ -133,6 +133,7 @@ public class LocalApiLogic
 		Dictionary<int, HashSet<int>> unlockPanelDict = new Dictionary<int, HashSet<int>>();
 
 		AppData boardAppData = Cache.user.localData.GetTreeData(AppKvsLocalUserData.KEY.USER_GROWTH_BOARD_PANEL, null);
+		if (boardAppData == null) boardAppData = TreeData.Array;
 		foreach (AppData panelAppData in boardAppData)
 		{
 			int boardId = (int)panelAppData["board_id"];
