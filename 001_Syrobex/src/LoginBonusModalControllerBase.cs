@@ -164,6 +164,7 @@ public class LoginBonusModalControllerBase : ModalController
 			for (int i = 0; i < loginBonusData.loginBonusStampList.Count; i++)
 			{
 				MstLoginBonusStampData stampData = loginBonusData.loginBonusStampList[i];
+				int stampIndex = i;
 
 				// クリア演出するかどうか
 				bool isCleared;
@@ -192,14 +193,14 @@ public class LoginBonusModalControllerBase : ModalController
 					this.trnStampRoot, 
 					_view => {
 						_view.ViewWillApper();
-						_view.InitLoginBonusStamp(stampData, isCleared, i);
+						_view.InitLoginBonusStamp(stampData, isCleared, stampIndex);
 
 						this.makedLoginBonusStampView.Add(stampData.stampNo, _view);
 
 						// Row-major placement: with gridCount 4, index 5 goes to x = 1*126, y =
 						// -1*138.
-						int x = i % gridCount * gridX;
-						int y = i / gridCount * gridY;
+						int x = stampIndex % gridCount * gridX;
+						int y = stampIndex / gridCount * gridY;
 						Vector2 newPos = _view.rectTransform.anchoredPosition;
 						newPos.x = x;
 						newPos.y = -y;
