@@ -36,6 +36,19 @@ public class LogoEffectController : OtoBehavior
         if (logoImage != null)
         {   
             logoImage.sprite = sprite;
+            logoImage.color = color;
+        }
+
+        // ライン色設定
+        if (lineList != null)
+        {
+            foreach (var line in lineList)
+            {
+                if (line != null)
+                {
+                    line.color = color;
+                }
+            }
         }
 
         animator.SetTrigger("start"); // アニメーション開始
