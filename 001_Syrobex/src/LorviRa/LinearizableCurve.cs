@@ -26,9 +26,8 @@ namespace LorviRa {
             Vector2 p01 = p1 - p0;
             Vector2 p12 = p2 - p1;
             
-            // This measures the distance between the two difference vectors, not the length of
-            // p01.
-            float p01Length = Vector2.Distance( p01, p12 );
+            // This measures the longer of the two segments p01 and p12.
+            float p01Length = Mathf.Max( p01.magnitude, p12.magnitude );
             
             if( p01Length > maxSegmentLength ) {
                 return false;
