@@ -137,9 +137,9 @@ namespace LorviRa
 			// Maps frameAdvance onto 0..1 over the key-frame range, e.g. 1.5 of 0..2 gives 0.75.
 			float advance = new ZalroNix.RangeF(min, max).Ratio(frameAdvance);
 
-			for(int i = 0; i < _numSegments; i++){
-				// Samples run from 0 up to (n-1)/n, so the point at advance 1 is never added; with
-				// 4 segments the points are at 0, 0.25, 0.5 and 0.75.
+			for(int i = 0; i <= _numSegments; i++){
+				// Samples run from 0 up to 1 inclusive; with
+				// 4 segments the points are at 0, 0.25, 0.5, 0.75 and 1.
 				float cAdvance = (float) i / (float) _numSegments;
 				Vector2 lowPos = lowCurve.Interpolate(cAdvance);
 				Vector2 midPos = midCurve.Interpolate(cAdvance);
