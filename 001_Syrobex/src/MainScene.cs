@@ -110,8 +110,8 @@ public class MainScene : AppScene {
         {
             MusicOptionData.criLatency = (float)CriAtomExLatencyEstimator.GetCurrentInfo().estimated_latency / 1000.0f;
             AppDebug.Log("getCriLatency:" + MusicOptionData.criLatency + "(" + CriAtomExLatencyEstimator.GetCurrentInfo().estimated_latency + ")", "Develop");
-            CriAtomExLatencyEstimator.FinalizeModule();
         }
+        CriAtomExLatencyEstimator.FinalizeModule();
 #endif
     }
 
@@ -139,9 +139,10 @@ public class MainScene : AppScene {
             }
 
             string targetPageName = AppManager.rebootStartPageName;
+            object targetData = AppManager.rebootParmator;
             AppManager.ResetRebootData();
             if (!string.IsNullOrEmpty(targetPageName))
-                PageManager.Open(targetPageName,false,targetPageName);
+                PageManager.Open(targetPageName,false,targetData);
         }
         ,   false);
     }
