@@ -164,6 +164,10 @@ public class MapRoomDataView : ApartmentRoomView
 
         PrefabBehaviour.Load<SDRoomView>(filePath, trnSDRoom, (_view) =>
         {
+            if (roomView != null && roomView != _view)
+            {
+                UnityEngine.Object.Destroy(roomView.gameObject);
+            }
             roomView = _view;
             // The room prefab is shown at 27% scale so it fits the map tile.
             roomView.transform.localScale = new Vector3(0.27f, 0.27f, 0.27f);
