@@ -190,15 +190,14 @@ public partial class MasterDataPack
         {
             foreach (var cardGroupData in parkSpecificCardGroupData[specificData.targetGroupId][cardItemId])
             {
-                // Only the first row for the card is checked; a mismatched rarity returns null
-                // without looking at later rows.
+                // Every row for the card is checked; a mismatched rarity moves on to the next row.
                 if (cardGroupData.cardExtraRarity == extraRarity)
                 {
                     return specificData;
                 }
                 else
                 {
-                    return null;
+                    continue;
                 }
             }
 
