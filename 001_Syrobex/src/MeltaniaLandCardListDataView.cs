@@ -53,6 +53,7 @@ public class MeltaniaLandCardListDataView : TalentListDataView
         // めとりリスト
         switch (pageState)
         {
+            case AppDefine.CARD_PAGE_STATE.HOME_OPTION:
             case AppDefine.CARD_PAGE_STATE.CARD_LIST:
                 cardDataView.SetData(userCardData, tapCardAction, longTapCardAction, dispPattern, true);
                 cardDataView.ChangeCardInfo(isSpecificView);
