@@ -421,7 +421,7 @@ public class MeltaniaLandExchangesPanelController : PanelController
             // This response carries a single updated entry. It is merged into the matching row by
             // jewelShopId.
             UserContinuePointShopData innerShopData = new UserContinuePointShopData(action["lineup"]);
-            foreach (UserContinuePointShopData updateShopData in nowItemList)
+            foreach (UserContinuePointShopData updateShopData in meltaniaPointItemList)
             {
                 if (updateShopData.jewelShopId == innerShopData.jewelShopId)
                 {
@@ -430,7 +430,7 @@ public class MeltaniaLandExchangesPanelController : PanelController
 
                 if (!checkedJewelShopIdList.Contains(updateShopData.jewelShopId))
                 {
-                    SetTabNewBadge(innerShopData.mstItemData.itemType);
+                    SetTabNewBadge(updateShopData.mstItemData.itemType);
                 }
             }
 
