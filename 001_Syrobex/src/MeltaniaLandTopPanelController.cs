@@ -86,7 +86,7 @@ public class MeltaniaLandTopPanelController : PanelController
 			OpenSubTutorial();
 		});
 		// The help guide waits until every queued story has played, so the two never overlap.
-		if (storyIdList.Count > 0) {
+		if (storyIdList.Count > playAdvNum) {
 			PlayAdv (() => {
 				CheckeNextOpenModal();
 			});
