@@ -365,9 +365,10 @@ public class MeltaniaLandUnitPanelController : TalentTopPanelController
 		// Only a change of unit swaps SD characters; the old unit's SD is removed even mid-scroll.
 		if (targetId != selectUnitId) {
 			// 前回の前回の対象を削除しているのでnullチェック
-			if (null != dicUnitDataView[targetId])
+			MeltaniaLandUnitDataView prevView;
+			if (dicUnitDataView.TryGetValue(targetId, out prevView) && null != prevView)
 			{
-				dicUnitDataView[targetId].DeleteSdCharaView();
+				prevView.DeleteSdCharaView();
 			}
 			// 移動中は作成しない
 			if (!centerOn.isMoving) { 
