@@ -176,14 +176,14 @@ public class MiniJsonData : AppData {
 	override protected float Float {
 		get {
 			// Floating-point JSON numbers are doubles; a whole number such as 3 is Int64 here and
-			// fails this unboxing cast.
-			return (float)(double)pair_dict;
+			// is unboxed as long before conversion.
+			return (pair_dict is System.Int64) ? (float)(System.Int64)pair_dict : (float)(double)pair_dict;
 		}
 	}
 	
 	override protected double Double {
 		get {
-			return (double)pair_dict;
+			return (pair_dict is System.Int64) ? (double)(System.Int64)pair_dict : (double)pair_dict;
 		}
 	}
 	
