@@ -364,7 +364,9 @@ public class MissionModalController : ModalController
         yield return new WaitForSeconds(effectStartWait);
 
         foreach (MstLiveMissionData mission in newCleareMissionList) {
-            missionGroupData[mission.missionType].PushStamp(mission);
+            MissionGroupView groupView;
+            if (!missionGroupData.TryGetValue(mission.missionType, out groupView)) continue;
+            groupView.PushStamp(mission);
 
             // Once skipped, the remaining stamps are pushed in the same frame.
             if(isSkiped == false) {
