@@ -127,6 +127,11 @@ public class ModalMonoManager : ContentsBehaviour<ModalMonoManager>
 	private System.Collections.IEnumerator ShowModalCore(DisplayOption option,System.Action<ModalController> callback = null)
 	{
 		if(null == displayCanvas) {
+			AppManager.LockInput(true);
+			if(currentModalCtrl.Count == 0) {
+				modalShadow.SafeActive(false);
+			}
+			ProcessDecrement();
 			yield break;
 		}
 
@@ -141,11 +146,13 @@ public class ModalMonoManager : ContentsBehaviour<ModalMonoManager>
 
 		AppManager.LockInput(true);
 		
-		// A failed load hides the backdrop and never joins the stack.
+		// A failed load hides the backdrop when no other modal is open and never joins the stack.
 		if(modalCtrl == null)
 		{
 			AppDebug.LogError("Error ShowModal Failer is " + option.prefabPath, "Develop");
-			modalShadow.SafeActive(false);
+			if(currentModalCtrl.Count == 0) {
+				modalShadow.SafeActive(false);
+			}
 		}
 		else
 		{
