@@ -114,6 +114,8 @@ public class MoviePlayer : PrefabBehaviour
 			}
 		}
 
+		isPlaying = false;
+
 		// 解像度対応を有効化
 		yield return null;
 		if (null != screenScaler)
