@@ -35,10 +35,10 @@ public class MstGrowthItemData : MstItemGroupData
         }
         
         int receiveMax = 0;
-        // The table index wraps by count + 1, so indexes run from 0 to count inclusive; with 3
-        // entries and contributionMaxCount 9, 9 % 4 gives index 1.
-        int scroungeCount = Cache.mst.GetCountScroungeData() +1;
-        int listIdx = dataUserSci.contributionMaxCount % scroungeCount ;
+        // The table index wraps by count, so indexes run from 0 to count - 1; with 3
+        // entries and contributionMaxCount 9, 9 % 3 gives index 0.
+        int scroungeCount = Cache.mst.GetCountScroungeData();
+        int listIdx = scroungeCount > 0 ? dataUserSci.contributionMaxCount % scroungeCount : 0;
         MstScrounge mScrounge = Cache.mst.GetScroungeData(listIdx);
         // Any failure here (no user data, no table row, unknown size) yields 0 rather than
         // throwing.
