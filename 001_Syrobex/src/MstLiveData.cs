@@ -117,8 +117,8 @@ public class MstLiveData
 
 	public MstLiveData(int _liveId, int _musicId, int _starCnt, int _attrRed, int _attrBlue, int _attrYellow, int _sScore, int _aScore, int _bScore, int _cScore)
 	{
-		// This sets liveId to 1 and never uses _liveId.
-		liveId = 1;
+		// This sets liveId from _liveId.
+		liveId = _liveId;
 		// music:MstLiveMusicData music_id
 		musicId = _musicId;
 		// For example, music 12 at star count 5 gives "plt_music_json_0012_05.json".
