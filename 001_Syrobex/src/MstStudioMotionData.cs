@@ -49,7 +49,7 @@ public class MstStudioMotionData
 
 	public string iconFileName{
 		get{
-			return motionData.iconFileName;
+			return motionData != null ? motionData.iconFileName : null;
 		}
 	}
 
