@@ -169,7 +169,7 @@ public class MstVoiceMutterData : MstVoiceBaseData
     {
         get
         {
-            if (_chara == null)
+            if (_chara == null && Cache.mst.chara.ContainsKey(charaId))
             {
                 // Resolved on first access and reused afterwards.
                 _chara = Cache.mst.chara[charaId];
