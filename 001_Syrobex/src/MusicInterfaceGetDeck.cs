@@ -276,8 +276,8 @@ public class MusicInterfaceGetDeck
     }
 
     /// <summary>
-    /// Each bonus group whose logo file exists starts its own load, and each load that finishes
-    /// calls EndAll. EndAll runs at once when no logo file is present.
+    /// The first bonus group whose logo file exists starts a load, and that load calls EndAll when
+    /// it finishes. EndAll runs at once when no logo file is present.
     /// </summary>
     private void GetLogoImage()
     {
@@ -305,6 +305,7 @@ public class MusicInterfaceGetDeck
                     flag = true;
                     ImageAccess access = new ImageAccess(text, new Action<ImageAccess, Texture2D>(this.SuccessedLoadImage), new Action<Access>(this.FailedLoadImage), false);
                     ContentsBehaviour<AccessMonoManager>.Instance.AccessSet(access, Access.LOADER_TYPE.DownloadMusic);
+                    break;
                 }
             }
             if (!flag)
