@@ -137,7 +137,7 @@ public class MusicInterfaceGetStage
             MstCharaData charaData2 = this.unitData.rightCenterUnitData.mstCard.charaData;
             this.conf.lineLightColorRight = charaData2.signatureColor;
         }
-        else if (this.mstEventData != null)
+        else if (this.mstEventData != null && this.mstSpotData != null)
         {
             // Reached only with a spot as well, since mstSpotData is dereferenced here.
             MstEventSpot eventSpot = Cache.mst.GetEventSpot(this.mstEventData.eventId, this.mstSpotData.spotId);
