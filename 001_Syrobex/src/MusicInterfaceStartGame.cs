@@ -27,7 +27,10 @@ public class MusicInterfaceStartGame
         if (!playConf.CheckMusicalExpandedScore(playConf.ExpandedMusicalScore))
         {
             playConf.ExpandedMusicalScore = OtoJsonContainer.ExtractEventSequenceFromMiniJson(playConf.MusicalScore.Json);
-            AppDebug.Log(playConf.ExpandedMusicalScore.events[0].lineNum, "Develop");
+            if (playConf.ExpandedMusicalScore.events.Length > 0)
+            {
+                AppDebug.Log(playConf.ExpandedMusicalScore.events[0].lineNum, "Develop");
+            }
         }
         if (!playConf.CheckMusicalExpandedScore(playConf.ExpandedTimingScore))
         {
