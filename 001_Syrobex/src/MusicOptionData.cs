@@ -44,7 +44,7 @@ public static class MusicOptionData
 
     public static int GetSkillEmitRate()
     {
-        int skillEmitRate = 1;
+        int skillEmitRate = MusicOptionData.skillEmitRate;
 
         if (skillEmitRate >= 10)
         {
