@@ -225,8 +225,10 @@ public class MusicSortFilterModalController : SortFilterModalControllerBase
                 }
                 else if(aa != null) {
                     return 1;
-                } else {
+                } else if(bb != null) {
                     return -1;
+                } else {
+                    return 0;
                 }
             });
 
@@ -271,7 +273,7 @@ public class MusicSortFilterModalController : SortFilterModalControllerBase
     {
         foreach (var data in groupFilter)
         {
-            if (!groupList.Contains(data.Key))
+            if (groupList == null || !groupList.Contains(data.Key))
             {
                 groupFilter[data.Key].isOn = true;
             }
