@@ -301,7 +301,7 @@ public class NotificationTopModalController : ModalController
 				NotificationData nData = new NotificationData(aData);
 
 				//バッジの付いてるカテゴリーを記憶
-				if(nData.isNew && !badgeSet.Contains(nData.category))
+				if(nData.isNew)
 				{
 					badgeSet.Add(nData.category);
 
