@@ -29,6 +29,7 @@ public class OthersCharaProfilePanelController : PanelController
                 PrefabBehaviour.Load<CharaGroupProfileDetailView>("Prefabs/Common/Parts/CharaGroupProfileDetailView", this.transform, (CharaGroupProfileDetailView _view) => {
                     this._charaGroupProfileDetailView = _view;
                     this._charaGroupProfileDetailView.ViewWillApper();
+                    this._charaGroupProfileDetailView.SetGroupText(this.currentGroupId);
                 }, Cache.CACHE_TYPE.PANEL);
             }
             return this._charaGroupProfileDetailView;
@@ -242,6 +243,10 @@ public class OthersCharaProfilePanelController : PanelController
 
         // Setting the id also updates the detail view's text; this goes through the lazy getter
         // and may start its load.
-        this.charaGroupProfileDetailView.SetGroupText(currentGroupId);
+        CharaGroupProfileDetailView detailView = this.charaGroupProfileDetailView;
+        if (detailView != null)
+        {
+            detailView.SetGroupText(currentGroupId);
+        }
     }
 }
