@@ -5,6 +5,7 @@ public class OtoAnimatedAlpha : MonoBehaviour
 {
     // has a renderer material that we can change
     protected Material _material;
+    private Material _sharedMaterial;
     private bool useMaterial;
 
     // has a sprite renderer that we can change
@@ -26,6 +27,7 @@ public class OtoAnimatedAlpha : MonoBehaviour
         {
             // Renderer.material gives this object its own material instance, so the alpha change
             // does not touch the shared asset.
+            _sharedMaterial = GetComponent<Renderer>().sharedMaterial;
             _material = GetComponent<Renderer>().material;
         }
 
@@ -35,6 +37,22 @@ public class OtoAnimatedAlpha : MonoBehaviour
     public void Start()
     {
         Reflect();
+    }
+
+    public void OnDestroy()
+    {
+        if (!useMaterial || _material == null)
+            return;
+
+        Renderer rend = GetComponent<Renderer>();
+        if (rend != null && rend.sharedMaterial == _material)
+            rend.sharedMaterial = _sharedMaterial;
+
+        if (Application.isPlaying)
+            Destroy(_material);
+        else
+            DestroyImmediate(_material);
+        _material = null;
     }
 
     // Update is called once per frame
