@@ -144,7 +144,7 @@ public class OtoAudioSource : MonoBehaviour {
 
 	public static double InSeconds (AudioClip clip, long samples)
 	{
-		return samples * _INV_FREQUENCY;
+		return (double)samples / clip.frequency;
 	}
 
 	public double InSeconds(long samples)
@@ -770,16 +770,19 @@ public class OtoAudioSource : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Stop resets StartTime and EndTime to NaN, so this schedules with invalid times.
+	/// Stop resets StartTime and EndTime to NaN, so they are saved beforehand and reused.
 	/// </summary>
 	public virtual void Restart()
 	{
+		double start = StartTime;
+		double end = EndTime;
 		Stop ();
-		PlayDuring(StartTime, EndTime, 0 );
+		PlayDuring(start, end, 0 );
 	}
 
 	public virtual void Reset() 
 	{
+		_audio = this.GetComponent<AudioSource> ();
 		Initialize ();
 		Volume = 1;
 	}
