@@ -46,9 +46,9 @@ public class OtoBeatClock
 	public double LastBeat {
 		get {
 			long currentBeat = (long)System.Math.Floor (CountedBeats);
-			// Returns a sample position, not a beat count. At 4.3 counted beats this is beat 3's
+			// Returns a sample position, not a beat count. At 4.3 counted beats this is beat 4's
 			// sample, and NextBeat gives beat 5's.
-			return Tempo.Beats2Samples (currentBeat - 1);
+			return Tempo.Beats2Samples (currentBeat);
 		}
 	}
 
