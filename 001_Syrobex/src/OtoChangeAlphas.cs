@@ -70,10 +70,11 @@ public class OtoChangeAlphas : MonoBehaviour {
 
     private void ChangeEnd() {
         if (EndCallBack != null) {
-            EndCallBack();
-            // The callback is cleared after it runs, so each SetFlash fires its callback at most
+            Action callback = EndCallBack;
+            // The callback is cleared before it runs, so each SetFlash fires its callback at most
             // once.
             EndCallBack = null;
+            callback();
         }
     }
 }
