@@ -45,6 +45,7 @@ public class OtoChar : ScriptableObject
 		soulRedRate = 1f;
 		soulBlueRate = 1f;
 		soulYellowRate = 1f;
+		SoulAverage = int.MinValue;
 	}
 
 	public void CopyData (OtoChar chara)
