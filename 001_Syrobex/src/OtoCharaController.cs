@@ -347,8 +347,8 @@ public class OtoCharaController : OtoBehavior
     /// <param name="quality"></param>
     public void ActivateTapAnim(int line, int quality)
     {
-        // The guard lets line == Length through, which then indexes past the end.
-        if (charactors.Length < line || charactors[line] == null)
+        // The guard rejects lanes past the end before indexing.
+        if (charactors.Length <= line || charactors[line] == null)
         {
             return;
         }
@@ -386,7 +386,7 @@ public class OtoCharaController : OtoBehavior
     /// <param name="line"></param>
     public void ActivateHoldAnim(int line, bool isHold)
     {
-        if (charactors.Length < line)
+        if (charactors.Length <= line)
         {
             return;
         }
@@ -399,7 +399,7 @@ public class OtoCharaController : OtoBehavior
     /// </summary>
     public void ActivateSyncroTap(int line)
     {
-        if (charactors.Length < line)
+        if (charactors.Length <= line)
         {
             return;
         }
@@ -412,7 +412,7 @@ public class OtoCharaController : OtoBehavior
     /// </summary>
     public void AcitivatePompEffect(int line)
     {
-        if (charactors.Length < line)
+        if (charactors.Length <= line)
         {
             return;
         }
@@ -464,7 +464,7 @@ public class OtoCharaController : OtoBehavior
     /// <param name="isLookLeft"></param>
     public void TurnChara(int line, bool isLookLeft)
     {
-        if (charactors.Length < line)
+        if (charactors.Length <= line)
         {
             return;
         }
@@ -486,7 +486,7 @@ public class OtoCharaController : OtoBehavior
     /// <param name="isSelect"></param>
     public void SelectChara(int line, bool isSelect)
     {
-        if (charactors.Length < line)
+        if (charactors.Length <= line)
         {
             return;
         }
@@ -533,6 +533,10 @@ public class OtoCharaController : OtoBehavior
                     // skillIconRootTrans must be long enough for every target lane number, or this
                     // throws.
                     AddSkillIcon(skill, lineNo, skillIconRootTrans[lineNo]);
+                    if (skillIconRootTrans[lineNo] != null)
+                    {
+                        skillIconRootTrans[lineNo].RepositionNow();
+                    }
                 }
             }
 
@@ -795,8 +799,7 @@ public class OtoCharaController : OtoBehavior
 
         float nowTime = 0;
 
-        // The loop stops before the ratio reaches 1, so the final frame can stop just short of
-        // moveTos.
+        // The loop stops before the ratio reaches 1, so the roots are set to moveTos afterwards.
         while (nowTime < moveTime)
         {
             float nowRatio = nowTime / moveTime;
@@ -814,6 +817,13 @@ public class OtoCharaController : OtoBehavior
             nowTime += Time.deltaTime;
 
             yield return null;
+        }
+
+        for (int i = 0; i < endMoveTrans.Length; ++i)
+        {
+            Vector3 pos = endMoveTrans[i].localPosition;
+            pos.x = moveTos[i];
+            endMoveTrans[i].localPosition = pos;
         }
 
         if (charactors != null)
