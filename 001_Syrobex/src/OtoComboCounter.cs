@@ -134,11 +134,11 @@ public class OtoComboCounter : MonoBehaviour
 			}
 		}
 
-		// On a break only next resets, so next2 carries on from its earlier value until
-		// InitComboCounter.
+		// On a break both thresholds reset to their starting values.
 		if (!isShow)
 		{
 			next = subCountApearValue;
+			next2 = subCountApearValue2;
 		}
 	}
 }
