@@ -231,6 +231,7 @@ public class OtoEventChecker : OtoBehavior
             eventList.InitialTempo,
             800
         );
+        Destroy(conf);
         audioPlayer.StartBgm(0, 0);
         isPlaying = true;
         isPlayed = true;
