@@ -464,7 +464,8 @@ public class OtoEventList{
 			}
 		}
 
-		// Each hop moves the note one lane further outward from the centre; the goal lane is one
+		// Each hop moves the note one lane further outward from the centre, stopping at the
+		// outermost lane; the goal lane is one
 		// lane back toward the centre, or two for a skip jump. E.g. left side, line 2, one hop
 		// gives line 1 with goal 2.
 		if (jumpLinkFlg == true)
@@ -473,12 +474,12 @@ public class OtoEventList{
 
 			int goal = lineNum;
 			if (isLeft){
-				lineNum = lineNum - jumpCnt;
+				lineNum = Math.Max(lineNum - jumpCnt, 0);
 				goal = lineNum + 1;
                 if (jumpLong == true) goal++;
             }
 			else{
-				lineNum = lineNum + jumpCnt;
+				lineNum = Math.Min(lineNum + jumpCnt, conf.TimeLineSub.Length - 1);
 				goal = lineNum - 1;
 				if (jumpLong == true) goal--;
             }
