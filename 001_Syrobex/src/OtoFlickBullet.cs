@@ -257,15 +257,6 @@ public class OtoFlickBullet : OtoBehavior
 					particles[i].transform.localScale = Vector3.one * sclaeRate;
 				}
 
-				if (nowRate > 1f && prevRate <= 1f)
-				{
-					effectingParticle = false;
-					foreach (var p in particles)
-					{
-						var em = p.emission;
-						em.enabled = effectingParticle;
-					}
-				}
 			}
 			else if (!emmitEffect)
 			{
@@ -274,6 +265,16 @@ public class OtoFlickBullet : OtoBehavior
 			else if (nowRate > 1.3f)
 			{
 				HitTarget();
+			}
+
+			if (nowRate > 1f && prevRate <= 1f)
+			{
+				effectingParticle = false;
+				foreach (var p in particles)
+				{
+					var em = p.emission;
+					em.enabled = effectingParticle;
+				}
 			}
 
 			prevRate = nowRate;
@@ -356,7 +357,7 @@ public class OtoFlickBullet : OtoBehavior
 		base.SetActivate(isActive);
 		if (mySprite)
 		{
-			mySprite.enabled = false;
+			mySprite.enabled = isActive;
 		}
 		if (trailRed)
 		{
