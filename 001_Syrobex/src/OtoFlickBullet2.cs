@@ -58,6 +58,10 @@ public class OtoFlickBullet2 : MonoBehaviour {
 					  , MARKER_TYPE markerType, string spriteName, float maxHeight, bool isLeft
 	                  , Vector2 initVec, int nowTime, int endTime )
 	{
+		this.endCallback = endCallback;
+		this.isLeft = isLeft;
+		this.maxPosY = maxHeight;
+		this.reciproclaMaxPos = 1 / maxPosY;
 		this.initVector = initVec;
 		this.markerType = markerType;
 
@@ -124,8 +128,8 @@ public class OtoFlickBullet2 : MonoBehaviour {
         
     /// <summary>
     /// Scale falls linearly from 1 as the marker rises above its start. With maxPosY 300, rising
-    /// 150 gives 0.5 and rising 300 gives 0. Above that it goes negative. This stays 1 if
-    /// ReserveInitBullet never ran.
+    /// 150 gives 0.5 and rising 300 gives 0. Above that it goes negative. This stays 1 until a
+    /// max height has been set.
     /// </summary>
     private float GetNowScale( float nowPosY ) {
         return (-reciproclaMaxPos) * ( nowPosY - startPosY ) + 1;
