@@ -332,6 +332,10 @@ public class OtoGame
         SetTuningTapTest(this.isTuningMode);
         // A hidden placeholder marker ensures LastPerformedMarker is never null when it is passed
         // to the stage state before the first real hit.
+        if (LastPerformedMarker != null && LastPerformedMarker is OtoDummyMarker)
+        {
+            GameObject.Destroy(LastPerformedMarker.gameObject);
+        }
         LastPerformedMarker = new GameObject("dummy").AddComponent<OtoDummyMarker>();
         LastPerformedMarker.gameObject.SetActive(false);
 
@@ -454,7 +458,7 @@ public class OtoGame
         if (result.IsFullCombo)
         {
             c.bonusScore += Params.FullComboBonus;
-            if (result.NumGoodPerformance == 0)
+            if (c.NumGoodPerformance == 0)
             {
                 c.bonusScore += Params.MasterComboBonus;
             }
@@ -794,6 +798,9 @@ public class OtoGame
         if (Stage == null)
         {
             return;
+        }
+        if (screenPosZ == float.MinValue) {
+            screenPosZ = Stage.TargetMarker.transform.position.z - _camera.transform.position.z;
         }
         // Record modifications of input TargetMarker.
         Stage.PreInputTargetMarker();
