@@ -62,6 +62,10 @@ public class OtoGameContext
 		// A new list replaces the old one rather than clearing it, so any code still holding the
 		// old list keeps its contents.
 		getItemList = new List<ObscuredInt>();
+		itemCountRed = ( ObscuredInt ) 0;
+		itemCountBlue = ( ObscuredInt ) 0;
+		itemCountGreen = ( ObscuredInt ) 0;
+		getEventItemCount = 0;
 
 		IsFinished = false;
 		IsOver = false;
