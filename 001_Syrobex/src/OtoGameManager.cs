@@ -347,7 +347,7 @@ public abstract class ObstacleManagerBase : MonoBehaviour , IMarkerManager
 		}
 
 		//////本当に判定したかったのはここ
-		for (int i = 0; i < 2; i++)
+		for (int i = 0; i < lineMax; i++)
 		{
 			//配列に入ってるオブジェクトを判定したことにして終了処理(どの位置でも止まれるのを)
 			if (null != performedObjs[i])
