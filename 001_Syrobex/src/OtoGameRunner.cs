@@ -541,9 +541,11 @@ public class OtoGameRunner : OtoStateMachine {
     /// State.Initial に遷移したときの処理
     ///   ゲームに係る各種リソースを作る。
     protected void _actionInitial(int state, int prevState) {
-        // The fixed step is saved before it is overwritten and restored in EndGame. This runs on
-        // every entry to Initial, even when the early return below is taken.
-        defaultFixedDelta = Time.fixedDeltaTime;
+        // The fixed step is saved on the first entry, before it is overwritten, and restored in
+        // EndGame. The overwrite runs on every entry to Initial, even when the early return below is taken.
+        if (prevState == StateInvalid) {
+            defaultFixedDelta = Time.fixedDeltaTime;
+        }
         Time.fixedDeltaTime = 10;
 
         AppDebug.Log("_actionInitial"+Time.realtimeSinceStartup);
