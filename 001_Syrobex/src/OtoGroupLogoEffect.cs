@@ -14,6 +14,7 @@ public class OtoGroupLogoEffect : OtoBehavior {
     //切り替え始めるときに呼ぶ
     public void DisplayLogoEffect(System.Collections.Generic.List<Sprite> dispLogoList,System.Action endAction) {
         displayLogoList = dispLogoList;
+        nowSpriteIdx = 0;
         myAnimator.SetBool(strKeyActive, true);
         this.endAction = endAction;
         if (displayLogoList.Count == 0) {
