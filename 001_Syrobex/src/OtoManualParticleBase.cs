@@ -162,6 +162,10 @@ public class OtoManualParticleBase : OtoBehavior
                 it.EndChip();
             }
         }
+        if (activeChipIndex != null)
+        {
+            activeChipIndex.Clear();
+        }
         EmitBurst(particleChips.Length, endAction);
     }
 
@@ -293,6 +297,10 @@ public class OtoManualParticleBase : OtoBehavior
     {
         foreach (OtoParticleChipBase chip in this.particleChips)
         {
+            if (chip == null)
+            {
+                continue;
+            }
             chip.SetActivate(isActive);
         }
         base.SetActivate(isActive);
