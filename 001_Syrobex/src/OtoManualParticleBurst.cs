@@ -25,6 +25,8 @@ public class OtoManualParticleBurst : OtoManualParticleBase
     public float moveUpTime = 1; 
 
     float moveUpNow;
+    Vector3 restPosition;
+    bool hasRestPosition;
 
     protected override void Awake()
     {
@@ -33,8 +35,13 @@ public class OtoManualParticleBurst : OtoManualParticleBase
         {
             invBaseItemDisapearTime = 1.0f / baseItemDisapearTime;
         }
-        // The rest position is captured once in Awake; every burst snaps back to it.
-        basePosition = this.transform.localPosition;
+        // The rest position is captured on the first Awake only; every burst snaps back to it.
+        if (!hasRestPosition)
+        {
+            restPosition = this.transform.localPosition;
+            hasRestPosition = true;
+        }
+        basePosition = restPosition;
         if (baseSprite != null)
         {
             sizeBase = baseSprite.transform.localScale.y;
