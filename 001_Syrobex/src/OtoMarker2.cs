@@ -595,7 +595,7 @@ public abstract class OtoMarker2 : OtoBehavior
 		self.SetParent(parent);
 		self.localPosition = localPosition;
 		self.localScale = localScale;
-		self.rotation = new Quaternion(0, 0, 0, 0);
+		self.rotation = Quaternion.identity;
 	}
 
 	//ゲーム開始前に初期化するメソッド
