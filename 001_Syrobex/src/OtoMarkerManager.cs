@@ -135,9 +135,8 @@ public class OtoMarkerManager : IMarkerManager
 			|| pool.InPoolObjects == null 
 			|| pool.InPoolObjects.Count == 0 ) return;
 
-		for( int i = 0; i < pool.InUseObjects.Count; ++i )
+		foreach( OtoNoteMarker nm in pool.InPoolObjects )
 		{
-			OtoNoteMarker	nm = pool.InUseObjects[i];
 			if (nm == null) continue;
 			nm.gameObject.SetActive(false);
 			
@@ -829,8 +828,8 @@ public class OtoMarkerManager : IMarkerManager
 					// qualities.
 					if (marker.isSyncroTargetTaped) {
 						// より低い値の判定にする
-						if (judge.quality > marker.syncroQuality) {
-							judge.quality = marker.syncroQuality;
+						if (judge.quality > marker.syncroTargetHeadMarker.syncroQuality) {
+							judge.quality = marker.syncroTargetHeadMarker.syncroQuality;
 						}
 
 						_execMarker2Termination (time, marker, judge, performed, finished, isFinalMarker);
@@ -1023,7 +1022,7 @@ public class OtoMarkerManager : IMarkerManager
 
 		const int			hitDelayLimit = 4800;
 		OtoTimeSpan	innerSpan = skillModInner;
-		OtoTimeSpan outerSpan = skillModInner;
+		OtoTimeSpan outerSpan = skillModInner;	// GOOD: the note's inner span inside the target's outer window (the outer one may not fit at all)
 		OtoJudge.QUALITY		missQual = OtoJudge.QUALITY.MISS;
 
 		int nowSkillLv = 0;
