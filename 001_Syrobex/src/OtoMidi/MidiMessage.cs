@@ -259,10 +259,10 @@ namespace OtoMidi {
     }
 
     /// <summary>
-    /// Derives from MidiMessage, not ChannelVoiceMessage, so it has no Channel property and its
-    /// dump omits the channel.
+    /// Derives from ChannelVoiceMessage, so it has a Channel property and its dump includes the
+    /// channel.
     /// </summary>
-    public class ControlChangeMessage : MidiMessage {
+    public class ControlChangeMessage : ChannelVoiceMessage {
         public override TYPE Type {
             get {
                 return TYPE.CONTROL_CHANGE;
@@ -287,7 +287,7 @@ namespace OtoMidi {
 
         protected override string _dataAsString {
             get {
-                return " ccNum=" + CCNum + " ccVal=" + CCVal;
+                return _channelAsString + " ccNum=" + CCNum + " ccVal=" + CCVal;
             }
         }
     }
