@@ -74,6 +74,8 @@ namespace OtoMidiReader
 					message = MidiMessage.Create( status );
 					dataPortionBegin = 0;
 
+					BaseReader.ReadVariableLengthQuantity();
+
 					for ( ;; )
 					{
 						byte b = BaseReader.ReadByte();
