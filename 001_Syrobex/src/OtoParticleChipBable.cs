@@ -21,8 +21,8 @@ public class OtoParticleChipBable : OtoParticleChipBase
     }
     public override void InitChip(int effectLevel, Vector3 basePosition, Action<OtoParticleChipBase> endAction = null)
     {
-        // endAction is not passed to the base, so these chips never call back when they end.
-        base.InitChip(effectLevel, basePosition);
+        // endAction is passed to the base, so these chips call back when they end.
+        base.InitChip(effectLevel, basePosition, endAction);
 
         float mvx = UnityEngine.Random.Range(moveSpeedBase.x, moveSpeedBase.x + AddSpeedBase.x);
         float mvy = UnityEngine.Random.Range(moveSpeedBase.y, moveSpeedBase.y + AddSpeedBase.y);
