@@ -34,8 +34,8 @@ public class OtoParticleChipBurst : OtoParticleChipBase
         zSp = getSpeed(zSp, minSpeed.z);
         this.moveSpeed = new Vector3(xSp, ySp + moveUpSpeed, zSp);
 
-        // endAction is dropped here, so these chips never call back when they end.
-        base.InitChip(effectLevel, basePosition);
+        // endAction is passed on so these chips call back when they end.
+        base.InitChip(effectLevel, basePosition, endAction);
     }
 
     /// <summary>
