@@ -33,7 +33,7 @@ public class OtoParticleChipFluter : OtoParticleChipBase
     {
         // base.InitChip calls UpdateChip before moveSpeed and wind are reset, so that first step
         // uses the previous emit's values.
-        base.InitChip(effectLevel, basePosition);
+        base.InitChip(effectLevel, basePosition, endAction);
 
         float mvx = UnityEngine.Random.Range(firstSpeed.x, firstSpeed.x + firstAddRandomSpeed.x);
         float mvy = UnityEngine.Random.Range(firstSpeed.y, firstSpeed.y + firstAddRandomSpeed.y);
