@@ -119,6 +119,7 @@ public class OtoPauseMenu : ModalController
     /// </summary>
     public void OnPushCancel()
     {
+        enabled = false;
         AppDebug.Log("OnPushCancel", "Develop");
         animatorModal.SetInteger("ModalFlg", 2);
         // Cancel also saves the volumes, so both buttons keep any slider changes.
