@@ -120,7 +120,7 @@ public class OtoPerformanceMonitor : MonoBehaviour
 		++this._framePerInterval;
 
 		// 直接計測的な方式での経過時間を測定
-		this._passedInThisInterval += Time.deltaTime / Time.timeScale;
+		this._passedInThisInterval += Time.unscaledDeltaTime;
 
 		// (今までの数字を全て使って)一区切りや間隔に達した場合
 		if (this._passedInThisInterval >= this.UpdateInterval)
