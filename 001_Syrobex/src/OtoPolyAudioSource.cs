@@ -328,7 +328,8 @@ public class OtoPolyAudioSource : OtoAudioSource {
 	}
 	
 	/// <summary>
-	/// Sets the volume on every OtoAudioSource child, including the inactive prototype.
+	/// Sets this source's volume and resets every OtoAudioSource child, including the inactive
+	/// prototype, to full volume so this source's volume is applied to them only once.
 	/// </summary>
 	override public void SetVolume(float volume) {
 		Volume = volume;
@@ -336,7 +337,7 @@ public class OtoPolyAudioSource : OtoAudioSource {
 			Transform childXform = transform.GetChild(i);
 			OtoAudioSource child = childXform.GetComponent<OtoAudioSource>();
 			if(child != null) {
-				child.Volume = volume;
+				child.Volume = 1f;
 			}
 		}
 	}
