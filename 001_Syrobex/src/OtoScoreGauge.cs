@@ -85,7 +85,7 @@ public class OtoScoreGauge : OtoScoreGaugeRoot {
 
 		if( rateList != null )
 		{
-			for( int i=0; i<rateList.Length; i++ )
+			for( int i=0; i<rateList.Length && i<gradeObjects.Length; i++ )
 			{
 				// Keeps the last grade whose threshold is reached, so rateList must be ascending.
 				if( rate >= rateList[i] ) gradeNow = i;
