@@ -19,7 +19,9 @@ public class OtoScoreSplitGauge : OtoScoreGaugeRoot {
 	{
 		base.InitScoreGauge( scoreList );
 
-		this.gaugeRateList = gaugeRateList;
+		this.gaugeRateList = new float[scoreList.Length];
+		for( int i=0; i<scoreList.Length; i++ )
+			this.gaugeRateList[i] = GetGradeRate( scoreList[i] );
 		gaugeSlopeList = new float[gaugeRateList.Length];
 		float preRate = 0.0f;
 		for( int i=0; i<gaugeRateList.Length; i++ )
@@ -65,13 +67,19 @@ public class OtoScoreSplitGauge : OtoScoreGaugeRoot {
 
 			// The last segment stays current once reached.
 			if( nowIdx + 1 < gaugeRateList.Length )
+			{
+				if( gauge.Length > nowIdx && null != gauge[nowIdx] )
+					gauge[nowIdx].fillAmount = 1f;
 				nowIdx += 1;
+			}
 		}
 		else
 		{
 			// Steps back only when the rate falls to or below the previous segment's end.
 			if( nowIdx >= 1 && gaugeRateList[nowIdx - 1] >= rate )
 			{
+				if( gauge.Length > nowIdx && null != gauge[nowIdx] )
+					gauge[nowIdx].fillAmount = 0f;
 				nowIdx -= 1;
 
 				if( gaugeMaxObjexts.Length > nowIdx && null != gaugeMaxObjexts[nowIdx] )
