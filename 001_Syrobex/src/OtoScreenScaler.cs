@@ -141,6 +141,14 @@ public class OtoScreenScaler : MonoBehaviour
 				}
 				contentWidth = ContentHeightMax;			
 			}
+			else
+			{
+				for( int i=0; i<this._cameraList.Length; i++ )
+				{
+					_cameraList[i].fieldOfView 		= _cameraViews[i];
+					_cameraList[i].orthographicSize = _cameraSizes[i];
+				}
+			}
 		}
 	}
 }
