@@ -179,6 +179,7 @@ public class OtoSkillManager {
 			if(!performingEffects[i].isActive)
 			{
 				FinishSkill(performingEffects[i],i);
+				i--;
 			}
 		}
 	}
