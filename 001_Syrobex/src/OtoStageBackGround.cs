@@ -190,7 +190,9 @@ public class OtoStageBackGround : OtoBehavior {
 
         if (isInit) {
             // On init the default colour is used and the grade colour table is ignored.
-            comboGradeColorTo.SetColor(stageDefaultColor, null);
+            if (comboGradeColorTo != null) {
+                comboGradeColorTo.SetColor(stageDefaultColor, null);
+            }
         } else if(comboGradeColorTo != null && variableBgImage != null && comboGradeColors.Length > 0) {
             // If the colour table is shorter than the grade, its last colour is used.
             var color = (comboGradeColors.Length > nowComboRate) ? comboGradeColors[nowComboRate] : comboGradeColors[comboGradeColors.Length - 1];
