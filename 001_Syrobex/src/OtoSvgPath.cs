@@ -157,7 +157,7 @@ public class OtoSvgPath {
 	// 
 	// =================================
 	public static bool IsCommandWithRelativeCoord( string token ) {
-		bool is_relative = ( char.IsLower( token[ 0 ] ) );
+		bool is_relative = ( token.Length > 0 && char.IsLower( token[ 0 ] ) );
 		return IsCommand( token ) && is_relative;
 	}
 
@@ -198,7 +198,7 @@ public class OtoSvgPath {
 	// =================================
 	public static float ParseAsFloat( string token ) {
 		try {
-			return float.Parse( token );
+			return float.Parse( token, System.Globalization.CultureInfo.InvariantCulture );
 		} catch( FormatException ) {
 			return float.NaN;
 		}
@@ -242,7 +242,7 @@ public class OtoSvgPath {
 	// =================================
 	public void ReadPathData( string d ) {
 		var regexCommand = new Regex(   "([a-df-zA-DF-Z])" );
-		var regexFloat   = new Regex(   "([-+])" );
+		var regexFloat   = new Regex(   "(?<![eE])([-+])" );
 
 		d = regexCommand.Replace( d, " $1 " );
 		d = regexFloat.Replace( d, " $1" );
@@ -352,7 +352,7 @@ public class OtoSvgPath {
 							// the first control point coordinate of SHORTHAND_CUBIC_CURVE_TO command
 							// is derived from the previous control point
 							// ref. http://www.w3.org/TR/SVG/paths.html#PathDataCubicBezierCommands
-							control0 = end - control1;
+							control0 = ( is_relative ) ? end - control1 : 2f * end - control1;
 						}
 						else {
 							control0 = ReadCoord( tokens );
@@ -382,7 +382,7 @@ public class OtoSvgPath {
 							// the first control point coordinate of SHORTHAND_QUADRATIC_CURVE_TO command
 							// is derived from the previous control point
 							// ref. http://www.w3.org/TR/SVG/paths.html#PathDataQuadraticBezierCommands
-							control0 = end - control0;
+							control0 = ( is_relative ) ? end - control0 : 2f * end - control0;
 						}
 						else {
 							control0 = ReadCoord( tokens );
