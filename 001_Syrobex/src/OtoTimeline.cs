@@ -262,7 +262,7 @@ public class OtoTimeline
 		// 500000usec/beat
 		// → 60/120 sec/beat
 		// それを見やすいbpmに直す
-		float bpm = (float)(60 * (tempo.MicrosecPerBeat  / 1000000.0));
+		float bpm = (float)(60 / (tempo.MicrosecPerBeat  / 1000000.0));
 		
 		_morphFrom = morphFrom;
 		_morphTo = morphTo;
