@@ -86,8 +86,11 @@ public class OutingConfirmModalController : ModalController
 
         this.txtMessage.SetLabel(message);
 
-        this.spotGroup.value.SetLabel(spot.name);
-        this.timeGroup.value.SetLabel(spot.GetStrRequiedTime(1));
+        if (spot != null)
+        {
+            this.spotGroup.value.SetLabel(spot.name);
+            this.timeGroup.value.SetLabel(spot.GetStrRequiedTime(1));
+        }
 
         // The SD views load asynchronously, so view stays null until the load callback runs. The
         // right character gets order 2 and the left gets order 1.
