@@ -51,6 +51,7 @@ public class OutingGroupCharaList : PrefabBehaviour
 		this.numberChecker = numberChecker;
 
 		List<MstCharaGroupMemberData> charaGroupMemberList = Cache.mst.GetCharaGroupMemberByGroup(groupData.groupId);
+		bool hasIcon = false;
 		foreach (var member in charaGroupMemberList) {
 			MstCharaData charaData = Cache.mst.GetCharaData (member.charaId);
 			if (charaData != null) {
@@ -58,6 +59,7 @@ public class OutingGroupCharaList : PrefabBehaviour
 				// Only characters flagged isEnterApartment get an icon; the others in the group
 				// are skipped.
 				if (charaData.isEnterApartment == true) {
+					hasIcon = true;
 					PrefabBehaviour.Load<OutingCharaIconView> ("Prefabs/Outing/Parts/OutingCharaIconView", trnCharaRoot, (OutingCharaIconView _view) => {
 						_charaList.Add (_view);
 						SelectIconNumber.SelectData data = new SelectIconNumber.SelectData (charaData);
@@ -73,9 +75,9 @@ public class OutingGroupCharaList : PrefabBehaviour
 			}
 		}
 
-		// isView is false when no icon was added, so callers can hide an empty group; it only
-		// counts icons whose load callback has already run.
-		isView = (_charaList != null && _charaList.Count > 0);
+		// isView is false when no icon was added, so callers can hide an empty group; it also
+		// counts icons whose load has been requested but whose callback has not run yet.
+		isView = hasIcon || (_charaList != null && _charaList.Count > 0);
 	}
 
 
