@@ -42,15 +42,17 @@ public class OutingMapPanelController : MapTopPanelController
 
 	protected override void ViewActionPrep ()
 	{
-		// The load callback may run after ViewPreped, so friendshipView can still be null when
+		// ViewPreped runs only once friendshipView is loaded, so it is set when
 		// ViewActionInstantiate runs.
 		if (null == friendshipView) {
 			PrefabBehaviour.Load<FriendshipView> ("Prefabs/Common/Parts/FriendshipView", rootFriendship, (FriendshipView _view) => {
 				_view.cacheTransform.AddLocalPositionY(-6f);
 				this.friendshipView = _view;
+				ViewPreped ();
 			});
+		} else {
+			ViewPreped ();
 		}
-		ViewPreped ();
 	}
 
 	protected override void ViewActionInstantiate ()
@@ -185,11 +187,11 @@ public class OutingMapPanelController : MapTopPanelController
 				MstMapSpotOutingData s = Cache.mst.GetOutingSpot (item.Value.spotId);
 				if (s != null) {
 					list.Add (s);
-					// The spot matching defaultSpotId is picked first but can later be replaced by
-					// a spot with a lower orderNo.
+					// The spot matching defaultSpotId is kept once found; otherwise the spot with
+					// the lowest orderNo is picked.
 					if (item.Key == defaultSpotId) {
 						currentSpotData = s;
-					} else if (currentSpotData == null || (currentSpotData != null && currentSpotData.orderNo > s.orderNo)) {
+					} else if (currentSpotData == null || (currentSpotData.spotId != defaultSpotId && currentSpotData.orderNo > s.orderNo)) {
 						currentSpotData = s;
 					}
 				}
