@@ -47,7 +47,9 @@ public class OutingPageController : PageController
 		if (workData == null)
 			return;
 
-		dramaBgView.SetImage (workData);
+		if (null != dramaBgView) {
+			dramaBgView.SetImage (workData);
+		}
 	}
 
 
