@@ -29,7 +29,7 @@ public class OutingResultItemModalController : ModalController
         this.closeAction = callback;
 
         // パラメータ系アイテムは除外
-        for (int i = rewardList.Count - 1; i >= 0; i--)
+        for (int i = 0; i < rewardList.Count; i++)
         {
             var mstData = Cache.mst.GetItemData(rewardList[i].itemId);
             if (null != mstData && !mstData.isItemTypeParameter)
