@@ -81,11 +81,11 @@ public class OutingResultParamModalController : ModalController
         base.ViewActionWillApper();
         this.transform.localPosition = pos;
 
-        // Only the wrapper is null-checked; if the prefab load has not finished, view is still
-        // null here.
-        if (this.sdCharaL != null)
+        // The view stays null until the prefab load finishes; the load callback sets banzai
+        // itself in that case.
+        if (this.sdCharaL != null && this.sdCharaL.view != null)
             this.sdCharaL.view.SetBanzai(true);
-        if (this.sdCharaR != null)
+        if (this.sdCharaR != null && this.sdCharaR.view != null)
             this.sdCharaR.view.SetBanzai(true);
     }
 
@@ -112,15 +112,14 @@ public class OutingResultParamModalController : ModalController
         PrefabBehaviour.Load<FriendshipView>("Prefabs/Common/Parts/FriendshipView", this.parentFriendship, (_view) =>
         {
             this.friendshipView = _view;
+            // This check runs once the load completes, so the loaded view is given this data.
+            if (null != this.friendshipView)
+            {
+                this.friendshipView.SetData(charaId1, charaId2, true, false);
+                this.friendshipView.ViewWillApper(null);
+                this.friendshipView.EffectOn();
+            }
         });
-        // This check runs right after the load call; if the load completes later, the view is
-        // stored but never given this data.
-        if (null != this.friendshipView)
-        {
-            this.friendshipView.SetData(charaId1, charaId2, true, false);
-            this.friendshipView.ViewWillApper(null);
-            this.friendshipView.EffectOn();
-        }
     }
 
     //-------------------------------------------
