@@ -28,6 +28,7 @@ public class OutingView : PrefabBehaviour {
     private SDCharaView sdChara1;    //キャラ１
     private SDCharaView sdChara2;    //キャラ２
     private UserOutingData outingData;
+    private OutingAprilView aprilView;
     bool isOnModal = false;
 
     /// <summary>
@@ -119,6 +120,10 @@ public class OutingView : PrefabBehaviour {
 
         if(Cache.mst.isAprilFool) {
             Load<OutingAprilView>("Prefabs/Apartment/Parts/OutingApril", trnLimited, (OutingAprilView view) => {
+                if(null != aprilView) {
+                    Destroy(aprilView.gameObject);
+                }
+                aprilView = view;
                 view.Create(_outingData);
                 view.ViewWillApper();
             });
