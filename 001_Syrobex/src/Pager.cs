@@ -46,6 +46,7 @@ public class Pager : PrefabBehaviour
 	public int placementCount = 1;
 
 	List<PagerMarker> markerList = new List<PagerMarker>();
+	List<GameObject> objectList = new List<GameObject>();
 	#endregion
 
 	#region Method
@@ -84,6 +85,7 @@ public class Pager : PrefabBehaviour
 			}
 			// Added even when null so list positions still match page numbers.
 			markerList.Add(marker);
+			objectList.Add(go);
 
 			x += size.x + interval;
 		}
@@ -107,11 +109,12 @@ public class Pager : PrefabBehaviour
 	[ContextMenu("Clear")]
 	public void Clear()
 	{
-		foreach (PagerMarker marker in markerList)
+		foreach (GameObject go in objectList)
 		{
-			DestroyImmediate(marker.gameObject);
+			DestroyImmediate(go);
 		}
 		
+		objectList.Clear();
 		markerList.Clear();
 	}
 	#endregion
