@@ -168,9 +168,9 @@ public class PassCodePanelController : PanelController, ITutorial
     /// </summary>
     override protected void ViewActionDidApper()
     {
-        // The random voice starts 0.3 seconds after appearing; this assumes the view has loaded by
-        // then.
-        this.CallbackWaitForSeconds(() => { charaVoiceView.PlayRandomVoice(); }, 0.3f);
+        // The random voice starts 0.3 seconds after appearing; it is skipped if the view has not
+        // loaded by then.
+        this.CallbackWaitForSeconds(() => { if (null != charaVoiceView) { charaVoiceView.PlayRandomVoice(); } }, 0.3f);
         base.ViewActionDidApper();
     }
     #endregion // IMPLEMENTS (PanelController)
