@@ -213,9 +213,8 @@ public class PositionChangeDataView : PrefabBehaviour
 
                 if (courseTime > moveTime)
                 {
-                    // This mixes the world Y with a local X, so the height is preserved only when
-                    // the local and world Y of this transform match.
-                    this.transform.localPosition = new Vector2(walkingPosX, this.transform.position.y);
+                    // The local X and local Y are both used, so the height is preserved.
+                    this.transform.localPosition = new Vector2(walkingPosX, this.transform.localPosition.y);
                     courseTime = 0;
                     if (null != sdChara)
                     {
@@ -246,9 +245,9 @@ public class PositionChangeDataView : PrefabBehaviour
                 Vector3 worldPoint = UnityEngine.Camera.main.ScreenToWorldPoint(touchPos);
                 transform.position = worldPoint;
                 // The character is clamped so it cannot be dragged below its resting height.
-                if (transform.position.y <= floorYpos)
+                if (transform.localPosition.y <= floorYpos)
                 {
-                    transform.position = new Vector3(transform.position.x, floorYpos, transform.position.z);
+                    transform.localPosition = new Vector3(transform.localPosition.x, floorYpos, transform.localPosition.z);
                 }
                 // catchPositionAction is null unless InitSetting ran with a card.
                 catchPositionAction(transform.localPosition.x);
@@ -354,6 +353,10 @@ public class PositionChangeDataView : PrefabBehaviour
     /// </summary>
     private void ReleaseChara()
     {
+        if (status != AppDefine.State.Catch)
+        {
+            return;
+        }
         // The walk starts where the character was dropped. The owner is told the drop X, then
         // asked where this position should walk.
         startPosX = transform.localPosition.x;
@@ -366,8 +369,10 @@ public class PositionChangeDataView : PrefabBehaviour
         {
             walkingPosX = getMovePositionFunction.Invoke(posNo);
         }
-        // sdChara is used without a null check here, unlike in the other methods.
-        sdChara.SetCatched(false);
+        if (null != sdChara)
+        {
+            sdChara.SetCatched(false);
+        }
         SetHoldAnim(false);
     }
 
@@ -381,6 +386,7 @@ public class PositionChangeDataView : PrefabBehaviour
             SetAnimeNotActive();
             sdChara.SetWalking(true);
         }
+        courseTime = 0;
         status = AppDefine.State.Wark;
     }
 
