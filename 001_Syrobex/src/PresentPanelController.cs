@@ -204,9 +204,9 @@ public class PresentPanelController : PanelController
 
         int totalCount = isDisplayHistory ? Cache.user.readPresentCount : Cache.user.unReadPresentCount;
         // The next button shows only when this page came back full, more entries exist than fit on
-        // one page, and the page cap has not been reached. For example, with 100 per page and 250
+        // the pages shown so far, and the page cap has not been reached. For example, with 100 per page and 250
         // unclaimed, pages 1 and 2 enable it.
-        if(displayContentsCount <= list.Count && displayContentsCount < totalCount && page < MAX_PAGE)
+        if(displayContentsCount <= list.Count && displayContentsCount * page < totalCount && page < MAX_PAGE)
         {
             nextButton.Enable ();
             nextButton.transform.SetAsLastSibling ();
