@@ -264,7 +264,7 @@ public class PropItemManager : MonoBehaviour
             var reserveData = new ChangeSpriteData();
             reserveData.sprite = setSprite;
             reserveData.SpriteObjctName = targetSpriteObjectName;
-            m_SpritePool.Add(propItemName, reserveData);
+            m_SpritePool[propItemName] = reserveData;
         }
     }
 
