@@ -22,6 +22,7 @@ public class PropItemView : MonoBehaviour {
 	}
 
 	private float preSpeed;
+	private bool isPaused = false;
 	private string animKeyActivate = "isActive";
 
 	private string endState = "End";
@@ -48,17 +49,21 @@ public class PropItemView : MonoBehaviour {
 	public void Pause()
 	{
 		if (null != mAnimator) {
-			// The speed is saved only here, so Resume before any Pause restores 0 and leaves the
-			// animator frozen.
-			preSpeed = mAnimator.speed;
+			// The speed is saved only on the first Pause, so Resume restores the speed from before
+			// the animator was paused.
+			if (!isPaused) {
+				preSpeed = mAnimator.speed;
+				isPaused = true;
+			}
 			mAnimator.speed = 0f;
 		}
 	}
 
 	public void Resume()
 	{
-		if (null != mAnimator) {
+		if (null != mAnimator && isPaused) {
 			mAnimator.speed = preSpeed;
+			isPaused = false;
 		}
 	}
 
