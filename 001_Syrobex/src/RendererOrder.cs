@@ -44,7 +44,7 @@ public class RendererOrder : MonoBehaviour {
 	/// <summary>
 	/// 変更を検出するための比較値
 	/// </summary>
-	private float nowPositionZ;
+	private float nowPositionZ = float.NaN;
 
 	/// <summary>
 	/// 変更を検出するための比較値
