@@ -212,8 +212,7 @@ public class ResidentNormalAI : ResidentAI
 				if ( 0 >= visit_room_count || resident.isReadyToWish )
 				{
 					ResidentSetting.AIAction visit_action = aiAction ["VisitRoom"];
-					total -= visit_action.rate;
-					list.Remove (visit_action);
+					if (list.Remove (visit_action)) total -= visit_action.rate;
 					visit_room = null;
 				}
 			}
@@ -483,8 +482,7 @@ public class ResidentPositiveAI : ResidentAI
 				if ( 0 >= visit_room_count || resident.isReadyToWish )
 				{
 					ResidentSetting.AIAction visit_action = aiAction ["VisitRoom"];
-					total -= visit_action.rate;
-					list.Remove (visit_action);
+					if (list.Remove (visit_action)) total -= visit_action.rate;
 					visit_room = null;
 				}
 				else
@@ -743,8 +741,7 @@ public class ResidentNegativeAI : ResidentAI
 				if ( 0 >= visit_room_count || resident.isReadyToWish )
 				{
 					ResidentSetting.AIAction visit_action = aiAction ["VisitRoom"];
-					total -= visit_action.rate;
-					list.Remove (visit_action);
+					if (list.Remove (visit_action)) total -= visit_action.rate;
 					visit_room = null;
 				}
 			}
