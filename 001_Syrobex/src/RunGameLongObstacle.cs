@@ -80,6 +80,7 @@ public class RunGameLongObstacle : ObstacleObjectBase {
 		// Every head quality moves to PERFORMING, so a poor head hit still lets the hold continue;
 		// success is decided by the tail.
 		switch (quality) {
+		case OtoJudge.QUALITY.GREAT:
 		case OtoJudge.QUALITY.GOOD:
 		case OtoJudge.QUALITY.PERFECT:
 		case OtoJudge.QUALITY.JUST_PERFECT:
