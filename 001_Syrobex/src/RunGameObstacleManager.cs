@@ -69,10 +69,13 @@ public class RunGameObstacleManager : ObstacleManagerBase {
 				return (int)OBJ_TYPE.LOW_LINE_LONG_NOTE;
 			}
 		}
-		// lastCheckedDoubleNoteTime is never raised here, so this test passes for any note start
-		// above -1.
-		if (note.isDouble && lastCheckedDoubleNoteTime < note.Spans.From) {
-			return (int)OBJ_TYPE.DOUBLE_TAP_NOTE;
+		// Only the first double note at a given time creates a double-tap obstacle.
+		if (note.isDouble) {
+			if (lastCheckedDoubleNoteTime < note.Spans.From) {
+				lastCheckedDoubleNoteTime = note.Spans.From;
+				return (int)OBJ_TYPE.DOUBLE_TAP_NOTE;
+			}
+			return (int)OBJ_TYPE.NONE;
 		}
 		if (note.lineNumber <= 2) {
 			return (int)OBJ_TYPE.HIGH_LINE_TAP_NOTE;
@@ -127,8 +130,9 @@ public class RunGameObstacleManager : ObstacleManagerBase {
 			obj.InitObject (noteStartPos, noteEndPos, onlineDuration, note, objType);
 			
 			//レーンごとに色を変更する場合は設定ここから
-			if (linenum < colLowLineNotes.Length) {
-				obj.SetColor (colLowLineNotes [linenum]);
+			Color[] colLineNotes = ((OBJ_TYPE)objType == OBJ_TYPE.HIGH_LINE_TAP_NOTE || (OBJ_TYPE)objType == OBJ_TYPE.HIGH_LINE_LONG_NOTE) ? colHighLineNotes : colLowLineNotes;
+			if (linenum < colLineNotes.Length) {
+				obj.SetColor (colLineNotes [linenum]);
 			}
 		}
 	}
