@@ -283,6 +283,7 @@ public class RunGameSDChara : MonoBehaviour {
 			} else {
 				Missed(lng);
 			}
+			holdingTarget = lng;
 			//上をおしっぱのロングアウト
 			if (lng.judgeTarget == RunGameSDChara.JUDGE_TARGET.JUMP) {
 				state = STATE.JUMP_HOLDING;
