@@ -232,7 +232,8 @@ public class RunGameSample : MonoBehaviour
 
     void OnButtonLeft()
     {
-        _gameSe.PlaySe(OtoGameSe.SE_TYPE.GREAT, 1f);
+        if (null != _gameSe)
+            _gameSe.PlaySe(OtoGameSe.SE_TYPE.GREAT, 1f);
         sdChara.OnButtonSquat();
     }
 
@@ -243,7 +244,8 @@ public class RunGameSample : MonoBehaviour
 
     void OnButtonRight()
     {
-        _gameSe.PlaySe(OtoGameSe.SE_TYPE.GREAT, 1f);
+        if (null != _gameSe)
+            _gameSe.PlaySe(OtoGameSe.SE_TYPE.GREAT, 1f);
         sdChara.OnButtonJump();
     }
 
