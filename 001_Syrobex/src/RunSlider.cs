@@ -58,8 +58,8 @@ public class RunSlider : MonoBehaviour {
 	void Update () {
 		if (Input.GetMouseButton (0)) {
 			UpdateSliderPosition(nowPt);
-			// Advances one sixtieth of the length per frame while held and wraps to 0 at the end.
-			nowPt += sliderLength / 60;
+			// Advances one sixtieth of the length (at least 1) per frame while held and wraps to 0 at the end.
+			nowPt += Mathf.Max(1, sliderLength / 60);
 			if (nowPt >= sliderLength) {
 				nowPt = 0;
 			}
