@@ -222,7 +222,10 @@ public class RungameInputController : MonoBehaviour
 		int splitIndex = 3;
 		for (int i = 0; i < splitIndex; i++)
 		{
-			this.inputLines[i] = input;
+			if (input != RungameInputController.TYPE.IDLE)
+			{
+				this.inputLines[i] = input;
+			}
 		}
 	}
 
@@ -235,7 +238,10 @@ public class RungameInputController : MonoBehaviour
 		int splitIndex = 3;
 		for (int i = splitIndex; i < count; i++)
 		{
-			this.inputLines[i] = input;
+			if (input != RungameInputController.TYPE.IDLE)
+			{
+				this.inputLines[i] = input;
+			}
 		}
 	}
 }
