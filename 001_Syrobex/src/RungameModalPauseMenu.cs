@@ -112,10 +112,11 @@ public class RungameModalPauseMenu : ModalController
 	}
 
 	/// <summary>
-	/// Unlike OK, cancel leaves the component enabled and also keeps the slider values.
+	/// Like OK, cancel disables the component and also keeps the slider values.
 	/// </summary>
 	public void OnPushCancel()
 	{
+		base.enabled = false;
 		AppDebug.Log("OnPushCancel", "Develop");
 		this.animatorModal.SetInteger("ModalFlg", 2);
 		this.CommitValue();
