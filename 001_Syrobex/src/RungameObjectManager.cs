@@ -174,8 +174,9 @@ public class RungameObjectManager : ObstacleManagerBase
 
             // Lanes beyond the color array keep the prefab color, so the array may be shorter than
             // the lane count.
-            if (linenum < this.colLowLineNotes.Length)
-                obj.SetColor(this.colLowLineNotes[linenum]);
+            Color[] lineColors = (objType == (int)OBJ_TYPE.HIGH_LINE_TAP_NOTE || objType == (int)OBJ_TYPE.HIGH_LINE_LONG_NOTE) ? this.colHighLineNotes : this.colLowLineNotes;
+            if (linenum < lineColors.Length)
+                obj.SetColor(lineColors[linenum]);
         }
 
     }
