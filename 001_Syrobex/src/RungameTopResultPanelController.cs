@@ -575,7 +575,7 @@ public class RungameTopResultPanelController : PanelController
 			return;
 
 		// 戻っていい通信や演出はしていないので無視する
-		PageManager.Back();
+		return;
 	}
 
 
