@@ -359,7 +359,7 @@ public class RungameUnitSelectPanelController : PanelController
     {
         if (this.targetId != this.selectUnitId)
         {
-            if (this.dicUnitDataView[this.targetId] != null)
+            if (this.dicUnitDataView.ContainsKey(this.targetId) && this.dicUnitDataView[this.targetId] != null)
             {
                 this.dicUnitDataView[this.targetId].DeleteSdCharaView();
             }
