@@ -137,6 +137,7 @@ public class SBR_Main : MonoBehaviour
 		if (_instance != null) {
 			// singleton conflict
 			GameObject.Destroy (this);
+			return;
 		}
 		_game = null;
 		_instance = this;
@@ -159,7 +160,9 @@ public class SBR_Main : MonoBehaviour
 	private void OnDestroy ()
 	{
 		_game = null;
-		_instance = null;
+		if (_instance == this) {
+			_instance = null;
+		}
 	}
 	
 	/**
