@@ -40,6 +40,9 @@ public class SDCharaStructure : SyrobexBehaviour,ISerializationCallbackReceiver 
 
 	// シリアライズ実行時
 	void ISerializationCallbackReceiver.OnBeforeSerialize(){
+		if (null == facialPatternList && null != dicFacialPattern) {
+			facialPatternList = new List<FacialPattern> (dicFacialPattern.Values);
+		}
 	}
 
 	// デシリアライズ実行時
@@ -365,7 +368,9 @@ public class SDCharaStructure : SyrobexBehaviour,ISerializationCallbackReceiver 
 
 	public void SetSpriteForPropItem(string propItemName,string targetSpriteObjectName,Sprite setSprite,bool isReserve)
 	{
-		propItemManager.SetSpriteForPropItem (propItemName, targetSpriteObjectName, setSprite, isReserve);
+		if (null != propItemManager) {
+			propItemManager.SetSpriteForPropItem (propItemName, targetSpriteObjectName, setSprite, isReserve);
+		}
 	}
 
 	public void AnimSetTrriger(string value)
@@ -404,7 +409,7 @@ public class SDCharaStructure : SyrobexBehaviour,ISerializationCallbackReceiver 
 		
 	public void SetSpecialEffectActive(bool isActive)
 	{
-		if (null != charaview.specialEffectObjects && 0 < charaview.specialEffectObjects.Count) {
+		if (null != charaview && null != charaview.specialEffectObjects && 0 < charaview.specialEffectObjects.Count) {
 			foreach (var o in charaview.specialEffectObjects) {
 				o.enabled = isActive;
 			}
