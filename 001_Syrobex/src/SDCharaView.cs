@@ -215,6 +215,9 @@ public class SDCharaView : PrefabBehaviour
 		case "Banzai":
 			keyword = "charaBanzai";
 			break;
+		case "Snooze":
+			keyword = "charaSnooze";
+			break;
 	    }
 		if(string.IsNullOrEmpty(keyword))
 		{
@@ -353,12 +356,14 @@ public class SDCharaView : PrefabBehaviour
 		foreach(var key in normalSpriteList)
 		{
 			key.sortingLayerName = sortingLayerName;
-			key.gameObject.layer = layerInt;
+			if( layerInt >= 0 )
+				key.gameObject.layer = layerInt;
 		}
 		foreach(var key in revercSrpiteList)
 		{
 			key.sortingLayerName = sortingLayerName;
-			key.gameObject.layer = layerInt;
+			if( layerInt >= 0 )
+				key.gameObject.layer = layerInt;
 		}
 	}
 
@@ -514,9 +519,8 @@ public class SDCharaView : PrefabBehaviour
 				var pe = specialEffectObjects[i];
 				if( pe != null )
 				{
-					// The count check covers null entries in specialEffectObjects, which
-					// InitRotateChecker skipped, so the indices can drift. A missing base keeps
-					// the effect's current order.
+					// The count check covers entries added after InitRotateChecker ran. A
+					// missing base keeps the effect's current order.
 					if(specialEffectBaseOrderList != null && specialEffectBaseOrderList.Count > i)
 						pe.sortingOrder = specialEffectBaseOrderList[ i ] + sortOrderBase * ADD_ORDER_RATE;
 					if( !string.IsNullOrEmpty( sortingLayer ) )
@@ -677,10 +681,8 @@ public class SDCharaView : PrefabBehaviour
 			{
 				foreach(var sp in specialEffectObjects)
 				{
-					if(sp != null)
-					{
-                        specialEffectBaseOrderList.Add (sp.sortingOrder);
-					}
+					// Null entries keep a placeholder so indices stay aligned with specialEffectObjects.
+                    specialEffectBaseOrderList.Add (sp != null ? sp.sortingOrder : 0);
 				}
 			}
 			
