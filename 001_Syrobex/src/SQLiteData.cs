@@ -198,13 +198,13 @@ public class SQLiteData : AppData {
 
 	override protected float Float {
 		get {
-			return float.Parse((string)pair_dict);
+			return float.Parse((string)pair_dict, System.Globalization.CultureInfo.InvariantCulture);
 		}
 	}
 
 	override protected double Double {
 		get {
-			return double.Parse((string)pair_dict);
+			return double.Parse((string)pair_dict, System.Globalization.CultureInfo.InvariantCulture);
 		}
 	}
 
