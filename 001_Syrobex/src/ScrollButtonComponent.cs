@@ -109,6 +109,7 @@ public class ScrollButtonComponent : ContentsBehaviour {
 		tweenHash.Add ("isLocal", true);
 		// This string must match the AnimationEnd method name.
 		tweenHash.Add ("oncomplete", "AnimationEnd");
+		tweenHash.Add ("oncompletetarget", gameObject);
 		iTween.MoveTo (scrollObject.gameObject, tweenHash);
 
 		isScroll = true;
