@@ -54,10 +54,10 @@ public class ScrollContentsComponent : MonoBehaviour ,IEndDragHandler,IDragHandl
     }
     protected virtual void Update()
     {
-        if (!isInit)
+        if (!isInit && endDataViewAction != null && transformDataList.Count > 0)
         {
-            // This runs on the first frame, so InitScrollCenter must already have supplied a
-            // non-empty list and an end callback, or the indexing or the callback call throws.
+            // This runs on the first frame after InitScrollCenter has supplied a non-empty list
+            // and an end callback.
             SetStartPostion();
         }
         //update更新.
@@ -203,7 +203,7 @@ public class ScrollContentsComponent : MonoBehaviour ,IEndDragHandler,IDragHandl
             // Past half a pitch, the count is the rounded-up number of pitches beyond the first
             // half. For example, a -260 px drag with a 100 px pitch gives ceil(2.1), which is 3,
             // moving 3 cards forward.
-            moveCount = -(int)Mathf.Sign(diff.x) * Mathf.CeilToInt(Mathf.Abs(((-diff.x - Mathf.Sign(diff.x) * (halfCellAndSpaceX / 2)) / halfCellAndSpaceX)));
+            moveCount = -(int)Mathf.Sign(diff.x) * Mathf.CeilToInt(Mathf.Abs(((-diff.x + Mathf.Sign(diff.x) * (halfCellAndSpaceX / 2)) / halfCellAndSpaceX)));
         }
         if (arrangement == arrangementEnum.VERTICAL)
         {
@@ -245,9 +245,9 @@ public class ScrollContentsComponent : MonoBehaviour ,IEndDragHandler,IDragHandl
             endDataViewAction(centerDataIdx);
             return;
         }
-        // Each frame moves by the starting offset divided by (velocity × deltaTime), so the step
-        // size depends on the frame rate.
-        content.transform.localPosition -= (Vector3)(preCenterTransPos / (velocity * Time.deltaTime));
+        // Each frame moves along the starting offset by velocity × deltaTime, so the speed does
+        // not depend on the frame rate.
+        content.transform.localPosition -= (Vector3)(preCenterTransPos.normalized * (velocity * Time.deltaTime));
         leftDistance = distance;
     }
 }
