@@ -67,7 +67,7 @@ public class ScroungeItemGetModalController : ModalController
 
 			count++;
 			// 表示制限
-			if( count >= AppDefine.SCROUNGE_RECEIVE_USER_DISPMAX )
+			if( count >= AppDefine.SCROUNGE_RECEIVE_USER_DISPMAX && userParamList.Count > AppDefine.SCROUNGE_RECEIVE_USER_DISPMAX )
 			{
 				PrefabBehaviour.Load<HandoutPeopleDataView>( "Prefabs/Commu/Parts/HandoutPeopleDataView" , gmoHandoutPeopleParent , ( view ) =>
 				{
