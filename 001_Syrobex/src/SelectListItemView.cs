@@ -137,7 +137,7 @@ public abstract class	SelectListItemView : PrefabBehaviour
 			if(this.gameObject.activeInHierarchy == true)
 			{
 				//移動開始
-				moveAnimation	= StartCoroutine( MoveAnimation( MOVE_VALUE ) );
+				moveAnimation	= StartCoroutine( MoveAnimation( (moveDirection == AppDefine.DIRECTION.DOWN || moveDirection == AppDefine.DIRECTION.LEFT) ? -MOVE_VALUE : MOVE_VALUE ) );
 			}else{
 
 				switch(moveDirection)
@@ -186,9 +186,8 @@ public abstract class	SelectListItemView : PrefabBehaviour
 	/// <param name="end">最後の位置</param>
 	public	virtual IEnumerator	MoveAnimation(float end)
 	{
-		// The start is always read from Y, even for left and right moves, so X moves begin at the
-		// Y value.
-		float	start				= cacheTransform.localPosition.y;
+		// The start is read from the axis that matches the move direction.
+		float	start				= (moveDirection == AppDefine.DIRECTION.UP || moveDirection == AppDefine.DIRECTION.DOWN) ? cacheTransform.localPosition.y : cacheTransform.localPosition.x;
 		float	deltaTime			= 0f;
 
 		while(1f > deltaTime)
