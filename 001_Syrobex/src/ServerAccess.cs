@@ -120,7 +120,7 @@ public class ServerAccess : Access {
 			sendData = MiniJSON.Json.Serialize(rootParam);
 			AppDebug.Log("requestParam:\n" + sendData, "Async");
 			// Body作成
-			bodyRaw = UtilSecurity.EncryptionBytes(Encoding.Default.GetBytes(sendData));
+			bodyRaw = UtilSecurity.EncryptionBytes(Encoding.UTF8.GetBytes(sendData));
 		}catch(System.Exception) {
 			// Any serialize or encrypt failure surfaces as this one app error rather than the
 			// original exception.
@@ -705,8 +705,7 @@ public class ServerAccess : Access {
 	
 	private static void LogDump(AppData appData, string tag = null) {
 		// データ量を圧迫するので必ず判断する
-		if(AppDebug.IsLog("AppData", AppDebug.LogLevel.Log)) {
-			// Assumes appData is non-null, which holds only when data was actually parsed.
+		if(appData != null && AppDebug.IsLog("AppData", AppDebug.LogLevel.Log)) {
 			if(appData.ContainsKey("common")) {
 				AppDataDump.DumpData(appData["common"], "common", "Develop");
 				if(appData["common"].ContainsKey("user_data")) {
