@@ -170,7 +170,7 @@ public class ShopLifeSelectNumberModalController : ModalController
         // Hidden before the callback runs, so whatever the callback opens appears after this modal
         // is gone.
         this.HideModal();
-        if (onDecideClick != null)
+        if (onDecideClick != null && useItemCount <= CalculateMaxUsableItemCount())
         {
             onDecideClick(userItem, useItemCount);
         }
