@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -12,7 +13,7 @@ public class ShopStoneHistoryDataView : PrefabBehaviour
 	/// </summary>
 	public void InitShopStoneHistory(ShopStoneHistoryApiData historyData)
 	{
-		uGUITextExtension.SetLabel( txtUpdateDate, historyData.datetime.ToString("yyyy/MM/dd") );
+		uGUITextExtension.SetLabel( txtUpdateDate, historyData.datetime.ToString("yyyy/MM/dd", CultureInfo.InvariantCulture) );
 		uGUITextExtension.SetLabel( txtUpdateDescription, historyData.reason );
 		uGUITextExtension.SetLabel( txtGetItemNum, historyData.num );
 	}
