@@ -52,7 +52,7 @@ public class ShopTopPanelController : PanelController
 	{
 		GameObjectExtension.SafeActive( shopViewer.gameObject, false );
 		GameObjectExtension.SafeActive( listViewer.gameObject, false );
-		GameObjectExtension.SafeActive( gashaExchangeViewer.gameObject, false );
+		GameObjectExtension.SafeActive( itemExchageShopViewer.gameObject, false );
 		GameObjectExtension.SafeActive( gashaExchangeViewer.gameObject, false );
 
 		tabShop.SetBtnInit( OnShopTab );
@@ -140,7 +140,7 @@ public class ShopTopPanelController : PanelController
 				if (playVoice) {
 					// The short delay lets the freshly loaded view settle before speaking.
 					CallbackWaitForSeconds (() => {
-						charaVoiceView.PlayRandomVoice ();
+						if (null != charaVoiceView) charaVoiceView.PlayRandomVoice ();
 					}, 0.3f);
 				}
 			});
@@ -239,6 +239,7 @@ public class ShopTopPanelController : PanelController
 		GameObjectExtension.SafeActive( listViewer, false );
 		GameObjectExtension.SafeActive( itemExchageShopViewer, false );
 
+		GameObjectExtension.SafeActive( gashaExchangeViewer, true );
 		gashaExchangeViewer.Init();
 	}
 
