@@ -63,9 +63,9 @@ public class SideStoryListModalController : ModalController {
             {
                 var partnerList = Cache.mst.GetSideStoryPartnerList(story.partnerGroupId, story.charaId);
                 // Stories are grouped under the chara id of the first entry in their partner list,
-                // and that list has at most one entry here; a group with several partners is
-                // skipped.
-                if (1 >= partnerList.Count)
+                // and that list has exactly one entry here; a group with several partners, or none,
+                // is skipped.
+                if (1 == partnerList.Count)
                 {
                     int _charaId = partnerList[0].charaId;
                     // Entries are never removed from dicPertner, so calling SetData twice adds
@@ -114,7 +114,7 @@ public class SideStoryListModalController : ModalController {
             if (story.partnerGroupId != 0 && story.motion_id != 0)
             {
                 var partnerList = Cache.mst.GetSideStoryPartnerList(story.partnerGroupId, story.charaId);
-                if (1 >= partnerList.Count)
+                if (1 == partnerList.Count)
                 {
                     int _charaId = partnerList[0].charaId;
                     if (!dicPertner.ContainsKey(_charaId))
