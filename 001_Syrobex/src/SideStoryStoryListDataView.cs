@@ -43,8 +43,7 @@ public class SideStoryStoryListDataView : PrefabBehaviour {
     /// </summary>
     private HashSet<int> readedList;
     /// <summary>
-    /// Only filled for a character list; for shared-room stories it keeps its last contents, so
-    /// sorting and the New mark still use that earlier character's entries.
+    /// Only filled for a character list; for shared-room stories it is emptied.
     /// </summary>
     private Dictionary<int, MstSideStoryClosenessData> closenessDatas = new Dictionary<int, MstSideStoryClosenessData>();
 
@@ -111,6 +110,7 @@ public class SideStoryStoryListDataView : PrefabBehaviour {
 
         displayList.Clear();
         if (isShareStory) {
+            closenessDatas.Clear();
             // Shared-room stories are those whose required item has effect type 300; character
             // stories are all others, including ones whose item has no effect data.
             displayList = Cache.mst.dataSideStoryDormitory.Values.Where(d =>
@@ -190,9 +190,9 @@ public class SideStoryStoryListDataView : PrefabBehaviour {
 
         switch (category) {
             case Category.One:
-                deformData = deformData.Where(d => 0 == d.costumeId && 0 == d.partnerGroupId && 0 == d.categoryId);
+                deformData = deformData.Where(d => 0 == d.costumeId && 0 == d.partnerGroupId && 0 == d.categoryId && !closenessDatas.ContainsKey(d.sideStoryId));
                 // The One tab starts with all affection-gated stories that have not expired, then
-                // adds plain solo ones; a story in both sets appears twice.
+                // adds plain solo ones that are not affection-gated.
                 result = closenessDatas.Values.Select(d => Cache.mst.GetSideStory(d.sideStoryId)).Where(d => false == IsPastTime(d)).ToList();
                 break;
 
