@@ -50,11 +50,13 @@ public class SideStoryStoryListItemDataView : PrefabBehaviour {
         if (null != itemImageView) {
             if (null != dormitoryData) {
                 mstItem = Cache.mst.GetItemData(dormitoryData.useItemId);
-                // When the dormitory record exists but the item id is unknown, the icon keeps its
-                // previous active state, because rows are reused.
+                // When the dormitory record exists but the item id is unknown, the icon is hidden,
+                // because rows are reused.
                 if (null != mstItem) {
                     itemImageView.gameObject.SetActive(true);
                     itemImageView.LoadImage(DEFINE_FILE.IMAGE_TYPE.CCN_ITEM, mstItem.resource);
+                } else {
+                    itemImageView.gameObject.SetActive(false);
                 }
             } else {
                 itemImageView.gameObject.SetActive(false);
