@@ -28,6 +28,7 @@ public class SideStoryTopPanelController : PanelController {
     private int charaId;
     private MstCharaData selCharaData;
     private bool isApartment;
+    private bool isTimeStoppedHere;
 
     /// <summary>
     /// Collects read story ids across responses and is never cleared, so ids only build up while
@@ -66,7 +67,8 @@ public class SideStoryTopPanelController : PanelController {
             if (null != ContentsBehaviour<ApartmentManager>.Instance) {
                 ContentsBehaviour<ApartmentManager>.Instance.DisableCamera();
             }
-            if (!GameTimeManager.isStop) {
+            isTimeStoppedHere = !GameTimeManager.isStop;
+            if (isTimeStoppedHere) {
                 GameTimeManager.Stop();
             }
             GameTimeManager.ShowGameTime(false);
@@ -116,7 +118,9 @@ public class SideStoryTopPanelController : PanelController {
                 ContentsBehaviour<ApartmentManager>.Instance.EnableCamera();
             }
             GameTimeManager.ShowGameTime(true);
-            GameTimeManager.Play();
+            if (isTimeStoppedHere) {
+                GameTimeManager.Play();
+            }
         }
         base.ViewActionWillDisappear();
     }
