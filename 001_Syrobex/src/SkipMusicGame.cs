@@ -273,6 +273,8 @@ public class SkipMusicGame
             this.nowIndex = 0;
         }
 
+        this.attribute = AppDefine.PARAM_ATTRIBUTE.NONE;
+
         // リストから色情報を取る
         for (int i = this.nowIndex; i < eventList.getPeriodEvents.Count; i++)
         {
@@ -294,10 +296,10 @@ public class SkipMusicGame
             }
 
             this.nowIndex = i;
+            this.attribute = (AppDefine.PARAM_ATTRIBUTE)e.eventType;
             break;
         }
 
-        this.attribute = AppDefine.PARAM_ATTRIBUTE.NONE;
         this.lastTime = time;
 
         return this.attribute;
