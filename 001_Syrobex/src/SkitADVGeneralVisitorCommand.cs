@@ -15,6 +15,8 @@ public class SkitADVGeneralVisitorCommand : ISkitCommand
     System.Action callback = null;
     // 背景
     string defaultBgImage = string.Empty;
+    // 消費するアイテムID
+    int useItemId = 0;
 
     // コンストラクタ
     public SkitADVGeneralVisitorCommand( List<MstSideStoryDormitoryData> _data, int _useItemId, ApartmentRoomView _room,Action cb = null )
@@ -22,6 +24,7 @@ public class SkitADVGeneralVisitorCommand : ISkitCommand
         this.dataList = _data;
         this.roomView = _room;
         this.callback = cb;
+        this.useItemId = _useItemId;
 
         // The background name is only set when the room has an interior resource; otherwise it
         // stays empty and the viewer gets an empty background.
@@ -142,7 +145,7 @@ public class SkitADVGeneralVisitorCommand : ISkitCommand
 		// ここでアイテム減らすAPI
 		var request = new Dictionary<object, object> 
 		{ 
-			{ "item_id", 1001 },
+			{ "item_id", this.useItemId },
 			{ "num",     (int)1 },
 			{ "charaId", roomView.CurrentResident.charaId},
 			{ "room_no",  roomView.RoomNumber},
