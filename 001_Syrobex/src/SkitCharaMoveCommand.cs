@@ -84,9 +84,9 @@ public class SkitCharaMoveCommand : ISkitCommand
 				{
 					actor.localPosition = Vector3.Lerp (target_pos, targetPos, t);
 					actor.Scale = Mathf.Lerp (base_scale, targetScale, t);
-					// Multiplying by Time.timeScale on top of deltaTime makes the speed scale with
-					// timeScale squared; at a timeScale of 0 the loop never finishes.
-					t += Time.deltaTime * moveSpeed * Time.timeScale;
+					// Time.deltaTime already follows timeScale, so the speed scales with it once;
+					// at a timeScale of 0 the move pauses.
+					t += Time.deltaTime * moveSpeed;
 
 					yield return null;
 				}
