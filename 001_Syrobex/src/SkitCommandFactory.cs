@@ -30,9 +30,10 @@ public static class SkitCommandFactory
 		}
 		catch(Exception ex)
 		{
-			// Exceptions thrown by SetData are also caught here, in which case null is not
-			// returned and the half-initialised command is returned instead.
+			// Exceptions thrown by SetData are also caught here, in which case null is
+			// returned instead of the half-initialised command.
 			AppDebug.LogWarning(ex.Message , "Develop");
+			cmd = null;
 		}
 	
 		return cmd;
