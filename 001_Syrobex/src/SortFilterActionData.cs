@@ -48,9 +48,8 @@ public class SortFilterActionData
 				{
 					checkedCombo = true;
 					var clearData = userLives.ContainsKey(difficery) ? userLives[difficery] : null;
-					// For the score mission, a difficulty with no play record does not count as
-					// unclear; only an existing uncleared record does.
-					if (clearData != null && !clearData.clearedScoreMission)
+					// For the score mission, a difficulty with no play record counts as unclear.
+					if (clearData == null || !clearData.clearedScoreMission)
 					{
 						isCombo = true;
 						break;
