@@ -108,7 +108,7 @@ public class SpecificTopGroupDataView : SpecificGroupDataView
     {
         RectTransform scrollRt = gmoScrollView.GetComponent<RectTransform>();
         float baseHeight = scrollRt.rect.height;
-        int lineCount = (cardNum / cardMax) + 1;
+        int lineCount = ((cardNum - 1) / cardMax) + 1;
 
         Vector2 size = scrollRt.sizeDelta;
         scrollRt.sizeDelta = new Vector2(size.x, lineCount * baseHeight);   // スクロールビューの高さ
