@@ -134,7 +134,7 @@ public class SpotRewardListModalController : ModalController, ITutorial
 		apiFlg = true;
 
 		// The refresh button is shown whenever shop item data is given, even if its item list is
-		// empty, in which case refreshItemId stays 0 and refreshShopData keeps its previous value.
+		// empty, in which case refreshItemId stays 0 and refreshShopData still comes from the shop data.
 		refreshEnable = (useShopItemData != null);
 		if (useShopItemData != null && useShopItemData.itemIds.Count > 0)
 		{
@@ -144,16 +144,17 @@ public class SpotRewardListModalController : ModalController, ITutorial
 		else
 		{
 			refreshItemId = 0;
+			refreshShopData = (useShopItemData != null) ? useShopItemData.shopData : null;
 		}
 	}
 
 	public void SetDataWithApiData(AppData appData, MstMapSpotData targetSpot, UseShopItemApiData useShopItemData = null, Action tcb = null)
 	{
-		// Counts come from the caller's AppData here, so the server request is skipped; SetData
-		// must run after SuccessedGetItem because SetData sets apiFlg back to true.
-		apiFlg = false;
+		// Counts come from the caller's AppData here, so the server request is skipped; apiFlg
+		// is cleared after SetData because SetData sets apiFlg back to true.
 		SuccessedGetItem(appData, null);
 		SetData(targetSpot, useShopItemData, tcb);
+		apiFlg = false;
 	}
 
 	private void RequestGetListApi(Action endAction)
