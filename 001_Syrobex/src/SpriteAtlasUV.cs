@@ -52,11 +52,17 @@ public class SpriteAtlasUV : MonoBehaviour
 			return _spriteAtlas;
 		}
 		set {
-			// Assigning an atlas here does not call Increment.
+			// Assigning an atlas here releases the previous one and calls Increment on the new one.
 			if (_spriteAtlas == value) {
 				return;
 			}
+			if (_spriteAtlas != null) {
+				_spriteAtlas.Decrement();
+			}
 			_spriteAtlas = value;
+			if (value != null) {
+				value.Increment();
+			}
 			// Assigning an atlas selects its first sprite; an empty atlas or null clears the
 			// sprite.
 			if (value != null && value.sprites.Length > 0) {
