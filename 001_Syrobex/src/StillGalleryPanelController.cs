@@ -184,8 +184,8 @@ public class StillGalleryPanelController : PanelController {
 				"Prefabs/Common/Parts/WorkLogoButton",
 				trLogoButtonRoot,
 				_view => {
-					// Event and special works get a loaded view but are never added to the list,
-					// so they cannot be selected.
+					// Event and special works get a loaded view that is destroyed at once and never
+					// added to the list, so they cannot be selected.
 					if (!work.isEvent && !work.isSpecial) {
 						_view.ViewWillApper ();
 						_view.InitWorkLogo (work, this.OnSelectedWorkData);
@@ -200,6 +200,8 @@ public class StillGalleryPanelController : PanelController {
 						if (this.logoButtonGrid != null) {
 							this.logoButtonGrid.reposition = true;
 						}
+					} else {
+						Destroy (_view.gameObject);
 					}
 				},
 				Cache.CACHE_TYPE.PANEL,
