@@ -58,8 +58,8 @@ namespace Studio
         }
         public void Reset()
         {
-            // The sub character's raised draw order is only undone when the cell is marked CHARA.
-            if (status == GRID_STATUS.CHARA && onObjectSub != null)
+            // The sub character's raised draw order is undone whatever the cell's status.
+            if (onObjectSub != null)
             {
                 var c = onObjectSub as StudioChara;
                 if (c != null)
