@@ -137,7 +137,7 @@ public class StudioCharaAction : MonoBehaviour
         {
             // Waits until the character has gone back to an idle motion before thinking again, so
             // the end animation is never cut off.
-            if (studioChara.isIdoleMotion)
+            if (studioChara == null || studioChara.isIdoleMotion)
             {
                 nowMotionTime = 0;
                 actionState = ACTION_STATE.THINKING;
