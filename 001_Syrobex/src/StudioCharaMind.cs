@@ -50,14 +50,14 @@ public class StudioCharaMind
             {
                 checkGridPos.x = lastGridPos.x - i;
             }
+            checkGridPos.y = lastGridPos.y;
             bool isBreak = false;
             CheckMovePos(sensorData, nextLeftRight, checkGridPos, ref nextGridPos, ref isBreak);
             if (isBreak)
             {
                 break;
             }
-            // checkGridPos.y keeps the last row tried, so the next column starts from the row
-            // below unless the check hits first.
+            // Each column starts again from the character's own row, then tries the neighbours.
             checkGridPos.y = lastGridPos.y + 1;
             CheckMovePos(sensorData, nextLeftRight, checkGridPos, ref nextGridPos, ref isBreak);
             if (isBreak)
