@@ -592,7 +592,7 @@ public abstract class StudioEditMode : ContentsBehaviour
             {
                 if (!editStarted)
                 {
-                    if(Vector2.Distance(draggStartPosition, localPos) >= modeChangeDraggDistance)
+                    if(Vector2.Distance(GetLocalPos(obj.layoutType, draggStartPosition), localPos) >= modeChangeDraggDistance)
                     {
                         StartEditMode(obj);
                     }
@@ -637,7 +637,7 @@ public abstract class StudioEditMode : ContentsBehaviour
                     }
                 }
 
-                if (!dragStarted)
+                if (!dragStarted && editStarted)
                 {
                     StartDrag(obj);
                 }
