@@ -101,7 +101,16 @@ public class StudioFurnitureExchangeModalConroller : ModalController
         this.txtMaxExchangeItemNum.SetLabel(max);
         // With a maximum of 1, the slider is pinned full and disabled, since a 1..1 range cannot
         // move.
-        if (max == 1)
+        if (max < 1)
+        {
+            this.exchangeCount = 0;
+            slider.minValue = 0;
+            slider.maxValue = 0;
+            slider.value = 0;
+            slider.enabled = false;
+            UpdateDisplay();
+        }
+        else if (max == 1)
         {
             slider.minValue = 0;
             slider.maxValue = 1;
@@ -201,6 +210,12 @@ public class StudioFurnitureExchangeModalConroller : ModalController
     public override void OnDecideButton()
     {
         base.OnDecideButton();
+        if (this.exchangeCount < 1)
+        {
+            // Nothing to exchange: back to the shop, as on cancel.
+            reloadAction();
+            return;
+        }
         exChangeAction(this.mstRecycleItemData, this.exchangeCount);
     }
 
