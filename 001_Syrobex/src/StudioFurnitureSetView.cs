@@ -25,8 +25,12 @@ public class StudioFurnitureSetView : PrefabBehaviour {
     private void Awake() {
         btnFurnitureSetName.SetBtnInit(OnPushSetName);
         btnSaveSet.SetBtnInit(OnPushSaveSet);
-        btnLoadSet.SetBtnInit(OnPushLoadSet);
-        btnRemoveSet.SetBtnInit(OnPushRemoveSet);
+        if (btnLoadSet != null) {
+            btnLoadSet.SetBtnInit(OnPushLoadSet);
+        }
+        if (btnRemoveSet != null) {
+            btnRemoveSet.SetBtnInit(OnPushRemoveSet);
+        }
     }
 
     #endregion
