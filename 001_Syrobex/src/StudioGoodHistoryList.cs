@@ -139,6 +139,12 @@ public class StudioGoodHistoryList : PrefabBehaviour {
             // centred at -300.
             listView.transform.localPosition = new Vector3(0.0f, -(createdList.Count * itemHeight) - itemHeight / 2, 0.0f);
             createdList.Add(listView);          // リストに入れておく.
+            if (targetScroll != null && targetScroll.content != null) {
+                Vector2 v = targetScroll.content.sizeDelta;
+                v.y = createdList.Count * itemHeight;
+                targetScroll.content.sizeDelta = v;
+            }
+            gmoEmpty.SafeActive(false);
 
             // 画面内外判定のための情報追加.
             if (dispChecker != null) {
