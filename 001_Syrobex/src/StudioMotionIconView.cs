@@ -31,6 +31,7 @@ public class StudioMotionIconView : SelectIconView
     {
         pushAction = _pushAction;
         returnData = motion;
+        pushStudioAction = null;
 
         if (icon != null && motion != null)
         {
