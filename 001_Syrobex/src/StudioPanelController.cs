@@ -2116,6 +2116,7 @@ public class StudioPanelController : PanelController
 		//現状報酬測は途中で加算を止めて伝えないのですべて受け取ってもらう
 		if (getGoodedItemList != null && getGoodedItemList.Count > 0)
 		{
+			GetItemData likedItem = getGoodedItemList[0];
 			ModalMonoManager.Open(
 				"Prefabs/Modal/Common/GetItemModal", true,
 				modal =>
@@ -2128,8 +2129,8 @@ public class StudioPanelController : PanelController
 						string cautionText = AppTextData.GetText("Studio", 2009);
 						ctrl.SetCautionText(cautionText);
 						// ctrl's callback runs after RemoveAt below, so it reads the first item
-						// through the list, not a captured copy.
-						ctrl.SetData(getGoodedItemList[0]);
+						// from a copy captured before the removal.
+						ctrl.SetData(likedItem);
 						ctrl.SetCancelButton(BtnOption.GetClose(() => {
 							ctrl.HideModal();
 							OpenLikedReward();
