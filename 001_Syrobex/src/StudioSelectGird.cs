@@ -41,9 +41,9 @@ public class StudioSelectGird : ContentsBehaviour {
 			trnSelectIcon.localPosition = trn;
 		}
 		imgGridColor.color = colorGridActive;
-		// Set to the opposite of the colour just applied and with preGrid at -1, so the first
-		// update always re-evaluates and repaints.
-		wasDuplicate = true;
+		// Set to match the colour just applied and with preGrid at -1, so the first
+		// update always re-evaluates and repaints when the state differs.
+		wasDuplicate = false;
 		preGrid.x = -1;
 		preGrid.y = -1;
 		UpdateGridPosition(target.nowGridPos);
