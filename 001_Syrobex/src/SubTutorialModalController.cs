@@ -72,7 +72,7 @@ public class SubTutorialModalController : ModalController
 
 		if(null != pager)
         {
-			// The pager is optional. CenterChangedAction writes to it without a check, though.
+			// The pager is optional.
 			pager.Init(fileList.Count);
 		}
 		base.ViewActionWillApper ();
@@ -85,10 +85,13 @@ public class SubTutorialModalController : ModalController
 
 	private void CenterChangedAction(GameObject obj)
     {
-		pager.index = centerDataView.centerIdx;
+		if(null != pager)
+		{
+			pager.index = centerDataView.centerIdx;
+		}
 		if(isForceLastDisp) 
 		{
-			var isShow = (pager.index >= fileList.Count - 1);
+			var isShow = (centerDataView.centerIdx >= fileList.Count - 1);
 			if (isShow) {
 				// Once the last page has been seen, the close button stays available even after
 				// swiping back.
