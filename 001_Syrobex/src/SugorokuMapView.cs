@@ -466,6 +466,11 @@ public class SugorokuMapView : PrefabBehaviour
 
 					move = 0;
 				}
+
+				if( false == isReset && null != center )
+				{
+					center.CenterOn( pos, true );//中央へ移動
+				}
 			}
 
 			// Every step restarts the lerp from 0 and the reset run restarts acceleration from
@@ -776,7 +781,7 @@ public class SugorokuMapView : PrefabBehaviour
 					CallbackWaitForFrame(
 						()=>
 						{
-							normalizedAdjustPos = scroll.scrollRect.normalizedPosition.x - beforeNormlizedPosX;
+							normalizedAdjustPos += scroll.scrollRect.normalizedPosition.x - beforeNormlizedPosX;
 						}
 						,1);//1フレーム遅らせて位置を更新
 				}
