@@ -737,9 +737,8 @@ public class SugorokuPanelController : PanelController
             //最後の話
             MstEventStory lastEventStory = storyList.Last();
 
-            // Takes the last released episode among this event's stories. Last(predicate) throws
-            // when none is released, so the null check below is only reached if the dictionary
-            // itself yields a null entry.
+            // Takes the last released episode among this event's stories, or null when none is
+            // released yet.
             ReleasedMainStoryData currentMainStoryData = this.dramaApiData.releasedDramaDic.Values.Where(data =>
             {
                 return storyList.Any(story =>
@@ -747,7 +746,7 @@ public class SugorokuPanelController : PanelController
                     return story.mainStoryId == data.mainStoryId;
                 });
 
-            }).Last(data => {
+            }).LastOrDefault(data => {
                 return data.released;
             });
 
