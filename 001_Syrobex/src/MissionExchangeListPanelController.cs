@@ -259,11 +259,11 @@ public class MissionExchangeListPanelController : PanelController
             case AppDefine.CARD_SORT.CHARA_NO: //キャラ通し番号選択時に第１ソートで使われる
                 if (firstMst.charactorId == secondMst.charactorId)
                 {
-                    num = secondMst.orderNo - firstMst.orderNo;
+                    num = firstMst.orderNo - secondMst.orderNo;
                 }
                 else
                 {
-                    num = secondMst.charaData.orderNo - firstMst.charaData.orderNo;
+                    num = firstMst.charaData.orderNo - secondMst.charaData.orderNo;
                 }
                 if (!IsAscOrder)
                 {
