@@ -109,6 +109,16 @@ public class NetworkTests : IDisposable
 	}
 
 	[Fact]
+	public void AWholeNumberInAnAnswerReadsAsAFloatOrADouble()
+	{
+		// A float field (an adv command's "speed", a modal's "width") that the JSON writes as 2, not 2.0.
+		AppData got = MiniJsonData.Deserialize("{\"speed\":2,\"width\":1.5}");
+		Assert.Equal(2f, (float)got["speed"]);
+		Assert.Equal(2.0, (double)got["speed"]);
+		Assert.Equal(1.5f, (float)got["width"]);
+	}
+
+	[Fact]
 	public void DownloadPutsTheFileIntoTheCache()
 	{
 		byte[] served = Serve("master/m_test.json", "{\"columns\":[\"id\"],\"data\":[[1]]}");
