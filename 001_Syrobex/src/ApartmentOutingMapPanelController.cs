@@ -60,16 +60,20 @@ public class ApartmentOutingMapPanelController : MapTopPanelController
 	{
 		ContentsBehaviour<ApartmentManager>.Instance.DisableCamera();
 		GameTimeManager.ShowGameTime(false);
-		// The view loads through a callback, so on the first showing friendshipView may still be
-		// null when ViewActionInstantiate runs and the pair is not shown yet.
+		// ViewPreped runs only once friendshipView is loaded, so it is set when
+		// ViewActionInstantiate runs.
 		if (null == friendshipView)
 		{
 			PrefabBehaviour.Load<FriendshipView>("Prefabs/Common/Parts/FriendshipView", rootFriendship, delegate(FriendshipView _view)
 			{
 				friendshipView = _view;
+				ViewPreped();
 			});
 		}
-		ViewPreped();
+		else
+		{
+			ViewPreped();
+		}
 	}
 
 	protected override void ViewActionInstantiate()
