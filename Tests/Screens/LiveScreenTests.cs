@@ -377,6 +377,18 @@ public class LiveScreenTests
 	}
 
 	/// <summary>The mission modal's rows stamped so (isNew: newly cleared, isClear: cleared), by the score, combo or clears they need.</summary>
+	/// <summary>The live's grade gauge in segments (OtoStageUI.InitUI gives it the B to SSS scores): the segments the score passed show full, the one it is in partly.</summary>
+	[Fact]
+	public void ASegmentedGradeGaugeFillsTheSegmentsTheScorePassed()
+	{
+		var split = new GameObject("gradeGauge").AddComponent<OtoScoreSplitGauge>();
+		split.gauge = Enumerable.Range(0, 5).Select(i => new GameObject("gauge" + i).AddComponent<Image>()).ToArray();
+		(split.gaugeMaxObjexts, split.gaugeMaxTweener) = (new GameObject[0], new UITweener[0]);
+		split.InitScoreGauge(new[] { 1000, 2000, 3000, 4000, 5000 });
+		foreach (int score in new[] { 1000, 2000, 2500 }) split.UpdateGauge(score);
+		Assert.Equal(new[] { 1f, 1f, 0.5f, 0f, 0f }, split.gauge.Select(g => g.fillAmount));
+	}
+
 	static string[] Stamped(string stamp) => Object.FindObjectsOfType<MissionDataView>().Where(v => RunningGame.Field<Animator>(v, "stumpAnimator").GetBool(stamp))
 		.SelectMany(v => v.GetComponentsInChildren<Text>().Where(t => t.name.StartsWith("txtNeed") && t.text != "").Select(t => t.text)).OrderBy(t => t, StringComparer.Ordinal).ToArray();
 
