@@ -56,11 +56,11 @@ public class PresentDataView : PrefabBehaviour {
         BtnRecive.SafeActive(true);
         if(data.isRecived) {
             txtDateName.SetLabel("受取日:");
-            txtDate.SetLabel(data.readDate.ToString("yyyy/MM/dd"));
+            txtDate.SetLabel(data.readDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
             BtnRecive.SafeActive(false);
         } else {
             txtDateName.SetLabel("獲得日:");
-            txtDate.SetLabel(data.receiveDate.ToString("yyyy/MM/dd"));
+            txtDate.SetLabel(data.receiveDate.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture));
         }
     }
 
