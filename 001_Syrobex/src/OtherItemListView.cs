@@ -144,7 +144,7 @@ public class OtherItemListView : PrefabBehaviour
         this.InitDataView((UserItemDataBase)itemData, callback);
 
         this.txtExpirationDate.gameObject.SafeActive(true);
-        this.txtExpirationDate.SetLabel(string.Format("使用期限：{0}まで", itemData.validTo.ToString("yyyy/MM/dd HH:mm")));
+        this.txtExpirationDate.SetLabel(string.Format("使用期限：{0}まで", itemData.validTo.ToString("yyyy/MM/dd HH:mm", System.Globalization.CultureInfo.InvariantCulture)));
         if (this.descText != null)
         {
             this.descText.alignment = this.descAnchorWithExpiration;
