@@ -32,6 +32,16 @@ using Q = OtoJudge.QUALITY;
 [Collection("PlayerLoop")]
 public class LiveScreenTests
 {
+	/// <summary>The song select's filter "score mission unclear" on HARD keeps a song never played on HARD (no record counts as unclear, as for the combo mission).</summary>
+	[Fact]
+	public void TheScoreMissionUnclearFilterKeepsASongNeverPlayedOnThatDifficulty()
+	{
+		var filter = new AppDefine.SortFilter.Music();
+		filter.SetDedaultData();
+		filter.onlyScoreMissionUnclear[AppDefine.LIVE_DIFFICULTY.HARD] = true;
+		Assert.True(SortFilterActionData.CheckMusicFilter(new MstLiveMusicData(), new System.Collections.Generic.Dictionary<AppDefine.LIVE_DIFFICULTY, UserLiveData>(), false, filter));
+	}
+
 	[Fact]
 	public void ANewUserPlaysItsSongFromTheSongSelectToTheResult()
 	{
