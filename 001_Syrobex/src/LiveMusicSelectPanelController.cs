@@ -1264,7 +1264,7 @@ public class LiveMusicSelectPanelController : PanelController, ITutorial
 				missionButton.Disable();
 			}
 
-			// Forcing the play count to 1 keeps missions from being blocked by lives that have
+			// Raising a play count of 0 to 1 keeps missions from being blocked by lives that have
 			// never been played. This applies to lives in the cached list, including locked ones.
 			if (eventType == AppDefine.EVENT_TYPE.GROWTH_EVENT || eventData.isDisplayLiveMission == false)
 			{
@@ -1273,7 +1273,10 @@ public class LiveMusicSelectPanelController : PanelController, ITutorial
 				foreach (UserLiveData user in userLiveList)
 				{
 					//プレイ回数は必要なので解放されていない分も含めて0の場合は1にする
-					user.playCount = 1;
+					if (user.playCount == 0)
+					{
+						user.playCount = 1;
+					}
 				}
 			}
 
@@ -2548,6 +2551,7 @@ public class LiveMusicSelectPanelController : PanelController, ITutorial
 		{
 			// リセット
 			LoadKvsFilterData();
+			this.GetFilteredUserLiveList();
 
 			string mes = AppTextData.GetText("Live", 1522);
 			if (string.IsNullOrEmpty(mes))
