@@ -167,6 +167,18 @@ public class RaidEventTests
 	}
 
 	/// <summary>From HOME_TOP to the raid's top, its event live played (no note tapped) from the song select through the final confirmation to the result, whose next button (taps counted 0.7 s apart) leads to the event's result (EVENT_LIVE_RESULT).</summary>
+	[Fact]
+	public void TheRaidTopOpensOnceEveryTotalPointRewardIsReached()
+	{
+		RunningGame.Run((server, lines) =>
+		{
+			// 5,000 points reach m_event_total_point_reward 503, the last: no next reward is left, and the top still opens.
+			server.FindUser(LoginManager.GetUuid()).eventPoints[5] = 5000;
+			OpenRaidTop();
+			Assert.Equal("5,000", RunningGame.TextOf("txtNowPt"));
+		});
+	}
+
 	static void PlayRaidLive()
 	{
 		var top = OpenRaidTop();
