@@ -520,6 +520,17 @@ public class RungameOptionView : PrefabBehaviour {
 
 	#endregion Methods
 
+	void OnDisable() {
+		// Disabling stops the long-note coroutine, so the long sound is stopped and the flag reset here.
+		if (isPlayingLongSe) {
+			if (liveTapSe != null) {
+				float volume = isCancelMode ? liveOptionValues.musicSeVolume : Cache.kvsOption.atractionSeVolume;
+				liveTapSe.PlayLongMarkerSound(false, volume);
+			}
+			isPlayingLongSe = false;
+		}
+	}
+
 	protected override void OnDestroy() {
 		// Stops the long-note coroutine before its SE object is deleted.
 		StopAllCoroutines();
