@@ -61,9 +61,9 @@ public class SynchroNewAnimation : PrefabBehaviour {
 
 		foreach(Transform trans in newList ) {
 			if(trans != null) {
-				// X comes from the world position but is written as a local position. Z is forced
+				// X is kept from the local position. Z is forced
 				// to 0.
-				trans.localPosition = new Vector3(trans.position.x, animationYPos, 0);
+				trans.localPosition = new Vector3(trans.localPosition.x, animationYPos, 0);
             }
 		}
 	}
