@@ -71,7 +71,7 @@ namespace Syrobex
 			if (eventSystem != null)
 			{
 				//インゲームでコンテンツメニューが表示されている間はイベントシステムを無効にする
-				eventSystem.enabled = !contents;
+				eventSystem.enabled = !(menu && contents);
 			}
 		}
 
