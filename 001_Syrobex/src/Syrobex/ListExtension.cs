@@ -15,7 +15,7 @@ namespace Syrobex
 		/// </summary>
 		public static void ShuffleFast<T>(this List<T> self)
 		{
-			var rand = new System.Random();
+			var rand = new System.Random(Guid.NewGuid().GetHashCode());
 
 			int n = self.Count;
 			while (1 < n)
