@@ -289,8 +289,8 @@ namespace Syrobex
             // Stops any running transition. Its ProcessIncrement is never matched by a decrement,
             // and history and current controllers are reset by hand.
             StopAllCoroutines();
-            GameObject.Destroy(nextPageCtrl);
-            GameObject.Destroy(currentPageCtrl);
+            if (null != nextPageCtrl) GameObject.Destroy(nextPageCtrl.gameObject);
+            if (null != currentPageCtrl) GameObject.Destroy(currentPageCtrl.gameObject);
             currentPageCtrl = null;
             currentPanelCtrl = null;
             history.Clear();
@@ -365,7 +365,7 @@ namespace Syrobex
             {
                 case PageDisplayOption.PageType.Main:
                     // Load is asynchronous. nextPageCtrl and pageTransform are filled in by the
-                    // callback, possibly after later steps have started.
+                    // callback, which is waited for below.
                     PrefabBehaviour.Load<PageController>(new PageDisplayOption(nextOption), rootTransform, (_view) =>
                     {
                         nextPageCtrl = _view;
@@ -374,6 +374,10 @@ namespace Syrobex
                     newPage = true;
                     isDestroy = true;
                     dicPrevPanel.Clear();
+                    while (null == nextPageCtrl)
+                    {
+                        yield return null;
+                    }
                     break;
                 case PageDisplayOption.PageType.Sub:
                     if (add)
@@ -402,6 +406,10 @@ namespace Syrobex
                                     newPage = true;
                                     isDestroy = true;
                                     dicPrevPanel.Clear();
+                                    while (null == nextPageCtrl)
+                                    {
+                                        yield return null;
+                                    }
                                 }
                                 break;
                             }
@@ -437,7 +445,7 @@ namespace Syrobex
 
                         // isReserveDestory is set by ResetHistory or ReOpenPage. It marks the
                         // shown panel to be destroyed rather than disabled on the next transition.
-                        if(!newPage && currentPanelCtrl.isReserveDestory)
+                        if(!newPage && null != currentPanelCtrl && currentPanelCtrl.isReserveDestory)
                         {
                             isDestroy = true;
                         }
@@ -968,9 +976,10 @@ namespace Syrobex
                     nextPanelCtrl = _view;
 
                     // The panel was rebuilt rather than taken from the cache. The top history
-                    // entry is repointed at the new instance, and isNewOpen is cleared so no
-                    // duplicate entry is pushed at the end.
-                    if (history.Count > 0)
+                    // entry, unless it belongs to another panel than a named back's, is repointed
+                    // at the new instance, and isNewOpen is cleared so no duplicate entry is
+                    // pushed at the end.
+                    if (history.Count > 0 && (!isNewOpen || history.Peek().name == nextName))
                     {
                         var his = history.Peek();
                         his.ctrl = nextPanelCtrl;
@@ -1042,6 +1051,11 @@ namespace Syrobex
             {
                 ProcessDecrement();
                 isError = false;
+                if (null != nextPageCtrl)
+                {
+                    GameObject.Destroy(nextPageCtrl.gameObject);
+                }
+                nextPageCtrl = null;
                 BackPanel();
                 yield break;
             }
@@ -1375,7 +1389,7 @@ namespace Syrobex
             {
                 if (backGround != null)
                 {
-                    backGround.GetBlurEffect();
+                    return backGround.GetBlurEffect();
                 }
 
                 return false;
