@@ -88,10 +88,11 @@ namespace Syrobex
 
 				if (dicMotionGroupList == null)
 				{
-					// Unlike the other two dictionaries, this one is not cleared, so a repeated
-					// deserialisation appends every entry to its group again.
+					// Like the other two dictionaries, this one is cleared, so a repeated
+					// deserialisation rebuilds every group from scratch.
 					dicMotionGroupList = new Dictionary<int, List<Data>>();
 				}
+				dicMotionGroupList.Clear();
 
 				foreach (Data data in dataArray)
 				{
