@@ -185,15 +185,16 @@ public static class SystemUtility
     {
         nameList = new List<string>();
         valueList = new List<T>();
-        // GetFields() with no flags returns only public fields, instance and static. A field is
+        // GetFields() with no flags returns only public fields, instance and static. Only static
+        // fields are taken, since there is no instance to read from. A field is
         // taken only on an exact FieldType match, so derived or nullable types are skipped.
         FieldInfo[] infoArray = classtype.GetFields();
         foreach(FieldInfo fInfo in infoArray)
         {
-            if (fInfo.FieldType == typeof(T))
+            if (fInfo.FieldType == typeof(T) && fInfo.IsStatic)
             {
                 nameList.Add(fInfo.Name);
-                valueList.Add((T)fInfo.GetValue(fInfo.Name));
+                valueList.Add((T)fInfo.GetValue(null));
             }
         }
     }
