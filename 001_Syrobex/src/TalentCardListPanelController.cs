@@ -41,6 +41,8 @@ public class TalentCardListPanelController : PanelController, ITutorial
 
 	private int attractionId;
 
+	private GameObject growthBoardEffect;
+
 	public void TutorialViewActionPrep()
 	{
 		AppKvsManager.user.ResetCardSortFilter();
@@ -241,9 +243,8 @@ public class TalentCardListPanelController : PanelController, ITutorial
 		}
 		if (unitType == AppDefine.UNIT_TYPE.MELTANIALAND)
 		{
-			// headerController is never null right after new, so the header update below does not
-			// run on this path.
-			HeaderController headerController = new AppHeaderController();
+			// The header controller is taken from the current scene to show the land title.
+			HeaderController headerController = null;
 			if (headerController == null)
 			{
 				AppScene appScene = AppSceneManager.CurrentScene<AppScene>();
@@ -272,12 +273,15 @@ public class TalentCardListPanelController : PanelController, ITutorial
 		{
 			TapCardSelect = CardBoard;
 			LongTapCardSelect = CardBoard;
-			// The effect is created each time this state is prepared and is not destroyed here, so
-			// repeated preparation stacks copies.
-			Object obj = Object.Instantiate(UnityEngine.Resources.Load("Prefabs/Talent/Parts/GrowthBoard/GrowthBoardBackEffect"));
-			GameObject obj2 = obj as GameObject;
-			obj2.transform.SetParent(tranGrowthBoardParent);
-			obj2.transform.localScale = new Vector3(1f, 1f, 1f);
+			// The effect is created the first time this state is prepared and reused afterwards.
+			if (growthBoardEffect == null)
+			{
+				Object obj = Object.Instantiate(UnityEngine.Resources.Load("Prefabs/Talent/Parts/GrowthBoard/GrowthBoardBackEffect"));
+				GameObject obj2 = obj as GameObject;
+				obj2.transform.SetParent(tranGrowthBoardParent);
+				obj2.transform.localScale = new Vector3(1f, 1f, 1f);
+				growthBoardEffect = obj2;
+			}
 			tranGrowthBoardParent.gameObject.SafeActive(true);
 			txtUnderLine.SetLabel(AppTextData.GetText("Talent", 1103));
 			break;
