@@ -430,8 +430,12 @@ public class TalentListDataView : PrefabBehaviour {
 
       case AppDefine.CARD_PAGE_STATE.UNIT_CHANGE:
 
+        if (null == this.userUnitData) {
+          this.userUnitData = new UserUnitData();
+          this.userUnitData.positionData = new Dictionary<int, UserUnitPositionData>();
+        }
         // 配置確認
-        foreach (UserUnitPositionData pos in userUnitData.positionData.Values) {
+        foreach (UserUnitPositionData pos in this.userUnitData.positionData.Values) {
           if( pos.cardId == userCard.cardId ) {
             if (pos.positionNo == AppDefine.UNIT_CENTER_LEFT || pos.positionNo == AppDefine.UNIT_CENTER_RIGHT) {
               icon = AppDefine.ICON_DISP_PATTERN.CENTER_SET;
@@ -440,9 +444,6 @@ public class TalentListDataView : PrefabBehaviour {
             }
             break;
           }
-        }
-        if (null == this.userUnitData) {
-          this.userUnitData = new UserUnitData();
         }
 
         listView.InitCardListData( userCard, this.tapCardAction, longTapCardAction, viewPattern, true, this.activeSpecificEventList );
