@@ -55,7 +55,7 @@ public class TalentPositionChangePanelController : PanelController
     public void TutorialViewActionWillApper()
     {
         ViewActionWillApper();
-        isTutorialButtonActive = true;
+        isTutorialButtonActive = false;
         PlayTutorialStep();
     }
 
@@ -182,6 +182,7 @@ public class TalentPositionChangePanelController : PanelController
         {
             ModalMonoManager.OpenMessageModal(string.Empty, "センターにタレントを\n配置してください。", BTN_TYPE.CLOSE, null, new BtnOption("閉じる", 1, null));
 
+            isTutorialButtonActive = true;
             return;
         }
 
