@@ -166,6 +166,11 @@ public class TalkWindowView : PrefabBehaviour
 			nextImage.color = col;
 		}
 		Enable();
+
+		if (isActiveAndEnabled && processType == null)
+		{
+			processType = StartCoroutine(ProcessType());
+		}
 	}
 
 	/// <summary>
