@@ -36,5 +36,6 @@ public class TapViewController : PanelController
         // finger lifts.
         main.loop = false;
         draggingFlg = false;
+        timeMeasurement.Reset("tap", true);
     }
 }
