@@ -112,7 +112,7 @@ public class TipsView : PrefabBehaviour
             tipsList.ShuffleFast();
             foreach (var tip in tipsList)
             {
-                if (tip.id != tips.id)
+                if (tips == null || tip.id != tips.id)
                 {
                     tips = tip;
                     break;
