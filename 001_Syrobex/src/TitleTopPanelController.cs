@@ -37,6 +37,7 @@ public class TitleTopPanelController : PanelController
     private bool isPushedNext;
     private LoaderView loaderView;
     private MoviePlayer insMoviePlayer = null;
+    private bool isMovieLoading = false;
 
     private List<int> titleCallManagersIdList = new List<int>(){ 101,102,103 };
 
@@ -334,14 +335,20 @@ public class TitleTopPanelController : PanelController
     
     /// <summary>
     /// The movie player prefab loads once on the first tap and is reused after that. A second tap
-    /// before the load finishes starts another load.
+    /// before the load finishes is ignored.
     /// </summary>
     void OnBtnPlayMovie()
     {
+        if(isMovieLoading)
+        {
+            return;
+        }
         if(insMoviePlayer == null)
         {
+            isMovieLoading = true;
             PrefabBehaviour.Load("Prefabs/Common/Parts/MoviePlayer", transform, (MoviePlayer _view) =>
             {
+                isMovieLoading = false;
                 insMoviePlayer = _view;
                 PlayMovie();
             }, Cache.CACHE_TYPE.PANEL);
