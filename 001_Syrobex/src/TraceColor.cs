@@ -104,6 +104,11 @@ public class TraceColor : OtoBehavior {
 		
 		//SpriteだったらShareColorを使っちゃ駄目
 		targetColor = GetTargetColor ();
+		if (isTraceAlpha) {
+			SetAlpha(targetColor.a);
+		} else {
+			SetColor(targetColor);
+		}
 
 	}
 
