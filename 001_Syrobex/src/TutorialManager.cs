@@ -54,6 +54,7 @@ public class TutorialManager : ContentsBehaviour<TutorialManager>
     PinHoleCover pinhole = null;
     PrefabBehaviour clear = null;
     NaviMessenger navi = null;
+    int naviRequest = 0;
 
     static public bool isTutorial
     {
@@ -121,12 +122,13 @@ public class TutorialManager : ContentsBehaviour<TutorialManager>
         rootCanvas = cv;
 		if( rootTran == null ) {
 			string path = "Prefabs/Tutorial/rootTran";
-			// rootTran is also loaded asynchronously, yet the cover loads below use it straight
-			// away. On the first call those loads receive a null parent.
+			// rootTran is also loaded asynchronously, so the cover loads below wait for it and
+			// run from its callback.
 			AppUtility.Load<RectTransform>( path, (_prfb)=>{
 				rootTran = GameObject.Instantiate( _prfb );
-				InitRootTran();
+				Init( rootCamera, rootCanvas );
 			}, Cache.CACHE_TYPE.PANEL );
+			return;
 		} else {
 			InitRootTran();
 		}
@@ -398,8 +400,17 @@ public class TutorialManager : ContentsBehaviour<TutorialManager>
         string path = "Prefabs/Tutorial/Naviusa";
         // The load is asynchronous, so navi stays null, and isPlayingNavi stays false, until the
         // prefab arrives. The white cover below may therefore show before the message does.
+        int request = ++naviRequest;
         PrefabBehaviour.Load<NaviMessenger>(path, rootTran, (NaviMessenger obj) =>
         {
+            if (request != naviRequest)
+            {
+                if (obj != null)
+                {
+                    GameObject.Destroy(obj.gameObject);
+                }
+                return;
+            }
             navi = obj;
             navi.ViewWillApper();
             navi.PlayText(message, anchorPos, endAction);
@@ -494,6 +505,7 @@ public class TutorialManager : ContentsBehaviour<TutorialManager>
 
     public void HideNavigation(bool isDestroy=true)
     {
+        naviRequest++;
         if( null != navi)
         {
             // When isDestroy is false, navi keeps its reference so the same messenger can be shown
