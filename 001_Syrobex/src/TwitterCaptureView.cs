@@ -58,6 +58,17 @@ public abstract class TwitterCaptureView : PrefabBehaviour
 
 	}
 
+	protected override void OnDestroy ()
+	{
+		if( createdRenderTexture != null )
+		{
+			createdRenderTexture.Release ();
+			Destroy (createdRenderTexture);
+			createdRenderTexture = null;
+		}
+		base.OnDestroy ();
+	}
+
 	/// <summary>
 	/// SCREENSHOOTを保存
 	/// </summary>
