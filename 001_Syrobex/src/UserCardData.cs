@@ -214,9 +214,9 @@ public class UserCardData : BaseUserData
 		{
 			int nextLv = lv + 1;
 			int maxLv = GetMaxLv();
-			// Returns null when the next level reaches the cap, e.g. lv 49 with a max of 50 gives
+			// Returns null when the next level passes the cap, e.g. lv 50 with a max of 50 gives
 			// no next data.
-			return (nextLv < maxLv) ? Cache.mst.GetCardExpData(nextLv, mstCard.growthExpType) : null;
+			return (nextLv <= maxLv) ? Cache.mst.GetCardExpData(nextLv, mstCard.growthExpType) : null;
 		}
 	}
 
