@@ -159,9 +159,9 @@ public class UserContinuePointShopData
 
         // Only narrows availability and never turns it back on. For example, with 99 owned and a
         // max of 99, the offer becomes unavailable.
-        if (this.isAvaiable)
+        if (this.isAvaiable && mstItemData != null)
         {
-            // This dereferences mstItemData even when it was null above.
+            // Skipped when mstItemData was not found above.
             this.isAvaiable = !(this.itemCount >= mstItemData.itemMaxHavingCount && mstItemData.itemType != AppDefine.ITEM_TYPE.CARD);   // マスターの最大所持数をオーバーしている場合は、利用不可
         }
     }
