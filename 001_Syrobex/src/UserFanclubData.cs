@@ -25,7 +25,7 @@ public class UserFanclubData {
 	{
 		this.mstFanClub = mst;
 		// Membership number is chosen at random on construction, not read from the server.
-		this.memberShipNo = UnityEngine.Random.Range(10000000, 9999999);
+		this.memberShipNo = UnityEngine.Random.Range(10000000, 99999999);
 
 		// MinValue marks every tier inactive before one may be chosen below.
 		this.limitDatePlatinum = DateTime.MinValue;
