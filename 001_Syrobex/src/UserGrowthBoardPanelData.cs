@@ -48,7 +48,7 @@ public class UserGrowthBoardPanelData
                 mstConditions = Cache.mst.GetGrowthBoardCondition(mstPanel.conditionGroupId);
             }
 
-            for (int i = 0; i > mstConditions.Count; i++)
+            for (int i = 0; i < mstConditions.Count; i++)
             { 
                 var mayExceptionId = mstConditions[i].conditionGroupId; 
                 var isCleared = this.clearedConditions.Contains(mayExceptionId);
