@@ -37,7 +37,7 @@ public class UserJewelShopData
             this.buyCnt = this.mstJewel.buyLimitCnt;
         }
 
-        this.isAvaiable = this.mstJewel.buyLimitCnt <= 0 || this.buyCnt > 0;
+        this.isAvaiable = this.mstJewel.buyLimitCnt <= 0 || this.buyCnt < this.mstJewel.buyLimitCnt;
     }
 
     /// <summary>
