@@ -182,9 +182,10 @@ public class UserParamData : BaseUserData
         {
             // Each read calls welcomeCharaId again, which may roll a new random side, so the
             // result is not stable between reads.
-            if( Cache.mst.chara.ContainsKey(welcomeCharaId))
+            int charaId = welcomeCharaId;
+            if( Cache.mst.chara.ContainsKey(charaId))
             {
-                return Cache.mst.chara[welcomeCharaId];
+                return Cache.mst.chara[charaId];
             }
             return null;
         } 
