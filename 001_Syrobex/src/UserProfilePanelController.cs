@@ -353,8 +353,9 @@ public class UserProfilePanelController : PanelController ,ITutorial{
         }
 
         // uCard is only set when the viewer owns the favourite card. SetActiveFashonableMax keeps
-        // the panel hidden while uCard is null. It is never cleared here, so a value from an
-        // earlier display stays set.
+        // the panel hidden while uCard is null. It is cleared here first, so a value from an
+        // earlier display does not stay set.
+        uCard = null;
         if ( Cache.user.card.ContainsKey(userProfileData.param.favoriteCardId) ) {
             uCard = Cache.user.card[userProfileData.param.favoriteCardId];
         }
