@@ -324,6 +324,10 @@ public class WelcomeCharctorView : PrefabBehaviour
                 {
                     // 抽選でボイスのターゲットを決める
                     TargetVoiceData _targetVoiceData = GettWeightRandomTarget();
+                    if (_targetVoiceData == null)
+                    {
+                        return;
+                    }
                     AppDebug.Log("playVoice:" + _targetVoiceData.voiceType, AppDebug.DEVELOP_TAG);
                     // 抽選で決めたボイスの再生
                     PlayVoice(SystemUtility.GetRandomValueFromArray<MstVoiceData>(_targetVoiceData.voieList));
@@ -415,18 +419,18 @@ public class WelcomeCharctorView : PrefabBehaviour
         // 値が含まれる範囲のボイスを取得する
         foreach (var voiceData in welcomeVoiceData.Values)
         {
-            // Because the test is strict, a value equal to a voice's weight falls through to the
-            // next voice. With weights 500 and 100, a draw of 500 picks the second voice. If the
-            // loop ends without a pick, the last voice is returned.
-            if (voiceData.weight > value)
+            // A value equal to a voice's weight picks that voice. With weights 500 and 100, a draw
+            // of 500 picks the first voice. If the loop ends without a pick, the last voice is
+            // returned.
+            if (voiceData.weight >= value)
             {
                 return voiceData;
             }
             value -= voiceData.weight;
             lastVoiceData = voiceData;
         }
-        // Returns null when no voice data exists. PlayVoice reads voiceType from this result
-        // without a null check.
+        // Returns null when no voice data exists. PlayVoice checks for null before reading
+        // voiceType from this result.
         return lastVoiceData;
     }
     /// <summary>ボイス再生し終えたら呼ばれる（放置ボイスを再生させないため）</summary>
