@@ -8,14 +8,18 @@ public class WishButtonView : PrefabBehaviour
 
 	public float fadingSpeed = 1f;
 
+	private bool shown;
+
+	private Coroutine fadingRoutine;
+
 	/// <summary>
-	/// Starts fully transparent, so the first appear fades in from 0.
+	/// Starts fully transparent, so the first appear fades in from 0, unless an appear came before Awake.
 	/// </summary>
 	protected void Awake()
 	{
 		if (null != canvasGroup)
 		{
-			canvasGroup.alpha = 0f;
+			canvasGroup.alpha = shown ? 1f : 0f;
 		}
 	}
 
@@ -24,12 +28,17 @@ public class WishButtonView : PrefabBehaviour
 		if (null != canvasGroup)
 		{
 			canvasGroup.blocksRaycasts = true;
+			shown = true;
 		}
 		// Coroutines can't start on an inactive object. In that case alpha keeps its value and
 		// only the raycast flag changes.
 		if (null != canvasGroup && base.gameObject.activeInHierarchy)
 		{
-			StartCoroutine(Fading(1f));
+			if (null != fadingRoutine)
+			{
+				StopCoroutine(fadingRoutine);
+			}
+			fadingRoutine = StartCoroutine(Fading(1f));
 		}
 		base.ViewActionWillApper();
 	}
@@ -39,10 +48,15 @@ public class WishButtonView : PrefabBehaviour
 		if (null != canvasGroup)
 		{
 			canvasGroup.blocksRaycasts = false;
+			shown = false;
 		}
 		if (null != canvasGroup && base.gameObject.activeInHierarchy)
 		{
-			StartCoroutine(Fading(0f));
+			if (null != fadingRoutine)
+			{
+				StopCoroutine(fadingRoutine);
+			}
+			fadingRoutine = StartCoroutine(Fading(0f));
 		}
 		base.ViewActionWillDisappear();
 	}
