@@ -115,7 +115,8 @@ public static class AndroidUtil {
             // そうでない場合はパーミッションチェックが必要。
             if (state == "mounted" || state == "mounted_ro")
             {
-                if (AndroidUtil.checkSelfPermission(AndroidPermission.WRITE_EXTERNAL_STORAGE))
+                if (AndroidUtil.checkSelfPermission("android.permission.READ_EXTERNAL_STORAGE") ||
+                    AndroidUtil.checkSelfPermission(AndroidPermission.WRITE_EXTERNAL_STORAGE))
                 {
                     return true;
                 }
