@@ -32,7 +32,11 @@ public class BatteryManager
 		plugin = new AndroidJavaObject(PLUGIN_CLASS_NAME);
 		
 		// A new plugin object is made on every call, though the method called is static.
-		return plugin.CallStatic<int>("GetBatteryRemaining");
+		try {
+			return plugin.CallStatic<int>("GetBatteryRemaining");
+		} finally {
+			plugin.Dispose();
+		}
 	}
 	
 	/// <summary>
@@ -44,7 +48,11 @@ public class BatteryManager
 		AndroidJavaObject plugin = null;
 		plugin = new AndroidJavaObject(PLUGIN_CLASS_NAME);
 		
-		return plugin.CallStatic<int>("GetPluggedStatus");
+		try {
+			return plugin.CallStatic<int>("GetPluggedStatus");
+		} finally {
+			plugin.Dispose();
+		}
 	}
 
 	private static int GetBatteryLevel()
