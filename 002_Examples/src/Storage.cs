@@ -43,6 +43,7 @@ public static class Storage
         {
             long availableBlocksLong = statFs.Call<long>("getAvailableBlocksLong", new object[0]);
             long blockSizeLong = statFs.Call<long>("getBlockSizeLong", new object[0]);
+            statFs.Dispose();
             long availableBytesLong = availableBlocksLong * blockSizeLong;
             // Dividing by 1048576 (2^20) truncates to whole megabytes. For example, 1000 blocks ×
             // 4096 bytes = 4096000 bytes, which gives 3.
@@ -50,6 +51,7 @@ public static class Storage
         }
         int availableBlocks = statFs.Call<int>("getAvailableBlocks", new object[0]);
         int blockSize = statFs.Call<int>("getBlockSize", new object[0]);
+        statFs.Dispose();
         // The cast to long comes before the multiply so the product cannot overflow int. For
         // example, 600000 × 4096 = 2457600000, which is above int.MaxValue.
         long availableBytes = (long)availableBlocks * blockSize;
