@@ -70,6 +70,7 @@ public class MeltaniaLandCardListDataView : TalentListDataView
                 if (userUnitData == null)
                 {
                     userUnitData = new UserUnitData();
+                    userUnitData.positionData = new System.Collections.Generic.Dictionary<int, UserUnitPositionData>();
                 }
 
                 // 該当カードがセットポジションにセットされているか
