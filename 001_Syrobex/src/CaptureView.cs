@@ -51,6 +51,17 @@ public abstract class CaptureView : PrefabBehaviour
         }
     }
 
+    protected override void OnDestroy()
+    {
+        if (createdRenderTex != null)
+        {
+            createdRenderTex.Release();
+            Destroy(createdRenderTex);
+            createdRenderTex = null;
+        }
+        base.OnDestroy();
+    }
+
     public void Capture()
     {
 
