@@ -24,12 +24,13 @@ public class PageManagerTests : IDisposable
 	public void PanelsAreShownPutAwayAndShownAgainByThePageManager()
 	{
 		PlayerLoop.Reset();
-		// The page table: one main page and two of its panels (rows as the settings asset holds them).
+		// The page table: one main page and three of its panels (rows as the settings asset holds them).
 		var setting = ScriptableObject.CreateInstance<PageDisplayOptionSetting>();
 		setting.groups = new[] { new PageDisplayOptionSetting.GroupData { options = new[] {
 			new PageDisplayOptionSetting.PageOption { name = "FANCLUB", pageType = PageDisplayOption.PageType.Main, prefabPath = "Prefabs/Page/CommonPageController" },
 			new PageDisplayOptionSetting.PageOption { name = "FANCLUB_TOP", pageType = PageDisplayOption.PageType.Sub, prefabPath = "Prefabs/Panel/FanClub/FanClubTopPanelController" },
 			new PageDisplayOptionSetting.PageOption { name = "FANCLUB_CERTIFICATE", pageType = PageDisplayOption.PageType.Sub, prefabPath = "Prefabs/Panel/FanClub/FanClubCertificatePanelController" },
+			new PageDisplayOptionSetting.PageOption { name = "FC_CHANGE_SKIN", pageType = PageDisplayOption.PageType.Sub, prefabPath = "Prefabs/Panel/FanClub/FCChangeSkinPanelController" },
 		} } };
 		SettingField.SetValue(null, setting);
 
@@ -81,6 +82,16 @@ public class PageManagerTests : IDisposable
 		Assert.Equal(PrefabBehaviour.BASE_STATUS.DID_APPER, top.baseStatus);
 		Assert.True(top.gameObject.activeSelf);
 		Assert.Equal(PrefabBehaviour.BASE_STATUS.DID_DISAPPEARED, certificate.baseStatus);
+
+		// A back named after a panel not yet opened opens it over the history; a back from it shows the first panel again.
+		PageManager.Open("FANCLUB_CERTIFICATE", false);
+		Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess(), 60));
+		PageManager.Back("FC_CHANGE_SKIN", false);
+		Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.GetCurrentPanel<FCChangeSkinPanelController>() != null, 60));
+		PageManager.Back(false);
+		Assert.True(PlayerLoop.RunUntil(() => !PageManager.IsProcess() && PageManager.GetCurrentPanel<FanClubTopPanelController>() != null, 60));
+		Assert.Same(top, PageManager.GetCurrentPanel<FanClubTopPanelController>());
+		Assert.Equal(PrefabBehaviour.BASE_STATUS.DID_APPER, top.baseStatus);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 }
