@@ -1,4 +1,4 @@
-// The host's part for the studio and the outing's story (issue 23's studio half): what the real
+// The host's part for the studio and the outing's story: what the real
 // prefabs hold. The characters' standing figures (Prefabs/Characters/Actor/chara_<prefix>_<resource>, one
 // a costume of ms_costume, which the ADV player, the outing result and the costume change load as
 // CharaImageView) carry that view and its body
@@ -12,7 +12,7 @@
 // it stands on screen, moved until the piece, drawn aside of the finger, stands at the place, lifted),
 // as the studio's pieces take it (pointer down, drags, pointer up).
 // The studio page's buttons stand in the containers of the modes the code shows them in, labelled
-// by the page's words (issue 58).
+// by the page's words.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -73,7 +73,7 @@ namespace Player
 			captureField.SetValue(setList, capture);
 		}
 
-		/// <summary>The studio's photo and its edit menus (issue 63). The photo's 撮影完了 modal (TwitterConfilmStudioModal) holds TwitterConfirmModalController and, as its child, the capture of the studio (TwitterCaptureStudio) with its camera's render texture. Each edit mode's item buttons (decide, cancel, put away, detail; the characters' motion) stand under its button animator, whose clips show them while its isSelect is on (a piece or a character chosen); the room edit's save and reset stand in the room edit's container. Their labels: the page's words (m_text Studio 1203, 1204), else the words of the code's options that call the same handler (保存する, キャンセル) or of the page's buttons that do the same for all (全部片付ける, 全員モーション), the detail by the details' common word.</summary>
+		/// <summary>The studio's photo and its edit menus. The photo's 撮影完了 modal (TwitterConfilmStudioModal) holds TwitterConfirmModalController and, as its child, the capture of the studio (TwitterCaptureStudio) with its camera's render texture. Each edit mode's item buttons (decide, cancel, put away, detail; the characters' motion) stand under its button animator, whose clips show them while its isSelect is on (a piece or a character chosen); the room edit's save and reset stand in the room edit's container. Their labels: the page's words (m_text Studio 1203, 1204), else the words of the code's options that call the same handler (保存する, キャンセル) or of the page's buttons that do the same for all (全部片付ける, 全員モーション), the detail by the details' common word.</summary>
 		[HostParts]
 		static void StudioPhotoParts()
 		{
