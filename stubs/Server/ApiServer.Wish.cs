@@ -16,7 +16,7 @@ namespace Server
 	public partial class ApiServer
 	{
 		/// <summary>What a character gives for a wish granted (an item id, how many).</summary>
-		static readonly (int item, int num) WishThanks = (601, 10);
+		static readonly (int item, int num) WishThanks = (RecyclePointItemId, 10);
 		/// <summary>How much a granted wish raises the character's closeness.</summary>
 		const int WishCloseness = 30;
 
