@@ -185,7 +185,7 @@ public class LiveScreenTests
 			int[] scores = play.Judged.Select(j => j.score).ToArray();
 			Assert.True(0 < scores[0] && scores[0] < scores[1] && scores[1] < scores[2]);
 			OtoStageResult result = OtoGameLauncher.Instance.StageResult;
-			Assert.Equal((2, 1, 0, 0, 3, 3, true, scores[2]), (result.NumGreatPerformance, result.NumGoodPerformance, result.NumBadPerformance, result.NumMissed, result.NumMaxCombo, result.NumEssentialNotes, result.IsFullCombo, (int)result.Score));
+			Assert.Equal((2, 1, 0, 0, 3, 3, true, scores[2]), (result.NumGreatPerformance, result.NumGoodPerformance, result.NumBadPerformance, result.NumMissed, result.NumMaxCombo, result.NumEssentialNotes, result.IsFullCombo, result.Score));
 			Assert.Equal(AppDefine.LIVE_RANK.A, result.resultGrade);   // m_live 1001's borders: A from 25, S from 30
 
 			// Back in Main, the result page counts the play (live/result) and shows it once its open clip has played.
