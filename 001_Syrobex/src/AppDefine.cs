@@ -255,7 +255,7 @@ public class AppDefine {
 				// group of ten, so 14 becomes 10, 22 becomes 20 and 5 becomes 0.
 				return fileId;
 			} else {
-				return ((int)(fileId / 10) * 10);
+				return ((fileId / 10) * 10);
 			}
 		}
 
@@ -267,7 +267,7 @@ public class AppDefine {
 		public static int GetUseFileIdFromVoiceType(int voiceType){
 			// The voice type loses its last two digits and is then grouped. For example, 2214 → 22
 			// → 20, 3151 → 31 → 31 and 4601 → 46 → 40.
-			return GetUseFileId((int)(voiceType / 100));
+			return GetUseFileId(voiceType / 100);
 		}
 		
 		/// <summary>

@@ -201,7 +201,7 @@ public class AvatarCosChangePanelController : PanelController, ITutorial
         // The tutorial step is completed together with the chosen avatar item ids in one request.
         IDictionary<object, object> request = new Dictionary<object, object>()
         {
-            { "step_no", (int)AppDefine.TUTORIAL_STEP.AVATOR_EDIT },
+            { "step_no", AppDefine.TUTORIAL_STEP.AVATOR_EDIT },
             { "avatar_items", itemnIdlist }
         };
 

@@ -104,7 +104,7 @@ public class DramaReleaseMissionView : PrefabBehaviour
         if(selectAction != null)
         {
             // Sends the master data of this mission to the selection callback.
-            selectAction((MstMainStoryReleaseMissionData)mstData);
+            selectAction(mstData);
         }
     }
 

@@ -279,7 +279,7 @@ public class HandOutInformationDataViewController : PrefabBehaviour{
 			}
 		}
 
-		contributionOldPt = (int)afterContribution;
+		contributionOldPt = afterContribution;
 	}
 
 	public void CounterReset()

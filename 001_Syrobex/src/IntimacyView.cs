@@ -42,7 +42,7 @@ public class IntimacyView : PrefabBehaviour
 			gauge.SetFillAmount (((float)level_value / (float)separate));
 		}
 
-		int level = (int)(value / separate) + 1;
+		int level = (value / separate) + 1;
 		lvText.SetLabel (level.ToString ());
 	}
 

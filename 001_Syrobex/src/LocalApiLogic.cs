@@ -597,9 +597,9 @@ public class LocalApiLogic
 		UserOutingData OutingData = Cache.user.GetUserOutingData();
 
 		// The characters and spot are cleared, but the start and end times are kept.
-		OutingData.charaId1	= (int)0;
-		OutingData.charaId2	= (int)0;
-		OutingData.mapSpotId	= (int)0;
+		OutingData.charaId1	= 0;
+		OutingData.charaId2	= 0;
+		OutingData.mapSpotId	= 0;
 		OutingData.isFinished	= true;
 
 		Cache.user.localData.SaveUserOuting(OutingData);

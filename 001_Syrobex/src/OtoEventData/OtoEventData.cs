@@ -89,18 +89,18 @@ namespace OtoEventData
 				return false;
 			}
 
-			int ticksPerQn = (int) ev.ticksPerQuarterNote;
+			int ticksPerQn = ev.ticksPerQuarterNote;
 			// Each limit is the largest value that fits in the byte count its own comment gives.
 			bool tpqnOk = ticksPerQn > 0 && ticksPerQn <= 65535; // max 2 bytes
 
 			bool tpqOk = tpqnOk;
 
-			int numMicStep = (int) ev.microsecPerQuarterNote;
+			int numMicStep = ev.microsecPerQuarterNote;
 			bool mpqnOk = numMicStep > 0 && numMicStep <= 16777215; // max 3 bytes
 
 			bool mpqOk = mpqnOk;
 
-			int denominator = (int) ev.timeSignatureDenominator;
+			int denominator = ev.timeSignatureDenominator;
 			// Checks for a power of two; zero passes this test, so rangeOk is what rules it out.
 			bool bitOk = (denominator & (denominator - 1)) == 0;
 			bool rangeOk = denominator > 0 && denominator <= 1073741824;
