@@ -111,8 +111,7 @@ public class FortuneResultPanelController : PanelController {
 
 	private HeaderController headerController;
 	/// <summary>
-	/// Used for the voice download; AnimPlayVoice passes the same id as a literal, so the two must
-	/// be changed together.
+	/// Used for the voice download and by AnimPlayVoice.
 	/// </summary>
 	private const int charaId = 11;
 	private const int voiceId = 140101;
@@ -364,7 +363,7 @@ public class FortuneResultPanelController : PanelController {
 
 	public void AnimPlayVoice()
 	{
-		AppAudioManager.PlayVoice( Cache.mst.GetCharaData( 11 ), voiceId);
+		AppAudioManager.PlayVoice( Cache.mst.GetCharaData( charaId ), voiceId);
 	}
 }
 

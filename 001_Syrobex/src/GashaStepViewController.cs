@@ -119,7 +119,7 @@ public class GashaStepViewController : PrefabBehaviour
 			isLastStepFreeGasha = false;
 
 			// ステップ数によって中段の余白を変更する
-			layoutGroup.padding.top = (stepCount >= 5 ? 8 : 28);
+			layoutGroup.padding.top = (stepCount >= MAX_STEP ? MAX_STEP_TOP_PADDING : DEFAULT_TOP_PADDING);
 			// 補填ガシャは一つ前の情報を持たれているので、それを判定する
 			for (int cnt = stepCount - 1; cnt > 0; cnt--)
 			{

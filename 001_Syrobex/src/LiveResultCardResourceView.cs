@@ -145,7 +145,7 @@ public class LiveResultCardResourceView : PrefabBehaviour
 	private void CardLevelUp()
 	{
 		float timeSinceLevelLoad = Time.timeSinceLevelLoad;
-		if (timeSinceLevelLoad >= this.preRankupPlayedTime + 0.1f)
+		if (timeSinceLevelLoad >= this.preRankupPlayedTime + RANKUP_SE_INTERVAL)
 		{
 			AppAudioManager.PlaySE(10, Cache.CACHE_TYPE.PANEL);
 			this.preRankupPlayedTime = timeSinceLevelLoad;
