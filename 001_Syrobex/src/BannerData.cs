@@ -32,8 +32,7 @@ using UnityEngine;
 
 	public AppData getData{
 		get{
-			var data = TreeData.Map;
-			return data;
+			return TreeData.Map;
 		}
 	}
 

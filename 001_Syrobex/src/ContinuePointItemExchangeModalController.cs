@@ -151,8 +151,7 @@ public class ContinuePointItemExchangeModalController : ModalController
     {
         // Example: holding 10, cost 3, count 2 gives 10 - 6 = 4. The result is not clamped and can
         // go negative.
-        int num = nowItemNum - (needItemNum * count);
-        return num;
+        return nowItemNum - (needItemNum * count);
     }
 
     /// <summary>

@@ -31,8 +31,7 @@ public class EventInfoData
 
 	public AppData getData {
 		get {
-			AppData data = TreeData.Map;
-			return data;
+			return TreeData.Map;
 		}
 	}
 
@@ -59,8 +58,7 @@ public class GashaRollData
 
 	public AppData getData {
 		get {
-			AppData data = TreeData.Map;
-			return data;
+			return TreeData.Map;
 		}
 	}
 }

@@ -44,8 +44,7 @@ public static class FriendUtility {
 			return string.Format("{0}日前", minute/1440);
 		}
 		else {
-			string resBaseStr = "1ヶ月以上前";
-			return resBaseStr;
+			return "1ヶ月以上前";
 		}
 	}
 	

@@ -120,8 +120,7 @@ public class LocalApiLogic
 	//
 	private TreeData UpDataAvatarData(IDictionary<string, object> requestParams)
 	{
-		TreeData res = TreeData.Map;
-		return res;
+		return TreeData.Map;
 	}
 
 

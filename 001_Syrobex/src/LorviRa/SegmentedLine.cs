@@ -80,8 +80,7 @@ namespace LorviRa {
                 if( this.IsCached ) {
                     // The cache reflects vertices as of UpdateCache; Move, Scale, Reverse and Add
                     // do not refresh it.
-                    float result = this._progress[ this._progress.Length - 1 ];
-                    return result;
+                    return this._progress[ this._progress.Length - 1 ];
                 } else {
                     if(this._vertices.Count < 2) {
                         return 0f;

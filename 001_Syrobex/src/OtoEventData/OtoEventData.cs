@@ -93,12 +93,8 @@ namespace OtoEventData
 			// Each limit is the largest value that fits in the byte count its own comment gives.
 			bool tpqnOk = ticksPerQn > 0 && ticksPerQn <= 65535; // max 2 bytes
 
-			bool tpqOk = tpqnOk;
-
 			int numMicStep = ev.microsecPerQuarterNote;
 			bool mpqnOk = numMicStep > 0 && numMicStep <= 16777215; // max 3 bytes
-
-			bool mpqOk = mpqnOk;
 
 			int denominator = ev.timeSignatureDenominator;
 			// Checks for a power of two; zero passes this test, so rangeOk is what rules it out.
@@ -109,7 +105,7 @@ namespace OtoEventData
 
 			
 			
-			return tpqOk && mpqOk && tsigOk;
+			return tpqnOk && mpqnOk && tsigOk;
 		}
 	}
 	
