@@ -459,10 +459,10 @@ public class ApartmentMakeoverPanelController : DragListItemPanelController, IAw
 
             if (appData.ContainsKey("dormitory"))
             {
-                AppData forumData = appData["dormitory"];
+                AppData dormitoryData = appData["dormitory"];
                 // The returned dormitory data updates the user cache, including the room's
                 // interior.
-                Cache.user.UpdateUserData(forumData);
+                Cache.user.UpdateUserData(dormitoryData);
             }
         }
 

@@ -17,13 +17,13 @@ public class ItemExchangeShopView : ContentsBehaviour
         int tsukiTunesPoint = Cache.user.GetConsumableItem(TSUKITUNES_ITEM_ID) != null ? Cache.user.GetConsumableItem(TSUKITUNES_ITEM_ID).itemCount : 0;
         int recyclePoint = Cache.user.GetConsumableItem(RECYCLE_POINT_ITEM_ID) != null ? Cache.user.GetConsumableItem(RECYCLE_POINT_ITEM_ID).itemCount : 0;
         // Same item id that the continue-point shop reads for its balance.
-        int datenPoint = Cache.user.GetConsumableItem(EVENT_CONTINUATION_POINT_ITEM_ID) != null ? Cache.user.GetConsumableItem(EVENT_CONTINUATION_POINT_ITEM_ID).itemCount : 0;
-        int naturalftPoint = Cache.user.GetConsumableItem(120001) != null ? Cache.user.GetConsumableItem(120001).itemCount : 0;
+        int eventContinuationPoint = Cache.user.GetConsumableItem(EVENT_CONTINUATION_POINT_ITEM_ID) != null ? Cache.user.GetConsumableItem(EVENT_CONTINUATION_POINT_ITEM_ID).itemCount : 0;
+        int meltaniaLandPoint = Cache.user.GetConsumableItem(120001) != null ? Cache.user.GetConsumableItem(120001).itemCount : 0;
 
         this.tsukiTunesButton.SetData(tsukiTunesPoint, this.OnTsukiTunesButton);
         this.recycleShopButton.SetData(recyclePoint, this.OnRecycleShopButton);
-        this.eventContinuationButton.SetData(datenPoint, this.OnEventContinuationButton);
-        this.meltaniaLandPtButton.SetData(naturalftPoint, this.OnMeltaniaLandPtButton);
+        this.eventContinuationButton.SetData(eventContinuationPoint, this.OnEventContinuationButton);
+        this.meltaniaLandPtButton.SetData(meltaniaLandPoint, this.OnMeltaniaLandPtButton);
         // The land point button is shown only when the master data allows that shop to open.
         this.meltaniaLandPtButton.gameObject.SafeActive(Cache.mst.CanOpenMeltaniaLand());
     }

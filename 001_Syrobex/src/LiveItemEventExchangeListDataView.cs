@@ -112,12 +112,12 @@ public class LiveItemEventExchangeListDataView : RewardListBaseDataView {
 
             // 素材処理
             if (i < costList.Count) {
-                MstItemData matical = costList[i].item;
-                if (matical != null) {
+                MstItemData material = costList[i].item;
+                if (material != null) {
                     isActive = false;
                     // 足りる
                     int useritemNum = 0;
-                    UserItemDataBase userItem = Cache.user.GetEventItem(matical.itemId);
+                    UserItemDataBase userItem = Cache.user.GetEventItem(material.itemId);
                     if (userItem != null) {
                         useritemNum = userItem.itemCount;
                     }
