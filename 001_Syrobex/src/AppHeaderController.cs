@@ -664,7 +664,7 @@ public class AppHeaderController : HeaderController
 	
 	public void SetMeltaniaLandExchangeData() {
 		// とったチップイベントポイントを持ってくる。
-		UserItemDataBase userItemData = Cache.user.GetConsumableItem(120001);
+		UserItemDataBase userItemData = Cache.user.GetConsumableItem(AppDefine.MELTANIA_POINT_ITEM_ID);
 		int itemCount = 0;
 		MstItemData itemData = null;
 		
@@ -676,7 +676,7 @@ public class AppHeaderController : HeaderController
 		else
 		{
 			// With no owned item the count stays 0 and master data supplies the display item.
-			itemData = Cache.mst.GetItemData(120001);
+			itemData = Cache.mst.GetItemData(AppDefine.MELTANIA_POINT_ITEM_ID);
 		}
 		landExchangePt.InitItemData(itemData, itemCount, null, null);
 	}

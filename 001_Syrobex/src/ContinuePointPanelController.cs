@@ -76,7 +76,7 @@ public class ContinuePointPanelController : PanelController
         objNewCard.SetActive(false);
 
         //所持ポイントの取得
-        UserItemDataBase continuePoint = Cache.user.GetConsumableItem(100001);
+        UserItemDataBase continuePoint = Cache.user.GetConsumableItem(AppDefine.ITEM_ID_EVENT_CONTINUATION_PTS);
         // A player with no point item yet is treated as holding zero points.
         havePoint = continuePoint != null ? continuePoint.itemCount : 0;
         txtPoint.SetLabel(havePoint);
@@ -368,7 +368,7 @@ public class ContinuePointPanelController : PanelController
         }
 
         //アイテム数の更新
-        UserItemDataBase continuePoint = Cache.user.GetConsumableItem(100001);
+        UserItemDataBase continuePoint = Cache.user.GetConsumableItem(AppDefine.ITEM_ID_EVENT_CONTINUATION_PTS);
         // Points are read again from the refreshed user cache so the header and later
         // affordability checks match the server.
         havePoint = continuePoint != null ? continuePoint.itemCount : 0;

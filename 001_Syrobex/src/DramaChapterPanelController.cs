@@ -196,7 +196,7 @@ public class DramaChapterPanelController :  DramaCommonPanelController {
 
 		if( workData != null && workData.isEvent ) {
 			PanelTitle = "イベントドラマ";
-			MstItemData itemData = Cache.mst.GetItemData( 70001 );
+			MstItemData itemData = Cache.mst.GetItemData( AppDefine.DRAMA_EVENT_RELEASE_KEY_ITEM_ID );
 			if(itemData != null){
 				priceDataView.Initialize();
 				priceDataView.SetCacheType(Cache.CACHE_TYPE.PAGE);

@@ -453,7 +453,7 @@ public class DramaEpisodePanelController :  DramaCommonPanelController {
 	private void UpdateEventDramaReleseKeyInfo() {
 		// The event key item is found by the fixed item id 70001; a count of 0 is shown when the
 		// user owns none.
-		MstItemData itemData = Cache.mst.GetItemData( 70001 );
+		MstItemData itemData = Cache.mst.GetItemData( AppDefine.DRAMA_EVENT_RELEASE_KEY_ITEM_ID );
 		if(itemData != null){
 			priceDataView.Initialize();
 			priceDataView.SetCacheType(Cache.CACHE_TYPE.PAGE);

@@ -68,7 +68,7 @@ public class DramaEventStoryReleaseModalController : ModalController
 		bottomUseItemObjectRoot.SafeActive(false);
 		// The key item is looked up by a fixed id, and its master data is also used for the
 		// footnote in every state, so the user must hold a record for it.
-		UserItemDataBase consumeItem = Cache.user.GetConsumableItem(70001);
+		UserItemDataBase consumeItem = Cache.user.GetConsumableItem(AppDefine.DRAMA_EVENT_RELEASE_KEY_ITEM_ID);
 		MstItemData consumeMst = consumeItem.itemData;
 		if(releaseDate == null) {
 			modalTopText.SetLabel(string.Format(RELEASE_UNKNOWN_TEXT_FORMAT, mainStory.title));

@@ -121,7 +121,7 @@ public class FortuneTopPanelController : PanelController {
         var nickName = Cache.user.param.nickName;
         this.txtSpeech.SetLabel(AppTextData.GetText("Meltanialand", 2001, nickName));
 
-        this.userTicket = Cache.user.GetConsumableItem(110001);
+        this.userTicket = Cache.user.GetConsumableItem(AppDefine.MELTANIA_TICKET_ITEM_ID);
         this.ticketDataView.InitItemData(userTicket.itemData);
 
         var param = new Dictionary<object, object>() { { "park_atraction_id", 2 } };

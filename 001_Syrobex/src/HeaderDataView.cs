@@ -206,7 +206,7 @@ public class HeaderDataView : PrefabBehaviour
 	private void MeltaniaApSetting ()
 	{
 		//アイテム取得
-		userMeltaniaApItemData = Cache.user.GetConsumableItem (110001);
+		userMeltaniaApItemData = Cache.user.GetConsumableItem (AppDefine.MELTANIA_TICKET_ITEM_ID);
 		// If the player has no such item, the counter and label keep whatever they last showed.
 		if (userMeltaniaApItemData == null) {
 			return;

@@ -1093,7 +1093,7 @@ public class HomeTopPanelController : PanelController, ITutorial
     //--------------------------------------
     private void DisplayMeltaniaPassModal()
     {
-        UserItemDataBase item = Cache.user.GetConsumableItem(110001);
+        UserItemDataBase item = Cache.user.GetConsumableItem(AppDefine.MELTANIA_TICKET_ITEM_ID);
         // Same rule as the auto play ticket, for a different consumable item.
         if (isLoginBonus && item != null && item.itemCount > 0)
         {
@@ -1103,7 +1103,7 @@ public class HomeTopPanelController : PanelController, ITutorial
                                       TicketGetModalController ticketModal = modal as TicketGetModalController;
                                       if(ticketModal!=null)
                                       {
-                                          ticketModal.SetDate(110001, isGetMeltaniaPass, CheckLiveRestoreDialog);
+                                          ticketModal.SetDate(AppDefine.MELTANIA_TICKET_ITEM_ID, isGetMeltaniaPass, CheckLiveRestoreDialog);
                                       }
                                   });
         }

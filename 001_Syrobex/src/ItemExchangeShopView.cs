@@ -18,7 +18,7 @@ public class ItemExchangeShopView : ContentsBehaviour
         int recyclePoint = Cache.user.GetConsumableItem(RECYCLE_POINT_ITEM_ID) != null ? Cache.user.GetConsumableItem(RECYCLE_POINT_ITEM_ID).itemCount : 0;
         // Same item id that the continue-point shop reads for its balance.
         int eventContinuationPoint = Cache.user.GetConsumableItem(EVENT_CONTINUATION_POINT_ITEM_ID) != null ? Cache.user.GetConsumableItem(EVENT_CONTINUATION_POINT_ITEM_ID).itemCount : 0;
-        int meltaniaLandPoint = Cache.user.GetConsumableItem(120001) != null ? Cache.user.GetConsumableItem(120001).itemCount : 0;
+        int meltaniaLandPoint = Cache.user.GetConsumableItem(AppDefine.MELTANIA_POINT_ITEM_ID) != null ? Cache.user.GetConsumableItem(AppDefine.MELTANIA_POINT_ITEM_ID).itemCount : 0;
 
         this.tsukiTunesButton.SetData(tsukiTunesPoint, this.OnTsukiTunesButton);
         this.recycleShopButton.SetData(recyclePoint, this.OnRecycleShopButton);
