@@ -1069,7 +1069,7 @@ public class HomeTopPanelController : PanelController, ITutorial
     private void DisplayAutoPlayTicketModal()
     {
         // The consumable item id for the auto play ticket as checked here.
-        UserItemDataBase item = Cache.user.GetConsumableItem(901);
+        UserItemDataBase item = Cache.user.GetConsumableItem(AppDefine.AUTO_PLAY_TICKET);
         // The ticket dialog needs both a login bonus this visit and at least one ticket in stock;
         // isGetAutoTicket tells the dialog whether one was just granted.
         if (isLoginBonus && item != null && item.itemCount > 0)
@@ -1080,7 +1080,7 @@ public class HomeTopPanelController : PanelController, ITutorial
                                       TicketGetModalController ticketModal = modal as TicketGetModalController;
                                       if(ticketModal!=null)
                                       {
-                                          ticketModal.SetDate(901, isGetAutoTicket, DisplayMeltaniaPassModal);
+                                          ticketModal.SetDate(AppDefine.AUTO_PLAY_TICKET, isGetAutoTicket, DisplayMeltaniaPassModal);
                                       }
                                   });
         }

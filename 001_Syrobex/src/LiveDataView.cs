@@ -480,7 +480,7 @@ public class LiveDataView : PrefabBehaviour
     private void InitCost(MstEventData mstEventData, int cost)
     {
         // Autoチケット関連
-        var autoTicket = Cache.user.GetConsumableItem(901);
+        var autoTicket = Cache.user.GetConsumableItem(AppDefine.AUTO_PLAY_TICKET);
         // If the item is not held, the ticket object is not touched here and keeps its current
         // state.
         if (autoTicket != null)
@@ -493,7 +493,7 @@ public class LiveDataView : PrefabBehaviour
 
             if (imgAutoTicketIcon != null)
             {
-                imgAutoTicketIcon.LoadImageName(Cache.mst.GetItemData(901).imageName);
+                imgAutoTicketIcon.LoadImageName(Cache.mst.GetItemData(AppDefine.AUTO_PLAY_TICKET).imageName);
             }
         }
 

@@ -210,7 +210,7 @@ public class LiveUnitSelectPanelController : PanelController, ITutorial
     {
         get
         {
-            var itemData = Cache.user.GetConsumableItem(901);
+            var itemData = Cache.user.GetConsumableItem(AppDefine.AUTO_PLAY_TICKET);
             return (itemData != null) ? itemData.itemCount : 0;
         }
     }
@@ -928,7 +928,7 @@ public class LiveUnitSelectPanelController : PanelController, ITutorial
     private void InitAutoPlayItems()
     {
         // 一定条件下で、オートプレイ関連を見せない
-        bool isDisp = (!TutorialManager.isTutorial && Cache.user.GetConsumableItem(901) != null);
+        bool isDisp = (!TutorialManager.isTutorial && Cache.user.GetConsumableItem(AppDefine.AUTO_PLAY_TICKET) != null);
 
         foreach(var disp in autoPlayItemList)
         {
@@ -939,7 +939,7 @@ public class LiveUnitSelectPanelController : PanelController, ITutorial
         {
             if (imgHaveAutoPlayTicketIcon != null)
             {
-                imgHaveAutoPlayTicketIcon.LoadImageName(Cache.mst.GetItemData(901).imageName);
+                imgHaveAutoPlayTicketIcon.LoadImageName(Cache.mst.GetItemData(AppDefine.AUTO_PLAY_TICKET).imageName);
             }
 
             if (txtAutoPlayTicketNum != null)
