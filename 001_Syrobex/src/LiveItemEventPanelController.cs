@@ -5,7 +5,6 @@ using UnityEngine.UI;
 
 /// <summary>
 /// 2017051101 ライブアイテムイベント.
-/// [#6887]
 /// </summary>
 public class LiveItemEventPanelController : PanelController {
 	#region Constants
