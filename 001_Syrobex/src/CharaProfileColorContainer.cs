@@ -42,11 +42,11 @@ public class CharaProfileColorContainer : PrefabBehaviour
 				dicColorDefine = new Dictionary<int, ColorDefine>(dataArray.Length);
 			}
 			dicColorDefine.Clear();
-			foreach ( ColorDefine hoge in dataArray )
+			foreach ( ColorDefine colorDefine in dataArray )
 			{
 				// Add throws on a repeated charaId, so each character may appear only once in the
 				// array.
-				dicColorDefine.Add(hoge.charaId, hoge);
+				dicColorDefine.Add(colorDefine.charaId, colorDefine);
 			}
 		}
 	}

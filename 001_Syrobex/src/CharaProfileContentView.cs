@@ -55,11 +55,11 @@ public class CharaProfileContentView : PrefabBehaviour
 	protected void ChangeGroupColor(Graphic[] array, Color col)
 	{
 		// Null slots in the arrays are skipped, but the array itself must not be null.
-		foreach ( Graphic hoge in array )
+		foreach ( Graphic graphic in array )
 		{
-			if( null != hoge )
+			if( null != graphic )
 			{
-				hoge.color = col;
+				graphic.color = col;
 			}
 		}
 	}
