@@ -811,9 +811,7 @@ public class HomeTopPanelController : PanelController, ITutorial
                 string.Format(DEFINE_FILE.FORMAT_IMAGE_NAMES[DEFINE_FILE.IMAGE_TYPE.HOME_BACKGROUND], itemData.resource));
         }
 
-        string beforePanelName_ = beforePanelName;
-
-        switch (beforePanelName_)
+        switch (beforePanelName)
         {
             case "HOME_TALENT_LIST":
                 isBackHomeOptionTalent = true;

@@ -312,8 +312,7 @@ public class LoginManager : ContentsBehaviour
 	/// </summary>
 	private void SaveValue(string key, string saveText)
 	{
-		string value = saveText;
-		KeyChainAccess.BindSetKeyChainUser(key, value);//uuid保存		
+		KeyChainAccess.BindSetKeyChainUser(key, saveText);//uuid保存		
 		return;
 	}
 	
