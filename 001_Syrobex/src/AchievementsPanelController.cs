@@ -245,7 +245,7 @@ public class AchievementsPanelController : PanelController
         }
 
         //音声だけ再生したいためこちらで読み込む
-        downloader.AddVoiceListByVoiceType(managerData.charaId, 1304, true);
+        downloader.AddVoiceListByVoiceType(managerData.charaId, AppDefine.VOICE_TYPE.MISSION, true);
     }
 
     protected override void ViewActionWillApper()
@@ -296,7 +296,7 @@ public class AchievementsPanelController : PanelController
             return;
         }
         MstCharaData charaData = Cache.mst.GetCharaData(managerId);
-        charaVoiceView.ResetVoice(charaData, 1304);
+        charaVoiceView.ResetVoice(charaData, AppDefine.VOICE_TYPE.MISSION);
     }
 
     void BirthdayMissonChangeCharaView(int achievementBirthdayId)
@@ -359,13 +359,13 @@ public class AchievementsPanelController : PanelController
                             }
                             //演出中にタブ押下防止
                             SetTabEnable(false);
-                            completeCharaView.InitCharaCostumeWithVoiceType(charaData, prefabPath, 1304, true, SetFinish);
+                            completeCharaView.InitCharaCostumeWithVoiceType(charaData, prefabPath, AppDefine.VOICE_TYPE.MISSION, true, SetFinish);
                             completeCharaView.ViewWillApper();
                             OnCharaView();
                         };
                     }
                     charaVoiceView = _view;
-                    charaVoiceView.InitCharaCostumeWithVoiceType(charaData, prefabPath, 1304, true, completeCallback);
+                    charaVoiceView.InitCharaCostumeWithVoiceType(charaData, prefabPath, AppDefine.VOICE_TYPE.MISSION, true, completeCallback);
                     charaVoiceView.ViewWillApper();
                 }
             }
@@ -809,7 +809,7 @@ public class AchievementsPanelController : PanelController
         // replaying the same scene.
         var charaData = dicBirthdayMissonCompletedChara[birthdayMissionCompleteId];
         birthdayMissionCompleteId = 0;
-        completeCharaView.InitCharaCostumeWithVoiceType(charaData.mCharaData, charaData.charaCostumePrefabPath, 1304, true, SetFinish);
+        completeCharaView.InitCharaCostumeWithVoiceType(charaData.mCharaData, charaData.charaCostumePrefabPath, AppDefine.VOICE_TYPE.MISSION, true, SetFinish);
         completeCharaView.ViewWillApper();
     }
 

@@ -65,7 +65,7 @@ public class AdvEventTitleViewComponent : AdvTitleViewComponent
 		
 		animatorTitleView.SetBool( "isTitleView", true );
 		
-		AppAudioManager.PlaySE( 2009, Cache.CACHE_TYPE.PANEL );
+		AppAudioManager.PlaySE( DEFINE_SE.DRAMA_START, Cache.CACHE_TYPE.PANEL );
     }
 
 	

@@ -863,7 +863,7 @@ public class ApartmentFocusRoomPanelController : PanelController, ITutorial, IAn
 		if (resident != null)
 		{
 			/// ボイスリソースを収集。
-			foreach (MstVoiceData voice in Cache.mst.GetVoiceListByTypeAll(resident.charaId, 4411))
+			foreach (MstVoiceData voice in Cache.mst.GetVoiceListByTypeAll(resident.charaId, AppDefine.VOICE_TYPE.APART_FIRST_MOVE_IN))
 			{
 				dl.AddVoiceResource(resident.charaId, voice.fileSetId);
 			}
@@ -2020,7 +2020,7 @@ public class ApartmentFocusRoomPanelController : PanelController, ITutorial, IAn
 		// is spoken and the time stop is lifted by the update callback.
 		if ( data != null && !data.isIntroduction )
 		{
-			List<MstVoiceData> voiceList = Cache.mst.GetVoiceListByType(resident.charaId, 4411, resident.costumeId);
+			List<MstVoiceData> voiceList = Cache.mst.GetVoiceListByType(resident.charaId, AppDefine.VOICE_TYPE.APART_FIRST_MOVE_IN, resident.costumeId);
 			if (0 < voiceList.Count)
 			{
 				float voiceWaitTime = 3f;

@@ -87,7 +87,7 @@ public class ApartmentOutingMapPanelController : MapTopPanelController
 		// The welcome voice plays only on the first showing, not when the panel is shown again.
 		if (!base.displayed)
 		{
-			AppAudioManager.PlayRandomVoiceByType(Cache.user.param.welcomeChara, 1302);
+			AppAudioManager.PlayRandomVoiceByType(Cache.user.param.welcomeChara, AppDefine.VOICE_TYPE.SPOT_SELECT);
 		}
 		base.ViewActionInstantiate();
 	}

@@ -140,7 +140,7 @@ public class ApartmentOutingPanelController : PanelController
 		}
 		if (!base.displayed)
 		{
-			AppAudioManager.PlayRandomVoiceByType(Cache.user.param.welcomeChara, 1301);
+			AppAudioManager.PlayRandomVoiceByType(Cache.user.param.welcomeChara, AppDefine.VOICE_TYPE.OUTING_SELECT);
 		}
 		StartCoroutine(WaitRunBackRoomCoroutine());
 		base.ViewActionWillApper();

@@ -58,7 +58,7 @@ public class BirthdayModalController : ModalController {
                     }
                     charaVoiceView = _view;
                     // Voice type 3132 here matches the birthday text lookup below.
-                    charaVoiceView.InitCharaCostumeWithVoiceType(favCard.charaData, favCard.costumeData.charaPrefabPath, 3132);
+                    charaVoiceView.InitCharaCostumeWithVoiceType(favCard.charaData, favCard.costumeData.charaPrefabPath, AppDefine.VOICE_TYPE.HOME_TAP_YOUR_BIRTYDAY);
                     charaVoiceView.ViewWillApper();
                 }
             });
@@ -80,7 +80,7 @@ public class BirthdayModalController : ModalController {
                 txtDay.SetLabel(AppKvsManager.user.GetUserBirthDay());
                 txtUserName.SetLabel(Cache.user.param.nickName);
                 // 誕生日テキスト
-                var birthVoice = Cache.mst.GetVoiceListByType(favCard.charactorId, 3132).FirstOrDefault();
+                var birthVoice = Cache.mst.GetVoiceListByType(favCard.charactorId, AppDefine.VOICE_TYPE.HOME_TAP_YOUR_BIRTYDAY).FirstOrDefault();
                 if (birthVoice != null) {
                     txtBirthday.SetLabel(birthVoice.text);
                 }

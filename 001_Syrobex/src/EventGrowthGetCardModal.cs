@@ -79,7 +79,7 @@ public class EventGrowthGetCardModal : ModalController {
 		targetVoiceData = null;
 		// Voice type 5201 is fetched for the costume. An exact costume match is preferred,
 		// otherwise the first entry is used, and with no entries the comment stays unset.
-		List<MstVoiceData> voiceDataList = Cache.mst.GetVoiceListByType(mCharaData.charaId, 5201, mCardData.costumeId);
+		List<MstVoiceData> voiceDataList = Cache.mst.GetVoiceListByType(mCharaData.charaId, AppDefine.VOICE_TYPE.CHARA_GET_NEW, mCardData.costumeId);
 		if (0 < voiceDataList.Count) {
 			foreach (var data in voiceDataList) {
 				if (data.costumeId == mCardData.costumeId) {

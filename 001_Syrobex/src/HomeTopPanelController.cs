@@ -428,7 +428,7 @@ public class HomeTopPanelController : PanelController, ITutorial
             {
                 downloader.AddVoiceResource(userChara.charaId, mutterVoice.fileSetId, false, AppCriAtom.BIND_TYPE.TEMP);
             }
-            foreach (MstVoiceData voice in Cache.mst.GetVoiceListByTypeAll(userChara.charaId, 4411))
+            foreach (MstVoiceData voice in Cache.mst.GetVoiceListByTypeAll(userChara.charaId, AppDefine.VOICE_TYPE.APART_FIRST_MOVE_IN))
             {
                 downloader.AddVoiceResource(userChara.charaId, voice.fileSetId, false, AppCriAtom.BIND_TYPE.TEMP);
             }
@@ -623,7 +623,7 @@ public class HomeTopPanelController : PanelController, ITutorial
         MstCardData mcd = Cache.mst.GetCardData(Cache.user.param.favoriteCardId);
         if (null != mcd)
         {
-            downloader.AddVoiceListByVoiceType(mcd.charactorId, 3132);
+            downloader.AddVoiceListByVoiceType(mcd.charactorId, AppDefine.VOICE_TYPE.HOME_TAP_YOUR_BIRTYDAY);
         }
 
         if (loginBonusData != null)

@@ -701,7 +701,7 @@ public class LiveOptionView : PrefabBehaviour
 			// ボイスを止める
 			ContentsBehaviour<AppAudioManager>.Instance.StopVoice();
 			// ボイスを鳴らす
-			AppAudioManager.PlayRandomVoiceByType(Cache.user.param.welcomeChara, 5201, () =>
+			AppAudioManager.PlayRandomVoiceByType(Cache.user.param.welcomeChara, AppDefine.VOICE_TYPE.CHARA_GET_NEW, () =>
 				{
 					voicePlaying = false;		
 				}, 0, 0);

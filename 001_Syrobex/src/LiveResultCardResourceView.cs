@@ -193,7 +193,7 @@ public class LiveResultCardResourceView : PrefabBehaviour
 		foreach (UserCardData card in this.levelUpedVoiceCardList)
 		{
 			bool isPlaying = true;
-			AppAudioManager.PlayRandomVoiceByType(card.mstCard.charaData, 1401, delegate
+			AppAudioManager.PlayRandomVoiceByType(card.mstCard.charaData, AppDefine.VOICE_TYPE.CARD_LEVEL_UP, delegate
 			{
 				isPlaying = false;
 			}, card.costumeId, 0);

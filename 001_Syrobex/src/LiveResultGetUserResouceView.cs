@@ -335,7 +335,7 @@ public class LiveResultGetUserResouceView : PrefabBehaviour
 		int num = (this.liveApiResult.userRankUpRewards != null) ? this.liveApiResult.userRankUpRewards.Count : 0;
 		if (num > this.nowRankUpIdx)
 		{
-			AppAudioManager.PlayRandomVoiceByType(Cache.user.param.welcomeChara, 1403, null, 0, 0);
+			AppAudioManager.PlayRandomVoiceByType(Cache.user.param.welcomeChara, AppDefine.VOICE_TYPE.USER_RANK_UP, null, 0, 0);
 			ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Common/GetItemListModal"), true, delegate(ModalController modal2)
 			{
 				GetItemListModalController getItemListModalController = modal2 as GetItemListModalController;

@@ -392,7 +392,7 @@ public class LiveSpotSelectPanelController : MapTopPanelController, ITutorial
 		{
             UserLiveData userLivedata = this.GetArgument<UserLiveData>();
             selectedUserLivedata = userLivedata;
-            AppAudioManager.PlayRandomVoiceByType(Cache.user.param.welcomeChara, 1302);
+            AppAudioManager.PlayRandomVoiceByType(Cache.user.param.welcomeChara, AppDefine.VOICE_TYPE.SPOT_SELECT);
 
             MstEventData eventData = this.GetArgument<MstEventData>();
             if (eventData == null)
