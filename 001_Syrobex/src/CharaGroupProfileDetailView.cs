@@ -118,9 +118,9 @@ public class CharaGroupProfileDetailView : PrefabBehaviour {
 		// Plays sound effect 1 when opening and 2 when closing, based on the state before the
 		// toggle.
 		if(btnDetailState == false) {
-			AppAudioManager.PlaySE(1);
+			AppAudioManager.PlaySE(DEFINE_SE.DONE);
 		} else {
-			AppAudioManager.PlaySE(2);
+			AppAudioManager.PlaySE(DEFINE_SE.CANCEL);
 		}
 		btnDetailState = !btnDetailState;
 		btnDetail.State = btnDetailState;

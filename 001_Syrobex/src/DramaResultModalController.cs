@@ -70,7 +70,7 @@ public class DramaResultModalController : ModalController {
 	/// <summary> アニメーション 経験値ゲージの結果表示 </summary>
 	private void UserRankUpped() {	// ランクアップした時の処理
 		//サウンド再生(経験値の獲得音)
-		AppAudioManager.PlaySE(10);
+		AppAudioManager.PlaySE(DEFINE_SE.RANK_UP);
 
 		// AugeatorのLevelUpのフラグをオンにする
 		this.animator.SetBool("isLevelUp", true);

@@ -80,6 +80,6 @@ public class EventGashaGetItemDataView : GetItemDataView
             return;
         }
 
-        AppAudioManager.PlaySE(8, Cache.CACHE_TYPE.PANEL);
+        AppAudioManager.PlaySE(DEFINE_SE.GET_ITEM, Cache.CACHE_TYPE.PANEL);
     }
 }

@@ -182,7 +182,7 @@ public class EventGrowthGetCardModal : ModalController {
 		CallbackWaitForFrame(DisplayCharactor, 1);
 		
 		// サウンド - battle_activate
-		AppAudioManager.PlaySE(2004);
+		AppAudioManager.PlaySE(DEFINE_SE.MASS_SCALING_BIG);
 	}
 	
 	private void DisplayCharactor() {

@@ -110,7 +110,7 @@ public class EventStageMissionListDataView : RewardListBaseDataView {
     /// Has no callers here; it matches a method an animation event can call by name.
     /// </summary>
     private void AnimPlaySE() {
-        AppAudioManager.PlaySE(8, Cache.CACHE_TYPE.PANEL);
+        AppAudioManager.PlaySE(DEFINE_SE.GET_ITEM, Cache.CACHE_TYPE.PANEL);
     }
 
     private void OnButton() {

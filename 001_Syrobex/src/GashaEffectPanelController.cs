@@ -249,7 +249,7 @@ public class GashaEffectPanelController : PanelController
 
 	private void AnimationCharaChangeFirstCheck()
 	{
-		AppAudioManager.PlaySE(46, Cache.CACHE_TYPE.PANEL);
+		AppAudioManager.PlaySE(DEFINE_SE.HANDCLAP, Cache.CACHE_TYPE.PANEL);
 		foreach (GashaCharaEffectDataView charaEffectDataView in charaEffectDataViewList)
 		{
 			charaEffectDataView.SilhouetteChangeFirstCheck();

@@ -703,7 +703,7 @@ public class GashaResultPanelController : PanelController, ITutorial
 
     private void ShowGetCardList()
     {
-        AppAudioManager.PlaySE(21);
+        AppAudioManager.PlaySE(DEFINE_SE.EXPLOSION);
 
         foreach (var gashaResultCard in this.gashaResultCardList)
         {

@@ -238,7 +238,7 @@ public class GetCardEffectModal : ModalController{
 		}, 1);
 
 		//SE再生
-		AppAudioManager.PlaySE(2004, Cache.CACHE_TYPE.PANEL);
+		AppAudioManager.PlaySE(DEFINE_SE.MASS_SCALING_BIG, Cache.CACHE_TYPE.PANEL);
 	}
 
 	private void DisplayCharactor() {

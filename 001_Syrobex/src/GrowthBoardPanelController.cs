@@ -1145,7 +1145,7 @@ public class GrowthBoardPanelController : PanelController, ITutorial
     /// </summary>
     void PanelReleaceSound()
     {
-        AppAudioManager.PlaySE(12, Cache.CACHE_TYPE.PANEL);
+        AppAudioManager.PlaySE(DEFINE_SE.COMPLETE, Cache.CACHE_TYPE.PANEL);
     }
 
     /// <summary>

@@ -117,7 +117,7 @@ public class HelpListView : PrefabBehaviour {
             if(-0.1 < le.minHeight - bgHeight && le.minHeight - bgHeight < 0.1) {
                 btnState = true;
                 newHeight = le.minHeight + listContent.sizeDelta.y;
-                AppAudioManager.PlaySE(1, Cache.CACHE_TYPE.PANEL);
+                AppAudioManager.PlaySE(DEFINE_SE.DONE, Cache.CACHE_TYPE.PANEL);
                 if(null != callback) {
                     // The panel is only told the cell's local y when the cell expands, so it can
                     // scroll.
@@ -126,7 +126,7 @@ public class HelpListView : PrefabBehaviour {
             } else {
                 btnState = false;
                 newHeight = le.minHeight - listContent.sizeDelta.y;
-                AppAudioManager.PlaySE(2, Cache.CACHE_TYPE.PANEL);
+                AppAudioManager.PlaySE(DEFINE_SE.CANCEL, Cache.CACHE_TYPE.PANEL);
             }
 
             StartTweenLayoutElement(le, newHeight);

@@ -147,7 +147,7 @@ public class LiveResultCardResourceView : PrefabBehaviour
 		float timeSinceLevelLoad = Time.timeSinceLevelLoad;
 		if (timeSinceLevelLoad >= this.preRankupPlayedTime + RANKUP_SE_INTERVAL)
 		{
-			AppAudioManager.PlaySE(10, Cache.CACHE_TYPE.PANEL);
+			AppAudioManager.PlaySE(DEFINE_SE.RANK_UP, Cache.CACHE_TYPE.PANEL);
 			this.preRankupPlayedTime = timeSinceLevelLoad;
 		}
 	}
@@ -186,7 +186,7 @@ public class LiveResultCardResourceView : PrefabBehaviour
 			CardListDataView cardListDataView2 = this.instancedCardExpViews[j];
 			cardListDataView2.expDataView.FlashIntimacy();
 		}
-		AppAudioManager.PlaySE(10, Cache.CACHE_TYPE.PANEL);
+		AppAudioManager.PlaySE(DEFINE_SE.RANK_UP, Cache.CACHE_TYPE.PANEL);
 		yield return this.DisplayApartmentLvUpModal();
 		this.isEndDisplay = true;
 		AppDebug.Log("StartVoiceCheck", "Develop");

@@ -65,7 +65,7 @@ public class LiveResultGetItemDataView : GetItemDataView
 
 	public void AnimPlaySe()
 	{
-		AppAudioManager.PlaySE(8, Cache.CACHE_TYPE.PANEL);
+		AppAudioManager.PlaySE(DEFINE_SE.GET_ITEM, Cache.CACHE_TYPE.PANEL);
 	}
 
 	public void SetSpeed(float val)

@@ -321,7 +321,7 @@ public class LiveResultGetUserResouceView : PrefabBehaviour
 
 	private void UserRankUpped()
 	{
-		AppAudioManager.PlaySE(10, Cache.CACHE_TYPE.PANEL);
+		AppAudioManager.PlaySE(DEFINE_SE.RANK_UP, Cache.CACHE_TYPE.PANEL);
 	}
 
 	private void UserExpGaugeEnd()

@@ -984,7 +984,7 @@ public class LiveResultPanelController : PanelController, ITutorial
 		//必要に応じてSE演出
 		if (playSe)
 		{
-			AppAudioManager.PlaySE(1, Cache.CACHE_TYPE.PANEL);
+			AppAudioManager.PlaySE(DEFINE_SE.DONE, Cache.CACHE_TYPE.PANEL);
 		}
 
 		//animator更新
