@@ -1516,7 +1516,7 @@ public class GrowthBoardPanelController : PanelController, ITutorial
     //SR覚醒はもともとの音声と言葉を使います
     protected void AnimationExtraRarityHighJump()
     {
-        AppAudioManager.PlayRandomVoiceByType(this.userCardData.mstCard.charaData, 2113, null, 0);
+        AppAudioManager.PlayRandomVoiceByType(this.userCardData.mstCard.charaData, AppDefine.VOICE_TYPE.LIVE_GAME_RESULT_A, null, 0);
         charaMgr.EffectHighJump();
     }
 
