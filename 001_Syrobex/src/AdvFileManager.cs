@@ -269,7 +269,7 @@ public class AdvFileManager : ContentsBehaviour
         }
 
         // Sheet 101 is always queued whatever the script uses.
-        var defaultBgmId = string.Format(DEFINE_ADVENTURE.ADV_BGM, 101);
+        var defaultBgmId = string.Format(DEFINE_ADVENTURE.ADV_BGM, DEFINE_BGM.ADVENTUER_DEFAULT);
         downLoadList.AddAcb("bgm/" + defaultBgmId + ".acb", AppCriAtom.BIND_TYPE.ADVENTURE, false);
 
         // The batch starts only now, after every scenario file has arrived and every asset has

@@ -120,7 +120,7 @@ public class AdvTitleViewComponent : PrefabBehaviour
 		
 		// Fallback id used when the scene has no master data; formatted through ADV_BGM, 101 gives
 		// "adv_bgm_0101".
-		int bgmId = 101;
+		int bgmId = DEFINE_BGM.ADVENTUER_DEFAULT;
 		var advScene = Cache.mst.GetAdvSceneData( this.sceneId );
 		if( advScene != null )
 		{

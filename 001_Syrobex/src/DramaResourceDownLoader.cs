@@ -445,7 +445,7 @@ public class DramaResourceDownloader : MonoBehaviour
         }
 
         //BGMは必ず追加
-        string tempBgmName = string.Format(DEFINE_ADVENTURE.ADV_BGM, 101);
+        string tempBgmName = string.Format(DEFINE_ADVENTURE.ADV_BGM, DEFINE_BGM.ADVENTUER_DEFAULT);
         string tmpAcb_name = string.Format("bgm/{0}.acb", tempBgmName);
         if (!bgmList.Contains(tmpAcb_name))
         {
