@@ -561,14 +561,14 @@ public class ApartmentFocusRoomPanelController : PanelController, ITutorial, IAn
 		}
 
 		/// シャートカットボタンのサイドストーリー取得。
-		UserItemDataBase userItem = Cache.user.GetUserCommunicationItem(1001);
+		UserItemDataBase userItem = Cache.user.GetUserCommunicationItem(AppDefine.VIEW_SIDE_STORY_ITEM_ID);
 		int itemCount = (userItem != null) ? userItem.itemCount : 0;
 
 		AppDebug.Log("OnTutorialShortcutItemButton:" + itemCount);
 
 		if (itemCount > 0)
 		{
-			MstSideStoryDormitoryData adv = ContentsBehaviour<ApartmentManager>.Instance.LotterySideStory(roomView, 1001);
+			MstSideStoryDormitoryData adv = ContentsBehaviour<ApartmentManager>.Instance.LotterySideStory(roomView, AppDefine.VIEW_SIDE_STORY_ITEM_ID);
 			// The lottery skips stories that have never been seen, so the tutorial picks a fixed
 			// story per character. Characters other than the two tutorial ones use the first
 			// story's id.
@@ -607,7 +607,7 @@ public class ApartmentFocusRoomPanelController : PanelController, ITutorial, IAn
 		//覗き見を再生
 		if (story != null)
 		{
-			ApartmentManager.AddSkitCommand(new TutorialSkitADVPlayCommand(story, 1001, roomView, null));
+			ApartmentManager.AddSkitCommand(new TutorialSkitADVPlayCommand(story, AppDefine.VIEW_SIDE_STORY_ITEM_ID, roomView, null));
 			ApartmentManager.RunSkit();
 			// One frame passes so the skit is running before the overlay is hidden and the loop
 			// starts checking isRun.
@@ -726,7 +726,7 @@ public class ApartmentFocusRoomPanelController : PanelController, ITutorial, IAn
 
 		if (null != itemIcon)
 		{
-			itemIcon.InitItemData(Cache.mst.GetItemData(1001));
+			itemIcon.InitItemData(Cache.mst.GetItemData(AppDefine.VIEW_SIDE_STORY_ITEM_ID));
 		}
 
 		base.ViewActionInstantiate();
@@ -1024,15 +1024,15 @@ public class ApartmentFocusRoomPanelController : PanelController, ITutorial, IAn
 		bool inRoom = (resident != null) ? resident.isInRoom : false;
 
 		/// アイテムを所持している場合のみindexatをセット
-		UserItemDataBase useritem = Cache.user.GetUserCommunicationItem(1001);
+		UserItemDataBase useritem = Cache.user.GetUserCommunicationItem(AppDefine.VIEW_SIDE_STORY_ITEM_ID);
 
 		// 覗き見ADVのセット
 		HashSet<int> stories = ContentsBehaviour<ApartmentManager>.Instance.GetCharaCostumeSideStory(roomView, resident);
 
 		// 共有スペースは常時再生可能
-		if (roomView.isVisitor && !stories.Contains(1001))
+		if (roomView.isVisitor && !stories.Contains(AppDefine.VIEW_SIDE_STORY_ITEM_ID))
 		{
-			stories.Add(1001);
+			stories.Add(AppDefine.VIEW_SIDE_STORY_ITEM_ID);
 		}
 
 		// canvas_groupのAlphaを "リアクション有り:1.0"、"リアクション無し：0.8"で切り替えます
@@ -1043,7 +1043,7 @@ public class ApartmentFocusRoomPanelController : PanelController, ITutorial, IAn
 		// The peek button is greyed and stops taking input if the item is missing or used up, if
 		// the resident is out of the room, or if no peek story exists for this room and outfit.
 		// The count label is updated in every case.
-		if (useritem == null || (useritem != null && 0 >= useritem.itemCount) || (!inRoom || !stories.Contains(1001)))
+		if (useritem == null || (useritem != null && 0 >= useritem.itemCount) || (!inRoom || !stories.Contains(AppDefine.VIEW_SIDE_STORY_ITEM_ID)))
 		{
 			color = Color.gray;
 			raycast = false;
@@ -1521,7 +1521,7 @@ public class ApartmentFocusRoomPanelController : PanelController, ITutorial, IAn
 		bool isPlay = false;
 
 		/// アイテムを所持している場合のみindexatをセット
-		UserItemDataBase useritem = Cache.user.GetUserCommunicationItem(1001);
+		UserItemDataBase useritem = Cache.user.GetUserCommunicationItem(AppDefine.VIEW_SIDE_STORY_ITEM_ID);
 		int itemCount = (useritem != null) ? useritem.itemCount : 0;
 
 		/// 覗き見ADVのセット
@@ -1529,10 +1529,10 @@ public class ApartmentFocusRoomPanelController : PanelController, ITutorial, IAn
 		{
 			// A room-specific story takes priority. Visitor rooms fall back to a general visitor
 			// story list, and when neither exists nothing plays and the item is not used here.
-			MstSideStoryDormitoryData adv = ContentsBehaviour<ApartmentManager>.Instance.LotterySideStory(roomView, 1001);
+			MstSideStoryDormitoryData adv = ContentsBehaviour<ApartmentManager>.Instance.LotterySideStory(roomView, AppDefine.VIEW_SIDE_STORY_ITEM_ID);
 			if (adv != null)
 			{
-				ApartmentManager.AddSkitCommand(new SkitADVPlayCommand(adv, 1001, roomView, FinishSkitCommand));
+				ApartmentManager.AddSkitCommand(new SkitADVPlayCommand(adv, AppDefine.VIEW_SIDE_STORY_ITEM_ID, roomView, FinishSkitCommand));
 				ApartmentManager.RunSkit();
 				isPlay = true;
 			}
@@ -1540,13 +1540,13 @@ public class ApartmentFocusRoomPanelController : PanelController, ITutorial, IAn
 			{
 				AppDebug.Log("TODO:START 汎用ADV");
 				// 汎用ADVを再生する。
-				List<MstSideStoryDormitoryData> storyList = ContentsBehaviour<ApartmentManager>.Instance.LotteryGeneralVisitoSideStory(roomView, 1001);
+				List<MstSideStoryDormitoryData> storyList = ContentsBehaviour<ApartmentManager>.Instance.LotteryGeneralVisitoSideStory(roomView, AppDefine.VIEW_SIDE_STORY_ITEM_ID);
 
 				//Lottery出来る可能性があるのでチェック。
 				if (0 < storyList.Count)
 				{
 					AppDebug.Log("storyList.Count" + storyList.Count);
-					ApartmentManager.AddSkitCommand(new SkitADVGeneralVisitorCommand(storyList, 1001, roomView, FinishSkitCommand));
+					ApartmentManager.AddSkitCommand(new SkitADVGeneralVisitorCommand(storyList, AppDefine.VIEW_SIDE_STORY_ITEM_ID, roomView, FinishSkitCommand));
 					ApartmentManager.RunSkit();
 					isPlay = true;
 				}

@@ -159,9 +159,9 @@ public class ApartmentUseItemPanelController : DragListItemPanelController, Syro
 			// アイテムの使用制限(コスチュームの表示制限状況から制限)
 			useItemHash = ContentsBehaviour<ApartmentManager>.Instance.GetCharaCostumeSideStory(roomView, roomView.CurrentResident);
 			// 訪問が存在する場合は、訪問アイテムを使用不可
-			if(roomView.isVisitor && !useItemHash.Contains(1001))
+			if(roomView.isVisitor && !useItemHash.Contains(AppDefine.VIEW_SIDE_STORY_ITEM_ID))
 			{
-				useItemHash.Add(1001);
+				useItemHash.Add(AppDefine.VIEW_SIDE_STORY_ITEM_ID);
 			}
 			foreach(var userItem in Cache.user.itemCommunication){
 				if(userItem.Value.itemCount > 0)
@@ -467,9 +467,9 @@ public class ApartmentUseItemPanelController : DragListItemPanelController, Syro
 					});
 				}else if(roomView.isVisitor){
 					// 訪問者がいる場合に部屋移動アイテムを特殊訪問アイテムとして使用
-					List<MstSideStoryDormitoryData> dormitoryList = ContentsBehaviour<ApartmentManager>.Instance.LotteryGeneralVisitoSideStory(roomView, 1001);
+					List<MstSideStoryDormitoryData> dormitoryList = ContentsBehaviour<ApartmentManager>.Instance.LotteryGeneralVisitoSideStory(roomView, AppDefine.VIEW_SIDE_STORY_ITEM_ID);
 					if(dormitoryList.Count > 0){
-						ApartmentManager.AddSkitCommand(new SkitADVGeneralVisitorCommand(dormitoryList, 1001, roomView, ()=>{
+						ApartmentManager.AddSkitCommand(new SkitADVGeneralVisitorCommand(dormitoryList, AppDefine.VIEW_SIDE_STORY_ITEM_ID, roomView, ()=>{
 							itemDataViewList.ViewUpdate();
 						}));
 						ApartmentManager.RunSkit();
@@ -580,8 +580,8 @@ public class ApartmentUseItemPanelController : DragListItemPanelController, Syro
 		}
 
 		//使用後は、再召喚不可とする
-		if(!useItemHash.Contains(1001)){
-			useItemHash.Add(1001);
+		if(!useItemHash.Contains(AppDefine.VIEW_SIDE_STORY_ITEM_ID)){
+			useItemHash.Add(AppDefine.VIEW_SIDE_STORY_ITEM_ID);
 		}
 
 		// 所持数が減る影響を与えるリクエストを最後に処理する

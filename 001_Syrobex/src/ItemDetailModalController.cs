@@ -128,7 +128,7 @@ public class ItemDetailModalController : ModalController
 
         // Only category 1 items other than 1001 list characters by name. Every other item is shown
         // as usable by all.
-        if (communication.categoryId == 1 && uItem.itemId != 1001)
+        if (communication.categoryId == 1 && uItem.itemId != AppDefine.VIEW_SIDE_STORY_ITEM_ID)
         {
             MstCharaData data = null;
 
@@ -260,7 +260,7 @@ public class ItemDetailModalController : ModalController
         {
             // Only item 1001 with a nonzero charaId enables the button, because the side-story
             // list opens for that charaId.
-            this.detailButton.State = (uItem.itemId == 1001) && (0 != this.charaId);
+            this.detailButton.State = (uItem.itemId == AppDefine.VIEW_SIDE_STORY_ITEM_ID) && (0 != this.charaId);
         }
 
         // This runs last on purpose, so the effect-300 title and caution replace the ones set
