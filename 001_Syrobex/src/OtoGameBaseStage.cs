@@ -140,7 +140,7 @@ public class OtoGameBaseStage{
 	/// </summary>
 	public void ChangeSoul(AppDefine.PARAM_ATTRIBUTE attribute, EffectData effect, bool isAdd = true)
 	{
-		float	effectValue = (float)effect.effectValue2 * 0.01f;		// ネガはそのまま引く
+		float	effectValue = effect.effectValue2 * 0.01f;		// ネガはそのまま引く
 		
 		if( !isAdd ) effectValue *= -1;	//　ネガ
 		

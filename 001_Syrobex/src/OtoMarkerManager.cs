@@ -375,7 +375,7 @@ public class OtoMarkerManager : IMarkerManager
 		} else {
 			pool = null;
 		}
-		float markerScale = (float)config.markerScaleBase + (float)config.markerScaleRate * ((float)config.markerScaleMax - (float)config.markerScaleBase);
+		float markerScale = config.markerScaleBase + config.markerScaleRate * (config.markerScaleMax - config.markerScaleBase);
 		if (pool != null) {
 			OtoNoteMarker	marker = pool.Get();
 

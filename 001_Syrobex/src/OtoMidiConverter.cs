@@ -755,7 +755,7 @@ public class OtoMidiConverter
                     }
                 }
 
-                evTrack.Sequence.clockFrequency = (int)OtoMidiConverter.FIXED_SEQUENCE_CLOCK_FREQUENCY;
+                evTrack.Sequence.clockFrequency = OtoMidiConverter.FIXED_SEQUENCE_CLOCK_FREQUENCY;
                 evTrack.Sequence.clockOffset = OtoMidiConverter.FIXED_SEQUENCE_CLOCK_OFFSET;
                 evTrack.Sequence.events = events.ToArray();
 
@@ -763,7 +763,7 @@ public class OtoMidiConverter
                 // include changes made in earlier chunks.
                 SetTempoEvent latestTempo = sortedTempoTracks[tempTime];
                 OtoTempo otoTempo = OtoTempo.CreateOtoTempo(OtoMidiConverter.FIXED_SEQUENCE_CLOCK_FREQUENCY, latestTempo.ticksPerQuarterNote, latestTempo.microsecPerQuarterNote, latestTempo.timeSignatureNumerator, latestTempo.timeSignatureDenominator);
-                otoTempo.SampleRate = (int)evTrack.Sequence.clockFrequency;
+                otoTempo.SampleRate = evTrack.Sequence.clockFrequency;
 
                 evTrack.BeatsPerMinute = otoTempo.BeatsPerMinute;
                 

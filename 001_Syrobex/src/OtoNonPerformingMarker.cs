@@ -7,7 +7,7 @@ public abstract class OtoNonPerformingMarker : OtoMarker2
 		get
 		{
 			// Here the travel time is the whole visible span.
-			return (int)VisibleSpan.Duration;
+			return VisibleSpan.Duration;
 		}
 	}
 }

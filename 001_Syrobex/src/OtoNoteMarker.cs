@@ -63,7 +63,7 @@ public abstract class OtoNoteMarker : OtoMarker2
 			// Travel time is the visible span minus the note's own length, so a long note reaches
 			// the judgement point when its head is due. This reads Note, so Note must be set
 			// before base initialisation computes _invOnlineDuration.
-			int duration = (int)(this.VisibleSpan.Duration - this.Note.Spans.Duration);
+			int duration = this.VisibleSpan.Duration - this.Note.Spans.Duration;
 			return duration;
 		}
 	}

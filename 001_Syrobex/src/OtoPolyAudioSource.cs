@@ -281,7 +281,7 @@ public class OtoPolyAudioSource : OtoAudioSource {
 		}
 		
 		//detect blank loop count
-		int timeSamples = (int) _audio.GetTimeSamples();
+		int timeSamples = _audio.GetTimeSamples();
 		bool looped = (timeSamples < _lastTimeSamples);
 		if(looped) {
 			_blankLoopCount += 1;
