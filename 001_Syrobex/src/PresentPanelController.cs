@@ -768,7 +768,7 @@ public class PresentPanelController : PanelController
             _param ["message"] = "\n所持上限を超えたアイテムを受け取れませんでした\n";
             _param ["button_type"] = (int)BTN_TYPE.DONE;
             _param ["alignment"] = (int)TextAnchor.MiddleCenter;
-            _param ["fontSize"] = (int)23;
+            _param ["fontSize"] = 23;
             _param ["width"] = (float)560;
 
             ModalMonoManager.OpenMessageModal (

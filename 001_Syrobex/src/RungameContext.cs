@@ -14,7 +14,7 @@ public class RungameContext
         {
             // The bonus is rounded up. For example, a gameScore of 1000 with a specificValue of
             // 0.15 gives a bonus of 150 and a Score of 1150.
-            ObscuredInt bonusScore = (ObscuredInt)(int)UnityEngine.Mathf.CeilToInt(gameScore * specificValue);
+            ObscuredInt bonusScore = (ObscuredInt)UnityEngine.Mathf.CeilToInt(gameScore * specificValue);
             ObscuredInt ret = gameScore + bonusScore;
 
             // During auto play the score is capped at the S-rank threshold.

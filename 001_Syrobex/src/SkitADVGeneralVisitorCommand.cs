@@ -146,7 +146,7 @@ public class SkitADVGeneralVisitorCommand : ISkitCommand
 		var request = new Dictionary<object, object> 
 		{ 
 			{ "item_id", this.useItemId },
-			{ "num",     (int)1 },
+			{ "num",     1 },
 			{ "charaId", roomView.CurrentResident.charaId},
 			{ "room_no",  roomView.RoomNumber},
 		};

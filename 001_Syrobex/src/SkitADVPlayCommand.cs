@@ -311,7 +311,7 @@ public class SkitADVPlayCommand : ISkitCommand
 		// しがらみ新ストーリー用には、対応テーブルが存在しないので、アイテムIDは0
 		MstSideStoryDormitoryData dormitoryAdvData =  Cache.mst.GetSideStoryDormitory(story.sideStoryId);
 		// Closeness stories have no dormitory entry, so the item id sent is 0.
-		int sideStoryItemId = (int)(dormitoryAdvData!=null?dormitoryAdvData.useItemId:0);
+		int sideStoryItemId = (dormitoryAdvData!=null?dormitoryAdvData.useItemId:0);
 		Dictionary<object, object> request =  new Dictionary<object, object> {
 			{ "side_story_id", sideStoryData.sideStoryId},
 			{ "adv_no", advData.advNo},

@@ -206,7 +206,7 @@ public class SortFilterModalController : ModalController
 		foreach (var obj in this.arraySortButton) {
 			// The selection is applied before SetData binds the callback, so the initial highlight
 			// does not rely on a button click.
-			if((int)obj.sortId == sortFilterStruct.sortId)
+			if(obj.sortId == sortFilterStruct.sortId)
 				SelectStateAction(obj);
 			obj.SetData (this.SelectStateAction);
 		}
@@ -371,7 +371,7 @@ public class SortFilterModalController : ModalController
 		if (this.sortAction != null) {
 			// selectSort must have been set, either from the initial sort id or by a click, or
 			// this line dereferences null.
-			this.sortFilterStruct.sortId   = (int)this.selectSort.sortId;
+			this.sortFilterStruct.sortId   = this.selectSort.sortId;
 			this.sortFilterStruct.attrRare = retMask;
 			this.sortFilterStruct.charaList = charaIdList;
 			this.sortFilterStruct.group    = groupIdList;

@@ -235,7 +235,7 @@ IPointerUpHandler
 		}
 
 		foreach (var obj in childObjects) {
-			var x = (int)obj.nowGridPos.x;
+			var x = obj.nowGridPos.x;
 			for (var i = x; i < x + obj.sizeXOnObject; i++) {
 				if (i < childGridStatus.Length) {
 					childGridStatus[i] = true;

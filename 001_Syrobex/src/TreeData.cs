@@ -199,7 +199,7 @@ public class TreeData : AppData {
 			return dict;
 		} else if (data.isArray == true) {
 			List<System.Object> list = new List<System.Object>();
-			foreach (AppData x in (AppData)data) {
+			foreach (AppData x in data) {
 				System.Object value = readAppData(x);
 				list.Add(value);
 			}

@@ -703,7 +703,7 @@ public class UserParamData : BaseUserData
             retValue["background_item_id"] = backgroundItemId;
             retValue["main_unit_id"] = mainUnitId;
             retValue["ap"] = actionPt;
-            retValue["ap_max"] = (int)actionPtMax;
+            retValue["ap_max"] = actionPtMax;
             // The update time is written as a formatted server string, unlike the DateTime it is
             // parsed from.
             retValue["ap_update_time"] = _actPtUpdatedTime.ToString(DEFINE_APP.FORMAT_SERVER_DATE_TIME);

@@ -350,7 +350,7 @@ public class UserUnitData : BaseUserData
         {
             // Only the id and name are serialised; positions are left out.
             TreeData retValue = TreeData.Map;
-            retValue["unit_id"] = (int)unitId;
+            retValue["unit_id"] = unitId;
             retValue["unit_name"] = unitName;
             return retValue;
         }
