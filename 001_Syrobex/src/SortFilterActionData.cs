@@ -189,8 +189,7 @@ public class SortFilterActionData
 		// The chosen cards are then reordered by sordId, descending, for display.
 		userCardList3.Sort((UserCardData a, UserCardData b) =>
 		{
-			int aa = DescSort(a, b, sordId);
-			return aa;
+			return DescSort(a, b, sordId);
 		});
 
 		return userCardList3;
