@@ -676,15 +676,13 @@ public class OtoMidiConverter
                                     evTrack.NumFlickNotes++;
                                     break;
 
-                                // SUSTAINED_NOTE is tallied in the long-flick fields and
-                                // SUSTAINED_FLICK in the sustained fields. TAP_NOTE_NOBOUND and
-                                // DRUM have no case and are not counted.
-                                case EVENT_TYPE.SUSTAINED_NOTE:
+                                // TAP_NOTE_NOBOUND and DRUM have no case and are not counted.
+                                case EVENT_TYPE.SUSTAINED_FLICK:
                                     evTrack.NumLongFlickNotes++;
                                     evTrack.NumLongFlickNoteCount += 2;
                                     break;
 
-                                case EVENT_TYPE.SUSTAINED_FLICK:
+                                case EVENT_TYPE.SUSTAINED_NOTE:
                                     evTrack.NumSustainedNotes++;
                                     evTrack.NumSustainedNoteCount += 2;
                                     break;

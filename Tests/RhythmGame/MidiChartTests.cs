@@ -34,7 +34,7 @@ public class MidiChartTests
 		var track = Assert.Single(tracks);
 		Assert.Equal(0, track.NumErrors);
 		Assert.Equal(120f, track.BeatsPerMinute);
-		Assert.Equal((2, 1, 1), (track.NumTapNotes, track.NumFlickNotes, track.NumLongFlickNotes));
+		Assert.Equal((2, 1, 1, 0), (track.NumTapNotes, track.NumFlickNotes, track.NumSustainedNotes, track.NumLongFlickNotes));
 
 		EventSequence seq = track.Sequence;
 		Assert.True(GarnotiaValidator.IsValid(seq));
