@@ -670,13 +670,14 @@ public class OtoMidiConverter
                             switch (ev.type)
                             {
                                 case EVENT_TYPE.TAP_NOTE:
+                                case EVENT_TYPE.TAP_NOTE_NOBOUND:
                                     evTrack.NumTapNotes++;
                                     break;
                                 case EVENT_TYPE.FLICK_NOTE_A:
                                     evTrack.NumFlickNotes++;
                                     break;
 
-                                // TAP_NOTE_NOBOUND and DRUM have no case and are not counted.
+                                // DRUM has no case and is not counted.
                                 case EVENT_TYPE.SUSTAINED_FLICK:
                                     evTrack.NumLongFlickNotes++;
                                     evTrack.NumLongFlickNoteCount += 2;

@@ -7,7 +7,7 @@ using Xunit;
 /// </summary>
 public class MidiChartTests
 {
-	static byte[] Chart()
+	static byte[] Chart(params byte[] beforeEnd)
 	{
 		var track = new List<byte>
 		{
@@ -18,6 +18,7 @@ public class MidiChartTests
 			0x00, 0x90, 0x4C, 0x64, 0x3C, 0x80, 0x4C, 0x00,             // tick 1920: flick, note 76 (lane 1)
 			0x00, 0xFF, 0x2F, 0x00,                                     // end of track at tick 1980
 		};
+		track.InsertRange(track.Count - 4, beforeEnd);
 		var bytes = new List<byte> { (byte)'M', (byte)'T', (byte)'h', (byte)'d', 0, 0, 0, 6, 0, 0, 0, 1, 0x01, 0xE0 };
 		bytes.AddRange(new byte[] { (byte)'M', (byte)'T', (byte)'r', (byte)'k', 0, 0, 0, (byte)track.Count });
 		bytes.AddRange(track);
@@ -55,5 +56,15 @@ public class MidiChartTests
 		EventSequence fromJson = OtoJsonContainer.ExtractEventSequenceFromMiniJson(LitJson.JsonMapper.ToJson(seq));
 		Assert.Equal(seq.events, fromJson.events);
 		Assert.Equal(seq.tempoMap, fromJson.tempoMap);
+	}
+
+	[Fact]
+	public void OuterLaneTapIsCounted()
+	{
+		string error = string.Empty;
+		// tick 1980: tap on note 60 (lane 0), which becomes TAP_NOTE_NOBOUND
+		var track = Assert.Single(OtoMidiConverter.SmfToEventTracks(Chart(0x00, 0x90, 0x3C, 0x64, 0x3C, 0x80, 0x3C, 0x00), ref error));
+		Assert.Equal((3, 5), (track.NumTapNotes, track.NumTotalNotes));
+		Assert.Contains("total notes = 5,", track.DataComment);
 	}
 }
