@@ -460,11 +460,9 @@ public class SplashPanelController : PanelController
         if (!isFinishLoad)
         {
             fader = ContentsBehaviour<Syrobex.PageManager>.Instance.CreateFade(4, 0, null) as ChatFade;
-            // SetMaxImageCount is called before the null check that follows, so the cast to
-            // ChatFade must succeed here.
-            fader.SetMaxImageCount(TutorialManager.isTutorial ? 1 : 5);  // チュートリアル中は「ロード中」のみ表示、それ以外の時は「5種類の表示」
             if (fader != null)
             {
+                fader.SetMaxImageCount(TutorialManager.isTutorial ? 1 : 5);  // チュートリアル中は「ロード中」のみ表示、それ以外の時は「5種類の表示」
                 fader.FadeOut();
             }
             // The download keeps running, but its progress now shows on the clear-progress loader
