@@ -44,9 +44,9 @@ public class UniTextNumric : UniText
 				{
 					if(displayDigit > 0)
 					{
-						// C is currency format with displayDigit decimals, so the symbol depends
-						// on the current culture.
-						string format = "{0:C" + displayDigit + "}";
+						// F is fixed-point with displayDigit decimals, for example 1.5 with
+						// displayDigit 2 gives "1.50".
+						string format = "{0:F" + displayDigit + "}";
 						message = string.Format(format, floatResult);
 					}
 				}

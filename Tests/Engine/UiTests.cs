@@ -37,4 +37,17 @@ public class UiTests
 		Assert.Equal(10f, slider.value);
 		Assert.Equal(new[] { 4f, 10f }, heard);
 	}
+
+	[Fact]
+	public void AFloatNumberShowsAsAPlainNumberWithItsDecimals()
+	{
+		var text = new GameObject("number").AddComponent<UniTextNumric>();
+		var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+		typeof(UniTextNumric).GetField("numberType", flags).SetValue(text, UniTextNumric.NUMBER_TYPE.FLOAT);
+		typeof(UniTextNumric).GetField("displayDigit", flags).SetValue(text, 2);
+
+		text.text = "1.5";
+
+		Assert.Equal("1.50", text.text);
+	}
 }
