@@ -160,7 +160,7 @@ public class OtoCriAudoSource : OtoAudioSource {
     {
         this.playStatus = PLAY_STATUS.PLAY;
 
-        if (this.nowPlayingTime > 0)
+        if (this.nowPlayingTime > 0 && !this.isWaitingStartTime)
         {
             _atomSource.Pause(false);
         }
@@ -174,7 +174,7 @@ public class OtoCriAudoSource : OtoAudioSource {
     /// </summary>
     public override void Pause()
     {
-        if (this.nowPlayingTime > 0)
+        if (this.nowPlayingTime > 0 && !this.isWaitingStartTime)
         {
             this.nowPlayingTime = _atomSource.time;
             this.criClipPos = nowPlayingTime;

@@ -84,6 +84,22 @@ public class AudioTests
 		Assert.Null(CriAtom.GetCueSheet("se_shared"));
 	}
 
+	/// <summary>A pause while the lead-in has counted past 0 but not to the clip start keeps the count and the clip position.</summary>
+	[Fact]
+	public void PauseBeforeTheClipStartKeepsTheCountdown()
+	{
+		PlayerLoop.Reset();
+		CreateAudio();
+		var bgm = OtoCriAudoSource.CreateCriAudioSource("bgm_0007", "bgm_0007", 1f);
+		var atom = bgm.GetComponentInChildren<CriAtomSource>();
+		bgm.PlayDuring(1.5, 60, 2.0);   // counts from 500 ms up to the clip start at 2000 ms
+		bgm.Pause();
+		Assert.Equal((500L, 2000L), (bgm.nowPlayingTime, bgm.criClipPos));
+		Assert.Equal(0.5, bgm.Resume(), 6);
+		PlayerLoop.RunFrame();
+		Assert.Equal(0, atom.time);   // still held until the count reaches the clip start
+	}
+
 	/// <summary>The Main scene's audio objects: four CRI sources under AppAudioManager, AppCriAtom beside it.</summary>
 	internal static AppManager CreateAudio()
 	{
