@@ -214,9 +214,9 @@ public class OtoLeveledParticleDeleater : OtoBehavior
                 }
             }
 
-            // With no animator and no manual particle, the effect ends in the first Update even
-            // while myParticle is alive.
-            if(null == this.myManualParticle)
+            // With no animator, no particle and no manual particle, nothing is waited for and the
+            // effect ends in the first Update.
+            if(null == this.myParticle && null == this.myManualParticle)
             {
                 this.EndParticle();
             }

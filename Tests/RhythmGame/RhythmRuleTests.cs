@@ -88,6 +88,21 @@ public class RhythmRuleTests
 		});
 	}
 
+	/// <summary>A pooled effect with a particle system only stays shown while its particle plays, then goes back to its pool.</summary>
+	[Fact]
+	public void ParticleOnlyEffectEndsWhenItsParticleDies()
+	{
+		PlayerLoop.Reset();
+		var effect = new GameObject("effect").AddComponent<OtoLeveledParticleDeleater>();
+		effect.myParticle = effect.gameObject.AddComponent<ParticleSystem>();
+		int returned = 0;
+		effect.Init((OtoComponentPool<OtoLeveledParticleDeleater>)null, (pool, e) => returned++, 1, false);
+		PlayerLoop.RunFrame();
+		Assert.True(effect.myParticle.isPlaying && effect.gameObject.activeSelf && returned == 0, "ended while its particle plays");
+		PlayerLoop.RunFrame();
+		Assert.Equal((false, 1), (effect.gameObject.activeSelf, returned));
+	}
+
 	/// <summary>The grade judged in the frame at that time, OUT_OF_RANGE when the frame judged nothing.</summary>
 	static Q Grade(RhythmStage play, int time)
 	{
