@@ -6,9 +6,9 @@ using Xunit;
 
 public class MidiReaderTests
 {
-	static byte[] Smf()
+	static byte[] Smf(params byte[] first)
 	{
-		var track = new List<byte>
+		var track = new List<byte>(first)
 		{
 			0x00, 0xFF, 0x51, 0x03, 0x07, 0xA1, 0x20,   // tempo 500000 us per quarter note
 			0x00, 0x90, 0x3C, 0x64,                     // note on C4, velocity 100
@@ -37,5 +37,14 @@ public class MidiReaderTests
 		Assert.Equal(480u, events[2].DeltaTime);
 		Assert.IsType<NoteOffMessage>(events[2].Message);
 		Assert.IsType<EndOfTrackMetaEvent>(events.Last().Message);
+	}
+
+	[Fact]
+	public void SkipsMetaEventOfUnlistedType()
+	{
+		var events = Assert.IsType<TrackChunk>(SmfReader.Read(Smf(0x00, 0xFF, 0x09, 0x02, 0x41, 0x42))[1]).Events;   // device name "AB"
+
+		Assert.Equal(5, events.Count);
+		Assert.Equal(500000, Assert.IsType<SetTempoMetaEvent>(events[1].Message).MicrosecPerQuarterNote);
 	}
 }

@@ -323,6 +323,10 @@ namespace OtoMidiReader
 
 			default:
 				AssertValidFormat( false, "unsupported meta event = " + subtype );
+				// 0xFF xx len data: 未対応のタイプもデータを読み飛ばせるよう、可変長として読む。
+				ev = new ProprietaryMetaEvent();
+				AllocVariableLengthData( ev );
+				message = ev;
 				break;
 			}
 
