@@ -240,8 +240,7 @@ public class AppKvsLocalUserData : AppKvsBase
 			return;
 		}
 
-		// The item is saved only when a type sets keyStr. Card items, and default-type items the
-		// player does not already hold, are never saved.
+		// The item is saved only when a type sets keyStr. Card items are never saved.
 		var keyStr = string.Empty;
 		var currentNum = 0;
 		switch (itemData.itemType)
@@ -266,9 +265,9 @@ public class AppKvsLocalUserData : AppKvsBase
 				AppDebug.Log("カードとかキャラに関しては初期化があるので別処理を通してください。", "Develop");
 				break;
 			default:
+				keyStr = AppKvsLocalUserData.KEY.USER_CONSUMABLE_ITEM;
 				if (Cache.user.consumableItem.ContainsKey(itemId))
 				{
-					keyStr = AppKvsLocalUserData.KEY.USER_CONSUMABLE_ITEM;
 					currentNum = Cache.user.consumableItem[itemId].itemCount;
 				}
 				break;
@@ -472,9 +471,8 @@ public class AppKvsLocalUserData : AppKvsBase
 	/// <param name="saveData">Save data.</param>
 	private void SetData(string saveFileKey, string[] primaryKeys, TreeData saveData)
 	{
-		// The stored value is read before anything is checked, so a key with no stored value
-		// reaches the isArray check with whatever GetAppData returned.
-		TreeData fileData = GetAppData(saveFileKey);
+		// A key with no stored value starts as an empty array, so the data is inserted.
+		TreeData fileData = GetAppData(saveFileKey) ?? TreeData.Array;
 
 		//1件しかデータがなくてデータが全部保存される！
 		if (fileData.isArray == true)

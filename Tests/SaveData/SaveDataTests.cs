@@ -73,6 +73,29 @@ public class SaveDataTests
 	}
 
 	[Fact]
+	public void AConsumableItemNotYetHeldIsSavedWhenIncreased()
+	{
+		// m_item's life recover item 9101 (item_type 101); the local user data holds no consumable item yet.
+		string master = Path.Combine(DEFINE_FILE.TEMP_PATH, FileManager.HashFilename("master/m_item.json", false));
+		Directory.CreateDirectory(Path.GetDirectoryName(master));
+		File.WriteAllBytes(master, UtilSecurity.EncryptionBytes(Encoding.UTF8.GetBytes("{\"columns\":[\"item_id\",\"item_type\"],\"data\":[[9101,101]]}")));
+		MasterDataPack.Reset();
+		Cache.user.localData.GetTreeData(AppKvsLocalUserData.KEY.USER_CONSUMABLE_ITEM);
+		Cache.user.localData.RemoveKey(AppKvsLocalUserData.KEY.USER_CONSUMABLE_ITEM);
+		Cache.user.consumableItem.Remove(9101);
+		try
+		{
+			Cache.user.localData.IncreaseItem(9101, 2);
+			Assert.Equal(2, Cache.user.consumableItem[9101].itemCount);
+		}
+		finally
+		{
+			File.Delete(master);
+			MasterDataPack.Reset();
+		}
+	}
+
+	[Fact]
 	public void PurchaseThroughTheBillingStandInEndsUnpaid()
 	{
 		var product = TreeData.Map;
