@@ -3,7 +3,7 @@ using System.Linq;
 
 /// <summary>
 /// Groups reward entries per character, once for item rewards and once for side-story rewards; one
-/// entry with both keys lands in both maps as the same Reward object.
+/// entry with both keys lands in both maps, each as its own Reward object.
 /// </summary>
 public class ClosenessRewardModel{
 
@@ -49,9 +49,8 @@ public class ClosenessRewardModel{
 
 				} else {
 
-					// When an entry also has "items", this is the same instance stored in
-					// closenessItemRewards, so merges below also change that map's object.
-					closenessSideStoryRewards.Add (reward.charaId, reward);			
+					// A Reward of its own, so that merges into either map leave the other map's object alone.
+					closenessSideStoryRewards.Add (reward.charaId, new Reward (data));			
 					sideStoryCharaIds.Add (reward.charaId);
 				}
 			}					
