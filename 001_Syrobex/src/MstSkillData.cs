@@ -14,8 +14,7 @@ public class MstSkillData {
 		liveComment 	= (string)appData["description"];
 		comment = (string)appData["description"];
 
-		// Reads the record under an empty key.
-		orderNo			= (int)appData[""];
+		orderNo			= (int)appData["order_no"];
 
 		// サーバーのJSON項目を参照して、開始条件を決める
 		int aType = (int)appData["active_type"];

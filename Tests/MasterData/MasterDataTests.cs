@@ -21,6 +21,7 @@ public class MasterDataTests : IClassFixture<MasterDataTests.Downloaded>
 			string folder = Directory.CreateTempSubdirectory().FullName;
 			File.WriteAllText(Path.Combine(folder, "m_chara.json"), "{\"columns\":[\"chara_id\",\"chara_name\",\"prefix\"],\"data\":[[1,\"Ichika\",\"t01\"],[2,\"Futaba\",\"t02\"]]}");
 			File.WriteAllText(Path.Combine(folder, "m_chara_rank.json"), "{\"columns\":[\"chara_id\",\"chara_rank\",\"attr_red\"],\"data\":[[1,1,10],[1,2,20],[2,1,30]]}");
+			File.WriteAllText(Path.Combine(folder, "m_card_skill.json"), "{\"columns\":[\"card_skill_id\",\"skill_level\",\"order_no\"],\"data\":[[101,1,3]]}");
 			server = new Server.ApiServer(Path.Combine(folder, "served"))
 			{
 				Encrypt = bytes => UtilSecurity.EncryptionBytes(bytes),
@@ -67,6 +68,7 @@ public class MasterDataTests : IClassFixture<MasterDataTests.Downloaded>
 	{
 		Assert.Equal("Ichika", Cache.mst.GetCharaData(1).charaName);
 		Assert.Equal("t02", Cache.mst.GetCharaData(2).resourcePrefix);
+		Assert.Equal(3, Cache.mst.skillData[101][1].orderNo);
 	}
 
 	[Fact]
