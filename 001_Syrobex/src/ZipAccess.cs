@@ -16,6 +16,7 @@ public class ZipAccess : ResourceAccess {
 		exportPath = DEFINE_FILE.TEMP_PATH;
 		// ファイルを指定する
 		SetPath(DEFINE_FILE.RESOURCE_TYPE.ZIP, fileName, false);
+		this.resourceAccessSuccess = (access, bytes) => accessSuccess?.Invoke(fileName);
 		this.giveupCallback = giveupCallback;
 		startedUnzip = false;
 	}

@@ -132,6 +132,17 @@ public class NetworkTests : IDisposable
 		Assert.True(Until(() => done));
 		Assert.True(AppMgrs.file.LocalFileIsIn(DEFINE_FILE.TEMP_PATH, "master/m_test.json"));
 		Assert.Equal(served, FileManager.LocalFileRead(DEFINE_FILE.TEMP_PATH, "master/m_test.json", false));
+
+		// A zip's download (ZipAccess) tells its caller the zip's name once it is extracted.
+		var zip = new MemoryStream();
+		using (var archive = new System.IO.Compression.ZipArchive(zip, System.IO.Compression.ZipArchiveMode.Create, true))
+		using (var entry = new StreamWriter(archive.CreateEntry("a.txt").Open())) entry.Write("a");
+		var file = Path.Combine(server.FileRoot, FileManager.HashFilename("zip/test.zip", false, false));
+		Directory.CreateDirectory(Path.GetDirectoryName(file));
+		File.WriteAllBytes(file, UtilSecurity.EncryptionBytes(zip.ToArray()));
+		string unzipped = null;
+		AccessMonoManager.Instance.AccessSet(new ZipAccess("test.zip", name => unzipped = name, null));
+		Assert.True(Until(() => unzipped == "test.zip"));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
