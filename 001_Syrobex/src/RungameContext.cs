@@ -84,7 +84,7 @@ public class RungameContext
         td["miss_count"] = (TreeData)(int)missCount;
 
         td["max_combo"] = (TreeData)(int)maxCombo;
-        td["specific_value"] = (TreeData)(int)specificValue;
+        td["specific_value"] = (TreeData)(float)specificValue;
         td["is_full_combo"] = (TreeData)(bool)isFullCombo;
 
         return td;
@@ -103,7 +103,7 @@ public class RungameContext
         missCount = (int)data["miss_count"];
 
         maxCombo = (int)data["max_combo"];
-        specificValue = (int)data["specific_value"];
+        specificValue = (float)data["specific_value"];
         isFullCombo = (bool)data["is_full_combo"];
     }
 }

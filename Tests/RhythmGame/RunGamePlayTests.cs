@@ -36,6 +36,10 @@ public class RunGamePlayTests
 			var saved = RungameBreakData.instance.stageResultInfo;
 			Assert.Equal((2, 1, 1, (int)result.Score), ((int)saved.greatCount, (int)saved.goodCount, (int)saved.missCount, (int)saved.Score));
 			Assert.Equal(RungameBreakData.BREAK_STATE.GAME_END, RungameBreakData.instance.breakState);
+			// A bonus ratio below one is saved as it is, not cut to 0.
+			result.specificValue = 0.5f;
+			RungameBreakData.instance.stageResultInfo = result;
+			Assert.Equal((int)result.Score, (int)RungameBreakData.instance.stageResultInfo.Score);
 		});
 	}
 }
