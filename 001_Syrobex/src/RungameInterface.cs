@@ -521,8 +521,8 @@ public class RungameInterface
 					(GameObject prefab) => {
 						if (prefab != null) {
 							RungameStageConf.charactorAnimators [idx] = prefab.GetComponent<SDCharaView> ();
-							LoadSDChara (paths, idx + 1, endCall);
 						}
+						LoadSDChara (paths, idx + 1, endCall);
 					}, Cache.CACHE_TYPE.PANEL);
 			}
 		} else {
