@@ -11,6 +11,7 @@ public class MusicInterfaceGetMusic
     private MstLiveMusicData myMusic;
     private MstLiveData liveData;
     private Action<OtoStageConf> endCallback;
+    private Action<Access> failedCallback;
 
     public MusicInterfaceGetMusic()
     {
@@ -28,6 +29,7 @@ public class MusicInterfaceGetMusic
         this.myConf.Title = music.musicName;
         this.liveData = liveData;
         this.endCallback = callback;
+        this.failedCallback = failedAction != null ? (Action<Access>)(_access => failedAction()) : null;
         // A cue sheet name already in the config means the audio was loaded earlier, so only the
         // chart is fetched.
         if (string.IsNullOrEmpty(this.myConf.criBgmSheetName))
@@ -48,7 +50,7 @@ public class MusicInterfaceGetMusic
         ResourceAccess access = new CriAcbAccess(str, delegate (ResourceAccess _acc, byte[] _byte)
         {
             this.GetJsonFile();
-        }, null, AppCriAtom.BIND_TYPE.NONE);
+        }, this.failedCallback, AppCriAtom.BIND_TYPE.NONE);
         AppMgrs.access.AccessSet(access, Access.LOADER_TYPE.DownloadMusic);
     }
 
@@ -61,7 +63,7 @@ public class MusicInterfaceGetMusic
     private void GetJsonFile()
     {
         string jsonFileName = this.liveData.jsonFileName;
-        JsonAccess access = new JsonAccess(jsonFileName, new Action<JsonAccess, OtoEventData.EventSequence>(this.SuccessedGetMainJsonString), null, false);
+        JsonAccess access = new JsonAccess(jsonFileName, new Action<JsonAccess, OtoEventData.EventSequence>(this.SuccessedGetMainJsonString), this.failedCallback, false);
         AppMgrs.access.AccessSet(access, Access.LOADER_TYPE.DownloadMusic);
     }
 

@@ -85,6 +85,15 @@ public class RhythmRuleTests
 			OtoStageResult result = OtoGameLauncher.Instance.StageResult;
 			Assert.Equal((3, 1, 2), (result.NumGreatPerformance, result.NumMissed, result.NumMaxCombo));
 			Assert.False(result.IsFullCombo);
+
+			// A chart that the server does not hold: the caller's failure callback is called.
+			server.BlankResources = false;
+			MstLiveMusicData music = Cache.mst.live[RhythmStage.LiveId].music;
+			var conf = ScriptableObject.CreateInstance<OtoStageConf>();
+			conf.criBgmSheetName = music.audioFileName;
+			bool failed = false;
+			new MusicInterfaceGetMusic().GetMusicData(c => { }, conf, new MstLiveData(1, 1, 1, 0, 0, 0, 0, 0, 0, 0), music, () => failed = true);
+			Assert.True(PlayerLoop.RunUntil(() => failed, 600));
 		});
 	}
 
