@@ -71,9 +71,8 @@ public class EventRankingPanelController : PanelController
         mstEvent = GetArgument<MstEventData>();
 		//nullチェック
 		if( mstEvent == null ){
-			// This dereferences mstEvent in the null case as well, so callers must pass the event
-			// data as an argument.
-			mstEvent = Cache.mst.GetActiveEventData( mstEvent.eventId );
+			// Without an event argument the ranking is of the event in session.
+			mstEvent = Cache.mst.GetActiveEvent();
 		}
         
         var postParams = new Dictionary<object, object>
