@@ -43,7 +43,7 @@ public class EventTutrialModalController : ModalController {
 			}
 		}
 
-		if (viewList == null) {
+		if (viewList.Count == 0) {
 			isFirstClose = true;
 		}
 		else {
