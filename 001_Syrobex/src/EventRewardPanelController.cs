@@ -65,7 +65,7 @@ public class EventRewardPanelController : PanelController
          
         if (null == mstEventData)
         {
-            mstEventData = Cache.mst.GetEventData(mstEventData.eventId);
+            mstEventData = Cache.mst.GetActiveEvent();
         }
 
         rankingRewardList.Clear();

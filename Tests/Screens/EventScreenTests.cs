@@ -31,6 +31,23 @@ public class EventScreenTests
 			Assert.Equal("0", RunningGame.TextOf("txtEventPtSum"));
 			Assert.Equal("イベントボール", RunningGame.TextOf("txtEventItemName"));
 			Assert.True(PlayerLoop.RunUntil(() => server.Received.Contains("event/init"), 600), "event/init was not asked");
+
+			// The event in session (event 1, the master data's first) visited, its first help closed by its 閉じる.
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventTutrialModalController>() is EventTutrialModalController m && m.displayed, 600), "the event's help did not open on the first visit");
+			var help = Object.FindObjectOfType<EventTutrialModalController>();
+			PlayerLoop.RunFrames(30);
+			TapLater(Buttons(help)["閉じる"]);
+			Assert.True(PlayerLoop.RunUntil(() => help == null, 600), "the event's help did not close");
+			// Opened by name alone, the ranking and the rewards take the event in session.
+			Assert.Equal(1, Field<MstEventData>(RunningGame.Open("EVENT_RANKING"), "mstEvent").eventId);
+			Assert.Equal(1, Field<MstEventData>(RunningGame.Open("EVENT_REWARD"), "mstEventData").eventId);
+			// A help of a kind the event has no page of (event 3's gasha help): its 閉じる is shown at once and closes it.
+			ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Event/EventTutorialModal"), true, modal => ((EventTutrialModalController)modal).SetData(3, MstEventDescription.DISPLAY_TYPE.GASHA));
+			Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<EventTutrialModalController>() is EventTutrialModalController m && m.displayed, 600), "the help did not open");
+			help = Object.FindObjectOfType<EventTutrialModalController>();
+			PlayerLoop.RunFrames(30);
+			TapLater(Buttons(help)["閉じる"]);
+			Assert.True(PlayerLoop.RunUntil(() => help == null, 600), "the help did not close");
 		});
 	}
 
