@@ -874,9 +874,10 @@ public class GashaTopPanelController : PanelController, ITutorial
 		if (!CenterGashaCheck()) return;
 
 		var gashaData = Cache.mst.GetGashaData(this.targetGashaData.gashaId);
-		// GetGashaSchedule must return an entry here, because its gashaGroupId names the html
-		// page.
-		int gashaGroupId = Cache.mst.GetGashaSchedule(this.targetGashaData.gashaId).gashaGroupId;
+		// The schedule's gashaGroupId names the html page; without a schedule there is none to show.
+		var gashaSchedule = Cache.mst.GetGashaSchedule(this.targetGashaData.gashaId);
+		if (gashaSchedule == null) return;
+		int gashaGroupId = gashaSchedule.gashaGroupId;
 
 		ModalMonoManager.Open(new DisplayOption("Prefabs/Modal/Gasha/GashaScheduleModal"), true, new Action<ModalController>((modal) => {
 			HelpContentModalController ctrl = modal as HelpContentModalController;
