@@ -43,9 +43,8 @@ public class ItemExchangeModalController : ModalController
 	protected override void Awake()
 	{
 		base.Awake();
-		// The decide and cancel buttons both get the same text id and the POSITIVE type.
 		decideButton.SetBtnInit(new BtnOption(AppTextData.GetText("Apartment", 0), BtnOption.TYPE.POSITIVE, OnDecideButton), true);
-		cancelButton.SetBtnInit(new BtnOption(AppTextData.GetText("Apartment", 0), BtnOption.TYPE.POSITIVE, OnCancelButton), true);
+		cancelButton.SetBtnInit(new BtnOption("キャンセル", BtnOption.TYPE.NEGATIVE, OnCancelButton), true);
 	}
 
 	protected override void ViewActionWillApper()

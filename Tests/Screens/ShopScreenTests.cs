@@ -241,6 +241,8 @@ public class ShopScreenTests
 			Assert.True(PlayerLoop.RunUntil(() => AppMgrs.modal.currentModalCtrl.LastOrDefault() is ItemExchangeModalController, 600));
 			PlayerLoop.RunFrames(30);
 			var count = RunningGame.Buttons(AppMgrs.modal.currentModalCtrl.Last());
+			// Its キャンセル is a cancel button (the cancel cue), not a second 決定.
+			Assert.Equal(BtnOption.TYPE.NEGATIVE, GashaScreenTests.Field<System.Collections.Generic.Dictionary<ButtonComponent.Trigger, BtnOption>>(count["キャンセル"], "buttonOptionData")[ButtonComponent.Trigger.OnClick].seId);
 			for (int i = 0; i < 3; i++) { Player.Host.Tap(count["＋"]); PlayerLoop.RunFrames(20); }
 			Player.Host.Tap(count["決定"]);
 			PlayerLoop.RunFrames(60);
