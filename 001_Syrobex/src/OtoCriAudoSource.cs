@@ -190,6 +190,7 @@ public class OtoCriAudoSource : OtoAudioSource {
     {
         _atomSource.Pause(true);
         _atomSource.startTime = 0;
+        this.playStatus = PLAY_STATUS.STOP;
     }
 
     public override void SetVolume(float volume)

@@ -100,6 +100,20 @@ public class AudioTests
 		Assert.Equal(0, atom.time);   // still held until the count reaches the clip start
 	}
 
+	/// <summary>A stopped source no longer counts as playing, on the next frame either.</summary>
+	[Fact]
+	public void StopEndsThePlaying()
+	{
+		PlayerLoop.Reset();
+		CreateAudio();
+		var bgm = OtoCriAudoSource.CreateCriAudioSource("bgm_0007", "bgm_0007", 1f);
+		bgm.PlayDuring(0, 60, 0);
+		Assert.True(bgm.IsPlaying(0));
+		bgm.Stop();
+		bgm.UpdateStatus();
+		Assert.False(bgm.IsPlaying(0));
+	}
+
 	/// <summary>The Main scene's audio objects: four CRI sources under AppAudioManager, AppCriAtom beside it.</summary>
 	internal static AppManager CreateAudio()
 	{
