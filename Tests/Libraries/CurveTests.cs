@@ -28,4 +28,19 @@ public class CurveTests
 		Assert.Equal(1.5f, mid.x, 2);
 		Assert.Equal(2.25f, mid.y, 2);
 	}
+
+	/// <summary>Ranges filled after default construction, or widened, place a value by their bounds of the time.</summary>
+	[Fact]
+	public void RangeRatioFollowsItsBounds()
+	{
+		var range = new ZalroNix.RangeF();
+		range.Min = 2;
+		range.Max = 4;
+		Assert.Equal(0.5f, range.Ratio(3));
+		range.Max = 6;
+		Assert.Equal(0.25f, range.Ratio(3));
+		var indexRange = new ZalroNix.RangeI();
+		indexRange.Max = 4;
+		Assert.Equal(0.5f, indexRange.Ratio(2));
+	}
 }

@@ -14,8 +14,7 @@ namespace ZalroNix
 		{
 			Min = min;
 			Max = max;
-			// NaN marks the cached reciprocal as not yet computed. A default-constructed RangeF
-			// holds 0 here, so Ratio then always returns 0.
+			// Ratio computes the reciprocal on each call, from the Min and Max of that time.
 			_invExtent = float.NaN;
 		}
 		
@@ -59,11 +58,9 @@ namespace ZalroNix
 		// 指定値がその範囲上のどのあたりにあるのかを 0~1 の値で返す。
 		public float Ratio(float val)
 		{
-			if (float.IsNaN(_invExtent)) {
-				// An Extent of 0 gives ratio 0 instead of infinity. Values outside the range give
-				// ratios below 0 or above 1, e.g. Min 2, Max 4, val 5 gives 1.5.
-				_invExtent = Extent == 0 ? 0 : 1 / Extent;
-			}
+			// An Extent of 0 gives ratio 0 instead of infinity. Values outside the range give
+			// ratios below 0 or above 1, e.g. Min 2, Max 4, val 5 gives 1.5.
+			_invExtent = Extent == 0 ? 0 : 1 / Extent;
 			return (val - Min) * _invExtent;
 		}
 		

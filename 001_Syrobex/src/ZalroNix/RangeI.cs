@@ -12,8 +12,7 @@ namespace ZalroNix
 		{
 			Min = min;
 			Max = max;
-			// _invExtent is computed lazily on the first Ratio call; NaN marks "not yet computed".
-			// A default-constructed RangeI holds 0 here, so Ratio then always returns 0.
+			// Ratio computes the reciprocal on each call, from the Min and Max of that time.
 			_invExtent = double.NaN;
 		}
 		
@@ -58,11 +57,8 @@ namespace ZalroNix
 		// 指定値がその範囲上のどのあたりにあるのかを 0~1 の値で返す。
 		public float Ratio(int val)
 		{
-			if (double.IsNaN(_invExtent)) {
-				// An empty range (Extent 0) yields ratio 0 instead of dividing by zero. The cached
-				// value goes stale if Min or Max change afterwards.
-				_invExtent = Extent == 0 ? 0 : 1.0 / (double)Extent;
-			}
+			// An empty range (Extent 0) yields ratio 0 instead of dividing by zero.
+			_invExtent = Extent == 0 ? 0 : 1.0 / (double)Extent;
 			return (float)((double)(val - Min) * _invExtent);
 		}
 		
